@@ -1,0 +1,776 @@
+internal partial class PlayerController : ActorBase {
+	internal bool PlanIntercept() {
+		ActorState ball = Game.Ball;
+		if (ball.SampleCount == 0) {
+			return false;
+		}
+		if (ball.BounceCount == 0 && ball.BounceSteps[0] != -1 && ball.BouncePoint.y * Circuit < 0) {
+			AnchorPosition.x = this.PosX;
+			AnchorPosition.y = this.PosY;
+			AnchorPosition.z = (Fixed)0;
+			AimMode = fps;
+			return true;
+		}
+		PlayerController partner = Game.Players[ActiveSide ^ 2];
+		if (Game.HasPartner[ActiveSide & 1] && Game.AssistMode && partner.Car.Soul != SoulKind.Human && Game.Difficulty == Difficulty2.Easy) {
+			return false;
+		}
+		HoldTicks = CurveTicks = 0;
+		Flagged = true;
+		DefaultIndex = fps;
+		Fixed backoff = (Fixed)100;
+		Point3 moveDir = Velocity;
+		Point3 reachPoint, candidate;
+		Fixed timeLeft;
+		Fixed minTime = ComputeMinTime(out reachPoint, false);
+		AnimState anim = HitAnim;
+		AnimState bestAnim = AnimState.None;
+		int firstStep = (ball.Time * CGameTe.StepsPerSecond).ToInt();
+		int bestStep = -1;
+		int bounceIndex = ball.BounceCount != 0 ? 0 : 1;
+		int step;
+		Fixed cost = new Fixed();
+		Fixed bestCost = new Fixed();
+		Fixed planPoint = new Fixed();
+		Fixed bestPlanPoint = new Fixed();
+		Fixed lowerLimit = new Fixed();
+		Point3 bestTarget = new Point3();
+		Point3 bestReach = new Point3();
+		Point3 bestSample = new Point3();
+		Point3 reach = new Point3();
+		moveDir.Normalize();
+		candidate.z = (Fixed)0;
+		int earlyStep = -1;
+		bool serveReturn = Game.RallyInfo[3] == 8 || Game.RallyInfo[3] == 5;
+		if (Game.HasPartner[ActiveSide & 1] && serveReturn && ball.BounceCount == 0 && ball.PeakSteps[0] != -1 && ball.BounceSteps[0] != -1) {
+			HitAnim = AnimState.None;
+			step = UnityEngine.Mathf.Max(firstStep, ball.PeakSteps[0]);
+			for (; step < ball.BounceSteps[0]; step++) {
+				candidate = ball.GetSample(step, false, false).Pos;
+				if (candidate.z >= FarRange) {
+					continue;
+				}
+				if (candidate.z < Ceiling * FixedConst.Percent(75)) {
+					break;
+				}
+				candidate.z = (Fixed)0;
+				timeLeft = step * CGameTe.SecondsPerStep - ball.Time;
+				if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal)) >= FixedConst.Percent(BaseMultiplier)) {
+					earlyStep = step;
+					backoff = (this.PosY - candidate.y) * Circuit;
+					break;
+				}
+			}
+		}
+		if (MathUtil.Abs(this.PosY) > 1000 || MathUtil.Abs(this.PosY) > 800 && Velocity.y * Circuit > FixedConst.Percent(-50)) {
+			if (Game.Ball.StartPoint.z < 1200 && earlyStep == -1) {
+				step = -1;
+				if (ball.IsLive()) {
+					int scanStep;
+					int scanEnd = ball.SampleCount;
+					if (ball.BounceCount == 0 && ball.BounceSteps[0] != -1) {
+						scanStep = ball.BounceSteps[0];
+						if (ball.BounceSteps[1] != -1) {
+							scanEnd = ball.BounceSteps[1];
+						}
+					} else {
+						scanStep = firstStep;
+					}
+					for (; scanStep < scanEnd; scanStep++) {
+						Point3 samplePos = ball.GetSample(scanStep, false, false).Pos;
+						if (samplePos.y * Circuit > this.PosY * Circuit) {
+							if (samplePos.z < GetLowerLimit()) {
+								step = FindNextWaypoint(true, -1);
+							} else if (samplePos.z < Ceiling * FixedConst.Percent(90)) {
+								step = scanStep;
+							} else {
+								step = FindNextWaypoint(true, scanStep);
+							}
+							break;
+						}
+					}
+					if (step == -1) {
+						if (MathUtil.Abs(ball.StartPoint.y) < 4000 || ball.BounceSteps[bounceIndex] != -1 && MathUtil.Abs(ball.GetSample(ball.BounceSteps[bounceIndex], false, false).Pos.y) < MathUtil.Abs(this.PosY) - 100) {
+							step = FindNextWaypoint(true, -1);
+						}
+					}
+				} else {
+					step = FindNextWaypoint(true, -1);
+				}
+				if (step == -1) {
+					return false;
+				}
+				int firstCandidate = step;
+				if (ball.BounceCount == 0 && ball.BounceSteps[0] != -1 && MathUtil.Abs(ball.GetSample(ball.BounceSteps[0], false, false).Pos.y) >= 1239) {
+					step = (ball.BounceSteps[0] + FixedConst.Percent(BonusRate) * CGameTe.StepsPerSecond + FixedConst.Percent(HalfScale)).ToInt();
+					if (step >= ball.SampleCount) {
+						return false;
+					}
+				}
+				Fixed blend = (Fixed)1;
+				if (MathUtil.Abs(ball.GetSample(step, false, false).Pos.y) >= 1800) {
+					blend = FixedConst.Percent(HalfScale);
+				} else {
+					if (IsCurrentStyle(Condition.Defensive)) {
+						blend = FixedConst.Percent(75);
+					}
+					Fixed apexHeight = ball.GetSample(ball.PeakSteps[bounceIndex], false, false).Pos.z;
+					if (apexHeight <= GetUpperLimit() * FixedConst.Percent(115)) {
+						blend = 1 - Gains[0] * FixedConst.Thousandths(1);
+					}
+				}
+				PlayerController server = Game.Players[Game.RallyInfo[0]];
+				bool useBallDepth = false;
+				if (serveReturn) {
+					if (Tuning[16] >= Tuning[0] - 65 && ball.PeakSteps[bounceIndex] != -1 && ball.GetSample(ball.PeakSteps[bounceIndex], false, false).Pos.z >= Ceiling) {
+						useBallDepth = true;
+						blend = (Fixed)0;
+					} else {
+						serveReturn = false;
+					}
+				} else if (Game.RallyInfo[3] == 9 && server.Velocity.y * server.Circuit < 0) {
+					useBallDepth = true;
+					blend = MathUtil.Min(blend, FixedConst.Percent(80));
+				}
+				if (blend != 1) {
+					step = (ball.PeakSteps[bounceIndex] * blend).ToInt();
+					if (ball.BounceCount == 0) {
+						step += (int)(ball.BounceSteps[0] * (1 - blend));
+					}
+				}
+				step = UnityEngine.Mathf.Max(firstStep, step);
+				SearchStep direction = SearchStep.Forward;
+				int startStep = step;
+				Point3 startPos = ball.GetSample(step, false, false).Pos;
+				Fixed baseline = 1189 + Offset;
+				Fixed ballDepth = MathUtil.Abs(startPos.y);
+				Fixed ownDepth = MathUtil.Abs(useBallDepth ? startPos.y : this.PosY);
+				Fixed depthSkill = Tuning[32] * FixedConst.Hundredth;
+				int edgeStep = step;
+				Fixed spread = FixedConst.Percent(80) - FixedConst.Percent(DecayRate) * depthSkill;
+				Fixed bias = FixedConst.Percent(-10) + FixedConst.Percent(DivisorB) * depthSkill;
+				lowerLimit = GetLowerLimit();
+				if (ballDepth < baseline) {
+					if (ownDepth > ballDepth) {
+						for (; edgeStep < ball.SampleCount; edgeStep++) {
+							Point3 edgePos = ball.GetSample(edgeStep, false, false).Pos;
+							Fixed edgeDepth = MathUtil.Abs(edgePos.y);
+							if (edgePos.z <= lowerLimit * FixedConst.Percent(85) || edgeDepth > baseline) {
+								edgeStep--;
+								break;
+							}
+							if (ownDepth >= ballDepth && ownDepth <= edgeDepth) {
+								break;
+							}
+							ballDepth = edgeDepth;
+						}
+						if (edgeStep > step) {
+							step = (edgeStep - (edgeStep - step) * (spread * CGameTe.NextRandomValue() + bias)).ToInt();
+							direction = SearchStep.Rewind;
+						}
+					}
+				} else if (ownDepth < ballDepth) {
+					int minStep = ball.BounceCount != 0 ? 0 : ball.BounceSteps[0];
+					for (int stopStep = (step - (step - minStep) * FixedConst.Percent(35)).ToInt(); edgeStep >= stopStep; edgeStep--) {
+						Point3 backPos = ball.GetSample(edgeStep, false, false).Pos;
+						Fixed backDepth = MathUtil.Abs(backPos.y);
+						if (backPos.z >= Ceiling * FixedConst.Percent(90) || backDepth < baseline) {
+							edgeStep++;
+							break;
+						}
+						if (ownDepth >= ballDepth && ownDepth <= backDepth) {
+							break;
+						}
+						ballDepth = backDepth;
+					}
+					if (edgeStep < step) {
+						step = (edgeStep + (step - edgeStep) * (spread * CGameTe.NextRandomValue() + bias)).ToInt();
+						direction = SearchStep.Rewind;
+					}
+				}
+				step = UnityEngine.Mathf.Clamp(step, 0, ball.SampleCount - 1);
+				while (true) {
+					Point3 pos = ball.GetSample(step, false, false).Pos;
+					if (MathUtil.Abs(pos.y) < 1800) {
+						if (!serveReturn || pos.z > Ceiling || step >= firstCandidate) {
+							timeLeft = step * CGameTe.SecondsPerStep - ball.Time;
+							candidate.x = pos.x;
+							candidate.y = pos.y;
+							if (HitAnim == AnimState.None) {
+								if (timeLeft < minTime) {
+									reach = reachPoint - moveDir * (Fixed)HalfScale * CurrentSegment.Acceleration2 * MathUtil.Square(minTime - timeLeft);
+								} else {
+									reach = reachPoint;
+								}
+								reach.y = pos.y;
+								anim = PickRallyAnim(ref pos, ref reach);
+							}
+							candidate.x -= GetBodyOffset(anim).x * Circuit;
+							Fixed frontOffset = HalfWidth * Aggressiveness;
+							Fixed posDepth = MathUtil.Abs(pos.y);
+							Fixed selfDepth = MathUtil.Abs(this.PosY);
+							if (posDepth >= selfDepth - frontOffset) {
+								candidate.y += frontOffset * Circuit;
+							} else {
+								Fixed backOffset = 40 * Aggressiveness - GetSteerLimit(step, ref pos);
+								if (posDepth <= selfDepth + backOffset) {
+									candidate.y += backOffset * Circuit;
+								}
+							}
+							Fixed threshold = MathUtil.Abs(candidate.y) + HalfScale > MathUtil.Abs(this.PosY) ? FixedConst.Zero : FixedConst.Percent(BaseMultiplier);
+							if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal)) >= threshold) {
+								AnchorPosition.x = candidate.x;
+								AnchorPosition.y = candidate.y;
+								AnchorPosition.z = pos.z;
+								HitAnim = anim;
+								break;
+							}
+							if (bestStep == -1 || cost > bestCost) {
+								bestStep = step;
+								bestCost = cost;
+								bestPlanPoint = planPoint;
+								bestTarget.x = candidate.x;
+								bestTarget.y = candidate.y;
+								bestTarget.z = pos.z;
+								bestSample = pos;
+								bestReach = reach;
+							}
+						}
+					}
+					switch (direction) {
+					case SearchStep.Rewind:
+						direction = SearchStep.Forward;
+						step = startStep;
+						break;
+					case SearchStep.Forward:
+						step += (int)(FixedConst.Percent(BaseMultiplier) * CGameTe.StepsPerSecond + FixedConst.Percent(HalfScale));
+						break;
+					case SearchStep.Backward:
+						step -= (int)(FixedConst.Percent(5) * CGameTe.StepsPerSecond + FixedConst.Percent(HalfScale));
+						break;
+					}
+					bool exhausted = false;
+					if (direction == SearchStep.Backward) {
+						if (step < (ball.BounceCount != 0 ? 0 : ball.BounceSteps[0])) {
+							exhausted = true;
+						}
+					} else if (MathUtil.Abs(pos.y) >= 1800 || ball.BounceSteps[bounceIndex] != -1 && step >= ball.BounceSteps[bounceIndex]) {
+						if (startStep < 2) {
+							exhausted = true;
+						} else {
+							direction = SearchStep.Backward;
+							step = startStep - 2;
+						}
+					}
+					if (exhausted) {
+						if (bestStep != -1) {
+							step = bestStep;
+							AnchorPosition = bestTarget;
+							cost = bestCost;
+							planPoint = bestPlanPoint;
+							anim = HitAnim;
+							if (HitAnim == AnimState.None) {
+								HitAnim = PickRallyAnim(ref bestSample, ref bestReach);
+							}
+						} else {
+							step = -1;
+						}
+						break;
+					}
+					if (step >= ball.SampleCount) {
+						return false;
+					}
+				}
+				Fixed reachHeight = (AnchorPosition.x - this.PosX) * Circuit * Gains[DecayRate] <= 0 ? LeftShoulderX : FastLateral;
+				if (AnchorPosition.z <= reachHeight * FixedConst.Percent(98) && step != -1) {
+					Fixed extraTime;
+					int sidePref = GetModifier(ModifierKind.SidePreference);
+					bool switchSide = !(sidePref == 0);
+					if (switchSide && UnityEngine.Mathf.Abs(sidePref) < BaseMultiplier) {
+						switchSide = CGameTe.RandomInt(BaseMultiplier) < UnityEngine.Mathf.Abs(sidePref);
+					}
+					if (cost < 0) {
+						Fixed dx = MathUtil.Abs(AnchorPosition.x - this.PosX);
+						Fixed dy = (AnchorPosition.y - this.PosY) * Circuit;
+						Fixed distSq = MathUtil.Square(dx) + MathUtil.Square(dy);
+						Fixed ratio = (bool)distSq ? dy * MathUtil.Abs(dy) / distSq : FixedConst.One;
+						extraTime = cost * FixedConst.Percent(HalfScale) * ratio;
+						switchSide = false;
+					} else {
+						extraTime = (Fixed)0;
+					}
+					timeLeft = step * ball.StepDuration - ball.Time;
+					Reward = timeLeft + extraTime;
+					AimMode = (step - ball.BaseStep + 1 + extraTime / ball.StepDuration + FixedConst.Percent(HalfScale)).ToInt();
+					Reward = Reward * 1000 + CGameTe.ClockMs;
+					if (AimMode < 0) {
+						Reward = (Fixed)0;
+						AimMode = fps;
+					} else {
+						PlanClass = CarClass.Planned;
+					}
+					PlanCost = cost;
+					PlanPoint = planPoint;
+					Node = ball.GetSample(step, false, false);
+					if (CGameSys.m_pCurrent.m_LogGameplay >= 20) {
+						UnityEngine.Debug.LogFormat("AI.{0} => Good({1}, {2}); NBFS = {3} ; Step {4} = ({5}, {6}) -> {7}", ActiveSide, AnchorPosition.x.ToInt(), AnchorPosition.y.ToInt(), AimMode, step, Node.Pos.x.ToInt(), Node.Pos.y.ToInt(), ball.BaseStep + ball.StepOffset + step);
+					}
+					if (AimMode >= 40) {
+						switchSide = !TryChangeLane(true);
+					}
+					if (switchSide && cost > FixedConst.Percent(5)) {
+						Facing facing = GetFacing(HitAnim);
+						if (facing == Facing.Left && sidePref < 0 || facing == Facing.Right && sidePref > 0) {
+							Fixed margin = cost - FixedConst.Percent(5) - FixedConst.Percent(DecayRate) * (1 - ScaledBand(BalanceConfig.Agility, true));
+							if (margin > FixedConst.Percent(DecayRate) * (1 - UnityEngine.Mathf.Abs(sidePref) * FixedConst.Hundredth)) {
+								AnimState altAnim = (AnimState)(facing == Facing.Left ? 3 + Gains[31].ToInt() : Gains[32].ToInt());
+								candidate = AnchorPosition;
+								candidate.x += GetBodyOffset(HitAnim).x * Circuit;
+								candidate.x -= GetBodyOffset(altAnim).x * Circuit;
+								if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal)) > FixedConst.Percent(5)) {
+									IsOvertaking = true;
+									AnchorPosition = candidate;
+									HitAnim = altAnim;
+									PlanCost = cost;
+									PlanPoint = planPoint;
+								}
+							}
+						}
+					}
+					return true;
+				}
+				if (step != -1 && MathUtil.Abs(this.PosY) > 790) {
+					backoff = (Fixed)400;
+				} else {
+					backoff = (Fixed)0;
+				}
+			}
+		}
+		Fixed depthLimit = this.PosY * Circuit - backoff;
+		step = UnityEngine.Mathf.Max(firstStep, 0);
+		lowerLimit = GetLowerLimit();
+		bestStep = -1;
+		if (ball.BounceCount == 0 && ball.BounceSteps[0] != -1) {
+			depthLimit = MathUtil.Min(depthLimit, MathUtil.Abs(ball.BouncePoint.y) - 175);
+		}
+		anim = HitAnim;
+		int netStep = FindNextWaypoint(true, -1);
+		int firstBounce = ball.BounceSteps[0];
+		if (netStep >= 0) {
+			netStep = netStep * 2 / 4 + firstBounce * 2 / 4;
+		}
+		while (true) {
+			Point3 point = ball.GetSample(step, false, false).Pos;
+			Fixed maxHeight = (point.x - this.PosX) * Circuit * Gains[DecayRate] <= 0 ? LeftShoulderX : FastLateral;
+			Fixed steerLimit = GetSteerLimit(step, ref point);
+			bool ahead = (point.y - this.PosY) * Circuit > 0;
+			if (point.y * Circuit > BaseOffset - (40 * Aggressiveness - steerLimit)) {
+				if (point.z <= maxHeight * (ahead ? FixedConst.One : FixedConst.Percent(98)) && point.z >= lowerLimit * FixedConst.Percent(HalfScale)) {
+					if (step < ball.BounceSteps[0] || step > netStep) {
+						timeLeft = step * CGameTe.SecondsPerStep - ball.Time;
+						candidate.x = point.x;
+						candidate.y = point.y;
+						if (timeLeft < minTime) {
+							reach = reachPoint - moveDir * (Fixed)HalfScale * CurrentSegment.Acceleration2 * MathUtil.Square(minTime - timeLeft);
+						} else {
+							reach = reachPoint;
+						}
+						Point3 baseReach = reach;
+						bool overhead = anim != AnimState.None && GetFacing(anim) == Facing.Overhead;
+						if (anim == AnimState.None || overhead ^ point.z >= Ceiling || !overhead && GetBodyOffset(anim).x * Circuit * (point.x - reach.x) < 0) {
+							reach.y = point.y;
+							anim = PickRallyAnim(ref point, ref reach);
+						}
+						Fixed depthShift = (ahead ? -13 * Aggressiveness : 40 * Aggressiveness - steerLimit) * Circuit;
+						Fixed originalX = candidate.x;
+						candidate.x -= GetBodyOffset(anim).x * Circuit;
+						candidate.y += depthShift;
+						if (MathUtil.OppositeSigns(candidate.x - baseReach.x, point.x - baseReach.x)) {
+							candidate.x = baseReach.x;
+						}
+						if (MathUtil.OppositeSigns(candidate.y - baseReach.y, point.y - baseReach.y)) {
+							candidate.y = baseReach.y;
+						}
+						cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal);
+						if (cost < 0 && cost >= -FixedConst.Percent(5) && candidate.x != baseReach.x) {
+							candidate.x = originalX - GetHitOffset(anim).x * Circuit;
+							if (MathUtil.OppositeSigns(candidate.x - baseReach.x, point.x - baseReach.x)) {
+								candidate.x = baseReach.x;
+							}
+							cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal);
+						}
+						if (cost >= 0) {
+							if (point.y * Circuit >= depthLimit || ahead) {
+								if (ball.BounceSteps[0] != -1 && netStep == -1 && bestStep != -1 && bestCost >= -FixedConst.Percent(5)) {
+									step = bestStep;
+									AnchorPosition = bestTarget;
+									cost = bestCost;
+									if (HitAnim == AnimState.None) {
+										HitAnim = PickRallyAnim(ref bestSample, ref bestReach);
+									}
+									break;
+								}
+								AnchorPosition.x = point.x - GetBodyOffset(anim).x * Circuit;
+								AnchorPosition.y = point.y + (40 * Aggressiveness - steerLimit) * Circuit;
+								AnchorPosition.z = point.z;
+								HitAnim = anim;
+								if (ahead) {
+									HoldTicks = CurveTicks = Game.FrameCount + step - ball.BaseStep + 1;
+								}
+								break;
+							}
+						}
+						if (ball.BounceCount == 0 && ball.BounceSteps[0] != -1 && step < ball.BounceSteps[0]) {
+							cost += FixedConst.Percent(6);
+						}
+						if (bestStep == -1 || cost > bestCost) {
+							bestStep = step;
+							bestCost = cost;
+							bestPlanPoint = planPoint;
+							bestTarget.x = point.x - GetBodyOffset(anim).x * Circuit;
+							bestTarget.y = point.y;
+							if (!ahead) {
+								bestTarget.y += (40 * Aggressiveness - steerLimit) * Circuit;
+							}
+							bestTarget.z = point.z;
+							bestSample = point;
+							bestReach = reach;
+							bestAnim = anim;
+						}
+					}
+				}
+			}
+			step++;
+			if (ball.BounceSteps[bounceIndex] != -1 && step >= ball.BounceSteps[bounceIndex] - FixedConst.Percent(BaseMultiplier) * CGameTe.StepsPerSecond && bestStep != -1) {
+				bool giveUp = false;
+				if (step == firstStep && bestCost < -1 || bestCost < -2) {
+					giveUp = true;
+				} else if (cost <= FixedConst.Percent(5) && Game.HasPartner[ActiveSide & 1] && MathUtil.Abs(partner.PosY) > 1114) {
+					Fixed gap = (this.PosY - ball.y) * Circuit;
+					if (gap < 0 || gap > 200 || MathUtil.Abs(ball.x - this.PosX) > BaseOffset) {
+						Fixed spanY = point.y - ball.y;
+						Fixed t = (bool)spanY ? (partner.PosY - ball.y) / spanY : FixedConst.One;
+						Fixed crossX = MathUtil.Lerp(ball.x, point.x, t);
+						if (MathUtil.SameSign(crossX, partner.PosX) || MathUtil.Abs(crossX) < BaseOffset) {
+							giveUp = true;
+						}
+					}
+				}
+				if (giveUp) {
+					Flags |= InputFlags.Moving | InputFlags.Yield;
+					if ((partner.Flags & InputFlags.Yield) == 0) {
+						partner.Flags &= ~InputFlags.Moving;
+					}
+					AimMode = fps;
+					HitAnim = AnimState.None;
+					AnchorPosition.x = this.PosX;
+					AnchorPosition.y = this.PosY;
+					return true;
+				}
+				step = bestStep;
+				AnchorPosition = bestTarget;
+				cost = bestCost;
+				if (HitAnim == AnimState.None || (anim != AnimState.None && anim != HitAnim || bestAnim != AnimState.None && bestAnim != anim)) {
+					bestReach.y = AnchorPosition.y;
+					HitAnim = PickRallyAnim(ref bestSample, ref bestReach);
+				}
+				break;
+			}
+			if (step >= ball.SampleCount) {
+				if (bestStep != -1 && bestCost >= -FixedConst.Percent(5)) {
+					step = bestStep;
+					AnchorPosition = bestTarget;
+					cost = bestCost;
+					planPoint = bestPlanPoint;
+					PlanCost = cost;
+					PlanPoint = planPoint;
+					if (HitAnim == AnimState.None || (anim != AnimState.None && anim != HitAnim || bestAnim != AnimState.None && bestAnim != anim)) {
+						HitAnim = PickRallyAnim(ref bestSample, ref bestReach);
+					}
+					break;
+				}
+				Fixed reachLimit = (point.x - this.PosX) * Circuit * Gains[DecayRate] <= 0 ? LeftShoulderX : FastLateral;
+				if (point.z >= reachLimit * FixedConst.Percent(95)) {
+					AnchorPosition.y = MathUtil.Max(MathUtil.Abs(AnchorPosition.y), MathUtil.Abs(this.PosY) + 100) * Circuit;
+				}
+				return false;
+			}
+		}
+		if (Game.HasPartner[ActiveSide & 1]) {
+			bool yieldBall = false;
+			bool claimBall = false;
+			bool swapSide = false;
+			if (this.PosX * AnchorPosition.x <= 0) {
+				if (cost < FixedConst.Percent(-35) || (cost < FixedConst.Percent(DivisorB) && MathUtil.Abs(this.PosX - ball.x) > BaseOffset && (MathUtil.Abs(partner.PosY) > 640 || MathUtil.Abs(this.PosX - AnchorPosition.x) > MathUtil.Abs(partner.PosX - AnchorPosition.x)) || MathUtil.Abs(partner.PosY) < 640 && MathUtil.SameSign(partner.PosX, AnchorPosition.x) && MathUtil.OppositeSigns(partner.PosX, this.PosX))) {
+					yieldBall = true;
+				} else {
+					claimBall = true;
+				}
+			} else if ((partner.Flags & InputFlags.Yield) != 0) {
+				if (cost < FixedConst.Percent(-40)) {
+					yieldBall = true;
+					swapSide = true;
+				} else {
+					claimBall = true;
+				}
+			} else if (MathUtil.Abs(AnchorPosition.y) > 840 && MathUtil.OppositeSigns(AnchorPosition.x, AnchorPosition.x + GetBodyOffset(anim).x * Circuit) && MathUtil.Abs(partner.PosY) > 840 && MathUtil.OppositeSigns(partner.AnchorPosition.x, AnchorPosition.x)) {
+				yieldBall = true;
+				swapSide = true;
+			} else if (MathUtil.Abs(AnchorPosition.y) > 840 && MathUtil.Abs(partner.PosY) > 1189 && ball.PeakSteps[0] != -1 && ball.GetSample(ball.PeakSteps[0], false, false).Pos.z >= Ceiling && ball.BounceSteps[0] != -1 && MathUtil.Abs(ball.BouncePoint.x) < 300) {
+				yieldBall = true;
+			} else if (cost >= 0 || MathUtil.OppositeSigns(AnchorPosition.x - this.PosX, partner.PosX - this.PosX)) {
+				claimBall = true;
+			} else if (cost < FixedConst.Percent(-20) && ball.BounceSteps[0] != -1 && MathUtil.OppositeSigns(ball.BouncePoint.x, this.PosX) && MathUtil.SameSign(partner.AnchorPosition.x, ball.BouncePoint.x)) {
+				yieldBall = true;
+				swapSide = true;
+			} else if (cost < FixedConst.Percent(-40)) {
+				yieldBall = true;
+				swapSide = true;
+			}
+			if (yieldBall) {
+				Flags |= InputFlags.Moving | InputFlags.Yield;
+				AimMode = fps;
+				HitAnim = AnimState.None;
+				AnchorPosition.x = (AnchorPosition.x < 0 ^ swapSide ? ArcLimit : -256) * FixedConst.Percent(75);
+				AnchorPosition.y = this.PosY;
+				if ((partner.Flags & InputFlags.Yield) == 0 && (partner.Flags & InputFlags.Moving) != 0 && partner.AimMode == fps) {
+					partner.Flags &= ~InputFlags.Moving;
+					partner.PendingForce *= FixedConst.Percent(33);
+				}
+				return true;
+			}
+			if (claimBall) {
+				partner.Flags |= InputFlags.Moving;
+				partner.AimMode = fps;
+				partner.HitAnim = AnimState.None;
+				partner.AnchorPosition.y = partner.PosY;
+				if (MathUtil.OppositeSigns(AnchorPosition.x, this.PosX)) {
+					partner.AnchorPosition.x = (Fixed)(this.PosX > 0 ^ MathUtil.Abs(AnchorPosition.x) > 200 ? -256 : ArcLimit);
+				} else {
+					partner.AnchorPosition.x = (Fixed)(this.PosX > 0 ? -256 : ArcLimit);
+				}
+			}
+		}
+		Reward = step * ball.StepDuration - ball.Time;
+		AimMode = step - ball.BaseStep + 1;
+		Reward = Reward * 1000 + CGameTe.ClockMs;
+		if (AimMode < 0) {
+			Reward = (Fixed)0;
+			AimMode = fps;
+		}
+		return true;
+	}
+	internal bool AdjustLateralVelocity() {
+		ActorState ball = Game.Ball;
+		int steps = Car.Soul == SoulKind.Computer ? AimMode : PreviousSteps;
+		if (ball.HeadingY * Circuit > 0 && steps != fps && MathUtil.Abs(AnchorPosition.y) < 740 && AnchorPosition.z < 200 && MathUtil.Abs(ball.y - this.PosY) < 400 && (Flags & InputFlags.Dodge) == 0 && ball.BounceCount == 0 && MathUtil.Abs(this.PosY) < 700) {
+			if (ball.Time >= FixedConst.Percent(20) + FixedConst.Percent(AimLimitRatio) * (1 - Tuning[LastStatIndex] * FixedConst.Hundredth) || ball.IsFast) {
+				Fixed skill = (Tuning[21] + Tuning[LastStatIndex]) * FixedConst.Thousandths(5);
+				Fixed pressure = MathUtil.Min(FixedConst.Percent(DecayRate), (FixedConst.Percent(HalfScale) - Game.Pressure) * 5);
+				Fixed speed = (GetRunSpeed() * (FixedConst.Percent(80) + FixedConst.Percent(20) * skill) + skill) * (1 - pressure) + BaseOffset2;
+				Fixed leftMargin, rightMargin;
+				Fixed targetX = AnchorPosition.x;
+				if (Car.Soul == SoulKind.Computer) {
+					speed -= Car.Level + Aggression - 1 >> 2;
+					AnimState anim = (int)Behavior.CurrentAnim < HalfScale ? Behavior.CurrentAnim : HitAnim;
+					if (anim != AnimState.None) {
+						Fixed width = MathUtil.Abs(GetBodyOffset(anim).x - GetHitOffset(anim).x) - 1;
+						if (GetBodyOffset(anim).x * Circuit > 0) {
+							leftMargin = (Fixed)80;
+							rightMargin = width;
+						} else {
+							leftMargin = width;
+							rightMargin = (Fixed)80;
+						}
+					} else {
+						leftMargin = rightMargin = (Fixed)60;
+					}
+					if (MathUtil.Abs(ball.Spin.y) > FixedConst.Percent(BaseMultiplier)) {
+						targetX += ball.Spin.x * (this.PosY - AnchorPosition.y) / ball.Spin.y;
+					}
+				} else {
+					leftMargin = LeftClearance;
+					rightMargin = RightClearance;
+				}
+				if (Car.IsRetired && (bool)ExtraLift) {
+					Fixed lift = ExtraLift * FixedConst.Percent(20);
+					speed *= MathUtil.Max(FixedConst.Percent(HalfScale), 1 - lift);
+				}
+				Fixed spinFactor = MathUtil.Clamp(Gains[33] - 170, (Fixed)(-15), (Fixed)DecayRate) / DecayRate + FixedConst.Percent(HalfScale);
+				speed *= 1 - spinFactor * FixedConst.Thousandths(14);
+				Point3 predicted;
+				PredictPosition(out predicted, steps * CGameTe.SecondsPerStep, true);
+				Point3 savedVelocity = Velocity;
+				if (predicted.x - leftMargin > targetX && this.PosX - leftMargin > targetX) {
+					if (Velocity.x > -speed) {
+						Velocity.x = -speed;
+						Flags |= InputFlags.Moving | InputFlags.Dodge;
+						PendingForce += FixedConst.Thousandths(DivisorB);
+					}
+				} else if (predicted.x + rightMargin < targetX && this.PosX + rightMargin < targetX && Velocity.x < speed) {
+					Velocity.x = speed;
+					Flags |= InputFlags.Moving | InputFlags.Dodge;
+					PendingForce += FixedConst.Thousandths(DivisorB);
+				}
+				if ((Flags & InputFlags.Dodge) != 0) {
+					PredictPosition(out predicted, steps * CGameTe.SecondsPerStep, true);
+					if (predicted.x - leftMargin > targetX || predicted.x + rightMargin < targetX) {
+						Velocity = savedVelocity;
+						ActorState.BoneSample sample = ball.GetSample((steps * FixedConst.Percent(66)).ToInt(), true, false);
+						Point3 direction = sample.Pos;
+						if (this.PosX > direction.x) {
+							direction.x += leftMargin;
+						} else {
+							direction.x -= rightMargin;
+						}
+						direction.x -= this.PosX;
+						direction.y -= this.PosY;
+						direction.z = (Fixed)0;
+						direction.Normalize();
+						Velocity = direction * speed;
+						PredictPosition(out predicted, steps * CGameTe.SecondsPerStep, true);
+					}
+					ApplyFatigue(FatigueKind.Sprint, FixedConst.Percent(HalfScale));
+					Patience -= FixedConst.Percent(HalfScale);
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+	internal void SetMode(AthleteStats stats, ActionKind action, int phase = -1) {
+		Assert.Check((int)action < BaseMultiplier, string.Empty);
+		if ((uint)action >= 10u) {
+			action = ActionKind.Idle;
+		}
+		CurrentAction = action;
+		ActionCode = ActionTable[(int)action];
+		OffsetY = (Fixed)(-SteerTable[(int)action] * Circuit);
+		if (phase >= 0) {
+			Phase = phase;
+		}
+		if (CurrentAction == ActionKind.Charge) {
+			Fixed ratio = Tuning[18] * FixedConst.Hundredth;
+			stats.RestBonus = MathUtil.Min(ComputeBonus(ratio) + ComputeScore(ratio, stats.PeakForm * FixedConst.Percent(95)), (Fixed)90);
+		} else if (CurrentAction == ActionKind.Volley) {
+			stats.YogaBalance = MathUtil.Min(20 + Times60(stats.PeakForm), (Fixed)HalfScale);
+		}
+	}
+	internal void ApproachValue(ref Fixed value, Fixed step, Fixed range, bool randomize = false) {
+		if (randomize) {
+			value = value + CGameTe.NextRandomValue() * (value > 0 ? step : -step);
+			value = value * (range / (range + step));
+		} else {
+			value = value * ((range - step) / range);
+			value = value + (value > 0 ? step : -step);
+		}
+	}
+	internal bool IsTooHigh(AthleteStats stats) {
+		return MathUtil.Abs(stats.Pos.y) > 1389 - stats.ServeAngle * 200 + Game.CourtScale * BaseOffset;
+	}
+	internal bool ShouldYield(AthleteStats stats) {
+		if (MathUtil.Abs(this.PosY) >= 1389) {
+			return false;
+		}
+		bool committed = CurrentAction == ActionKind.Lunge || CurrentAction == ActionKind.Dive;
+		Fixed limit = (Fixed)690;
+		if (stats.EnemyType == EnemyKind.Strong) {
+			limit -= 200;
+		}
+		if (MathUtil.Abs(this.PosY) < limit && !committed) {
+			return true;
+		}
+		if (MathUtil.Abs(stats.SwimRate) > 1250 || MathUtil.Abs(stats.KickPower) > 600) {
+			return false;
+		}
+		ActorState ball = Game.Ball;
+		PlayerController opponent = Game.Players[stats.StrengthLevel];
+		Point3 ownReach;
+		ComputeMinTime(out ownReach, false);
+		Point3 opponentReach;
+		opponent.ComputeMinTime(out opponentReach, true);
+		Fixed distance = (opponentReach - stats.TravelVector).Length();
+		Fixed weight = stats.IsInjured ? FixedConst.Percent(125) : FixedConst.Percent(HalfScale);
+		if (IsCurrentStyle(Condition.Defensive) && stats.IsInjured) {
+			weight = (Fixed)1;
+		}
+		Fixed score = (FixedConst.Percent(HalfScale) + CGameTe.NextRandomValue()) * distance * weight;
+		Fixed bias = Tuning[31] * FixedConst.Hundredth;
+		score -= MathUtil.Max(FixedConst.Zero, (MathUtil.Abs(this.PosY) - 1189) * 2 / StyleGains[(int)HorseProfile.Style]);
+		bias *= StyleWeights[(int)HorseProfile.Style] - FixedConst.Percent(75);
+		if (Game.HasPartner[ActiveSide & 1 ^ 1]) {
+			bias >>= 1;
+		}
+		if (CurrentAction == ActionKind.Volley && MathUtil.Abs(stats.SwimRate) > 939) {
+			score += Tuning[LastStatIndex] + 100 << 1;
+		} else if (stats.IsInjured) {
+			bias *= IsCurrentStyle(Condition.Defensive) ? FixedConst.Percent(BaseOffset) : (Fixed)2;
+		}
+		score *= StyleWeights[(int)HorseProfile.Style] * (1 + bias);
+		score -= MaxSpeedGap * bias;
+		bool hasPartner = Game.HasPartner[ActiveSide & 1];
+		if (!hasPartner) {
+			Fixed depthGap = 1089 - MathUtil.Abs(opponentReach.y);
+			if (MathUtil.Abs(opponentReach.y) < 640) {
+				depthGap *= FixedConst.Percent(175);
+			}
+			score -= (1 + CGameTe.NextRandomValue()) * depthGap / 4;
+		} else {
+			score += 128;
+		}
+		if (!stats.IsInjured && Behavior.CurrentAnim != AnimState.Lob && Patience >= 1) {
+			score -= BaseOffset;
+		} else if (IsCurrentStyle(Condition.Defensive)) {
+			score -= 100;
+		} else {
+			score -= 75;
+		}
+		if (Velocity.y * Circuit > 0) {
+			score -= Velocity.y * Circuit * DivisorB;
+		} else {
+			score -= Velocity.y * Circuit * 5;
+		}
+		score -= MathUtil.Max(FixedConst.Zero, MathUtil.Abs(ownReach.x) - 100) >> 1;
+		Fixed dx = stats.KickPower - ball.x;
+		Fixed side = (ball.x - this.PosX) * dx;
+		if (side >= 0) {
+			score += MaxSpeedGap - MathUtil.Max(FixedConst.Zero, MathUtil.Abs(MathUtil.Abs(dx) - MaxSpeedGap)) * 2;
+		} else {
+			score += 100 - MathUtil.Min((Fixed)350, MathUtil.Abs(dx)) * FixedConst.Percent(BaseOffset);
+		}
+		Fixed[] teamStats = Game.TeamStats[ActiveSide & 1].Values;
+		if (!hasPartner && (bool)teamStats[16]) {
+			Fixed ratio = teamStats[BonusRate] / teamStats[16];
+			Fixed expected = NeutralSteer;
+			if ((bool)teamStats[18]) {
+				Fixed recent = teamStats[LastStatIndex] / teamStats[18];
+				Fixed blendWeight = MathUtil.Min(FixedConst.One, teamStats[18] >> 1);
+				expected = recent * blendWeight + expected * (1 - blendWeight);
+			}
+			ratio -= expected;
+			if (ratio >= 0) {
+				ratio = MathUtil.Sqrt(ratio / (1 - NeutralSteer)) * 80;
+			} else {
+				ratio = -MathUtil.Sqrt(-ratio / NeutralSteer) * 80;
+			}
+			score += ratio * MathUtil.Max(FixedConst.One, teamStats[16] >> 1);
+		}
+		score *= StyleGains[(int)HorseProfile.Style];
+		score -= StyleBaseCost[(int)HorseProfile.Style] + StyleSlopeCost[(int)HorseProfile.Style] * CGameTe.NextRandomValue();
+		score += MathUtil.Interpolate(FixedConst.Zero, (Fixed)(-1500), (Fixed)1500, GetModifier(ModifierKind.NetApproach) * FixedConst.Hundredth);
+		if (committed) {
+			score -= 600;
+		}
+		if (score < 0) {
+			if (stats.EnemyType == EnemyKind.Strong) {
+				score *= FixedConst.Percent(60);
+			} else if (stats.EnemyType == EnemyKind.Medium) {
+				score *= FixedConst.Percent(80);
+			}
+		}
+		if (MathUtil.Abs(this.PosY) - score < 1189) {
+			return true;
+		}
+		return false;
+	}
+}

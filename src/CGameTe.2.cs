@@ -1,0 +1,1782 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using UnityEngine.PostProcessing;
+using UnityEngine.SceneManagement;
+
+internal partial class CGameTe : CGame
+{
+	internal CGameTe()
+	{
+		this.m_Ik = true;
+		this.m_IkStrike = true;
+		this.m_IkSolve = true;
+		this.m_IkLegOnStrike = true;
+		this.m_IkBack = true;
+		this.m_IkHead = true;
+		this.m_IkLegOnRun = true;
+		this.m_IkOffHand = true;
+		this.m_MixUpperBody = true;
+		this.m_MixPelvis = true;
+		this.m_ResyncOnlineAnim = true;
+		this.m_Interpolation = true;
+		this.m_ForceMenuAnimation = AnimState.vv;
+		fcb = 100f;
+	}
+
+	internal static CGameTe GetInstance()
+	{
+		return CGameSys.m_pCurrent as CGameTe;
+	}
+
+	internal static void SetIndoorPostProcessing(bool indoor)
+	{
+		CGameTe game = CGameSys.m_pCurrent as CGameTe;
+		CGameTe.ApplyPostProcessingProfile(indoor ? game.m_PostProcessingIndoor : game.m_PostProcessingOutdoor);
+	}
+
+	internal static void ApplyPostProcessingProfile(PostProcessingProfile profile)
+	{
+		if (profile != null)
+		{
+			for (int i = -1; i < CGameTe.fan.Length; i++)
+			{
+				CameraState camera = (i < 0) ? CGameTe.fao : CGameTe.fan[i];
+				if (camera.fjg != null)
+				{
+					camera.fjg.profile = profile;
+				}
+				camera.btx();
+			}
+		}
+	}
+
+	internal static Material GetTextMaterial(bool indoor)
+	{
+		return indoor ? (CGameSys.m_pCurrent as CGameTe).m_TextMaterialIndoor2D : (CGameSys.m_pCurrent as CGameTe).m_TextMaterialOutdoor2D;
+	}
+
+	internal static int RandomInt(int max)
+	{
+		return (int)(CGameSys.m_Random.dpg() * (float)max);
+	}
+
+	internal static Fixed NextRandomValue()
+	{
+		return new Fixed((long)CGameSys.m_Random.dph());
+	}
+
+	internal static Fixed SampleSignedDelta(Fixed scale, Fixed limit)
+	{
+		Fixed exponent = MathUtil.cwv(limit / scale) / MathUtil.cwv(FixedConst.cyk(50));
+		Fixed centered = CGameTe.NextRandomValue() - FixedConst.cyk(50) << 1;
+		Fixed delta = scale * MathUtil.cwx(MathUtil.cwo(centered), exponent);
+		return (centered > 0) ? delta : (-delta);
+	}
+
+	internal static Fixed SampleDelta(Fixed scale, Fixed limit)
+	{
+		Fixed exponent = MathUtil.cwv(limit / scale) / MathUtil.cwv(FixedConst.cyk(50));
+		Fixed centered = CGameTe.NextRandomValue() - FixedConst.cyk(50) << 1;
+		Fixed delta = scale * MathUtil.cwx(MathUtil.cwo(centered), exponent);
+		return delta;
+	}
+
+	internal static void UpdateMenuFlags()
+	{
+		CGameTe.faa = ((CGameSys.m_Menu != gp.None) ? 1 : 0) << 1 | (CGameSys.m_Active ? 0 : 1) << 0;
+	}
+
+	internal static void ApplyRenderSettings()
+	{
+		CGameTe.fao.fis = exy.ns.Focal;
+		CGameTe.fao.cyr.y = exy.ns.Height;
+		CGameTe.fao.cyr.z = ((CGameTe.fao.cyr.z > 0f) ? exy.ns.Dist : (-exy.ns.Dist));
+		CGameTe.fao.fil.x = -exy.ns.Angle;
+		CGameTe.fau = (cf)Telemetry.SaveStore.dxa("3dEngine", "Shadow", 2, true);
+	}
+
+	public override bool RefreshMeshLod()
+	{
+		if (base.RefreshMeshLod())
+		{
+			exy.tk.gt(CGameTe.GetStadiumType(), false);
+			int meshLod = Telemetry.SaveStore.dxa("3dEngine", "MeshLOD", 1, true);
+			if (meshLod != CGameSys.m_MeshLod)
+			{
+				CGameSys.m_MeshLod = meshLod;
+				for (int i = 0; i < 4; i++)
+				{
+					PlayerController player = exy.sf[i];
+					if (player.dad != null)
+					{
+						float animTime = player.el.bhb(false);
+						int layer = player.dad.layer;
+						bool activeSelf = player.dad.activeSelf;
+						player.bxo(false);
+						player.bvk(layer);
+						player.dad.SetActive(activeSelf);
+						if (player.el.czz != AnimState.vv)
+						{
+							player.el.bgy(player.el.czz, animTime, 0);
+						}
+						player.el.Update(0f);
+						player.ApplyTransform(-1, true);
+						player.but();
+						player.buz();
+					}
+				}
+			}
+		}
+		return true;
+	}
+
+	public override bool RefreshAllCameras(bool forced = false, int level = -1)
+	{
+		base.RefreshAllCameras(forced, -1);
+		for (int i = 0; i < CGameTe.fan.Length; i++)
+		{
+			CGameTe.fan[i].btx();
+		}
+		return true;
+	}
+
+	public override void ResetInput()
+	{
+		base.ResetInput();
+		if (exy.tk.ga != GameMode.bfv && exy.ob != null)
+		{
+			exy.hr(false);
+		}
+		if (CGame.CoachCenter != null)
+		{
+			CGame.CoachCenter.boq();
+		}
+	}
+
+	internal static void ClearPendingPause(bool force = false)
+	{
+	}
+
+	public override bool SwitchScenario(string scenario)
+	{
+		if (base.SwitchScenario(scenario))
+		{
+			if (fce != null && scenario != fbm)
+			{
+				((CacheHolder)fce).csy();
+				fce = null;
+			}
+			fbm = scenario;
+			CGameSys.m_Initializing = CGameSys.c.fcd;
+			return true;
+		}
+		if (CGame.CoachCenter != null)
+		{
+			CGame.CoachCenter.Set();
+		}
+		else
+		{
+			Assert.dyg(CGame.CoachCenter != null, "Coach Center isn't loaded ?!?");
+		}
+		return false;
+	}
+
+	public override void CheckSceneLoaded(string sceneName)
+	{
+		if (CGame.CoachCenter != null && SceneManager.GetActiveScene().name == sceneName)
+		{
+			CGame.CoachCenter.boo();
+			return;
+		}
+		Assert.dyg(CGame.CoachCenter != null, "Coach Center isn't loaded ?!?");
+	}
+
+	internal static GameMode GetStadiumType()
+	{
+		if (CGameSys.m_Trial && CGameSys.m_DayLeft < 0 && NetBase.kio == NetBase.EStatus.kik)
+		{
+			return GameMode.bfu;
+		}
+		return (GameMode)Telemetry.SaveStore.dxa("3dEngine", "Stadium3d", 1, true);
+	}
+
+	public override void ApplyGraphicsQuality()
+	{
+		base.ApplyGraphicsQuality();
+		bool high = Graphics.activeTier >= UnityEngine.Rendering.GraphicsTier.Tier3 && QualitySettings.GetQualityLevel() >= 3;
+		bool medium = Graphics.activeTier >= UnityEngine.Rendering.GraphicsTier.Tier2 && QualitySettings.GetQualityLevel() >= 2;
+		bool low = Graphics.activeTier <= UnityEngine.Rendering.GraphicsTier.Tier1 || QualitySettings.GetQualityLevel() == 0;
+		Telemetry.SaveStore.dxh("3dEngine", "MeshLOD", 1.0);
+		Telemetry.SaveStore.dxh("3dEngine", "Shadow", (double)(high ? 3f : 2f));
+		Telemetry.SaveStore.dxh("3dEngine", "Stadium3d", (double)Telemetry.dkk(low));
+		Telemetry.SaveStore.dxh("Game", "LOD", 3.0);
+		Telemetry.SaveStore.dxh("Display", "FSAA", (double)(high ? 2 : (medium ? 1 : 0)));
+		Telemetry.SaveStore.dxf("Display", "AmbientOcclusion", medium);
+	}
+
+	internal static void LogLocalized(string key, params object[] Params)
+	{
+		ezw.cjz(string.Format(Localizer.ddo(key, true, false), Params));
+	}
+
+	internal static void LogFormatted(string format, params object[] Params)
+	{
+		ezw.cjz(string.Format(format, Params));
+	}
+
+	public override bool CanStart(int mode)
+	{
+		if (CGameSys.m_DemoMode == DemoMode.Play)
+		{
+			return false;
+		}
+		if (mode == 0)
+		{
+			CGameSys.m_NbPlayer = 2;
+		}
+		else
+		{
+			CGameSys.m_NbPlayer = 4;
+		}
+		for (int i = 0; i < CGameSys.m_NbPlayer; i++)
+		{
+			PlayerController player = exy.sf[i];
+			if (player.Car.Soul == SoulKind.dqe && ((eyc != null) ? (eyc[i] != -1 && eyc[i] < CGameSys.m_pInput.Length && CGameSys.m_pInput[eyc[i]] == CGameSys.m_pAttachedInput[0]) : (CGameSys.m_pInput[i] == CGameSys.m_pAttachedInput[0])))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public override void SetPauseState(bool pause, int sync = 1)
+	{
+		if (eya.bjq)
+		{
+			return;
+		}
+		if (CGameSys.m_Menu != gp.Main || (Localizer.hxj != null && ((int)Localizer.hxj.grf & 512) != 0))
+		{
+			base.SetPauseState(pause, sync);
+		}
+		else
+		{
+			CGameSys.m_Pause = pause;
+		}
+		Telemetry.SaveStore.dxh("Intern", "IG_Message", (double)(pause ? 0 : -1));
+		if (pause != CGameSys.m_Pause)
+		{
+			if (sync != -1)
+			{
+				sync = 1;
+			}
+			if (!pause)
+			{
+				CGameSys.m_Random.dpm();
+				faj = Telemetry.iiz;
+			}
+			else
+			{
+				CGameSys.m_Random.dpn();
+			}
+		}
+		if (sync == 1)
+		{
+			PeerSync.SendPeerState(pause ? NetBase.PeerState.Paused : NetBase.PeerState.Playing, true);
+			if (NetBase.kmi == NetBase.PeerState.Paused)
+			{
+				PeerSync.SetPeerState(NetBase.PeerState.Playing);
+			}
+		}
+		else if (NetBase.kio == NetBase.EStatus.kik)
+		{
+			if (!pause)
+			{
+				if (PeerSync.PeerStateSent == NetBase.PeerState.Paused)
+				{
+					PeerSync.PeerStateSent = NetBase.PeerState.Playing;
+				}
+			}
+			else if (PeerSync.PeerStateSent == NetBase.PeerState.Playing)
+			{
+				PeerSync.PeerStateSent = NetBase.PeerState.Paused;
+			}
+		}
+		CGameSys.m_Pause = pause;
+	}
+
+	internal void OnApplicationQuit()
+	{
+		if (!base.enabled || fbi)
+		{
+			return;
+		}
+		if (CGameSys.m_KeyboardHook != null)
+		{
+			CGameSys.m_KeyboardHook.Dispose();
+			CGameSys.m_KeyboardHook = null;
+		}
+		Debug.LogFormat("\tm_MaxLoopWhenSkipping = {0:0.#}\n", new object[]
+		{
+			fcc
+		});
+		Debug.LogFormat("\tNbImpactPredictionLoop : {0} ; Time Per Loop = {1:0.000}ms", new object[]
+		{
+			PlayerController.gfn,
+			PlayerController.gfm / PlayerController.gfn
+		});
+		if (fbo != null && fbo.uploadProgress < 1f && eyu != null && !fbh)
+		{
+			fbh = true;
+			if (Localizer.dau("CrashLogUploading", 0f, 0f, 0f, 0f, 0f, Localizer.c.dhi))
+			{
+				Application.CancelQuit();
+				return;
+			}
+		}
+		CGameTe.fbx = true;
+		if (CGameTe.fbw)
+		{
+			while (!fby)
+			{
+				CGameTe.fbt.Set();
+				CGameTe.fbu.WaitOne();
+			}
+		}
+		bool matchRunning = exy.aes != Difficulty2.xt;
+		bool inLoadedMatch = CGame.Saves.cqj == TournamentData.ClipSet.can;
+		bool canAutosave = CGame.Saves.HasError && Telemetry.SaveStore.dxa("Game", "Autosave", 3, true) >= 1 && !Telemetry.SaveStore.dwz("WT_Intern", "CreatingNewGame", false) && !Telemetry.SaveStore.dwz("WT_Intern", "NoSave", false) && (!CGameSys.m_pDevMode.cjv() || Localizer.hyh) && !CGame.SaveLoaded;
+		CGameTe.fbx = false;
+		if (inLoadedMatch)
+		{
+			if (canAutosave)
+			{
+				CGame.Saves.tp("WT_Current.Sav", TournamentData.d.bnu);
+			}
+			exy.aes = Difficulty2.xt;
+		}
+		if (matchRunning)
+		{
+			if (md.fqv())
+			{
+				PeerSync.SendPeerState(NetBase.PeerState.Quit, true);
+				md.fqu();
+			}
+			bqz(!inLoadedMatch, true);
+		}
+		if (!inLoadedMatch && canAutosave)
+		{
+			CGame.Saves.tp("WT_Current.Sav", TournamentData.d.ib);
+		}
+		CGameTe.fbx = true;
+		NetBase.ghc(true);
+		Localizer.dba();
+		exy.tk.gi();
+		exy.hq(true);
+		exy.tl.bhq();
+		CGameSys.m_pMenuManager.ddb();
+		CGameSys.m_pMenuManager = null;
+		ezx = null;
+		if (CGameTe.fbt != null)
+		{
+			CGameTe.fbt.Set();
+			CGameTe.fbu.Set();
+		}
+		CGameTe.exz = null;
+		CGame.Saves.HasError = false;
+		base.OnApplicationQuit();
+	}
+
+	private void Start()
+	{
+		Debug.LogFormat("Start - CGameTe\n", new object[0]);
+		il.Enter(ik.fpr);
+		try
+		{
+			this.Initialize("Tennis.Ini");
+			il.djq(ik.fpr);
+		}
+		catch (Exception ex)
+		{
+			Debug.LogErrorFormat("Crashed in CGameTe.Start() : {0}", new object[]
+			{
+				ex
+			});
+			il.djr(ik.fpr, ex);
+		}
+	}
+
+	internal void Initialize(string iniFile = "MyGame.ini")
+	{
+		if (CGameSys.m_pCurrent == null)
+		{
+			CGameSys.m_pCurrent = this;
+		}
+		this.m_UseBundle = true;
+		CGameTe.fao.btw(base.GetComponent<Camera>());
+		CGameTe.fan[0].btw(CGameTe.fao.fik);
+		CGameTe.fan[1].btw(this.m_SplitCam);
+		fav = CGameTe.fao.fik.cullingMask;
+		this.m_SplitCam.cullingMask = fav;
+		faq = base.GetComponent<AudioListener>();
+		string subBuildFile = "SubBuild.txt";
+		GameConfig.Seed = uint.Parse(Telemetry.dno(SaveStream.drb("Specifics/Data/" + subBuildFile, false), new char[]
+		{
+			'-',
+			'.'
+		}));
+		CGameSys.m_GameSubBuild = GameConfig.Seed;
+		base.cka(iniFile);
+		base.StartCoroutine(this.WaitForStartup());
+	}
+
+	private IEnumerator WaitForStartup()
+	{
+		while (CGameSys.m_Initializing != CGameSys.c.dnh)
+		{
+			yield return null;
+			if (Input.GetKeyDown(KeyCode.LeftShift) || Input.GetKeyDown(KeyCode.RightShift) || Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift))
+			{
+				Telemetry.djv(SaveStream.drn(), true);
+				yield break;
+			}
+		}
+	}
+
+	public override void ProcessDeferredUpdate()
+	{
+		if (!GameConfig.IsEnabled)
+		{
+			LoadCurrentSave();
+		}
+	}
+
+	internal static void ApplyAimingState()
+	{
+		bool canStart = CGameSys.m_pCurrent.CanStart(exy.op);
+		Localizer.dbk(canStart ? Localizer.f.don : Localizer.f.doq, false);
+		exy.tl.Aiming = cz.dbu;
+		exy.tl.dbx.SetActive(false);
+		exy.tl.Center.SetActive(false);
+	}
+
+	public override hd.c GetCollisionFlags(gi kind)
+	{
+		hd.c flags = 0;
+		if (kind == gi.dmv || kind == gi.dmw || kind == gi.dpb || kind == gi.dpc)
+		{
+			flags |= hd.c.dmt;
+		}
+		else if (kind == gi.dms || kind == gi.dmu)
+		{
+			flags |= hd.c.dmz;
+		}
+		if (kind <= gi.dmw)
+		{
+			flags |= hd.c.dml;
+		}
+		if (kind >= gi.dmz && kind <= gi.dnc)
+		{
+			flags |= hd.c.dmy;
+		}
+		return flags;
+	}
+
+	public override int GetIndexForKind(gi kind)
+	{
+		return Telemetry.Index(kind >= gi.dpb);
+	}
+
+	public override int GetMaxPlayerCount()
+	{
+		return 12;
+	}
+
+	internal static void ResetTimers()
+	{
+		CGameSys.ckz();
+		CGameSys.m_ProcessTime = (CGameSys.m_FixedTime = 0.0);
+	}
+
+	public override void UpdateSaveFlag()
+	{
+		base.UpdateSaveFlag();
+		fbq = true;
+	}
+
+	internal static void StartSendingRequest(string target = null, string body = null)
+	{
+		CGameSys.m_pCurrent.StartCoroutine(CGameTe.PostBodyRoutine(target, body));
+	}
+
+	internal static int AddFormBinaryData(WWWForm form, int totalSize, string fieldName, byte[] data, string fileName = null, string mimeType = null)
+	{
+		if (data.Length + totalSize > 39845888 || data.Length > 37748736)
+		{
+			data = Encoding.UTF8.GetBytes(string.Format("File '{0}' is too big (Size = {1}KB ; Current Total Size = {2}KB)", fileName ?? fieldName, data.Length / 1024, totalSize / 1024));
+			data = SaveStream.dsj(data);
+			fieldName += "_TooBig.txt";
+		}
+		form.AddBinaryData(fieldName, data, fileName, mimeType);
+		totalSize += data.Length;
+		return totalSize;
+	}
+
+	internal static int AddFormTextData(WWWForm form, int totalSize, string fieldName, string filePath = null, string mimeType = null)
+	{
+		return CGameTe.AddFormBinaryData(form, totalSize, fieldName, SaveStream.dsh(filePath, true, 1024), filePath, mimeType);
+	}
+
+	[System.Diagnostics.DebuggerHidden]
+	internal static IEnumerator PostBodyRoutine(string target, string body)
+	{
+		CGameTe.PostBodyEnumerator routine = new CGameTe.PostBodyEnumerator();
+		routine.exr = target;
+		routine.Body = body;
+		return routine;
+	}
+
+	internal static bool SignalMenuThreadAndWait(string message = null, bool waiting = true)
+	{
+		if (CGameTe.fbx)
+		{
+			return false;
+		}
+		if (message != null && CGameSys.m_BufferedMenu[0] != null)
+		{
+			Debug.Log(message);
+		}
+		CGameTe.fbu.Set();
+		CGame.Saves.cqf = false;
+		CGameTe.fbw = waiting;
+		CGameTe.fbt.WaitOne();
+		CGameTe.fbw = false;
+		CGame.Saves.cqf = true;
+		return !CGameTe.fbx;
+	}
+
+	internal void RunTourLoop()
+	{
+		CGame.Saves.cqf = true;
+		for (;;)
+		{
+			il.Enter(ik.fps);
+			try
+			{
+				CGame.PendingStart = CGame.Saves.CanAdvanceWeek();
+				il.djq(ik.fps);
+			}
+			catch (Exception exception)
+			{
+				il.Log("Crashing in Tour", exception, ResourceHandle.cyw() + CGame.Saves.DescribeState());
+				il.djr(ik.fps, exception);
+			}
+			if (!CGameTe.SignalMenuThreadAndWait(null, false))
+			{
+				break;
+			}
+		}
+		fby = true;
+		CGameTe.fbu.Set();
+	}
+
+	internal void ExitMatchIfNeeded()
+	{
+		if (exy.aes != Difficulty2.xt)
+		{
+			this.Stop((exy.lu != 0) ? "SaveMatch" : null);
+			Localizer.dci();
+			CGameSys.m_Menu = gp.Main;
+			PeerSync.ApplyPlayerConfig(true);
+		}
+	}
+
+	internal bool IsInteractionBlocked()
+	{
+		return (!exy.mh && CGameTe.eyk) || NetBase.kio >= NetBase.EStatus.Connecting || CGameTe.faw != Cue.bfz;
+	}
+
+	public override void OnApplicationFocus(bool focus)
+	{
+		base.OnApplicationFocus(focus, this.IsInteractionBlocked());
+	}
+
+	internal bool IsInMenuIdle()
+	{
+		return !CGameTe.eyk && CGameSys.m_Menu == gp.Main;
+	}
+
+	private void CheckBufferedMenu()
+	{
+		for (int i = 0; i < CGameSys.m_BufferedMenu.Length; i++)
+		{
+			if (CGameSys.m_BufferedMenu[i] == null)
+			{
+				break;
+			}
+			bool onAnotherThread = CGameSys.m_OnAnotherThread;
+			CGameSys.m_OnAnotherThread = false;
+			Debug.Log("Set Buffered Menu " + CGameSys.m_BufferedMenu[i]);
+			il.Enter(ik.cxu);
+			try
+			{
+				Localizer.daw(CGameSys.m_BufferedMenu[i], Localizer.c.dhi);
+				if (((int)Localizer.hxj.grf & 512) == 0)
+				{
+					CGameTe.eyk = false;
+				}
+				il.djq(ik.cxu);
+			}
+			catch (Exception exception)
+			{
+				il.Log("Crashed in CheckBufferedMenu()", exception, ResourceHandle.cyw() + CGame.Saves.DescribeState());
+				il.djr(ik.cxu, exception);
+				Localizer.cqf = false;
+			}
+			CGameSys.m_BufferedMenu[i] = null;
+			CGameSys.m_OnAnotherThread = onAnotherThread;
+		}
+	}
+
+	private void LateUpdate()
+	{
+		if (CGameTe.eyk)
+		{
+			exy.kt();
+		}
+		else if (CGameSys.m_Menu == gp.Main)
+		{
+			this.ProcessPendingFrame(false);
+		}
+	}
+
+	internal static bool IsGameInProgressPaused()
+	{
+		return NetBase.kio == NetBase.EStatus.kik && CGameSys.m_Menu != gp.Main && (CGameSys.m_Pause || NetBase.kmi == NetBase.PeerState.Paused || exy.aes == Difficulty2.xt);
+	}
+
+	private IEnumerator ProcessAfterFixedUpdate()
+	{
+		WaitForFixedUpdate wait = new WaitForFixedUpdate();
+		for (;;)
+		{
+			yield return wait;
+			if (CGameTe.faw == Cue.bfz)
+			{
+				this.ProcessPendingFrame(false);
+			}
+		}
+	}
+
+	private void ProcessPendingFrame(bool force = false)
+	{
+		if (fbz)
+		{
+			bqp(force);
+		}
+		if (fca)
+		{
+			fca = false;
+			eya.nf(false);
+		}
+	}
+
+	private void FixedUpdate()
+	{
+		if (CGameTe.faw == Cue.bfz)
+		{
+			this.RunFixedStep();
+		}
+	}
+
+	private void RunFixedStep()
+	{
+		il.Enter(ik.fpq);
+		try
+		{
+			this.FixedStep();
+			il.djq(ik.fpq);
+		}
+		catch (Exception exception)
+		{
+			il.Log("Crashed in FixedUpdate()", exception, ResourceHandle.cyw() + CGame.Saves.DescribeState());
+			il.djr(ik.fpq, exception);
+		}
+	}
+
+	private void FixedStep()
+	{
+		if (!CGameSys.m_Active && NetBase.kio != NetBase.EStatus.kik)
+		{
+			return;
+		}
+		CGameSys.m_LastFixedTime = Time.time;
+		if (!CGameSys.m_Pause && CGameTe.eyk)
+		{
+			float remainingTime = Time.fixedDeltaTime;
+			int loopCount = 0;
+			int loop = 0;
+			if (CGameTe.faw != Cue.bfz && CGameSys.m_Fps.dyi())
+			{
+				float fpsRatio = CGameSys.m_Fps.dyh();
+				float targetLoops = fcb * fpsRatio / 15f;
+				fcb = Mathf.Clamp(Mathf.Lerp(fcb, targetLoops, 0.66f), 3f, 12000f);
+				if (fcb >= fcc)
+				{
+					fcc = fcb;
+				}
+			}
+			CGameSys.m_ProcessTime += (double)remainingTime;
+			do
+			{
+				if (CGameTe.faw != Cue.bfz && (CGameSys.m_Menu <= gp.None || Localizer.hxj == null || ((int)Localizer.hxj.grf & 512) != 0))
+				{
+					loopCount = ((exy.lz > 0) ? ((int)fcb) : 1);
+				}
+				else if (CGameTe.fat && !eya.bjq && ((exy.aes >= Difficulty2.xr && (exy.se.fei >= ((exy.se.fek != 0) ? 2 : 3) || exy.se.m_Hidden)) || exy.oq < cr.aaj))
+				{
+					loopCount = 1000;
+				}
+				else
+				{
+					loopCount = 1;
+				}
+				if (CGame.PendingStart)
+				{
+					loopCount = 1;
+				}
+				if (loop >= loopCount)
+				{
+					CGameSys.m_ProcessTime = CGameSys.m_FixedTime;
+					break;
+				}
+				if (loop > 0)
+				{
+					if (CGameTe.faw == Cue.bfz)
+					{
+						for (int k = 0; k < 4; k++)
+						{
+							PlayerController player = exy.sf[k];
+							if (player.Car.Soul != SoulKind.None)
+							{
+								player.el.Update(Time.fixedDeltaTime);
+								if (player.frp.fkz != er.dpc)
+								{
+									player.frp.el.Update(Time.fixedDeltaTime);
+								}
+							}
+						}
+					}
+					this.ProcessPendingFrame(CGameTe.faw != Cue.bfz);
+				}
+				if (NetBase.kio == NetBase.EStatus.kik && CheatInput.hdo != eyf)
+				{
+					string text = string.Empty;
+					if (CheatInput.hdo != 0)
+					{
+						for (he key = he.hgc; key <= he.hgu; key++)
+						{
+							if (CheatInput.hcr[(int)key].hcs == CheatInput.hdo)
+							{
+								if (text.Length > 0)
+								{
+									text += "\n";
+								}
+								string label = (key == he.hgc) ? (NetBase.kml ? "ChatUnblock" : "ChatBlock") : ("PresetChat" + (key - he.hgc).ToString("D2"));
+								string previous = text;
+								text = string.Concat(new object[]
+								{
+									previous,
+									CheatInput.hcr[(int)key].hcr,
+									" ⇨ ",
+									Localizer.ddo(label, true, false)
+								});
+							}
+						}
+					}
+					if (text.Length == 0)
+					{
+						Telemetry.SaveStore.dxh("NW_Intern", "QuickChatKeys", -1.0);
+					}
+					else
+					{
+						Telemetry.SaveStore.dxe("NW_Intern", "QuickChatKeys", text);
+					}
+					eyf = CheatInput.hdo;
+				}
+				for (int l = 0; l < 4; l++)
+				{
+					PlayerController human = exy.sf[l];
+					if (human.Car.Soul == SoulKind.dqe)
+					{
+						if (eyc != null)
+						{
+							if (eyc[l] != -1)
+							{
+								human.caj(CGameSys.m_pInput[eyc[l]]);
+							}
+						}
+						else
+						{
+							human.caj(CGameSys.m_pInput[l]);
+						}
+					}
+				}
+				if (CGameSys.m_Menu == gp.None && NetBase.kio == NetBase.EStatus.kik && exy.aes != Difficulty2.xs && exy.aes != Difficulty2.xt)
+				{
+					CGameTe.eyk = exx.os(loop > 0);
+					if (CGameTe.eyk)
+					{
+						if (fag > 0f)
+						{
+							fag -= CGameSys.m_SecondByFrame;
+							if (fag <= 0f)
+							{
+								fag = 0f;
+								fad = (NetBase.kmj ? 2 : 1);
+								CGameTe.UpdateMenuFlags();
+								PeerSync.SetPeerState(NetBase.PeerState.TrialOver);
+								PeerSync.SendPeerState(NetBase.PeerState.TrialOver, true);
+							}
+							int seconds = (int)fag;
+							string value = (seconds / 60).ToString("D2") + '\'' + (seconds % 60).ToString("D2");
+							Telemetry.SaveStore.dxe("NW_Intern", "TrialTime", value);
+						}
+						if (exy.qt > 20 && NetBase.kmi == NetBase.PeerState.Replay)
+						{
+							PeerSync.SetPeerState(NetBase.PeerState.Playing);
+						}
+					}
+					else
+					{
+						for (int m = 0; m < 4; m++)
+						{
+							CGameTe.exz.sf[m].QueueSpecial(false);
+						}
+					}
+				}
+				if (CGameTe.eyk)
+				{
+					if (eya.bjq)
+					{
+						eya.ne();
+					}
+					else if (exy.ix())
+					{
+						dao += eyp;
+						if (exy.aes == Difficulty2.xp || exy.aes == Difficulty2.xu || exy.aes == Difficulty2.xs || (exy.aes == Difficulty2.Rally && exy.oq >= cr.aaj))
+						{
+							fca = true;
+						}
+						else
+						{
+							eya.bjk = 0;
+						}
+					}
+				}
+				loop++;
+				if (loop > 2)
+				{
+					remainingTime -= CGameSys.m_TimeByFrame;
+					if (CGameTe.eyk)
+					{
+						exy.kr(CGameSys.m_TimeByFrame);
+					}
+				}
+				if (CGameSys.m_ProcessTime - CGameSys.m_FixedTime < 0.0 && CGameTe.faw != Cue.bfz)
+				{
+					CGameSys.m_ProcessTime += CGameSys.m_TimeByFrame;
+				}
+				CGameSys.m_FixedTime += CGameSys.m_TimeByFrame;
+				if (CGameTe.faw != Cue.bfz)
+				{
+					if (exy.lu != 0)
+					{
+						if (exy.aes != Difficulty2.xs && exy.aes != Difficulty2.xt)
+						{
+							switch (CGameTe.faw)
+							{
+							case Cue.bga:
+							default:
+								if (exy.pk[0] + exy.pk[1] != CGameTe.fay)
+								{
+									CGameTe.SetGamePhase(Cue.bfz);
+								}
+								break;
+							case Cue.bgb:
+								if (CGameTe.far && CGameTe.faz >= 0 && exy.lz == 0)
+								{
+									if (CGameTe.faz != exy.pi[exy.@or][0] + exy.pi[exy.@or][1])
+									{
+										if (CGameTe.fas)
+										{
+											CGameTe.fax = CGameTe.faw;
+										}
+										CGameTe.SetGamePhase(Cue.bfz);
+										CGameTe.TryStartReplay();
+									}
+									CGameTe.faz = -1;
+								}
+								if (exy.jo())
+								{
+									if (CGameTe.far && !exy.hn())
+									{
+										CGameTe.faz = exy.pi[exy.@or][0] + exy.pi[exy.@or][1];
+									}
+									else
+									{
+										if (CGameTe.fas)
+										{
+											CGameTe.fax = CGameTe.faw;
+										}
+										CGameTe.SetGamePhase(Cue.bfz);
+									}
+								}
+								break;
+							case Cue.bgc:
+								if (exy.pi[exy.@or][0] + exy.pi[exy.@or][1] != CGameTe.fay)
+								{
+									CGameTe.SetGamePhase(Cue.bfz);
+								}
+								break;
+							case Cue.bgd:
+								if (exy.@or != CGameTe.fay)
+								{
+									CGameTe.SetGamePhase(Cue.bfz);
+								}
+								break;
+							case Cue.bge:
+								break;
+							}
+						}
+						else
+						{
+							CGameTe.SetGamePhase(Cue.bfz);
+						}
+					}
+				}
+				if (CGameTe.faw == Cue.bfz && loopCount <= 100)
+				{
+					break;
+				}
+			}
+			while (CGameTe.eyk);
+			if (CGameTe.eyk)
+			{
+				exy.kr(remainingTime);
+				fbz = true;
+				this.bqo();
+			}
+		}
+		this.UpdateView();
+	}
+
+	private void UpdateView()
+	{
+		if (CGameTe.faw == Cue.bfz && CGameSys.m_Initializing == CGameSys.c.dnh && (CGameSys.m_Menu <= gp.None || (!Localizer.hxx && Localizer.hyf)))
+		{
+			if (CGameTe.exz.mr && !eya.bjq)
+			{
+				if (!CGameTe.eyk)
+				{
+					CGameTe.exz.ns.hj(exy.ns);
+					CGameTe.exz.nt.hj(exy.nt);
+				}
+				PlayerController.ffk = CGameTe.exz;
+				CGameTe.exz.ld();
+				PlayerController.ffk = CGameTe.exy;
+				exy.ns.hj(CGameTe.exz.ns);
+				exy.nt.hj(CGameTe.exz.nt);
+				return;
+			}
+			exy.ld();
+		}
+	}
+
+	internal static GameObject[] SpawnVisibleCopies(Camera camera, GameObject prefab, int count, float distance = 3f, float spacing = 1f)
+	{
+		int rowSize = 1;
+		GameObject[] copies = new GameObject[count];
+		int index = 0;
+		int row = 0;
+		while (index < count)
+		{
+			Vector3 position = camera.transform.position + camera.transform.forward * distance - camera.transform.right * spacing * (float)(rowSize - 1) * 0.5f + camera.transform.up * spacing * 0.2f * (float)(row - 3);
+			for (int j = 0; j < rowSize && index < count; j++, index++)
+			{
+				Vector3 viewport = camera.WorldToViewportPoint(position);
+				if (viewport.x >= 0f && viewport.x <= 1f)
+				{
+					copies[index] = UnityEngine.Object.Instantiate<GameObject>(prefab, position, Quaternion.identity);
+					index++;
+				}
+				position += camera.transform.right * spacing;
+			}
+			distance += spacing;
+			rowSize++;
+			row++;
+		}
+		return copies;
+	}
+
+	internal static float RunGpuBenchmark(out int fps)
+	{
+		Camera cameraMenu3D = CGameTe.GetInstance().m_CameraMenu3D;
+		RenderTexture active = RenderTexture.active;
+		RenderTexture targetTexture = cameraMenu3D.targetTexture;
+		RenderTexture renderTexture = new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.ARGB32);
+		bool startedTimer = Telemetry.iba.dok();
+		GameObject prefab = CGameSys.cmc("BenchmarkGPU", CGameSys.SpawnFlags.dob, true);
+		MeshFilter meshFilter = prefab.GetComponent<MeshFilter>();
+		int triangleCount = (meshFilter != null) ? (meshFilter.sharedMesh.triangles.Length / 3) : 12;
+		float bestRate = 0f;
+		float previousRate = 0f;
+		float previousMinTime = 0f;
+		Texture2D texture2D = new Texture2D(renderTexture.width, renderTexture.height);
+		Debug.LogFormat("============ BenchmarkGPU with Prefab '{0}' made of {1} triangles", new object[]
+		{
+			prefab.name,
+			triangleCount
+		});
+		Rect rect = cameraMenu3D.rect;
+		cameraMenu3D.rect = new Rect(0f, 0f, 1f, 1f);
+		float farClipPlane = cameraMenu3D.farClipPlane;
+		cameraMenu3D.farClipPlane = 1000f;
+		PostProcessingBehaviour postProcessing = cameraMenu3D.GetComponent<PostProcessingBehaviour>();
+		if (postProcessing != null)
+		{
+			postProcessing.enabled = false;
+		}
+		CameraClearFlags clearFlags = cameraMenu3D.clearFlags;
+		cameraMenu3D.clearFlags = CameraClearFlags.SolidColor;
+		double startTime = Telemetry.iba.dol();
+		int noImprovementCount = 0;
+		fps = 0;
+		int pass = 0;
+		int polyBudget = 1000;
+		while (pass < 5)
+		{
+			if (pass == 4 && previousMinTime < 17f && previousMinTime > 5f)
+			{
+				polyBudget = (int)((float)polyBudget / Mathf.Lerp(1f, 6f, (previousMinTime - 5f) / 12f));
+			}
+			int objectCount = polyBudget / triangleCount;
+			int polyCount = objectCount * triangleCount;
+			GameObject[] copies = CGameTe.SpawnVisibleCopies(cameraMenu3D, prefab, objectCount, 4.5f, 1f);
+			float rate = 0f;
+			float minTime = 1000f;
+			for (int i = 0; i < 3; i++)
+			{
+				double frameStart = Telemetry.iba.dol();
+				RenderTexture.active = cameraMenu3D.targetTexture;
+				cameraMenu3D.targetTexture = renderTexture;
+				cameraMenu3D.Render();
+				double renderTime = Telemetry.iba.dol() - frameStart;
+				RenderTexture.active = renderTexture;
+				texture2D.ReadPixels(new Rect(0f, 0f, (float)cameraMenu3D.targetTexture.width, (float)cameraMenu3D.targetTexture.height), 0, 0, false);
+				double readTime = Telemetry.iba.dol() - frameStart;
+				texture2D.Apply(false, false);
+				double totalTime = Telemetry.iba.dol() - frameStart;
+				rate = (float)polyCount / (float)totalTime;
+				Debug.LogFormat("\tBenchMarkGPU - Loop #{0}.{7} : PolyRate = {1:0.0}k/s with {2}k polys in the scene from {3} objects in {4:0.0}ms (<-{5:0.0}ms <-{6:0.0}ms)", new object[]
+				{
+					pass,
+					rate,
+					(polyCount + 500) / 1000,
+					objectCount,
+					totalTime,
+					readTime,
+					renderTime,
+					(char)(97 + i)
+				});
+				if (pass <= 1 || totalTime < 17.5)
+				{
+					if (rate > bestRate)
+					{
+						bestRate = rate;
+						fps = (int)(1000.0 / totalTime + 0.5);
+					}
+				}
+				minTime = Mathf.Min(minTime, (float)totalTime);
+			}
+			for (int j = 0; j < copies.Length; j++)
+			{
+				UnityEngine.Object.DestroyImmediate(copies[j]);
+			}
+			if (pass > 0 && pass < 4)
+			{
+				if (Telemetry.iba.dol() - startTime > 1000.0)
+				{
+					Debug.Log("\tBenchmark took too long time, stopping now before its normal end");
+					break;
+				}
+				if (rate < previousRate * 1.1f)
+				{
+					noImprovementCount++;
+					if (noImprovementCount >= 2)
+					{
+						Debug.LogFormat("\tBenchmark didn't improve in the last {0} tries, so stopping now before its normal end", new object[]
+						{
+							noImprovementCount
+						});
+						break;
+					}
+				}
+			}
+			previousRate = rate;
+			previousMinTime = minTime;
+			pass++;
+			polyBudget *= 10;
+		}
+		Debug.LogFormat("============ BenchmarkGPU result: {0:0.#}k polys/s (All tests done in {1:0.0}ms)", new object[]
+		{
+			bestRate,
+			Telemetry.iba.dol() - startTime
+		});
+		if (startedTimer)
+		{
+			Telemetry.iba.Stop();
+		}
+		RenderTexture.active = active;
+		UnityEngine.Object.Destroy(texture2D);
+		cameraMenu3D.targetTexture = targetTexture;
+		cameraMenu3D.rect = rect;
+		cameraMenu3D.farClipPlane = farClipPlane;
+		cameraMenu3D.clearFlags = clearFlags;
+		if (postProcessing != null)
+		{
+			postProcessing.enabled = true;
+		}
+		return bestRate * 2f;
+	}
+
+	private IEnumerator Save2dCourt()
+	{
+		if (CGameTe.exy.ti == null)
+		{
+			yield break;
+		}
+		this.RefreshAllCameras(false, 4);
+		CGameTe.exy.ky(100, false);
+		CGameTe.exy.la(100);
+		CGameTe.exy.lb(false);
+		CGameTe.fao.bty(CameraState.a.im);
+		CGameTe.fao.btz(CameraState.b.il);
+		bool wasPaused = CGameSys.m_Pause;
+		CGameSys.m_Pause = true;
+		float aspectRatio = CGameTe.fao.m_AspectRatio;
+		CGameTe.eyn = true;
+		RenderTexture previousActive = RenderTexture.active;
+		RenderTexture renderTexture = new RenderTexture(Telemetry.SaveStore.dxa("3dEngine", "RenderTexW", 8192, true), Telemetry.SaveStore.dxa("3dEngine", "RenderTexH", 4096, true), 24, RenderTextureFormat.ARGB32);
+		CGameTe.fao.fik.targetTexture = renderTexture;
+		RenderTexture.active = renderTexture;
+		CGameTe.fao.fik.aspect = aspectRatio;
+		yield return null;
+		yield return new WaitForEndOfFrame();
+		Texture2D screenshot = new Texture2D(renderTexture.width, renderTexture.height, TextureFormat.RGBA32, false);
+		RenderTexture.active = renderTexture;
+		screenshot.ReadPixels(new Rect(0f, 0f, (float)renderTexture.width, (float)renderTexture.height), 0, 0);
+		screenshot.Apply();
+		string path = SaveStream.dro("TEM2_2dCourt.png", 9999);
+		Texture2D scaled = ii.Scale(screenshot, Telemetry.SaveStore.dxd("3dEngine", "RenderTexCoeff", 0.5f), false, 1.75f, 0, null, null);
+		File.WriteAllBytes(path, scaled.EncodeToPNG());
+		File.WriteAllBytes(SaveStream.dst(path, ".jpg"), scaled.EncodeToJPG(97));
+		UnityEngine.Object.Destroy(screenshot);
+		UnityEngine.Object.Destroy(scaled);
+		this.RefreshAllCameras(false, -1);
+		CGameTe.fao.btx();
+		RenderTexture.active = previousActive;
+		CGameTe.fao.fik.targetTexture = null;
+		CGameTe.fao.fik.ResetAspect();
+		UnityEngine.Object.Destroy(renderTexture);
+		CGameTe.exy.ky(-111, false);
+		CGameTe.exy.la(-1);
+		CGameTe.exy.lb(true);
+		CGameSys.m_Pause = wasPaused;
+		CGameTe.eyn = false;
+		string settings = string.Format("[Data]\n{0}", Telemetry.dnm("Boards", CGameTe.exy.tk.gc, 0));
+		var light = CGameTe.exy.tk.gp();
+		if (light != null)
+		{
+			settings += string.Format("{0}{1}", Telemetry.dnn("LightRotX", light.transform.localEulerAngles.x, 0), Telemetry.dnn("LightRotY", light.transform.localEulerAngles.y, 0));
+		}
+		settings += string.Format("{0}{1}", Telemetry.dnn("LineJudgeX", CGameTe.exy.tk.gs(), 0), Telemetry.dnn("LineJudgeY", CGameTe.exy.tk.gr(false), 0));
+		settings += string.Format("\n\n[Camera]\n{0}{1}{2}{3}{4}", new object[]
+		{
+			Telemetry.dnn("AspectRatio", CGameTe.fao.m_AspectRatio, 0),
+			Telemetry.dnn("Focal", 1f / (2f * Mathf.Tan(CGameTe.fao.fik.fieldOfView * 0.5f * 0.017453292f)), 0),
+			Telemetry.dnn("Angle", CGameTe.fao.fil.x * 57.29578f, 0),
+			Telemetry.dnn("Dist", Mathf.Abs(CGameTe.fao.cyr.z), 0),
+			Telemetry.dnn("Height", CGameTe.fao.cyr.y, 0)
+		});
+		Debug.Log("Put this in your Court.ini:\n" + settings);
+	}
+
+	public static bool EnterMenuScene(string sceneName = "InGame", float delay = 0f)
+	{
+		bqp(false);
+		return CGameSys.cky(sceneName, delay);
+	}
+
+	public override bool Stop(string mode = null)
+	{
+		if (exy.aes != Difficulty2.xt)
+		{
+			bool discard = true;
+			if (mode != null && mode.Equals("SaveMatch", StringComparison.OrdinalIgnoreCase))
+			{
+				if (CGame.Saves.cqj == TournamentData.ClipSet.can)
+				{
+					CGame.Saves.SaveMatch("LastLoaded.match", true);
+					Telemetry.SaveStore.dxh("WT_Sav", "InMatch", 1.0);
+					CGame.Saves.cqj = TournamentData.ClipSet.cam;
+				}
+				else
+				{
+					CGame.Saves.SaveMatch("TrainingClub", false);
+				}
+				exy.aes = Difficulty2.xt;
+				discard = false;
+			}
+			return bqz(discard, false);
+		}
+		base.clm();
+		return true;
+	}
+
+	internal static void UpdateBlendFactor()
+	{
+		bool replaying = eya.bjq && eya.bjx != 0f;
+		CGameTe.eyh = ((CGameSys.m_Menu == gp.Main && (Localizer.hxx || !Localizer.hyf) && !replaying && (CGameSys.m_DemoMode != DemoMode.Play || replaying)) || !CGameTe.eyk || !ezv.cjv() || CGameSys.m_Pause) ? 1f : Mathf.Clamp01((Time.time - CGameSys.m_LastFixedTime) / Time.fixedDeltaTime);
+		if (!CGameTe.eyn)
+		{
+			if (CGameTe.exz.mr && !eya.bjq)
+			{
+				PlayerController.ffk = CGameTe.exz;
+				CGameTe.exz.lg();
+				PlayerController.ffk = CGameTe.exy;
+				return;
+			}
+			exy.lg();
+		}
+	}
+
+	internal static bool TryStartReplay()
+	{
+		if (eya.bjq)
+		{
+			return false;
+		}
+		eya.Start();
+		if (!eya.bjq)
+		{
+			return false;
+		}
+		eya.bjr = exy.se.m_Hidden;
+		exy.se.m_Hidden = false;
+		if (CGameTe.EnterMenuScene("Replay", 0f))
+		{
+			PeerSync.SendPeerState(NetBase.PeerState.Replay, true);
+			CGameTe.LogLocalized("Replay", new object[0]);
+			return true;
+		}
+		return false;
+	}
+
+	public override void SubmitOnlineResult(int elo, int gameCount, int giveUpCount, bool giveUp = false, bool localOnly = false, bool skipLevels = false)
+	{
+		elo = Mathf.Clamp(elo, 400, 65000);
+		gameCount = Mathf.Min(65000, gameCount);
+		giveUpCount = Mathf.Min(65000, giveUpCount);
+		if (!giveUp)
+		{
+			int checksum = ((elo + 1) * (gameCount + 1) + giveUpCount & 65535) ^ 4664;
+			Telemetry.SaveStore.dxh("OnlineRanking", "Elo", (double)elo);
+			Telemetry.SaveStore.dxh("OnlineRanking", "NbGame", (double)gameCount);
+			Telemetry.SaveStore.dxh("OnlineRanking", "NbGiveUp", (double)giveUpCount);
+			Telemetry.SaveStore.dxh("OnlineRanking", "Mana", (double)checksum);
+			Telemetry.SaveStore.dxh("OnlineRanking", "Level", (double)PeerSync.GetLevelIndex(elo, gameCount));
+			Localizer.dbw("OnlineRanking", "Profiles/Mana.dat", false, null, false, true, false, true);
+			faf = false;
+		}
+		if (!localOnly)
+		{
+			int levelMismatch = 0;
+			if (!skipLevels)
+			{
+				for (int i = 0; i < 4; i++)
+				{
+					PlayerController player = exy.sf[i];
+					if (player.Car.Soul != SoulKind.None && player.LevelHash != 0)
+					{
+						int level = player.LevelHash ^ (119 + player.ActiveSide);
+						if (level != player.Car.Level)
+						{
+							levelMismatch = ((player.Car.Level << 4) + level << player.ActiveSide * 8 | levelMismatch);
+						}
+					}
+				}
+			}
+			int mask = 17185;
+			string url = string.Format("http://www.studio.example/tennis/online/TE4_SessionAlive.php?kc={0}&emc={1:X}&State={2:X4}{3:X4}{4:X4}&Ac={5:D}&s={6:D}&ll={7:X}", new object[]
+			{
+				CGameSys.m_UserCode,
+				NetBase.knt,
+				elo ^ mask,
+				gameCount ^ mask,
+				giveUpCount ^ mask,
+				giveUp ? 2 : 0,
+				exy.sf[exy.sa[0]].fso.Style,
+				levelMismatch
+			});
+			ia.dgd(url, null, null, false);
+		}
+	}
+
+	internal static void ApplyQuitPenalty()
+	{
+		int elo = Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 1000, true);
+		int gameCount = Telemetry.SaveStore.dxa("OnlineRanking", "NbGame", 0, true);
+		int giveUpCount = Telemetry.SaveStore.dxa("OnlineRanking", "NbGiveUp", 0, true);
+		int penalty = Telemetry.SaveStore.dxa("NW_Intern", "QuitPenalty", 0, true);
+		if (penalty != 0)
+		{
+			elo += penalty;
+			Telemetry.SaveStore.dxh("NW_Intern", "QuitPenalty", 0.0);
+			CGameSys.m_pCurrent.SubmitOnlineResult(elo, gameCount, giveUpCount - 1, false, false, false);
+		}
+		CGameTe.fae = false;
+	}
+
+	internal static string GetMatchLogPath(bool forCareer, out int index, bool mustExist = false)
+	{
+		string path;
+		index = 1;
+		if (forCareer)
+		{
+			if ((!GameConfig.IsEnabled && CGameSys.m_Trial) || (!CGame.Saves.IsRosterLoaded() || CGame.Saves.sf(0, -1) == null))
+			{
+				path = "<none>";
+			}
+			else
+			{
+				string playerName = CGame.Saves.sf(0, -1).Name;
+				string fileName = "MatchLog - ";
+				for (int i = 0; i < playerName.Length; i++)
+				{
+					char c = playerName[i];
+					if (((c | 32) >= 'a' && (c | 32) <= 'z') || (c >= '0' && c <= '9') || c == ' ')
+					{
+						fileName += c;
+					}
+				}
+				fileName += string.Format(" [{0:X8}].html", CGame.Saves.Calendar.bxx);
+				path = CGameSys.clc(fileName, CGame.Saves.m_WTA ? "WTA" : null);
+			}
+		}
+		else
+		{
+			bool growing = true;
+			int lastExisting = 0;
+			int firstMissing = 0;
+			for (;;)
+			{
+				string fileName = string.Format("MatchLog - TrainingClub.{0:D3}.html", index);
+				path = CGameSys.clc(fileName, null);
+				SaveStream file = SaveStream.drl(path, FileAccess.Read, true);
+				if (!growing)
+				{
+					if (file != null)
+					{
+						lastExisting = index;
+					}
+					else
+					{
+						firstMissing = index;
+					}
+				}
+				else if (file != null)
+				{
+					lastExisting = index;
+				}
+				else
+				{
+					growing = false;
+					firstMissing = index;
+					if (index == 1)
+					{
+						break;
+					}
+				}
+				if (file != null)
+				{
+					file.Close();
+				}
+				if (growing)
+				{
+					index += index;
+				}
+				else
+				{
+					int middle = (lastExisting + firstMissing) / 2;
+					if (middle == index)
+					{
+						break;
+					}
+					index = middle;
+				}
+			}
+		}
+		if (mustExist && !SaveStream.dsl(path, true))
+		{
+			return null;
+		}
+		return path;
+	}
+
+	internal static bool CanOpenDemo(bool checkOnly = false)
+	{
+		int demoStart;
+		int demoSide;
+		return CGameTe.OpenDemoFile(out demoStart, out demoSide, checkOnly);
+	}
+
+	internal static bool OpenDemoFile(out int demoStart, out int demoSide, bool checkOnly = false)
+	{
+		demoStart = -1;
+		demoSide = 0;
+		CGameSys.m_pDemoFile = SaveStream.drl(CGameSys.m_DemoName, FileAccess.Read, true);
+		if (CGameSys.m_pDemoFile == null)
+		{
+			CGameSys.m_DemoName = CGameSys.m_DataFolder + CGameTe.exu + CGameSys.m_DemoName;
+			CGameSys.m_pDemoFile = SaveStream.drl(CGameSys.m_DemoName, FileAccess.Read, true);
+			if (CGameSys.m_pDemoFile == null)
+			{
+				CGameSys.m_DemoName += ".dmo";
+				CGameSys.m_pDemoFile = SaveStream.drl(CGameSys.m_DemoName, FileAccess.Read, true);
+			}
+		}
+		if (CGameSys.m_pDemoFile == null)
+		{
+			if (!checkOnly)
+			{
+				Debug.LogWarningFormat("Warning: can't find Demo file '{0}'\n", new object[]
+				{
+					CGameSys.m_DemoName
+				});
+			}
+			CGameSys.m_DemoMode = DemoMode.None;
+			return false;
+		}
+		try
+		{
+			string header = CGameSys.m_pDemoFile.dua();
+			if (header != CGameTe.exv)
+			{
+				if (!checkOnly || CGameSys.m_pDevMode.cjv())
+				{
+					Debug.LogWarningFormat("Error: DemoFile '{0}' is not in good format\n", new object[]
+					{
+						CGameSys.m_DemoName
+					});
+				}
+				if (checkOnly)
+				{
+					CGameSys.m_DemoMode = DemoMode.None;
+				}
+				CGameSys.m_pDemoFile.Close();
+				CGameSys.m_pDemoFile = null;
+				return false;
+			}
+			int build = CGameSys.m_pDemoFile.dty();
+			uint subBuild = CGameSys.m_pDemoFile.dtt();
+			CGameTe.eyi = (build != 84);
+			if (build != 84 || subBuild != GameConfig.Seed)
+			{
+				if (checkOnly)
+				{
+					if (build != 84)
+					{
+						CGameSys.m_pDemoFile.Close();
+						CGameSys.m_pDemoFile = null;
+						return false;
+					}
+				}
+				else
+				{
+					Debug.LogFormat("Info: going to play a demo with a different Build or SubBuild (demo = {0:D}.{1:D})\n", new object[]
+					{
+						build,
+						subBuild
+					});
+				}
+			}
+			if (checkOnly)
+			{
+				CGameSys.m_pDemoFile.Close();
+				CGameSys.m_pDemoFile = null;
+				return true;
+			}
+			demoStart = exy.jr(CGameSys.m_pDemoFile);
+			demoSide = exy.gf;
+			CGameSys.m_Random.ika = CGameSys.m_pDemoFile.dtt();
+			CGameSys.m_Random.ikb = CGameSys.m_pDemoFile.dtt();
+			CGameSys.m_Random.ikc = CGameSys.m_pDemoFile.dtt();
+			Debug.LogFormat("\tStarted Demo '{0}' with Seed = {1:X8} {2:X8} {3:X8}\n", new object[]
+			{
+				CGameSys.m_DemoName,
+				CGameSys.m_Random.ika,
+				CGameSys.m_Random.ikb,
+				CGameSys.m_Random.ikc
+			});
+		}
+		catch (Exception ex)
+		{
+			Debug.LogErrorFormat("Error: The demo file '{0}' is likely corrupted ! (=> {1})\n", new object[]
+			{
+				CGameSys.m_DemoName,
+				ex
+			});
+			demoStart = (demoSide = (exy.gf = 1));
+			return false;
+		}
+		return true;
+	}
+
+	internal static bool CreateDemoFile()
+	{
+		Assert.dyg(CGameSys.m_pDemoFile == null, "Demo File wasn't close ?!");
+		if (CGameSys.m_pDemoFile != null)
+		{
+			CGameSys.m_pDemoFile.Close();
+		}
+		CGameSys.m_DemoName = CGameSys.m_DataFolder + CGameTe.exu;
+		SaveStream.dsc(CGameSys.m_DemoName);
+		CGameSys.m_DemoName += "LastGame.dmo";
+		if (CGameTe.eyb >= ci.bhs)
+		{
+			CGameSys.m_pDemoFile = SaveStream.dsf(CGameSys.m_DemoName, false, FileAccess.Write, 0, 21600);
+		}
+		else
+		{
+			CGameSys.m_pDemoFile = SaveStream.dsd(CGameSys.m_DemoName);
+		}
+		if (CGameSys.m_pDemoFile == null)
+		{
+			Debug.LogWarningFormat("Warning: can't create Demo file '{0}'\n", new object[]
+			{
+				CGameSys.m_DemoName
+			});
+			CGameSys.m_DemoMode = DemoMode.None;
+			return false;
+		}
+		CGameSys.m_DemoMode = DemoMode.Record;
+		CGameSys.m_pDemoFile.dus(CGameTe.exv);
+		CGameSys.m_pDemoFile.dup(84);
+		CGameSys.m_pDemoFile.duk(GameConfig.Seed);
+		exy.jq(CGameSys.m_pDemoFile);
+		CGameSys.m_pDemoFile.duk(CGameSys.m_Random.ika);
+		CGameSys.m_pDemoFile.duk(CGameSys.m_Random.ikb);
+		CGameSys.m_pDemoFile.duk(CGameSys.m_Random.ikc);
+		Debug.LogFormat("\tDemo Seed = {0:X8} {1:X8} {2:X8}\n", new object[]
+		{
+			CGameSys.m_Random.ika,
+			CGameSys.m_Random.ikb,
+			CGameSys.m_Random.ikc
+		});
+		if (exy.rj)
+		{
+			CGame.Saves.SaveMatch(CGameSys.m_pDemoFile);
+		}
+		return true;
+	}
+
+	internal void CloseDemoFile()
+	{
+		if (CGameSys.m_pDemoFile != null)
+		{
+			if (CGameSys.m_DemoMode == DemoMode.Record)
+			{
+				exy.js(true);
+				CGameSys.m_pDemoFile.Close();
+				CGameSys.m_pDemoFile = null;
+				if (CGameTe.eyb != ci.bhr)
+				{
+					DateTime now = DateTime.Now;
+					string text = SaveStream.dsu(CGameSys.m_DemoName, string.Empty);
+					text += string.Format("{0:D4}-{1:D2}-{2:D2}.{3:D2}-{4:D2} - {5} vs {6}", new object[]
+					{
+						now.Year,
+						now.Month,
+						now.Day,
+						now.Hour,
+						now.Minute,
+						exy.nz[0],
+						exy.nz[1]
+					}).Replace('/', '&');
+					if (exy.lu != 0)
+					{
+						for (int i = 0; i < exy.@or + 1; i++)
+						{
+							text += string.Format(" {0:D}-{1:D}", exy.pi[i][0], exy.pi[i][1]);
+						}
+					}
+					text += ".dmo";
+					SaveStream.dsx(CGameSys.m_DemoName, text);
+					CGameSys.m_DemoName = text;
+				}
+			}
+			else
+			{
+				CGameSys.m_pDemoFile.Close();
+				CGameSys.m_pDemoFile = null;
+			}
+		}
+		CGameSys.m_DemoMode = DemoMode.None;
+	}
+
+	internal static void SetGamePhase(Cue phase)
+	{
+		if (phase != CGameTe.faw)
+		{
+			CGameTe.faw = phase;
+			bool normal = CGameTe.faw == Cue.bfz;
+			for (int i = 0; i < 4; i++)
+			{
+				PlayerController player = exy.sf[i];
+				if (player.Car.Soul != SoulKind.None)
+				{
+					if (normal)
+					{
+						if (player.SlotThird != null)
+						{
+							player.ApplyViewTransform();
+						}
+					}
+					player.dad.SetActive(normal);
+					player.frp.dad.SetActive(normal);
+					if (normal)
+					{
+						player.bxt(false);
+					}
+				}
+			}
+			if (!normal)
+			{
+				exy.tk.ge(0f, true);
+			}
+		}
+	}
+
+	internal static void BeginPhase(Cue phase, bool watchScore = false, bool rememberPhase = false, bool skipFast = false, ObjectFlag flag = ObjectFlag.bgf)
+	{
+		if (phase != Cue.bfy)
+		{
+			CGameTe.SetGamePhase(phase);
+			CGameSys.m_pCurrent.SetPauseState(false, 1);
+			CGameSys.m_TimeScale = 1f;
+			CGameTe.fax = Cue.bfz;
+			Telemetry.SaveStore.dxh("Intern", "IG_Message", -1.0);
+		}
+		switch (phase)
+		{
+		case Cue.bga:
+			CGameTe.fay = exy.pk[0] + exy.pk[1];
+			return;
+		case Cue.bfy:
+		case Cue.bgb:
+			exy.nk = flag;
+			CGameTe.far = watchScore;
+			CGameTe.fas = rememberPhase;
+			CGameTe.fat = skipFast;
+			return;
+		case Cue.bgc:
+			CGameTe.fay = exy.pi[exy.@or][0] + exy.pi[exy.@or][1];
+			return;
+		case Cue.bgd:
+			CGameTe.fay = exy.@or;
+			return;
+		default:
+			return;
+		}
+	}
+
+	internal static void ApplyAudioVolumes()
+	{
+		exy.qf = Mathf.Pow(Mathf.Max(Telemetry.SaveStore.dxd("Sound", "CrowdVolume", 1f), 0f), 0.33f);
+		exy.qh = Mathf.Pow(Mathf.Max(Telemetry.SaveStore.dxd("Sound", "GruntVolume", 1f), 0f), 0.33f);
+	}
+
+	internal partial class TextureDrawer
+	{
+		public TextureDrawer()
+		{
+		}
+
+		internal void SetTexture(Texture2D texture)
+		{
+			if (this.exo.x == 0f)
+			{
+				this.exo = this.exm.size;
+			}
+			this.elm = texture;
+			this.exm.x = this.exm.x / (float)texture.width;
+			this.exm.width = this.exm.width / (float)texture.width;
+			this.exm.y = this.exm.y / (float)texture.height;
+			this.exm.height = this.exm.height / (float)texture.height;
+		}
+
+		internal void Draw(Vector2 position, float scale = 1f)
+		{
+			scale *= (float)Screen.height / 720f;
+			position.y = (float)Screen.height - position.y;
+			Rect area = default(Rect);
+			area.position = position - this.exn * scale;
+			area.size = this.exo * scale;
+			GUI.DrawTextureWithTexCoords(area, this.elm, this.exm);
+		}
+	}
+
+	private sealed partial class PostBodyEnumerator : IEnumerator, IDisposable, IEnumerator<object>
+	{
+		[System.Diagnostics.DebuggerHidden]
+		public PostBodyEnumerator()
+		{
+		}
+
+		object IEnumerator<object>.Current
+		{
+			[System.Diagnostics.DebuggerHidden]
+			get
+			{
+				return this.fs;
+			}
+		}
+
+		object IEnumerator.Current
+		{
+			[System.Diagnostics.DebuggerHidden]
+			get
+			{
+				return this.fs;
+			}
+		}
+
+		[System.Diagnostics.DebuggerHidden]
+		public void Dispose()
+		{
+			this.ft = true;
+			this.fu = -1;
+		}
+
+		[System.Diagnostics.DebuggerHidden]
+		public void Reset()
+		{
+			throw new NotSupportedException();
+		}
+	}
+}

@@ -1,0 +1,5 @@
+class ControllerInput
+{
+    internal int Button;
+    internal int AxisId;
+}

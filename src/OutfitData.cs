@@ -1,0 +1,205 @@
+internal class OutfitData
+{
+    internal string Code;
+    internal ushort Number;
+    internal sbyte Rating;
+    internal byte Warmth;
+    internal byte Comfort;
+    internal byte Durability;
+    internal byte Price;
+    internal bool IsOwned;
+    internal string ArrayUtil = string.Empty;
+
+    public OutfitData()
+    {
+        this.ResetId();
+    }
+
+    internal static int GetMaxCount()
+    {
+        return 30;
+    }
+
+    public void Write(ByteWriter a)
+    {
+        a.WriteString(this.ArrayUtil);
+        a.WriteString(this.Code);
+        a.WriteUShort(this.Number);
+        a.WriteSByte(this.Rating);
+        a.WriteByte(this.Warmth);
+        a.WriteByte(this.Comfort);
+        a.WriteByte(this.Durability);
+        a.WriteByte(this.Price);
+        a.WriteBool(this.IsOwned);
+    }
+
+    public void Read(ByteReader a)
+    {
+        this.ArrayUtil = a.ReadString();
+        this.Code = a.ReadString();
+        this.Number = a.ReadUShort();
+        this.Rating = a.ReadSByte();
+        this.Warmth = a.ReadByte();
+        this.Comfort = a.ReadByte();
+        this.Durability = a.ReadByte();
+        this.Price = a.ReadByte();
+        this.IsOwned = a.ReadBool();
+    }
+
+    internal void ResetId()
+    {
+        this.Code = null;
+    }
+
+    internal bool IsEmpty()
+    {
+        return this.Code == null;
+    }
+
+    internal void CopyFrom(OutfitData a)
+    {
+        this.Code = a.Code;
+        this.Number = a.Number;
+        this.Rating = a.Rating;
+        this.Warmth = a.Warmth;
+        this.Comfort = a.Comfort;
+        this.Durability = a.Durability;
+        this.Price = a.Price;
+        this.IsOwned = a.IsOwned;
+    }
+
+    public static bool operator !=(OutfitData a, OutfitData b)
+    {
+        return !object.Equals((object)(string)a.Code, (object)(string)b.Code) || ((int)a.Number != (int)b.Number || (int)a.Rating != (int)b.Rating) || ((int)a.Warmth != (int)b.Warmth || (int)a.Comfort != (int)b.Comfort || (int)a.Durability != (int)b.Durability
+            || ((int)a.Price != (int)b.Price || a.IsOwned != b.IsOwned));
+    }
+
+    public static bool operator ==(OutfitData a, OutfitData b)
+    {
+        return !(a != b);
+    }
+
+    public override bool Equals(object a)
+    {
+        if ((object)(a as OutfitData) == null)
+            return false;
+        return this == (a as OutfitData);
+    }
+
+    public override int GetHashCode()
+    {
+        return base.GetHashCode();
+    }
+}
+namespace n
+{
+    internal class SOutfitCfg : global::OutfitData
+    {
+        internal const float DefaultQuality = 100f;
+        internal const float DefaultRatio = 0.25f;
+
+        public SOutfitCfg()
+        {
+        }
+
+        public override string ToString()
+        {
+            return this.ArrayUtil ?? "--null--";
+        }
+
+        internal int Write(global::SaveStream a)
+        {
+            a.WriteBool(!this.IsEmpty());
+            if (!this.IsEmpty())
+            {
+                a.WriteString(this.ArrayUtil);
+                a.WriteString(this.Code);
+            }
+            a.WriteUShort(this.Number);
+            a.WriteSByte(this.Rating);
+            a.WriteByte(this.Warmth);
+            a.WriteByte(this.Comfort);
+            a.WriteByte(this.Durability);
+            a.WriteByte(this.Price);
+            a.WriteBool(this.IsOwned);
+            return 1;
+        }
+
+        internal void Load(global::SaveStream a, int b)
+        {
+            if (b < 9)
+            {
+                ushort legacyId = a.ReadUShort();
+                bool hasId = (int)legacyId != 65535;
+                if (hasId)
+                {
+                    this.ArrayUtil = a.ReadString();
+                    this.Code = ((int)legacyId).ToString();
+                }
+                else
+                {
+                    this.ArrayUtil = string.Empty;
+                    this.Code = null;
+                }
+            }
+            else
+            {
+                bool hasCode = a.ReadBool();
+                if (hasCode)
+                {
+                    this.ArrayUtil = a.ReadString();
+                    this.Code = a.ReadString();
+                }
+                else
+                {
+                    this.ArrayUtil = string.Empty;
+                    this.Code = null;
+                }
+            }
+            this.Number = a.ReadUShort();
+            this.Rating = a.ReadSByte();
+            this.Warmth = a.ReadByte();
+            this.Comfort = a.ReadByte();
+            this.Durability = a.ReadByte();
+            this.Price = a.ReadByte();
+            this.IsOwned = a.ReadBool();
+        }
+
+        internal void Clear()
+        {
+            this.ArrayUtil = string.Empty;
+            this.ResetId();
+        }
+
+        internal void ResetId2()
+        {
+            this.ResetId();
+        }
+
+        internal void CopyFrom(n.SOutfitCfg a)
+        {
+            base.CopyFrom(a);
+            this.ArrayUtil = a.ArrayUtil;
+        }
+
+        internal n.SOutfitCfg Clone()
+        {
+            return this.MemberwiseClone() as SOutfitCfg;
+        }
+
+        internal n.SOutfitCfg Duplicate()
+        {
+            return this.Clone();
+        }
+
+        internal void SetDefaults()
+        {
+            this.IsOwned = false;
+            this.Rating = -1;
+            this.Number = 0;
+            this.Warmth = (byte)100;
+            this.Comfort = (byte)100;
+            this.Durability = (byte)25;
+        }
+    }
+}

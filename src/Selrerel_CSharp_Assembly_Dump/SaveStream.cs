@@ -1,0 +1,328 @@
+internal partial class PlayerState {
+    internal byte Fitness;
+    internal short Seed;
+    internal short CurrentLocation;
+    internal short TourNum;
+    internal short TrainingSurface;
+    internal sbyte Fatigue;
+    internal sbyte Morale;
+    internal sbyte NbTrainingHour;
+    internal sbyte TrainingLoad;
+    internal float Confidence;
+    internal float Weight;
+    internal byte Strength;
+    internal byte Speed;
+    internal TournamentData.CompetitorSlot[] Compet = ArrayFactory.CreateCompetitorSlots(2);
+    internal short[] BestRank = new short[2];
+    internal short[] Partner = new short[2];
+
+    public PlayerState() {
+    }
+
+    internal bool HasFlag(PlayerState.Flag a) {
+        return (byte)((byte)this.flags & (byte)a) != 0;
+    }
+
+    internal void Set(PlayerState.Flag a) {
+        this.flags = (PlayerState.Flag)(byte)((byte)this.flags | (byte)a);
+    }
+
+    internal void ClearFlag(PlayerState.Flag a) {
+        this.flags = (PlayerState.Flag)(byte)((byte)this.flags & (byte)~(byte)a);
+    }
+
+    internal int CoachNum {
+        get {
+            return 0;
+        }
+        set {
+            Assert.Check(value == 0, string.Empty);
+        }
+    }
+
+    internal bool Human {
+        get {
+            return this.HasFlag(PlayerState.Flag.Human);
+        }
+        set {
+            if (value) {
+                this.Set(PlayerState.Flag.Human);
+            }
+            else {
+                this.ClearFlag(PlayerState.Flag.Human);
+            }
+        }
+    }
+
+    internal bool Incapacitated {
+        get {
+            return this.HasFlag(PlayerState.Flag.Incapacitated);
+        }
+        set {
+            if (value) {
+                this.Set(PlayerState.Flag.Incapacitated);
+            }
+            else {
+                this.ClearFlag(PlayerState.Flag.Incapacitated);
+            }
+        }
+    }
+
+    internal bool InCoachCenter {
+        get {
+            return this.HasFlag(PlayerState.Flag.InCoachCenter);
+        }
+        set {
+            if (value) {
+                this.Set(PlayerState.Flag.InCoachCenter);
+            }
+            else {
+                this.ClearFlag(PlayerState.Flag.InCoachCenter);
+            }
+        }
+    }
+
+    internal bool Active {
+        get {
+            return this.HasFlag(PlayerState.Flag.Active);
+        }
+        set {
+            if (value) {
+                this.Set(PlayerState.Flag.Active);
+            }
+            else {
+                this.ClearFlag(PlayerState.Flag.Active);
+            }
+        }
+    }
+
+    internal bool YearOff {
+        get {
+            return this.HasFlag(PlayerState.Flag.YearOff);
+        }
+        set {
+            if (value) {
+                this.Set(PlayerState.Flag.YearOff);
+            }
+            else {
+                this.ClearFlag(PlayerState.Flag.YearOff);
+            }
+        }
+    }
+
+    internal bool LastYear {
+        get {
+            return this.HasFlag(PlayerState.Flag.LastYear);
+        }
+        set {
+            if (value) {
+                this.Set(PlayerState.Flag.LastYear);
+            }
+            else {
+                this.ClearFlag(PlayerState.Flag.LastYear);
+            }
+        }
+    }
+
+    internal bool WasHuman {
+        get {
+            return this.HasFlag(PlayerState.Flag.WasHuman);
+        }
+        set {
+            if (value) {
+                this.Set(PlayerState.Flag.WasHuman);
+            }
+            else {
+                this.ClearFlag(PlayerState.Flag.WasHuman);
+            }
+        }
+    }
+
+    public override string ToString() {
+        return this.TourNum.ToString();
+    }
+
+    internal int WriteTo(SaveStream a) {
+        a.WriteByte((byte)this.flags);
+        a.WriteByte(this.Fitness);
+        for (int i = 0; i < 2; i++) {
+            this.Compet[i].Write(a);
+            a.WriteShort(this.BestRank[i]);
+        }
+        for (int j = 0; j < this.Partner.Length; j++) {
+            a.WriteShort(this.Partner[j]);
+        }
+        a.WriteShort(this.Seed);
+        a.WriteSByte(this.Fatigue);
+        a.WriteSByte(this.Morale);
+        a.WriteFloat(this.Confidence);
+        a.WriteShort(this.CurrentLocation);
+        a.WriteShort(this.TourNum);
+        a.WriteSByte(this.NbTrainingHour);
+        a.WriteSByte(this.TrainingLoad);
+        a.WriteByte(this.Strength);
+        a.WriteByte(this.Speed);
+        a.WriteFloat(this.Weight);
+        a.WriteShort(this.TrainingSurface);
+        return 1;
+    }
+
+    internal void Load(SaveStream a, int b) {
+        this.flags = (PlayerState.Flag)a.ReadByte();
+        this.Fitness = a.ReadByte();
+        for (int i = 0; i < this.Compet.Length; i++) {
+            this.Compet[i].Load(a, b);
+            this.BestRank[i] = a.ReadShort();
+        }
+        for (int j = 0; j < this.Partner.Length; j++) {
+            this.Partner[j] = a.ReadShort();
+        }
+        this.Seed = a.ReadShort();
+        this.Fatigue = a.ReadSByte();
+        this.Morale = a.ReadSByte();
+        this.Confidence = a.ReadFloat();
+        this.CurrentLocation = a.ReadShort();
+        this.TourNum = a.ReadShort();
+        this.NbTrainingHour = a.ReadSByte();
+        this.TrainingLoad = a.ReadSByte();
+        this.Strength = a.ReadByte();
+        this.Speed = a.ReadByte();
+        this.Weight = a.ReadFloat();
+        this.TrainingSurface = a.ReadShort();
+    }
+
+    internal int GetRank(int a, TourKind b) {
+        return this.Compet[a].Rank[(int)b][0].Position;
+    }
+}
+internal partial class MatchState {
+    internal short PointsWon;
+    internal short Partner;
+    internal sbyte LostRound;
+    internal int Gain;
+    internal short[][] Points = ArrayUtil.Create2D<short>(2, 2, true);
+    internal short[][] Pos = ArrayUtil.Create2D<short>(2, 2, true);
+    internal sbyte[][] Faults = ArrayUtil.Create2D<sbyte>(2, 2, true);
+
+    public MatchState() {
+    }
+
+    internal void Set(MatchState.ContractFlag a) {
+        this.flags = (MatchState.ContractFlag)(byte)((byte)this.flags | (byte)a);
+    }
+
+    internal void Set(MatchState.ContractFlag a, SetMode b) {
+        this.flags = (MatchState.ContractFlag)(byte)((byte)this.flags | (byte)((byte)a << (int)b));
+    }
+
+    internal void Clear(MatchState.ContractFlag a) {
+        this.flags = (MatchState.ContractFlag)(byte)((byte)this.flags & (byte)~(byte)a);
+    }
+
+    internal void ClearFor(MatchState.ContractFlag a, SetMode b) {
+        this.flags = (MatchState.ContractFlag)(byte)((byte)this.flags & (byte)~(byte)((byte)a << (int)b));
+    }
+
+    internal bool Has(MatchState.ContractFlag a) {
+        return (byte)((byte)this.flags & (byte)a) != 0;
+    }
+
+    internal bool HasFor(MatchState.ContractFlag a, SetMode b) {
+        return (byte)((byte)this.flags & (byte)((byte)a << (int)b)) != 0;
+    }
+
+    internal int WriteTo(SaveStream a) {
+        for (int i = 0; i < 2; i++) {
+            for (int j = 0; j < 2; j++) {
+                a.WriteShort(this.Points[i][j]);
+                a.WriteShort(this.Pos[i][j]);
+                a.WriteSByte(this.Faults[i][j]);
+            }
+        }
+        a.WriteShort(this.PointsWon);
+        a.WriteShort(this.Partner);
+        a.WriteByte((byte)this.flags);
+        a.WriteSByte(this.LostRound);
+        a.WriteInt(this.Gain);
+        return 0;
+    }
+
+    internal void Load(SaveStream a, int b) {
+        for (int i = 0; i < 2; i++) {
+            for (int j = 0; j < 2; j++) {
+                this.Points[i][j] = a.ReadShort();
+                this.Pos[i][j] = a.ReadShort();
+                this.Faults[i][j] = a.ReadSByte();
+            }
+        }
+        this.PointsWon = a.ReadShort();
+        this.Partner = a.ReadShort();
+        this.flags = (MatchState.ContractFlag)a.ReadByte();
+        this.LostRound = a.ReadSByte();
+        this.Gain = a.ReadInt();
+    }
+
+    internal void Reset() {
+        this.flags = default(MatchState.ContractFlag);
+        ArrayUtil.Clear<short>(this.Points);
+        ArrayUtil.Fill<short>(this.Pos, (short)(-1));
+        ArrayUtil.Clear<sbyte>(this.Faults);
+        this.PointsWon = -1;
+        this.Partner = -1;
+        this.LostRound = -1;
+        this.Gain = 0;
+    }
+
+    internal void CopyFrom(MatchState a) {
+        ArrayUtil.Copy<short>(this.Points, a.Points, 0);
+        ArrayUtil.Copy<short>(this.Pos, a.Pos, 0);
+        ArrayUtil.Copy<sbyte>(this.Faults, a.Faults, 0);
+        this.PointsWon = a.PointsWon;
+        this.Partner = a.Partner;
+        this.flags = a.flags;
+        this.LostRound = a.LostRound;
+        this.Gain = a.Gain;
+    }
+}
+internal class PresetSet {
+    internal string Name;
+    internal int NbPreset;
+    internal bool IsLocked;
+    internal float Scale;
+    internal float Offset;
+    internal PresetSet.Slot[] Slots = ArrayUtil.CreateArray<PresetSet.Slot>(2, true);
+
+    public PresetSet() {
+    }
+
+    internal bool IsSlotUnset(int a) {
+        return this.Slots[a].Index < 0;
+    }
+
+    internal bool IsSlotUnsetFor(bool a) {
+        return this.IsSlotUnset(Telemetry.Index(a));
+    }
+
+    internal class Slot {
+        internal int Level;
+        internal int Count;
+        internal int Index;
+        internal int[] Values;
+        internal bool Enabled;
+        internal Localizer.MatchStat Target;
+        internal Localizer.MatchStat[] Targets;
+
+        public Slot() {
+        }
+
+        internal void CopyFrom(PresetSet.Slot a) {
+            this.Level = a.Level;
+            this.Count = a.Count;
+            this.Index = a.Index;
+            this.Values = a.Values;
+            this.Enabled = a.Enabled;
+            this.Target = a.Target;
+            this.Targets = a.Targets;
+        }
+    }
+}

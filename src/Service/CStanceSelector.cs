@@ -1,0 +1,992 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+internal partial class PlayerController : ActorBase
+{
+	internal void ComputeHitPoints()
+	{
+		Fixed x = this.PosX;
+		Fixed y = this.PosY;
+		Fixed z = this.PosZ;
+		Fixed midpoint = this.Midpoint;
+		int circuit = (int)this.Circuit;
+		this.savedBehavior.CopyFrom(this.Behavior);
+		this.savedPartner.CopyFrom(this.Partner);
+		this.Ceiling = 240 * Aggressiveness;
+		this.LeftShoulderX = (this.FastLateral = 300 * Aggressiveness);
+		this.FarRange = this.LeftShoulderX;
+		this.LeftLimitOffset = (this.LeftReachOffset = (Fixed)(-50));
+		this.LeftVolleyOffset = (this.LeftStrokeOffset = this.LeftLimitOffset);
+		this.RightLimitOffset = (this.RightReachOffset = (Fixed)HalfScale);
+		this.RightVolleyOffset = (this.RightStrokeOffset = this.RightLimitOffset);
+		this.Partner.Anim = AnimState.Neutral;
+		int calibrate = 0;
+		Fixed scale = this.GetHeightScale();
+		if (((Game.Cheats & CheatFlags.SweetSpots) == 0 && this.playMode == PlayMode.Normal) || (Game.Calibrating && this.playMode != PlayMode.Normal))
+		{
+			calibrate = 1;
+			for (int i = 0; i < DivisorB; i++)
+			{
+				Point3 hitBase;
+				Point3 hitDir;
+				if (i == 8 && this.customHitBase.z > 0)
+				{
+					hitBase = this.customHitBase;
+					hitDir = this.customHitDir;
+					calibrate = -1;
+				}
+				else
+				{
+					hitBase.x = new Fixed(HitBaseTable[i][0]);
+					hitBase.y = new Fixed(HitBaseTable[i][1]);
+					hitBase.z = new Fixed(HitBaseTable[i][2]);
+					hitDir.x = new Fixed(HitDirTable[i][0]);
+					hitDir.y = new Fixed(HitDirTable[i][1]);
+					hitDir.z = new Fixed(HitDirTable[i][2]);
+				}
+				hitDir.Normalize();
+				this.hitPoints[i] = hitBase * scale + hitDir * this.hitOffset.y * Margin;
+				this.hitPoints[i].x *= this.Gains[DecayRate];
+				Point3 maxBase;
+				maxBase.x = new Fixed(MaxBaseTable[i][0]);
+				maxBase.y = new Fixed(MaxBaseTable[i][1]);
+				maxBase.z = new Fixed(MaxBaseTable[i][2]);
+				Point3 maxDir;
+				maxDir.x = new Fixed(MaxDirTable[i][0]);
+				maxDir.y = new Fixed(MaxDirTable[i][1]);
+				maxDir.z = new Fixed(MaxDirTable[i][2]);
+				maxDir.Normalize();
+				this.basePoints[i] = maxBase * scale;
+				this.basePoints[i].x *= this.Gains[DecayRate];
+				int offset = IsKnockAnim((AnimState)i) ? -20 : 0;
+				this.maxPoints[i] = maxBase * scale + maxDir * this.GetReach((AnimState)i, offset).y * Margin;
+				this.maxPoints[i].x *= this.Gains[DecayRate];
+			}
+		}
+		if (this.SlotThird == null)
+		{
+			for (int j = 0; j < DivisorB; j++)
+			{
+				this.hitPoints[j].x = (Fixed)125;
+				this.hitPoints[j].y = (Fixed)HalfScale;
+				this.hitPoints[j].z = (Fixed)20;
+				this.maxPoints[j] = this.hitPoints[j];
+				this.maxPoints[j].x = (Fixed)BaseOffset;
+			}
+			return;
+		}
+		this.PosX = (this.PosY = (this.PosZ = (this.Midpoint = (Fixed)0)));
+		this.AimPitch = (this.AimYaw = 0f);
+		this.Circuit.Set(1);
+		this.Node.localPosition = UnityEngine.Vector3.zero;
+		this.Node.localEulerAngles = new UnityEngine.Vector3(0f, 180f, 0f);
+		UnityEngine.Vector3[] hitBases = null;
+		UnityEngine.Vector3[] hitDirs = null;
+		UnityEngine.Vector3[] maxBases = null;
+		UnityEngine.Vector3[] maxDirs = null;
+		Point3 origin = new Point3((Fixed)0, (Fixed)0, (Fixed)0);
+		Point3 up = new Point3((Fixed)0, (Fixed)1, (Fixed)0);
+		Fixed scaleA;
+		Fixed scaleB;
+		this.GetScaleFactors(out scaleA, out scaleB);
+		if (this.playMode == PlayMode.Dump)
+		{
+			hitBases = new UnityEngine.Vector3[DivisorB];
+			hitDirs = new UnityEngine.Vector3[DivisorB];
+			maxBases = new UnityEngine.Vector3[DivisorB];
+			maxDirs = new UnityEngine.Vector3[DivisorB];
+		}
+		if (calibrate >= 0)
+		{
+			ActorBase.BoneLink racket = this.GetSlotThird();
+			for (int k = 0; k < DivisorB; k++)
+			{
+				if (calibrate != 0)
+				{
+					k = 8;
+				}
+				this.AnimPlayer.Play((AnimState)k, this.Anims[k].Times[0].ToFloat(), 0);
+				this.AnimPlayer.Update(0f);
+				this.UpdateCamera(false);
+				Fixed cheatScale = ((Game.Cheats & CheatFlags.SweetSpots) != 0) ? scaleB : (Fixed)1;
+				this.ToLocal(racket, this.hitOffset * cheatScale, out this.hitPoints[k]);
+				if (this.playMode == PlayMode.Dump)
+				{
+					this.ToLocalVector(racket, origin, out hitBases[k]);
+					this.ToLocalVector(racket, up, out hitDirs[k]);
+					hitDirs[k] -= hitBases[k];
+					hitDirs[k].Normalize();
+					if (Mathf.Abs(hitBases[k].y) > 60f)
+					{
+						Debug.LogWarningFormat("SweetSpot {0}-{1}: is too much in front or in back ({2,6:f1})\n", new object[]
+						{
+							k,
+							(AnimState)k,
+							this.hitPoints[k].y.ToFloat()
+						});
+					}
+				}
+				if (this.Anims[k].Times[1] != this.Anims[k].Times[0])
+				{
+					this.AnimPlayer.Play((AnimState)k, this.Anims[k].Times[1].ToFloat(), 0);
+					this.AnimPlayer.Update(0f);
+					this.UpdateCamera(false);
+				}
+				this.ToLocal(racket, this.GetReach((AnimState)k, 0) * Margin * cheatScale, out this.maxPoints[k]);
+				if (this.playMode == PlayMode.Dump)
+				{
+					this.ToLocalVector(racket, origin, out maxBases[k]);
+					this.ToLocalVector(racket, up, out maxDirs[k]);
+					maxDirs[k] -= maxBases[k];
+					maxDirs[k].Normalize();
+				}
+				if (calibrate != 0)
+				{
+					UnityEngine.Vector3 spotBase;
+					this.ToLocalVector(racket, origin, out spotBase);
+					UnityEngine.Vector3 spotDir;
+					this.ToLocalVector(racket, up, out spotDir);
+					spotDir -= spotBase;
+					spotBase /= scale.ToFloat();
+					spotDir.Normalize();
+					Debug.LogFormat("===> Service Sweet Spot : copy the line(s) below to 'Service/{0}.txt' <==\n", new object[]
+					{
+						this.Profile.Files[0]
+					});
+					Debug.LogFormat("SweetSpot: {0:f1} {1:f1} {2:f1} {3:f3} {4:f3} {5:f3}\n", new object[]
+					{
+						spotBase.x * this.Gains[DecayRate].ToFloat(),
+						spotBase.y,
+						spotBase.z,
+						spotDir.x * this.Gains[DecayRate].ToFloat(),
+						spotDir.y,
+						spotDir.z
+					});
+					break;
+				}
+			}
+		}
+		for (int l = 0; l < DivisorB; l++)
+		{
+			this.LeftLimitOffset = MathUtil.Min(this.LeftLimitOffset, this.hitPoints[l].x);
+			this.RightLimitOffset = MathUtil.Max(this.RightLimitOffset, this.hitPoints[l].x);
+			this.LeftReachOffset = MathUtil.Min(this.LeftReachOffset, this.maxPoints[l].x);
+			this.RightReachOffset = MathUtil.Max(this.RightReachOffset, this.maxPoints[l].x);
+			if (l == 9 || l == BaseMultiplier)
+			{
+				this.LeftVolleyOffset = MathUtil.Min(this.LeftVolleyOffset, this.hitPoints[l].x);
+				this.RightVolleyOffset = MathUtil.Max(this.RightVolleyOffset, this.hitPoints[l].x);
+			}
+			else if (l == (int)this.Gains[32] || l == 3 + (int)this.Gains[31])
+			{
+				this.LeftStrokeOffset = MathUtil.Min(this.LeftStrokeOffset, this.hitPoints[l].x);
+				this.RightStrokeOffset = MathUtil.Max(this.RightStrokeOffset, this.hitPoints[l].x);
+			}
+			if (l == 6)
+			{
+				this.LeftShoulderX = (this.FarRange = this.maxPoints[l].z);
+			}
+			if (l == 7)
+			{
+				this.FastLateral = this.maxPoints[l].z;
+			}
+		}
+		this.LeftReachOffset -= DivisorB;
+		this.RightReachOffset += DivisorB;
+		if (this.throwBase.z <= 0 || this.bounceBase.z <= 0 || calibrate == 0)
+		{
+			Point3 upAxis = new Point3();
+			Point3 handCenter = this.ForcedPos;
+			upAxis[this.handUpAxis] = (Fixed)1;
+			handCenter[this.handUpAxis] = (Fixed)0;
+			ActorBase.BoneLink hand = this.GetSlotPrimary();
+			Assert.Check(!this.IsLeftHanded() || (Game.Cheats & CheatFlags.SweetSpots) != 0, "Should pre-compute with a right-handed player!");
+			for (int m = 0; m < 2; m++)
+			{
+				AnimState anim = (AnimState)((m != 0) ? 51 : 8);
+				Fixed time = this.Anims[(int)anim].Times[(m != 0) ? 3 : 2] + CGameTe.FrameTime * FixedConst.FromInt(75);
+				this.AnimPlayer.Play(anim, time.ToFloat(), 0);
+				this.AnimPlayer.Update(0f);
+				if (m == 0)
+				{
+					if (this.throwBase.z <= 0)
+					{
+						Point3 throwOrigin;
+						this.ToLocal(hand, origin, out throwOrigin);
+						this.ToLocal(hand, upAxis, out this.throwDir);
+						this.ToLocal(hand, handCenter * scale, out this.throwBase);
+						this.throwDir -= throwOrigin;
+						this.throwDir.Normalize();
+						this.throwDir.x = this.throwDir.x * this.Gains[DecayRate];
+						this.throwBase /= scale;
+						this.throwBase.x = this.throwBase.x * this.Gains[DecayRate];
+						if (calibrate == 0)
+						{
+							Debug.LogFormat("===> Service HandThrow : copy the line below to 'Service/{0}.txt' <==\n", new object[]
+							{
+								this.Profile.Files[0]
+							});
+						}
+						Debug.LogFormat("HandThrow: {0:f1} {1:f1} {2:f1} {3:f3} {4:f3} {5:f3}\n", new object[]
+						{
+							this.throwBase.x.ToFloat(),
+							this.throwBase.y.ToFloat(),
+							this.throwBase.z.ToFloat(),
+							this.throwDir.x.ToFloat(),
+							this.throwDir.y.ToFloat(),
+							this.throwDir.z.ToFloat()
+						});
+					}
+				}
+				else if (this.bounceBase.z <= 0)
+				{
+					Point3 bounceOrigin;
+					this.ToLocal(hand, origin, out bounceOrigin);
+					this.ToLocal(hand, upAxis, out this.bounceDir);
+					this.ToLocal(hand, handCenter * scale, out this.bounceBase);
+					this.bounceDir -= bounceOrigin;
+					this.bounceDir.Normalize();
+					this.bounceDir.x = this.bounceDir.x * this.Gains[DecayRate];
+					this.bounceBase /= scale;
+					this.bounceBase.x = this.bounceBase.x * this.Gains[DecayRate];
+					Debug.LogFormat("===> Service HandBounce : copy the line below to 'ServiceWaiting/{0}.txt' <==\n", new object[]
+					{
+						this.Profile.Files[0]
+					});
+					Debug.LogFormat("HandBounce: {0:f1} {1:f1} {2:f1} {3:f3} {4:f3} {5:f3}\n", new object[]
+					{
+						this.bounceBase.x.ToFloat(),
+						this.bounceBase.y.ToFloat(),
+						this.bounceBase.z.ToFloat(),
+						this.bounceDir.x.ToFloat(),
+						this.bounceDir.y.ToFloat(),
+						this.bounceDir.z.ToFloat()
+					});
+				}
+			}
+		}
+		Point3 throwDirection = this.throwDir;
+		Point3 bounceDirection = this.bounceDir;
+		throwDirection.x *= this.Gains[DecayRate];
+		bounceDirection.x *= this.Gains[DecayRate];
+		this.throwPoint = this.throwBase * scale;
+		this.throwPoint.x = this.throwPoint.x * this.Gains[DecayRate];
+		this.throwPoint += throwDirection * scale * this.ForcedPos[this.handUpAxis];
+		this.throwPoint.z += 5;
+		this.bouncePoint = this.bounceBase * scale;
+		this.bouncePoint.x = this.bouncePoint.x * this.Gains[DecayRate];
+		this.bouncePoint += bounceDirection * scale * this.ForcedPos[this.handUpAxis];
+		this.PosX = x;
+		this.PosY = y;
+		this.PosZ = z;
+		this.Midpoint = midpoint;
+		this.Circuit.Set(circuit);
+		this.Behavior.CopyFrom(this.savedBehavior);
+		this.Partner.CopyFrom(this.savedPartner);
+		this.UpdateFacing(-1, false);
+		if (this.playMode == PlayMode.Dump)
+		{
+			string dump;
+			float inverseScale = 1f / this.defaultHeightRatio;
+			dump = string.Format("m_Scaling = {0:0.##} ; ScaleToDefaultHeight = {1:0.##}\n", this.scaling, inverseScale);
+			for (int section = 0; section < 4; section++)
+			{
+				switch (section)
+				{
+				case 0:
+					dump += "m_RacketHitBase =\n{\n";
+					break;
+				case 1:
+					dump += "},\nm_RacketHitDir =\n{\n";
+					break;
+				case 2:
+					dump += "},\nm_RacketMaxBase =\n{\n";
+					break;
+				case 3:
+					dump += "},\nm_RacketMaxDir =\n{\n";
+					break;
+				}
+				for (int index = 0; index < DivisorB; index++)
+				{
+					string line = string.Empty;
+					string comment = null;
+					switch (section)
+					{
+					case 0:
+						hitBases[index] *= inverseScale;
+						line = string.Format("\tnew string[] {{ \"{0:0.##}\", \"{1:0.##}\", \"{2:0.##}\" }},", hitBases[index].x, hitBases[index].y, hitBases[index].z);
+						break;
+					case 1:
+						line = string.Format("\tnew string[] {{ \"{0:0.##}\", \"{1:0.##}\", \"{2:0.##}\" }},", hitDirs[index].x, hitDirs[index].y, hitDirs[index].z);
+						break;
+					case 2:
+						maxBases[index] *= inverseScale;
+						line = string.Format("\tnew string[] {{ \"{0:0.##}\", \"{1:0.##}\", \"{2:0.##}\" }},", maxBases[index].x, maxBases[index].y, maxBases[index].z);
+						break;
+					case 3:
+						line = string.Format("\tnew string[] {{ \"{0:0.##}\", \"{1:0.##}\", \"{2:0.##}\" }},", maxDirs[index].x, maxDirs[index].y, maxDirs[index].z);
+						break;
+					}
+					switch ((AnimState)index)
+					{
+					case AnimState.Forehand:
+						comment = "// FH";
+						break;
+					case AnimState.Backhand:
+						comment = "// BH";
+						break;
+					case AnimState.Smash:
+						comment = "// Smashes, Service, Volley";
+						break;
+					case AnimState.SlideForehand:
+						comment = "// Slide-FH";
+						break;
+					case AnimState.SlideBackhand:
+						comment = "// Slide-BH";
+						break;
+					case AnimState.StretchForehand:
+						comment = "// Stretch-FH";
+						break;
+					case AnimState.StretchBackhand:
+						comment = "// Stretch-BH";
+						break;
+					case AnimState.StretchVolleyForehand:
+						comment = "// Stretch-Volley-FH";
+						break;
+					}
+					if (comment != null)
+					{
+						dump = dump + ((index > 0) ? "\n" : string.Empty) + line;
+						dump = dump + "\t\t" + comment;
+					}
+					else
+					{
+						dump += line;
+					}
+					dump += "\n";
+				}
+			}
+			dump += "};";
+			Debug.Log(dump.Replace("\n", "\r\n"));
+		}
+		this.strokeWidth = MathUtil.Abs(this.maxPoints[(int)this.Gains[32]].x) - MathUtil.Abs(this.maxPoints[3 + (int)this.Gains[31]].x);
+		this.strokeWidth *= FixedConst.FromInt(HalfScale) * this.Gains[DecayRate];
+		this.volleyWidth = MathUtil.Abs(this.maxPoints[9].x) - MathUtil.Abs(this.maxPoints[BaseMultiplier].x);
+		this.volleyWidth *= FixedConst.FromInt(HalfScale) * this.Gains[DecayRate];
+	}
+
+	internal Point3 GetBodyPosition(AnimState anim)
+	{
+		Point3 result = this.GetBodyOffset(anim);
+		result.x *= this.Circuit;
+		result.y *= this.Circuit;
+		return result + this.CarPosition;
+	}
+
+	internal static PlayerController.MotionGroup GetMotionGroup(AnimState anim)
+	{
+		if ((uint)anim >= 50u)
+		{
+			return PlayerController.MotionGroup.None;
+		}
+		return MotionGroups[(int)anim % DivisorB];
+	}
+
+	internal static bool HasOwnList(AnimState anim)
+	{
+		return (int)anim >= SharedAnims.Length || !SharedAnims[(int)anim];
+	}
+
+	internal static bool UsesOffHand(AnimState anim)
+	{
+		return (uint)anim < 50u && OffHandAnims[(int)anim % DivisorB];
+	}
+
+	internal static bool IsVariant(AnimState anim)
+	{
+		return (int)anim >= DivisorB && (int)anim < HalfScale;
+	}
+
+	internal static AnimState ToBaseAnim(AnimState anim)
+	{
+		if (!IsVariant(anim))
+		{
+			return anim;
+		}
+		return (AnimState)((int)anim - DivisorB);
+	}
+
+	internal static CAnimList.CAnimInfo FindAnim(AnimState anim, string animName, out string acceleration, string source, out AssetBundle bundle, string fallback = null, bool quiet = false)
+	{
+		foreach (CAnimList list in AnimLists[(int)ToBaseAnim(anim)])
+		{
+			for (int i = 0; i < list.m_List.Length; i++)
+			{
+				CAnimList.CAnimInfo info = list.m_List[i];
+				string entryName = (info.m_Name.Length > 0) ? info.m_Name : info.m_Strike.name;
+				if (entryName.Equals(animName, StringComparison.OrdinalIgnoreCase))
+				{
+					acceleration = (string.IsNullOrEmpty(info.m_Acceleration) ? null : info.m_Acceleration);
+					bundle = list.m_AssetBundle;
+					return info;
+				}
+			}
+		}
+		if (!quiet)
+		{
+			Debug.LogWarningFormat("Can't find Player Anim {0} '{1}' (from '{2}')\n", new object[]
+			{
+				anim,
+				animName,
+				source ?? "<CAnimList>"
+			});
+		}
+		if (fallback != null && fallback != animName)
+		{
+			return FindAnim(anim, fallback, out acceleration, source, out bundle, null, false);
+		}
+		acceleration = null;
+		bundle = null;
+		return null;
+	}
+
+	internal void ClearClipNames()
+	{
+		for (int i = 0; i < 69; i++)
+		{
+			this.Anims[i].ClipName = "<None>";
+		}
+	}
+
+	internal void LoadProfile(string fileName)
+	{
+		this.Profile.Load(fileName);
+		this.Gains[31] = Fixed.Parse(this.Profile.Talent[31]);
+		this.Gains[32] = Fixed.Parse(this.Profile.Talent[32]);
+	}
+
+	internal static void InitAnimLists()
+	{
+		if (StateHashes == null)
+		{
+			StateHashes = new int[AnimNames.Length];
+			LayerStateHashes = ArrayUtil.CreateJagged<int>(2, AnimNames.Length, true);
+			Assert.Check(AnimNames.Length == 82, string.Empty);
+			for (int i = 0; i < AnimNames.Length; i++)
+			{
+				StateHashes[i] = Animator.StringToHash(AnimNames[i]);
+				LayerStateHashes[0][i] = Animator.StringToHash("Base." + AnimNames[i]);
+				LayerStateHashes[1][i] = Animator.StringToHash("Legs." + AnimNames[i]);
+			}
+			SpeedHashes = new int[AnimNames.Length];
+			for (int j = 0; j < SpeedHashes.Length; j++)
+			{
+				SpeedHashes[j] = Animator.StringToHash("Speed" + AnimNames[j]);
+			}
+			SpeedHash = Animator.StringToHash("Speed");
+			HeightHash = Animator.StringToHash("Height");
+			for (AnimState anim = AnimState.Forehand; anim < (AnimState)69; anim += 1)
+			{
+				if (IsVariant(anim) || !HasOwnList(anim))
+				{
+					continue;
+				}
+				int animIndex = (int)anim;
+				string listPath = "Animation/" + AnimNames[animIndex] + "/!List";
+				string animName = AnimNames[animIndex];
+				string prefabPath = "Assets/" + listPath + ".prefab";
+				for (int pass = 0; pass < 2; pass++)
+				{
+					int count = 0;
+					ModPack mod = (SaveStream.Current != null) ? (SaveStream.Current.FirstChild as ModPack) : null;
+					for (;;)
+					{
+						int bundleCount = (mod != null) ? ((mod.Bundles[0] != null) ? mod.Bundles[0].Length : 0) : 1;
+						for (int k = 0; k < bundleCount; k++)
+						{
+							ModPack.BundleRef bundleRef = null;
+							string assetPath = null;
+							GameObject prefab;
+							if (mod != null)
+							{
+								bundleRef = mod.Bundles[0][k];
+								assetPath = string.Concat(new string[]
+								{
+									"Assets/Animation/",
+									SaveStream.ToFolder(bundleRef.Name),
+									"/",
+									AnimNames[animIndex],
+									"/!List.prefab"
+								});
+								prefab = (bundleRef.Bundle.LoadAsset(assetPath, typeof(GameObject)) as GameObject);
+								if (prefab == null)
+								{
+									assetPath = prefabPath;
+									prefab = (bundleRef.Bundle.LoadAsset(prefabPath, typeof(GameObject)) as GameObject);
+									if (prefab == null)
+									{
+										assetPath = "Assets/Animation/MyAnimMod/" + AnimNames[animIndex] + "/!List.prefab";
+										prefab = (bundleRef.Bundle.LoadAsset(assetPath, typeof(GameObject)) as GameObject);
+									}
+								}
+							}
+							else
+							{
+								prefab = (Resources.Load(listPath, typeof(GameObject)) as GameObject);
+							}
+							if (prefab != null)
+							{
+								CAnimList component = prefab.GetComponent<CAnimList>();
+								if (component != null && component.m_List != null)
+								{
+									if (pass != 0)
+									{
+										AnimLists[animIndex][count] = component;
+										if (mod != null)
+										{
+											component.m_AssetBundle = bundleRef.Bundle;
+										}
+										for (int l = 0; l < component.m_List.Length; l++)
+										{
+											CAnimList.CAnimInfo info = component.m_List[l];
+											Assert.Check(info.m_Strike != null, "Missing Animation in CAnimList");
+											if (mod == null && info.m_Strike != null && !Telemetry.Contains(info.m_Strike.name, AnimNames[animIndex], 0))
+											{
+												Debug.LogWarningFormat("Wrong Animation '{0}' in CAnimList '{1}'\n", new object[]
+												{
+													info.m_Strike.name,
+													AnimNames[animIndex]
+												});
+											}
+											if (info.m_Name.Length == 0)
+											{
+												info.m_Name = (Telemetry.StartsWith(info.m_Strike.name, animName, 0) ? info.m_Strike.name.Substring(animName.Length) : info.m_Strike.name);
+											}
+										}
+									}
+									count++;
+								}
+								else if (pass != 0)
+								{
+									Debug.LogWarningFormat("Warning: prefab '{0}' for anim {1} was found in Asset Bundle {2}, but there was no CAnimList component on it\n", new object[]
+									{
+										assetPath,
+										anim,
+										(bundleRef != null) ? bundleRef.Name : "<MainGame>"
+									});
+								}
+							}
+							else if (mod == null)
+							{
+								Debug.LogWarningFormat("Can't find AnimList '{0}'\n", new object[]
+								{
+									listPath
+								});
+							}
+						}
+						if (mod == null)
+						{
+							break;
+						}
+						mod = (((RecordBase)mod).Next as ModPack);
+					}
+					if (pass == 0)
+					{
+						AnimLists[animIndex] = new CAnimList[count];
+					}
+					else
+					{
+						Assert.Check(count == AnimLists[animIndex].Length, string.Empty);
+					}
+				}
+			}
+		}
+	}
+
+	internal string GetProfileFile(PlayerController.MotionGroup group)
+	{
+		switch (group)
+		{
+		case PlayerController.MotionGroup.Volley:
+		case PlayerController.MotionGroup.Smash:
+			return this.Profile.Files[2];
+		case PlayerController.MotionGroup.Slide:
+			return this.Profile.Files[3];
+		case PlayerController.MotionGroup.Serve:
+			return this.Profile.Files[4];
+		}
+		return this.Profile.Files[1];
+	}
+
+	internal void SetLooping(AnimState anim, bool loop)
+	{
+		for (int i = 0; i < 2; i++)
+		{
+			AnimationClip animationClip = ((i == 0) ? this.Clips : this.Mirror.Clips)[AnimNames[(int)anim] + "01"];
+			if (animationClip != null)
+			{
+				animationClip.wrapMode = (loop ? WrapMode.Loop : WrapMode.Once);
+			}
+		}
+		this.Anims[(int)anim].Looping = loop;
+	}
+
+	internal static float GetIdealWeight(float height, bool female)
+	{
+		return Mathf.Max(10f, (female ? 45.5f : 50f) + 2.3f * (height / 2.54f - 60f));
+	}
+
+	internal static void GetHeightLimits(float height, bool female, out float low, out float high)
+	{
+		if (female)
+		{
+			low = Mathf.Floor(height - 114.5f - (height - 155f) * 0.3f);
+			high = height - 95f;
+			return;
+		}
+		low = height - 115f;
+		high = height - 85f;
+	}
+
+	internal static void InitTextureBundle()
+	{
+		if (TextureBundle == null)
+		{
+			TextureBundle = new ModPack.BundleRef("Player-Textures", true);
+		}
+	}
+
+	internal void SetupFootPlanter()
+	{
+		if (this.FootPlanter != null)
+		{
+			if (this.FootPlanter.enabled)
+			{
+				Telemetry.StartRoutine(this.FootPlanter.Restart(false));
+			}
+			return;
+		}
+		this.FootPlanter = this.Body.GetComponent<PlantHeels>();
+		this.FootPlanter.m_DelayStart = false;
+		if (!Telemetry.SaveStore.GetBool("3dEngine", "PlantHeel", !SystemInfo.operatingSystem.Contains("Mac OS X 10.16.")))
+		{
+			this.FootPlanter.enabled = false;
+		}
+	}
+
+	internal bool IsLeftHanded()
+	{
+		return this.Gains[DecayRate] == -1;
+	}
+
+	internal void FindBones()
+	{
+		this.SlotPrimary = this.FindBone("HandL", true);
+		this.SlotSecondary = this.FindBone("HandR", true);
+		this.SlotThird = this.FindBone("Racket", true);
+		this.racketDelta = this.FindBone("RacketDelta", false);
+		this.Root = this.FindBone("Pelvis", true);
+		this.rootRotation = this.FindBone("RootRotation", true);
+		this.baseBone = this.FindBone("Base", true);
+		this.LeftArm = this.FindBone("Head", true);
+		this.RightArm = this.FindBone("Neck", true);
+		this.lowerSpine = this.FindBone("Spine", true);
+		this.Spine = this.FindBone("UpperSpine", true);
+		this.thighLeft = this.FindBone("ThighL", true);
+		this.thighRight = this.FindBone("ThighR", true);
+		this.clavicleLeft = this.FindBone("ClavicleL", true);
+		this.clavicleRight = this.FindBone("ClavicleR", true);
+		this.racketVisible = this.FindBone("RacketVisible", false);
+		this.LeftHandIk = this.FindBone("ArmTwist0L", false);
+		this.armTwist1Left = this.FindBone("ArmTwist1L", false);
+		this.RightHandIk = this.FindBone("ArmTwist0R", false);
+		this.armTwist1Right = this.FindBone("ArmTwist1R", false);
+		this.LeftHandTarget = this.FindBone("UpperArmL", false);
+		this.RightHandTarget = this.FindBone("UpperArmR", false);
+		bool doHandToRacket = this.FullBodyIk != null;
+		this.LeftHand = this.FindBone("SweetSpot", doHandToRacket);
+		this.offHandRegular = this.FindBone("OffHandRegular", doHandToRacket);
+		this.offHandAlternate = this.FindBone("OffHandAlternate", doHandToRacket);
+		this.SlotFourth = this.FindBone("HandCenterL", doHandToRacket);
+		this.handCenterRight = this.FindBone("HandCenterR", doHandToRacket);
+		if (this.SlotThird != null)
+		{
+			this.viewPosition = this.SlotThird.Node.localPosition;
+			this.viewRotation = this.SlotThird.Node.localRotation;
+			this.RegisterRacket(this.SlotThird.Node);
+		}
+		if (this.clavicleLeft != null)
+		{
+			this.clavicleLeftPosition = this.clavicleLeft.Node.localPosition;
+		}
+		if (this.clavicleRight != null)
+		{
+			this.clavicleRightPosition = this.clavicleRight.Node.localPosition;
+		}
+		this.BodyState.TargetPos = this.Root.Node.localPosition;
+		this.BodyState.Facing = this.Root.Node.rotation;
+		this.CacheBones();
+		this.PitchAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.configSection, "HeadAxisWorldX", -3, true), -3, 3);
+		this.YawAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.configSection, "HeadAxisWorldY", 1, true), -3, 3);
+		this.RollAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.configSection, "HeadAxisWorldZ", 2, true), -3, 3);
+		this.handUpAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.configSection, "HandUpAxis", 1, true), 0, 2);
+		this.ForcedPos = Telemetry.ParsePoint(CGameTe.Config.GetString(this.configSection, "HandCenter", "-10 4 0"));
+		this.handBounceScale = new Fixed(CGameTe.Config.GetString(this.configSection, "HandBounceScale", "1"));
+	}
+
+	internal void StartCcp(bool flag)
+	{
+		Telemetry.StartRoutine(this.CcpCoroutine(flag));
+	}
+
+	internal void RunCcp(bool flag)
+	{
+		this.DoCcp(flag);
+	}
+
+	[System.Diagnostics.DebuggerHidden]
+	private IEnumerator MirrorCoroutine(bool enabled, bool flag)
+	{
+		PlayerController.MirrorRoutine routine = new PlayerController.MirrorRoutine();
+		routine.Enabled = enabled;
+		routine.Flag = flag;
+		routine.Owner = this;
+		return routine;
+	}
+
+	[System.Diagnostics.DebuggerHidden]
+	private IEnumerator CcpCoroutine(bool flag)
+	{
+		PlayerController.CcpRoutine routine = new PlayerController.CcpRoutine();
+		routine.Flag = flag;
+		routine.Owner = this;
+		return routine;
+	}
+
+	internal void UpdateExtras()
+	{
+	}
+
+	internal void RestoreRacket()
+	{
+		if (this.racketScaled)
+		{
+			this.SlotThird.Node.localScale = Vector3.one;
+		}
+		this.RefreshRacket();
+	}
+
+	internal void UpdateCheatGain(bool force = false)
+	{
+		if (this.Car.Soul != SoulKind.Human)
+		{
+			this.Gains[0] = (Fixed)0;
+			return;
+		}
+		if (NetBase.Level >= NetBase.NetLevel.Online)
+		{
+			this.Gains[0] = (Fixed)0;
+		}
+	}
+
+	internal void UpdateGrunt()
+	{
+		this.gruntName = ((this.Profile.Grunt == "0") ? null : (GruntPrefix(this.Car.Female) + this.Profile.Grunt));
+	}
+
+	internal static string GruntPrefix(bool female)
+	{
+		return "Grunt-" + (female ? "Female" : "Male") + '_';
+	}
+
+	internal Fixed GetFatigueFactor()
+	{
+		Fixed value = MathUtil.Max(FixedConst.Zero, this.ScaledBand(BalanceConfig.Endurance, false));
+		if (value >= this.fatigueThreshold)
+		{
+			return MathUtil.Lerp(FixedConst.One, this.fatigueMax, (1 - value) / (1 - this.fatigueThreshold));
+		}
+		return this.fatigueMax * (1 - (this.fatigueThreshold - value) + (1 - (this.fatigueThreshold - value) / this.fatigueThreshold)) >> 1;
+	}
+
+	internal void ResetMatchStats()
+	{
+		for (int i = 0; i < 42; i++)
+		{
+			this.previousStats[i] = this.Tuning[i];
+		}
+		this.formFactor = FixedConst.One;
+		this.fatigueFlag = false;
+		this.PreviousCost = -5 * (1 + this.Gains[9] * FixedConst.Step);
+		this.staminaState = (Fixed)(-1);
+		this.UpdateGrunt();
+		this.fatigueLimit = this.baseFatigueLimit;
+		this.fatigueLimit = MathUtil.Max(FixedConst.FromInt(1), this.fatigueLimit + ((this.Tuning[19] + this.Tuning[21]) / 2 - this.Tuning[34]) * FixedConst.FromInt(BaseMultiplier) / 20);
+		this.ParseStrategy(this.Profile.Strategy, true);
+		this.SetStrategy(ModifierKind.Effort, 100);
+		this.talentLevel = this.Tuning[31].ToInt();
+	}
+
+	internal void StartMatch()
+	{
+		string requestKey = string.Format("InGame_p{0:D}", this.ActiveSide + 1);
+		this.matchRecord = Telemetry.SaveStore.OpenRecord(Localizer.Get(requestKey), true, true);
+		this.matchRecord.Persistent = true;
+		this.matchRecord.SetNumber("InjuryNum", -1.0, Telemetry.SaveStore);
+		this.matchRecord.SetText("NameS", this.Profile.ShortName, Telemetry.SaveStore);
+		this.matchRecord.SetText("NameVS", this.Profile.VsName, Telemetry.SaveStore);
+		this.Boost = (Fixed)(this.BoostPoints = 0);
+		this.fatigue = (Fixed)1;
+		this.ReferenceHeight = (Fixed)1;
+		this.ExtraLift = (Fixed)0;
+		if (!Game.Resumed)
+		{
+			this.cornerForce = (Fixed)0;
+		}
+		this.Gravity = ((this.Feminize() && this.Car.Female) ? FixedConst.FromInt(DivisorB) : FixedConst.Zero);
+		this.LastChangeTime = (Fixed)(-1000);
+		this.pendingModifier = ModifierKind.None;
+		this.HasPending = false;
+		this.Penalty = (Fixed)0;
+		this.TotalCost = this.PreviousCost;
+		this.matchRecord.SetNumber("XpBoostBonus", (double)this.Scale2.ToFloat(), Telemetry.SaveStore);
+		this.matchRecord.SetNumber("CoachingMalusStart", (double)this.PreviousCost.ToFloat(), Telemetry.SaveStore);
+		if (this.injuryMarker != null)
+		{
+			this.injuryMarker.SetActive(false);
+		}
+		this.Behavior.Reset();
+		this.Partner.Reset();
+	}
+
+	internal void AdjustForOpponent()
+	{
+		if (!Game.EmptySlots[this.ActiveSide + 1 & 1])
+		{
+			PlayerController opponent = Game.Players[this.ActiveSide + 1 & 1];
+			if (opponent.Gains[DecayRate] < 0)
+			{
+				this.Tuning[31] = this.Tuning[31] - BaseMultiplier;
+				this.previousStats[31] = this.previousStats[31] - BaseMultiplier;
+			}
+		}
+		this.opponentIsExpert = false;
+		for (int i = this.ActiveSide + 1 & 1; i < 4; i += 2)
+		{
+			PlayerController player = Game.Players[i];
+			if (player.Car.Soul == SoulKind.Human && player.Car.Level >= 3)
+			{
+				this.opponentIsExpert = true;
+			}
+		}
+	}
+
+	internal int GetStrategy(ModifierKind kind)
+	{
+		bool side;
+		if (Game.MatchMode != 0)
+		{
+			if (kind >= ModifierKind.FirstSided && kind <= ModifierKind.LastSided)
+			{
+				side = (Game.ServeSide == 1 ^ this.IsOpponentSide());
+			}
+			else
+			{
+				side = this.IsOpponentSide();
+			}
+		}
+		else
+		{
+			side = true;
+		}
+		return this.Strategy[Telemetry.Index(side)][(int)kind];
+	}
+
+	internal void SetStrategy(ModifierKind kind, int value)
+	{
+		this.Strategy[0][(int)kind] = (this.Strategy[1][(int)kind] = value);
+	}
+
+	internal void SaveSkills(string key)
+	{
+		float total = 0f;
+		for (int i = 0; i < SkillGroups.Length; i++)
+		{
+			float sum = 0f;
+			for (int j = 0; j < SkillGroups[i].Length; j++)
+			{
+				sum += this.Tuning[(int)SkillGroups[i][j]].ToFloat();
+			}
+			this.skillScores[i] = Mathf.RoundToInt(sum / Mathf.Max(1, SkillGroups[i].Length));
+			if (SkillNames[i] != null)
+			{
+				string skillKey = "Skill_" + SkillNames[i];
+				Telemetry.SaveStore.SetValue(key, Localizer.Get(skillKey), (double)this.skillScores[i]);
+				total += this.skillScores[i] * SkillWeights[i];
+			}
+		}
+		Telemetry.SaveStore.SetValue(key, "Skill_Total", (double)Mathf.Round(total));
+		Telemetry.SaveStore.SetCrc(key, "Skill_Crc", (ulong)this.ComputeStatsCrc());
+		string form = (this.staminaState.ToFloat() * 100f).ToString("0.0");
+		Telemetry.SaveStore.SetString(key, "FormOfDay", form);
+		Telemetry.SaveStore.SetString(key, "FormOfDayTip", (this.staminaState < 0) ? "100" : form);
+	}
+
+	internal uint ComputeStatsCrc()
+	{
+		uint crc = 0u;
+		int count = this.AimLimitRatio;
+		if (this.Car.Soul == SoulKind.Human)
+		{
+			count++;
+		}
+		for (int i = 0; i < count; i++)
+		{
+			if (i < 37 || i > 41)
+			{
+				uint value;
+				if (i < 42)
+				{
+					value = (uint)(this.Tuning[i] * 2).ToInt();
+				}
+				else
+				{
+					switch (i - 42)
+					{
+					case 0:
+						value = (uint)Mathf.RoundToInt(this.Gains[33].ToFloat());
+						break;
+					case 1:
+						value = (byte)this.Profile.Style;
+						break;
+					case 2:
+						value = (uint)this.Car.AutoPos;
+						break;
+					default:
+						value = (uint)((this.Car.Level + this.Aggression) * 20).ToInt();
+						break;
+					}
+				}
+				crc += (value ^ (uint)(3504573 + i * 67));
+				crc <<= 3;
+				crc += crc >> 24;
+				crc &= 16777215u;
+			}
+		}
+		return crc;
+	}
+
+	internal void ResetStats(string key)
+	{
+		ArrayUtil.ClearNested<int>(this.Car.Records);
+		ArrayUtil.Clear<int>(this.Car.Ace);
+		ArrayUtil.Clear<int>(this.Car.Dist);
+		this.Car.Apply(key, StatOptions.Default, true);
+	}
+
+	internal Fixed GetStyleFactor()
+	{
+		return StyleFactors[(int)this.Profile.Style];
+	}
+}
