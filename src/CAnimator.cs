@@ -87,7 +87,7 @@ namespace n
             this.Controller.CrossFadeInFixedTime(PlayerController.StateNames[(int)a], fade, d, b);
         }
 
-        internal void CrossFadeByDuration(CAnim3D[] a, AnimState b, float c = 0f, AnimState d = AnimState.FirstClip, bool e = true, int f = 0)
+        internal void CrossFadeByDuration(CAnim3D[] a, AnimState b, float c = 0f, AnimState d = AnimState.Default, bool e = true, int f = 0)
         {
             float length = a[(int)b - (int)d].Length;
             if (!e)

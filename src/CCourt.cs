@@ -198,7 +198,7 @@ namespace n
                 int anim = 50;
                 bool loop = false;
                 delay = new global::Fixed();
-                track.Begin((global::AnimState)anim, loop, delay, global::AnimState.xw);
+                track.Begin((global::AnimState)anim, loop, delay, global::AnimState.Default);
                 player.bhz = global::CarClass.ve;
                 player.Circuit.Negate();
             }
@@ -215,9 +215,9 @@ namespace n
         {
             if (Applauding || Cheered)
             {
-                return global::ActionCode.vv;
+                return global::ActionCode.None;
             }
-            global::ActionCode action = global::ActionCode.vv;
+            global::ActionCode action = global::ActionCode.None;
             ApplauseTimer = (global::Fixed)0;
             Applauding = true;
             ApplauseLevel = (global::Fixed)0;
@@ -276,7 +276,7 @@ namespace n
                 }
                 LeftScore = 0;
             }
-            if (action != global::ActionCode.vv)
+            if (action != global::ActionCode.None)
             {
                 lo = ResolveAction(action, null);
                 CallDeadline = -1;

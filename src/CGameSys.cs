@@ -45,7 +45,7 @@ partial class AnimationTrack
         this.Delay = (Fixed)0;
     }
 
-    internal void Begin(AnimState a, bool b = true, Fixed c = default(Fixed), AnimState d = AnimState.FirstClip)
+    internal void Begin(AnimState a, bool b = true, Fixed c = default(Fixed), AnimState d = AnimState.Default)
     {
         this.PreviousState = this.State;
         this.State = a;

@@ -23,7 +23,7 @@ internal partial class CGameTe : CGame
 		this.m_MixPelvis = true;
 		this.m_ResyncOnlineAnim = true;
 		this.m_Interpolation = true;
-		this.m_ForceMenuAnimation = AnimState.vv;
+		this.m_ForceMenuAnimation = AnimState.None;
 		fcb = 100f;
 	}
 
@@ -119,7 +119,7 @@ internal partial class CGameTe : CGame
 						player.bxo(false);
 						player.bvk(layer);
 						player.dad.SetActive(activeSelf);
-						if (player.el.czz != AnimState.vv)
+						if (player.el.czz != AnimState.None)
 						{
 							player.el.bgy(player.el.czz, animTime, 0);
 						}

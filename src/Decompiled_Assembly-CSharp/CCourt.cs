@@ -241,10 +241,10 @@ namespace n
 					server.PosY = position;
 					server.AnchorPosition.x = position = (Fixed)(this.PlayerActive[serverIndex] ? 256 * server.Circuit : 0);
 					server.PosX = position;
-					this.Ball.bss(server.PosX + server.GetBodyOffset(AnimState.xw).x * server.Circuit, server.PosY - 50 * server.Circuit, (Fixed)120, false);
+					this.Ball.bss(server.PosX + server.GetBodyOffset(AnimState.Default).x * server.Circuit, server.PosY - 50 * server.Circuit, (Fixed)120, false);
 					this.aes = Difficulty2.xp;
 					server.bhz = CarClass.den;
-					server.Behavior.Begin((AnimState)((bool)server.Gains[32] ? 1 : 0), false, -server.dah[0].czi[0], AnimState.xw);
+					server.Behavior.Begin((AnimState)((bool)server.Gains[32] ? 1 : 0), false, -server.dah[0].czi[0], AnimState.Default);
 					server.bzl(false);
 					server.el.Update(0f);
 					server.BodyState.fnl = 0f;
@@ -311,7 +311,7 @@ namespace n
 				}
 				num++;
 			}
-			this.lo = ActionCode.vv;
+			this.lo = ActionCode.None;
 			global::System.GC.Collect();
 			CGameSys.ckz();
 		}
@@ -605,14 +605,14 @@ namespace n
 			}
 			this.ElapsedOffset = (Fixed)0;
 			first.bhz = CarClass.dem;
-			second.Behavior.Begin((AnimState)52, false, default(Fixed), AnimState.xw);
+			second.Behavior.Begin((AnimState)52, false, default(Fixed), AnimState.Default);
 			if (this.IsDoublesPair)
 			{
-				first.Behavior.Begin(AnimState.bat, false, -first.dah[51].czi[1], AnimState.xw);
+				first.Behavior.Begin(AnimState.bat, false, -first.dah[51].czi[1], AnimState.Default);
 			}
 			else
 			{
-				first.Behavior.Begin((AnimState)51, false, default(Fixed), AnimState.xw);
+				first.Behavior.Begin((AnimState)51, false, default(Fixed), AnimState.Default);
 			}
 			for (int k = 0; k < 4; k++)
 			{
@@ -883,7 +883,7 @@ namespace n
 				reach += (int)global::n.CCourt.BaseReachDistance;
 			}
 			int nextHit = (this.Ball.fei == 0) ? 1 : 0;
-			if (this.CallIndex != 0 && this.oq == GameState.yt && this.Ball.ffj[nextHit] != -1 && this.lo == ActionCode.vv)
+			if (this.CallIndex != 0 && this.oq == GameState.yt && this.Ball.ffj[nextHit] != -1 && this.lo == ActionCode.None)
 			{
 				if (this.Ball.fei != 0 || ((MathUtil.cwo(this.Ball.y) > 1189 && this.Ball.y * this.Ball.biv.y > 0 || MathUtil.cwo(this.Ball.x) > reach && this.Ball.x * this.Ball.biv.x > 0) && this.Ball.z > 40))
 				{

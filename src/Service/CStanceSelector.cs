@@ -330,13 +330,13 @@ internal partial class PlayerController : ActorBase
 					}
 					switch ((AnimState)index)
 					{
-					case AnimState.Forehand:
+					case AnimState.Default:
 						comment = "// FH";
 						break;
 					case AnimState.Backhand:
 						comment = "// BH";
 						break;
-					case AnimState.Smash:
+					case AnimState.Dodge:
 						comment = "// Smashes, Service, Volley";
 						break;
 					case AnimState.SlideForehand:
@@ -486,7 +486,7 @@ internal partial class PlayerController : ActorBase
 			}
 			SpeedHash = Animator.StringToHash("Speed");
 			HeightHash = Animator.StringToHash("Height");
-			for (AnimState anim = AnimState.Forehand; anim < (AnimState)69; anim += 1)
+			for (AnimState anim = AnimState.Default; anim < (AnimState)69; anim += 1)
 			{
 				if (IsVariant(anim) || !HasOwnList(anim))
 				{

@@ -403,14 +403,14 @@ namespace n
 				b = (AnimState)((int)b + 5);
 
 			CAnim3D							clip = AnimClips[AnimationTrack.ClampStateIndex(track.dah)];
-			if (track.dah != AnimState.vv && MathUtil.cwo(track.Delay) >= clip.FrameDuration)
+			if (track.dah != AnimState.None && MathUtil.cwo(track.Delay) >= clip.FrameDuration)
 			{
 				track.Delay = clip.FrameDuration;
 				if (clip.Speed < 0)
 					track.Delay *= -1;
 			}
 
-			if (track.dah != AnimState.vv && !restart && MathUtil.cwo(track.Delay) < clip.FrameDuration)
+			if (track.dah != AnimState.None && !restart && MathUtil.cwo(track.Delay) < clip.FrameDuration)
 			{
 				if (track.dah != b)
 				{
@@ -421,10 +421,10 @@ namespace n
 			else if (restart)
 			{
 				Fixed							start = AnimClips[AnimationTrack.ClampStateIndex(b)].FrameDuration - FixedConst.cym(1);
-				track.Begin(b, false, -start, AnimState.xw);
+				track.Begin(b, false, -start, AnimState.Default);
 			}
 			else if (track.dah != b)
-				track.Begin(b, false, Fixed.cya(Telemetry.dkc() * 0.3f), AnimState.xw);
+				track.Begin(b, false, Fixed.cya(Telemetry.dkc() * 0.3f), AnimState.Default);
 		}
 
 		public void UpdateBallLine(PlayerController a)
@@ -507,7 +507,7 @@ namespace n
 			{
 				ActorSlot					slot = (ActorSlot)i;
 				AnimationTrack				track = Animators[(int)slot];
-				if (track.dah == AnimState.vv)
+				if (track.dah == AnimState.None)
 					continue;
 
 				if (track.bhn(AnimClips, step, AnimState.yu) == ActorResult.daf)
@@ -538,7 +538,7 @@ namespace n
 					CCrowdAnimator				animator = CrowdAnimators2[i];
 
 					if (playback.bhi(animator, a) || Stadium.isReady)
-						animator.SetFloatParameter(playback.Weight, AnimState.vv);
+						animator.SetFloatParameter(playback.Weight, AnimState.None);
 				}
 			}
 		}
@@ -589,7 +589,7 @@ namespace n
 					float						distance = CallDeadline - j * 100f;
 					state = distance - CGameTe.dao.cxs() < 200 ? AnimState.bbi : AnimState.bbf;
 					if (track.dah != state)
-						track.Begin(state, true, FixedConst.cyk(j * 10), AnimState.xw);
+						track.Begin(state, true, FixedConst.cyk(j * 10), AnimState.Default);
 
 					float						scale = GetLerpScale(j);
 					if (distance - CGameTe.dao.cyh() < 1000)

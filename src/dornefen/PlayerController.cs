@@ -741,7 +741,7 @@ internal partial class PlayerController : ActorBase
 
     internal Point3 GetRaisedPoint(AnimState a, int b = 0)
     {
-        if (a != AnimState.yb && a != AnimState.zc)
+        if (a != AnimState.Dodge && a != AnimState.SideStep)
         {
             return new Point3(this.basePoint.x, this.basePoint.y + (40 + b) * Margin, this.basePoint.bn);
         }

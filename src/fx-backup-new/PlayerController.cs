@@ -20,7 +20,7 @@ partial class PlayerController : ActorBase
             return false;
         }
 
-        if (AimMode <= 0 || (Partner.dah != AnimState.vv ? Partner : Behavior).dah != AnimState.bay)
+        if (AimMode <= 0 || (Partner.dah != AnimState.None ? Partner : Behavior).dah != AnimState.bay)
         {
             return false;
         }
@@ -508,7 +508,7 @@ partial class PlayerController : ActorBase
             return HitResult.dfj;
         }
 
-        Fixed reach = (int)bhz != 0 ? FarRange : CanAdvanceTo(player.x, player.y, PosX, AnimState.vv) ? FastLateral : FarRange;
+        Fixed reach = (int)bhz != 0 ? FarRange : CanAdvanceTo(player.x, player.y, PosX, AnimState.None) ? FastLateral : FarRange;
 
         if (Game.lu != 0
             && ((player.fei >= 2 || (int)player.fek != 0)
@@ -625,7 +625,7 @@ partial class PlayerController : ActorBase
             }
         }
 
-        bool locked = anim == AnimState.yb || anim == AnimState.zc;
+        bool locked = anim == AnimState.Dodge || anim == AnimState.SideStep;
         Fixed i = (Fixed)0;
 
         if (!locked && AimMode >= 0)
@@ -1160,8 +1160,8 @@ partial class PlayerController : ActorBase
                 if (elapsed + CGameTe.eyq > dah[51].czj || elapsed <= dah[51].czi[0])
                 {
                     Game.oq = GameState.yo;
-                    Behavior.dal = AnimState.vv;
-                    Behavior.Begin((AnimState)8, false, default(Fixed), AnimState.xw);
+                    Behavior.dal = AnimState.None;
+                    Behavior.Begin((AnimState)8, false, default(Fixed), AnimState.Default);
                     Cooldown = Delay = (Fixed)0;
                 }
             }
@@ -1178,7 +1178,7 @@ partial class PlayerController : ActorBase
 
         if (Game.qt < protectStart && elapsed >= dah[51].czi[2] && elapsed < dah[51].czi[2] + CGameTe.eyq && CGameTe.RandomInt(3) != 0)
         {
-            Behavior.Begin(AnimState.bat, false, -dah[51].czi[1], AnimState.xw);
+            Behavior.Begin(AnimState.bat, false, -dah[51].czi[1], AnimState.Default);
         }
 
         if (ActionCode == 0 && (bool)Boost2)

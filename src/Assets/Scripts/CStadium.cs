@@ -575,7 +575,7 @@ internal partial class CStadium
 			for (int i = 0; i < 8; ++i)
 			{
 				AnimationTrack	track	= game.Animators[10 + i];
-				track.Begin(AnimState.bby, false, default(Fixed), AnimState.xw);
+				track.Begin(AnimState.bby, false, default(Fixed), AnimState.Default);
 			}
 		}
 

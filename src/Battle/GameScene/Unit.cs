@@ -399,7 +399,7 @@ internal partial class PlayerController : ActorBase
     {
         AnimState pose = frp.el.czz;
 
-        if (pose != AnimState.vv)
+        if (pose != AnimState.None)
         {
             return pose;
         }
@@ -817,7 +817,7 @@ internal partial class PlayerController : ActorBase
                 Fixed previousDepth = state.bix > 0 || DefaultIndex > 0 ? state.bsx(DefaultIndex - 1, true, true).Pos.bn : currentDepth;
                 AnimState pose = bhz == CarClass.dem ? Behavior.dah : ftg;
 
-                if (pose == AnimState.yb)
+                if (pose == AnimState.Dodge)
                 {
                     lowerLimit = LeftShoulderX * FixedConst.cyk(90);
                     if (currentDepth > LeftShoulderX)
@@ -825,7 +825,7 @@ internal partial class PlayerController : ActorBase
                         overLimit = true;
                     }
                 }
-                else if (pose == AnimState.zc)
+                else if (pose == AnimState.SideStep)
                 {
                     lowerLimit = FastLateral * FixedConst.cyk(90);
                     if (currentDepth > FastLateral)
@@ -850,7 +850,7 @@ internal partial class PlayerController : ActorBase
                 {
                     Fixed upperLimit = GetUpperLimit();
                     margin = 75 * CGameTe.eyq;
-                    if (previousDepth + margin < currentDepth || currentDepth >= upperLimit && (pose != AnimState.yb && pose != AnimState.zc || currentDepth >= lowerLimit * FixedConst.cyk(105)))
+                    if (previousDepth + margin < currentDepth || currentDepth >= upperLimit && (pose != AnimState.Dodge && pose != AnimState.SideStep || currentDepth >= lowerLimit * FixedConst.cyk(105)))
                     {
                         moveDown = true;
                     }
@@ -914,7 +914,7 @@ internal partial class PlayerController : ActorBase
             }
         }
 
-        if (bhz == CarClass.dem || ftg != AnimState.vv || Car.Soul == SoulKind.dqf)
+        if (bhz == CarClass.dem || ftg != AnimState.None || Car.Soul == SoulKind.dqf)
         {
             Fixed center = anchor.x;
             Fixed range = (Fixed)3;

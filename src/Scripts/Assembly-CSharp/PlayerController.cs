@@ -326,9 +326,9 @@ internal partial class PlayerController : ActorBase {
             } else {
                 Countdown = cbv() ? FixedConst.hlc : FixedConst.cym(1);
                 if (bhz == CarClass.dem && aim != fps
-                    && (int)Behavior.dah < HalfScale && ftg != AnimState.vv) {
+                    && (int)Behavior.dah < HalfScale && ftg != AnimState.None) {
                     Fixed startOffset = dah[(int)ftg].czi[0] - (aim - 1) * CGameTe.eyq;
-                    Behavior.Begin(ftg, true, -startOffset, AnimState.xw);
+                    Behavior.Begin(ftg, true, -startOffset, AnimState.Default);
                 }
             }
         }
@@ -659,7 +659,7 @@ internal partial class PlayerController : ActorBase {
 
     internal bool TryChangeLane(bool keepNode = false) {
         AnimState lane = cbs(keepNode);
-        if (lane != AnimState.vv) {
+        if (lane != AnimState.None) {
             AnchorPosition.x += GetBodyOffset(ftg).x * Circuit;
             AnchorPosition.x -= GetBodyOffset(lane).x * Circuit;
             FaceTargetAnim(lane);

@@ -610,7 +610,7 @@ internal partial class PlayerController : ActorBase
 	internal bool CanAdvanceTo(Fixed a, Fixed b, Fixed c, AnimState d = AnimState.None)
 	{
 		d = WrapIndex(d);
-		Fixed limit = d == AnimState.HalfTurn || d == AnimState.GuardHigh || d == AnimState.Turn || d == AnimState.TurnForward || d == AnimState.SideStep ? (Fixed)(-25) : 40 + MathUtil.Abs(this.PosY - b) / 8;
+		Fixed limit = d == AnimState.HalfTurn || d == AnimState.GuardHigh || d == AnimState.Backhand || d == AnimState.TurnForward || d == AnimState.SideStep ? (Fixed)(-25) : 40 + MathUtil.Abs(this.PosY - b) / 8;
 		return (a - c) * Circuit * Gains[DecayRate] > limit * Aggressiveness && Midpoint * Gains[DecayRate] > -1024 || Midpoint * Gains[DecayRate] > 1024;
 	}
 
@@ -654,7 +654,7 @@ internal partial class PlayerController : ActorBase
 			transform_into_animation = ReactState == CarClass.Locked ? Behavior.Anim : PendingAnim;
 			switch (WrapIndex(transform_into_animation))
 			{
-			case AnimState.JumpStart:
+			case AnimState.SlideForehand:
 			case AnimState.JumpRise:
 				if (RightFlagAnd0IsRight_2P)
 					transform_into_animation = AnimState.JumpPeak;
@@ -663,13 +663,13 @@ internal partial class PlayerController : ActorBase
 				if (!RightFlagAnd0IsRight_2P)
 					transform_into_animation = (AnimState)(11 + Gains[32].ToInt());
 				break;
-			case AnimState.JumpFall:
+			case AnimState.SlideBackhand:
 				if (RightFlagAnd0IsRight_2P)
 					transform_into_animation = AnimState.JumpLand;
 				break;
 			case AnimState.JumpLand:
 				if (!RightFlagAnd0IsRight_2P && !(bool)Gains[31])
-					transform_into_animation = AnimState.JumpFall;
+					transform_into_animation = AnimState.SlideBackhand;
 				break;
 			}
 			break;
@@ -876,11 +876,11 @@ internal partial class PlayerController : ActorBase
 			{
 				if (player_animation_or_jump != AnimState.GuardLow && player_animation_or_jump != AnimState.GuardHigh)
 				{
-					if (player_animation_or_jump == AnimState.Ready || player_animation_or_jump == AnimState.HeadDuck)
+					if (player_animation_or_jump == AnimState.Default || player_animation_or_jump == AnimState.HeadDuck)
 					{
 						dge_temp = AnimState.GuardLow;
 					}
-					else if (player_animation_or_jump == AnimState.Turn || player_animation_or_jump == AnimState.HalfTurn)
+					else if (player_animation_or_jump == AnimState.Backhand || player_animation_or_jump == AnimState.HalfTurn)
 					{
 						dge_temp = AnimState.GuardHigh;
 					}

@@ -130,7 +130,7 @@ namespace n
 			Speed = 0;
 		}
 
-		internal void LoadFrames(AnimationClip clip, AnimState state = AnimState.vv)
+		internal void LoadFrames(AnimationClip clip, AnimState state = AnimState.None)
 		{
 			int frameRate = Mathf.RoundToInt(clip.frameRate);
 			int frames = Mathf.RoundToInt(clip.length * clip.frameRate);
@@ -244,7 +244,7 @@ namespace n
 			Duration = 0f;
 			ArrayUtil.cic<float>(IkSmoothTimes);
 			AnimState baseState = PlayerController.WrapIndex(state);
-			czs = ((state == AnimState.yb || state == AnimState.zc || state == AnimState.xy) ? PlayerController.p.dvl : PlayerController.p.fdh);
+			czs = ((state == AnimState.Dodge || state == AnimState.SideStep || state == AnimState.xy) ? PlayerController.p.dvl : PlayerController.p.fdh);
 			string acceleration = null;
 			AssetBundle bundle = null;
 			ArrayUtil.cib(Infos);
