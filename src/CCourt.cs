@@ -15,7 +15,7 @@ namespace n
             {
                 slot = side;
             }
-            else if ((mc & global::CheatFlags.bdd) != ((global::CheatFlags)0))
+            else if ((mc & global::CheatFlags.CheatAll) != ((global::CheatFlags)0))
             {
                 slot = 0;
             }
@@ -91,7 +91,7 @@ namespace n
                     else
                     {
                         int partner = i ^ 2;
-                        if (Players[partner].Car.Soul == global::SoulKind.dqe)
+                        if (Players[partner].Car.Soul == global::SoulKind.Human)
                         {
                             player.AnchorPosition.x = (global::Fixed)(Players[partner].PosX < 0 ? 256 : -256);
                         }
@@ -350,19 +350,19 @@ namespace n
             {
                 if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.BackQuote) && UnityEngine.Input.GetKey(UnityEngine.KeyCode.RightShift) && UnityEngine.Input.GetKey(UnityEngine.KeyCode.KeypadMinus))
                 {
-                    if ((mc & global::CheatFlags.bdd) == ((global::CheatFlags)0))
+                    if ((mc & global::CheatFlags.CheatAll) == ((global::CheatFlags)0))
                     {
                         global::CGameTe.LogLocalized("WinAllPoints", new object[0]);
-                        rr = global::CheatFlags.bdd;
+                        rr = global::CheatFlags.CheatAll;
                     }
-                    mc |= global::CheatFlags.bdd;
+                    mc |= global::CheatFlags.CheatAll;
                 }
                 else if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftControl) && UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftAlt) && UnityEngine.Input.GetKey(UnityEngine.KeyCode.Keypad0))
                 {
-                    if ((mc & global::CheatFlags.bdd) != ((global::CheatFlags)0))
+                    if ((mc & global::CheatFlags.CheatAll) != ((global::CheatFlags)0))
                     {
                         global::CGameTe.LogLocalized("NormalPoints", new object[0]);
-                        rr = global::CheatFlags.bdd;
+                        rr = global::CheatFlags.CheatAll;
                     }
                     mc &= (global::CheatFlags)(-2);
                 }
@@ -448,7 +448,7 @@ namespace n
                     }
                     else if (CheatBuffer == "mtbozo")
                     {
-                        mc ^= global::CheatFlags.bdg;
+                        mc ^= global::CheatFlags.CheatBozo;
                         for (i = 0; i < 4; i++)
                         {
                             global::PlayerController player = Players[i];
@@ -459,8 +459,8 @@ namespace n
                                 player.ccp(true);
                             }
                         }
-                        global::CGameTe.LogLocalized((mc & global::CheatFlags.bdg) != ((global::CheatFlags)0) ? "Bozo" : "NoBozo", new object[0]);
-                        rr = global::CheatFlags.bdg;
+                        global::CGameTe.LogLocalized((mc & global::CheatFlags.CheatBozo) != ((global::CheatFlags)0) ? "Bozo" : "NoBozo", new object[0]);
+                        rr = global::CheatFlags.CheatBozo;
                     }
                     else if (CheatBuffer == "mtwin" && CurrentSet2 < HomeSide * 2 - 1)
                     {
@@ -477,19 +477,19 @@ namespace n
                             global::Telemetry.SaveStore.dxh("Intern", "Retired", 1.0);
                         }
                         global::CGameTe.LogLocalized("CheatingSet", new object[0]);
-                        rr = global::CheatFlags.bdf;
+                        rr = global::CheatFlags.CheatWin;
                     }
                     else if (CheatBuffer == "mtkil")
                     {
                         global::Telemetry.SaveStore.dxh("Intern", "Retired", 1.0);
                         DoubleFaults[0] = HomeSide;
                         jg(0, false);
-                        rr = global::CheatFlags.bdh;
+                        rr = global::CheatFlags.CheatKill;
                     }
                     else if (CheatBuffer == "mtrun")
                     {
-                        mc ^= global::CheatFlags.bde;
-                        if ((mc & global::CheatFlags.bde) != ((global::CheatFlags)0))
+                        mc ^= global::CheatFlags.CheatRun;
+                        if ((mc & global::CheatFlags.CheatRun) != ((global::CheatFlags)0))
                         {
                             global::CGameTe.LogLocalized("HighSpeed", new object[0]);
                         }
@@ -497,11 +497,11 @@ namespace n
                         {
                             global::CGameTe.LogLocalized("NormalSpeed", new object[0]);
                         }
-                        rr = global::CheatFlags.bde;
+                        rr = global::CheatFlags.CheatRun;
                     }
                     else if (CheatBuffer == "mtall")
                     {
-                        if ((mc & global::CheatFlags.bdd) == ((global::CheatFlags)0))
+                        if ((mc & global::CheatFlags.CheatAll) == ((global::CheatFlags)0))
                         {
                             global::CGameTe.LogLocalized("WinAllPoints", new object[0]);
                         }
@@ -509,8 +509,8 @@ namespace n
                         {
                             global::CGameTe.LogLocalized("NormalPoints", new object[0]);
                         }
-                        mc ^= global::CheatFlags.bdd;
-                        rr = global::CheatFlags.bdd;
+                        mc ^= global::CheatFlags.CheatAll;
+                        rr = global::CheatFlags.CheatAll;
                     }
                     else
                     {

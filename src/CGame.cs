@@ -54,7 +54,7 @@ internal partial class TournamentData
 					if (bracket.BnkNum != -1)
 					{
 						CategoryInfo category = this.Categories[(int)this.Tournaments[(int)bracket.BnkNum].Category];
-						if (allTours || tourKind == TourKind.@if || category.Tour == tourKind)
+						if (allTours || tourKind == TourKind.Any || category.Tour == tourKind)
 						{
 							int entryCount = (bracket.Entrants[1] - bracket.Entrants[0]) * 2;
 							int groupSize = entryCount;
@@ -376,7 +376,7 @@ internal partial class TournamentData
 		{
 			if ((drawMask & 1 << i) != 0)
 			{
-				this.AssignTournamentSlot(playerNum, i, -1, -(tourId + 1), 0, TourKind.@if, -1, -1);
+				this.AssignTournamentSlot(playerNum, i, -1, -(tourId + 1), 0, TourKind.Any, -1, -1);
 				Tournament tour = this.SelectBank(tourId);
 				if (tour.Week == this.Calendar.Week)
 				{
@@ -492,7 +492,7 @@ internal partial class TournamentData
 		}
 	}
 
-	internal int GetMatchIdAt(int playerNum, ref int week, int steps, bool returnIndex = false, TourKind kind = TourKind.@if, int filterA = -1, int filterB = -1)
+	internal int GetMatchIdAt(int playerNum, ref int week, int steps, bool returnIndex = false, TourKind kind = TourKind.Any, int filterA = -1, int filterB = -1)
 	{
 		bool reload = true;
 		int index = 0;
@@ -533,7 +533,7 @@ internal partial class TournamentData
 		return this.MatchIds[index];
 	}
 
-	internal void AssignTournamentSlot(int playerNum, int drawType, int week, int tourRef, int cost = 0, TourKind kind = TourKind.@if, int filterA = -1, int filterB = -1)
+	internal void AssignTournamentSlot(int playerNum, int drawType, int week, int tourRef, int cost = 0, TourKind kind = TourKind.Any, int filterA = -1, int filterB = -1)
 	{
 		int tourId;
 		if (tourRef >= 0)
@@ -633,11 +633,11 @@ internal partial class TournamentData
 			{
 				if (nextEntry.Single)
 				{
-					this.AssignTournamentSlot(playerNum, 0, nextWeek, -((int)nextEntry.Tournament + 1), 0, TourKind.@if, -1, -1);
+					this.AssignTournamentSlot(playerNum, 0, nextWeek, -((int)nextEntry.Tournament + 1), 0, TourKind.Any, -1, -1);
 				}
 				if (nextEntry.Double)
 				{
-					this.AssignTournamentSlot(playerNum, 1, nextWeek, -((int)nextEntry.Tournament + 1), 0, TourKind.@if, -1, -1);
+					this.AssignTournamentSlot(playerNum, 1, nextWeek, -((int)nextEntry.Tournament + 1), 0, TourKind.Any, -1, -1);
 				}
 			}
 		}
@@ -722,7 +722,7 @@ internal partial class TournamentData
 			{
 				Tournament tour = this.SelectBank((int)entry.Tournament);
 				CategoryInfo category = this.Categories[(int)tour.Category];
-				if (category.Tour == TourKind.dzz)
+				if (category.Tour == TourKind.Junior)
 				{
 					entry.Single = (entry.Double = false);
 					entry.Tournament = -1;
@@ -1104,7 +1104,7 @@ internal partial class TournamentData
 		case ScheduleKind.edi:
 			return Mathf.RoundToInt(squad.Fatigue);
 		case ScheduleKind.edj:
-			for (int i = 0; i < (int)this.GetGenderOf(TourKind.dzy); i++)
+			for (int i = 0; i < (int)this.GetGenderOf(TourKind.Senior); i++)
 			{
 				total += (int)history.Flags[i];
 			}

@@ -245,7 +245,7 @@ internal partial class CGameTe : CGame
 		for (int i = 0; i < CGameSys.m_NbPlayer; i++)
 		{
 			PlayerController player = exy.sf[i];
-			if (player.Car.Soul == SoulKind.dqe && ((eyc != null) ? (eyc[i] != -1 && eyc[i] < CGameSys.m_pInput.Length && CGameSys.m_pInput[eyc[i]] == CGameSys.m_pAttachedInput[0]) : (CGameSys.m_pInput[i] == CGameSys.m_pAttachedInput[0])))
+			if (player.Car.Soul == SoulKind.Human && ((eyc != null) ? (eyc[i] != -1 && eyc[i] < CGameSys.m_pInput.Length && CGameSys.m_pInput[eyc[i]] == CGameSys.m_pAttachedInput[0]) : (CGameSys.m_pInput[i] == CGameSys.m_pAttachedInput[0])))
 			{
 				return true;
 			}
@@ -737,7 +737,7 @@ internal partial class CGameTe : CGame
 				{
 					loopCount = ((exy.lz > 0) ? ((int)fcb) : 1);
 				}
-				else if (CGameTe.fat && !eya.bjq && ((exy.aes >= Difficulty2.xr && (exy.se.fei >= ((exy.se.fek != 0) ? 2 : 3) || exy.se.m_Hidden)) || exy.oq < cr.aaj))
+				else if (CGameTe.fat && !eya.bjq && ((exy.aes >= Difficulty2.xr && (exy.se.fei >= ((exy.se.fek != 0) ? 2 : 3) || exy.se.m_Hidden)) || exy.oq < GameState.aaj))
 				{
 					loopCount = 1000;
 				}
@@ -811,7 +811,7 @@ internal partial class CGameTe : CGame
 				for (int l = 0; l < 4; l++)
 				{
 					PlayerController human = exy.sf[l];
-					if (human.Car.Soul == SoulKind.dqe)
+					if (human.Car.Soul == SoulKind.Human)
 					{
 						if (eyc != null)
 						{
@@ -868,7 +868,7 @@ internal partial class CGameTe : CGame
 					else if (exy.ix())
 					{
 						dao += eyp;
-						if (exy.aes == Difficulty2.xp || exy.aes == Difficulty2.xu || exy.aes == Difficulty2.xs || (exy.aes == Difficulty2.Rally && exy.oq >= cr.aaj))
+						if (exy.aes == Difficulty2.xp || exy.aes == Difficulty2.xu || exy.aes == Difficulty2.xs || (exy.aes == Difficulty2.Rally && exy.oq >= GameState.aaj))
 						{
 							fca = true;
 						}

@@ -20,7 +20,7 @@ namespace n {
             if (this.md == default(CCourt.CameraMode)) {
                 i = 0;
                 while (i < global::CGameSys.m_MaxPlayers) {
-                    if (this.Players[i].Car.Soul == global::SoulKind.dqe) {
+                    if (this.Players[i].Car.Soul == global::SoulKind.Human) {
                         this.HitTimer = i;
                         break;
                     }

@@ -11,7 +11,7 @@ namespace n
 			for (int i = 0; i < 4; i++)
 			{
 				PlayerController player = this.Players[i];
-				if (i != index && player.Car.Soul == SoulKind.dqf)
+				if (i != index && player.Car.Soul == SoulKind.Computer)
 				{
 					if (index != -1)
 					{
@@ -226,7 +226,7 @@ namespace n
 						num++;
 					}
 					int serverIndex;
-					if (this.Players[0].Car.Soul != SoulKind.dqe && this.Players[1].Car.Soul != SoulKind.dqf)
+					if (this.Players[0].Car.Soul != SoulKind.Human && this.Players[1].Car.Soul != SoulKind.Computer)
 					{
 						serverIndex = 0;
 					}
@@ -461,7 +461,7 @@ namespace n
 				PlayerController player = this.Players[i];
 				if (player.Car.Soul != default(SoulKind))
 				{
-					if (!CGame.DebugMode || player.Car.Soul != SoulKind.dqe)
+					if (!CGame.DebugMode || player.Car.Soul != SoulKind.Human)
 					{
 						Fixed gain = MathUtil.Max(FixedConst.hlc, (amount - player.sprintLimit) * player.baseDrag);
 						player.pushForce = MathUtil.Min(FixedConst.cyk(75), player.pushForce + gain);
@@ -474,11 +474,11 @@ namespace n
 		internal void AdjustBallTarget(bool partner = false)
 		{
 			PlayerController player = this.Players[partner ? (this.CurrentPlayer ^ 2) : this.CurrentPlayer];
-			if (player.Car.Soul == SoulKind.dqf)
+			if (player.Car.Soul == SoulKind.Computer)
 			{
 				return;
 			}
-			Fixed minimum = (Fixed)(partner ? 150 : ((player.Car.Soul == SoulKind.dqf) ? 1289 : 840));
+			Fixed minimum = (Fixed)(partner ? 150 : ((player.Car.Soul == SoulKind.Computer) ? 1289 : 840));
 			Fixed depth = MathUtil.cwp(MathUtil.cwo(player.PosY), minimum, FixedConst.cyi(1689));
 			if (!partner)
 			{
@@ -522,9 +522,9 @@ namespace n
 					this.CurrentPlayer = (this.PrevPlayer + (1 - (int)this.Ball.feh) & 3 ^ this.PlayerCounts[this.PrevPlayer & 1]);
 					PlayerController current = this.Players[this.CurrentPlayer];
 					PlayerController partner = this.Players[this.CurrentPlayer ^ 2];
-					if (this.SetScores[this.CurrentSet2][0] + this.SetScores[this.CurrentSet2][1] <= 1 && this.FaultCounts[0] + this.FaultCounts[1] == 0 && (current.Car.Soul == SoulKind.dqe || partner.Car.Soul == SoulKind.dqe))
+					if (this.SetScores[this.CurrentSet2][0] + this.SetScores[this.CurrentSet2][1] <= 1 && this.FaultCounts[0] + this.FaultCounts[1] == 0 && (current.Car.Soul == SoulKind.Human || partner.Car.Soul == SoulKind.Human))
 					{
-						Telemetry.SaveStore.dxe("Intern", "IGM_Param1", ((current.Car.Soul == SoulKind.dqe) ? current : partner).fso.Name);
+						Telemetry.SaveStore.dxe("Intern", "IGM_Param1", ((current.Car.Soul == SoulKind.Human) ? current : partner).fso.Name);
 						this.NextPointTime = (CGameTe.dao + 10000).cxs();
 						this.oq = GameState.ym;
 					}
@@ -566,7 +566,7 @@ namespace n
 
 			PlayerController first = this.Players[firstIndex];
 			PlayerController second = this.Players[secondIndex];
-			if (first.Car.Soul == SoulKind.dqe)
+			if (first.Car.Soul == SoulKind.Human)
 			{
 				first.PosX = (Fixed)(first.fvi[(int)this.Ball.feh + 1 + this.Outcome] * first.Circuit);
 			}
@@ -662,7 +662,7 @@ namespace n
 				for (int i = 0; i < 4; i++)
 				{
 					PlayerController player = this.Players[i];
-					if (player.Car.Soul == SoulKind.dqe)
+					if (player.Car.Soul == SoulKind.Human)
 					{
 						player.RecordStrategyFrame(record);
 						player.gba = ((this.Receiver == player.ActiveSide && (byte)this.oq < 7) ? Mathf.Min(10, this.GuardPressure) : Mathf.Clamp((this.GuardPressure * 75 - 66) / 100 - 2, 0, 15));
@@ -683,7 +683,7 @@ namespace n
 			{
 				int frontIndex = side;
 				int backIndex = side + 2;
-				if (this.Players[backIndex].Car.Soul == SoulKind.dqe && this.Players[frontIndex].Car.Soul == SoulKind.dqf)
+				if (this.Players[backIndex].Car.Soul == SoulKind.Human && this.Players[frontIndex].Car.Soul == SoulKind.Computer)
 				{
 					Telemetry.dkh<int>(ref frontIndex, ref backIndex);
 				}
@@ -691,7 +691,7 @@ namespace n
 				PlayerController back = this.Players[backIndex];
 				Assert.dyg(MathUtil.cws(front.PosX, back.PosX) || (front.ActiveSide & 1 ^ 1) != 0 || MathUtil.cwo(front.PosY) < 1189 || MathUtil.cwo(back.PosY) < 1189, string.Empty);
 				this.IsServing = false;
-				if (back.Car.Soul != SoulKind.dqe)
+				if (back.Car.Soul != SoulKind.Human)
 				{
 					bool high = this.Ball.bsx(this.Ball.ffi[0], false, false).Pos.bn > (Fixed)275;
 					Fixed slope = (this.Ball.feb.x - this.Ball.biw.x) / (this.Ball.feb.y - this.Ball.biw.y);
@@ -769,10 +769,10 @@ namespace n
 					}
 					if (choice == CCourt.n.jo || choice == CCourt.n.jp)
 					{
-						if (front.Car.Soul == SoulKind.dqf || choice == CCourt.n.jp)
+						if (front.Car.Soul == SoulKind.Computer || choice == CCourt.n.jp)
 						{
 							front.CancelPendingMove(false);
-							if (front.Car.Soul == SoulKind.dqf)
+							if (front.Car.Soul == SoulKind.Computer)
 							{
 								front.AnchorPosition.x = (Fixed)(((back.PosX < 0) ^ backSide) ? -256 : 256);
 								if ((back.fxj & InputFlags.dep) == 0)
@@ -818,13 +818,13 @@ namespace n
 				{
 					int leadIndex = i;
 					int partnerIndex = i + 2;
-					if (this.Players[partnerIndex].Car.Soul == SoulKind.dqe && this.Players[leadIndex].Car.Soul == SoulKind.dqf)
+					if (this.Players[partnerIndex].Car.Soul == SoulKind.Human && this.Players[leadIndex].Car.Soul == SoulKind.Computer)
 					{
 						Telemetry.dkh<int>(ref leadIndex, ref partnerIndex);
 					}
 					PlayerController lead = this.Players[leadIndex];
 					PlayerController partner = this.Players[partnerIndex];
-					if (lead.Car.Soul == SoulKind.dqe && partner.Car.Soul == SoulKind.dqf && partner.bhz != CarClass.dem && MathUtil.cwo(partner.PosY - this.Ball.y) > MathUtil.cwo(this.Ball.biv.y) >> 3)
+					if (lead.Car.Soul == SoulKind.Human && partner.Car.Soul == SoulKind.Computer && partner.bhz != CarClass.dem && MathUtil.cwo(partner.PosY - this.Ball.y) > MathUtil.cwo(this.Ball.biv.y) >> 3)
 					{
 						bool moved = false;
 						if (lead.PosY * lead.Circuit < this.Ball.y * lead.Circuit - 100 && lead.Velocity.y * lead.Circuit < FixedConst.cyk(FastSpeed))
@@ -918,7 +918,7 @@ namespace n
 				PlayerController actor = this.Players[this.IsCrowdOn ? (4 - k - 1) : k];
 				if (actor.Car.Soul != default(SoulKind))
 				{
-					if (actor.Car.Soul == SoulKind.dqe)
+					if (actor.Car.Soul == SoulKind.Human)
 					{
 						if (actor.ActionCode != 0)
 						{

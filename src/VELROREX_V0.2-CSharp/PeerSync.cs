@@ -780,7 +780,7 @@ internal partial class PeerSync: NetBase
 			players[0].LoadModelForGender();
 			players[1].LoadModelForGender();
 			players[3].LoadModelForGender();
-			players[3].Car.Soul = SoulKind.dqf;
+			players[3].Car.Soul = SoulKind.Computer;
 		}
 		else
 		{

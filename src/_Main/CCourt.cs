@@ -71,7 +71,7 @@ namespace n
 						int					partnerRank = data.GetPlayer(Players[side + 2].fso.TourNum).Compet[doubles].Rank[(sbyte)info.Tour][0].Pos + 1;
 						WriteFormatted(writer, "{0} ({1}) & {2} ({3}) ", player.fso.Name, rank, Players[side + 2].fso.Name, partnerRank);
 					}
-					else if (player.Car.Soul == SoulKind.dqf)
+					else if (player.Car.Soul == SoulKind.Computer)
 					{
 						if (player.staminaState >= 0 && Telemetry.SaveStore.dwz("WT_FormOfDay", "Active", false))
 						{
@@ -110,7 +110,7 @@ namespace n
 						int					eloChange = Telemetry.SaveStore.dxa("NW_Intern", side != 0 ? "EloChangeT2" : "EloChangeT1", 0, true);
 						WriteFormatted(writer, "{0} (ELO: {1} {2:+#;-#;0} ; Crc = {3}) ", player.fso.Name, elo, eloChange, player.bym());
 					}
-					else if (player.Car.Soul == SoulKind.dqf)
+					else if (player.Car.Soul == SoulKind.Computer)
 					{
 						levelKey = "Level0" + (char)(54 - player.Car.Level);
 						WriteFormatted(writer, "{0} ({1}-{2}) ", player.fso.Name, Localizer.ddo(levelKey, true, false), 10 - (int)(player.Aggression * 10 + FixedConst.cyk(50)));
@@ -510,7 +510,7 @@ namespace n
 				if (track.dah == AnimState.None)
 					continue;
 
-				if (track.bhn(AnimClips, step, AnimState.yu) == ActorResult.daf)
+				if (track.bhn(AnimClips, step, AnimState.yu) == ActorResult.Finished)
 				{
 					AnimState				state = track.dah;
 					if ((int)state > 74)

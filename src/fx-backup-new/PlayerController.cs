@@ -54,7 +54,7 @@ partial class PlayerController : ActorBase
 
         Point3 tempPos;
         Fixed playerDelta = ComputeMinTime(out tempPos, false);
-        int maxPlayerDelta = Car.Soul == SoulKind.dqf || ActionCode != 0 ? AimMode - 3 : AimMode + 3 - 2;
+        int maxPlayerDelta = Car.Soul == SoulKind.Computer || ActionCode != 0 ? AimMode - 3 : AimMode + 3 - 2;
 
         if (playerDelta < maxPlayerDelta * CGameTe.eyq || playerDelta > (AimMode + 3) * CGameTe.eyq)
         {
@@ -77,7 +77,7 @@ partial class PlayerController : ActorBase
             AnimState rightAnim = (AnimState)(14 + Gains[31].cxs());
 
             obstructionSide = ready ||
-                Car.Soul == SoulKind.dqe && rightAnim == AnimState.zh && (MathUtil.cwo(GetHitOffset(rightAnim).x) > MathUtil.cwo(deltaX)
+                Car.Soul == SoulKind.Human && rightAnim == AnimState.zh && (MathUtil.cwo(GetHitOffset(rightAnim).x) > MathUtil.cwo(deltaX)
                 && playerDelta > AimMode * CGameTe.eyq) ? (AnimState)16 : rightAnim;
 
             protectionCoord = Midpoint - 1024 * Gains[DecayRate].cxs();
@@ -240,7 +240,7 @@ partial class PlayerController : ActorBase
             {
                 int offset = 5;
 
-                if (stats.dcm == AnimState.xx)
+                if (stats.dcm == AnimState.Backhand)
                 {
                     offset -= 20;
                 }
@@ -256,7 +256,7 @@ partial class PlayerController : ActorBase
                 Fixed missTimer = MathUtil.cwo(GetDistanceFromBase(offset) - stats.TrainingVector.bn);
                 Fixed trueTimer = DecayRate * Aggressiveness;
 
-                if (stats.dcm == AnimState.xx)
+                if (stats.dcm == AnimState.Backhand)
                 {
                     trueTimer *= FixedConst.cyk(DecayRate);
                 }
@@ -305,7 +305,7 @@ partial class PlayerController : ActorBase
                         cdLength = MathUtil.cxc(cdLength, FixedConst.cyk(HalfScale), MathUtil.Min(FixedConst.hld, stats.MoodSwing / FixedConst.cyk(120)));
                     }
 
-                    if (stats.dcm == AnimState.xx)
+                    if (stats.dcm == AnimState.Backhand)
                     {
                         tDel = FixedConst.cyk(300);
                     }
@@ -829,7 +829,7 @@ partial class PlayerController : ActorBase
 
         bool wxx = bxa(ftg);
 
-        if (ftg == AnimState.xx)
+        if (ftg == AnimState.Backhand)
         {
             axix *= FixedConst.cyk(105);
         }
@@ -859,7 +859,7 @@ partial class PlayerController : ActorBase
             {
                 ddsx = FixedConst.cyk(110);
 
-                if (ftg == AnimState.xx)
+                if (ftg == AnimState.Backhand)
                 {
                     ddsx += FixedConst.cyk(60) * (1 - MathUtil.Max(FixedConst.hlc, stats.ServeAngle - FixedConst.cyk(HalfScale)));
                 }

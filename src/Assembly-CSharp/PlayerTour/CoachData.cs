@@ -1162,7 +1162,7 @@ internal partial class CoachData
 				{
 					this.Level = 2;
 					this.Stamina = 0;
-					this.Soul = SoulKind.dqf;
+					this.Soul = SoulKind.Computer;
 					this.Female = CGame.Saves.m_WTA;
 					this.AutoPos = AutoPositionKind.dqb;
 				}

@@ -343,7 +343,7 @@ internal partial class PlayerController : ActorBase
 
     internal void SolveIk()
     {
-        bool menuView = CGameSys.m_Menu == gp.GAME_MAIN_MENU && !Localizer.ddr();
+        bool menuView = CGameSys.m_Menu == gp.Main && !Localizer.ddr();
         if (FullBodyIk == null || menuView && !CGameSys.m_VisibilityCameraMenu3D.enabled)
         {
             return;
@@ -781,7 +781,7 @@ internal partial class PlayerController : ActorBase
             return;
         }
 
-        if (Car.Soul == SoulKind.dqf)
+        if (Car.Soul == SoulKind.Computer)
         {
             if (this.PosY * Circuit >= AnchorPosition.y * Circuit + 2 && MathUtil.cwo(this.PosY) > BaseOffset)
             {
@@ -893,7 +893,7 @@ internal partial class PlayerController : ActorBase
                 flags = flags | AutoPosFlags.dev;
             }
         }
-        else if (Car.Soul == SoulKind.dqf && MathUtil.cwo(Velocity.y) <= speed)
+        else if (Car.Soul == SoulKind.Computer && MathUtil.cwo(Velocity.y) <= speed)
         {
             PosY = AnchorPosition.y;
             Velocity.y = (Fixed)0;
@@ -902,7 +902,7 @@ internal partial class PlayerController : ActorBase
         Point3 anchor = AnchorPosition;
         speed = MaxX[(int)Car.AutoPos];
 
-        if (Car.Soul == SoulKind.dqe && state.feg * Circuit > 0)
+        if (Car.Soul == SoulKind.Human && state.feg * Circuit > 0)
         {
             if (this.PosY * Circuit < state.y * Circuit)
             {
@@ -914,12 +914,12 @@ internal partial class PlayerController : ActorBase
             }
         }
 
-        if (bhz == CarClass.dem || ftg != AnimState.None || Car.Soul == SoulKind.dqf)
+        if (bhz == CarClass.dem || ftg != AnimState.None || Car.Soul == SoulKind.Computer)
         {
             Fixed center = anchor.x;
             Fixed range = (Fixed)3;
 
-            if (Car.Soul != SoulKind.dqf)
+            if (Car.Soul != SoulKind.Computer)
             {
                 AnimState activePose = bhz == CarClass.dem ? Behavior.dah : ftg;
                 center -= GetBodyOffset(activePose).x * Circuit;
@@ -974,7 +974,7 @@ internal partial class PlayerController : ActorBase
         }
         else if (Game.oq != GameState.yn && MathUtil.cwo(Velocity.x) <= speed)
         {
-            if (Car.Soul == SoulKind.dqf)
+            if (Car.Soul == SoulKind.Computer)
             {
                 PosX = anchor.x;
             }

@@ -63,11 +63,11 @@ internal partial class PlayerController : ActorBase {
 
     internal bool IsUserControlled() {
         if (CGame.Saves.cqj == TournamentData.ClipSet.can) {
-            return Car.Soul == SoulKind.dqf
+            return Car.Soul == SoulKind.Computer
                 && HorseProfile.TourNum != -1
                 && CGame.Saves.GetPlayer(HorseProfile.TourNum).Human;
         }
-        return !(Car.Soul == SoulKind.ve);
+        return !(Car.Soul == SoulKind.None);
     }
 
     internal bool ApplyStrategy(int[][] values = null, bool keepCurrent = false) {

@@ -177,7 +177,7 @@ partial class TournamentData
 		}
 		internal global::MatchState.ContractFlag GetSurface()
         {
-			return Tour == TourKind.dzz ? global::MatchState.ContractFlag.ekk : global::MatchState.ContractFlag.ekh;
+			return Tour == TourKind.Junior ? global::MatchState.ContractFlag.ekk : global::MatchState.ContractFlag.ekh;
 		}
 		internal class QualifEntry
 		{

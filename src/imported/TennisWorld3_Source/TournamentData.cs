@@ -77,7 +77,7 @@ internal partial class TournamentData
 				else if (bracket.BnkNum != -1)
 				{
 					TournamentData.CategoryInfo category = this.Categories[(int)this.Tournaments[(int)bracket.BnkNum].Category];
-					if (tour == TourKind.@if || category.Tour == tour)
+					if (tour == TourKind.Any || category.Tour == tour)
 					{
 						if (category.bvw == TournamentData.BankMode.bpd)
 						{

@@ -1091,7 +1091,7 @@ namespace n {
             global::PlayerState player = global::CGame.Saves.GetPlayer (this.TourNum);
             if (player.Human) {
                 global::CoachData.PlayerState state = global::CGame.Saves.GetTourDraw (player);
-                this.Junior = (age <= 18f) && ((state.dsm == global::TourKind.dzz) && !state.IsInjuredThisWeek);
+                this.Junior = (age <= 18f) && ((state.dsm == global::TourKind.Junior) && !state.IsInjuredThisWeek);
             } else {
                 this.Junior = (age <= 18f)
                     && ((this.Calendar[4] != global::CGame.Saves.firstYears[global::CGame.Saves.CurrentBank2]) || (year != global::CGame.Saves.firstYears[global::CGame.Saves.CurrentBank2]))
@@ -1153,7 +1153,7 @@ namespace n {
             }
             return this.Talent[0x22];
         }
-        internal global::TourKind GetAgeGroup () { return (this.Junior && !this.TurnsSeniorThisYear) ? global::TourKind.dzz : global::TourKind.dzy; }
+        internal global::TourKind GetAgeGroup () { return (this.Junior && !this.TurnsSeniorThisYear) ? global::TourKind.Junior : global::TourKind.Senior; }
         internal float GetSingleDoubleValue (int year = -2) {
             if (year == -1) { return this.SingleDouble; }
             if ((year == -2) || (year == -3)) { year = global::CGame.Saves.Calendar.qv (); }

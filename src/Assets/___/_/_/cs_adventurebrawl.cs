@@ -558,7 +558,7 @@ namespace n
         nPlayerCount = 0;
 
       for( i = 0; i < PlayerCount; ++i ) {
-        if ( Players[ i ].Car.Soul == SoulKind.dqe ) {
+        if ( Players[ i ].Car.Soul == SoulKind.Human ) {
           if( (global::NetBase.kio == global::NetBase.EStatus.VersusPlay) && (Players[i].fwn)) {
             continue;
           }

@@ -52,7 +52,7 @@ internal partial class PlayerController : ActorBase
 
 	internal void SimulateRace()
 	{
-		if (CGame.DebugMode && Car.Soul == SoulKind.dqe)
+		if (CGame.DebugMode && Car.Soul == SoulKind.Human)
 		{
 			pushForce = 0;
 			effortRatio = 0f;
@@ -65,7 +65,7 @@ internal partial class PlayerController : ActorBase
 				Tuning[i] -= loss;
 			}
 		}
-		if (!CGame.DebugMode || Car.Soul != SoulKind.dqe)
+		if (!CGame.DebugMode || Car.Soul != SoulKind.Human)
 		{
 			if (cornerForce != 0)
 			{
@@ -95,7 +95,7 @@ internal partial class PlayerController : ActorBase
 		}
 		StartX = MathUtil.cxb(StartX) * MathUtil.cwy(MathUtil.cwo(StartX));
 		StartX *= Gains[30];
-		if (Car.Level >= 5 && Car.Soul == SoulKind.dqf)
+		if (Car.Level >= 5 && Car.Soul == SoulKind.Computer)
 		{
 			Patience = 0;
 			tirednessTerm = 0;
@@ -118,7 +118,7 @@ internal partial class PlayerController : ActorBase
 		{
 			BaseHeight += FixedConst.cym(65) * (1 - 2 * MathUtil.Min(Gains[33] - 170, (Fixed)45) / 30);
 		}
-		if (Car.Soul == SoulKind.dqf)
+		if (Car.Soul == SoulKind.Computer)
 		{
 			ActionCode = 0;
 			if (Car.Level >= 2)

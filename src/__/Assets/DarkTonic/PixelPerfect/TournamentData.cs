@@ -650,7 +650,7 @@ internal partial class TournamentData
                     PlayerState fn = this.GetPlayer(num11);
                     TournamentData.PlayerRank bm = fn.Compet[num2].Rank[(int)((sbyte)en)][num3];
                     TournamentData.PlayerRank bm2 = fn.Compet[num2].Rank[(int)((sbyte)en)][0];
-                    if (!(en == TourKind.dzz && !this.sb(num11).Junior))
+                    if (!(en == TourKind.Junior && !this.sb(num11).Junior))
                     {
                         if (bm.Pos != -1 || pos == -1)
                         {
@@ -695,7 +695,7 @@ internal partial class TournamentData
                             for (j = 0; j < this.EntryLimit; j++)
                             {
                                 int num12 = (int)this.DrawResultsTable[0][j].Grid[(int)((sbyte)en)][num2][0];
-                                if (en != TourKind.dzz || this.sb(num12).Junior)
+                                if (en != TourKind.Junior || this.sb(num12).Junior)
                                 {
                                     if (this.GetPlayer(num12).Compet[1].Rank[(int)((sbyte)en)][num3].Pos == -1)
                                     {
@@ -715,7 +715,7 @@ internal partial class TournamentData
                             else
                             {
                                 num9 = Mathf.Min((int)this.DrawResultsTable[0][0].Grid[(int)((sbyte)en)][num2][0], (int)this.DrawResultsTable[0][1].Grid[(int)((sbyte)en)][num2][0]);
-                                if (en == TourKind.dzz)
+                                if (en == TourKind.Junior)
                                 {
                                     for (j = 0; j < this.EntryLimit; j++)
                                     {
@@ -735,7 +735,7 @@ internal partial class TournamentData
                         for (j = 0; j < this.EntryLimit; j++)
                         {
                             int num14 = (int)this.ActiveIndices[j];
-                            if (!(en == TourKind.dzz && !this.sb(num14).Junior))
+                            if (!(en == TourKind.Junior && !this.sb(num14).Junior))
                             {
                                 int pos3 = this.GetPlayer(num14).Compet[1].Rank[(int)((sbyte)en)][num3].Pos;
                                 if (pos != -1 && pos3 == -1)
@@ -752,7 +752,7 @@ internal partial class TournamentData
                         if (j < this.EntryLimit)
                         {
                             num9 = (int)this.DrawResultsTable[0][this.EntryLimit - 1].Grid[(int)((sbyte)en)][num2][0];
-                            if (en == TourKind.dzz)
+                            if (en == TourKind.Junior)
                             {
                                 for (j = this.EntryLimit - 1; j >= 0; j--)
                                 {
@@ -857,7 +857,7 @@ internal partial class TournamentData
                 if (currentview.BnkNum != -1)
                 {
                     TournamentData.CategoryInfo bi = this.Categories[(int)this.Tournaments[(int)currentview.BnkNum].Category];
-                    if (en == TourKind.@if || bi.Tour == en)
+                    if (en == TourKind.Any || bi.Tour == en)
                     {
                         if (bi.bvw == TournamentData.BankMode.bpd)
                         {
@@ -917,7 +917,7 @@ internal partial class TournamentData
                         a.hsj.fpl((double)num3, -1);
                         return num3;
                     }
-                    if (en == TourKind.@if || bi.Tour == en)
+                    if (en == TourKind.Any || bi.Tour == en)
                     {
                         if (bi.bvw == TournamentData.BankMode.bpd)
                         {

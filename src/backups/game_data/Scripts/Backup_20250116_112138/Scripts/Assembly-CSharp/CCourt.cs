@@ -828,7 +828,7 @@ namespace n
 
 		internal void WritePlayerStats()
 		{
-			if (CourtKey.Length == 0 || global::CGameSys.m_DemoMode == global::DemoMode.Playing || global::CGameSys.m_DemoMode == global::DemoMode.Finished)
+			if (CourtKey.Length == 0 || global::CGameSys.m_DemoMode == global::DemoMode.Play || global::CGameSys.m_DemoMode == global::DemoMode.Finished)
 			{
 				return;
 			}

@@ -640,7 +640,7 @@ internal partial class TournamentData
         }
         if (bracket.Qualif && byes > 0)
         {
-            Debug.LogWarningFormat("Info: qualies draw of {0}-{1} has {2} byes{3}\n", tournament.Name, kind, byes, category.Tour == TourKind.dzz ? " (Junior)" : string.Empty);
+            Debug.LogWarningFormat("Info: qualies draw of {0}-{1} has {2} byes{3}\n", tournament.Name, kind, byes, category.Tour == TourKind.Junior ? " (Junior)" : string.Empty);
         }
     }
 

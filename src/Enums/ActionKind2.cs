@@ -1,0 +1,4 @@
+internal enum ActionKind2
+{
+	dfx, dfz = 2,
+}

@@ -1,0 +1,4 @@
+internal enum ActorResult
+{
+	Running, Finished, Interrupted,
+}

@@ -1,0 +1,4 @@
+internal enum ColumnKind
+{
+	bel, bem, bfg = 21, bfh, bfi,
+}

@@ -1,0 +1,4 @@
+internal enum DemoMode
+{
+	None, Record, Play, Finished, Team, av, bhy, dvg, dvh, dzo,
+}

@@ -1,0 +1,4 @@
+internal enum GaitKind
+{
+	dbh, dbi, dbj, dbk, dbm = 5, dbn,
+}

@@ -1,0 +1,4 @@
+internal enum GameState
+{
+	ym, yn, yo, yt = 7, aaj,
+}

@@ -1,0 +1,4 @@
+internal enum Handedness : byte
+{
+	bqj = 1,
+}

@@ -1,0 +1,4 @@
+internal enum HitResult
+{
+	dfj, dfk, dfm = 3, dfn,
+}

@@ -1,0 +1,4 @@
+internal enum PointPhase
+{
+	ve, vh = 3, vi,
+}

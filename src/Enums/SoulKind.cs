@@ -1,0 +1,4 @@
+internal enum SoulKind : byte
+{
+	None, Human, Computer,
+}

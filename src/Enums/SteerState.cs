@@ -1,0 +1,4 @@
+internal enum SteerState
+{
+	dfa, dfb, dfc, dfd,
+}

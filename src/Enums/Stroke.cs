@@ -1,0 +1,4 @@
+internal enum Stroke
+{
+	dfp = 1, dfq,
+}

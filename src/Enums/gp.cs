@@ -1,0 +1,5 @@
+// Menu ids (CGameSys.m_Menu).
+internal enum gp
+{
+	None, Main,
+}
