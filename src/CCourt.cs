@@ -150,7 +150,7 @@ namespace n
         {
             int side = PlayerStates[0] & 1;
             global::PlayerController receiver = Players[side ^ 1];
-            return receiver.gay == global::ActionKind.ve && PlayerActive[side ^ 1] ? Players[(side ^ 1) + 2] : receiver;
+            return receiver.gay == global::ActionKind.None && PlayerActive[side ^ 1] ? Players[(side ^ 1) + 2] : receiver;
         }
 
         internal global::ActionKind GetShotType()
@@ -199,7 +199,7 @@ namespace n
                 bool loop = false;
                 delay = new global::Fixed();
                 track.Begin((global::AnimState)anim, loop, delay, global::AnimState.Default);
-                player.bhz = global::CarClass.ve;
+                player.bhz = global::CarClass.None;
                 player.Circuit.Negate();
             }
             aet = aes;

@@ -1115,7 +1115,7 @@ internal partial class TournamentData
 			return (int)history.Flags[0];
 		case ScheduleKind.edm:
 			return (int)state.dst[0, drawType, 2, 19];
-		case ScheduleKind.edn:
+		case ScheduleKind.EndOfGame:
 			for (ScheduleKind part = ScheduleKind.edj; part <= ScheduleKind.edm; part++)
 			{
 				total += (int)((float)this.ComputeStat(part, drawType) * TournamentData.PointWeights[(int)part]);

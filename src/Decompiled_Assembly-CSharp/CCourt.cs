@@ -243,7 +243,7 @@ namespace n
 					server.PosX = position;
 					this.Ball.bss(server.PosX + server.GetBodyOffset(AnimState.Default).x * server.Circuit, server.PosY - 50 * server.Circuit, (Fixed)120, false);
 					this.aes = Difficulty2.xp;
-					server.bhz = CarClass.den;
+					server.bhz = CarClass.Active;
 					server.Behavior.Begin((AnimState)((bool)server.Gains[32] ? 1 : 0), false, -server.dah[0].czi[0], AnimState.Default);
 					server.bzl(false);
 					server.el.Update(0f);
@@ -604,7 +604,7 @@ namespace n
 				secondPartner.AnchorPosition.y = position;
 			}
 			this.ElapsedOffset = (Fixed)0;
-			first.bhz = CarClass.dem;
+			first.bhz = CarClass.Locked;
 			second.Behavior.Begin((AnimState)52, false, default(Fixed), AnimState.Default);
 			if (this.IsDoublesPair)
 			{
@@ -824,7 +824,7 @@ namespace n
 					}
 					PlayerController lead = this.Players[leadIndex];
 					PlayerController partner = this.Players[partnerIndex];
-					if (lead.Car.Soul == SoulKind.Human && partner.Car.Soul == SoulKind.Computer && partner.bhz != CarClass.dem && MathUtil.cwo(partner.PosY - this.Ball.y) > MathUtil.cwo(this.Ball.biv.y) >> 3)
+					if (lead.Car.Soul == SoulKind.Human && partner.Car.Soul == SoulKind.Computer && partner.bhz != CarClass.Locked && MathUtil.cwo(partner.PosY - this.Ball.y) > MathUtil.cwo(this.Ball.biv.y) >> 3)
 					{
 						bool moved = false;
 						if (lead.PosY * lead.Circuit < this.Ball.y * lead.Circuit - 100 && lead.Velocity.y * lead.Circuit < FixedConst.cyk(FastSpeed))
@@ -931,7 +931,7 @@ namespace n
 							{
 								actor.fyu = di.dfh;
 								actor.fyv = false;
-								if (actor.bhz != CarClass.dem)
+								if (actor.bhz != CarClass.Locked)
 								{
 									actor.Timeout = (actor.Cooldown = (actor.Delay = (Fixed)0));
 								}

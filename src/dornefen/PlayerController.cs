@@ -462,7 +462,7 @@ internal partial class PlayerController : ActorBase
     {
         if ((uint)a >= 50u)
         {
-            return Facing.xw;
+            return Facing.Forehand;
         }
         return fpw[(int)a % DivisorB];
     }
@@ -512,7 +512,7 @@ internal partial class PlayerController : ActorBase
     {
         get
         {
-            return ftb == RallyPhase.fle;
+            return ftb == RallyPhase.Slide;
         }
     }
 
@@ -520,7 +520,7 @@ internal partial class PlayerController : ActorBase
     {
         get
         {
-            return ftb == RallyPhase.flf;
+            return ftb == RallyPhase.Leap;
         }
     }
 

@@ -10,9 +10,9 @@ partial class PlayerController : ActorBase
         {
             if (m_Sliding)
             {
-                if (bhz == CarClass.den || Game.se.feg * Circuit < 0 || !IsJumpAnim(Behavior.dah))
+                if (bhz == CarClass.Active || Game.se.feg * Circuit < 0 || !IsJumpAnim(Behavior.dah))
                 {
-                    ftb = RallyPhase.hq;
+                    ftb = RallyPhase.Idle;
                     Pending = true;
                 }
             }
@@ -701,7 +701,7 @@ partial class PlayerController : ActorBase
 
     internal void ShapeVelocity(ref Fixed speedX, ref Fixed speedY, Facing facing)
     {
-        if (facing == Facing.xx || facing == Facing.xz)
+        if (facing == Facing.Backhand || facing == Facing.VolleyBH)
         {
             if ((bool)speedY)
             {
@@ -715,7 +715,7 @@ partial class PlayerController : ActorBase
                 speedX = (speedX - 20) * FixedConst.cyk(85) + 20;
             }
         }
-        else if ((int)facing == 0 || facing == Facing.xy)
+        else if ((int)facing == 0 || facing == Facing.VolleyFH)
         {
             if ((bool)Gains[32] && (bool)speedY)
             {
@@ -839,7 +839,7 @@ partial class PlayerController : ActorBase
             Fixed h;
             Fixed hh;
 
-            if (stats.deh == Facing.xx)
+            if (stats.deh == Facing.Backhand)
             {
                 h = Ceiling * FixedConst.cyk(40);
                 hh = (Fixed)BonusRate;
@@ -921,7 +921,7 @@ partial class PlayerController : ActorBase
 
         switch (facing)
         {
-            case Facing.xw:
+            case Facing.Forehand:
                 stats.BaseStamina = Tuning[0];
                 stats.BaseAccel = Tuning[1];
                 stats.BounceRate = Tuning[2];
@@ -932,7 +932,7 @@ partial class PlayerController : ActorBase
                 }
 
                 break;
-            case Facing.xx:
+            case Facing.Backhand:
                 stats.BaseStamina = Tuning[3];
                 stats.BaseAccel = Tuning[4];
                 stats.BounceRate = Tuning[5];
@@ -947,25 +947,25 @@ partial class PlayerController : ActorBase
                 }
 
                 break;
-            case Facing.yb:
+            case Facing.Smash:
                 stats.BaseStamina = Tuning[16];
                 stats.BaseAccel = Tuning[16] + Tuning[LastStatIndex] >> 1;
                 stats.BounceRate = stats.BaseAccel * FixedConst.cyk(75);
                 break;
 
-            case Facing.ya:
+            case Facing.Service:
                 stats.BaseStamina = Tuning[6];
                 stats.BaseAccel = Tuning[7];
                 stats.BounceRate = Tuning[8];
                 break;
 
-            case Facing.xy:
+            case Facing.VolleyFH:
                 stats.BaseStamina = Tuning[14];
                 stats.BaseAccel = Tuning[14] + Tuning[LastStatIndex] >> 1;
                 stats.BounceRate = stats.BaseAccel * FixedConst.cyk(75);
                 break;
 
-            case Facing.xz:
+            case Facing.VolleyBH:
                 stats.BaseStamina = Tuning[BonusRate];
                 stats.BaseAccel = Tuning[BonusRate] + Tuning[LastStatIndex] >> 1;
                 stats.BounceRate = stats.BaseAccel * FixedConst.cyk(75);
@@ -1001,7 +1001,7 @@ partial class PlayerController : ActorBase
 
         if ((bool)Gravity)
         {
-            if (facing != Facing.ya)
+            if (facing != Facing.Service)
             {
                 stats.BaseStamina *= FixedConst.cym(1075);
             }

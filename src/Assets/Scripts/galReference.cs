@@ -320,10 +320,10 @@ internal partial class PlayerController : ActorBase {
 					}
 					if (switchSide && cost > FixedConst.Percent(5)) {
 						Facing facing = GetFacing(HitAnim);
-						if (facing == Facing.Left && sidePref < 0 || facing == Facing.Right && sidePref > 0) {
+						if (facing == Facing.Backhand && sidePref < 0 || facing == Facing.Forehand && sidePref > 0) {
 							Fixed margin = cost - FixedConst.Percent(5) - FixedConst.Percent(DecayRate) * (1 - ScaledBand(BalanceConfig.Agility, true));
 							if (margin > FixedConst.Percent(DecayRate) * (1 - UnityEngine.Mathf.Abs(sidePref) * FixedConst.Hundredth)) {
-								AnimState altAnim = (AnimState)(facing == Facing.Left ? 3 + Gains[31].ToInt() : Gains[32].ToInt());
+								AnimState altAnim = (AnimState)(facing == Facing.Backhand ? 3 + Gains[31].ToInt() : Gains[32].ToInt());
 								candidate = AnchorPosition;
 								candidate.x += GetBodyOffset(HitAnim).x * Circuit;
 								candidate.x -= GetBodyOffset(altAnim).x * Circuit;
@@ -376,7 +376,7 @@ internal partial class PlayerController : ActorBase {
 							reach = reachPoint;
 						}
 						Point3 baseReach = reach;
-						bool overhead = anim != AnimState.None && GetFacing(anim) == Facing.Overhead;
+						bool overhead = anim != AnimState.None && GetFacing(anim) == Facing.Smash;
 						if (anim == AnimState.None || overhead ^ point.z >= Ceiling || !overhead && GetBodyOffset(anim).x * Circuit * (point.x - reach.x) < 0) {
 							reach.y = point.y;
 							anim = PickRallyAnim(ref point, ref reach);

@@ -190,7 +190,7 @@ internal partial class PlayerController : ActorBase
 
         if (!state.m_Hidden)
         {
-            if (force || (int)Game.aes <= 1 && (bhz != CarClass.den || state.cb >= FixedConst.cyk(5)) && state.fei < 2 && ((int)Game.aes != 0 || ActiveSide != Game.pb))
+            if (force || (int)Game.aes <= 1 && (bhz != CarClass.Active || state.cb >= FixedConst.cyk(5)) && state.fei < 2 && ((int)Game.aes != 0 || ActiveSide != Game.pb))
             {
                 if (LeftArm != null && RightArm != null)
                 {
@@ -815,7 +815,7 @@ internal partial class PlayerController : ActorBase
                 Fixed margin = BaseOffset * CGameTe.eyq;
                 bool overLimit = false;
                 Fixed previousDepth = state.bix > 0 || DefaultIndex > 0 ? state.bsx(DefaultIndex - 1, true, true).Pos.bn : currentDepth;
-                AnimState pose = bhz == CarClass.dem ? Behavior.dah : ftg;
+                AnimState pose = bhz == CarClass.Locked ? Behavior.dah : ftg;
 
                 if (pose == AnimState.Dodge)
                 {
@@ -846,7 +846,7 @@ internal partial class PlayerController : ActorBase
                 {
                     moveDown = true;
                 }
-                else if (Car.AutoPos >= eAutoPos.dpe)
+                else if (Car.AutoPos >= AutoPositionKind.dpe)
                 {
                     Fixed upperLimit = GetUpperLimit();
                     margin = 75 * CGameTe.eyq;
@@ -859,7 +859,7 @@ internal partial class PlayerController : ActorBase
             else if (state.fei == 0 && first != null && this.PosY * Circuit < first.Pos.y * Circuit)
             {
                 Fixed depth = state.bsx(DefaultIndex, true, false).Pos.bn;
-                int poseIndex = (int)(bhz == CarClass.dem ? Behavior.dah : ftg);
+                int poseIndex = (int)(bhz == CarClass.Locked ? Behavior.dah : ftg);
                 Fixed limit = poseIndex == 7 ? FastLateral : LeftShoulderX;
 
                 if (depth > limit * FixedConst.cyk(98))
@@ -914,14 +914,14 @@ internal partial class PlayerController : ActorBase
             }
         }
 
-        if (bhz == CarClass.dem || ftg != AnimState.None || Car.Soul == SoulKind.Computer)
+        if (bhz == CarClass.Locked || ftg != AnimState.None || Car.Soul == SoulKind.Computer)
         {
             Fixed center = anchor.x;
             Fixed range = (Fixed)3;
 
             if (Car.Soul != SoulKind.Computer)
             {
-                AnimState activePose = bhz == CarClass.dem ? Behavior.dah : ftg;
+                AnimState activePose = bhz == CarClass.Locked ? Behavior.dah : ftg;
                 center -= GetBodyOffset(activePose).x * Circuit;
             }
             else if (Game.oq == GameState.yn)

@@ -313,7 +313,7 @@ internal partial class PlayerController : ActorBase {
         if ((int)fzv == 0 || fzv == SteerState.dfb) {
             return true;
         }
-        if (!quick && bhz == CarClass.den && CGameTe.dao - LastAttemptTime <= waitTime * 1000) {
+        if (!quick && bhz == CarClass.Active && CGameTe.dao - LastAttemptTime <= waitTime * 1000) {
             return true;
         }
         if (Countdown > 0 && stepOffset == 0) {
@@ -325,7 +325,7 @@ internal partial class PlayerController : ActorBase {
                 }
             } else {
                 Countdown = cbv() ? FixedConst.hlc : FixedConst.cym(1);
-                if (bhz == CarClass.dem && aim != fps
+                if (bhz == CarClass.Locked && aim != fps
                     && (int)Behavior.dah < HalfScale && ftg != AnimState.None) {
                     Fixed startOffset = dah[(int)ftg].czi[0] - (aim - 1) * CGameTe.eyq;
                     Behavior.Begin(ftg, true, -startOffset, AnimState.Default);
@@ -665,8 +665,8 @@ internal partial class PlayerController : ActorBase {
             FaceTargetAnim(lane);
             ftg = lane;
             Node = null;
-            if (bhz == CarClass.dem) {
-                bhz = CarClass.ve;
+            if (bhz == CarClass.Locked) {
+                bhz = CarClass.None;
             }
             return true;
         }

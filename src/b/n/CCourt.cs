@@ -665,7 +665,7 @@ namespace n
 			for (int k = 0; k < 4; k++)
 			{
 				PlayerController player = this.Players[k];
-				if (player.Car.Soul != ie.e)
+				if (player.Car.Soul != SoulKind.None)
 				{
 					this.SetColorScale(player.fxg, colorScale);
 					this.SetColorScale(player.fxh, colorScale);
@@ -1051,7 +1051,7 @@ namespace n
 			for (int k = 0; k < 4; k++)
 			{
 				PlayerController player = this.Players[k];
-				if (player.Car.Soul != ie.e)
+				if (player.Car.Soul != SoulKind.None)
 				{
 					player.bxo(false);
 					player.bxk(false);
@@ -1160,7 +1160,7 @@ namespace n
 				}
 				PlayerController display = player;
 				Telemetry.SaveStore.dxh("Intern", "Hud_p" + (index + 1), (double)(hudIndex + 1));
-				if (player.Car.Soul == ie.e || !player.Car.drc)
+				if (player.Car.Soul == SoulKind.None || !player.Car.drc)
 				{
 					display.fyq.cjx(2.0);
 				}

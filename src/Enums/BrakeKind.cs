@@ -1,0 +1,4 @@
+internal enum BrakeKind
+{
+	dce, dcf, dcg, dch, dci, dcj,
+}

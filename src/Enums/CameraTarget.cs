@@ -1,0 +1,4 @@
+internal enum CameraTarget
+{
+	hq, Body, Spot, fld,
+}

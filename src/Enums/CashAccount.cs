@@ -1,0 +1,4 @@
+internal enum CashAccount
+{
+	Income, Hotel, SharedRoom, djj, djk,
+}

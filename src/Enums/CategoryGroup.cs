@@ -1,0 +1,4 @@
+internal enum CategoryGroup
+{
+	Standard, Exhibition, Mixed, Other,
+}

@@ -1,0 +1,4 @@
+internal enum ClampMode
+{
+	cyg, cym, cyn,
+}

@@ -1,0 +1,5 @@
+[System.Flags]
+internal enum ConditionKind
+{
+	eii = 1, eip = 128,
+}

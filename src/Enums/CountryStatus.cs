@@ -1,0 +1,4 @@
+internal enum CountryStatus
+{
+	ve, bpa, bpi, bpj,
+}

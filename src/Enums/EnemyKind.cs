@@ -1,0 +1,4 @@
+internal enum EnemyKind
+{
+	das, Medium, Strong,
+}

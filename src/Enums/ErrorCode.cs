@@ -1,0 +1,4 @@
+internal enum ErrorCode
+{
+	Bug741 = 741,
+}

@@ -1,0 +1,4 @@
+internal enum ErrorState
+{
+	Failed = 1,
+}

@@ -1,0 +1,4 @@
+internal enum EventKind
+{
+	boc, dqg, dqh, dqi, dqj,
+}

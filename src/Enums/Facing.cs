@@ -1,0 +1,5 @@
+// Stroke family of an animation (PlayerController.StrikeFacings), in StrokeNames order.
+internal enum Facing
+{
+	Forehand, Backhand, VolleyFH, VolleyBH, Service, Smash,
+}

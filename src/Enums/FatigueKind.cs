@@ -1,0 +1,4 @@
+internal enum FatigueKind
+{
+	dbq, Sprint,
+}

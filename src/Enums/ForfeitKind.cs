@@ -1,0 +1,4 @@
+internal enum ForfeitKind
+{
+	Withdrawn = 1,
+}

@@ -1,0 +1,5 @@
+// dmp = no injury.
+internal enum InjuryGravity2
+{
+	dmp, Minor,
+}

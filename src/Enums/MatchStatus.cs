@@ -1,0 +1,4 @@
+internal enum MatchStatus
+{
+	Open, Selected, Locked,
+}

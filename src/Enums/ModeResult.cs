@@ -1,0 +1,4 @@
+internal enum ModeResult
+{
+	None, Aborted,
+}

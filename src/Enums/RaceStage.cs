@@ -1,0 +1,5 @@
+// CGameTe.ezj ini value.
+internal enum RaceStage
+{
+	bhm = 1, bhn,
+}

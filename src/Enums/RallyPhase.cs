@@ -1,0 +1,4 @@
+internal enum RallyPhase
+{
+	Idle, Slide, Leap,
+}

@@ -1,0 +1,4 @@
+internal enum SearchStep
+{
+	Forward, Backward, Rewind,
+}

@@ -1,0 +1,5 @@
+// Script argument of the squad edit command.
+internal enum SquadField
+{
+	eda, edb, edc, edd, ede, edf, edg, edh,
+}

@@ -1,0 +1,5 @@
+// Career stat index; 12 + ground gives the per-surface stats.
+internal enum StatKind
+{
+	TournamentsPlayed, MatchesPlayed, RoundsPlayed,
+}

@@ -1,0 +1,4 @@
+internal enum StatOptions
+{
+	Default, Summary, Career,
+}

@@ -1,0 +1,4 @@
+internal enum StrikeLevel
+{
+	Low, Mid, High,
+}

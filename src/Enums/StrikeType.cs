@@ -1,0 +1,4 @@
+internal enum StrikeType
+{
+	Forehand, Backhand,
+}

@@ -1,0 +1,5 @@
+[System.Flags]
+internal enum SwapMode
+{
+	Serve = 1, Strokes = 2,
+}

@@ -1,0 +1,4 @@
+internal enum TravelMode
+{
+	cfg = 1,
+}

@@ -1,0 +1,5 @@
+// Other marks are winner side + 1.
+internal enum WinnerMark
+{
+	Toggle,
+}

@@ -1,0 +1,4 @@
+internal enum di
+{
+	dfh = 3,
+}
