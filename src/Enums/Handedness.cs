@@ -1,4 +1,4 @@
-internal enum Handedness : byte
+internal enum Handedness
 {
 	bqj = 1,
 }
