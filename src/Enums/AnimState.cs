@@ -3,10 +3,10 @@
 internal enum AnimState
 {
 	None = -1, yx = -2,
-	Default = 0, HeadDuck, GuardLow, Backhand, HalfTurn, GuardHigh, Dodge, SideStep, ya, xy, za,
+	Default = 0, HeadDuck, GuardLow, Backhand, HalfTurn, GuardHigh, Dodge, SideStep, ya, TurnBack, TurnForward,
 	SlideForehand, JumpRise, JumpPeak, SlideBackhand, zh, JumpLand,
-	StretchForehand, Duck, yw, StretchBackhand, Rise, yy, StretchVolleyForehand, yz,
-	bar = 49, Stand, bat, bay, Flip, LeanLeft, LeanRight, TurnForward, TurnBack, Idle,
+	StretchForehand, za, yw, StretchBackhand, yy = 22, StretchVolleyForehand, yz,
+	bar = 49, Stand, bat, bay, Flip, LeanLeft, LeanRight, Rise, Duck, Idle,
 	Bounce, Recoil, Land, Hold, Neutral, Lob,
 	yu = 69, bbn, bbo, bby, yv, bbq, bbi = 80, bbf, TPose,
 }

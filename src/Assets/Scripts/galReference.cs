@@ -320,10 +320,10 @@ internal partial class PlayerController : ActorBase {
 					}
 					if (switchSide && cost > FixedConst.Percent(5)) {
 						Facing facing = GetFacing(HitAnim);
-						if (facing == Facing.Backhand && sidePref < 0 || facing == Facing.Forehand && sidePref > 0) {
+						if (facing == Facing.Forehand && sidePref < 0 || facing == Facing.Backhand && sidePref > 0) {
 							Fixed margin = cost - FixedConst.Percent(5) - FixedConst.Percent(DecayRate) * (1 - ScaledBand(BalanceConfig.Agility, true));
 							if (margin > FixedConst.Percent(DecayRate) * (1 - UnityEngine.Mathf.Abs(sidePref) * FixedConst.Hundredth)) {
-								AnimState altAnim = (AnimState)(facing == Facing.Backhand ? 3 + Gains[31].ToInt() : Gains[32].ToInt());
+								AnimState altAnim = (AnimState)(facing == Facing.Forehand ? 3 + Gains[31].ToInt() : Gains[32].ToInt());
 								candidate = AnchorPosition;
 								candidate.x += GetBodyOffset(HitAnim).x * Circuit;
 								candidate.x -= GetBodyOffset(altAnim).x * Circuit;

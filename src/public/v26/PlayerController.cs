@@ -319,8 +319,8 @@ internal partial class PlayerController : ActorBase
 			}
 			else if (this.ReactState == CarClass.Locked)
 			{
-				isStrafingBack = this.GetFacing(this.Behavior.Anim) == Facing.Backhand || this.Behavior.Anim == AnimState.TurnBack || this.Behavior.Anim == AnimState.Dodge;
-				isStrafingForward = this.GetFacing(this.Behavior.Anim) == Facing.Forehand || this.Behavior.Anim == AnimState.TurnForward || this.Behavior.Anim == AnimState.SideStep;
+				isStrafingBack = this.GetFacing(this.Behavior.Anim) == Facing.Forehand || this.Behavior.Anim == AnimState.TurnBack || this.Behavior.Anim == AnimState.Dodge;
+				isStrafingForward = this.GetFacing(this.Behavior.Anim) == Facing.Backhand || this.Behavior.Anim == AnimState.TurnForward || this.Behavior.Anim == AnimState.SideStep;
 			}
 			else if (Car.Soul == SoulKind.Computer && this.ReactState == CarClass.None && this.PendingAnim != AnimState.None && overPlayer.LandingFrames[0] != -1 && this.AnchorPosition.y * this.Circuit < overPlayer.GetFrame(overPlayer.LandingFrames[0], false, false).Pos.y * this.Circuit)
 			{
@@ -765,7 +765,7 @@ internal partial class PlayerController : ActorBase
 		}
 		else if (aType == Facing.Backhand || aType == Facing.Forehand)
 		{
-			int oppositeOrReversed = aType == Facing.Backhand ? -1 : 1;
+			int oppositeOrReversed = aType == Facing.Forehand ? -1 : 1;
 			if (oppositeOrReversed * Circuit * Gains[DecayRate] > 0)
 			{
 				this.LeftClearance = (Fixed)DecayRate;
@@ -779,7 +779,7 @@ internal partial class PlayerController : ActorBase
 		}
 		else
 		{
-			int oppositeOrReversed = aType == Facing.VolleyBH ? -1 : 1;
+			int oppositeOrReversed = aType == Facing.VolleyFH ? -1 : 1;
 			if (oppositeOrReversed * Circuit * Gains[DecayRate] > 0)
 			{
 				this.LeftClearance = (Fixed)HalfScale;

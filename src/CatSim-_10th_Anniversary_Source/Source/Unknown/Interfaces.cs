@@ -244,7 +244,7 @@ namespace n
 			Duration = 0f;
 			ArrayUtil.cic<float>(IkSmoothTimes);
 			AnimState baseState = PlayerController.WrapIndex(state);
-			czs = ((state == AnimState.Dodge || state == AnimState.SideStep || state == AnimState.xy) ? PlayerController.p.dvl : PlayerController.p.fdh);
+			czs = ((state == AnimState.Dodge || state == AnimState.SideStep || state == AnimState.TurnBack) ? PlayerController.p.dvl : PlayerController.p.fdh);
 			string acceleration = null;
 			AssetBundle bundle = null;
 			ArrayUtil.cib(Infos);
