@@ -1,6 +1,6 @@
-// The 18 strategy sliders (PlayerController.Strategy[side][kind]).
+// The 18 strategy sliders (PlayerController.Strategy[side][kind]); eba = EnergySaving, ebq = Reserved (the XP boost slot).
 internal enum ModifierKind
 {
-	None = -1, bcg, eba, ebb, Effort, ebd, EnergySaving, FirstSided, ebg, ebh,
-	NetApproach, Reach, ebk, Reaction, Reserved, SidePreference, LastSided, ebq = 17,
+	None = -1, bcg, EnergySaving, ebb, Effort, ebd, Reach, Reaction, ebg, ebh,
+	NetApproach, SidePreference, ebk, FirstSided, LastSided = 16, Reserved,
 }

@@ -101,10 +101,10 @@ internal partial class PlayerController : ActorBase {
                             cgi(opponent, true);
                         }
                         break;
-                    case ModifierKind.eba:
+                    case ModifierKind.EnergySaving:
                         UpdateEnergySaving();
                         break;
-                    case ModifierKind.ebq:
+                    case ModifierKind.Reserved:
                         if (Strategy[side][index] != 0) {
                             Assert.dyg(Boost == 0, string.Empty);
                             Boost = Strategy[side][index] / Scale2;

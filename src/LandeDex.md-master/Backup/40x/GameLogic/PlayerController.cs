@@ -495,7 +495,7 @@ internal partial class PlayerController : ActorBase
 		{
 			ExtraLift = 0;
 		}
-		drain *= byj(ModifierKind.eba) * FixedConst.hle;
+		drain *= byj(ModifierKind.EnergySaving) * FixedConst.hle;
 		Tuning[24] -= drain;
 		Tuning[25] -= drain * FixedConst.cyk(33);
 	}
