@@ -155,7 +155,7 @@ namespace n {
                     camPos.x = temp;
                     camPos.z = -player.Circuit;
                     blend = 0.025f;
-                } else if (player.bhz == global::CarClass.Active) {
+                } else if (player.bhz == global::CarClass.den) {
                     blend = 0.075f;
                 }
                 float targetPitch = 0f;

@@ -243,7 +243,7 @@ namespace n
 					server.PosX = position;
 					this.Ball.bss(server.PosX + server.GetBodyOffset(AnimState.Default).x * server.Circuit, server.PosY - 50 * server.Circuit, (Fixed)120, false);
 					this.aes = Difficulty2.xp;
-					server.bhz = CarClass.Active;
+					server.bhz = CarClass.den;
 					server.Behavior.Begin((AnimState)((bool)server.Gains[32] ? 1 : 0), false, -server.dah[0].czi[0], AnimState.Default);
 					server.bzl(false);
 					server.el.Update(0f);

@@ -1,5 +1,5 @@
 // Reaction state of a player (PlayerController.bhz = ReactState = PlanClass).
 internal enum CarClass
 {
-	None, Locked, Active, Braking, Planned,
+	None, Locked, den, Active, Braking, Planned,
 }

@@ -10,7 +10,7 @@ partial class PlayerController : ActorBase
         {
             if (m_Sliding)
             {
-                if (bhz == CarClass.Active || Game.se.feg * Circuit < 0 || !IsJumpAnim(Behavior.dah))
+                if (bhz == CarClass.den || Game.se.feg * Circuit < 0 || !IsJumpAnim(Behavior.dah))
                 {
                     ftb = RallyPhase.Idle;
                     Pending = true;

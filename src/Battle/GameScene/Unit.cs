@@ -190,7 +190,7 @@ internal partial class PlayerController : ActorBase
 
         if (!state.m_Hidden)
         {
-            if (force || (int)Game.aes <= 1 && (bhz != CarClass.Active || state.cb >= FixedConst.cyk(5)) && state.fei < 2 && ((int)Game.aes != 0 || ActiveSide != Game.pb))
+            if (force || (int)Game.aes <= 1 && (bhz != CarClass.den || state.cb >= FixedConst.cyk(5)) && state.fei < 2 && ((int)Game.aes != 0 || ActiveSide != Game.pb))
             {
                 if (LeftArm != null && RightArm != null)
                 {

@@ -313,7 +313,7 @@ internal partial class PlayerController : ActorBase {
         if ((int)fzv == 0 || fzv == SteerState.dfb) {
             return true;
         }
-        if (!quick && bhz == CarClass.Active && CGameTe.dao - LastAttemptTime <= waitTime * 1000) {
+        if (!quick && bhz == CarClass.den && CGameTe.dao - LastAttemptTime <= waitTime * 1000) {
             return true;
         }
         if (Countdown > 0 && stepOffset == 0) {
