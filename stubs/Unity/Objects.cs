@@ -22,7 +22,11 @@ namespace UnityEngine
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 
 		internal virtual void OnDestroyed() { destroyed = true; }
-		public static void Destroy(Object o) { if (!IsNull(o)) o.OnDestroyed(); }
+		public static void Destroy(Object o)
+		{
+			if (o is Transform) Debug.LogError("Can't destroy Transform component of '" + o.name + "'. Destroy the game object instead.");
+			else if (!IsNull(o)) o.OnDestroyed();
+		}
 		public static void DestroyImmediate(Object o) { Destroy(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
@@ -154,7 +158,7 @@ namespace UnityEngine
 		{
 			base.OnDestroyed();
 			foreach (Transform child in transform.children.ToArray()) child.gameObject.OnDestroyed();
-			foreach (Component c in components) c.destroyed = true;
+			foreach (Component c in components.ToArray()) if (c is MonoBehaviour) c.OnDestroyed(); else c.destroyed = true;
 			transform.SetParent(null, false);
 			all.Remove(this);
 		}
@@ -267,6 +271,18 @@ namespace UnityEngine
 			internal Coroutine waitFor;
 		}
 		static readonly List<Routine> routines = new List<Routine>();
+
+		// Like Unity, the engine sends OnDestroy to a behaviour that is destroyed (alone or with its object).
+		internal override void OnDestroyed()
+		{
+			if (destroyed) return;
+			base.OnDestroyed();
+			for (Type t = GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				MethodInfo m = t.GetMethod("OnDestroy", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+				if (m != null) { m.Invoke(this, null); break; }
+			}
+		}
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
