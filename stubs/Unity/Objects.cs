@@ -34,6 +34,13 @@ namespace UnityEngine
 			if (go != null) go.transform.root.gameObject.sceneHandle = Scene.DontDestroyOnLoad;
 		}
 
+		// The first live component of that type on an active object of the loaded scenes.
+		public static T FindObjectOfType<T>() where T : Object
+		{
+			foreach (GameObject g in GameObject.all)
+				if (g.transform.root.gameObject.sceneHandle != Scene.Assets && g.activeInHierarchy && g.GetComponent<T>() is T t) return t;
+			return null;
+		}
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
