@@ -51,7 +51,7 @@ partial class AnimationTrack
         this.State = a;
         this.Delay = -c;
         this.Playback.State = this.State;
-        this.Playback.Offset = -c.ToFloat();
+        this.Playback.Offset = -c.cyh();
         this.Playback.Looping = b;
         this.Playback.StartTime = CGameTe.Clock.Now();
         if (this.State == this.PreviousState)

@@ -72,7 +72,7 @@ namespace n
         internal bool Interpolate(float a, float b = 1f)
         {
             Vector3 vector = this.TargetPosition - this.StartPosition;
-            if (Vector3.Dot(vector, vector) >= MathUtil.Square(b) || a >= 1f)
+            if (Vector3.Dot(vector, vector) >= MathUtil.cvd(b) || a >= 1f)
             {
                 this.Transform.localPosition = this.TargetPosition;
                 this.Transform.localRotation = this.TargetRotation;

@@ -135,9 +135,9 @@ namespace n
                     cBone.Transform.localRotation = Quaternion.Lerp(cBone.Transform.localRotation, this.Bones[i].Transform.localRotation, this.BlendWeight);
                 }
             }
-            if (this.Character.Midpoint)
+            if ((bool)this.Character.Midpoint)
             {
-                int num = this.Character.Midpoint.GetAngle() & 4095;
+                int num = this.Character.Midpoint.cxs() & 4095;
                 if (num >= 2048)
                 {
                     num -= 4096;

@@ -11,7 +11,7 @@ internal partial class TournamentData
 		int result;
 		if (forceLost)
 		{
-			Assert.Check(lostRound >= 0 && lostRound < bnk.Prizes.Length, "Wrong lost round (Q)");
+			Assert.dyg(lostRound >= 0 && lostRound < bnk.Prizes.Length, "Wrong lost round (Q)");
 			result = ((lostRound < 0) ? 0 : bnk.Prizes[lostRound]);
 		}
 		else if (category.Mode == TournamentData.BankMode.Fixed)
@@ -27,7 +27,7 @@ internal partial class TournamentData
 		}
 		else
 		{
-			Assert.Check(lostRound >= 0, "No lost round");
+			Assert.dyg(lostRound >= 0, "No lost round");
 			result = ((lostRound < 0) ? 0 : bnk.Gain[lostRound]);
 		}
 		if (bnk.Currency == 8364)
@@ -81,14 +81,14 @@ internal partial class TournamentData
 		int weekShift = bracket.Qualif ? 1 : 0;
 		if (category.Mode == TournamentData.BankMode.Playoff)
 		{
-			Assert.Check(bracket.NbRound == 1, string.Empty);
+			Assert.dyg(bracket.NbRound == 1, string.Empty);
 			pattern = TournamentData.PlayoffPatterns[iSex * 2];
 			pattern2 = TournamentData.PlayoffPatterns[1 + iSex * 2];
 			weekShift = 0;
 		}
 		else if (category.Mode == TournamentData.BankMode.Fixed)
 		{
-			Assert.Check((int)tournament.NbRound[iSex] <= 6, string.Empty);
+			Assert.dyg((int)tournament.NbRound[iSex] <= 6, string.Empty);
 			pattern = TournamentData.FixedPatterns[0];
 			pattern2 = TournamentData.FixedPatterns[1];
 		}
@@ -96,7 +96,7 @@ internal partial class TournamentData
 		{
 			int maxRound = bracket.Qualif ? Mathf.Max((int)category.Qualif[0].NbRound, (int)category.Qualif[1].NbRound) : Mathf.Max((int)tournament.NbRound[0], (int)tournament.NbRound[1]);
 			int row = (int)(bracket.NbRound - 1);
-			Assert.Check(row < 7, string.Empty);
+			Assert.dyg(row < 7, string.Empty);
 			if (maxRound <= 6 || row == maxRound - 1)
 			{
 				if (Mathf.Max((int)tournament.Draw[0], (int)tournament.Draw[1]) == 96)
@@ -141,7 +141,7 @@ internal partial class TournamentData
 				pattern2 = category.Totals[iSex, qualifIndex, 1];
 			}
 		}
-		byte shift = (byte)(4 * (iRound - 1 + 7 * MathUtil.Wrap(this.Calendar.Week - tournament.Week + weekShift, 52)));
+		byte shift = (byte)(4 * (iRound - 1 + 7 * MathUtil.cwh(this.Calendar.Week - tournament.Week + weekShift, 52)));
 		if ((pattern >> (int)shift & 1L) != 0L)
 		{
 			nwMatch = 0;
@@ -213,7 +213,7 @@ internal partial class TournamentData
 
 	internal TournamentData.EntryStatus GetEntryStatus(int iPlayer, int iBnk2, int iPartner)
 	{
-		Assert.Check(iPlayer >= 0, string.Empty);
+		Assert.dyg(iPlayer >= 0, string.Empty);
 		if (iPlayer < 0)
 		{
 			return TournamentData.EntryStatus.Available;
@@ -260,7 +260,7 @@ internal partial class TournamentData
 		}
 		TournamentData.Bracket bracket = this.Brackets2[iCategory][iSex];
 		PlayerState player = this.GetPlayer(iPlayer);
-		Assert.Check(bracket.BnkNum != -1, string.Empty);
+		Assert.dyg(bracket.BnkNum != -1, string.Empty);
 		bool hasPartner = iSex == 1 && (int)player.Partner[0] != -1;
 		PlayerState partner = hasPartner ? this.GetPlayer((int)player.Partner[0]) : null;
 		if (player.Seed == -1 || (int)player.Seed == (int)bracket.BnkNum)
@@ -292,8 +292,8 @@ internal partial class TournamentData
 				}
 			}
 		}
-		Assert.Check(bracket.Qualif, string.Empty);
-		Assert.Check((int)bracket.NbRound == (int)bracket.Round, string.Empty);
+		Assert.dyg(bracket.Qualif, string.Empty);
+		Assert.dyg((int)bracket.NbRound == (int)bracket.Round, string.Empty);
 		TournamentData.Tournament tournament = this.SelectBank((int)bracket.BnkNum);
 		TournamentData.CategoryInfo category = this.Categories[(int)tournament.Category];
 		TournamentData.CompetitorSlot slot = player.Compet[iSex];
@@ -377,7 +377,7 @@ internal partial class TournamentData
 		}
 		else
 		{
-			Assert.Check(category.Mode != TournamentData.BankMode.Playoff, string.Empty);
+			Assert.dyg(category.Mode != TournamentData.BankMode.Playoff, string.Empty);
 			if ((player.Seed != -1 && (int)player.Seed != (int)bracket.BnkNum) || !slot.Playing)
 			{
 				bool archive = true;
@@ -537,13 +537,13 @@ internal partial class TournamentData
 		PlayerState player = this.GetPlayer(iPlayer);
 		if (player.Compet[iSex].Placing == -1)
 		{
-			Assert.Check(player.Compet[iSex].Placing != -1, string.Empty);
+			Assert.dyg(player.Compet[iSex].Placing != -1, string.Empty);
 			return false;
 		}
 		TournamentData.Bracket bracket = this.Brackets2[(int)player.Compet[iSex].Placing][iSex];
 		TournamentData.Tournament tournament = this.SelectBank((int)bracket.BnkNum);
 		TournamentData.CategoryInfo category = this.Categories[(int)tournament.Category];
-		Assert.Check(player.Compet[iSex].LostRound == -1 || category.Mode == TournamentData.BankMode.Playoff, string.Empty);
+		Assert.dyg(player.Compet[iSex].LostRound == -1 || category.Mode == TournamentData.BankMode.Playoff, string.Empty);
 		player.Compet[iSex].LostRound = (sbyte)iLostRound;
 		if (bMedicalExempt)
 		{
@@ -600,10 +600,10 @@ internal partial class TournamentData
 		if (iSex == 1 && !bNoCoachBoost && category.Mode != TournamentData.BankMode.Playoff)
 		{
 			int partnerIndex = (int)player.Partner[0];
-			Assert.Check(partnerIndex != -1, string.Empty);
+			Assert.dyg(partnerIndex != -1, string.Empty);
 			if (partnerIndex != -1)
 			{
-				Assert.Check((int)this.GetPlayer(partnerIndex).Partner[0] == iPlayer, string.Empty);
+				Assert.dyg((int)this.GetPlayer(partnerIndex).Partner[0] == iPlayer, string.Empty);
 				handled |= this.HandleRoundLoss(partnerIndex, iSex, iLostRound, bInterTour, bMedicalExempt, true);
 			}
 		}
@@ -691,7 +691,7 @@ internal partial class TournamentData
 						TournamentData.Bracket entry = this.Brackets2[entryCategoryIndex][sex];
 						if (entry.BnkNum == -1)
 						{
-							Assert.Check(entry.BnkNum != -1, string.Empty);
+							Assert.dyg(entry.BnkNum != -1, string.Empty);
 						}
 						else
 						{
@@ -699,23 +699,23 @@ internal partial class TournamentData
 							bool hasPartner = sex == 1 && (int)player.Partner[0] != -1;
 							if (hasPartner)
 							{
-								Assert.Check((int)partner.Partner[0] == iPlayer, string.Empty);
+								Assert.dyg((int)partner.Partner[0] == iPlayer, string.Empty);
 								if ((int)entry.BnkNum != -1)
 								{
 									int matchIndex = this.FindMatchIndex(entry, entrant, true);
 									if (matchIndex == -1)
 									{
 										matchIndex = this.FindMatchIndex(entry, (int)player.Partner[0], true);
-										Assert.Check(matchIndex != -1, string.Empty);
+										Assert.dyg(matchIndex != -1, string.Empty);
 										if (matchIndex != -1)
 										{
-											Assert.Check((int)entry.Partner[matchIndex] == iPlayer, string.Empty);
+											Assert.dyg((int)entry.Partner[matchIndex] == iPlayer, string.Empty);
 											entrant = (int)player.Partner[0];
 										}
 									}
 									else
 									{
-										Assert.Check((int)entry.Partner[matchIndex] == (int)player.Partner[0], string.Empty);
+										Assert.dyg((int)entry.Partner[matchIndex] == (int)player.Partner[0], string.Empty);
 									}
 								}
 							}
@@ -774,7 +774,7 @@ internal partial class TournamentData
 				}
 				else
 				{
-					ArrayUtil.Clear<bool>(TournamentData.ProcessedFlags);
+					ArrayUtil.cib<bool>(TournamentData.ProcessedFlags);
 					for (int k = 0; k < 2; k++)
 					{
 						if (!bnm.Qualif && player.Compet[k].Placing != -1)

@@ -689,7 +689,7 @@ namespace n
 				}
 				PlayerController front = this.Players[frontIndex];
 				PlayerController back = this.Players[backIndex];
-				Assert.dyg(MathUtil.cws(front.PosX, back.PosX) || (front.ActiveSide & 1 ^ 1) != 0 || MathUtil.cwo(front.PosY) < 1189 || MathUtil.cwo(back.PosY) < 1189, string.Empty);
+				Assert.dyg(MathUtil.OppositeSigns(front.PosX, back.PosX) || (front.ActiveSide & 1 ^ 1) != 0 || MathUtil.cwo(front.PosY) < 1189 || MathUtil.cwo(back.PosY) < 1189, string.Empty);
 				this.IsServing = false;
 				if (back.Car.Soul != SoulKind.dqe)
 				{
@@ -709,7 +709,7 @@ namespace n
 						{
 							if (!frontSide)
 							{
-								if (bothDeep && MathUtil.cws(landing.x, back.PosX))
+								if (bothDeep && MathUtil.OppositeSigns(landing.x, back.PosX))
 								{
 									choice = CCourt.n.jo;
 								}
@@ -729,7 +729,7 @@ namespace n
 							{
 								if (MathUtil.cwr(landing.x, back.PosX))
 								{
-									if (MathUtil.cws(landing.x, front.PosX))
+									if (MathUtil.OppositeSigns(landing.x, front.PosX))
 									{
 										choice = CCourt.n.jp;
 									}
@@ -829,7 +829,7 @@ namespace n
 						bool moved = false;
 						if (lead.PosY * lead.Circuit < this.Ball.y * lead.Circuit - 100 && lead.Velocity.y * lead.Circuit < FixedConst.cyk(FastSpeed))
 						{
-							if (this.Ball.ffj[0] != -1 && this.Ball.fei == 0 && MathUtil.cws(partner.AnchorPosition.x, this.Ball.feb.x))
+							if (this.Ball.ffj[0] != -1 && this.Ball.fei == 0 && MathUtil.OppositeSigns(partner.AnchorPosition.x, this.Ball.feb.x))
 							{
 								if (partner.AimMode == -125 || partner.PlanCost <= 0)
 								{

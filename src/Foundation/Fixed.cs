@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 
 // Fixed-point number: raw value vu with 16 bits of fraction (1 = 65536).
-internal struct Fixed : IEquatable<Fixed>, IComparable<Fixed>
+internal struct Fixed : IEquatable<Fixed>
 {
 	internal const int Shift = 16;
 	internal const long OneRaw = 1L << Shift;
@@ -45,24 +45,16 @@ internal struct Fixed : IEquatable<Fixed>, IComparable<Fixed>
 		return (long)(((Int128)a << Shift) / b);
 	}
 
-	public static explicit operator Fixed(int value) { return new Fixed(value); }
+	public static implicit operator Fixed(int value) { return new Fixed(value); }
 	public static explicit operator Fixed(float value) { return Fixed.cya(value); }
 	public static explicit operator int(Fixed a) { return a.cxs(); }
-	public static explicit operator float(Fixed a) { return a.cyh(); }
+	public static explicit operator bool(Fixed a) { return a.vu != 0; }
 
 	public static Fixed operator -(Fixed a) { return new Fixed(-a.vu); }
 	public static Fixed operator +(Fixed a, Fixed b) { return new Fixed(a.vu + b.vu); }
-	public static Fixed operator +(Fixed a, int b) { return new Fixed(a.vu + ((long)b << Shift)); }
-	public static Fixed operator +(int a, Fixed b) { return new Fixed(((long)a << Shift) + b.vu); }
 	public static Fixed operator -(Fixed a, Fixed b) { return new Fixed(a.vu - b.vu); }
-	public static Fixed operator -(Fixed a, int b) { return new Fixed(a.vu - ((long)b << Shift)); }
-	public static Fixed operator -(int a, Fixed b) { return new Fixed(((long)a << Shift) - b.vu); }
 	public static Fixed operator *(Fixed a, Fixed b) { return new Fixed((long)(((Int128)a.vu * b.vu) >> Shift)); }
-	public static Fixed operator *(Fixed a, int b) { return new Fixed(a.vu * b); }
-	public static Fixed operator *(int a, Fixed b) { return new Fixed(a * b.vu); }
 	public static Fixed operator /(Fixed a, Fixed b) { return new Fixed(Fixed.Div(a.vu, b.vu)); }
-	public static Fixed operator /(Fixed a, int b) { return new Fixed(a.vu / b); }
-	public static Fixed operator /(int a, Fixed b) { return new Fixed(Fixed.Div((long)a << Shift, b.vu)); }
 	public static Fixed operator <<(Fixed a, int n) { return new Fixed(a.vu << n); }
 	public static Fixed operator >>(Fixed a, int n) { return new Fixed(a.vu >> n); }
 
@@ -72,23 +64,10 @@ internal struct Fixed : IEquatable<Fixed>, IComparable<Fixed>
 	public static bool operator >(Fixed a, Fixed b) { return a.vu > b.vu; }
 	public static bool operator <=(Fixed a, Fixed b) { return a.vu <= b.vu; }
 	public static bool operator >=(Fixed a, Fixed b) { return a.vu >= b.vu; }
-	public static bool operator ==(Fixed a, int b) { return a.vu == (long)b << Shift; }
-	public static bool operator !=(Fixed a, int b) { return a.vu != (long)b << Shift; }
-	public static bool operator <(Fixed a, int b) { return a.vu < (long)b << Shift; }
-	public static bool operator >(Fixed a, int b) { return a.vu > (long)b << Shift; }
-	public static bool operator <=(Fixed a, int b) { return a.vu <= (long)b << Shift; }
-	public static bool operator >=(Fixed a, int b) { return a.vu >= (long)b << Shift; }
-	public static bool operator ==(int a, Fixed b) { return b == a; }
-	public static bool operator !=(int a, Fixed b) { return b != a; }
-	public static bool operator <(int a, Fixed b) { return b > a; }
-	public static bool operator >(int a, Fixed b) { return b < a; }
-	public static bool operator <=(int a, Fixed b) { return b >= a; }
-	public static bool operator >=(int a, Fixed b) { return b <= a; }
 
 	public bool Equals(Fixed other) { return this.vu == other.vu; }
 	public override bool Equals(object obj) { return obj is Fixed && ((Fixed)obj).vu == this.vu; }
 	public override int GetHashCode() { return this.vu.GetHashCode(); }
-	public int CompareTo(Fixed other) { return this.vu.CompareTo(other.vu); }
 
 	public override string ToString()
 	{

@@ -6,7 +6,10 @@ internal static class FixedConst
 	internal static readonly Fixed hlc = new Fixed(0L);
 	internal static readonly Fixed hld = new Fixed(Fixed.OneRaw);
 	internal static readonly Fixed hle = FixedConst.cyk(1);
+	internal static readonly Fixed hlf = FixedConst.cyk(10);
 	internal static readonly Fixed hlg = new Fixed(Fixed.OneRaw / 2);
+	internal static readonly Fixed Epsilon = new Fixed(1L);
+	internal static readonly Fixed Pi = new Fixed((long)Math.Round(Math.PI * Fixed.OneRaw));
 	private static readonly long[] SinTable = FixedConst.BuildSinTable();
 
 	private static long[] BuildSinTable()
@@ -42,6 +45,11 @@ internal static class FixedConst
 	internal static Fixed cym(int permille)
 	{
 		return new Fixed(FixedConst.Ratio(permille, 1000));
+	}
+
+	internal static Fixed cyl(Fixed percent)
+	{
+		return percent / 100;
 	}
 
 	private static long Ratio(long n, long d)

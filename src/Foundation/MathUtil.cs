@@ -1,10 +1,81 @@
 using System;
+using System.Globalization;
 
+// Math helpers; Fixed angles are in 4096 units per turn unless named Atan2 (radians).
 internal static class MathUtil
 {
+	private static double F(Fixed a)
+	{
+		return (double)a.vu / Fixed.OneRaw;
+	}
+
+	private static Fixed D(double v)
+	{
+		return new Fixed((long)Math.Round(v * Fixed.OneRaw, MidpointRounding.AwayFromZero));
+	}
+
+	internal static float cvd(float a)
+	{
+		return a * a;
+	}
+
+	internal static int cvt(int value)
+	{
+		int bits = 0;
+		for (uint v = (uint)value; v != 0; v >>= 1)
+		{
+			bits++;
+		}
+		return bits;
+	}
+
+	internal static float cvv(float p0, float p1, float p2, float p3, float t)
+	{
+		float u = 1f - t;
+		return u * u * u * p0 + 3f * u * u * t * p1 + 3f * u * t * t * p2 + t * t * t * p3;
+	}
+
+	internal static float cwf(string text)
+	{
+		float value;
+		return float.TryParse(text == null ? "" : text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0f;
+	}
+
+	internal static int cwh(int value, int period)
+	{
+		int r = value % period;
+		return r < 0 ? r + period : r;
+	}
+
+	internal static float cwj(float value, float period)
+	{
+		float r = value % period;
+		return r < 0f ? r + period : r;
+	}
+
+	internal static float cwl(float value, float center, float factor)
+	{
+		return center + (value - center) * factor;
+	}
+
 	internal static Fixed cwo(Fixed a)
 	{
 		return a.vu < 0 ? -a : a;
+	}
+
+	internal static Fixed cwp(Fixed a, Fixed min, Fixed max)
+	{
+		return a < min ? min : (a > max ? max : a);
+	}
+
+	internal static bool cwr(Fixed a, Fixed b)
+	{
+		return (a.vu ^ b.vu) >= 0;
+	}
+
+	internal static bool OppositeSigns(Fixed a, Fixed b)
+	{
+		return (a.vu ^ b.vu) < 0;
 	}
 
 	internal static Fixed cwt(Fixed a)
@@ -12,7 +83,17 @@ internal static class MathUtil
 		return a * a;
 	}
 
-	// Square root by integer Newton steps on the raw value (floor).
+	internal static Fixed cwv(Fixed a)
+	{
+		return MathUtil.D(Math.Log(MathUtil.F(a)));
+	}
+
+	internal static Fixed cwx(Fixed a, Fixed b)
+	{
+		return a.vu <= 0 ? new Fixed(0L) : MathUtil.D(Math.Pow(MathUtil.F(a), MathUtil.F(b)));
+	}
+
+	// Square root by integer steps on the raw value (floor).
 	internal static Fixed cwy(Fixed a)
 	{
 		if (a.vu <= 0)
@@ -30,5 +111,66 @@ internal static class MathUtil
 			r++;
 		}
 		return new Fixed((long)r);
+	}
+
+	internal static int cxa(Fixed a)
+	{
+		return (int)((a.vu + Fixed.OneRaw - 1) >> Fixed.Shift);
+	}
+
+	internal static Fixed cxb(Fixed a)
+	{
+		return new Fixed(a.vu > 0 ? Fixed.OneRaw : (a.vu < 0 ? -Fixed.OneRaw : 0L));
+	}
+
+	internal static Fixed cxc(Fixed a, Fixed b, Fixed t)
+	{
+		return a + (b - a) * t;
+	}
+
+	// Moves value toward high (slider > 0) or low (slider < 0) by |slider| (-1..1).
+	internal static Fixed cxd(Fixed value, Fixed low, Fixed high, Fixed slider)
+	{
+		return slider >= 0 ? MathUtil.cxc(value, high, slider) : MathUtil.cxc(value, low, -slider);
+	}
+
+	internal static Fixed cxf(Fixed cosine)
+	{
+		return MathUtil.D(Math.Acos(Math.Clamp(MathUtil.F(cosine), -1.0, 1.0)) * 2048 / Math.PI);
+	}
+
+	internal static Fixed cxh(Fixed angle)
+	{
+		return MathUtil.D(Math.Cos(MathUtil.F(angle) * Math.PI / 2048));
+	}
+
+	internal static Fixed Sin(Fixed angle)
+	{
+		return MathUtil.D(Math.Sin(MathUtil.F(angle) * Math.PI / 2048));
+	}
+
+	internal static Fixed Atan2(Fixed y, Fixed x)
+	{
+		return MathUtil.D(Math.Atan2(MathUtil.F(y), MathUtil.F(x)));
+	}
+
+	internal static Fixed Max(Fixed a, Fixed b)
+	{
+		return a > b ? a : b;
+	}
+
+	internal static Fixed Min(Fixed a, Fixed b)
+	{
+		return a < b ? a : b;
+	}
+
+	internal static Fixed MoveTowards(Fixed current, Fixed target, Fixed step)
+	{
+		return current < target ? MathUtil.Min(current + step, target) : MathUtil.Max(current - step, target);
+	}
+
+	internal static Fixed Saturate(Fixed a)
+	{
+		return MathUtil.cwp(a, FixedConst.hlc, FixedConst.hld);
 	}
 }

@@ -36,7 +36,7 @@ internal partial class PlayerState {
             return 0;
         }
         set {
-            Assert.Check(value == 0, string.Empty);
+            Assert.dyg(value == 0, string.Empty);
         }
     }
 
@@ -200,9 +200,9 @@ internal partial class MatchState {
     internal short Partner;
     internal sbyte LostRound;
     internal int Gain;
-    internal short[][] Points = ArrayUtil.Create2D<short>(2, 2, true);
-    internal short[][] Pos = ArrayUtil.Create2D<short>(2, 2, true);
-    internal sbyte[][] Faults = ArrayUtil.Create2D<sbyte>(2, 2, true);
+    internal short[][] Points = ArrayUtil.chr<short>(2, 2, true);
+    internal short[][] Pos = ArrayUtil.chr<short>(2, 2, true);
+    internal sbyte[][] Faults = ArrayUtil.chr<sbyte>(2, 2, true);
 
     public MatchState() {
     }
@@ -264,9 +264,9 @@ internal partial class MatchState {
 
     internal void Reset() {
         this.flags = default(MatchState.ContractFlag);
-        ArrayUtil.Clear<short>(this.Points);
+        ArrayUtil.cib<short>(this.Points);
         ArrayUtil.Fill<short>(this.Pos, (short)(-1));
-        ArrayUtil.Clear<sbyte>(this.Faults);
+        ArrayUtil.cib<sbyte>(this.Faults);
         this.PointsWon = -1;
         this.Partner = -1;
         this.LostRound = -1;
@@ -274,9 +274,9 @@ internal partial class MatchState {
     }
 
     internal void CopyFrom(MatchState a) {
-        ArrayUtil.Copy<short>(this.Points, a.Points, 0);
-        ArrayUtil.Copy<short>(this.Pos, a.Pos, 0);
-        ArrayUtil.Copy<sbyte>(this.Faults, a.Faults, 0);
+        ArrayUtil.cih<short>(this.Points, a.Points, 0);
+        ArrayUtil.cih<short>(this.Pos, a.Pos, 0);
+        ArrayUtil.cih<sbyte>(this.Faults, a.Faults, 0);
         this.PointsWon = a.PointsWon;
         this.Partner = a.Partner;
         this.flags = a.flags;
@@ -290,7 +290,7 @@ internal class PresetSet {
     internal bool IsLocked;
     internal float Scale;
     internal float Offset;
-    internal PresetSet.Slot[] Slots = ArrayUtil.CreateArray<PresetSet.Slot>(2, true);
+    internal PresetSet.Slot[] Slots = ArrayUtil.chq<PresetSet.Slot>(2, true);
 
     public PresetSet() {
     }

@@ -45,7 +45,7 @@ internal partial class PlayerController : ActorBase
 					hitDir.y = new Fixed(HitDirTable[i][1]);
 					hitDir.z = new Fixed(HitDirTable[i][2]);
 				}
-				hitDir.Normalize();
+				hitDir.cns();
 				this.hitPoints[i] = hitBase * scale + hitDir * this.hitOffset.y * Margin;
 				this.hitPoints[i].x *= this.Gains[DecayRate];
 				Point3 maxBase;
@@ -56,7 +56,7 @@ internal partial class PlayerController : ActorBase
 				maxDir.x = new Fixed(MaxDirTable[i][0]);
 				maxDir.y = new Fixed(MaxDirTable[i][1]);
 				maxDir.z = new Fixed(MaxDirTable[i][2]);
-				maxDir.Normalize();
+				maxDir.cns();
 				this.basePoints[i] = maxBase * scale;
 				this.basePoints[i].x *= this.Gains[DecayRate];
 				int offset = IsKnockAnim((AnimState)i) ? -20 : 0;
@@ -148,7 +148,7 @@ internal partial class PlayerController : ActorBase
 					UnityEngine.Vector3 spotDir;
 					this.ToLocalVector(racket, up, out spotDir);
 					spotDir -= spotBase;
-					spotBase /= scale.ToFloat();
+					spotBase /= scale.cyh();
 					spotDir.Normalize();
 					Debug.LogFormat("===> Service Sweet Spot : copy the line(s) below to 'Service/{0}.txt' <==\n", new object[]
 					{
@@ -156,10 +156,10 @@ internal partial class PlayerController : ActorBase
 					});
 					Debug.LogFormat("SweetSpot: {0:f1} {1:f1} {2:f1} {3:f3} {4:f3} {5:f3}\n", new object[]
 					{
-						spotBase.x * this.Gains[DecayRate].ToFloat(),
+						spotBase.x * this.Gains[DecayRate].cyh(),
 						spotBase.y,
 						spotBase.z,
-						spotDir.x * this.Gains[DecayRate].ToFloat(),
+						spotDir.x * this.Gains[DecayRate].cyh(),
 						spotDir.y,
 						spotDir.z
 					});
@@ -201,12 +201,12 @@ internal partial class PlayerController : ActorBase
 			upAxis[this.handUpAxis] = (Fixed)1;
 			handCenter[this.handUpAxis] = (Fixed)0;
 			ActorBase.BoneLink hand = this.GetSlotPrimary();
-			Assert.Check(!this.IsLeftHanded() || (Game.Cheats & CheatFlags.SweetSpots) != 0, "Should pre-compute with a right-handed player!");
+			Assert.dyg(!this.IsLeftHanded() || (Game.Cheats & CheatFlags.SweetSpots) != 0, "Should pre-compute with a right-handed player!");
 			for (int m = 0; m < 2; m++)
 			{
 				AnimState anim = (AnimState)((m != 0) ? 51 : 8);
-				Fixed time = this.Anims[(int)anim].Times[(m != 0) ? 3 : 2] + CGameTe.FrameTime * FixedConst.FromInt(75);
-				this.AnimPlayer.Play(anim, time.ToFloat(), 0);
+				Fixed time = this.Anims[(int)anim].Times[(m != 0) ? 3 : 2] + CGameTe.FrameTime * FixedConst.cyi(75);
+				this.AnimPlayer.Play(anim, time.cyh(), 0);
 				this.AnimPlayer.Update(0f);
 				if (m == 0)
 				{
@@ -370,10 +370,10 @@ internal partial class PlayerController : ActorBase
 			dump += "};";
 			Debug.Log(dump.Replace("\n", "\r\n"));
 		}
-		this.strokeWidth = MathUtil.Abs(this.maxPoints[(int)this.Gains[32]].x) - MathUtil.Abs(this.maxPoints[3 + (int)this.Gains[31]].x);
-		this.strokeWidth *= FixedConst.FromInt(HalfScale) * this.Gains[DecayRate];
-		this.volleyWidth = MathUtil.Abs(this.maxPoints[9].x) - MathUtil.Abs(this.maxPoints[BaseMultiplier].x);
-		this.volleyWidth *= FixedConst.FromInt(HalfScale) * this.Gains[DecayRate];
+		this.strokeWidth = MathUtil.cwo(this.maxPoints[(int)this.Gains[32]].x) - MathUtil.cwo(this.maxPoints[3 + (int)this.Gains[31]].x);
+		this.strokeWidth *= FixedConst.cyi(HalfScale) * this.Gains[DecayRate];
+		this.volleyWidth = MathUtil.cwo(this.maxPoints[9].x) - MathUtil.cwo(this.maxPoints[BaseMultiplier].x);
+		this.volleyWidth *= FixedConst.cyi(HalfScale) * this.Gains[DecayRate];
 	}
 
 	internal Point3 GetBodyPosition(AnimState anim)
@@ -462,8 +462,8 @@ internal partial class PlayerController : ActorBase
 	internal void LoadProfile(string fileName)
 	{
 		this.Profile.Load(fileName);
-		this.Gains[31] = Fixed.Parse(this.Profile.Talent[31]);
-		this.Gains[32] = Fixed.Parse(this.Profile.Talent[32]);
+		this.Gains[31] = Fixed.cya(this.Profile.Talent[31]);
+		this.Gains[32] = Fixed.cya(this.Profile.Talent[32]);
 	}
 
 	internal static void InitAnimLists()
@@ -471,8 +471,8 @@ internal partial class PlayerController : ActorBase
 		if (StateHashes == null)
 		{
 			StateHashes = new int[AnimNames.Length];
-			LayerStateHashes = ArrayUtil.CreateJagged<int>(2, AnimNames.Length, true);
-			Assert.Check(AnimNames.Length == 82, string.Empty);
+			LayerStateHashes = ArrayUtil.chr<int>(2, AnimNames.Length, true);
+			Assert.dyg(AnimNames.Length == 82, string.Empty);
 			for (int i = 0; i < AnimNames.Length; i++)
 			{
 				StateHashes[i] = Animator.StringToHash(AnimNames[i]);
@@ -550,7 +550,7 @@ internal partial class PlayerController : ActorBase
 										for (int l = 0; l < component.m_List.Length; l++)
 										{
 											CAnimList.CAnimInfo info = component.m_List[l];
-											Assert.Check(info.m_Strike != null, "Missing Animation in CAnimList");
+											Assert.dyg(info.m_Strike != null, "Missing Animation in CAnimList");
 											if (mod == null && info.m_Strike != null && !Telemetry.Contains(info.m_Strike.name, AnimNames[animIndex], 0))
 											{
 												Debug.LogWarningFormat("Wrong Animation '{0}' in CAnimList '{1}'\n", new object[]
@@ -597,7 +597,7 @@ internal partial class PlayerController : ActorBase
 					}
 					else
 					{
-						Assert.Check(count == AnimLists[animIndex].Length, string.Empty);
+						Assert.dyg(count == AnimLists[animIndex].Length, string.Empty);
 					}
 				}
 			}
@@ -802,10 +802,10 @@ internal partial class PlayerController : ActorBase
 
 	internal Fixed GetFatigueFactor()
 	{
-		Fixed value = MathUtil.Max(FixedConst.Zero, this.ScaledBand(BalanceConfig.Endurance, false));
+		Fixed value = MathUtil.Max(FixedConst.hlc, this.ScaledBand(BalanceConfig.Endurance, false));
 		if (value >= this.fatigueThreshold)
 		{
-			return MathUtil.Lerp(FixedConst.One, this.fatigueMax, (1 - value) / (1 - this.fatigueThreshold));
+			return MathUtil.cxc(FixedConst.hld, this.fatigueMax, (1 - value) / (1 - this.fatigueThreshold));
 		}
 		return this.fatigueMax * (1 - (this.fatigueThreshold - value) + (1 - (this.fatigueThreshold - value) / this.fatigueThreshold)) >> 1;
 	}
@@ -816,16 +816,16 @@ internal partial class PlayerController : ActorBase
 		{
 			this.previousStats[i] = this.Tuning[i];
 		}
-		this.formFactor = FixedConst.One;
+		this.formFactor = FixedConst.hld;
 		this.fatigueFlag = false;
-		this.PreviousCost = -5 * (1 + this.Gains[9] * FixedConst.Step);
+		this.PreviousCost = -5 * (1 + this.Gains[9] * FixedConst.hle);
 		this.staminaState = (Fixed)(-1);
 		this.UpdateGrunt();
 		this.fatigueLimit = this.baseFatigueLimit;
-		this.fatigueLimit = MathUtil.Max(FixedConst.FromInt(1), this.fatigueLimit + ((this.Tuning[19] + this.Tuning[21]) / 2 - this.Tuning[34]) * FixedConst.FromInt(BaseMultiplier) / 20);
+		this.fatigueLimit = MathUtil.Max(FixedConst.cyi(1), this.fatigueLimit + ((this.Tuning[19] + this.Tuning[21]) / 2 - this.Tuning[34]) * FixedConst.cyi(BaseMultiplier) / 20);
 		this.ParseStrategy(this.Profile.Strategy, true);
 		this.SetStrategy(ModifierKind.Effort, 100);
-		this.talentLevel = this.Tuning[31].ToInt();
+		this.talentLevel = this.Tuning[31].cxs();
 	}
 
 	internal void StartMatch()
@@ -844,14 +844,14 @@ internal partial class PlayerController : ActorBase
 		{
 			this.cornerForce = (Fixed)0;
 		}
-		this.Gravity = ((this.Feminize() && this.Car.Female) ? FixedConst.FromInt(DivisorB) : FixedConst.Zero);
+		this.Gravity = ((this.Feminize() && this.Car.Female) ? FixedConst.cyi(DivisorB) : FixedConst.hlc);
 		this.LastChangeTime = (Fixed)(-1000);
 		this.pendingModifier = ModifierKind.None;
 		this.HasPending = false;
 		this.Penalty = (Fixed)0;
 		this.TotalCost = this.PreviousCost;
-		this.matchRecord.SetNumber("XpBoostBonus", (double)this.Scale2.ToFloat(), Telemetry.SaveStore);
-		this.matchRecord.SetNumber("CoachingMalusStart", (double)this.PreviousCost.ToFloat(), Telemetry.SaveStore);
+		this.matchRecord.SetNumber("XpBoostBonus", (double)this.Scale2.cyh(), Telemetry.SaveStore);
+		this.matchRecord.SetNumber("CoachingMalusStart", (double)this.PreviousCost.cyh(), Telemetry.SaveStore);
 		if (this.injuryMarker != null)
 		{
 			this.injuryMarker.SetActive(false);
@@ -928,7 +928,7 @@ internal partial class PlayerController : ActorBase
 		}
 		Telemetry.SaveStore.SetValue(key, "Skill_Total", (double)Mathf.Round(total));
 		Telemetry.SaveStore.SetCrc(key, "Skill_Crc", (ulong)this.ComputeStatsCrc());
-		string form = (this.staminaState.ToFloat() * 100f).ToString("0.0");
+		string form = (this.staminaState.cyh() * 100f).ToString("0.0");
 		Telemetry.SaveStore.SetString(key, "FormOfDay", form);
 		Telemetry.SaveStore.SetString(key, "FormOfDayTip", (this.staminaState < 0) ? "100" : form);
 	}
@@ -948,14 +948,14 @@ internal partial class PlayerController : ActorBase
 				uint value;
 				if (i < 42)
 				{
-					value = (uint)(this.Tuning[i] * 2).ToInt();
+					value = (uint)(this.Tuning[i] * 2).cxs();
 				}
 				else
 				{
 					switch (i - 42)
 					{
 					case 0:
-						value = (uint)Mathf.RoundToInt(this.Gains[33].ToFloat());
+						value = (uint)Mathf.RoundToInt(this.Gains[33].cyh());
 						break;
 					case 1:
 						value = (byte)this.Profile.Style;
@@ -964,7 +964,7 @@ internal partial class PlayerController : ActorBase
 						value = (uint)this.Car.AutoPos;
 						break;
 					default:
-						value = (uint)((this.Car.Level + this.Aggression) * 20).ToInt();
+						value = (uint)((this.Car.Level + this.Aggression) * 20).cxs();
 						break;
 					}
 				}
@@ -979,9 +979,9 @@ internal partial class PlayerController : ActorBase
 
 	internal void ResetStats(string key)
 	{
-		ArrayUtil.ClearNested<int>(this.Car.Records);
-		ArrayUtil.Clear<int>(this.Car.Ace);
-		ArrayUtil.Clear<int>(this.Car.Dist);
+		ArrayUtil.cic<int>(this.Car.Records);
+		ArrayUtil.cib<int>(this.Car.Ace);
+		ArrayUtil.cib<int>(this.Car.Dist);
 		this.Car.Apply(key, StatOptions.Default, true);
 	}
 

@@ -345,7 +345,7 @@ public class CStadiumDesc : MonoBehaviour
         // Allocate all the Seat Zones
         int zone = m_SeatRoot.transform.childCount;
         
-        m_SeatZone = ArrayUtil.Alloc<CSeatZone>(zone, true);
+        m_SeatZone = ArrayUtil.chq<CSeatZone>(zone, true);
 
         if (m_NbChairPerRow <= 0)
             m_NbChairPerRow = 1;
@@ -505,12 +505,12 @@ public class CStadiumDesc : MonoBehaviour
 
                 if (loop== 0)
                 {
-                    sz.m_Seat    = ArrayUtil.Alloc<CSeat>(iSeat, true);
+                    sz.m_Seat    = ArrayUtil.chq<CSeat>(iSeat, true);
                     Debug.LogFormat("Zone-{0}: {1} seats\n", z, iSeat);
                 }
                 else
                 {
-                    Assert.iAssert(iSeat == sz.m_Seat.Length, string.Empty);
+                    Assert.dyg(iSeat == sz.m_Seat.Length, string.Empty);
                 }
             }
         }

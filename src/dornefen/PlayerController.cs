@@ -500,11 +500,11 @@ internal partial class PlayerController : ActorBase
     {
         get
         {
-            return CarPosition.bn;
+            return CarPosition.z;
         }
         set
         {
-            CarPosition.bn = value;
+            CarPosition.z = value;
         }
     }
 
@@ -655,7 +655,7 @@ internal partial class PlayerController : ActorBase
 
     internal static void GetBoneScales(out Fixed bodyScale, out Fixed racketScale)
     {
-        bodyScale = Fixed.cyb(275);
+        bodyScale = FixedConst.cyk(275);
         racketScale = 2 / (bodyScale + 1);
     }
 
@@ -743,7 +743,7 @@ internal partial class PlayerController : ActorBase
     {
         if (a != AnimState.yb && a != AnimState.zc)
         {
-            return new Point3(this.basePoint.x, this.basePoint.y + (40 + b) * Margin, this.basePoint.bn);
+            return new Point3(this.basePoint.x, this.basePoint.y + (40 + b) * Margin, this.basePoint.z);
         }
         return this.basePoint;
     }

@@ -47,7 +47,7 @@ partial class PlayerController : ActorBase
 
         Point3 playerPos = player.bsx(AimMode, true, true).Pos;
 
-        if (playerPos.bn >= GetDistanceFromBase(0) || (Velocity.x ^ (playerPos.x - PosX)) < 0L)
+        if (playerPos.z >= GetDistanceFromBase(0) || (Velocity.x.vu ^ (playerPos.x - PosX).vu) < 0L)
         {
             return false;
         }
@@ -253,7 +253,7 @@ partial class PlayerController : ActorBase
                     offset -= 5;
                 }
 
-                Fixed missTimer = MathUtil.cwo(GetDistanceFromBase(offset) - stats.TrainingVector.bn);
+                Fixed missTimer = MathUtil.cwo(GetDistanceFromBase(offset) - stats.TrainingVector.z);
                 Fixed trueTimer = DecayRate * Aggressiveness;
 
                 if (stats.dcm == AnimState.xx)
@@ -363,8 +363,8 @@ partial class PlayerController : ActorBase
         end.y *= Circuit;
 
         Fixed h;
-        end.bn = h = (Fixed)0;
-        start.bn = h;
+        end.z = h = (Fixed)0;
+        start.z = h;
         end -= start;
         h = phase * 1024;
         xb = h.cxs();
@@ -401,7 +401,7 @@ partial class PlayerController : ActorBase
         Point3 normal;
         normal.x = surface.y;
         normal.y = -surface.x;
-        normal.bn = (Fixed)0;
+        normal.z = (Fixed)0;
 
         Fixed ll = (Fixed)35;
 
@@ -415,7 +415,7 @@ partial class PlayerController : ActorBase
         Normals[3] = normal;
         Probes[0] = player.feq[0].Pos;
         Probes[1] = player.cyr;
-        Probes[0].bn = Probes[1].bn = (Fixed)0;
+        Probes[0].z = Probes[1].z = (Fixed)0;
 
         xb = 0;
 
@@ -750,7 +750,7 @@ partial class PlayerController : ActorBase
             axis = MathUtil.cxc(FixedConst.cym(2), FixedConst.cym(5), MathUtil.cwp((wx - 1500) / 2000, FixedConst.hlc, FixedConst.hld));
             axix = MathUtil.Max(FixedConst.hlc, MathUtil.cwo(stats.dec.bn) * axis - 1);
 
-            if (stats.TrainingVector.bn < Ceiling)
+            if (stats.TrainingVector.z < Ceiling)
             {
                 Fixed h = -wx / 2;
 
@@ -834,7 +834,7 @@ partial class PlayerController : ActorBase
             axix *= FixedConst.cyk(105);
         }
 
-        if (stats.TrainingVector.bn < Ceiling)
+        if (stats.TrainingVector.z < Ceiling)
         {
             Fixed h;
             Fixed hh;
@@ -850,9 +850,9 @@ partial class PlayerController : ActorBase
                 hh = (Fixed)DecayRate;
             }
 
-            axis = MathUtil.Max(FixedConst.hlc, MathUtil.cwo(h - stats.TrainingVector.bn) - hh * Aggressiveness) / (h - hh * Aggressiveness);
+            axis = MathUtil.Max(FixedConst.hlc, MathUtil.cwo(h - stats.TrainingVector.z) - hh * Aggressiveness) / (h - hh * Aggressiveness);
 
-            bool hxh = stats.TrainingVector.bn - h > 0;
+            bool hxh = stats.TrainingVector.z - h > 0;
             Fixed ddsx = FixedConst.hld;
 
             if (wxx ^ hxh)
@@ -875,9 +875,9 @@ partial class PlayerController : ActorBase
             {
                 Fixed lh = GetDistanceFromBase(-15);
 
-                if (stats.TrainingVector.bn > lh)
+                if (stats.TrainingVector.z > lh)
                 {
-                    axis = (stats.TrainingVector.bn - lh) / (Ceiling - lh);
+                    axis = (stats.TrainingVector.z - lh) / (Ceiling - lh);
                     axix += axis * stats.dec.bn / HalfScale;
                 }
             }
@@ -1028,7 +1028,7 @@ partial class PlayerController : ActorBase
 
         if (from.fcm == -1)
         {
-            Fixed hh = (Fixed.cyb(10700) + Fixed.cyb(335) - from.fcp) / (to.fcp - from.fcp);
+            Fixed hh = (FixedConst.cyk(10700) + FixedConst.cyk(335) - from.fcp) / (to.fcp - from.fcp);
 
             if (to.fcm != -1 && d >= hh)
             {
@@ -1049,7 +1049,7 @@ partial class PlayerController : ActorBase
         }
         else if (to.fcm == -1)
         {
-            Fixed hh = 1 - (Fixed.cyb(10700) + Fixed.cyb(335) - to.fcp) / (from.fcp - to.fcp);
+            Fixed hh = 1 - (FixedConst.cyk(10700) + FixedConst.cyk(335) - to.fcp) / (from.fcp - to.fcp);
 
             if (from.fcm != -1 && d <= hh)
             {
@@ -1074,9 +1074,9 @@ partial class PlayerController : ActorBase
             target.fcn = from.fcn * rt + to.fcn * d;
         }
 
-        Assert.dyg((target.dcr >= 800 * Fixed.cyb(HalfScale)), string.Empty);
+        Assert.dyg((target.dcr >= 800 * FixedConst.cyk(HalfScale)), string.Empty);
 
-        if (target.fcp >= Fixed.cyb(10700) + Fixed.cyb(335))
+        if (target.fcp >= FixedConst.cyk(10700) + FixedConst.cyk(335))
         {
             Assert.dyg(target.fcm != -1 && target.fcn != -1 || mode == ClampMode.cym, string.Empty);
         }
@@ -1227,7 +1227,7 @@ partial class PlayerController : ActorBase
         ActorState player = Game.se;
 
         bwq(GetSlotPrimary(), ForcedPos, out pos);
-        player.bss(pos.x, pos.y, pos.bn, player.fft);
+        player.bss(pos.x, pos.y, pos.z, player.fft);
     }
 
     internal bool TryGetSpan(Fixed angle, out Fixed left, out Fixed right)

@@ -38,7 +38,7 @@ internal partial class PlayerController : ActorBase {
 		Point3 bestReach = new Point3();
 		Point3 bestSample = new Point3();
 		Point3 reach = new Point3();
-		moveDir.Normalize();
+		moveDir.cns();
 		candidate.z = (Fixed)0;
 		int earlyStep = -1;
 		bool serveReturn = Game.RallyInfo[3] == 8 || Game.RallyInfo[3] == 5;
@@ -50,19 +50,19 @@ internal partial class PlayerController : ActorBase {
 				if (candidate.z >= FarRange) {
 					continue;
 				}
-				if (candidate.z < Ceiling * FixedConst.Percent(75)) {
+				if (candidate.z < Ceiling * FixedConst.cyk(75)) {
 					break;
 				}
 				candidate.z = (Fixed)0;
 				timeLeft = step * CGameTe.SecondsPerStep - ball.Time;
-				if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal)) >= FixedConst.Percent(BaseMultiplier)) {
+				if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal)) >= FixedConst.cyk(BaseMultiplier)) {
 					earlyStep = step;
 					backoff = (this.PosY - candidate.y) * Circuit;
 					break;
 				}
 			}
 		}
-		if (MathUtil.Abs(this.PosY) > 1000 || MathUtil.Abs(this.PosY) > 800 && Velocity.y * Circuit > FixedConst.Percent(-50)) {
+		if (MathUtil.cwo(this.PosY) > 1000 || MathUtil.cwo(this.PosY) > 800 && Velocity.y * Circuit > FixedConst.cyk(-50)) {
 			if (Game.Ball.StartPoint.z < 1200 && earlyStep == -1) {
 				step = -1;
 				if (ball.IsLive()) {
@@ -81,7 +81,7 @@ internal partial class PlayerController : ActorBase {
 						if (samplePos.y * Circuit > this.PosY * Circuit) {
 							if (samplePos.z < GetLowerLimit()) {
 								step = FindNextWaypoint(true, -1);
-							} else if (samplePos.z < Ceiling * FixedConst.Percent(90)) {
+							} else if (samplePos.z < Ceiling * FixedConst.cyk(90)) {
 								step = scanStep;
 							} else {
 								step = FindNextWaypoint(true, scanStep);
@@ -90,7 +90,7 @@ internal partial class PlayerController : ActorBase {
 						}
 					}
 					if (step == -1) {
-						if (MathUtil.Abs(ball.StartPoint.y) < 4000 || ball.BounceSteps[bounceIndex] != -1 && MathUtil.Abs(ball.GetSample(ball.BounceSteps[bounceIndex], false, false).Pos.y) < MathUtil.Abs(this.PosY) - 100) {
+						if (MathUtil.cwo(ball.StartPoint.y) < 4000 || ball.BounceSteps[bounceIndex] != -1 && MathUtil.cwo(ball.GetSample(ball.BounceSteps[bounceIndex], false, false).Pos.y) < MathUtil.cwo(this.PosY) - 100) {
 							step = FindNextWaypoint(true, -1);
 						}
 					}
@@ -101,22 +101,22 @@ internal partial class PlayerController : ActorBase {
 					return false;
 				}
 				int firstCandidate = step;
-				if (ball.BounceCount == 0 && ball.BounceSteps[0] != -1 && MathUtil.Abs(ball.GetSample(ball.BounceSteps[0], false, false).Pos.y) >= 1239) {
-					step = (ball.BounceSteps[0] + FixedConst.Percent(BonusRate) * CGameTe.StepsPerSecond + FixedConst.Percent(HalfScale)).ToInt();
+				if (ball.BounceCount == 0 && ball.BounceSteps[0] != -1 && MathUtil.cwo(ball.GetSample(ball.BounceSteps[0], false, false).Pos.y) >= 1239) {
+					step = (ball.BounceSteps[0] + FixedConst.cyk(BonusRate) * CGameTe.StepsPerSecond + FixedConst.cyk(HalfScale)).ToInt();
 					if (step >= ball.SampleCount) {
 						return false;
 					}
 				}
 				Fixed blend = (Fixed)1;
-				if (MathUtil.Abs(ball.GetSample(step, false, false).Pos.y) >= 1800) {
-					blend = FixedConst.Percent(HalfScale);
+				if (MathUtil.cwo(ball.GetSample(step, false, false).Pos.y) >= 1800) {
+					blend = FixedConst.cyk(HalfScale);
 				} else {
 					if (IsCurrentStyle(Condition.Defensive)) {
-						blend = FixedConst.Percent(75);
+						blend = FixedConst.cyk(75);
 					}
 					Fixed apexHeight = ball.GetSample(ball.PeakSteps[bounceIndex], false, false).Pos.z;
-					if (apexHeight <= GetUpperLimit() * FixedConst.Percent(115)) {
-						blend = 1 - Gains[0] * FixedConst.Thousandths(1);
+					if (apexHeight <= GetUpperLimit() * FixedConst.cyk(115)) {
+						blend = 1 - Gains[0] * FixedConst.cym(1);
 					}
 				}
 				PlayerController server = Game.Players[Game.RallyInfo[0]];
@@ -130,7 +130,7 @@ internal partial class PlayerController : ActorBase {
 					}
 				} else if (Game.RallyInfo[3] == 9 && server.Velocity.y * server.Circuit < 0) {
 					useBallDepth = true;
-					blend = MathUtil.Min(blend, FixedConst.Percent(80));
+					blend = MathUtil.Min(blend, FixedConst.cyk(80));
 				}
 				if (blend != 1) {
 					step = (ball.PeakSteps[bounceIndex] * blend).ToInt();
@@ -143,19 +143,19 @@ internal partial class PlayerController : ActorBase {
 				int startStep = step;
 				Point3 startPos = ball.GetSample(step, false, false).Pos;
 				Fixed baseline = 1189 + Offset;
-				Fixed ballDepth = MathUtil.Abs(startPos.y);
-				Fixed ownDepth = MathUtil.Abs(useBallDepth ? startPos.y : this.PosY);
-				Fixed depthSkill = Tuning[32] * FixedConst.Hundredth;
+				Fixed ballDepth = MathUtil.cwo(startPos.y);
+				Fixed ownDepth = MathUtil.cwo(useBallDepth ? startPos.y : this.PosY);
+				Fixed depthSkill = Tuning[32] * FixedConst.hle;
 				int edgeStep = step;
-				Fixed spread = FixedConst.Percent(80) - FixedConst.Percent(DecayRate) * depthSkill;
-				Fixed bias = FixedConst.Percent(-10) + FixedConst.Percent(DivisorB) * depthSkill;
+				Fixed spread = FixedConst.cyk(80) - FixedConst.cyk(DecayRate) * depthSkill;
+				Fixed bias = FixedConst.cyk(-10) + FixedConst.cyk(DivisorB) * depthSkill;
 				lowerLimit = GetLowerLimit();
 				if (ballDepth < baseline) {
 					if (ownDepth > ballDepth) {
 						for (; edgeStep < ball.SampleCount; edgeStep++) {
 							Point3 edgePos = ball.GetSample(edgeStep, false, false).Pos;
-							Fixed edgeDepth = MathUtil.Abs(edgePos.y);
-							if (edgePos.z <= lowerLimit * FixedConst.Percent(85) || edgeDepth > baseline) {
+							Fixed edgeDepth = MathUtil.cwo(edgePos.y);
+							if (edgePos.z <= lowerLimit * FixedConst.cyk(85) || edgeDepth > baseline) {
 								edgeStep--;
 								break;
 							}
@@ -165,16 +165,16 @@ internal partial class PlayerController : ActorBase {
 							ballDepth = edgeDepth;
 						}
 						if (edgeStep > step) {
-							step = (edgeStep - (edgeStep - step) * (spread * CGameTe.NextRandomValue() + bias)).ToInt();
+							step = (edgeStep - (edgeStep - step) * (spread * CGameTe.NextRandomValue() + bias)).cxs();
 							direction = SearchStep.Rewind;
 						}
 					}
 				} else if (ownDepth < ballDepth) {
 					int minStep = ball.BounceCount != 0 ? 0 : ball.BounceSteps[0];
-					for (int stopStep = (step - (step - minStep) * FixedConst.Percent(35)).ToInt(); edgeStep >= stopStep; edgeStep--) {
+					for (int stopStep = (step - (step - minStep) * FixedConst.cyk(35)).cxs(); edgeStep >= stopStep; edgeStep--) {
 						Point3 backPos = ball.GetSample(edgeStep, false, false).Pos;
-						Fixed backDepth = MathUtil.Abs(backPos.y);
-						if (backPos.z >= Ceiling * FixedConst.Percent(90) || backDepth < baseline) {
+						Fixed backDepth = MathUtil.cwo(backPos.y);
+						if (backPos.z >= Ceiling * FixedConst.cyk(90) || backDepth < baseline) {
 							edgeStep++;
 							break;
 						}
@@ -184,21 +184,21 @@ internal partial class PlayerController : ActorBase {
 						ballDepth = backDepth;
 					}
 					if (edgeStep < step) {
-						step = (edgeStep + (step - edgeStep) * (spread * CGameTe.NextRandomValue() + bias)).ToInt();
+						step = (edgeStep + (step - edgeStep) * (spread * CGameTe.NextRandomValue() + bias)).cxs();
 						direction = SearchStep.Rewind;
 					}
 				}
 				step = UnityEngine.Mathf.Clamp(step, 0, ball.SampleCount - 1);
 				while (true) {
 					Point3 pos = ball.GetSample(step, false, false).Pos;
-					if (MathUtil.Abs(pos.y) < 1800) {
+					if (MathUtil.cwo(pos.y) < 1800) {
 						if (!serveReturn || pos.z > Ceiling || step >= firstCandidate) {
 							timeLeft = step * CGameTe.SecondsPerStep - ball.Time;
 							candidate.x = pos.x;
 							candidate.y = pos.y;
 							if (HitAnim == AnimState.None) {
 								if (timeLeft < minTime) {
-									reach = reachPoint - moveDir * (Fixed)HalfScale * CurrentSegment.Acceleration2 * MathUtil.Square(minTime - timeLeft);
+									reach = reachPoint - moveDir * (Fixed)HalfScale * CurrentSegment.Acceleration2 * MathUtil.cwt(minTime - timeLeft);
 								} else {
 									reach = reachPoint;
 								}
@@ -207,8 +207,8 @@ internal partial class PlayerController : ActorBase {
 							}
 							candidate.x -= GetBodyOffset(anim).x * Circuit;
 							Fixed frontOffset = HalfWidth * Aggressiveness;
-							Fixed posDepth = MathUtil.Abs(pos.y);
-							Fixed selfDepth = MathUtil.Abs(this.PosY);
+							Fixed posDepth = MathUtil.cwo(pos.y);
+							Fixed selfDepth = MathUtil.cwo(this.PosY);
 							if (posDepth >= selfDepth - frontOffset) {
 								candidate.y += frontOffset * Circuit;
 							} else {
@@ -217,7 +217,7 @@ internal partial class PlayerController : ActorBase {
 									candidate.y += backOffset * Circuit;
 								}
 							}
-							Fixed threshold = MathUtil.Abs(candidate.y) + HalfScale > MathUtil.Abs(this.PosY) ? FixedConst.Zero : FixedConst.Percent(BaseMultiplier);
+							Fixed threshold = MathUtil.cwo(candidate.y) + HalfScale > MathUtil.cwo(this.PosY) ? FixedConst.hlc : FixedConst.cyk(BaseMultiplier);
 							if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal)) >= threshold) {
 								AnchorPosition.x = candidate.x;
 								AnchorPosition.y = candidate.y;
@@ -243,10 +243,10 @@ internal partial class PlayerController : ActorBase {
 						step = startStep;
 						break;
 					case SearchStep.Forward:
-						step += (int)(FixedConst.Percent(BaseMultiplier) * CGameTe.StepsPerSecond + FixedConst.Percent(HalfScale));
+						step += (int)(FixedConst.cyk(BaseMultiplier) * CGameTe.StepsPerSecond + FixedConst.cyk(HalfScale));
 						break;
 					case SearchStep.Backward:
-						step -= (int)(FixedConst.Percent(5) * CGameTe.StepsPerSecond + FixedConst.Percent(HalfScale));
+						step -= (int)(FixedConst.cyk(5) * CGameTe.StepsPerSecond + FixedConst.cyk(HalfScale));
 						break;
 					}
 					bool exhausted = false;
@@ -254,7 +254,7 @@ internal partial class PlayerController : ActorBase {
 						if (step < (ball.BounceCount != 0 ? 0 : ball.BounceSteps[0])) {
 							exhausted = true;
 						}
-					} else if (MathUtil.Abs(pos.y) >= 1800 || ball.BounceSteps[bounceIndex] != -1 && step >= ball.BounceSteps[bounceIndex]) {
+					} else if (MathUtil.cwo(pos.y) >= 1800 || ball.BounceSteps[bounceIndex] != -1 && step >= ball.BounceSteps[bounceIndex]) {
 						if (startStep < 2) {
 							exhausted = true;
 						} else {
@@ -282,7 +282,7 @@ internal partial class PlayerController : ActorBase {
 					}
 				}
 				Fixed reachHeight = (AnchorPosition.x - this.PosX) * Circuit * Gains[DecayRate] <= 0 ? LeftShoulderX : FastLateral;
-				if (AnchorPosition.z <= reachHeight * FixedConst.Percent(98) && step != -1) {
+				if (AnchorPosition.z <= reachHeight * FixedConst.cyk(98) && step != -1) {
 					Fixed extraTime;
 					int sidePref = GetModifier(ModifierKind.SidePreference);
 					bool switchSide = !(sidePref == 0);
@@ -290,18 +290,18 @@ internal partial class PlayerController : ActorBase {
 						switchSide = CGameTe.RandomInt(BaseMultiplier) < UnityEngine.Mathf.Abs(sidePref);
 					}
 					if (cost < 0) {
-						Fixed dx = MathUtil.Abs(AnchorPosition.x - this.PosX);
+						Fixed dx = MathUtil.cwo(AnchorPosition.x - this.PosX);
 						Fixed dy = (AnchorPosition.y - this.PosY) * Circuit;
-						Fixed distSq = MathUtil.Square(dx) + MathUtil.Square(dy);
-						Fixed ratio = (bool)distSq ? dy * MathUtil.Abs(dy) / distSq : FixedConst.One;
-						extraTime = cost * FixedConst.Percent(HalfScale) * ratio;
+						Fixed distSq = MathUtil.cwt(dx) + MathUtil.cwt(dy);
+						Fixed ratio = (bool)distSq ? dy * MathUtil.cwo(dy) / distSq : FixedConst.hld;
+						extraTime = cost * FixedConst.cyk(HalfScale) * ratio;
 						switchSide = false;
 					} else {
 						extraTime = (Fixed)0;
 					}
 					timeLeft = step * ball.StepDuration - ball.Time;
 					Reward = timeLeft + extraTime;
-					AimMode = (step - ball.BaseStep + 1 + extraTime / ball.StepDuration + FixedConst.Percent(HalfScale)).ToInt();
+					AimMode = (step - ball.BaseStep + 1 + extraTime / ball.StepDuration + FixedConst.cyk(HalfScale)).ToInt();
 					Reward = Reward * 1000 + CGameTe.ClockMs;
 					if (AimMode < 0) {
 						Reward = (Fixed)0;
@@ -313,21 +313,21 @@ internal partial class PlayerController : ActorBase {
 					PlanPoint = planPoint;
 					Node = ball.GetSample(step, false, false);
 					if (CGameSys.m_pCurrent.m_LogGameplay >= 20) {
-						UnityEngine.Debug.LogFormat("AI.{0} => Good({1}, {2}); NBFS = {3} ; Step {4} = ({5}, {6}) -> {7}", ActiveSide, AnchorPosition.x.ToInt(), AnchorPosition.y.ToInt(), AimMode, step, Node.Pos.x.ToInt(), Node.Pos.y.ToInt(), ball.BaseStep + ball.StepOffset + step);
+						UnityEngine.Debug.LogFormat("AI.{0} => Good({1}, {2}); NBFS = {3} ; Step {4} = ({5}, {6}) -> {7}", ActiveSide, AnchorPosition.x.cxs(), AnchorPosition.y.cxs(), AimMode, step, Node.Pos.x.ToInt(), Node.Pos.y.ToInt(), ball.BaseStep + ball.StepOffset + step);
 					}
 					if (AimMode >= 40) {
 						switchSide = !TryChangeLane(true);
 					}
-					if (switchSide && cost > FixedConst.Percent(5)) {
+					if (switchSide && cost > FixedConst.cyk(5)) {
 						Facing facing = GetFacing(HitAnim);
 						if (facing == Facing.Left && sidePref < 0 || facing == Facing.Right && sidePref > 0) {
-							Fixed margin = cost - FixedConst.Percent(5) - FixedConst.Percent(DecayRate) * (1 - ScaledBand(BalanceConfig.Agility, true));
-							if (margin > FixedConst.Percent(DecayRate) * (1 - UnityEngine.Mathf.Abs(sidePref) * FixedConst.Hundredth)) {
-								AnimState altAnim = (AnimState)(facing == Facing.Left ? 3 + Gains[31].ToInt() : Gains[32].ToInt());
+							Fixed margin = cost - FixedConst.cyk(5) - FixedConst.cyk(DecayRate) * (1 - ScaledBand(BalanceConfig.Agility, true));
+							if (margin > FixedConst.cyk(DecayRate) * (1 - UnityEngine.Mathf.Abs(sidePref) * FixedConst.hle)) {
+								AnimState altAnim = (AnimState)(facing == Facing.Left ? 3 + Gains[31].cxs() : Gains[32].cxs());
 								candidate = AnchorPosition;
 								candidate.x += GetBodyOffset(HitAnim).x * Circuit;
 								candidate.x -= GetBodyOffset(altAnim).x * Circuit;
-								if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal)) > FixedConst.Percent(5)) {
+								if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal)) > FixedConst.cyk(5)) {
 									IsOvertaking = true;
 									AnchorPosition = candidate;
 									HitAnim = altAnim;
@@ -339,7 +339,7 @@ internal partial class PlayerController : ActorBase {
 					}
 					return true;
 				}
-				if (step != -1 && MathUtil.Abs(this.PosY) > 790) {
+				if (step != -1 && MathUtil.cwo(this.PosY) > 790) {
 					backoff = (Fixed)400;
 				} else {
 					backoff = (Fixed)0;
@@ -351,7 +351,7 @@ internal partial class PlayerController : ActorBase {
 		lowerLimit = GetLowerLimit();
 		bestStep = -1;
 		if (ball.BounceCount == 0 && ball.BounceSteps[0] != -1) {
-			depthLimit = MathUtil.Min(depthLimit, MathUtil.Abs(ball.BouncePoint.y) - 175);
+			depthLimit = MathUtil.Min(depthLimit, MathUtil.cwo(ball.BouncePoint.y) - 175);
 		}
 		anim = HitAnim;
 		int netStep = FindNextWaypoint(true, -1);
@@ -365,13 +365,13 @@ internal partial class PlayerController : ActorBase {
 			Fixed steerLimit = GetSteerLimit(step, ref point);
 			bool ahead = (point.y - this.PosY) * Circuit > 0;
 			if (point.y * Circuit > BaseOffset - (40 * Aggressiveness - steerLimit)) {
-				if (point.z <= maxHeight * (ahead ? FixedConst.One : FixedConst.Percent(98)) && point.z >= lowerLimit * FixedConst.Percent(HalfScale)) {
+				if (point.z <= maxHeight * (ahead ? FixedConst.hld : FixedConst.cyk(98)) && point.z >= lowerLimit * FixedConst.cyk(HalfScale)) {
 					if (step < ball.BounceSteps[0] || step > netStep) {
 						timeLeft = step * CGameTe.SecondsPerStep - ball.Time;
 						candidate.x = point.x;
 						candidate.y = point.y;
 						if (timeLeft < minTime) {
-							reach = reachPoint - moveDir * (Fixed)HalfScale * CurrentSegment.Acceleration2 * MathUtil.Square(minTime - timeLeft);
+							reach = reachPoint - moveDir * (Fixed)HalfScale * CurrentSegment.Acceleration2 * MathUtil.cwt(minTime - timeLeft);
 						} else {
 							reach = reachPoint;
 						}
@@ -392,7 +392,7 @@ internal partial class PlayerController : ActorBase {
 							candidate.y = baseReach.y;
 						}
 						cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal);
-						if (cost < 0 && cost >= -FixedConst.Percent(5) && candidate.x != baseReach.x) {
+						if (cost < 0 && cost >= -FixedConst.cyk(5) && candidate.x != baseReach.x) {
 							candidate.x = originalX - GetHitOffset(anim).x * Circuit;
 							if (MathUtil.OppositeSigns(candidate.x - baseReach.x, point.x - baseReach.x)) {
 								candidate.x = baseReach.x;
@@ -401,7 +401,7 @@ internal partial class PlayerController : ActorBase {
 						}
 						if (cost >= 0) {
 							if (point.y * Circuit >= depthLimit || ahead) {
-								if (ball.BounceSteps[0] != -1 && netStep == -1 && bestStep != -1 && bestCost >= -FixedConst.Percent(5)) {
+								if (ball.BounceSteps[0] != -1 && netStep == -1 && bestStep != -1 && bestCost >= -FixedConst.cyk(5)) {
 									step = bestStep;
 									AnchorPosition = bestTarget;
 									cost = bestCost;
@@ -421,7 +421,7 @@ internal partial class PlayerController : ActorBase {
 							}
 						}
 						if (ball.BounceCount == 0 && ball.BounceSteps[0] != -1 && step < ball.BounceSteps[0]) {
-							cost += FixedConst.Percent(6);
+							cost += FixedConst.cyk(6);
 						}
 						if (bestStep == -1 || cost > bestCost) {
 							bestStep = step;
@@ -441,17 +441,17 @@ internal partial class PlayerController : ActorBase {
 				}
 			}
 			step++;
-			if (ball.BounceSteps[bounceIndex] != -1 && step >= ball.BounceSteps[bounceIndex] - FixedConst.Percent(BaseMultiplier) * CGameTe.StepsPerSecond && bestStep != -1) {
+			if (ball.BounceSteps[bounceIndex] != -1 && step >= ball.BounceSteps[bounceIndex] - FixedConst.cyk(BaseMultiplier) * CGameTe.StepsPerSecond && bestStep != -1) {
 				bool giveUp = false;
 				if (step == firstStep && bestCost < -1 || bestCost < -2) {
 					giveUp = true;
-				} else if (cost <= FixedConst.Percent(5) && Game.HasPartner[ActiveSide & 1] && MathUtil.Abs(partner.PosY) > 1114) {
+				} else if (cost <= FixedConst.cyk(5) && Game.HasPartner[ActiveSide & 1] && MathUtil.cwo(partner.PosY) > 1114) {
 					Fixed gap = (this.PosY - ball.y) * Circuit;
-					if (gap < 0 || gap > 200 || MathUtil.Abs(ball.x - this.PosX) > BaseOffset) {
+					if (gap < 0 || gap > 200 || MathUtil.cwo(ball.x - this.PosX) > BaseOffset) {
 						Fixed spanY = point.y - ball.y;
-						Fixed t = (bool)spanY ? (partner.PosY - ball.y) / spanY : FixedConst.One;
-						Fixed crossX = MathUtil.Lerp(ball.x, point.x, t);
-						if (MathUtil.SameSign(crossX, partner.PosX) || MathUtil.Abs(crossX) < BaseOffset) {
+						Fixed t = (bool)spanY ? (partner.PosY - ball.y) / spanY : FixedConst.hld;
+						Fixed crossX = MathUtil.cxc(ball.x, point.x, t);
+						if (MathUtil.cwr(crossX, partner.PosX) || MathUtil.cwo(crossX) < BaseOffset) {
 							giveUp = true;
 						}
 					}
@@ -477,7 +477,7 @@ internal partial class PlayerController : ActorBase {
 				break;
 			}
 			if (step >= ball.SampleCount) {
-				if (bestStep != -1 && bestCost >= -FixedConst.Percent(5)) {
+				if (bestStep != -1 && bestCost >= -FixedConst.cyk(5)) {
 					step = bestStep;
 					AnchorPosition = bestTarget;
 					cost = bestCost;
@@ -490,8 +490,8 @@ internal partial class PlayerController : ActorBase {
 					break;
 				}
 				Fixed reachLimit = (point.x - this.PosX) * Circuit * Gains[DecayRate] <= 0 ? LeftShoulderX : FastLateral;
-				if (point.z >= reachLimit * FixedConst.Percent(95)) {
-					AnchorPosition.y = MathUtil.Max(MathUtil.Abs(AnchorPosition.y), MathUtil.Abs(this.PosY) + 100) * Circuit;
+				if (point.z >= reachLimit * FixedConst.cyk(95)) {
+					AnchorPosition.y = MathUtil.Max(MathUtil.cwo(AnchorPosition.y), MathUtil.cwo(this.PosY) + 100) * Circuit;
 				}
 				return false;
 			}
@@ -501,29 +501,29 @@ internal partial class PlayerController : ActorBase {
 			bool claimBall = false;
 			bool swapSide = false;
 			if (this.PosX * AnchorPosition.x <= 0) {
-				if (cost < FixedConst.Percent(-35) || (cost < FixedConst.Percent(DivisorB) && MathUtil.Abs(this.PosX - ball.x) > BaseOffset && (MathUtil.Abs(partner.PosY) > 640 || MathUtil.Abs(this.PosX - AnchorPosition.x) > MathUtil.Abs(partner.PosX - AnchorPosition.x)) || MathUtil.Abs(partner.PosY) < 640 && MathUtil.SameSign(partner.PosX, AnchorPosition.x) && MathUtil.OppositeSigns(partner.PosX, this.PosX))) {
+				if (cost < FixedConst.cyk(-35) || (cost < FixedConst.cyk(DivisorB) && MathUtil.cwo(this.PosX - ball.x) > BaseOffset && (MathUtil.cwo(partner.PosY) > 640 || MathUtil.cwo(this.PosX - AnchorPosition.x) > MathUtil.cwo(partner.PosX - AnchorPosition.x)) || MathUtil.cwo(partner.PosY) < 640 && MathUtil.cwr(partner.PosX, AnchorPosition.x) && MathUtil.OppositeSigns(partner.PosX, this.PosX))) {
 					yieldBall = true;
 				} else {
 					claimBall = true;
 				}
 			} else if ((partner.Flags & InputFlags.Yield) != 0) {
-				if (cost < FixedConst.Percent(-40)) {
+				if (cost < FixedConst.cyk(-40)) {
 					yieldBall = true;
 					swapSide = true;
 				} else {
 					claimBall = true;
 				}
-			} else if (MathUtil.Abs(AnchorPosition.y) > 840 && MathUtil.OppositeSigns(AnchorPosition.x, AnchorPosition.x + GetBodyOffset(anim).x * Circuit) && MathUtil.Abs(partner.PosY) > 840 && MathUtil.OppositeSigns(partner.AnchorPosition.x, AnchorPosition.x)) {
+			} else if (MathUtil.cwo(AnchorPosition.y) > 840 && MathUtil.OppositeSigns(AnchorPosition.x, AnchorPosition.x + GetBodyOffset(anim).x * Circuit) && MathUtil.cwo(partner.PosY) > 840 && MathUtil.OppositeSigns(partner.AnchorPosition.x, AnchorPosition.x)) {
 				yieldBall = true;
 				swapSide = true;
-			} else if (MathUtil.Abs(AnchorPosition.y) > 840 && MathUtil.Abs(partner.PosY) > 1189 && ball.PeakSteps[0] != -1 && ball.GetSample(ball.PeakSteps[0], false, false).Pos.z >= Ceiling && ball.BounceSteps[0] != -1 && MathUtil.Abs(ball.BouncePoint.x) < 300) {
+			} else if (MathUtil.cwo(AnchorPosition.y) > 840 && MathUtil.cwo(partner.PosY) > 1189 && ball.PeakSteps[0] != -1 && ball.GetSample(ball.PeakSteps[0], false, false).Pos.z >= Ceiling && ball.BounceSteps[0] != -1 && MathUtil.cwo(ball.BouncePoint.x) < 300) {
 				yieldBall = true;
 			} else if (cost >= 0 || MathUtil.OppositeSigns(AnchorPosition.x - this.PosX, partner.PosX - this.PosX)) {
 				claimBall = true;
-			} else if (cost < FixedConst.Percent(-20) && ball.BounceSteps[0] != -1 && MathUtil.OppositeSigns(ball.BouncePoint.x, this.PosX) && MathUtil.SameSign(partner.AnchorPosition.x, ball.BouncePoint.x)) {
+			} else if (cost < FixedConst.cyk(-20) && ball.BounceSteps[0] != -1 && MathUtil.OppositeSigns(ball.BouncePoint.x, this.PosX) && MathUtil.cwr(partner.AnchorPosition.x, ball.BouncePoint.x)) {
 				yieldBall = true;
 				swapSide = true;
-			} else if (cost < FixedConst.Percent(-40)) {
+			} else if (cost < FixedConst.cyk(-40)) {
 				yieldBall = true;
 				swapSide = true;
 			}
@@ -531,11 +531,11 @@ internal partial class PlayerController : ActorBase {
 				Flags |= InputFlags.Moving | InputFlags.Yield;
 				AimMode = fps;
 				HitAnim = AnimState.None;
-				AnchorPosition.x = (AnchorPosition.x < 0 ^ swapSide ? ArcLimit : -256) * FixedConst.Percent(75);
+				AnchorPosition.x = (AnchorPosition.x < 0 ^ swapSide ? ArcLimit : -256) * FixedConst.cyk(75);
 				AnchorPosition.y = this.PosY;
 				if ((partner.Flags & InputFlags.Yield) == 0 && (partner.Flags & InputFlags.Moving) != 0 && partner.AimMode == fps) {
 					partner.Flags &= ~InputFlags.Moving;
-					partner.PendingForce *= FixedConst.Percent(33);
+					partner.PendingForce *= FixedConst.cyk(33);
 				}
 				return true;
 			}
@@ -545,7 +545,7 @@ internal partial class PlayerController : ActorBase {
 				partner.HitAnim = AnimState.None;
 				partner.AnchorPosition.y = partner.PosY;
 				if (MathUtil.OppositeSigns(AnchorPosition.x, this.PosX)) {
-					partner.AnchorPosition.x = (Fixed)(this.PosX > 0 ^ MathUtil.Abs(AnchorPosition.x) > 200 ? -256 : ArcLimit);
+					partner.AnchorPosition.x = (Fixed)(this.PosX > 0 ^ MathUtil.cwo(AnchorPosition.x) > 200 ? -256 : ArcLimit);
 				} else {
 					partner.AnchorPosition.x = (Fixed)(this.PosX > 0 ? -256 : ArcLimit);
 				}
@@ -563,18 +563,18 @@ internal partial class PlayerController : ActorBase {
 	internal bool AdjustLateralVelocity() {
 		ActorState ball = Game.Ball;
 		int steps = Car.Soul == SoulKind.Computer ? AimMode : PreviousSteps;
-		if (ball.HeadingY * Circuit > 0 && steps != fps && MathUtil.Abs(AnchorPosition.y) < 740 && AnchorPosition.z < 200 && MathUtil.Abs(ball.y - this.PosY) < 400 && (Flags & InputFlags.Dodge) == 0 && ball.BounceCount == 0 && MathUtil.Abs(this.PosY) < 700) {
-			if (ball.Time >= FixedConst.Percent(20) + FixedConst.Percent(AimLimitRatio) * (1 - Tuning[LastStatIndex] * FixedConst.Hundredth) || ball.IsFast) {
-				Fixed skill = (Tuning[21] + Tuning[LastStatIndex]) * FixedConst.Thousandths(5);
-				Fixed pressure = MathUtil.Min(FixedConst.Percent(DecayRate), (FixedConst.Percent(HalfScale) - Game.Pressure) * 5);
-				Fixed speed = (GetRunSpeed() * (FixedConst.Percent(80) + FixedConst.Percent(20) * skill) + skill) * (1 - pressure) + BaseOffset2;
+		if (ball.HeadingY * Circuit > 0 && steps != fps && MathUtil.cwo(AnchorPosition.y) < 740 && AnchorPosition.z < 200 && MathUtil.cwo(ball.y - this.PosY) < 400 && (Flags & InputFlags.Dodge) == 0 && ball.BounceCount == 0 && MathUtil.cwo(this.PosY) < 700) {
+			if (ball.Time >= FixedConst.cyk(20) + FixedConst.cyk(AimLimitRatio) * (1 - Tuning[LastStatIndex] * FixedConst.hle) || ball.IsFast) {
+				Fixed skill = (Tuning[21] + Tuning[LastStatIndex]) * FixedConst.cym(5);
+				Fixed pressure = MathUtil.Min(FixedConst.cyk(DecayRate), (FixedConst.cyk(HalfScale) - Game.Pressure) * 5);
+				Fixed speed = (GetRunSpeed() * (FixedConst.cyk(80) + FixedConst.cyk(20) * skill) + skill) * (1 - pressure) + BaseOffset2;
 				Fixed leftMargin, rightMargin;
 				Fixed targetX = AnchorPosition.x;
 				if (Car.Soul == SoulKind.Computer) {
 					speed -= Car.Level + Aggression - 1 >> 2;
 					AnimState anim = (int)Behavior.CurrentAnim < HalfScale ? Behavior.CurrentAnim : HitAnim;
 					if (anim != AnimState.None) {
-						Fixed width = MathUtil.Abs(GetBodyOffset(anim).x - GetHitOffset(anim).x) - 1;
+						Fixed width = MathUtil.cwo(GetBodyOffset(anim).x - GetHitOffset(anim).x) - 1;
 						if (GetBodyOffset(anim).x * Circuit > 0) {
 							leftMargin = (Fixed)80;
 							rightMargin = width;
@@ -585,7 +585,7 @@ internal partial class PlayerController : ActorBase {
 					} else {
 						leftMargin = rightMargin = (Fixed)60;
 					}
-					if (MathUtil.Abs(ball.Spin.y) > FixedConst.Percent(BaseMultiplier)) {
+					if (MathUtil.cwo(ball.Spin.y) > FixedConst.cyk(BaseMultiplier)) {
 						targetX += ball.Spin.x * (this.PosY - AnchorPosition.y) / ball.Spin.y;
 					}
 				} else {
@@ -593,11 +593,11 @@ internal partial class PlayerController : ActorBase {
 					rightMargin = RightClearance;
 				}
 				if (Car.IsRetired && (bool)ExtraLift) {
-					Fixed lift = ExtraLift * FixedConst.Percent(20);
-					speed *= MathUtil.Max(FixedConst.Percent(HalfScale), 1 - lift);
+					Fixed lift = ExtraLift * FixedConst.cyk(20);
+					speed *= MathUtil.Max(FixedConst.cyk(HalfScale), 1 - lift);
 				}
-				Fixed spinFactor = MathUtil.Clamp(Gains[33] - 170, (Fixed)(-15), (Fixed)DecayRate) / DecayRate + FixedConst.Percent(HalfScale);
-				speed *= 1 - spinFactor * FixedConst.Thousandths(14);
+				Fixed spinFactor = MathUtil.cwp(Gains[33] - 170, (Fixed)(-15), (Fixed)DecayRate) / DecayRate + FixedConst.cyk(HalfScale);
+				speed *= 1 - spinFactor * FixedConst.cym(14);
 				Point3 predicted;
 				PredictPosition(out predicted, steps * CGameTe.SecondsPerStep, true);
 				Point3 savedVelocity = Velocity;
@@ -605,18 +605,18 @@ internal partial class PlayerController : ActorBase {
 					if (Velocity.x > -speed) {
 						Velocity.x = -speed;
 						Flags |= InputFlags.Moving | InputFlags.Dodge;
-						PendingForce += FixedConst.Thousandths(DivisorB);
+						PendingForce += FixedConst.cym(DivisorB);
 					}
 				} else if (predicted.x + rightMargin < targetX && this.PosX + rightMargin < targetX && Velocity.x < speed) {
 					Velocity.x = speed;
 					Flags |= InputFlags.Moving | InputFlags.Dodge;
-					PendingForce += FixedConst.Thousandths(DivisorB);
+					PendingForce += FixedConst.cym(DivisorB);
 				}
 				if ((Flags & InputFlags.Dodge) != 0) {
 					PredictPosition(out predicted, steps * CGameTe.SecondsPerStep, true);
 					if (predicted.x - leftMargin > targetX || predicted.x + rightMargin < targetX) {
 						Velocity = savedVelocity;
-						ActorState.BoneSample sample = ball.GetSample((steps * FixedConst.Percent(66)).ToInt(), true, false);
+						ActorState.BoneSample sample = ball.GetSample((steps * FixedConst.cyk(66)).cxs(), true, false);
 						Point3 direction = sample.Pos;
 						if (this.PosX > direction.x) {
 							direction.x += leftMargin;
@@ -626,12 +626,12 @@ internal partial class PlayerController : ActorBase {
 						direction.x -= this.PosX;
 						direction.y -= this.PosY;
 						direction.z = (Fixed)0;
-						direction.Normalize();
+						direction.cns();
 						Velocity = direction * speed;
 						PredictPosition(out predicted, steps * CGameTe.SecondsPerStep, true);
 					}
-					ApplyFatigue(FatigueKind.Sprint, FixedConst.Percent(HalfScale));
-					Patience -= FixedConst.Percent(HalfScale);
+					ApplyFatigue(FatigueKind.Sprint, FixedConst.cyk(HalfScale));
+					Patience -= FixedConst.cyk(HalfScale);
 					return true;
 				}
 			}
@@ -639,7 +639,7 @@ internal partial class PlayerController : ActorBase {
 		return false;
 	}
 	internal void SetMode(AthleteStats stats, ActionKind action, int phase = -1) {
-		Assert.Check((int)action < BaseMultiplier, string.Empty);
+		Assert.dyg((int)action < BaseMultiplier, string.Empty);
 		if ((uint)action >= 10u) {
 			action = ActionKind.Idle;
 		}
@@ -650,8 +650,8 @@ internal partial class PlayerController : ActorBase {
 			Phase = phase;
 		}
 		if (CurrentAction == ActionKind.Charge) {
-			Fixed ratio = Tuning[18] * FixedConst.Hundredth;
-			stats.RestBonus = MathUtil.Min(ComputeBonus(ratio) + ComputeScore(ratio, stats.PeakForm * FixedConst.Percent(95)), (Fixed)90);
+			Fixed ratio = Tuning[18] * FixedConst.hle;
+			stats.RestBonus = MathUtil.Min(ComputeBonus(ratio) + ComputeScore(ratio, stats.PeakForm * FixedConst.cyk(95)), (Fixed)90);
 		} else if (CurrentAction == ActionKind.Volley) {
 			stats.YogaBalance = MathUtil.Min(20 + Times60(stats.PeakForm), (Fixed)HalfScale);
 		}
@@ -666,10 +666,10 @@ internal partial class PlayerController : ActorBase {
 		}
 	}
 	internal bool IsTooHigh(AthleteStats stats) {
-		return MathUtil.Abs(stats.Pos.y) > 1389 - stats.ServeAngle * 200 + Game.CourtScale * BaseOffset;
+		return MathUtil.cwo(stats.Pos.y) > 1389 - stats.ServeAngle * 200 + Game.CourtScale * BaseOffset;
 	}
 	internal bool ShouldYield(AthleteStats stats) {
-		if (MathUtil.Abs(this.PosY) >= 1389) {
+		if (MathUtil.cwo(this.PosY) >= 1389) {
 			return false;
 		}
 		bool committed = CurrentAction == ActionKind.Lunge || CurrentAction == ActionKind.Dive;
@@ -677,10 +677,10 @@ internal partial class PlayerController : ActorBase {
 		if (stats.EnemyType == EnemyKind.Strong) {
 			limit -= 200;
 		}
-		if (MathUtil.Abs(this.PosY) < limit && !committed) {
+		if (MathUtil.cwo(this.PosY) < limit && !committed) {
 			return true;
 		}
-		if (MathUtil.Abs(stats.SwimRate) > 1250 || MathUtil.Abs(stats.KickPower) > 600) {
+		if (MathUtil.cwo(stats.SwimRate) > 1250 || MathUtil.cwo(stats.KickPower) > 600) {
 			return false;
 		}
 		ActorState ball = Game.Ball;
@@ -689,30 +689,30 @@ internal partial class PlayerController : ActorBase {
 		ComputeMinTime(out ownReach, false);
 		Point3 opponentReach;
 		opponent.ComputeMinTime(out opponentReach, true);
-		Fixed distance = (opponentReach - stats.TravelVector).Length();
-		Fixed weight = stats.IsInjured ? FixedConst.Percent(125) : FixedConst.Percent(HalfScale);
+		Fixed distance = (opponentReach - stats.TravelVector).cnq();
+		Fixed weight = stats.IsInjured ? FixedConst.cyk(125) : FixedConst.cyk(HalfScale);
 		if (IsCurrentStyle(Condition.Defensive) && stats.IsInjured) {
 			weight = (Fixed)1;
 		}
-		Fixed score = (FixedConst.Percent(HalfScale) + CGameTe.NextRandomValue()) * distance * weight;
-		Fixed bias = Tuning[31] * FixedConst.Hundredth;
-		score -= MathUtil.Max(FixedConst.Zero, (MathUtil.Abs(this.PosY) - 1189) * 2 / StyleGains[(int)HorseProfile.Style]);
-		bias *= StyleWeights[(int)HorseProfile.Style] - FixedConst.Percent(75);
+		Fixed score = (FixedConst.cyk(HalfScale) + CGameTe.NextRandomValue()) * distance * weight;
+		Fixed bias = Tuning[31] * FixedConst.hle;
+		score -= MathUtil.Max(FixedConst.hlc, (MathUtil.cwo(this.PosY) - 1189) * 2 / StyleGains[(int)HorseProfile.Style]);
+		bias *= StyleWeights[(int)HorseProfile.Style] - FixedConst.cyk(75);
 		if (Game.HasPartner[ActiveSide & 1 ^ 1]) {
 			bias >>= 1;
 		}
-		if (CurrentAction == ActionKind.Volley && MathUtil.Abs(stats.SwimRate) > 939) {
+		if (CurrentAction == ActionKind.Volley && MathUtil.cwo(stats.SwimRate) > 939) {
 			score += Tuning[LastStatIndex] + 100 << 1;
 		} else if (stats.IsInjured) {
-			bias *= IsCurrentStyle(Condition.Defensive) ? FixedConst.Percent(BaseOffset) : (Fixed)2;
+			bias *= IsCurrentStyle(Condition.Defensive) ? FixedConst.cyk(BaseOffset) : (Fixed)2;
 		}
 		score *= StyleWeights[(int)HorseProfile.Style] * (1 + bias);
 		score -= MaxSpeedGap * bias;
 		bool hasPartner = Game.HasPartner[ActiveSide & 1];
 		if (!hasPartner) {
-			Fixed depthGap = 1089 - MathUtil.Abs(opponentReach.y);
-			if (MathUtil.Abs(opponentReach.y) < 640) {
-				depthGap *= FixedConst.Percent(175);
+			Fixed depthGap = 1089 - MathUtil.cwo(opponentReach.y);
+			if (MathUtil.cwo(opponentReach.y) < 640) {
+				depthGap *= FixedConst.cyk(175);
 			}
 			score -= (1 + CGameTe.NextRandomValue()) * depthGap / 4;
 		} else {
@@ -730,13 +730,13 @@ internal partial class PlayerController : ActorBase {
 		} else {
 			score -= Velocity.y * Circuit * 5;
 		}
-		score -= MathUtil.Max(FixedConst.Zero, MathUtil.Abs(ownReach.x) - 100) >> 1;
+		score -= MathUtil.Max(FixedConst.hlc, MathUtil.cwo(ownReach.x) - 100) >> 1;
 		Fixed dx = stats.KickPower - ball.x;
 		Fixed side = (ball.x - this.PosX) * dx;
 		if (side >= 0) {
-			score += MaxSpeedGap - MathUtil.Max(FixedConst.Zero, MathUtil.Abs(MathUtil.Abs(dx) - MaxSpeedGap)) * 2;
+			score += MaxSpeedGap - MathUtil.Max(FixedConst.hlc, MathUtil.cwo(MathUtil.cwo(dx) - MaxSpeedGap)) * 2;
 		} else {
-			score += 100 - MathUtil.Min((Fixed)350, MathUtil.Abs(dx)) * FixedConst.Percent(BaseOffset);
+			score += 100 - MathUtil.Min((Fixed)350, MathUtil.cwo(dx)) * FixedConst.cyk(BaseOffset);
 		}
 		Fixed[] teamStats = Game.TeamStats[ActiveSide & 1].Values;
 		if (!hasPartner && (bool)teamStats[16]) {
@@ -744,31 +744,31 @@ internal partial class PlayerController : ActorBase {
 			Fixed expected = NeutralSteer;
 			if ((bool)teamStats[18]) {
 				Fixed recent = teamStats[LastStatIndex] / teamStats[18];
-				Fixed blendWeight = MathUtil.Min(FixedConst.One, teamStats[18] >> 1);
+				Fixed blendWeight = MathUtil.Min(FixedConst.hld, teamStats[18] >> 1);
 				expected = recent * blendWeight + expected * (1 - blendWeight);
 			}
 			ratio -= expected;
 			if (ratio >= 0) {
-				ratio = MathUtil.Sqrt(ratio / (1 - NeutralSteer)) * 80;
+				ratio = MathUtil.cwy(ratio / (1 - NeutralSteer)) * 80;
 			} else {
-				ratio = -MathUtil.Sqrt(-ratio / NeutralSteer) * 80;
+				ratio = -MathUtil.cwy(-ratio / NeutralSteer) * 80;
 			}
-			score += ratio * MathUtil.Max(FixedConst.One, teamStats[16] >> 1);
+			score += ratio * MathUtil.Max(FixedConst.hld, teamStats[16] >> 1);
 		}
 		score *= StyleGains[(int)HorseProfile.Style];
 		score -= StyleBaseCost[(int)HorseProfile.Style] + StyleSlopeCost[(int)HorseProfile.Style] * CGameTe.NextRandomValue();
-		score += MathUtil.Interpolate(FixedConst.Zero, (Fixed)(-1500), (Fixed)1500, GetModifier(ModifierKind.NetApproach) * FixedConst.Hundredth);
+		score += MathUtil.cxd(FixedConst.hlc, (Fixed)(-1500), (Fixed)1500, GetModifier(ModifierKind.NetApproach) * FixedConst.hle);
 		if (committed) {
 			score -= 600;
 		}
 		if (score < 0) {
 			if (stats.EnemyType == EnemyKind.Strong) {
-				score *= FixedConst.Percent(60);
+				score *= FixedConst.cyk(60);
 			} else if (stats.EnemyType == EnemyKind.Medium) {
-				score *= FixedConst.Percent(80);
+				score *= FixedConst.cyk(80);
 			}
 		}
-		if (MathUtil.Abs(this.PosY) - score < 1189) {
+		if (MathUtil.cwo(this.PosY) - score < 1189) {
 			return true;
 		}
 		return false;

@@ -8,7 +8,7 @@ internal partial class PlayerController : ActorBase
         PlayerController target = Game.sf[stats.StrengthLevel];
         ActorState state = Game.se;
 
-        stats.TravelVector.bn = (Fixed)0;
+        stats.TravelVector.z = (Fixed)0;
 
         if (MathUtil.cwo(target.PosY) < MathUtil.cwo(stats.SwimRate) - 100)
         {

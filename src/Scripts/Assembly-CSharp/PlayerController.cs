@@ -364,7 +364,7 @@ internal partial class PlayerController : ActorBase {
         int segment;
         Point3 toOrigin = origin - CarPosition;
         Point3 direction = target - CarPosition;
-        direction.bn = (Fixed)0;
+        direction.z = (Fixed)0;
         exitSpeed = (Fixed)0;
         Fixed distance = direction.cns();
         Fixed along = toOrigin * direction;
@@ -380,7 +380,7 @@ internal partial class PlayerController : ActorBase {
         }
         if (along <= 0) {
             direction = target - origin;
-            direction.bn = (Fixed)0;
+            direction.z = (Fixed)0;
             Fixed offset = projection.cnq();
             elapsed = MathUtil.cwy(2 * offset / (100 * CurrentSegment.Acceleration2)) * timeScale;
             distance = direction.cns();
@@ -388,7 +388,7 @@ internal partial class PlayerController : ActorBase {
             Fixed covered = (direction * (Velocity * direction)).cnq();
             Point3 lateral = toOrigin - projection;
             direction = target - (CarPosition + lateral);
-            direction.bn = (Fixed)0;
+            direction.z = (Fixed)0;
             distance = direction.cns();
             Fixed spent = (Fixed)0;
             for (segment = 0; segment < 7; segment++) {
@@ -638,7 +638,7 @@ internal partial class PlayerController : ActorBase {
         for (int index = startIndex < 0 ? state.ffi[side] : startIndex; index < state.fff; index++) {
             Point3 position = state.bsx(index, false, false).Pos;
             if (lookAhead) {
-                if (candidate == -1 && position.bn <= Ceiling) {
+                if (candidate == -1 && position.z <= Ceiling) {
                     candidate = index;
                 }
                 if (MathUtil.cwo(position.y) >= 1800) {
@@ -647,10 +647,10 @@ internal partial class PlayerController : ActorBase {
                     }
                     return index;
                 }
-                if (position.bn <= limit) {
+                if (position.z <= limit) {
                     return index;
                 }
-            } else if (position.bn <= limit) {
+            } else if (position.z <= limit) {
                 return index;
             }
         }

@@ -321,7 +321,7 @@ partial class TournamentData
 		}
 		internal void Reset()
 		{
-			ArrayUtil.chv<short>(Player, -1);
+			ArrayUtil.Fill<short>(Player, -1);
 			Flags = 0;
 			Winner = -1;
 			Extra = -1;
@@ -459,7 +459,7 @@ partial class TournamentData
 			Lane = -1;
 			for (int n = Match.Length, i = 0; i < n; ++i)
 				Match[i].Reset();
-			global::ArrayUtil.chv<sbyte>(Seed, -1);
+			global::ArrayUtil.Fill<sbyte>(Seed, -1);
 		}
 		internal City GetCourt(int m)
 		{
@@ -643,7 +643,7 @@ partial class TournamentData
 			internal void Reset()
 			{
 				Country = Seed = -1;
-				ArrayUtil.chv<short>(Player, -1);
+				ArrayUtil.Fill<short>(Player, -1);
 			}
 		}
 		internal MatchResult[] Match;

@@ -199,7 +199,7 @@ namespace n
 					Vector3 localPosition = Vector3.zero;
 					if ((int)role < 3)
 					{
-						localPosition.x = FixedConst.cyu((!active) ? CCourt.BaseReachDistance : CCourt.LineMarkerRight) * ((float)((int)role - 1));
+						localPosition.x = ((!active) ? CCourt.BaseReachDistance : CCourt.LineMarkerRight).cyh() * ((float)((int)role - 1));
 						localPosition.y = this.Stadium.GetMaxHeight(k >= 5);
 					}
 					else
@@ -742,14 +742,14 @@ namespace n
 			{
 				1189f,
 				640f,
-				FixedConst.cyu(CCourt.BaseReachDistance),
-				FixedConst.cyu(CCourt.LineMarkerRight),
+				CCourt.BaseReachDistance.cyh(),
+				CCourt.LineMarkerRight.cyh(),
 				1167f,
 				-1f
 			};
 			if (singles)
 			{
-				lengths[3] = FixedConst.cyu(CCourt.BaseReachDistance);
+				lengths[3] = CCourt.BaseReachDistance.cyh();
 			}
 
 			int[][] crossLines = new int[][]

@@ -854,7 +854,7 @@ internal partial class TournamentData
 
 	internal void FillRandomFloats(int seed, float[] values)
 	{
-		ArrayUtil.chv<float>(values, 50f, -1);
+		ArrayUtil.Fill<float>(values, 50f, -1);
 	}
 
 	internal TournamentData.RankingEntry FindRanking(int version, TourKind tour, int year)

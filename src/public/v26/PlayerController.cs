@@ -41,7 +41,7 @@ internal partial class PlayerController : ActorBase
 				}
 				this.Behavior.Begin((AnimState)(putCombo ? 52 : HalfScale), true, default(Fixed), AnimState.Default);
 				this.ReactState = CarClass.Active;
-				if (putCombo && CGameTe.NextRandomValue() < FixedConst.FromPercent(HalfScale))
+				if (putCombo && CGameTe.NextRandomValue() < FixedConst.cyk(HalfScale))
 				{
 					this.Behavior.Queued = AnimState.Flip;
 				}
@@ -94,7 +94,7 @@ internal partial class PlayerController : ActorBase
 				}
 				else if (Car.Soul == SoulKind.Human || this.PendingAnim == AnimState.None)
 				{
-					Assert.Check(!(Car.Soul == SoulKind.Computer), string.Empty);
+					Assert.dyg(!(Car.Soul == SoulKind.Computer), string.Empty);
 					if (this.PendingAnim == AnimState.None)
 					{
 						this.ComputePitTime(out Point3 playerPosition, false, (this.AimMode - 1) * CGameTe.FrameTime);
@@ -141,7 +141,7 @@ internal partial class PlayerController : ActorBase
 						}
 						else
 						{
-							this.FarRange = this.Ceiling * FixedConst.FromPercent(105);
+							this.FarRange = this.Ceiling * FixedConst.cyk(105);
 						}
 						Fixed playerStateDurationI = this.AnimData[(int)player_ground_stance].Timings[0] - this.AimMode * CGameTe.FrameTime;
 						this.LastAnim = player_ground_stance;
@@ -180,7 +180,7 @@ internal partial class PlayerController : ActorBase
 				else
 				{
 					puppetMove = true;
-					if (this.Phase != RallyPhase.Idle && this.Behavior.Delay > this.AnimData[(int)this.Behavior.Anim].Timings[0] + FixedConst.FromPercent(60))
+					if (this.Phase != RallyPhase.Idle && this.Behavior.Delay > this.AnimData[(int)this.Behavior.Anim].Timings[0] + FixedConst.cyk(60))
 					{
 						this.Phase = RallyPhase.Idle;
 						this.Pending = true;
@@ -189,7 +189,7 @@ internal partial class PlayerController : ActorBase
 			}
 		}
 
-		this.Midpoint = puppetMove ? MathUtil.MoveTowards(this.Midpoint, this.Drift, (Fixed)128) : MathUtil.MoveTowards(this.Midpoint, FixedConst.Zero, (Fixed)SettleRate);
+		this.Midpoint = puppetMove ? MathUtil.MoveTowards(this.Midpoint, this.Drift, (Fixed)128) : MathUtil.MoveTowards(this.Midpoint, FixedConst.hlc, (Fixed)SettleRate);
 		bool isPlayerMoving = false;
 		if ((int)this.Behavior.Anim >= 59)
 		{
@@ -209,7 +209,7 @@ internal partial class PlayerController : ActorBase
 				}
 			}
 
-			if ((int)this.Behavior.Anim >= 67 && MathUtil.Abs(this.PosY) <= MaxSpeedGap)
+			if ((int)this.Behavior.Anim >= 67 && MathUtil.cwo(this.PosY) <= MaxSpeedGap)
 			{
 				if (my_x_acc < 0)
 				{
@@ -230,7 +230,7 @@ internal partial class PlayerController : ActorBase
 				this.Midpoint = my_x_acc;
 			}
 		}
-		Fixed vd = this.Velocity.Length();
+		Fixed vd = this.Velocity.cnq();
 		Fixed vd2 = this.GetFrictionFactor();
 		bool playerCanMove = (isPlayerMoving || this.ReactState != CarClass.None) && (vd > vd2 && this.Behavior.Anim != AnimState.Hold) && this.Phase == RallyPhase.Idle;
 		if (!playerCanMove)
@@ -270,7 +270,7 @@ internal partial class PlayerController : ActorBase
 		}
 		else if (playerCanMove)
 		{
-			this.Blend = MathUtil.Max(FixedConst.Zero, MathUtil.Min(FixedConst.FromPercent(HalfScale), this.Blend) - CGameTe.FrameTime);
+			this.Blend = MathUtil.Max(FixedConst.hlc, MathUtil.Min(FixedConst.cyk(HalfScale), this.Blend) - CGameTe.FrameTime);
 		}
 		else
 		{
@@ -280,8 +280,8 @@ internal partial class PlayerController : ActorBase
 		if (!isPlayerMoving && this.ReactState == CarClass.None || playerCanMove)
 		{
 			int cop = 0;
-			Fixed my_range_low = referencePlayerState.Anim == AnimState.LeanLeft || referencePlayerState.Anim == AnimState.LeanRight ? FixedConst.FromPercent(DecayRate) : FixedConst.FromPercent(AimLimitRatio);
-			Fixed my_range_high = referencePlayerState.Anim == AnimState.Duck || referencePlayerState.Anim == AnimState.Rise ? FixedConst.FromPercent(DecayRate) : FixedConst.FromPercent(AimLimitRatio);
+			Fixed my_range_low = referencePlayerState.Anim == AnimState.LeanLeft || referencePlayerState.Anim == AnimState.LeanRight ? FixedConst.cyk(DecayRate) : FixedConst.cyk(AimLimitRatio);
+			Fixed my_range_high = referencePlayerState.Anim == AnimState.Duck || referencePlayerState.Anim == AnimState.Rise ? FixedConst.cyk(DecayRate) : FixedConst.cyk(AimLimitRatio);
 			Fixed dxToAIPlayerForLeg = GetStepScale(this.Midpoint);
 			AnimState initial_compare = (AnimState)(putCombo ? 52 : HalfScale);
 			if (putCombo && referencePlayerState.Anim == AnimState.Flip)
@@ -293,12 +293,12 @@ internal partial class PlayerController : ActorBase
 
 			if (this.Velocity.y * this.Circuit > 0)
 			{
-				stance_mod = FixedConst.FromPercent(75);
+				stance_mod = FixedConst.cyk(75);
 			}
 			Fixed is_my_attacking = (Fixed)0;
 			if (referencePlayerState.Anim == AnimState.LeanLeft || referencePlayerState.Anim == AnimState.LeanRight)
 			{
-				if (MathUtil.Abs(this.Velocity.x) >= my_range_low)
+				if (MathUtil.cwo(this.Velocity.x) >= my_range_low)
 				{
 					is_my_attacking = (Fixed)1;
 				}
@@ -306,7 +306,7 @@ internal partial class PlayerController : ActorBase
 
 			if (referencePlayerState.Anim == AnimState.Duck || referencePlayerState.Anim == AnimState.Rise)
 			{
-				if (MathUtil.Abs(this.Velocity.y) >= my_range_high)
+				if (MathUtil.cwo(this.Velocity.y) >= my_range_high)
 				{
 					is_my_attacking = (Fixed)(-1);
 				}
@@ -332,12 +332,12 @@ internal partial class PlayerController : ActorBase
 				isStrafingForward = isStrafingBack = false;
 			}
 
-			if (MathUtil.Abs(this.Velocity.y) * stance_mod < MathUtil.Abs(this.Velocity.x) + is_my_attacking
+			if (MathUtil.cwo(this.Velocity.y) * stance_mod < MathUtil.cwo(this.Velocity.x) + is_my_attacking
 			    || ((isStrafingForward || isStrafingBack) && this.Velocity.y * this.Circuit > my_range_high))
 			{
 				Fixed additional_bonus = this.GetAnimSpeed(referencePlayerState.Anim);
 				Fixed predictedDist = this.Velocity.x * this.Circuit * Gains[DecayRate];
-				if (MathUtil.Abs(this.PosY) >= 790)
+				if (MathUtil.cwo(this.PosY) >= 790)
 				{
 					if (overPlayer.Direction * this.Circuit > 0 && overPlayer.AirCount < 2)
 					{
@@ -347,21 +347,21 @@ internal partial class PlayerController : ActorBase
 						}
 						else
 						{
-							additional_bonus = referencePlayerState.Anim == AnimState.Duck ? (Fixed)3 : FixedConst.FromPercent(400);
-							Fixed dxBtwPlayer = (this.AnchorPosition - this.CarPosition).Length();
-							additional_bonus -= MathUtil.Max(FixedConst.Zero, dxBtwPlayer * FixedConst.Hundredth - 2) * FixedConst.FromPercent(BaseOffset);
+							additional_bonus = referencePlayerState.Anim == AnimState.Duck ? (Fixed)3 : FixedConst.cyk(400);
+							Fixed dxBtwPlayer = (this.AnchorPosition - this.CarPosition).cnq();
+							additional_bonus -= MathUtil.Max(FixedConst.hlc, dxBtwPlayer * FixedConst.hle - 2) * FixedConst.cyk(BaseOffset);
 						}
 					}
 					else if (Car.Soul == SoulKind.Computer)
 					{
 						if ((int)this.AirState >= 2)
 						{
-							additional_bonus = referencePlayerState.Anim == AnimState.Duck ? FixedConst.FromPercent(475) : FixedConst.FromPercent(550);
+							additional_bonus = referencePlayerState.Anim == AnimState.Duck ? FixedConst.cyk(475) : FixedConst.cyk(550);
 						}
 						else
 						{
-							additional_bonus = referencePlayerState.Anim == AnimState.Duck ? FixedConst.FromPercent(450) : (Fixed)5;
-							additional_bonus -= MathUtil.Max(FixedConst.Zero, (this.AnchorPosition - this.CarPosition).Length() * FixedConst.Hundredth - FixedConst.FromPercent(BaseOffset)) * FixedConst.FromPercent(BaseOffset);
+							additional_bonus = referencePlayerState.Anim == AnimState.Duck ? FixedConst.cyk(450) : (Fixed)5;
+							additional_bonus -= MathUtil.Max(FixedConst.hlc, (this.AnchorPosition - this.CarPosition).cnq() * FixedConst.hle - FixedConst.cyk(BaseOffset)) * FixedConst.cyk(BaseOffset);
 						}
 					}
 				}
@@ -393,9 +393,9 @@ internal partial class PlayerController : ActorBase
 					}
 				}
 				bool decided_on_my_stance = false;
-				if (this.Velocity.Length() > additional_bonus * Aggressiveness)
+				if (this.Velocity.cnq() > additional_bonus * Aggressiveness)
 				{
-					if (this.Velocity.x * MathUtil.Sign(this.AnchorPosition.x - this.PosX) >= -FixedConst.Tolerance || (Car.Soul == SoulKind.Human && overPlayer.Direction * this.Circuit < 0 || Game.Difficulty == Difficulty2.Lowest))
+					if (this.Velocity.x * MathUtil.cxb(this.AnchorPosition.x - this.PosX) >= -FixedConst.Epsilon || (Car.Soul == SoulKind.Human && overPlayer.Direction * this.Circuit < 0 || Game.Difficulty == Difficulty2.Lowest))
 					{
 						if (!isStrafingBack || (this.AnchorPosition.x - this.PosX) * this.Circuit * Gains[DecayRate] < -5)
 						{
@@ -433,9 +433,9 @@ internal partial class PlayerController : ActorBase
 					{
 						if (!isStrafingForward || (this.PosX - this.AnchorPosition.x) * this.Circuit * Gains[DecayRate] < -5)
 						{
-							if (MathUtil.Abs(this.AnchorPosition.x - this.PosX) > 35 && MathUtil.Abs(this.AnchorPosition.y - this.PosY) > 35)
+							if (MathUtil.cwo(this.AnchorPosition.x - this.PosX) > 35 && MathUtil.cwo(this.AnchorPosition.y - this.PosY) > 35)
 							{
-								if (MathUtil.Abs(this.Velocity.x) > 5 || MathUtil.Abs(this.Velocity.y) > 5)
+								if (MathUtil.cwo(this.Velocity.x) > 5 || MathUtil.cwo(this.Velocity.y) > 5)
 								{
 									compute_stance_me = AnimState.Duck;
 									cop = -3;
@@ -450,7 +450,7 @@ internal partial class PlayerController : ActorBase
 				{
 					if ((int)this.Behavior.Anim >= HalfScale)
 					{
-						if (MathUtil.Abs(this.PosY) < 1189 || (overPlayer.y - this.PosY) * this.Circuit > 100)
+						if (MathUtil.cwo(this.PosY) < 1189 || (overPlayer.y - this.PosY) * this.Circuit > 100)
 						{
 							if (overPlayer.JumpCount > 1 && overPlayer.PeakFrames[0] != -1 && overPlayer.GetFrame(overPlayer.PeakFrames[0], false, false).Pos.Elevation > this.Ceiling)
 							{
@@ -481,7 +481,7 @@ internal partial class PlayerController : ActorBase
 					referencePlayerState.Begin(compute_stance_me, true, default(Fixed), AnimState.Default);
 				}
 
-				Fixed my_reak_rando = vd / (FixedConst.FromPercent(240) * Aggressiveness);
+				Fixed my_reak_rando = vd / (FixedConst.cyk(240) * Aggressiveness);
 				if (referencePlayerState.StepScaled(this.AnimData, my_reak_rando, AnimState.Default) == ActorResult.Finished)
 				{
 					if (this.AnimData[(int)referencePlayerState.Anim].Direction >= 0)
@@ -493,7 +493,7 @@ internal partial class PlayerController : ActorBase
 						referencePlayerState.Delay += this.AnimData[(int)referencePlayerState.Anim].Length;
 					}
 				}
-				if (cop != 0 || MathUtil.Abs(this.Velocity.y) >= dxToAIPlayerForLeg)
+				if (cop != 0 || MathUtil.cwo(this.Velocity.y) >= dxToAIPlayerForLeg)
 				{
 					if (compute_stance_me == AnimState.Duck || cop < 0)
 					{
@@ -525,7 +525,7 @@ internal partial class PlayerController : ActorBase
 							{
 								ctrAsAIX = overPlayer.GetFrame(overPlayer.PeakFrames[0], false, false).Pos.x;
 							}
-							Fixed gra = 40 + MathUtil.Abs(this.PosY - overPlayer.y) / 8;
+							Fixed gra = 40 + MathUtil.cwo(this.PosY - overPlayer.y) / 8;
 							if ((ctrAsAIX - this.PosX) * this.Circuit < gra * Gains[DecayRate])
 							{
 								if (this.Midpoint >= 2047 + my_x_acc / 16)
@@ -599,7 +599,7 @@ internal partial class PlayerController : ActorBase
 
 	internal Fixed GetAnimSpeed(AnimState a)
 	{
-		return a == AnimState.Duck ? this.DuckSpeed : FixedConst.FromPercent(425);
+		return a == AnimState.Duck ? this.DuckSpeed : FixedConst.cyk(425);
 	}
 
 	internal Fixed GetFrictionFactor()
@@ -610,13 +610,13 @@ internal partial class PlayerController : ActorBase
 	internal bool CanAdvanceTo(Fixed a, Fixed b, Fixed c, AnimState d = AnimState.None)
 	{
 		d = WrapIndex(d);
-		Fixed limit = d == AnimState.HalfTurn || d == AnimState.GuardHigh || d == AnimState.Turn || d == AnimState.TurnForward || d == AnimState.SideStep ? (Fixed)(-25) : 40 + MathUtil.Abs(this.PosY - b) / 8;
+		Fixed limit = d == AnimState.HalfTurn || d == AnimState.GuardHigh || d == AnimState.Turn || d == AnimState.TurnForward || d == AnimState.SideStep ? (Fixed)(-25) : 40 + MathUtil.cwo(this.PosY - b) / 8;
 		return (a - c) * Circuit * Gains[DecayRate] > limit * Aggressiveness && Midpoint * Gains[DecayRate] > -1024 || Midpoint * Gains[DecayRate] > 1024;
 	}
 
 	internal static Fixed GetStepScale(Fixed a)
 	{
-		return a != 0 ? FixedConst.One : FixedConst.FromPercent(190);
+		return a != 0 ? FixedConst.hld : FixedConst.cyk(190);
 	}
 
 	internal static bool IsGuardAnim(AnimState a)
@@ -661,7 +661,7 @@ internal partial class PlayerController : ActorBase
 				break;
 			case AnimState.JumpPeak:
 				if (!RightFlagAnd0IsRight_2P)
-					transform_into_animation = (AnimState)(11 + Gains[32].ToInt());
+					transform_into_animation = (AnimState)(11 + Gains[32].cxs());
 				break;
 			case AnimState.JumpFall:
 				if (RightFlagAnd0IsRight_2P)
@@ -675,7 +675,7 @@ internal partial class PlayerController : ActorBase
 			break;
 		case RallyPhase.Idle:
 		default:
-			if (a.Elevation > Ceiling && overPlayer.JumpCount > 1)
+			if (a.z > Ceiling && overPlayer.JumpCount > 1)
 			{
 				transform_into_animation = AnimState.Dodge;
 				this.LeftClearance = (Fixed)75;
@@ -692,7 +692,7 @@ internal partial class PlayerController : ActorBase
 					}
 					else
 					{
-						transform_into_animation = (AnimState)(3 + Gains[31].ToInt());
+						transform_into_animation = (AnimState)(3 + Gains[31].cxs());
 					}
 				}
 				else
@@ -704,18 +704,18 @@ internal partial class PlayerController : ActorBase
 					}
 					else
 					{
-						transform_into_animation = (AnimState)Gains[32].ToInt();
+						transform_into_animation = (AnimState)Gains[32].cxs();
 					}
 				}
 
 				if (cpuXIsRight)
 				{
 					this.LeftClearance = (Fixed)DecayRate;
-					this.RightClearance = MathUtil.Abs(this.GetHitOffset(transform_into_animation).x);
+					this.RightClearance = MathUtil.cwo(this.GetHitOffset(transform_into_animation).x);
 				}
 				else
 				{
-					this.LeftClearance = MathUtil.Abs(this.GetHitOffset(transform_into_animation).x);
+					this.LeftClearance = MathUtil.cwo(this.GetHitOffset(transform_into_animation).x);
 					this.RightClearance = (Fixed)DecayRate;
 				}
 			}
@@ -727,7 +727,7 @@ internal partial class PlayerController : ActorBase
 		if (overPlayer.AirCount == 0 && Phase == RallyPhase.Idle)
 		{
 			if (overPlayer.LandingFrames[0] != -1 && b.y * Circuit - cpuClassJumpMultiplier < overPlayer.LandingPoint.y * Circuit ||
-				overPlayer.LandingFrames[0] == -1 && MathUtil.Abs(b.y) < 640)
+				overPlayer.LandingFrames[0] == -1 && MathUtil.cwo(b.y) < 640)
 			{
 				if (transform_into_animation != AnimState.Dodge)
 				{
@@ -735,18 +735,18 @@ internal partial class PlayerController : ActorBase
 					if (b.x < a.x)
 					{
 						this.LeftClearance = (Fixed)HalfScale;
-						this.RightClearance = MathUtil.Abs(this.GetHitOffset(transform_into_animation).x);
+						this.RightClearance = MathUtil.cwo(this.GetHitOffset(transform_into_animation).x);
 					}
 					else
 					{
-						this.LeftClearance = MathUtil.Abs(this.GetHitOffset(transform_into_animation).x);
+						this.LeftClearance = MathUtil.cwo(this.GetHitOffset(transform_into_animation).x);
 						this.RightClearance = (Fixed)HalfScale;
 					}
 				}
 			}
 		}
 
-		Assert.Check((int)transform_into_animation < DivisorB, "SetRallyAnim got wrong anim");
+		Assert.dyg((int)transform_into_animation < DivisorB, "SetRallyAnim got wrong anim");
 		if (this.IsInRecovery() && (int)transform_into_animation < DivisorB && this.AnimData[(int)transform_into_animation + DivisorB].IsAvailable())
 		{
 			return (AnimState)((int)transform_into_animation + DivisorB);
@@ -769,11 +769,11 @@ internal partial class PlayerController : ActorBase
 			if (oppositeOrReversed * Circuit * Gains[DecayRate] > 0)
 			{
 				this.LeftClearance = (Fixed)DecayRate;
-				this.RightClearance = MathUtil.Abs(this.GetHitOffset(a).x);
+				this.RightClearance = MathUtil.cwo(this.GetHitOffset(a).x);
 			}
 			else
 			{
-				this.LeftClearance = MathUtil.Abs(this.GetHitOffset(a).x);
+				this.LeftClearance = MathUtil.cwo(this.GetHitOffset(a).x);
 				this.RightClearance = (Fixed)DecayRate;
 			}
 		}
@@ -783,11 +783,11 @@ internal partial class PlayerController : ActorBase
 			if (oppositeOrReversed * Circuit * Gains[DecayRate] > 0)
 			{
 				this.LeftClearance = (Fixed)HalfScale;
-				this.RightClearance = MathUtil.Abs(this.GetHitOffset(a).x);
+				this.RightClearance = MathUtil.cwo(this.GetHitOffset(a).x);
 			}
 			else
 			{
-				this.LeftClearance = MathUtil.Abs(this.GetHitOffset(a).x);
+				this.LeftClearance = MathUtil.cwo(this.GetHitOffset(a).x);
 				this.RightClearance = (Fixed)HalfScale;
 			}
 		}
@@ -822,7 +822,7 @@ internal partial class PlayerController : ActorBase
 			AnimState bsd = this.PendingAnim;
 			this.ActionIndex = -1;
 			AnimState stanceFix = WrapIndex(bsd);
-			this.FarRange = stanceFix == AnimState.SideStep ? this.FastLateral : stanceFix == AnimState.Dodge ? this.LeftShoulderX : this.Ceiling * FixedConst.FromPercent(105);
+			this.FarRange = stanceFix == AnimState.SideStep ? this.FastLateral : stanceFix == AnimState.Dodge ? this.LeftShoulderX : this.Ceiling * FixedConst.cyk(105);
 			if (!this.TryStartAnim(bsd, false))
 			{
 				this.Behavior.Begin(bsd, true, default(Fixed), AnimState.Default);
@@ -888,11 +888,11 @@ internal partial class PlayerController : ActorBase
 			}
 			else if (player_animation_or_jump == AnimState.GuardLow)
 			{
-				dge_temp = (AnimState)Gains[32].ToInt();
+				dge_temp = (AnimState)Gains[32].cxs();
 			}
 			else if (player_animation_or_jump == AnimState.GuardHigh)
 			{
-				dge_temp = (AnimState)(3 + Gains[31].ToInt());
+				dge_temp = (AnimState)(3 + Gains[31].cxs());
 			}
 
 			if (dge_temp == AnimState.None && twoPlayerStance ^ RightFlagAnd0IsRight_2P && RightFlagAnd0IsRight_2P &&
@@ -916,7 +916,7 @@ internal partial class PlayerController : ActorBase
 	{
 		if (ReactState == CarClass.Locked && this.AnimData[(int)a].Timings[0] >= this.AimMode * CGameTe.FrameTime)
 		{
-			Fixed dv = this.AnimData[(int)a].Timings[0] - (this.AimMode - 1) * CGameTe.FrameTime + FixedConst.Hundredth;
+			Fixed dv = this.AnimData[(int)a].Timings[0] - (this.AimMode - 1) * CGameTe.FrameTime + FixedConst.hle;
 			this.Behavior.Begin(a, true, -dv, AnimState.Default);
 			this.AnchorPosition.x += this.GetBodyOffset(this.LastAnim).x * Circuit;
 			if (b)
@@ -1054,13 +1054,13 @@ internal partial class PlayerController : ActorBase
 			return;
 		}
 
-		float height = this.PosZ.ToFloat();
+		float height = this.PosZ.cyh();
 		if ((Game.Cheats & CheatFlags.Hover) != 0)
 		{
 			height += 15f;
 		}
 
-		this.Root.localPosition = new Vector3(this.PosX.ToFloat(), height, this.PosY.ToFloat()) * 0.01f;
+		this.Root.localPosition = new Vector3(this.PosX.cyh(), height, this.PosY.cyh()) * 0.01f;
 		if (Game.IsRemote && Game.InterpolationEnabled && Car.Soul == SoulKind.Human && this.IsNetworkDriven)
 		{
 			float smoothing = Mathf.Lerp(1f, this.ActionCode != 0 ? 0.2f : 0.15f, Mathf.Min(1f, this.FramesSinceUpdate / 10f));
@@ -1068,7 +1068,7 @@ internal partial class PlayerController : ActorBase
 		}
 
 		this.BlendWeight = Mathf.Min(1f, this.Blend.ToFloat() / 0.15f);
-		float yawUnits = a == -1 ? 1024 * (1 + Circuit.Value) - this.Midpoint.ToFloat() : a;
+		float yawUnits = a == -1 ? 1024 * (1 + Circuit.Value) - this.Midpoint.cyh() : a;
 		this.Root.localEulerAngles = new Vector3(0f, yawUnits * 0.087890625f, 0f);
 	}
 
@@ -1140,7 +1140,7 @@ internal partial class PlayerController : ActorBase
 
 	internal static void ApplyKnockback(PhysicsBody position, ref Point3 vector, Fixed diff)
 	{
-		position.Rotate(vector, MathUtil.Cos(-diff), MathUtil.Sin(-diff));
+		position.Rotate(vector, MathUtil.cxh(-diff), MathUtil.Sin(-diff));
 	}
 
 	internal void ResetInputState()
@@ -1191,7 +1191,7 @@ internal partial class PlayerController : ActorBase
 			Fixed rivalTuning = rival.Tuning[18];
 			if (Offset < 225)
 			{
-				Offset = MathUtil.Lerp(Offset, (Fixed)300, MathUtil.Max(FixedConst.Zero, rivalTuning - 35) / 55 * FixedConst.FromPercent(60));
+				Offset = MathUtil.cxc(Offset, (Fixed)300, MathUtil.Max(FixedConst.hlc, rivalTuning - 35) / 55 * FixedConst.cyk(60));
 			}
 			else
 			{
@@ -1201,12 +1201,12 @@ internal partial class PlayerController : ActorBase
 
 		if (rival.Feminize() && rival.Car.Female)
 		{
-			Offset *= FixedConst.FromPercent(66);
+			Offset *= FixedConst.cyk(66);
 		}
 
-		Offset *= MathUtil.Lerp(FixedConst.One, FixedConst.FromPercent(40), (Game.Level + 1) / 2);
+		Offset *= MathUtil.cxc(FixedConst.hld, FixedConst.cyk(40), (Game.Level + 1) / 2);
 
-		Offset = MathUtil.Remap(Offset, (Fixed)(-150), FixedConst.FromPermille(611), GetModifier(ModifierKind.Reach) * FixedConst.Hundredth);
+		Offset = MathUtil.cxd(Offset, (Fixed)(-150), FixedConst.cym(611), GetModifier(ModifierKind.Reach) * FixedConst.hle);
 	}
 
 	internal bool IsOpponentSide()
@@ -1223,7 +1223,7 @@ internal partial class PlayerController : ActorBase
 			return;
 		}
 
-		Fixed clamped_save_range = 2 * (1 - this.GetModifier(ModifierKind.EnergySaving) * FixedConst.Hundredth);
+		Fixed clamped_save_range = 2 * (1 - this.GetModifier(ModifierKind.EnergySaving) * FixedConst.hle);
 		for (int i = 0; i < this.EnergyStats.Length; i++)
 		{
 			int veryBadCharMultiplier = (int)this.EnergyStats[i];

@@ -12,7 +12,7 @@ internal partial class TournamentData {
 		} else if (!byPlayer && GetPlayer(player).Compet[competition].Placing == -1 && bracketIndex == -1) {
 			return;
 		}
-		Assert.That(bracketIndex == -1 || !(competition == 2), string.Empty);
+		Assert.dyg(bracketIndex == -1 || !(competition == 2), string.Empty);
 		while (true) {
 			TournamentData.CompetitorSlot compet = state.Compet[competition];
 			int placing = bracketIndex != -1 ? bracketIndex : compet.Placing;
@@ -25,7 +25,7 @@ internal partial class TournamentData {
 					if (slot == -1) {
 						slot = FindMatchIndex(bracket, player, true);
 					}
-					Assert.That(slot != -1 || byPlayer || competition == 1, string.Empty);
+					Assert.dyg(slot != -1 || byPlayer || competition == 1, string.Empty);
 					if (slot == -1 && !byPlayer && competition != 1) {
 						UnityEngine.Debug.LogWarningFormat("k {0} ({1}) Not In !", player, GetRosterEntry(state.TourNum).Country);
 					}
@@ -33,7 +33,7 @@ internal partial class TournamentData {
 						if (competition == 1) {
 							if (state.Partner[byPlayer ? 1 : 0] != -1) {
 								slot = FindMatchIndex(bracket, state.Partner[byPlayer ? 1 : 0], true);
-								Assert.That(slot != -1 || byPlayer, string.Empty);
+								Assert.dyg(slot != -1 || byPlayer, string.Empty);
 							}
 						}
 						if (slot == -1) {
@@ -51,8 +51,8 @@ internal partial class TournamentData {
 						if (keepBank != bracket.BnkNum || competition != 0) {
 							int previousPlacing = compet.Placing;
 							if (bracketIndex == -1 || previousPlacing == -1) {
-								Assert.That(state.Seed == bracket.BnkNum || previousPlacing == -1, string.Empty);
-								Assert.That(compet.LostRound == -1, string.Empty);
+								Assert.dyg(state.Seed == bracket.BnkNum || previousPlacing == -1, string.Empty);
+								Assert.dyg(compet.LostRound == -1, string.Empty);
 								compet.Placing = -1;
 								compet.Playing = false;
 							}
@@ -67,14 +67,14 @@ internal partial class TournamentData {
 									} else {
 										partnerMatches = true;
 									}
-									Assert.That(partnerMatches, string.Empty);
+									Assert.dyg(partnerMatches, string.Empty);
 									bracket.Rank[slot][1] = -1;
 									bracket.Partner[slot] = -1;
 									PlayerState partner = GetPlayer(state.Partner[byPlayer ? 1 : 0]);
 									TournamentData.CompetitorSlot partnerCompet = partner.Compet[competition];
 									if (bracketIndex == -1 || previousPlacing == -1) {
-										Assert.That(partner.Seed == bracket.BnkNum || previousPlacing == -1, string.Empty);
-										Assert.That(partnerCompet.LostRound == -1, string.Empty);
+										Assert.dyg(partner.Seed == bracket.BnkNum || previousPlacing == -1, string.Empty);
+										Assert.dyg(partnerCompet.LostRound == -1, string.Empty);
 										partnerCompet.Placing = -1;
 										partnerCompet.Playing = false;
 									}
@@ -85,7 +85,7 @@ internal partial class TournamentData {
 							}
 						}
 					} else {
-						Assert.That(requestedSlot == -1 || requestedSlot == slot, string.Empty);
+						Assert.dyg(requestedSlot == -1 || requestedSlot == slot, string.Empty);
 						if (bracket.BnkNum != keepBank || competition != 0) {
 							bracket.SetPlayer(slot, -1);
 						}
@@ -110,7 +110,7 @@ internal partial class TournamentData {
 	internal TournamentData.QualifResult ResolveQualifiers(int player, int competition, int bracketIndex, bool forPartner, bool late = false) {
 		TournamentData.QualifResult result = TournamentData.QualifResult.None;
 		PlayerState state = GetPlayer(player);
-		Assert.That(state.Partner[0] != -1 || !forPartner, string.Empty);
+		Assert.dyg(state.Partner[0] != -1 || !forPartner, string.Empty);
 		if (forPartner && state.Partner[0] == -1) {
 			return TournamentData.QualifResult.None;
 		}
@@ -139,7 +139,7 @@ internal partial class TournamentData {
 			result = TournamentData.QualifResult.Both;
 		}
 		int pendingCount = 0;
-		global::ArrayUtil.Clear(sideQualified);
+		global::ArrayUtil.cib(sideQualified);
 		global::ArrayUtil.Fill(pendingSlots, -1, -1);
 		for (int side = 0; side < 2; side = side + 1) {
 			if (((int)result & 1 << side) == 0) {
@@ -149,7 +149,7 @@ internal partial class TournamentData {
 				continue;
 			}
 			if (side == 1 && state.Partner[0] != -1 && late) {
-				Assert.That(entrant.Partner[0] != -1, string.Empty);
+				Assert.dyg(entrant.Partner[0] != -1, string.Empty);
 				if (HasActiveMatch(GetPlayer(entrant.Partner[0]), false)) {
 					continue;
 				}
@@ -161,7 +161,7 @@ internal partial class TournamentData {
 				}
 			}
 			for (int index = 0; index < BracketSize; index = index + 1) {
-				global::ArrayUtil.Clear(sidePending);
+				global::ArrayUtil.cib(sidePending);
 				TournamentData.Bracket bracket = Brackets2[index][side];
 				if (bracket.BnkNum == -1 || !bracket.Qualif) {
 					continue;
@@ -177,8 +177,8 @@ internal partial class TournamentData {
 				bool blocked = false;
 				int mainIndex = tournament.Brackets[side][0];
 				TournamentData.Bracket mainDraw = BracketsByPlayer[mainIndex][side];
-				Assert.That(mainDraw.BnkNum == bracket.BnkNum, string.Empty);
-				Assert.That(!mainDraw.Qualif, string.Empty);
+				Assert.dyg(mainDraw.BnkNum == bracket.BnkNum, string.Empty);
+				Assert.dyg(!mainDraw.Qualif, string.Empty);
 				if (late) {
 					if (mainDraw.Offset == -1) {
 						blocked = false;
@@ -225,7 +225,7 @@ internal partial class TournamentData {
 				if (sidePending[side]) {
 					if (side == 1 && (result & TournamentData.QualifResult.Singles) != 0 && tournament.Brackets[0][1] != -1) {
 						TournamentData.Bracket singlesQualif = Brackets2[(int)tournament.Brackets[0][1]][0];
-						Assert.That(singlesQualif.Qualif, string.Empty);
+						Assert.dyg(singlesQualif.Qualif, string.Empty);
 						sidePending[0] = tournament.Reserved[0];
 					}
 					for (int k = 0; k < 2; k = k + 1) {
@@ -307,7 +307,7 @@ internal partial class TournamentData {
 			coach.ChemistryC = (short)bracketIndex;
 			coach.Focus = (byte)competition;
 		} else {
-			Assert.That(competition == 1, string.Empty);
+			Assert.dyg(competition == 1, string.Empty);
 			coach.RebookWeek = (short)bracketIndex;
 		}
 		if (competition == 1 && player.Partner[0] != -1) {
@@ -353,8 +353,8 @@ internal partial class TournamentData {
 			year++;
 		}
 		TournamentData.DrawSection section = tournament.Results[competition][bracket.Qualif ? 1 : 0];
-		Assert.That(section.YearOffsets[year] != -1, string.Empty);
-		Assert.That(CrcCache[year] != null, string.Empty);
+		Assert.dyg(section.YearOffsets[year] != -1, string.Empty);
+		Assert.dyg(CrcCache[year] != null, string.Empty);
 		int currentYear = Calendar.GetYear();
 		if (CrcCache[year] == null && year == currentYear - Calendar.StartYear) {
 			AccumulateCrc(currentYear, Calendar.StartYear, 1, archiveMasks[CurrentBank2], true, -1);
@@ -363,12 +363,12 @@ internal partial class TournamentData {
 		ArchiveStream.SeekTo(section.YearOffsets[year]);
 		if (section.OffsetField != -1) {
 			stream.WriteField((int)bracket.Offset, (int)section.OffsetField, false);
-			Assert.That(!bracket.Qualif || bracket.Offset == -1, string.Empty);
+			Assert.dyg(!bracket.Qualif || bracket.Offset == -1, string.Empty);
 		} else {
 			bracket.Offset = -1;
 		}
-		Assert.That(section.NbRound == bracket.NbRound, string.Empty);
-		Assert.That(section.NbPlayer == bracket.Entrants[1] * 2, string.Empty);
+		Assert.dyg(section.NbRound == bracket.NbRound, string.Empty);
+		Assert.dyg(section.NbPlayer == bracket.Entrants[1] * 2, string.Empty);
 		index = 0;
 		for (; index < section.NbPlayer; index++) {
 			stream.WriteElement((int)bracket.Match[index >> 1].Player[index & 1], (int)section.PlayerField, index);
@@ -378,7 +378,7 @@ internal partial class TournamentData {
 			}
 		}
 		if (category.Format == TournamentData.BankMode.Team) {
-			Assert.That(bracket.Offset == -1, string.Empty);
+			Assert.dyg(bracket.Offset == -1, string.Empty);
 			int count = 64;
 			if (TourVersion[CurrentBank2] <= 1) {
 				index = 0;
@@ -410,7 +410,7 @@ internal partial class TournamentData {
 					extra++;
 				}
 			}
-			Assert.That(extra == section.NbMatch * 2 - section.NbPlayer, string.Empty);
+			Assert.dyg(extra == section.NbMatch * 2 - section.NbPlayer, string.Empty);
 			ArchiveStream.SkipTo((int)section.SummaryPos);
 			index = 0;
 			for (; index < section.NbPlayer; index++) {
@@ -421,7 +421,7 @@ internal partial class TournamentData {
 		for (; index < section.WinnerCount; index++) {
 			short winner = bracket.Match[bracket.Entrants[(int)bracket.NbRound] + (index >> 1)].Player[index & 1];
 			stream.WriteElement((int)winner, (int)section.WinnerField, index);
-			Assert.That((winner >= 0), string.Empty);
+			Assert.dyg((winner >= 0), string.Empty);
 		}
 		ArchiveStream.SkipTo((int)section.MatchPos);
 		index = 0;
@@ -430,7 +430,7 @@ internal partial class TournamentData {
 		}
 		index = 0;
 		for (; index < section.NbRound + 1; index++) {
-			Assert.That(section.Entrants[index] == bracket.Entrants[index], string.Empty);
+			Assert.dyg(section.Entrants[index] == bracket.Entrants[index], string.Empty);
 		}
 	}
 	internal TournamentData.Bracket LoadBracket(int bank, int competition, bool qualif, int year, int scratch = 0, bool withRanks = true) {
@@ -517,7 +517,7 @@ internal partial class TournamentData {
 			if (withRanks) {
 				if (occupant >= 0) {
 					ranking = FindRanking(occupant, category.Tour, rankYear);
-					Assert.That(ranking != null, string.Empty);
+					Assert.dyg(ranking != null, string.Empty);
 					if (ranking != null) {
 						bracket.Rank[index][0] = ranking.Entries[rankWeek][competition][0].Pos;
 					}
@@ -530,7 +530,7 @@ internal partial class TournamentData {
 				if (withRanks) {
 					if (occupant >= 0) {
 						TournamentData.RankingEntry partnerRanking = FindRanking(occupant, category.Tour, rankYear);
-						Assert.That(partnerRanking != null, string.Empty);
+						Assert.dyg(partnerRanking != null, string.Empty);
 						if (partnerRanking != null) {
 							bracket.Rank[index][1] = partnerRanking.Entries[rankWeek][competition][0].Pos;
 						}
@@ -590,10 +590,10 @@ internal partial class TournamentData {
 					extra++;
 				}
 			}
-			Assert.That(extra == section.NbMatch * 2 - section.NbPlayer, string.Empty);
+			Assert.dyg(extra == section.NbMatch * 2 - section.NbPlayer, string.Empty);
 			ArchiveStream.SkipTo((int)section.SummaryPos);
 			if (bracket.Summaries == null || bracket.Summaries.Length < section.NbPlayer) {
-				bracket.Summaries = global::ArrayUtil.Create<TournamentData.DrawSchedule>((int)section.NbPlayer, true);
+				bracket.Summaries = global::ArrayUtil.chq<TournamentData.DrawSchedule>((int)section.NbPlayer, true);
 			}
 			index = 0;
 			for (; index < section.NbPlayer; index++) {
@@ -604,7 +604,7 @@ internal partial class TournamentData {
 			for (; cursor <= bracket.NbRound; cursor++) {
 				int matches = bracket.Entrants[cursor] - bracket.Entrants[cursor - 1];
 				if (cursor == bracket.NbRound - 1 && category.Format == TournamentData.BankMode.ThirdPlace) {
-					Assert.That(matches == 2, string.Empty);
+					Assert.dyg(matches == 2, string.Empty);
 					index = 0;
 					for (; index < matches; index++) {
 						TournamentData.MatchResult semi = bracket.Match[bracket.Entrants[cursor - 1] + index];
@@ -647,12 +647,12 @@ internal partial class TournamentData {
 		}
 		int endWeek = startWeek + setWeeks;
 		if (category.Format == TournamentData.BankMode.Team || year >= Calendar.YearIndex && endWeek > Calendar.Week) {
-			Assert.That(year == 0 && Calendar.Week < 4, string.Empty);
+			Assert.dyg(year == 0 && Calendar.Week < 4, string.Empty);
 			return -1;
 		}
 		TournamentData.DrawSection section = tournament.Results[competition][qualif ? 1 : 0];
 		ArchiveStream stream = CrcCache[year];
-		Assert.That(section.YearOffsets[year] != -1, string.Empty);
+		Assert.dyg(section.YearOffsets[year] != -1, string.Empty);
 		ArchiveStream.SeekTo(section.YearOffsets[year]);
 		short winner = stream.ReadField((int)section.WinnerField, true);
 		if (competition == 1) {
@@ -662,7 +662,7 @@ internal partial class TournamentData {
 					break;
 				}
 			}
-			Assert.That(index < section.NbPlayer, string.Empty);
+			Assert.dyg(index < section.NbPlayer, string.Empty);
 		}
 		return winner;
 	}
@@ -845,7 +845,7 @@ internal partial class TournamentData {
 		if (draw >= 0) {
 			return draw + (1 << rounds) - 1 & ~mask;
 		}
-		Assert.That(tournament != null, string.Empty);
+		Assert.dyg(tournament != null, string.Empty);
 		int mainDraw = tournament.Draw[competition];
 		return (mainDraw >> -draw - 1) + mask & ~mask;
 	}

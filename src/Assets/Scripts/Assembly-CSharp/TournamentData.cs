@@ -17,7 +17,7 @@ internal partial class TournamentData
 		int count = args.Params.GetInt(2);
 		if (kind == 0)
 		{
-			ArrayUtil.Clear<float>(PointWeights);
+			ArrayUtil.cib<float>(PointWeights);
 		}
 		if (kind == ScheduleKind.EndOfGame && PointWeights[0] == 0f)
 		{
@@ -133,7 +133,7 @@ internal partial class TournamentData
 		global::MatchState[][] history = null;
 		if (!player.Human)
 		{
-			history = ArrayUtil.Create2D<global::MatchState>(Calendar.YearIndex + 1, 52, false);
+			history = ArrayUtil.chr<global::MatchState>(Calendar.YearIndex + 1, 52, false);
 			for (int year = 0; year <= Calendar.YearIndex; year++)
 			{
 				LoadHistory(playerIndex, year, slot);
@@ -225,9 +225,9 @@ internal partial class TournamentData
 				0f, 0f, 20f, 100f, 20f, 0f, 15f, 0f, BonusPointsHigh, BonusPointsLow,
 				5f, 0f, DefaultBonus, 100f, 25f, 0f
 			};
-			Assert.Check(Config2.Length == 36);
-			Assert.Check(Counts.Length == 18);
-			Assert.Check(CategoryLabels.Length == 18);
+			Assert.dyg(Config2.Length == 36);
+			Assert.dyg(Counts.Length == 18);
+			Assert.dyg(CategoryLabels.Length == 18);
 			IsSingleCategory = new bool[18];
 			for (int i = 0; i < SingleCategories.Length; i++)
 			{
@@ -316,7 +316,7 @@ internal partial class TournamentData
 			int pos = 0;
 			int first = (Config.Finished ? 1 : 0);
 			int second = (Config.Finished ? 0 : 1);
-			sbyte[][] sets = ArrayUtil.Create2D<sbyte>(5, 3, true);
+			sbyte[][] sets = ArrayUtil.chr<sbyte>(5, 3, true);
 			int[] setsWon = new int[2];
 			ArrayUtil.Fill2D<sbyte>(sets, -1);
 			int set;
@@ -362,8 +362,8 @@ internal partial class TournamentData
 			}
 			if (pos == text.Length && Mathf.Abs(setsWon[0] - setsWon[1]) > 0)
 			{
-				ArrayUtil.Copy<sbyte>(CurrentResult.Score, sets, 0);
-				ArrayUtil.Copy<int>(SetWins, setsWon, 0);
+				ArrayUtil.cih<sbyte>(CurrentResult.Score, sets, 0);
+				ArrayUtil.cih<int>(SetWins, setsWon, 0);
 				Config.RoundIndex = set - 1;
 				ApplyResult(CurrentResult, false);
 			}
@@ -379,8 +379,8 @@ internal partial class TournamentData
 			return false;
 		}
 		Bracket bracket = Brackets2[player.Compet[type].Placing][type];
-		Assert.Check(player.Seed != -1);
-		Assert.Check(player.Seed == bracket.BnkNum);
+		Assert.dyg(player.Seed != -1);
+		Assert.dyg(player.Seed == bracket.BnkNum);
 		Tournament tournament = SelectBank(player.Seed);
 		int endWeek = tournament.Week + tournament.Sets[0];
 		return endWeek > week;
@@ -455,8 +455,8 @@ internal partial class TournamentData
 			int match = draw.Points3[1][i];
 			Bracket2.Placement team1 = draw.Team[draw.Match[match].Player[0]];
 			Bracket2.Placement team2 = draw.Team[draw.Match[match].Player[1]];
-			Assert.Check(bracket.Match[i].Player[0] == team1.Player[2]);
-			Assert.Check(bracket.Match[i].Player[1] == team2.Player[2]);
+			Assert.dyg(bracket.Match[i].Player[0] == team1.Player[2]);
+			Assert.dyg(bracket.Match[i].Player[1] == team2.Player[2]);
 			if (team1.Player[2] != -1)
 			{
 				SetPartner(team1.Player[2], team1.Player[3], 0, true);
@@ -518,7 +518,7 @@ internal partial class TournamentData
 			}
 			if (found)
 			{
-				Assert.Check(count < BracketSize);
+				Assert.dyg(count < BracketSize);
 				if (count == BracketSize)
 				{
 					Debug.LogWarningFormat("Warning: too much tournaments for week {0:D}\n", week);
@@ -535,7 +535,7 @@ internal partial class TournamentData
 					}
 					if (tournament.DavisRound != 0 && tournament.DavisRound <= Categories[(int)tournament.Category].Qualif[0].NbRound)
 					{
-						Assert.Check(count < BracketSize);
+						Assert.dyg(count < BracketSize);
 						if (count == BracketSize)
 						{
 							Debug.LogWarningFormat("Warning: too much tournaments for week {0:D}\n", week);
@@ -1043,7 +1043,7 @@ internal partial class TournamentData
 			}
 			else
 			{
-				Assert.Check(bracket.Round <= 2);
+				Assert.dyg(bracket.Round <= 2);
 			}
 		}
 		return false;

@@ -423,7 +423,7 @@ internal partial class TournamentData
 
 		internal void Reset()
 		{
-			ArrayUtil.chv<short>(Player, (short)(-1), -1);
+			ArrayUtil.Fill<short>(Player, (short)(-1), -1);
 			Seed5 = -1;
 		}
 	}

@@ -252,12 +252,12 @@ namespace n
 			{
 				if (state == AnimState.ya)
 				{
-					player.fuw.bn = -1;
-					player.fur.bn = -1;
+					player.fuw.z = -1;
+					player.fur.z = -1;
 				}
 				else if (state == AnimState.bat)
 				{
-					player.fuu.bn = -1;
+					player.fuu.z = -1;
 				}
 				if (TryLoadClip(ref animName, state, out acceleration, player, prefix, reload, out bundle))
 				{
@@ -504,7 +504,7 @@ namespace n
 					}
 					}
 				}
-				if (!Speed)
+				if (!(bool)Speed)
 				{
 					Speed = 1;
 				}

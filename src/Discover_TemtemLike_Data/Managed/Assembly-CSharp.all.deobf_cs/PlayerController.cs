@@ -9,19 +9,19 @@ internal partial class PlayerController : ActorBase
 		spin = ScaledBand(BalanceConfig.Spin, true);
 		Fixed basePower = 95 + 106 * speedStat;
 		Fixed floor;
-		Fixed exponent = FixedConst.FromPermille(631);
+		Fixed exponent = FixedConst.cym(631);
 		if (control >= speedStat)
 		{
-			floor = 1 - FixedConst.FromPercent(30) * MathUtil.Pow(FixedConst.FromPercent(90), (control - speedStat) * FixedConst.FromPercent(1750));
-			exponent += (control - speedStat) * FixedConst.FromPercent(55);
+			floor = 1 - FixedConst.cyk(30) * MathUtil.cwx(FixedConst.cyk(90), (control - speedStat) * FixedConst.cyk(1750));
+			exponent += (control - speedStat) * FixedConst.cyk(55);
 		}
 		else
 		{
-			floor = FixedConst.FromPercent(70) * MathUtil.Pow(FixedConst.FromPermille(875), (speedStat - control) * 10);
+			floor = FixedConst.cyk(70) * MathUtil.cwx(FixedConst.cym(875), (speedStat - control) * 10);
 		}
 		if (risk < (Fixed)0)
 		{
-			risk = MathUtil.Lerp(floor, FixedConst.One, -risk);
+			risk = MathUtil.cxc(floor, FixedConst.hld, -risk);
 		}
 		else
 		{
@@ -33,7 +33,7 @@ internal partial class PlayerController : ActorBase
 				}
 				else
 				{
-					risk = MathUtil.Lerp(risk, floor, boost);
+					risk = MathUtil.cxc(risk, floor, boost);
 					boost = (Fixed)0;
 				}
 			}
@@ -43,35 +43,35 @@ internal partial class PlayerController : ActorBase
 			}
 			if (boost < (Fixed)0)
 			{
-				risk = MathUtil.Lerp(risk, FixedConst.One, -boost);
+				risk = MathUtil.cxc(risk, FixedConst.hld, -boost);
 			}
 		}
-		Fixed divisor = FixedConst.FromPermille(975) + FixedConst.FromPercent(50) * MathUtil.Pow(1 - floor, exponent);
+		Fixed divisor = FixedConst.cym(975) + FixedConst.cyk(50) * MathUtil.cwx(1 - floor, exponent);
 		Fixed speedBase = basePower / divisor;
 		Fixed safety = 1 - risk;
-		power = speedBase * (1 + FixedConst.FromPercent(50) * MathUtil.Pow(safety, exponent));
+		power = speedBase * (1 + FixedConst.cyk(50) * MathUtil.cwx(safety, exponent));
 		if (boost > (Fixed)0)
 		{
-			power = power * (1 + boost * FixedConst.FromPercent(15));
-			risk = risk * (1 - boost * FixedConst.FromPercent(40));
+			power = power * (1 + boost * FixedConst.cyk(15));
+			risk = risk * (1 - boost * FixedConst.cyk(40));
 			safety = 1 - risk;
 		}
 		control -= speedStat;
-		Fixed delta = CGameTe.SampleSignedDelta((Fixed)1, FixedConst.FromPercent(30));
-		Fixed skew = MathUtil.Log(MathUtil.Clamp(control, FixedConst.FromPercent(-99), FixedConst.FromPercent(99)) * FixedConst.FromPercent(50) + FixedConst.FromPercent(50)) / MathUtil.Log(FixedConst.FromPercent(50));
-		delta = (Fixed)2 * (MathUtil.Pow(delta + 1 >> 1, skew) - FixedConst.FromPercent(50));
+		Fixed delta = CGameTe.SampleSignedDelta((Fixed)1, FixedConst.cyk(30));
+		Fixed skew = MathUtil.cwv(MathUtil.cwp(control, FixedConst.cyk(-99), FixedConst.cyk(99)) * FixedConst.cyk(50) + FixedConst.cyk(50)) / MathUtil.cwv(FixedConst.cyk(50));
+		delta = (Fixed)2 * (MathUtil.cwx(delta + 1 >> 1, skew) - FixedConst.cyk(50));
 		speedStat = (power - 95) / 106;
-		spin = MathUtil.Pow((Fixed)2, (spin - speedStat) / FixedConst.FromPercent(20) - (Fixed)1);
-		spin = MathUtil.Sqrt(spin >> 1);
-		spin = spin * FixedConst.FromPercent(75);
+		spin = MathUtil.cwx((Fixed)2, (spin - speedStat) / FixedConst.cyk(20) - (Fixed)1);
+		spin = MathUtil.cwy(spin >> 1);
+		spin = spin * FixedConst.cyk(75);
 		spin = spin * (1 + ChargeLevel >> 1);
-		Fixed spread = FixedConst.FromPercent(4) + FixedConst.FromPercent(6) * MathUtil.Min(FixedConst.One, safety * FixedConst.FromPercent(333));
+		Fixed spread = FixedConst.cyk(4) + FixedConst.cyk(6) * MathUtil.Min(FixedConst.hld, safety * FixedConst.cyk(333));
 		quality = (delta + 1) / 2;
 		if (delta < (Fixed)0)
 		{
-			delta = delta * FixedConst.FromPercent(30);
+			delta = delta * FixedConst.cyk(30);
 		}
-		power = power * (1 + delta * spread * FixedConst.FromPercent(135));
+		power = power * (1 + delta * spread * FixedConst.cyk(135));
 		if ((bool)Gravity)
 		{
 			power = (power - 95) * ExtraScale + 90;
@@ -95,7 +95,7 @@ internal partial class PlayerController : ActorBase
 			Fixed average = reaction + agility + anticipation >> 2;
 			if (Game.Level != 0 && opponentSpeed > 0)
 			{
-				opponentSpeed = opponentSpeed * FixedConst.FromPercent(70);
+				opponentSpeed = opponentSpeed * FixedConst.cyk(70);
 			}
 			Fixed gap = opponentSpeed - average;
 			if (gap < (Fixed)0)
@@ -107,8 +107,8 @@ internal partial class PlayerController : ActorBase
 			{
 				minimum += (int)((1 - Game.Intensity) * (Fixed)125);
 			}
-			AnchorPosition.y = (Fixed)Mathf.Clamp((int)(AnchorPosition.y + 450 * gap - Game.Intensity * (Fixed)50 + FixedConst.Half), minimum, 1800);
-			AnchorPosition.y = MathUtil.Blend(AnchorPosition.y, FixedConst.FromInt(1039 - Game.Level * 100), FixedConst.FromInt(1800 - Game.Level * 150), GetModifier(ModifierKind.Reaction) * FixedConst.Hundredth);
+			AnchorPosition.y = (Fixed)Mathf.Clamp((int)(AnchorPosition.y + 450 * gap - Game.Intensity * (Fixed)50 + FixedConst.hlg), minimum, 1800);
+			AnchorPosition.y = MathUtil.cxd(AnchorPosition.y, FixedConst.cyi(1039 - Game.Level * 100), FixedConst.cyi(1800 - Game.Level * 150), GetModifier(ModifierKind.Reaction) * FixedConst.hle);
 		}
 		AnchorPosition.y = AnchorPosition.y * Circuit;
 		return AnchorPosition.y;
@@ -137,7 +137,7 @@ internal partial class PlayerController : ActorBase
 		default:
 			return;
 		}
-		Fixed height = MathUtil.Abs(Game.BallPosition.y);
+		Fixed height = MathUtil.cwo(Game.BallPosition.y);
 		StrikeLevel level = ((height > 889) ? StrikeLevel.High : ((height > 839) ? StrikeLevel.Mid : StrikeLevel.Low));
 		float time = Game.MatchTime.ToFloat();
 		for (int i = 0; i < 3; i++)

@@ -269,7 +269,7 @@ namespace n
 
 		internal static global::Fixed QuantizeValue(global::Fixed a)
 		{
-			int num = (int)(global::MathUtil.Saturate(a) * 255 + global::FixedConst.Half);
+			int num = (int)(global::MathUtil.Saturate(a) * 255 + global::FixedConst.hlg);
 			return new global::Fixed(num) / 255;
 		}
 
@@ -344,7 +344,7 @@ namespace n
 					}
 					if ((FrameFlags & ReplayFlags.Levels) != 0 && demoFile.ReadSByte() != player3.Car.Level && CurrentGame == -1)
 					{
-						global::Assert.Check(false, string.Empty);
+						global::Assert.dyg(false, string.Empty);
 					}
 				}
 			}
@@ -385,7 +385,7 @@ namespace n
 						text = "mtkil";
 						break;
 					default:
-						global::Assert.Check(false, string.Empty);
+						global::Assert.dyg(false, string.Empty);
 						break;
 				}
 				if (text != null)
@@ -407,19 +407,19 @@ namespace n
 					if ((byte)player4.Car.Soul != 0)
 					{
 						global::AnimState anim = (global::AnimState)demoFile.ReadSByte();
-						global::Assert.Check(global::CGameTe.SkipDesyncChecks || player4.Animation == anim, string.Empty);
+						global::Assert.dyg(global::CGameTe.SkipDesyncChecks || player4.Animation == anim, string.Empty);
 						player4.Animation = (global::AnimState)Mathf.Clamp((int)anim, 0, 49);
 					}
 				}
 				bool flag = false;
-				global::Assert.Check(global::CGameTe.SkipDesyncChecks || CourtSide == ActionStage || ActionStage == -1, string.Empty);
+				global::Assert.dyg(global::CGameTe.SkipDesyncChecks || CourtSide == ActionStage || ActionStage == -1, string.Empty);
 				if (CourtSide != ActionStage)
 				{
 					flag = true;
 				}
 				global::Fixed clock = new global::Fixed(demoFile.ReadLong());
 				int num3 = demoFile.ReadInt();
-				global::Assert.Check(flag || global::CGameTe.SkipDesyncChecks || (global::CGameTe.Clock == clock && ServeTimer == num3), string.Empty);
+				global::Assert.dyg(flag || global::CGameTe.SkipDesyncChecks || (global::CGameTe.Clock == clock && ServeTimer == num3), string.Empty);
 				global::CGameTe.Clock = clock;
 				ServeTimer = num3;
 				if (CourtSide != ActionStage)
@@ -431,13 +431,13 @@ namespace n
 					global::PeerSync.TickCounter = 0;
 					GamesLeft = 0;
 					int num4 = demoFile.ReadInt();
-					global::Assert.Check(global::CGameTe.SkipDesyncChecks || num4 == NextPointTime, string.Empty);
+					global::Assert.dyg(global::CGameTe.SkipDesyncChecks || num4 == NextPointTime, string.Empty);
 					NextPointTime = num4;
 				}
 				uint stateA = (uint)demoFile.ReadInt();
 				uint stateB = (uint)demoFile.ReadInt();
 				uint stateC = (uint)demoFile.ReadInt();
-				global::Assert.Check(flag || global::CGameTe.SkipDesyncChecks || (global::CGameSys.m_Random.StateA == stateA && global::CGameSys.m_Random.StateB == stateB && global::CGameSys.m_Random.StateC == stateC), string.Empty);
+				global::Assert.dyg(flag || global::CGameTe.SkipDesyncChecks || (global::CGameSys.m_Random.StateA == stateA && global::CGameSys.m_Random.StateB == stateB && global::CGameSys.m_Random.StateC == stateC), string.Empty);
 				global::CGameSys.m_Random.StateA = stateA;
 				global::CGameSys.m_Random.StateB = stateB;
 				global::CGameSys.m_Random.StateC = stateC;
@@ -461,11 +461,11 @@ namespace n
 		{
 			if ((LastHitter & 2) != 0)
 			{
-				global::Assert.Check(a == b.Raw, string.Empty);
+				global::Assert.dyg(a == b.vu, string.Empty);
 			}
 			if ((LastHitter & 1) != 0 || changeAngle)
 			{
-				b.Raw = a;
+				b.vu = a;
 			}
 		}
 
@@ -541,7 +541,7 @@ namespace n
 					}
 					num2++;
 				}
-				global::Assert.Check(num2 != 2, string.Empty);
+				global::Assert.dyg(num2 != 2, string.Empty);
 			}
 			c = global::CGameTe.PlayAction(c, d, e, f, g, h, null);
 			if (slot != null)
@@ -631,7 +631,7 @@ namespace n
 				PlayerStates[4] = f;
 				PlayerStates[5] = g;
 				PlayerStates[6] = (h ? 1 : 0);
-				BallOffset = Ball.Velocity.Length() * global::FixedConst.FromInt(36);
+				BallOffset = Ball.Velocity.Length() * global::FixedConst.cyi(36);
 				a.LastAttemptTime = global::CGameTe.Clock;
 			}
 			Players[PlayerStates[0]].Car.Matrix[PlayerStates[1]][0] += e;

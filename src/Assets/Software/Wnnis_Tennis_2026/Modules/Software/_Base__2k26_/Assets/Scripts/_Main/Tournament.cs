@@ -325,7 +325,7 @@ internal partial class TournamentData
             }
             int position = 0;
             int startIndex = tournament.GetBestPlayerCount();
-            ArrayUtil.chv<int>(entries, -1, tournament.Draw[kind] + 1);
+            ArrayUtil.Fill<int>(entries, -1, tournament.Draw[kind] + 1);
             bool lookForQualifier = true;
             for (index = 0; index < tournament.Draw[kind] && position < EntryLimit; position++)
             {
