@@ -40,7 +40,7 @@ internal struct Fixed : IEquatable<Fixed>
 		return (float)((double)this.vu / OneRaw);
 	}
 
-	internal static long Div(long a, long b)
+	private static long Div(long a, long b)
 	{
 		return (long)(((Int128)a << Shift) / b);
 	}
