@@ -20,6 +20,12 @@ internal struct Point3
 		set { if (axis == 0) this.x = value; else if (axis == 1) this.y = value; else this.z = value; }
 	}
 
+	// Size in bytes of a saved point (three raw longs).
+	internal static int cnj()
+	{
+		return 24;
+	}
+
 	internal Fixed cnq()
 	{
 		return MathUtil.cwy(this.cnr());
