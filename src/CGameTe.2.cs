@@ -1184,7 +1184,7 @@ internal partial class CGameTe : CGame
 		string path = SaveStream.dro("TEM2_2dCourt.png", 9999);
 		Texture2D scaled = ii.Scale(screenshot, Telemetry.SaveStore.dxd("3dEngine", "RenderTexCoeff", 0.5f), false, 1.75f, 0, null, null);
 		File.WriteAllBytes(path, scaled.EncodeToPNG());
-		File.WriteAllBytes(SaveStream.dst(path, ".jpg"), scaled.EncodeToJPG(97));
+		File.WriteAllBytes(SaveStream.ChangeExtension(path, ".jpg"), scaled.EncodeToJPG(97));
 		UnityEngine.Object.Destroy(screenshot);
 		UnityEngine.Object.Destroy(scaled);
 		this.RefreshAllCameras(false, -1);
@@ -1431,7 +1431,7 @@ internal partial class CGameTe : CGame
 				}
 			}
 		}
-		if (mustExist && !SaveStream.dsl(path, true))
+		if (mustExist && !SaveStream.FileExists(path, true))
 		{
 			return null;
 		}
@@ -1559,11 +1559,11 @@ internal partial class CGameTe : CGame
 		CGameSys.m_DemoName += "LastGame.dmo";
 		if (CGameTe.eyb >= ci.bhs)
 		{
-			CGameSys.m_pDemoFile = SaveStream.dsf(CGameSys.m_DemoName, false, FileAccess.Write, 0, 21600);
+			CGameSys.m_pDemoFile = SaveStream.Create(CGameSys.m_DemoName, false, FileAccess.Write, 0, 21600);
 		}
 		else
 		{
-			CGameSys.m_pDemoFile = SaveStream.dsd(CGameSys.m_DemoName);
+			CGameSys.m_pDemoFile = SaveStream.Create(CGameSys.m_DemoName);
 		}
 		if (CGameSys.m_pDemoFile == null)
 		{

@@ -24,8 +24,8 @@ internal class OutfitData
     {
         a.WriteString(this.ArrayUtil);
         a.WriteString(this.Code);
-        a.WriteUShort(this.Number);
-        a.WriteSByte(this.Rating);
+        a.dfq(this.Number);
+        a.dfn(this.Rating);
         a.WriteByte(this.Warmth);
         a.WriteByte(this.Comfort);
         a.WriteByte(this.Durability);
@@ -37,8 +37,8 @@ internal class OutfitData
     {
         this.ArrayUtil = a.ReadString();
         this.Code = a.ReadString();
-        this.Number = a.ReadUShort();
-        this.Rating = a.ReadSByte();
+        this.Number = a.fqj();
+        this.Rating = a.fql();
         this.Warmth = a.ReadByte();
         this.Comfort = a.ReadByte();
         this.Durability = a.ReadByte();
@@ -109,19 +109,19 @@ namespace n
 
         internal int Write(global::SaveStream a)
         {
-            a.WriteBool(!this.IsEmpty());
+            a.dul(!this.IsEmpty());
             if (!this.IsEmpty())
             {
-                a.WriteString(this.ArrayUtil);
-                a.WriteString(this.Code);
+                a.dus(this.ArrayUtil);
+                a.dus(this.Code);
             }
-            a.WriteUShort(this.Number);
-            a.WriteSByte(this.Rating);
-            a.WriteByte(this.Warmth);
-            a.WriteByte(this.Comfort);
-            a.WriteByte(this.Durability);
-            a.WriteByte(this.Price);
-            a.WriteBool(this.IsOwned);
+            a.dui(this.Number);
+            a.duq(this.Rating);
+            a.dup(this.Warmth);
+            a.dup(this.Comfort);
+            a.dup(this.Durability);
+            a.dup(this.Price);
+            a.dul(this.IsOwned);
             return 1;
         }
 
@@ -129,11 +129,11 @@ namespace n
         {
             if (b < 9)
             {
-                ushort legacyId = a.ReadUShort();
+                ushort legacyId = a.dtr();
                 bool hasId = (int)legacyId != 65535;
                 if (hasId)
                 {
-                    this.ArrayUtil = a.ReadString();
+                    this.ArrayUtil = a.dua();
                     this.Code = ((int)legacyId).ToString();
                 }
                 else
@@ -144,11 +144,11 @@ namespace n
             }
             else
             {
-                bool hasCode = a.ReadBool();
+                bool hasCode = a.dtu();
                 if (hasCode)
                 {
-                    this.ArrayUtil = a.ReadString();
-                    this.Code = a.ReadString();
+                    this.ArrayUtil = a.dua();
+                    this.Code = a.dua();
                 }
                 else
                 {
@@ -156,13 +156,13 @@ namespace n
                     this.Code = null;
                 }
             }
-            this.Number = a.ReadUShort();
-            this.Rating = a.ReadSByte();
-            this.Warmth = a.ReadByte();
-            this.Comfort = a.ReadByte();
-            this.Durability = a.ReadByte();
-            this.Price = a.ReadByte();
-            this.IsOwned = a.ReadBool();
+            this.Number = a.dtr();
+            this.Rating = a.dtz();
+            this.Warmth = a.dty();
+            this.Comfort = a.dty();
+            this.Durability = a.dty();
+            this.Price = a.dty();
+            this.IsOwned = a.dtu();
         }
 
         internal void Clear()

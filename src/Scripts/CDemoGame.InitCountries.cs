@@ -454,7 +454,7 @@ internal partial class TournamentData
     {
         if (sw == CountryState.Unknown)
         {
-            sw = ((SaveStream.LoadFile(inifile) != null) ? CountryState.Present : CountryState.Missing);
+            sw = ((SaveStream.drb(inifile) != null) ? CountryState.Present : CountryState.Missing);
         }
         return sw == CountryState.Present;
     }

@@ -143,52 +143,52 @@ internal partial class PlayerState {
     }
 
     internal int WriteTo(SaveStream a) {
-        a.WriteByte((byte)this.flags);
-        a.WriteByte(this.Fitness);
+        a.dup((byte)this.flags);
+        a.dup(this.Fitness);
         for (int i = 0; i < 2; i++) {
             this.Compet[i].Write(a);
-            a.WriteShort(this.BestRank[i]);
+            a.duh(this.BestRank[i]);
         }
         for (int j = 0; j < this.Partner.Length; j++) {
-            a.WriteShort(this.Partner[j]);
+            a.duh(this.Partner[j]);
         }
-        a.WriteShort(this.Seed);
-        a.WriteSByte(this.Fatigue);
-        a.WriteSByte(this.Morale);
-        a.WriteFloat(this.Confidence);
-        a.WriteShort(this.CurrentLocation);
-        a.WriteShort(this.TourNum);
-        a.WriteSByte(this.NbTrainingHour);
-        a.WriteSByte(this.TrainingLoad);
-        a.WriteByte(this.Strength);
-        a.WriteByte(this.Speed);
-        a.WriteFloat(this.Weight);
-        a.WriteShort(this.TrainingSurface);
+        a.duh(this.Seed);
+        a.duq(this.Fatigue);
+        a.duq(this.Morale);
+        a.dug(this.Confidence);
+        a.duh(this.CurrentLocation);
+        a.duh(this.TourNum);
+        a.duq(this.NbTrainingHour);
+        a.duq(this.TrainingLoad);
+        a.dup(this.Strength);
+        a.dup(this.Speed);
+        a.dug(this.Weight);
+        a.duh(this.TrainingSurface);
         return 1;
     }
 
     internal void Load(SaveStream a, int b) {
-        this.flags = (PlayerState.Flag)a.ReadByte();
-        this.Fitness = a.ReadByte();
+        this.flags = (PlayerState.Flag)a.dty();
+        this.Fitness = a.dty();
         for (int i = 0; i < this.Compet.Length; i++) {
             this.Compet[i].Load(a, b);
-            this.BestRank[i] = a.ReadShort();
+            this.BestRank[i] = a.dtq();
         }
         for (int j = 0; j < this.Partner.Length; j++) {
-            this.Partner[j] = a.ReadShort();
+            this.Partner[j] = a.dtq();
         }
-        this.Seed = a.ReadShort();
-        this.Fatigue = a.ReadSByte();
-        this.Morale = a.ReadSByte();
-        this.Confidence = a.ReadFloat();
-        this.CurrentLocation = a.ReadShort();
-        this.TourNum = a.ReadShort();
-        this.NbTrainingHour = a.ReadSByte();
-        this.TrainingLoad = a.ReadSByte();
-        this.Strength = a.ReadByte();
-        this.Speed = a.ReadByte();
-        this.Weight = a.ReadFloat();
-        this.TrainingSurface = a.ReadShort();
+        this.Seed = a.dtq();
+        this.Fatigue = a.dtz();
+        this.Morale = a.dtz();
+        this.Confidence = a.dtp();
+        this.CurrentLocation = a.dtq();
+        this.TourNum = a.dtq();
+        this.NbTrainingHour = a.dtz();
+        this.TrainingLoad = a.dtz();
+        this.Strength = a.dty();
+        this.Speed = a.dty();
+        this.Weight = a.dtp();
+        this.TrainingSurface = a.dtq();
     }
 
     internal int GetRank(int a, TourKind b) {
@@ -234,32 +234,32 @@ internal partial class MatchState {
     internal int WriteTo(SaveStream a) {
         for (int i = 0; i < 2; i++) {
             for (int j = 0; j < 2; j++) {
-                a.WriteShort(this.Points[i][j]);
-                a.WriteShort(this.Pos[i][j]);
-                a.WriteSByte(this.Faults[i][j]);
+                a.duh(this.Points[i][j]);
+                a.duh(this.Pos[i][j]);
+                a.duq(this.Faults[i][j]);
             }
         }
-        a.WriteShort(this.PointsWon);
-        a.WriteShort(this.Partner);
-        a.WriteByte((byte)this.flags);
-        a.WriteSByte(this.LostRound);
-        a.WriteInt(this.Gain);
+        a.duh(this.PointsWon);
+        a.duh(this.Partner);
+        a.dup((byte)this.flags);
+        a.duq(this.LostRound);
+        a.duj(this.Gain);
         return 0;
     }
 
     internal void Load(SaveStream a, int b) {
         for (int i = 0; i < 2; i++) {
             for (int j = 0; j < 2; j++) {
-                this.Points[i][j] = a.ReadShort();
-                this.Pos[i][j] = a.ReadShort();
-                this.Faults[i][j] = a.ReadSByte();
+                this.Points[i][j] = a.dtq();
+                this.Pos[i][j] = a.dtq();
+                this.Faults[i][j] = a.dtz();
             }
         }
-        this.PointsWon = a.ReadShort();
-        this.Partner = a.ReadShort();
-        this.flags = (MatchState.ContractFlag)a.ReadByte();
-        this.LostRound = a.ReadSByte();
-        this.Gain = a.ReadInt();
+        this.PointsWon = a.dtq();
+        this.Partner = a.dtq();
+        this.flags = (MatchState.ContractFlag)a.dty();
+        this.LostRound = a.dtz();
+        this.Gain = a.dts();
     }
 
     internal void Reset() {

@@ -479,7 +479,7 @@ internal partial class PeerSync: NetBase
 				break;
 			case (NetBase.MessageType)6:
 				{
-					NetBase.PeerState state = (NetBase.PeerState)reader.fqk();
+					NetBase.PeerState state = (NetBase.PeerState)reader.ReadByte();
 					switch (state)
 					{
 						default:
@@ -881,7 +881,7 @@ internal partial class PeerSync: NetBase
 		if (!force || NetBase.kio == (NetBase.EStatus)6)
 		{
 			NetSender.Start(NetBase.kow, (NetBase.MessageType)6, -1);
-			NetBase.kow.dfo((byte)state);
+			NetBase.kow.WriteByte((byte)state);
 			if (force)
 			{
 				PeerStateSent = state;

@@ -33,11 +33,11 @@ namespace n
 			int								tableId = (int)Telemetry.dkf();
 
 			path = CGameTe.GetMatchLogPath(tournament, out int fileIndex, false);
-			writer = SaveStream.drm(path, FileAccess.ReadWrite);
+			writer = SaveStream.drl(path, FileAccess.ReadWrite, true);
 
 			if (writer == null)
 			{
-				writer = SaveStream.dse(path, true);
+				writer = SaveStream.Create(path, true);
 				if (writer == null)
 				{
 					Debug.LogWarningFormat("Warning: can't create MatchLog '{0}'\n", path);
@@ -185,7 +185,7 @@ namespace n
 				WriteFormatted(writer, "<p></p><p><a href=\"{0}\">{1}</a></p>", fileName, Localizer.ddo("Next", true, false));
 
 				path = CGameSys.clc(fileName, null);
-				LogWriter					nextWriter = SaveStream.dse(path, true);
+				LogWriter					nextWriter = SaveStream.Create(path, true);
 				WriteMatchLogHeader(nextWriter, "Ini/MatchLog-Header.html");
 				
 				fileName = string.Format("MatchLog - TrainingClub.{0:D3}.html", fileIndex);
@@ -205,7 +205,7 @@ namespace n
 
 		public void WriteFormatted(LogWriter a, string b, params object[] Params)
 		{
-			((SaveStream)a).dus(string.Format(b, Params));
+			((SaveStream)a).WriteText(string.Format(b, Params));
 		}
 
 		public void WriteTable(LogWriter a, int b, BallState c, BallState d)

@@ -950,7 +950,7 @@ internal partial class TournamentData
         string folder = useWtaFolder && m_WTA ? "WTA" : null;
         string path = CGameSys.GetUserPath(fileName, folder);
         path = SaveStream.ChangeExtension(path, ".match");
-        SaveStream stream = SaveStream.Open(path, FileAccess.Read, true);
+        SaveStream stream = SaveStream.drl(path, FileAccess.Read, true);
         if (stream == null)
         {
             return false;

@@ -1062,20 +1062,20 @@ internal partial class CoachData
 
 			internal void Write(ByteWriter writer)
 			{
-				writer.dfo((byte)this.Soul);
+				writer.WriteByte((byte)this.Soul);
 				writer.dfn(this.Level);
-				writer.dfo(this.Stamina);
-				writer.dfm(this.Female);
-				writer.dfo((byte)this.AutoPos);
+				writer.WriteByte(this.Stamina);
+				writer.WriteBool(this.Female);
+				writer.WriteByte((byte)this.AutoPos);
 			}
 
 			internal void Read(ByteReader reader)
 			{
-				this.Soul = (SoulKind)reader.fqk();
+				this.Soul = (SoulKind)reader.ReadByte();
 				this.Level = reader.fql();
-				this.Stamina = reader.fqk();
-				this.Female = reader.fqm();
-				this.AutoPos = (AutoPositionKind)reader.fqk();
+				this.Stamina = reader.ReadByte();
+				this.Female = reader.ReadBool();
+				this.AutoPos = (AutoPositionKind)reader.ReadByte();
 			}
 		}
 

@@ -388,7 +388,7 @@ internal partial class TournamentData
 	internal SaveStream LoadSaveFile(string path, TournamentData.DrawResults save, int tour = -1, bool quick = false)
 	{
 		int playerTotal = this.ActiveCount;
-		SaveStream stream = SaveStream.Open(path, System.IO.FileAccess.Read, true);
+		SaveStream stream = SaveStream.drl(path, System.IO.FileAccess.Read, true);
 		if (stream == null)
 		{
 			save.Reset();

@@ -30,7 +30,7 @@ internal partial class TournamentData
 			stream.duh(MaxPlayer);
 			stream.duh(FirstYear);
 			stream.duh(MaxYear);
-			stream.dum(Time.Ticks);
+			stream.WriteLong(Time.Ticks);
 			Options.Write(stream);
 			stream.duq((sbyte)GameMode);
 			stream.duk(Checksum);
@@ -72,7 +72,7 @@ internal partial class TournamentData
 			MaxYear = stream.dtq();
 			try
 			{
-				Time = new System.DateTime(stream.dtv());
+				Time = new System.DateTime(stream.ReadLong());
 			}
 			catch
 			{

@@ -318,7 +318,7 @@ namespace n
 						break;
 					case "anim:":
 					{
-						token = SaveStream.dst(Telemetry.dlu(description, ref position));
+						token = SaveStream.ChangeExtension(Telemetry.dlu(description, ref position));
 						if (!token.Equals(PlayerController.gbs[(int)PlayerController.bxc(state)], System.StringComparison.InvariantCultureIgnoreCase))
 						{
 							Debug.LogFormat("Going to load custom animation '{0}' (from '{1}')", token, path);

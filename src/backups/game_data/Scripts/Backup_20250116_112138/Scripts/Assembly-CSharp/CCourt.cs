@@ -87,7 +87,7 @@ namespace n
 				{
 					input.Score = 0;
 				}
-				demoFile.WriteInput(input.Data);
+				demoFile.dui(input.Data);
 			}
 			if ((ushort)flags != 0)
 			{
@@ -95,20 +95,20 @@ namespace n
 				{
 					flags |= ReplayFlags.Extended;
 				}
-				demoFile.WriteSByte((sbyte)(ushort)flags);
+				demoFile.duq((sbyte)(ushort)flags);
 				if ((flags & ReplayFlags.Extended) != 0)
 				{
-					demoFile.WriteSByte((sbyte)((ushort)flags >> 8));
+					demoFile.duq((sbyte)((ushort)flags >> 8));
 				}
 			}
 			if ((flags & ReplayFlags.BallEnergy) != 0)
 			{
-				demoFile.WriteSByte((sbyte)BallIndex);
-				demoFile.WriteFixed(Players[BallIndex].Energy);
+				demoFile.duq((sbyte)BallIndex);
+				demoFile.duo(Players[BallIndex].Energy);
 			}
 			if ((flags & ReplayFlags.Loadout) != 0)
 			{
-				demoFile.WriteSByte((sbyte)PlayerLoadoutMask);
+				demoFile.duq((sbyte)PlayerLoadoutMask);
 				for (int j = 0; j < 4; j++)
 				{
 					if ((PlayerLoadoutMask & (1 << j)) == 0)
@@ -123,11 +123,11 @@ namespace n
 						{
 							if ((player2.ChangedMask & (1 << n + l * 32)) != 0L)
 							{
-								demoFile.WriteSByte((sbyte)player2.Strategy[l][n]);
+								demoFile.duq((sbyte)player2.Strategy[l][n]);
 								if (n == 17)
 								{
-									demoFile.WriteSByte((sbyte)player2.Settings.GetInt("XpBoostCost", 0, true));
-									demoFile.WriteSByte((sbyte)player2.Settings.GetInt("XpBoostNbPoint", 0, true));
+									demoFile.duq((sbyte)player2.Settings.GetInt("XpBoostCost", 0, true));
+									demoFile.duq((sbyte)player2.Settings.GetInt("XpBoostNbPoint", 0, true));
 								}
 							}
 						}
@@ -141,33 +141,33 @@ namespace n
 					global::PlayerController player3 = global::CGameTe.LinkedCourt.Players[o];
 					if ((byte)player3.Car.Soul != 0)
 					{
-						demoFile.WriteFixed(player3.Rate);
-						demoFile.WriteFixed(player3.ChargeLevel);
+						demoFile.duo(player3.Rate);
+						demoFile.duo(player3.ChargeLevel);
 						if (player3.Car.Soul == global::SoulKind.Human)
 						{
-							demoFile.WriteByte((byte)(int)player3.Car.AutoPos);
-							demoFile.WriteSByte((sbyte)player3.Car.Level);
+							demoFile.dup((byte)(int)player3.Car.AutoPos);
+							demoFile.duq((sbyte)player3.Car.Level);
 						}
 					}
 				}
 			}
 			if ((flags & ReplayFlags.Action) != 0)
 			{
-				demoFile.WriteInt(RecordedAction);
+				demoFile.duj(RecordedAction);
 			}
 			if ((flags & ReplayFlags.Positions) != 0)
 			{
-				demoFile.WriteFixed(Ball.PosX);
-				demoFile.WriteFixed(Ball.PosY);
-				demoFile.WriteFixed(Ball.PosZ);
+				demoFile.duo(Ball.PosX);
+				demoFile.duo(Ball.PosY);
+				demoFile.duo(Ball.PosZ);
 				for (int p = 0; p < 4; p++)
 				{
 					global::PlayerController player4 = Players[p];
 					if ((byte)player4.Car.Soul != 0)
 					{
-						demoFile.WriteFixed(player4.PosX);
-						demoFile.WriteFixed(player4.PosY);
-						demoFile.WriteFixed(player4.PosZ);
+						demoFile.duo(player4.PosX);
+						demoFile.duo(player4.PosY);
+						demoFile.duo(player4.PosZ);
 					}
 				}
 			}
@@ -178,8 +178,8 @@ namespace n
 					global::PlayerController player5 = Players[q];
 					if ((byte)player5.Car.Soul != 0 && player5.Car.IsRetired)
 					{
-						demoFile.WriteFixed(player5.fatigue);
-						demoFile.WriteFixed(player5.ReferenceHeight);
+						demoFile.duo(player5.fatigue);
+						demoFile.duo(player5.ReferenceHeight);
 					}
 				}
 			}
@@ -194,50 +194,50 @@ namespace n
 					}
 					for (int s = 0; s < 4; s++)
 					{
-						demoFile.WriteInt(player6.SkillTable[s]);
+						demoFile.duj(player6.SkillTable[s]);
 					}
 					for (int t = 0; t < 2; t++)
 					{
-						demoFile.WriteInt(player6.LevelTable[t]);
-						demoFile.WriteInt(player6.BonusTable[t]);
+						demoFile.duj(player6.LevelTable[t]);
+						demoFile.duj(player6.BonusTable[t]);
 					}
 					if ((flags & ReplayFlags.Levels) != 0)
 					{
-						demoFile.WriteSByte(player6.Car.Level);
+						demoFile.duq(player6.Car.Level);
 					}
 				}
 			}
 			if (PendingCheat != global::CheatFlags.None)
 			{
-				demoFile.WriteShort((short)PendingCheat);
+				demoFile.duh((short)PendingCheat);
 			}
 			if (global::NetBase.Status == global::NetBase.EStatus.Online && (flags & ReplayFlags.Levels) != 0)
 			{
-				demoFile.WriteSByte((sbyte)(global::PeerSync.ComputeRatio() * 255.99f));
+				demoFile.duq((sbyte)(global::PeerSync.ComputeRatio() * 255.99f));
 			}
 			if ((FrameFlags & ReplayFlags.Action) == 0 && ActionStage != 0)
 			{
 				for (int u = 0; u < 7; u++)
 				{
-					demoFile.WriteInt(PlayerStates[u]);
+					demoFile.duj(PlayerStates[u]);
 				}
 				for (int v = 0; v < 4; v++)
 				{
 					global::PlayerController player7 = Players[v];
 					if ((byte)player7.Car.Soul != 0)
 					{
-						demoFile.WriteSByte((sbyte)player7.Animation);
+						demoFile.duq((sbyte)player7.Animation);
 					}
 				}
-				demoFile.WriteFixed(global::CGameTe.Clock);
-				demoFile.WriteInt(ServeTimer);
+				demoFile.duo(global::CGameTe.Clock);
+				demoFile.duj(ServeTimer);
 				if (global::NetBase.Status == global::NetBase.EStatus.Online)
 				{
-					demoFile.WriteInt(NextPointTime);
+					demoFile.duj(NextPointTime);
 				}
-				demoFile.WriteInt((int)global::CGameSys.m_Random.StateA);
-				demoFile.WriteInt((int)global::CGameSys.m_Random.StateB);
-				demoFile.WriteInt((int)global::CGameSys.m_Random.StateC);
+				demoFile.duj((int)global::CGameSys.m_Random.StateA);
+				demoFile.duj((int)global::CGameSys.m_Random.StateB);
+				demoFile.duj((int)global::CGameSys.m_Random.StateC);
 				if ((int)global::CGameTe.LogLevel >= 2)
 				{
 					demoFile.Flush();
@@ -310,8 +310,8 @@ namespace n
 					{
 						if (IsLetServe)
 						{
-							player2.fatigue = demoFile.ReadFixed();
-							player2.ReferenceHeight = demoFile.ReadFixed();
+							player2.fatigue = demoFile.dtx();
+							player2.ReferenceHeight = demoFile.dtx();
 							player2.QuantizedFatigue = QuantizeValue(player2.fatigue);
 							player2.QuantizedHeight = QuantizeValue(player2.ReferenceHeight);
 						}
@@ -335,14 +335,14 @@ namespace n
 					}
 					for (int m = 0; m < 4; m++)
 					{
-						player3.SkillTable[m] = demoFile.ReadInt();
+						player3.SkillTable[m] = demoFile.dts();
 					}
 					for (int n = 0; n < 2; n++)
 					{
-						player3.LevelTable[n] = demoFile.ReadInt();
-						player3.BonusTable[n] = demoFile.ReadInt();
+						player3.LevelTable[n] = demoFile.dts();
+						player3.BonusTable[n] = demoFile.dts();
 					}
-					if ((FrameFlags & ReplayFlags.Levels) != 0 && demoFile.ReadSByte() != player3.Car.Level && CurrentGame == -1)
+					if ((FrameFlags & ReplayFlags.Levels) != 0 && demoFile.dtz() != player3.Car.Level && CurrentGame == -1)
 					{
 						global::Assert.Check(false, string.Empty);
 					}
@@ -350,11 +350,11 @@ namespace n
 			}
 			if ((FrameFlags & ReplayFlags.Cheat) != 0)
 			{
-				PendingCheat = (global::CheatFlags)demoFile.ReadShort();
+				PendingCheat = (global::CheatFlags)demoFile.dtq();
 			}
 			if (IsLetServe && (FrameFlags & ReplayFlags.Levels) != 0)
 			{
-				demoFile.ReadSByte();
+				demoFile.dtz();
 			}
 			if ((FrameFlags & ReplayFlags.GiveUpFirst) != 0)
 			{
@@ -399,14 +399,14 @@ namespace n
 			{
 				for (int num = 0; num < 7; num++)
 				{
-					PlayerStates[num] = demoFile.ReadInt();
+					PlayerStates[num] = demoFile.dts();
 				}
 				for (int num2 = 0; num2 < 4; num2++)
 				{
 					global::PlayerController player4 = Players[num2];
 					if ((byte)player4.Car.Soul != 0)
 					{
-						global::AnimState anim = (global::AnimState)demoFile.ReadSByte();
+						global::AnimState anim = (global::AnimState)demoFile.dtz();
 						global::Assert.Check(global::CGameTe.SkipDesyncChecks || player4.Animation == anim, string.Empty);
 						player4.Animation = (global::AnimState)Mathf.Clamp((int)anim, 0, 49);
 					}
@@ -418,7 +418,7 @@ namespace n
 					flag = true;
 				}
 				global::Fixed clock = new global::Fixed(demoFile.ReadLong());
-				int num3 = demoFile.ReadInt();
+				int num3 = demoFile.dts();
 				global::Assert.Check(flag || global::CGameTe.SkipDesyncChecks || (global::CGameTe.Clock == clock && ServeTimer == num3), string.Empty);
 				global::CGameTe.Clock = clock;
 				ServeTimer = num3;
@@ -430,13 +430,13 @@ namespace n
 				{
 					global::PeerSync.TickCounter = 0;
 					GamesLeft = 0;
-					int num4 = demoFile.ReadInt();
+					int num4 = demoFile.dts();
 					global::Assert.Check(global::CGameTe.SkipDesyncChecks || num4 == NextPointTime, string.Empty);
 					NextPointTime = num4;
 				}
-				uint stateA = (uint)demoFile.ReadInt();
-				uint stateB = (uint)demoFile.ReadInt();
-				uint stateC = (uint)demoFile.ReadInt();
+				uint stateA = (uint)demoFile.dts();
+				uint stateB = (uint)demoFile.dts();
+				uint stateC = (uint)demoFile.dts();
 				global::Assert.Check(flag || global::CGameTe.SkipDesyncChecks || (global::CGameSys.m_Random.StateA == stateA && global::CGameSys.m_Random.StateB == stateB && global::CGameSys.m_Random.StateC == stateC), string.Empty);
 				global::CGameSys.m_Random.StateA = stateA;
 				global::CGameSys.m_Random.StateB = stateB;
@@ -909,7 +909,7 @@ namespace n
 
 		internal static void WriteMatchLogHeader(global::SaveStream a, string b = "Ini/MatchLog-Header.html")
 		{
-			string text = global::SaveStream.LoadText(b);
+			string text = global::SaveStream.drb(b);
 			if (text != null)
 			{
 				a.WriteText(text);
