@@ -532,7 +532,7 @@ namespace n
                 server.ShowHud();
                 server.fxg.btn();
                 server.fxh.btn();
-                global::Telemetry.SaveStore.dxh("Intern", "TimeSweetSpot", global::Telemetry.cb);
+                global::Telemetry.SaveStore.dxh("Intern", "TimeSweetSpot", global::Telemetry.iiz);
                 global::Telemetry.SaveStore.dxh("Intern", "HudSweetSpot", (double)PlayerStates[2]);
                 global::Telemetry.SaveStore.dxh("Intern", "SweetSpotSide", (double)(server.Circuit * Conditions.Orientation));
             }
@@ -657,7 +657,7 @@ namespace n
                 sd = global::GaitKind.dbn;
             }
             this.ResetRally(true, false);
-            global::Telemetry.SaveStore.dxh("NW_Intern", "TimeResync", global::Telemetry.cb);
+            global::Telemetry.SaveStore.dxh("NW_Intern", "TimeResync", global::Telemetry.iiz);
             RecordedAction = seed;
             ExtraMinutes -= DefaultPressure;
             global::NetBase.kna++;

@@ -212,10 +212,10 @@ internal partial class CGameTe : CGame
 		bool low = Graphics.activeTier <= UnityEngine.Rendering.GraphicsTier.Tier1 || QualitySettings.GetQualityLevel() == 0;
 		Telemetry.SaveStore.dxh("3dEngine", "MeshLOD", 1.0);
 		Telemetry.SaveStore.dxh("3dEngine", "Shadow", (double)(high ? 3f : 2f));
-		Telemetry.SaveStore.dxh("3dEngine", "Stadium3d", (double)Telemetry.dkk(low));
+		Telemetry.SaveStore.dxh("3dEngine", "Stadium3d", (double)Telemetry.Index(low));
 		Telemetry.SaveStore.dxh("Game", "LOD", 3.0);
 		Telemetry.SaveStore.dxh("Display", "FSAA", (double)(high ? 2 : (medium ? 1 : 0)));
-		Telemetry.SaveStore.dxf("Display", "AmbientOcclusion", medium);
+		Telemetry.SaveStore.SetBool("Display", "AmbientOcclusion", medium);
 	}
 
 	internal static void LogLocalized(string key, params object[] Params)
@@ -1029,7 +1029,7 @@ internal partial class CGameTe : CGame
 		RenderTexture active = RenderTexture.active;
 		RenderTexture targetTexture = cameraMenu3D.targetTexture;
 		RenderTexture renderTexture = new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.ARGB32);
-		bool startedTimer = Telemetry.iba.dok();
+		bool startedTimer = Telemetry.iba.StartIfStopped();
 		GameObject prefab = CGameSys.cmc("BenchmarkGPU", CGameSys.SpawnFlags.dob, true);
 		MeshFilter meshFilter = prefab.GetComponent<MeshFilter>();
 		int triangleCount = (meshFilter != null) ? (meshFilter.sharedMesh.triangles.Length / 3) : 12;

@@ -31,7 +31,7 @@ namespace n
 
         internal virtual void Release()
         {
-            Telemetry.Destroy(ref this.RootObject);
+            Telemetry.dkr(ref this.RootObject);
             this.Transform = null;
             this.Material = null;
         }

@@ -359,7 +359,7 @@ internal partial class TournamentData
             {
                 if (this.CountryTotals[this.CountryOrder[j]] < this.CountryTotals[this.CountryOrder[j + 1]])
                 {
-                    Telemetry.Swap<int>(ref this.CountryOrder[j], ref this.CountryOrder[j + 1]);
+                    Telemetry.dkh<int>(ref this.CountryOrder[j], ref this.CountryOrder[j + 1]);
                 }
             }
         }
@@ -404,7 +404,7 @@ internal partial class TournamentData
         ulong num2 = 0UL;
         for (; ; )
         {
-            int num3 = Telemetry.ParseInt(x, i);
+            int num3 = Telemetry.dmo(x, i);
             while (i < x.Length)
             {
                 char c = x[i];
@@ -550,7 +550,7 @@ internal partial class TournamentData
                 }
                 if (num < 0)
                 {
-                    Telemetry.Swap<TournamentData.Tournament>(ref this.Tournaments[j], ref this.Tournaments[i]);
+                    Telemetry.dkh<TournamentData.Tournament>(ref this.Tournaments[j], ref this.Tournaments[i]);
                 }
             }
         }
@@ -685,7 +685,7 @@ internal partial class TournamentData
     {
         if (first > second)
         {
-            Telemetry.Swap<int>(ref first, ref second);
+            Telemetry.dkh<int>(ref first, ref second);
         }
         int sum = 0;
         int count = NbRoundsLimit;

@@ -561,7 +561,7 @@ internal partial class PlayerController : ActorBase
 											}
 											if (info.m_Name.Length == 0)
 											{
-												info.m_Name = (Telemetry.StartsWith(info.m_Strike.name, animName, 0) ? info.m_Strike.name.Substring(animName.Length) : info.m_Strike.name);
+												info.m_Name = (Telemetry.dmu(info.m_Strike.name, animName, 0) ? info.m_Strike.name.Substring(animName.Length) : info.m_Strike.name);
 											}
 										}
 									}
@@ -669,7 +669,7 @@ internal partial class PlayerController : ActorBase
 		}
 		this.FootPlanter = this.Body.GetComponent<PlantHeels>();
 		this.FootPlanter.m_DelayStart = false;
-		if (!Telemetry.SaveStore.GetBool("3dEngine", "PlantHeel", !SystemInfo.operatingSystem.Contains("Mac OS X 10.16.")))
+		if (!Telemetry.SaveStore.dwz("3dEngine", "PlantHeel", !SystemInfo.operatingSystem.Contains("Mac OS X 10.16.")))
 		{
 			this.FootPlanter.enabled = false;
 		}
@@ -727,12 +727,12 @@ internal partial class PlayerController : ActorBase
 		this.BodyState.TargetPos = this.Root.Node.localPosition;
 		this.BodyState.Facing = this.Root.Node.rotation;
 		this.CacheBones();
-		this.PitchAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.configSection, "HeadAxisWorldX", -3, true), -3, 3);
-		this.YawAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.configSection, "HeadAxisWorldY", 1, true), -3, 3);
-		this.RollAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.configSection, "HeadAxisWorldZ", 2, true), -3, 3);
-		this.handUpAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.configSection, "HandUpAxis", 1, true), 0, 2);
-		this.ForcedPos = Telemetry.ParsePoint(CGameTe.Config.GetString(this.configSection, "HandCenter", "-10 4 0"));
-		this.handBounceScale = new Fixed(CGameTe.Config.GetString(this.configSection, "HandBounceScale", "1"));
+		this.PitchAxis = Mathf.Clamp(CGameTe.Config.dxa(this.configSection, "HeadAxisWorldX", -3, true), -3, 3);
+		this.YawAxis = Mathf.Clamp(CGameTe.Config.dxa(this.configSection, "HeadAxisWorldY", 1, true), -3, 3);
+		this.RollAxis = Mathf.Clamp(CGameTe.Config.dxa(this.configSection, "HeadAxisWorldZ", 2, true), -3, 3);
+		this.handUpAxis = Mathf.Clamp(CGameTe.Config.dxa(this.configSection, "HandUpAxis", 1, true), 0, 2);
+		this.ForcedPos = Telemetry.ParsePoint(CGameTe.Config.dwy(this.configSection, "HandCenter", "-10 4 0"));
+		this.handBounceScale = new Fixed(CGameTe.Config.dwy(this.configSection, "HandBounceScale", "1"));
 	}
 
 	internal void StartCcp(bool flag)
@@ -833,9 +833,9 @@ internal partial class PlayerController : ActorBase
 		string requestKey = string.Format("InGame_p{0:D}", this.ActiveSide + 1);
 		this.matchRecord = Telemetry.SaveStore.OpenRecord(Localizer.Get(requestKey), true, true);
 		this.matchRecord.Persistent = true;
-		this.matchRecord.SetNumber("InjuryNum", -1.0, Telemetry.SaveStore);
-		this.matchRecord.SetText("NameS", this.Profile.ShortName, Telemetry.SaveStore);
-		this.matchRecord.SetText("NameVS", this.Profile.VsName, Telemetry.SaveStore);
+		this.matchRecord.dwg("InjuryNum", -1.0, Telemetry.SaveStore);
+		this.matchRecord.dwf("NameS", this.Profile.ShortName, Telemetry.SaveStore);
+		this.matchRecord.dwf("NameVS", this.Profile.VsName, Telemetry.SaveStore);
 		this.Boost = (Fixed)(this.BoostPoints = 0);
 		this.fatigue = (Fixed)1;
 		this.ReferenceHeight = (Fixed)1;
@@ -850,8 +850,8 @@ internal partial class PlayerController : ActorBase
 		this.HasPending = false;
 		this.Penalty = (Fixed)0;
 		this.TotalCost = this.PreviousCost;
-		this.matchRecord.SetNumber("XpBoostBonus", (double)this.Scale2.ToFloat(), Telemetry.SaveStore);
-		this.matchRecord.SetNumber("CoachingMalusStart", (double)this.PreviousCost.ToFloat(), Telemetry.SaveStore);
+		this.matchRecord.dwg("XpBoostBonus", (double)this.Scale2.ToFloat(), Telemetry.SaveStore);
+		this.matchRecord.dwg("CoachingMalusStart", (double)this.PreviousCost.ToFloat(), Telemetry.SaveStore);
 		if (this.injuryMarker != null)
 		{
 			this.injuryMarker.SetActive(false);
@@ -922,15 +922,15 @@ internal partial class PlayerController : ActorBase
 			if (SkillNames[i] != null)
 			{
 				string skillKey = "Skill_" + SkillNames[i];
-				Telemetry.SaveStore.SetValue(key, Localizer.Get(skillKey), (double)this.skillScores[i]);
+				Telemetry.SaveStore.dxh(key, Localizer.Get(skillKey), (double)this.skillScores[i]);
 				total += this.skillScores[i] * SkillWeights[i];
 			}
 		}
-		Telemetry.SaveStore.SetValue(key, "Skill_Total", (double)Mathf.Round(total));
-		Telemetry.SaveStore.SetCrc(key, "Skill_Crc", (ulong)this.ComputeStatsCrc());
+		Telemetry.SaveStore.dxh(key, "Skill_Total", (double)Mathf.Round(total));
+		Telemetry.SaveStore.dxg(key, "Skill_Crc", (ulong)this.ComputeStatsCrc());
 		string form = (this.staminaState.ToFloat() * 100f).ToString("0.0");
-		Telemetry.SaveStore.SetString(key, "FormOfDay", form);
-		Telemetry.SaveStore.SetString(key, "FormOfDayTip", (this.staminaState < 0) ? "100" : form);
+		Telemetry.SaveStore.dxe(key, "FormOfDay", form);
+		Telemetry.SaveStore.dxe(key, "FormOfDayTip", (this.staminaState < 0) ? "100" : form);
 	}
 
 	internal uint ComputeStatsCrc()

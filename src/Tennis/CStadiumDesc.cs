@@ -392,7 +392,7 @@ public class CStadiumDesc : MonoBehaviour
 
                     name = trC.name.ToLowerInvariant();
 
-                    if (! Telemetry.cContains(name, "seat", 0))
+                    if (! Telemetry.Contains(name, "seat", 0))
                     {
                         if (loop == 0)
                             Debug.LogWarningFormat("{0}->{1}-{2} isn't a seat ?!\n", trZ.name, c, trC.name);

@@ -1023,7 +1023,7 @@ internal partial class TournamentData
         int freeSlot = -1;
         if (first > second)
         {
-            Telemetry.Swap(ref first, ref second);
+            Telemetry.dkh(ref first, ref second);
         }
 
         for (int i = 0; i < MaxSlots; i++)
@@ -1099,7 +1099,7 @@ internal partial class TournamentData
         }
 
         Assert.Check(MaxSlots <= NbRoundsLimit, string.Empty);
-        int maxBest = Telemetry.SaveStore.GetInt(TourNames[CurrentBank2], kind != TourKind.Senior ? "NbBestTrnJuniorD" : "NbBestTrnD", 11, true);
+        int maxBest = Telemetry.SaveStore.dxa(TourNames[CurrentBank2], kind != TourKind.Senior ? "NbBestTrnJuniorD" : "NbBestTrnD", 11, true);
         ContractFlag countedFlag = kind == TourKind.Junior ? ContractFlag.JuniorCounted : ContractFlag.Counted;
         ContractFlag mandatoryFlag = kind == TourKind.Junior ? ContractFlag.JuniorMandatory : ContractFlag.Mandatory;
         for (i = 0; i < EntryLimit; i++)
@@ -1371,7 +1371,7 @@ internal partial class TournamentData
                     {
                         DrawSlot moved = DrawSlots[(int)kind][DrawResultsTable[0][last].Grid[(int)kind][1][1]];
                         Assert.Check(moved.Wins != -1, string.Empty);
-                        Telemetry.Swap(ref DrawResultsTable[0][i].Grid[(int)kind][1][1], ref DrawResultsTable[0][last].Grid[(int)kind][1][1]);
+                        Telemetry.dkh(ref DrawResultsTable[0][i].Grid[(int)kind][1][1], ref DrawResultsTable[0][last].Grid[(int)kind][1][1]);
                         last--;
                         break;
                     }
@@ -1425,7 +1425,7 @@ internal partial class TournamentData
             int secondPos = current.Pos;
             if (firstCompet.Rank[(int)kind][0].Pos > secondCompet.Rank[(int)kind][0].Pos)
             {
-                Telemetry.Swap(ref firstPos, ref secondPos);
+                Telemetry.dkh(ref firstPos, ref secondPos);
             }
 
             if (firstPos < firstCompet.Rank[(int)kind][1].Pos || firstCompet.Rank[(int)kind][1].Pos == -1)

@@ -160,11 +160,11 @@ internal partial class CStadium
 
 			if (night)
 			{
-				Telemetry.djt( ToggleSeatZones(instant) );
+				Telemetry.StartRoutine( ToggleSeatZones(instant) );
 			}
 			else
 			{
-				Telemetry.djt( ToggleSeatZones(instant, false) );
+				Telemetry.StartRoutine( ToggleSeatZones(instant, false) );
 
 				isReady = false;
 			}

@@ -481,7 +481,7 @@ internal partial class TournamentData
 				save.RankingPoints,
 				check.TournamentCount
 			});
-			if (Telemetry.SaveStore.ReadBool("WT_Static", "SavCheckNbTrnt", true))
+			if (Telemetry.SaveStore.dwz("WT_Static", "SavCheckNbTrnt", true))
 			{
 				SaveStream.Close(ref stream);
 			}
@@ -666,11 +666,11 @@ internal partial class TournamentData
 										slot ^= 1;
 										opponent ^= 1;
 									}
-									Telemetry.Swap<sbyte>(ref bracket.Seed[slot], ref bracket.Seed[opponent]);
-									Telemetry.Swap<short>(ref bracket.Partner[slot], ref bracket.Partner[opponent]);
-									Telemetry.Swap<short>(ref bracket.Rank[slot][0], ref bracket.Rank[opponent][0]);
-									Telemetry.Swap<short>(ref bracket.Rank[slot][1], ref bracket.Rank[opponent][1]);
-									Telemetry.Swap<short>(ref bracket.Match[slot >> 1].Player[slot & 1], ref bracket.Match[opponent >> 1].Player[(int)opponent & 1]);
+									Telemetry.dkh<sbyte>(ref bracket.Seed[slot], ref bracket.Seed[opponent]);
+									Telemetry.dkh<short>(ref bracket.Partner[slot], ref bracket.Partner[opponent]);
+									Telemetry.dkh<short>(ref bracket.Rank[slot][0], ref bracket.Rank[opponent][0]);
+									Telemetry.dkh<short>(ref bracket.Rank[slot][1], ref bracket.Rank[opponent][1]);
+									Telemetry.dkh<short>(ref bracket.Match[slot >> 1].Player[slot & 1], ref bracket.Match[opponent >> 1].Player[(int)opponent & 1]);
 								}
 							}
 						}
@@ -886,7 +886,7 @@ internal partial class TournamentData
 		if (this.IsHuman((int)player.TourNum))
 		{
 			this.PostEvent(TournamentData.EventKind2.CoachCenterRequest, -1, -1, (int)player.TourNum, 0f, 0f, false);
-			if (!Telemetry.SaveStore.ReadBool("WT_Intern", "Yes", false))
+			if (!Telemetry.SaveStore.dwz("WT_Intern", "Yes", false))
 			{
 				return false;
 			}

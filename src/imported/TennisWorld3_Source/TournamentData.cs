@@ -128,7 +128,7 @@ internal partial class TournamentData
 		this.CurrentDraw.Scroll = args.hsj.fpg(9);
 		int option = args.hsj.fpg(10);
 		string pageName = args.hsj.fpn(6);
-		this.CurrentDraw.bzq = Telemetry.SaveStore.dwq(pageName, true, false);
+		this.CurrentDraw.bzq = Telemetry.SaveStore.OpenRecord(pageName, true, false);
 		int playerCount = 0;
 		this.CurrentDraw.Schedule = this.FindDrawSlot(this.CurrentDraw.TrnNum, this.CurrentDraw.Level2, this.CurrentDraw.Tour, this.CurrentDraw.Qualif, option, 1);
 		TournamentData.Tournament tournament = (this.CurrentDraw.Schedule.BnkNum == -1) ? null : this.SelectBank(this.CurrentDraw.Schedule.BnkNum);

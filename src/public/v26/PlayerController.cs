@@ -1217,7 +1217,7 @@ internal partial class PlayerController : ActorBase
 	internal void UpdateEnergySaving()
 	{
 		float bsw = Mathf.Sqrt(GetStamina().ToFloat()) * Mathf.Lerp(TournamentData.LevelMultipliers[0, 1], 1f, 2f * (GetModifier(ModifierKind.EnergySaving) - HalfScale) * 0.01f);
-		GameBalance.Record("EnergySaving", (double)bsw, Telemetry.SaveStore);
+		GameBalance.dwg("EnergySaving", (double)bsw, Telemetry.SaveStore);
 		if (this.GetModifier(ModifierKind.EnergySaving) == 100)
 		{
 			return;
@@ -1258,7 +1258,7 @@ internal partial class PlayerController : ActorBase
 
 		if (clip_strst)
 		{
-			Telemetry.SaveStore.SaveStrategy(this.ModelName, verify_strst, the_strategy_stats_t);
+			Telemetry.SaveStore.dxe(this.ModelName, verify_strst, the_strategy_stats_t);
 			HorseProfile.Strategy = the_strategy_stats_t;
 		}
 

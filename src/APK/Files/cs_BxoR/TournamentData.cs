@@ -244,9 +244,9 @@ internal partial class TournamentData {
 				result = (TournamentData.QualifResult)((int)result & ~(1 << bit));
 			}
 		}
-		Telemetry.SaveStore.SetDouble("WT_Intern", "NbOtherQualif", pendingCount);
+		Telemetry.SaveStore.dxh("WT_Intern", "NbOtherQualif", pendingCount);
 		Telemetry.SaveStore.SetBool("WT_Intern", "NoPartner", state.Partner[0] == -1);
-		Telemetry.SaveStore.SetULong("WT_Intern", "EnterOtherQualif", 0UL);
+		Telemetry.SaveStore.dxg("WT_Intern", "EnterOtherQualif", 0UL);
 		if (late) {
 			if (pendingCount != 0) {
 				PushEvent(TournamentData.EventKind2.LateQualif, bracketIndex, competition, player, (int)result, 0f, false);
@@ -254,9 +254,9 @@ internal partial class TournamentData {
 		} else {
 			PushEvent(TournamentData.EventKind2.QualifOffer, bracketIndex, competition, player, (int)result, 0f, false);
 		}
-		result = (TournamentData.QualifResult)Telemetry.SaveStore.GetInt("WT_Intern", "EnterOtherQualif", -1, true);
+		result = (TournamentData.QualifResult)Telemetry.SaveStore.dxa("WT_Intern", "EnterOtherQualif", -1, true);
 		if ((int)result != 0) {
-			int bank = Telemetry.SaveStore.GetInt("WT_Intern", "BnkNum", 0, true);
+			int bank = Telemetry.SaveStore.dxa("WT_Intern", "BnkNum", 0, true);
 			if (bank >= 0 && bank < CountryOffset) {
 				TournamentData.Tournament chosen = SelectBank(bank);
 				if (late) {
@@ -340,7 +340,7 @@ internal partial class TournamentData {
 		return count;
 	}
 	internal bool IsStadiumIndoor(int stadium) {
-		return Telemetry.SaveStore.GetBool("Stadium" + stadium.ToString("D2"), "Indoor", false);
+		return Telemetry.SaveStore.dwz("Stadium" + stadium.ToString("D2"), "Indoor", false);
 	}
 	internal void SaveBracket(TournamentData.Bracket bracket, int competition) {
 		int index;
@@ -360,9 +360,9 @@ internal partial class TournamentData {
 			AccumulateCrc(currentYear, Calendar.StartYear, 1, archiveMasks[CurrentBank2], true, -1);
 		}
 		ArchiveStream stream = CrcCache[year];
-		ArchiveStream.SeekTo(section.YearOffsets[year]);
+		stream.SeekTo(section.YearOffsets[year]);
 		if (section.OffsetField != -1) {
-			stream.WriteField((int)bracket.Offset, (int)section.OffsetField, false);
+			stream.dpt((int)bracket.Offset, (int)section.OffsetField, false);
 			Assert.That(!bracket.Qualif || bracket.Offset == -1, string.Empty);
 		} else {
 			bracket.Offset = -1;
@@ -372,7 +372,7 @@ internal partial class TournamentData {
 		index = 0;
 		for (; index < section.NbPlayer; index++) {
 			stream.WriteElement((int)bracket.Match[index >> 1].Player[index & 1], (int)section.PlayerField, index);
-			stream.WriteSigned((int)bracket.Seed[index], (int)section.SeedField, index);
+			stream.WriteElement((int)bracket.Seed[index], (int)section.SeedField, index);
 			if (competition == 1) {
 				stream.WriteElement((int)bracket.Partner[index], (int)section.PartnerField, index);
 			}
@@ -411,7 +411,7 @@ internal partial class TournamentData {
 				}
 			}
 			Assert.That(extra == section.NbMatch * 2 - section.NbPlayer, string.Empty);
-			ArchiveStream.SkipTo((int)section.SummaryPos);
+			stream.SkipTo((int)section.SummaryPos);
 			index = 0;
 			for (; index < section.NbPlayer; index++) {
 				tournament.Summaries[competition][index].SaveTo(stream);
@@ -423,7 +423,7 @@ internal partial class TournamentData {
 			stream.WriteElement((int)winner, (int)section.WinnerField, index);
 			Assert.That((winner >= 0), string.Empty);
 		}
-		ArchiveStream.SkipTo((int)section.MatchPos);
+		stream.SkipTo((int)section.MatchPos);
 		index = 0;
 		for (; index < section.NbMatch; index++) {
 			bracket.Match[index].SaveBits(stream, section.NbSet[index == section.NbMatch - 1 ? 1 : 0]);
@@ -487,9 +487,9 @@ internal partial class TournamentData {
 			return bracket;
 		}
 		ArchiveStream stream = CrcCache[year];
-		ArchiveStream.SeekTo(section.YearOffsets[year]);
+		stream.SeekTo(section.YearOffsets[year]);
 		if (section.OffsetField != -1) {
-			bracket.Offset = stream.ReadField((int)section.OffsetField, false);
+			bracket.Offset = stream.dpr((int)section.OffsetField, false);
 		} else {
 			bracket.Offset = -1;
 		}
@@ -569,7 +569,7 @@ internal partial class TournamentData {
 		for (; index < section.WinnerCount; index++) {
 			bracket.Match[bracket.Entrants[(int)bracket.NbRound] + (index >> 1)].Player[index & 1] = stream.ReadElement((int)section.WinnerField, index);
 		}
-		ArchiveStream.SkipTo((int)section.MatchPos);
+		stream.SkipTo((int)section.MatchPos);
 		index = 0;
 		for (; index < section.NbMatch; index++) {
 			bracket.Match[index].ReadBits(stream, section.NbSet[index == section.NbMatch - 1 ? 1 : 0]);
@@ -591,7 +591,7 @@ internal partial class TournamentData {
 				}
 			}
 			Assert.That(extra == section.NbMatch * 2 - section.NbPlayer, string.Empty);
-			ArchiveStream.SkipTo((int)section.SummaryPos);
+			stream.SkipTo((int)section.SummaryPos);
 			if (bracket.Summaries == null || bracket.Summaries.Length < section.NbPlayer) {
 				bracket.Summaries = global::ArrayUtil.Create<TournamentData.DrawSchedule>((int)section.NbPlayer, true);
 			}
@@ -653,8 +653,8 @@ internal partial class TournamentData {
 		TournamentData.DrawSection section = tournament.Results[competition][qualif ? 1 : 0];
 		ArchiveStream stream = CrcCache[year];
 		Assert.That(section.YearOffsets[year] != -1, string.Empty);
-		ArchiveStream.SeekTo(section.YearOffsets[year]);
-		short winner = stream.ReadField((int)section.WinnerField, true);
+		stream.SeekTo(section.YearOffsets[year]);
+		short winner = stream.dpr((int)section.WinnerField, true);
 		if (competition == 1) {
 			for (index = 0; index < section.NbPlayer; index++) {
 				if (winner == stream.ReadElement((int)section.PlayerField, index)) {
@@ -763,7 +763,7 @@ internal partial class TournamentData {
 		return path.Substring(0, position) + (m_WTA ? ".WTA." : ".ATP.") + path.Substring(position + 5);
 	}
 	internal void LoadSchoolWeeks() {
-		SchoolWeekMask = ParseWeekMask(Telemetry.SaveStore.GetString("WT_Static", "SchoolWeek", string.Empty));
+		SchoolWeekMask = ParseWeekMask(Telemetry.SaveStore.dwy("WT_Static", "SchoolWeek", string.Empty));
 	}
 	internal bool IsSchoolWeek(int dayOffset = 0) {
 		int week = Calendar.Week == 0 ? 52 : Calendar.Week;

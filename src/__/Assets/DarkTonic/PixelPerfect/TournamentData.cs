@@ -447,7 +447,7 @@ internal partial class TournamentData
     internal void ReportPartnerChanges(PlayerState a, string b, bool c = false)
     {
         CoachData.PlayerState c2 = this.GetTourDraw(a);
-        Telemetry.SaveStore.dxf(b, "PartnerChanged", c2.PartnerChanged, -1);
+        Telemetry.SaveStore.SetBool(b, "PartnerChanged", c2.PartnerChanged, -1);
         int num = -1;
         if (a.Compet[1].Placing != -1)
         {
