@@ -11,10 +11,15 @@ internal class SaveStream
 	private Stream s;
 	private readonly byte[] b = new byte[8];
 	private long chunkStart = -1;
+	private static int open;
+
+	// True while a stream is open.
+	internal static bool Active { get { return SaveStream.open > 0; } }
 
 	internal SaveStream(Stream stream)
 	{
 		this.s = stream;
+		SaveStream.open++;
 	}
 
 	private void Put(int n) { this.s.Write(this.b, 0, n); }
@@ -62,6 +67,7 @@ internal class SaveStream
 		this.EndChunk();
 		this.s.Dispose();
 		this.s = null;
+		SaveStream.open--;
 	}
 
 	internal static void Close(ref SaveStream a)
@@ -82,6 +88,7 @@ internal class SaveStream
 	internal bool dtu() { return this.Get(1)[0] != 0; }
 	internal long ReadLong() { return BinaryPrimitives.ReadInt64LittleEndian(this.Get(8)); }
 	internal ulong ReadUInt64() { return BinaryPrimitives.ReadUInt64LittleEndian(this.Get(8)); }
+	internal Fixed dtx() { return new Fixed(this.ReadLong()); }
 	internal byte dty() { return this.Get(1)[0]; }
 	internal sbyte dtz() { return (sbyte)this.Get(1)[0]; }
 
@@ -103,6 +110,7 @@ internal class SaveStream
 	internal void dul(bool a) { this.b[0] = (byte)(a ? 1 : 0); this.Put(1); }
 	internal void WriteLong(long a) { BinaryPrimitives.WriteInt64LittleEndian(this.b, a); this.Put(8); }
 	internal void WriteUInt64(ulong a) { BinaryPrimitives.WriteUInt64LittleEndian(this.b, a); this.Put(8); }
+	internal void duo(Fixed a) { this.WriteLong(a.vu); }
 	internal void dup(byte a) { this.b[0] = a; this.Put(1); }
 	internal void duq(sbyte a) { this.b[0] = (byte)a; this.Put(1); }
 
@@ -215,6 +223,9 @@ internal class SaveStream
 		}
 		return path;
 	}
+
+	// The folder of the game's files (its install folder, the current directory), with a trailing '/'.
+	internal static string drn() { return Directory.GetCurrentDirectory().Replace('\\', '/') + "/"; }
 
 	// Bytes of a file (empty when missing), gzip-compressed when compress and longer than threshold.
 	internal static byte[] dsh(string path, bool compress, int threshold)

@@ -172,6 +172,21 @@ internal static partial class Telemetry
 			Telemetry.dkr(ref a);
 	}
 
+	// Shows a folder in the system's file browser (made first when create).
+	internal static void djv(string folder, bool create)
+	{
+		try
+		{
+			if (create)
+				SaveStream.dsc(folder);
+			Process.Start(new ProcessStartInfo(folder) { UseShellExecute = true });
+		}
+		catch (Exception e)
+		{
+			UnityEngine.Debug.LogWarningFormat("Can't open folder '{0}' ({1})\n", folder, e.Message);
+		}
+	}
+
 	// Puts the transform and all below it on the layer.
 	internal static void dkt(Transform a, int layer)
 	{
