@@ -20,7 +20,7 @@ namespace n {
             if (this.md == default(CCourt.CameraMode)) {
                 i = 0;
                 while (i < global::CGameSys.m_MaxPlayers) {
-                    if (this.Players[i].Car.Soul == global::SoulKind.dqe) {
+                    if (this.Players[i].Car.Soul == global::SoulKind.Human) {
                         this.HitTimer = i;
                         break;
                     }
@@ -155,7 +155,7 @@ namespace n {
                     camPos.x = temp;
                     camPos.z = -player.Circuit;
                     blend = 0.025f;
-                } else if (player.bhz == global::CarClass.den) {
+                } else if (player.bhz == global::CarClass.Active) {
                     blend = 0.075f;
                 }
                 float targetPitch = 0f;

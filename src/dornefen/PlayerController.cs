@@ -462,7 +462,7 @@ internal partial class PlayerController : ActorBase
     {
         if ((uint)a >= 50u)
         {
-            return Facing.xw;
+            return Facing.Forehand;
         }
         return fpw[(int)a % DivisorB];
     }
@@ -512,7 +512,7 @@ internal partial class PlayerController : ActorBase
     {
         get
         {
-            return ftb == RallyPhase.fle;
+            return ftb == RallyPhase.Slide;
         }
     }
 
@@ -520,7 +520,7 @@ internal partial class PlayerController : ActorBase
     {
         get
         {
-            return ftb == RallyPhase.flf;
+            return ftb == RallyPhase.Leap;
         }
     }
 
@@ -665,7 +665,7 @@ internal partial class PlayerController : ActorBase
         GetBoneScales(out bodyScale, out racketScale);
         float bodyFactor = bodyScale.cyh();
         float racketFactor = racketScale.cyh();
-        if ((CGameTe.exy.mc & CheatFlags.bdg) == 0)
+        if ((CGameTe.exy.mc & CheatFlags.CheatBozo) == 0)
         {
             bodyFactor = 1f / bodyFactor;
             racketFactor = 10f / fdw;
@@ -741,7 +741,7 @@ internal partial class PlayerController : ActorBase
 
     internal Point3 GetRaisedPoint(AnimState a, int b = 0)
     {
-        if (a != AnimState.yb && a != AnimState.zc)
+        if (a != AnimState.Dodge && a != AnimState.SideStep)
         {
             return new Point3(this.basePoint.x, this.basePoint.y + (40 + b) * Margin, this.basePoint.z);
         }

@@ -10,9 +10,9 @@ partial class PlayerController : ActorBase
         {
             if (m_Sliding)
             {
-                if (bhz == CarClass.den || Game.se.feg * Circuit < 0 || !IsJumpAnim(Behavior.dah))
+                if (bhz == CarClass.Active || Game.se.feg * Circuit < 0 || !IsJumpAnim(Behavior.dah))
                 {
-                    ftb = RallyPhase.hq;
+                    ftb = RallyPhase.Idle;
                     Pending = true;
                 }
             }
@@ -20,7 +20,7 @@ partial class PlayerController : ActorBase
             return false;
         }
 
-        if (AimMode <= 0 || (Partner.dah != AnimState.vv ? Partner : Behavior).dah != AnimState.bay)
+        if (AimMode <= 0 || (Partner.dah != AnimState.None ? Partner : Behavior).dah != AnimState.bay)
         {
             return false;
         }
@@ -54,7 +54,7 @@ partial class PlayerController : ActorBase
 
         Point3 tempPos;
         Fixed playerDelta = ComputeMinTime(out tempPos, false);
-        int maxPlayerDelta = Car.Soul == SoulKind.dqf || ActionCode != 0 ? AimMode - 3 : AimMode + 3 - 2;
+        int maxPlayerDelta = Car.Soul == SoulKind.Computer || ActionCode != 0 ? AimMode - 3 : AimMode + 3 - 2;
 
         if (playerDelta < maxPlayerDelta * CGameTe.eyq || playerDelta > (AimMode + 3) * CGameTe.eyq)
         {
@@ -77,7 +77,7 @@ partial class PlayerController : ActorBase
             AnimState rightAnim = (AnimState)(14 + Gains[31].cxs());
 
             obstructionSide = ready ||
-                Car.Soul == SoulKind.dqe && rightAnim == AnimState.zh && (MathUtil.cwo(GetHitOffset(rightAnim).x) > MathUtil.cwo(deltaX)
+                Car.Soul == SoulKind.Human && rightAnim == AnimState.zh && (MathUtil.cwo(GetHitOffset(rightAnim).x) > MathUtil.cwo(deltaX)
                 && playerDelta > AimMode * CGameTe.eyq) ? (AnimState)16 : rightAnim;
 
             protectionCoord = Midpoint - 1024 * Gains[DecayRate].cxs();
@@ -240,7 +240,7 @@ partial class PlayerController : ActorBase
             {
                 int offset = 5;
 
-                if (stats.dcm == AnimState.xx)
+                if (stats.dcm == AnimState.Backhand)
                 {
                     offset -= 20;
                 }
@@ -256,7 +256,7 @@ partial class PlayerController : ActorBase
                 Fixed missTimer = MathUtil.cwo(GetDistanceFromBase(offset) - stats.TrainingVector.z);
                 Fixed trueTimer = DecayRate * Aggressiveness;
 
-                if (stats.dcm == AnimState.xx)
+                if (stats.dcm == AnimState.Backhand)
                 {
                     trueTimer *= FixedConst.cyk(DecayRate);
                 }
@@ -305,7 +305,7 @@ partial class PlayerController : ActorBase
                         cdLength = MathUtil.cxc(cdLength, FixedConst.cyk(HalfScale), MathUtil.Min(FixedConst.hld, stats.MoodSwing / FixedConst.cyk(120)));
                     }
 
-                    if (stats.dcm == AnimState.xx)
+                    if (stats.dcm == AnimState.Backhand)
                     {
                         tDel = FixedConst.cyk(300);
                     }
@@ -508,7 +508,7 @@ partial class PlayerController : ActorBase
             return HitResult.dfj;
         }
 
-        Fixed reach = (int)bhz != 0 ? FarRange : CanAdvanceTo(player.x, player.y, PosX, AnimState.vv) ? FastLateral : FarRange;
+        Fixed reach = (int)bhz != 0 ? FarRange : CanAdvanceTo(player.x, player.y, PosX, AnimState.None) ? FastLateral : FarRange;
 
         if (Game.lu != 0
             && ((player.fei >= 2 || (int)player.fek != 0)
@@ -625,7 +625,7 @@ partial class PlayerController : ActorBase
             }
         }
 
-        bool locked = anim == AnimState.yb || anim == AnimState.zc;
+        bool locked = anim == AnimState.Dodge || anim == AnimState.SideStep;
         Fixed i = (Fixed)0;
 
         if (!locked && AimMode >= 0)
@@ -701,7 +701,7 @@ partial class PlayerController : ActorBase
 
     internal void ShapeVelocity(ref Fixed speedX, ref Fixed speedY, Facing facing)
     {
-        if (facing == Facing.xx || facing == Facing.xz)
+        if (facing == Facing.Backhand || facing == Facing.VolleyBH)
         {
             if ((bool)speedY)
             {
@@ -715,7 +715,7 @@ partial class PlayerController : ActorBase
                 speedX = (speedX - 20) * FixedConst.cyk(85) + 20;
             }
         }
-        else if ((int)facing == 0 || facing == Facing.xy)
+        else if ((int)facing == 0 || facing == Facing.VolleyFH)
         {
             if ((bool)Gains[32] && (bool)speedY)
             {
@@ -829,7 +829,7 @@ partial class PlayerController : ActorBase
 
         bool wxx = bxa(ftg);
 
-        if (ftg == AnimState.xx)
+        if (ftg == AnimState.Backhand)
         {
             axix *= FixedConst.cyk(105);
         }
@@ -839,7 +839,7 @@ partial class PlayerController : ActorBase
             Fixed h;
             Fixed hh;
 
-            if (stats.deh == Facing.xx)
+            if (stats.deh == Facing.Backhand)
             {
                 h = Ceiling * FixedConst.cyk(40);
                 hh = (Fixed)BonusRate;
@@ -859,7 +859,7 @@ partial class PlayerController : ActorBase
             {
                 ddsx = FixedConst.cyk(110);
 
-                if (ftg == AnimState.xx)
+                if (ftg == AnimState.Backhand)
                 {
                     ddsx += FixedConst.cyk(60) * (1 - MathUtil.Max(FixedConst.hlc, stats.ServeAngle - FixedConst.cyk(HalfScale)));
                 }
@@ -921,7 +921,7 @@ partial class PlayerController : ActorBase
 
         switch (facing)
         {
-            case Facing.xw:
+            case Facing.Forehand:
                 stats.BaseStamina = Tuning[0];
                 stats.BaseAccel = Tuning[1];
                 stats.BounceRate = Tuning[2];
@@ -932,7 +932,7 @@ partial class PlayerController : ActorBase
                 }
 
                 break;
-            case Facing.xx:
+            case Facing.Backhand:
                 stats.BaseStamina = Tuning[3];
                 stats.BaseAccel = Tuning[4];
                 stats.BounceRate = Tuning[5];
@@ -947,25 +947,25 @@ partial class PlayerController : ActorBase
                 }
 
                 break;
-            case Facing.yb:
+            case Facing.Smash:
                 stats.BaseStamina = Tuning[16];
                 stats.BaseAccel = Tuning[16] + Tuning[LastStatIndex] >> 1;
                 stats.BounceRate = stats.BaseAccel * FixedConst.cyk(75);
                 break;
 
-            case Facing.ya:
+            case Facing.Service:
                 stats.BaseStamina = Tuning[6];
                 stats.BaseAccel = Tuning[7];
                 stats.BounceRate = Tuning[8];
                 break;
 
-            case Facing.xy:
+            case Facing.VolleyFH:
                 stats.BaseStamina = Tuning[14];
                 stats.BaseAccel = Tuning[14] + Tuning[LastStatIndex] >> 1;
                 stats.BounceRate = stats.BaseAccel * FixedConst.cyk(75);
                 break;
 
-            case Facing.xz:
+            case Facing.VolleyBH:
                 stats.BaseStamina = Tuning[BonusRate];
                 stats.BaseAccel = Tuning[BonusRate] + Tuning[LastStatIndex] >> 1;
                 stats.BounceRate = stats.BaseAccel * FixedConst.cyk(75);
@@ -1001,7 +1001,7 @@ partial class PlayerController : ActorBase
 
         if ((bool)Gravity)
         {
-            if (facing != Facing.ya)
+            if (facing != Facing.Service)
             {
                 stats.BaseStamina *= FixedConst.cym(1075);
             }
@@ -1160,8 +1160,8 @@ partial class PlayerController : ActorBase
                 if (elapsed + CGameTe.eyq > dah[51].czj || elapsed <= dah[51].czi[0])
                 {
                     Game.oq = GameState.yo;
-                    Behavior.dal = AnimState.vv;
-                    Behavior.Begin((AnimState)8, false, default(Fixed), AnimState.xw);
+                    Behavior.dal = AnimState.None;
+                    Behavior.Begin((AnimState)8, false, default(Fixed), AnimState.Default);
                     Cooldown = Delay = (Fixed)0;
                 }
             }
@@ -1178,7 +1178,7 @@ partial class PlayerController : ActorBase
 
         if (Game.qt < protectStart && elapsed >= dah[51].czi[2] && elapsed < dah[51].czi[2] + CGameTe.eyq && CGameTe.RandomInt(3) != 0)
         {
-            Behavior.Begin(AnimState.bat, false, -dah[51].czi[1], AnimState.xw);
+            Behavior.Begin(AnimState.bat, false, -dah[51].czi[1], AnimState.Default);
         }
 
         if (ActionCode == 0 && (bool)Boost2)

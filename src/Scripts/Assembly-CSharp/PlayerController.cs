@@ -63,11 +63,11 @@ internal partial class PlayerController : ActorBase {
 
     internal bool IsUserControlled() {
         if (CGame.Saves.cqj == TournamentData.ClipSet.can) {
-            return Car.Soul == SoulKind.dqf
+            return Car.Soul == SoulKind.Computer
                 && HorseProfile.TourNum != -1
                 && CGame.Saves.GetPlayer(HorseProfile.TourNum).Human;
         }
-        return !(Car.Soul == SoulKind.ve);
+        return !(Car.Soul == SoulKind.None);
     }
 
     internal bool ApplyStrategy(int[][] values = null, bool keepCurrent = false) {
@@ -313,7 +313,7 @@ internal partial class PlayerController : ActorBase {
         if ((int)fzv == 0 || fzv == SteerState.dfb) {
             return true;
         }
-        if (!quick && bhz == CarClass.den && CGameTe.dao - LastAttemptTime <= waitTime * 1000) {
+        if (!quick && bhz == CarClass.Active && CGameTe.dao - LastAttemptTime <= waitTime * 1000) {
             return true;
         }
         if (Countdown > 0 && stepOffset == 0) {
@@ -325,10 +325,10 @@ internal partial class PlayerController : ActorBase {
                 }
             } else {
                 Countdown = cbv() ? FixedConst.hlc : FixedConst.cym(1);
-                if (bhz == CarClass.dem && aim != fps
-                    && (int)Behavior.dah < HalfScale && ftg != AnimState.vv) {
+                if (bhz == CarClass.Locked && aim != fps
+                    && (int)Behavior.dah < HalfScale && ftg != AnimState.None) {
                     Fixed startOffset = dah[(int)ftg].czi[0] - (aim - 1) * CGameTe.eyq;
-                    Behavior.Begin(ftg, true, -startOffset, AnimState.xw);
+                    Behavior.Begin(ftg, true, -startOffset, AnimState.Default);
                 }
             }
         }
@@ -659,14 +659,14 @@ internal partial class PlayerController : ActorBase {
 
     internal bool TryChangeLane(bool keepNode = false) {
         AnimState lane = cbs(keepNode);
-        if (lane != AnimState.vv) {
+        if (lane != AnimState.None) {
             AnchorPosition.x += GetBodyOffset(ftg).x * Circuit;
             AnchorPosition.x -= GetBodyOffset(lane).x * Circuit;
             FaceTargetAnim(lane);
             ftg = lane;
             Node = null;
-            if (bhz == CarClass.dem) {
-                bhz = CarClass.ve;
+            if (bhz == CarClass.Locked) {
+                bhz = CarClass.None;
             }
             return true;
         }

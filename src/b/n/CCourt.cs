@@ -322,7 +322,7 @@ namespace n
 			{
 				ActorSlot slot = (ActorSlot)k;
 				AnimationTrack track = this.Animators[(int)slot];
-				track.dah = ((this.Stadium.ga == global::GameMode.bfv) ? AnimState.vv : AnimState.yu);
+				track.dah = ((this.Stadium.ga == global::GameMode.bfv) ? AnimState.None : AnimState.yu);
 				if (this.CallIndex == 0 && (k == 1 || k == 4))
 				{
 					this.SetAnimation(slot, AnimState.bbo, true);
@@ -665,7 +665,7 @@ namespace n
 			for (int k = 0; k < 4; k++)
 			{
 				PlayerController player = this.Players[k];
-				if (player.Car.Soul != ie.e)
+				if (player.Car.Soul != SoulKind.None)
 				{
 					this.SetColorScale(player.fxg, colorScale);
 					this.SetColorScale(player.fxh, colorScale);
@@ -714,7 +714,7 @@ namespace n
 								{
 									int index = k - 69;
 									this.AnimClips[index].gf = (AnimState)k;
-									this.AnimClips[index].LoadFrames(animationClip, AnimState.vv);
+									this.AnimClips[index].LoadFrames(animationClip, AnimState.None);
 									break;
 								}
 							}
@@ -1051,7 +1051,7 @@ namespace n
 			for (int k = 0; k < 4; k++)
 			{
 				PlayerController player = this.Players[k];
-				if (player.Car.Soul != ie.e)
+				if (player.Car.Soul != SoulKind.None)
 				{
 					player.bxo(false);
 					player.bxk(false);
@@ -1160,7 +1160,7 @@ namespace n
 				}
 				PlayerController display = player;
 				Telemetry.SaveStore.dxh("Intern", "Hud_p" + (index + 1), (double)(hudIndex + 1));
-				if (player.Car.Soul == ie.e || !player.Car.drc)
+				if (player.Car.Soul == SoulKind.None || !player.Car.drc)
 				{
 					display.fyq.cjx(2.0);
 				}

@@ -319,8 +319,8 @@ internal partial class PlayerController : ActorBase
 			}
 			else if (this.ReactState == CarClass.Locked)
 			{
-				isStrafingBack = this.GetFacing(this.Behavior.Anim) == Facing.Back || this.Behavior.Anim == AnimState.TurnBack || this.Behavior.Anim == AnimState.Dodge;
-				isStrafingForward = this.GetFacing(this.Behavior.Anim) == Facing.Forward || this.Behavior.Anim == AnimState.TurnForward || this.Behavior.Anim == AnimState.SideStep;
+				isStrafingBack = this.GetFacing(this.Behavior.Anim) == Facing.Backhand || this.Behavior.Anim == AnimState.TurnBack || this.Behavior.Anim == AnimState.Dodge;
+				isStrafingForward = this.GetFacing(this.Behavior.Anim) == Facing.Forehand || this.Behavior.Anim == AnimState.TurnForward || this.Behavior.Anim == AnimState.SideStep;
 			}
 			else if (Car.Soul == SoulKind.Computer && this.ReactState == CarClass.None && this.PendingAnim != AnimState.None && overPlayer.LandingFrames[0] != -1 && this.AnchorPosition.y * this.Circuit < overPlayer.GetFrame(overPlayer.LandingFrames[0], false, false).Pos.y * this.Circuit)
 			{
@@ -610,7 +610,7 @@ internal partial class PlayerController : ActorBase
 	internal bool CanAdvanceTo(Fixed a, Fixed b, Fixed c, AnimState d = AnimState.None)
 	{
 		d = WrapIndex(d);
-		Fixed limit = d == AnimState.HalfTurn || d == AnimState.GuardHigh || d == AnimState.Turn || d == AnimState.TurnForward || d == AnimState.SideStep ? (Fixed)(-25) : 40 + MathUtil.cwo(this.PosY - b) / 8;
+		Fixed limit = d == AnimState.HalfTurn || d == AnimState.GuardHigh || d == AnimState.Backhand || d == AnimState.TurnForward || d == AnimState.SideStep ? (Fixed)(-25) : 40 + MathUtil.cwo(this.PosY - b) / 8;
 		return (a - c) * Circuit * Gains[DecayRate] > limit * Aggressiveness && Midpoint * Gains[DecayRate] > -1024 || Midpoint * Gains[DecayRate] > 1024;
 	}
 
@@ -654,7 +654,7 @@ internal partial class PlayerController : ActorBase
 			transform_into_animation = ReactState == CarClass.Locked ? Behavior.Anim : PendingAnim;
 			switch (WrapIndex(transform_into_animation))
 			{
-			case AnimState.JumpStart:
+			case AnimState.SlideForehand:
 			case AnimState.JumpRise:
 				if (RightFlagAnd0IsRight_2P)
 					transform_into_animation = AnimState.JumpPeak;
@@ -663,13 +663,13 @@ internal partial class PlayerController : ActorBase
 				if (!RightFlagAnd0IsRight_2P)
 					transform_into_animation = (AnimState)(11 + Gains[32].cxs());
 				break;
-			case AnimState.JumpFall:
+			case AnimState.SlideBackhand:
 				if (RightFlagAnd0IsRight_2P)
 					transform_into_animation = AnimState.JumpLand;
 				break;
 			case AnimState.JumpLand:
 				if (!RightFlagAnd0IsRight_2P && !(bool)Gains[31])
-					transform_into_animation = AnimState.JumpFall;
+					transform_into_animation = AnimState.SlideBackhand;
 				break;
 			}
 			break;
@@ -758,14 +758,14 @@ internal partial class PlayerController : ActorBase
 	internal void FaceTargetAnim(AnimState a)
 	{
 		Facing aType = this.GetFacing(a);
-		if (aType == Facing.Center)
+		if (aType == Facing.Smash)
 		{
 			this.LeftClearance = (Fixed)75;
 			this.RightClearance = (Fixed)75;
 		}
-		else if (aType == Facing.Back || aType == Facing.Forward)
+		else if (aType == Facing.Backhand || aType == Facing.Forehand)
 		{
-			int oppositeOrReversed = aType == Facing.Back ? -1 : 1;
+			int oppositeOrReversed = aType == Facing.Backhand ? -1 : 1;
 			if (oppositeOrReversed * Circuit * Gains[DecayRate] > 0)
 			{
 				this.LeftClearance = (Fixed)DecayRate;
@@ -779,7 +779,7 @@ internal partial class PlayerController : ActorBase
 		}
 		else
 		{
-			int oppositeOrReversed = aType == Facing.Reverse ? -1 : 1;
+			int oppositeOrReversed = aType == Facing.VolleyBH ? -1 : 1;
 			if (oppositeOrReversed * Circuit * Gains[DecayRate] > 0)
 			{
 				this.LeftClearance = (Fixed)HalfScale;
@@ -876,11 +876,11 @@ internal partial class PlayerController : ActorBase
 			{
 				if (player_animation_or_jump != AnimState.GuardLow && player_animation_or_jump != AnimState.GuardHigh)
 				{
-					if (player_animation_or_jump == AnimState.Ready || player_animation_or_jump == AnimState.HeadDuck)
+					if (player_animation_or_jump == AnimState.Default || player_animation_or_jump == AnimState.HeadDuck)
 					{
 						dge_temp = AnimState.GuardLow;
 					}
-					else if (player_animation_or_jump == AnimState.Turn || player_animation_or_jump == AnimState.HalfTurn)
+					else if (player_animation_or_jump == AnimState.Backhand || player_animation_or_jump == AnimState.HalfTurn)
 					{
 						dge_temp = AnimState.GuardHigh;
 					}

@@ -1,0 +1,12 @@
+// Index into PlayerController.AnimationNames (82 states): 0-24 strokes, 25-49 their _Acc variants (+25),
+// 50-68 waiting/moves/reactions, 69-79 judges, 80-81 crowd (AnimationTrack.ClampStateIndex).
+internal enum AnimState
+{
+	None = -1, yx = -2,
+	Default = 0, HeadDuck, GuardLow, Backhand, HalfTurn, GuardHigh, Dodge, SideStep, ya, xy, za,
+	SlideForehand, JumpRise, JumpPeak, SlideBackhand, zh, JumpLand,
+	StretchForehand, Duck, yw, StretchBackhand, Rise, yy, StretchVolleyForehand, yz,
+	bar = 49, Stand, bat, bay, Flip, LeanLeft, LeanRight, TurnForward, TurnBack, Idle,
+	Bounce, Recoil, Land, Hold, Neutral, Lob,
+	yu = 69, bbn, bbo, bby, yv, bbq, bbi = 80, bbf, TPose,
+}
