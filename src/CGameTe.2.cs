@@ -212,10 +212,10 @@ internal partial class CGameTe : CGame
 		bool low = Graphics.activeTier <= UnityEngine.Rendering.GraphicsTier.Tier1 || QualitySettings.GetQualityLevel() == 0;
 		Telemetry.SaveStore.dxh("3dEngine", "MeshLOD", 1.0);
 		Telemetry.SaveStore.dxh("3dEngine", "Shadow", (double)(high ? 3f : 2f));
-		Telemetry.SaveStore.dxh("3dEngine", "Stadium3d", (double)Telemetry.dkk(low));
+		Telemetry.SaveStore.dxh("3dEngine", "Stadium3d", (double)Telemetry.Index(low));
 		Telemetry.SaveStore.dxh("Game", "LOD", 3.0);
 		Telemetry.SaveStore.dxh("Display", "FSAA", (double)(high ? 2 : (medium ? 1 : 0)));
-		Telemetry.SaveStore.dxf("Display", "AmbientOcclusion", medium);
+		Telemetry.SaveStore.SetBool("Display", "AmbientOcclusion", medium);
 	}
 
 	internal static void LogLocalized(string key, params object[] Params)
@@ -1029,7 +1029,7 @@ internal partial class CGameTe : CGame
 		RenderTexture active = RenderTexture.active;
 		RenderTexture targetTexture = cameraMenu3D.targetTexture;
 		RenderTexture renderTexture = new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.ARGB32);
-		bool startedTimer = Telemetry.iba.dok();
+		bool startedTimer = Telemetry.iba.StartIfStopped();
 		GameObject prefab = CGameSys.cmc("BenchmarkGPU", CGameSys.SpawnFlags.dob, true);
 		MeshFilter meshFilter = prefab.GetComponent<MeshFilter>();
 		int triangleCount = (meshFilter != null) ? (meshFilter.sharedMesh.triangles.Length / 3) : 12;
@@ -1184,7 +1184,7 @@ internal partial class CGameTe : CGame
 		string path = SaveStream.dro("TEM2_2dCourt.png", 9999);
 		Texture2D scaled = ii.Scale(screenshot, Telemetry.SaveStore.dxd("3dEngine", "RenderTexCoeff", 0.5f), false, 1.75f, 0, null, null);
 		File.WriteAllBytes(path, scaled.EncodeToPNG());
-		File.WriteAllBytes(SaveStream.dst(path, ".jpg"), scaled.EncodeToJPG(97));
+		File.WriteAllBytes(SaveStream.ChangeExtension(path, ".jpg"), scaled.EncodeToJPG(97));
 		UnityEngine.Object.Destroy(screenshot);
 		UnityEngine.Object.Destroy(scaled);
 		this.RefreshAllCameras(false, -1);
@@ -1431,7 +1431,7 @@ internal partial class CGameTe : CGame
 				}
 			}
 		}
-		if (mustExist && !SaveStream.dsl(path, true))
+		if (mustExist && !SaveStream.FileExists(path, true))
 		{
 			return null;
 		}
@@ -1559,11 +1559,11 @@ internal partial class CGameTe : CGame
 		CGameSys.m_DemoName += "LastGame.dmo";
 		if (CGameTe.eyb >= ci.bhs)
 		{
-			CGameSys.m_pDemoFile = SaveStream.dsf(CGameSys.m_DemoName, false, FileAccess.Write, 0, 21600);
+			CGameSys.m_pDemoFile = SaveStream.Create(CGameSys.m_DemoName, false, FileAccess.Write, 0, 21600);
 		}
 		else
 		{
-			CGameSys.m_pDemoFile = SaveStream.dsd(CGameSys.m_DemoName);
+			CGameSys.m_pDemoFile = SaveStream.Create(CGameSys.m_DemoName);
 		}
 		if (CGameSys.m_pDemoFile == null)
 		{

@@ -193,13 +193,13 @@ namespace n
 					}
 					this.SetHudElement(this.LineJudges[k], CCourt.HudElement.jg, "LineJudgeSkin", null);
 					Transform objTransform = this.LineJudges[k].Transform;
-					bool active = this.PlayerActive[Telemetry.dkk(k >= 5)];
+					bool active = this.PlayerActive[Telemetry.Index(k >= 5)];
 					ActorRole role = (ActorRole)(k % 5);
 					Vector3 euler = Vector3.zero;
 					Vector3 localPosition = Vector3.zero;
 					if ((int)role < 3)
 					{
-						localPosition.x = FixedConst.cyu((!active) ? CCourt.BaseReachDistance : CCourt.LineMarkerRight) * ((float)((int)role - 1));
+						localPosition.x = ((!active) ? CCourt.BaseReachDistance : CCourt.LineMarkerRight).cyh() * ((float)((int)role - 1));
 						localPosition.y = this.Stadium.GetMaxHeight(k >= 5);
 					}
 					else
@@ -742,14 +742,14 @@ namespace n
 			{
 				1189f,
 				640f,
-				FixedConst.cyu(CCourt.BaseReachDistance),
-				FixedConst.cyu(CCourt.LineMarkerRight),
+				CCourt.BaseReachDistance.cyh(),
+				CCourt.LineMarkerRight.cyh(),
 				1167f,
 				-1f
 			};
 			if (singles)
 			{
-				lengths[3] = FixedConst.cyu(CCourt.BaseReachDistance);
+				lengths[3] = CCourt.BaseReachDistance.cyh();
 			}
 
 			int[][] crossLines = new int[][]
