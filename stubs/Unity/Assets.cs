@@ -100,8 +100,9 @@ namespace UnityEngine.SceneManagement
 		}
 	}
 
-	// One scene is loaded at a time (the first is "Main"). Loading a scene, which holds no objects as its art is not
-	// shipped, destroys the objects of the previous one except those kept by DontDestroyOnLoad, as Unity.
+	// One scene is active at a time (the first is "Main"). A loaded scene holds no objects of its own (scenes are not
+	// shipped), only those created while it is active; the objects made before stay alive (the host's main object
+	// with them), where Unity would destroy those not kept by DontDestroyOnLoad.
 	public static class SceneManager
 	{
 		static Scene active;
@@ -110,7 +111,6 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetSceneAt(int index) => index == 0 ? active : throw new ArgumentException("Invalid scene index " + index);
 		public static void LoadScene(string sceneName)
 		{
-			foreach (GameObject g in active.GetRootGameObjects()) Object.Destroy(g);
 			Scene.names.Add(sceneName);
 			active = Scene.FromHandle(Scene.names.Count - 1);
 		}
