@@ -89,7 +89,6 @@ namespace UnityEngine.SceneManagement
 		internal const int DontDestroyOnLoad = -1, Assets = -2;
 		internal int handle;
 		internal static readonly List<string> names = new List<string> { "Main" };
-		internal static Scene FromHandle(int h) => new Scene { handle = h };
 		public string name => handle >= 0 && handle < names.Count ? names[handle] : handle == DontDestroyOnLoad ? "DontDestroyOnLoad" : null;
 		public string path => handle >= 0 ? "Assets/" + name + ".unity" : "";
 		public bool isLoaded => handle == SceneManager.GetActiveScene().handle;
@@ -112,7 +111,7 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(string sceneName)
 		{
 			Scene.names.Add(sceneName);
-			active = Scene.FromHandle(Scene.names.Count - 1);
+			active = new Scene { handle = Scene.names.Count - 1 };
 		}
 	}
 }

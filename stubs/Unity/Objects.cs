@@ -103,7 +103,6 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		public bool enabled = true;
-		public bool isActiveAndEnabled => enabled && gameObject != null && gameObject.activeInHierarchy;
 	}
 
 	public class GameObject : Object
@@ -115,7 +114,6 @@ namespace UnityEngine
 		public readonly Transform transform;
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, SceneManager.GetActiveScene().handle) { }
 		internal GameObject(string name, int scene)
 		{
@@ -130,7 +128,6 @@ namespace UnityEngine
 		public bool activeSelf => m_Active;
 		public bool activeInHierarchy => m_Active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public void SetActive(bool value) { m_Active = value; }
-		public Scene scene => Scene.FromHandle(transform.root.gameObject.sceneHandle);
 
 		public T AddComponent<T>() where T : Component
 		{
@@ -298,6 +295,8 @@ namespace UnityEngine
 			if (Advance(r)) routines.Add(r);
 			return r.handle;
 		}
+		// Host API: the exceptions thrown by coroutines, which Unity logs and which end their coroutine.
+		public static int CoroutineErrors { get; set; }
 
 		// Host API: resumes every kept coroutine once (call once per frame, after Update). A coroutine that
 		// yielded null, WaitForEndOfFrame, WaitForFixedUpdate or a finished Coroutine goes on to its next yield;
@@ -318,7 +317,10 @@ namespace UnityEngine
 			while (r.stack.Count > 0)
 			{
 				IEnumerator e = r.stack.Peek();
-				if (!e.MoveNext()) { r.stack.Pop(); continue; }
+				bool more;
+				try { more = e.MoveNext(); }
+				catch (Exception x) { CoroutineErrors++; Debug.LogError(x); r.stack.Clear(); break; }
+				if (!more) { r.stack.Pop(); continue; }
 				object y = e.Current;
 				if (y is IEnumerator nested) { r.stack.Push(nested); continue; }
 				if (y is Coroutine c && !c.done) r.waitFor = c;
