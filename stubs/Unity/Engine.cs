@@ -122,19 +122,21 @@ namespace UnityEngine
 		public float uploadProgress => task.IsCompleted ? 1f : 0f;
 		public string text { get; private set; } = "";
 		public string error { get; private set; }
-		public WWW(string url) : this(url, null) { }
-		public WWW(string url, WWWForm form)
+		public WWW(string url) : this(url, null, null) { }
+		public WWW(string url, WWWForm form) : this(url, form.data, form.headers["Content-Type"]) { }
+		public WWW(string url, byte[] postData) : this(url, postData, "application/x-www-form-urlencoded") { }
+		WWW(string url, byte[] postData, string contentType)
 		{
 			task = Task.Run(async () =>
 			{
 				try
 				{
 					HttpResponseMessage r;
-					if (form == null) r = await client.GetAsync(url);
+					if (postData == null) r = await client.GetAsync(url);
 					else
 					{
-						var content = new ByteArrayContent(form.data);
-						content.Headers.TryAddWithoutValidation("Content-Type", form.headers["Content-Type"]);
+						var content = new ByteArrayContent(postData);
+						content.Headers.TryAddWithoutValidation("Content-Type", contentType);
 						r = await client.PostAsync(url, content);
 					}
 					text = await r.Content.ReadAsStringAsync();
