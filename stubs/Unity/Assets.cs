@@ -56,8 +56,8 @@ namespace UnityEngine
 		AssetBundle(string path) { this.path = path; name = Path.GetFileName(path).ToLowerInvariant(); }
 		public static AssetBundle LoadFromFile(string path)
 		{
-			if (open.Exists(b => b.path == path)) throw new InvalidOperationException("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.");
-			if (!File.Exists(path) && !Directory.Exists(path)) return null;
+			if (open.Exists(b => b.path == path)) { Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded."); return null; }
+			if (!File.Exists(path) && !Directory.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
 			AssetBundle bundle = new AssetBundle(path);
 			open.Add(bundle);
 			return bundle;
