@@ -23,7 +23,7 @@ internal partial class CGameTe : CGame
 		this.m_MixPelvis = true;
 		this.m_ResyncOnlineAnim = true;
 		this.m_Interpolation = true;
-		this.m_ForceMenuAnimation = AnimState.vv;
+		this.m_ForceMenuAnimation = AnimState.None;
 		fcb = 100f;
 	}
 
@@ -119,7 +119,7 @@ internal partial class CGameTe : CGame
 						player.bxo(false);
 						player.bvk(layer);
 						player.dad.SetActive(activeSelf);
-						if (player.el.czz != AnimState.vv)
+						if (player.el.czz != AnimState.None)
 						{
 							player.el.bgy(player.el.czz, animTime, 0);
 						}
@@ -212,10 +212,10 @@ internal partial class CGameTe : CGame
 		bool low = Graphics.activeTier <= UnityEngine.Rendering.GraphicsTier.Tier1 || QualitySettings.GetQualityLevel() == 0;
 		Telemetry.SaveStore.dxh("3dEngine", "MeshLOD", 1.0);
 		Telemetry.SaveStore.dxh("3dEngine", "Shadow", (double)(high ? 3f : 2f));
-		Telemetry.SaveStore.dxh("3dEngine", "Stadium3d", (double)Telemetry.dkk(low));
+		Telemetry.SaveStore.dxh("3dEngine", "Stadium3d", (double)Telemetry.Index(low));
 		Telemetry.SaveStore.dxh("Game", "LOD", 3.0);
 		Telemetry.SaveStore.dxh("Display", "FSAA", (double)(high ? 2 : (medium ? 1 : 0)));
-		Telemetry.SaveStore.dxf("Display", "AmbientOcclusion", medium);
+		Telemetry.SaveStore.SetBool("Display", "AmbientOcclusion", medium);
 	}
 
 	internal static void LogLocalized(string key, params object[] Params)
@@ -245,7 +245,7 @@ internal partial class CGameTe : CGame
 		for (int i = 0; i < CGameSys.m_NbPlayer; i++)
 		{
 			PlayerController player = exy.sf[i];
-			if (player.Car.Soul == SoulKind.dqe && ((eyc != null) ? (eyc[i] != -1 && eyc[i] < CGameSys.m_pInput.Length && CGameSys.m_pInput[eyc[i]] == CGameSys.m_pAttachedInput[0]) : (CGameSys.m_pInput[i] == CGameSys.m_pAttachedInput[0])))
+			if (player.Car.Soul == SoulKind.Human && ((eyc != null) ? (eyc[i] != -1 && eyc[i] < CGameSys.m_pInput.Length && CGameSys.m_pInput[eyc[i]] == CGameSys.m_pAttachedInput[0]) : (CGameSys.m_pInput[i] == CGameSys.m_pAttachedInput[0])))
 			{
 				return true;
 			}
@@ -737,7 +737,7 @@ internal partial class CGameTe : CGame
 				{
 					loopCount = ((exy.lz > 0) ? ((int)fcb) : 1);
 				}
-				else if (CGameTe.fat && !eya.bjq && ((exy.aes >= Difficulty2.xr && (exy.se.fei >= ((exy.se.fek != 0) ? 2 : 3) || exy.se.m_Hidden)) || exy.oq < cr.aaj))
+				else if (CGameTe.fat && !eya.bjq && ((exy.aes >= Difficulty2.xr && (exy.se.fei >= ((exy.se.fek != 0) ? 2 : 3) || exy.se.m_Hidden)) || exy.oq < GameState.aaj))
 				{
 					loopCount = 1000;
 				}
@@ -811,7 +811,7 @@ internal partial class CGameTe : CGame
 				for (int l = 0; l < 4; l++)
 				{
 					PlayerController human = exy.sf[l];
-					if (human.Car.Soul == SoulKind.dqe)
+					if (human.Car.Soul == SoulKind.Human)
 					{
 						if (eyc != null)
 						{
@@ -868,7 +868,7 @@ internal partial class CGameTe : CGame
 					else if (exy.ix())
 					{
 						dao += eyp;
-						if (exy.aes == Difficulty2.xp || exy.aes == Difficulty2.xu || exy.aes == Difficulty2.xs || (exy.aes == Difficulty2.Rally && exy.oq >= cr.aaj))
+						if (exy.aes == Difficulty2.xp || exy.aes == Difficulty2.xu || exy.aes == Difficulty2.xs || (exy.aes == Difficulty2.Rally && exy.oq >= GameState.aaj))
 						{
 							fca = true;
 						}
@@ -1029,7 +1029,7 @@ internal partial class CGameTe : CGame
 		RenderTexture active = RenderTexture.active;
 		RenderTexture targetTexture = cameraMenu3D.targetTexture;
 		RenderTexture renderTexture = new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.ARGB32);
-		bool startedTimer = Telemetry.iba.dok();
+		bool startedTimer = Telemetry.iba.StartIfStopped();
 		GameObject prefab = CGameSys.cmc("BenchmarkGPU", CGameSys.SpawnFlags.dob, true);
 		MeshFilter meshFilter = prefab.GetComponent<MeshFilter>();
 		int triangleCount = (meshFilter != null) ? (meshFilter.sharedMesh.triangles.Length / 3) : 12;
@@ -1184,7 +1184,7 @@ internal partial class CGameTe : CGame
 		string path = SaveStream.dro("TEM2_2dCourt.png", 9999);
 		Texture2D scaled = ii.Scale(screenshot, Telemetry.SaveStore.dxd("3dEngine", "RenderTexCoeff", 0.5f), false, 1.75f, 0, null, null);
 		File.WriteAllBytes(path, scaled.EncodeToPNG());
-		File.WriteAllBytes(SaveStream.dst(path, ".jpg"), scaled.EncodeToJPG(97));
+		File.WriteAllBytes(SaveStream.ChangeExtension(path, ".jpg"), scaled.EncodeToJPG(97));
 		UnityEngine.Object.Destroy(screenshot);
 		UnityEngine.Object.Destroy(scaled);
 		this.RefreshAllCameras(false, -1);
@@ -1431,7 +1431,7 @@ internal partial class CGameTe : CGame
 				}
 			}
 		}
-		if (mustExist && !SaveStream.dsl(path, true))
+		if (mustExist && !SaveStream.FileExists(path, true))
 		{
 			return null;
 		}
@@ -1559,11 +1559,11 @@ internal partial class CGameTe : CGame
 		CGameSys.m_DemoName += "LastGame.dmo";
 		if (CGameTe.eyb >= ci.bhs)
 		{
-			CGameSys.m_pDemoFile = SaveStream.dsf(CGameSys.m_DemoName, false, FileAccess.Write, 0, 21600);
+			CGameSys.m_pDemoFile = SaveStream.Create(CGameSys.m_DemoName, false, FileAccess.Write, 0, 21600);
 		}
 		else
 		{
-			CGameSys.m_pDemoFile = SaveStream.dsd(CGameSys.m_DemoName);
+			CGameSys.m_pDemoFile = SaveStream.Create(CGameSys.m_DemoName);
 		}
 		if (CGameSys.m_pDemoFile == null)
 		{

@@ -479,7 +479,7 @@ internal partial class PeerSync: NetBase
 				break;
 			case (NetBase.MessageType)6:
 				{
-					NetBase.PeerState state = (NetBase.PeerState)reader.fqk();
+					NetBase.PeerState state = (NetBase.PeerState)reader.ReadByte();
 					switch (state)
 					{
 						default:
@@ -495,7 +495,7 @@ internal partial class PeerSync: NetBase
 						case (NetBase.PeerState)9:
 							if ((int)CGameTe.exy.aes < 4 || (int)CGameTe.exy.aes >= 6)
 							{
-								CGameTe.fad = Telemetry.dkk(NetBase.kmj) + 1;
+								CGameTe.fad = Telemetry.Index(NetBase.kmj) + 1;
 								CGameTe.UpdateMenuFlags();
 								SetPeerState((NetBase.PeerState)0);
 							}
@@ -505,7 +505,7 @@ internal partial class PeerSync: NetBase
 							SetPeerState(state);
 							if (!CGameSys.m_Trial && ((int)CGameTe.exy.aes < 4 || (int)CGameTe.exy.aes >= 6))
 							{
-								CGameTe.fad = Telemetry.dkk(NetBase.kmj) + 1;
+								CGameTe.fad = Telemetry.Index(NetBase.kmj) + 1;
 								CGameTe.fag = -2f;
 							}
 
@@ -780,7 +780,7 @@ internal partial class PeerSync: NetBase
 			players[0].LoadModelForGender();
 			players[1].LoadModelForGender();
 			players[3].LoadModelForGender();
-			players[3].Car.Soul = SoulKind.dqf;
+			players[3].Car.Soul = SoulKind.Computer;
 		}
 		else
 		{
@@ -881,7 +881,7 @@ internal partial class PeerSync: NetBase
 		if (!force || NetBase.kio == (NetBase.EStatus)6)
 		{
 			NetSender.Start(NetBase.kow, (NetBase.MessageType)6, -1);
-			NetBase.kow.dfo((byte)state);
+			NetBase.kow.WriteByte((byte)state);
 			if (force)
 			{
 				PeerStateSent = state;
