@@ -3,6 +3,7 @@ using System.Buffers.Binary;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
+using UnityEngine;
 
 // Binary file stream of the saves, demos and match files: little-endian typed values, strings as
 // (UTF-8 length + 1) then bytes (0 = null), Fixed as its raw long, DateTime as ticks, chunk headers.
@@ -240,5 +241,64 @@ internal class SaveStream
 		using (GZipStream zip = new GZipStream(output, CompressionLevel.Optimal))
 			zip.Write(data, 0, data.Length);
 		return output.ToArray();
+	}
+
+	private static AssetBundle bundle;
+	private static bool diskFirst;
+
+	// Asset bundle of that name in the data folder, null (with a warning unless optional) when missing.
+	internal static AssetBundle drj(string name, bool optional = false)
+	{
+		AssetBundle a = AssetBundle.LoadFromFile(name);
+		if (a == null && !optional)
+			UnityEngine.Debug.LogWarningFormat("Warning: can't load Asset Bundle '{0}'\n", name);
+		return a;
+	}
+
+	// Textures are looked up in the bundle (after the Resources when diskFirst) until drh().
+	internal static void drg(AssetBundle a, bool diskFirst)
+	{
+		SaveStream.bundle = a;
+		SaveStream.diskFirst = diskFirst;
+	}
+
+	internal static void drh()
+	{
+		SaveStream.bundle = null;
+	}
+
+	// Texture by name (from the Resources only when resources); shared: the loaded object itself (not to be
+	// destroyed), else a copy of it when not shareable; made unreadable when asked.
+	internal static Texture2D drc(string name, out bool shared, bool warn, bool unreadable, bool shareable, bool resources)
+	{
+		bool bundleFirst = !resources && SaveStream.bundle != null && !SaveStream.diskFirst;
+		Texture2D texture = bundleFirst ? SaveStream.bundle.LoadAsset<Texture2D>(name) : null;
+		if (texture == null)
+			texture = Resources.Load(name, typeof(Texture2D)) as Texture2D;
+		if (texture == null && !resources && SaveStream.bundle != null && SaveStream.diskFirst)
+			texture = SaveStream.bundle.LoadAsset<Texture2D>(name);
+		shared = texture != null && shareable;
+		if (texture == null)
+		{
+			if (warn)
+				UnityEngine.Debug.LogWarningFormat("Warning: can't find texture '{0}'\n", name);
+			return null;
+		}
+		if (!shareable)
+		{
+			Texture2D copy = new Texture2D(texture.width, texture.height, texture.format, true);
+			copy.SetPixels32(texture.GetPixels32());
+			copy.name = texture.name;
+			texture = copy;
+		}
+		if (unreadable && !shared)
+			texture.Apply(true, true);
+		return texture;
+	}
+
+	// Folder name of an asset path or bundle name ("Scenes/Stadium01.unity" -> "Stadium01").
+	internal static string ToFolder(string name)
+	{
+		return Path.GetFileNameWithoutExtension(name);
 	}
 }

@@ -146,13 +146,13 @@ internal static partial class Telemetry
 	}
 
 	// "x y z" (blanks, commas or semicolons between).
-	internal static Vector3 ParsePoint(string text)
+	internal static Point3 ParsePoint(string text)
 	{
 		string[] parts = text.Split(new char[] { ' ', '\t', ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
-		float[] v = new float[3];
+		Fixed[] v = new Fixed[3];
 		for (int i = 0; i < 3 && i < parts.Length; i++)
-			float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v[i]);
-		return new Vector3(v[0], v[1], v[2]);
+			v[i] = new Fixed(parts[i]);
+		return new Point3(v[0], v[1], v[2]);
 	}
 
 	// Destroys the object (when set) and clears the reference.

@@ -460,7 +460,7 @@ internal partial class CStadium
 				if (stadiumBundle != null)
 					stadiumBundle.Unload(true);
 
-				stadiumBundle	= SaveStream.drj(string.Format("Stadium-{0}", SaveStream.dsv(sceneName)));
+				stadiumBundle	= SaveStream.drj(string.Format("Stadium-{0}", SaveStream.ToFolder(sceneName)));
 
 				LogLoadedScenes();
 			}
