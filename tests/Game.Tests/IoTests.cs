@@ -1,6 +1,10 @@
 using System.IO;
 using Xunit;
 
+namespace Game.Tests
+{
+using Assert = Xunit.Assert;
+
 public class IoTests
 {
 	[Fact]
@@ -117,4 +121,5 @@ public class IoTests
 		Assert.Equal(-1, Telemetry.dlp(text, text.Length));
 		Assert.Equal("123", Telemetry.dno("1.2-3\n", new[] { '-', '.' }));
 	}
+}
 }
