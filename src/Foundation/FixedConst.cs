@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 // Fixed constants and conversions; angles are in 4096 units per turn.
 internal static class FixedConst
@@ -50,6 +51,16 @@ internal static class FixedConst
 	internal static Fixed cyl(Fixed percent)
 	{
 		return percent / 100;
+	}
+
+	internal static Vector3 cyr(ref Point3 a)
+	{
+		return new Vector3(a.x.cyh(), a.y.cyh(), a.z.cyh());
+	}
+
+	internal static Point3 cyt(ref Vector3 a)
+	{
+		return new Point3(Fixed.cya(a.x), Fixed.cya(a.y), Fixed.cya(a.z));
 	}
 
 	private static long Ratio(long n, long d)

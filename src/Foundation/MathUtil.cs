@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using UnityEngine;
 
 // Math helpers; Fixed angles are in 4096 units per turn unless named Atan2 (radians).
 internal static class MathUtil
@@ -56,6 +57,17 @@ internal static class MathUtil
 	internal static float cwl(float value, float center, float factor)
 	{
 		return center + (value - center) * factor;
+	}
+
+	// Rotations in degrees about the x axis (tilt) and the z axis (the game's up axis).
+	internal static Matrix4x4 cwm(float degrees)
+	{
+		return Matrix4x4.Rotate(Quaternion.AngleAxis(degrees, Vector3.right));
+	}
+
+	internal static Matrix4x4 cwn(float degrees)
+	{
+		return Matrix4x4.Rotate(Quaternion.AngleAxis(degrees, Vector3.forward));
 	}
 
 	internal static Fixed cwo(Fixed a)

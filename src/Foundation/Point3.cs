@@ -26,6 +26,20 @@ internal struct Point3
 		return 24;
 	}
 
+	internal void cnk(SaveStream stream)
+	{
+		stream.duo(this.x);
+		stream.duo(this.y);
+		stream.duo(this.z);
+	}
+
+	internal void Load(SaveStream stream)
+	{
+		this.x = stream.dtx();
+		this.y = stream.dtx();
+		this.z = stream.dtx();
+	}
+
 	internal Fixed cnq()
 	{
 		return MathUtil.cwy(this.cnr());
