@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 
 // Fixed-point number: raw value vu with 16 bits of fraction (1 = 65536).
-internal struct Fixed : IEquatable<Fixed>
+internal struct Fixed
 {
 	internal const int Shift = 16;
 	internal const long OneRaw = 1L << Shift;
@@ -65,7 +65,6 @@ internal struct Fixed : IEquatable<Fixed>
 	public static bool operator <=(Fixed a, Fixed b) { return a.vu <= b.vu; }
 	public static bool operator >=(Fixed a, Fixed b) { return a.vu >= b.vu; }
 
-	public bool Equals(Fixed other) { return this.vu == other.vu; }
 	public override bool Equals(object obj) { return obj is Fixed && ((Fixed)obj).vu == this.vu; }
 	public override int GetHashCode() { return this.vu.GetHashCode(); }
 

@@ -67,6 +67,5 @@ internal struct Point3
 	public static Point3 operator -(Point3 a) { return new Point3(-a.x, -a.y, -a.z); }
 	public static Fixed operator *(Point3 a, Point3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 	public static Point3 operator *(Point3 a, Fixed b) { return new Point3(a.x * b, a.y * b, a.z * b); }
-	public static Point3 operator *(Fixed a, Point3 b) { return b * a; }
 	public static Point3 operator /(Point3 a, Fixed b) { return new Point3(a.x / b, a.y / b, a.z / b); }
 }
