@@ -30,10 +30,10 @@ internal static class MathUtil
 		return bits;
 	}
 
+	// Catmull-Rom spline through p1 (t = 0) and p2 (t = 1).
 	internal static float cvv(float p0, float p1, float p2, float p3, float t)
 	{
-		float u = 1f - t;
-		return u * u * u * p0 + 3f * u * u * t * p1 + 3f * u * t * t * p2 + t * t * t * p3;
+		return 0.5f * (2f * p1 + (p2 - p0) * t + (2f * p0 - 5f * p1 + 4f * p2 - p3) * t * t + (3f * p1 - p0 - 3f * p2 + p3) * t * t * t);
 	}
 
 	internal static float cwf(string text)
@@ -54,9 +54,10 @@ internal static class MathUtil
 		return r < 0f ? r + period : r;
 	}
 
-	internal static float cwl(float value, float center, float factor)
+	// Snaps value to the grid origin + k * step.
+	internal static float cwl(float value, float origin, float step)
 	{
-		return center + (value - center) * factor;
+		return origin + MathF.Round((value - origin) / step) * step;
 	}
 
 	// Rotations in degrees about the x axis (tilt) and the z axis (the game's up axis).
