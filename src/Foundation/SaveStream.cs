@@ -286,7 +286,7 @@ internal class SaveStream
 		}
 		if (!shareable)
 		{
-			Texture2D copy = new Texture2D(texture.width, texture.height, texture.format, true);
+			Texture2D copy = new Texture2D(texture.width, texture.height);
 			copy.SetPixels32(texture.GetPixels32());
 			copy.name = texture.name;
 			texture = copy;
