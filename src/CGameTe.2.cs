@@ -837,7 +837,7 @@ internal partial class CGameTe : CGame
 							if (fag <= 0f)
 							{
 								fag = 0f;
-								fad = (NetBase.kmj ? 2 : 1);
+								fad = (NetBase.IsHost ? 2 : 1);
 								CGameTe.UpdateMenuFlags();
 								PeerSync.SetPeerState(NetBase.PeerState.TrialOver);
 								PeerSync.SendPeerState(NetBase.PeerState.TrialOver, true);

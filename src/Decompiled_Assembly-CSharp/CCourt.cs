@@ -44,7 +44,7 @@ namespace n
 				this.ActiveGround = groundId;
 				return;
 			}
-			if (NetBase.kio == NetBase.EStatus.kmw && !NetBase.kmj)
+			if (NetBase.kio == NetBase.EStatus.kik && !NetBase.IsHost)
 			{
 				return;
 			}

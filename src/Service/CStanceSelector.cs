@@ -784,7 +784,7 @@ internal partial class PlayerController : ActorBase
 			this.Gains[0] = (Fixed)0;
 			return;
 		}
-		if (NetBase.Level >= NetBase.NetLevel.Online)
+		if (NetBase.kio >= NetBase.EStatus.kik)
 		{
 			this.Gains[0] = (Fixed)0;
 		}

@@ -222,7 +222,7 @@ internal partial class PeerSync: NetBase
 		internal static Fixed MaxRadius = FixedConst.cyk(40);
 	}
 
-	internal class SyncSlot
+	internal partial class SyncSlot
 	{
 		internal const int SlotSize = 4;
 
@@ -293,7 +293,7 @@ internal partial class PeerSync: NetBase
 				writer.dfr(Indices[index]);
 			}
 
-			for (int index = 0; index < Indices.Length; index++)
+			for (int index = 0; index < Values.Length; index++)
 			{
 				writer.dft(Values[index].vu);
 			}
@@ -306,7 +306,7 @@ internal partial class PeerSync: NetBase
 				Indices[index] = reader.fqg();
 			}
 
-			for (int index = 0; index < Indices.Length; index++)
+			for (int index = 0; index < Values.Length; index++)
 			{
 				Values[index].vu = reader.fqf();
 			}
@@ -495,7 +495,7 @@ internal partial class PeerSync: NetBase
 						case (NetBase.PeerState)9:
 							if ((int)CGameTe.exy.aes < 4 || (int)CGameTe.exy.aes >= 6)
 							{
-								CGameTe.fad = Telemetry.Index(NetBase.kmj) + 1;
+								CGameTe.fad = Telemetry.Index(NetBase.IsHost) + 1;
 								CGameTe.UpdateMenuFlags();
 								SetPeerState((NetBase.PeerState)0);
 							}
@@ -505,7 +505,7 @@ internal partial class PeerSync: NetBase
 							SetPeerState(state);
 							if (!CGameSys.m_Trial && ((int)CGameTe.exy.aes < 4 || (int)CGameTe.exy.aes >= 6))
 							{
-								CGameTe.fad = Telemetry.Index(NetBase.kmj) + 1;
+								CGameTe.fad = Telemetry.Index(NetBase.IsHost) + 1;
 								CGameTe.fag = -2f;
 							}
 
@@ -541,8 +541,8 @@ internal partial class PeerSync: NetBase
 				break;
 			case (NetBase.MessageType)7:
 				{
-					PeerSync.SyncFrame localFrame = SyncFrames[receivedFrame.Indices[0] & 63];
 					receivedFrame.ReadFrom(reader);
+					PeerSync.SyncFrame localFrame = SyncFrames[receivedFrame.Indices[0] & 63];
 					int index;
 					int indexDiffs = 0;
 					int valueDiffs = 0;
@@ -615,7 +615,7 @@ internal partial class PeerSync: NetBase
 						int playerIndex = 0;
 						for (int side = 0; side < 2; side++)
 						{
-							PlayerController player = CGameTe.exy.sf[CGameTe.exy.sb[side]];
+							PlayerController player = CGameTe.exy.Players[CGameTe.exy.sb[side]];
 							if ((byte)player.Car.Soul == 0)
 							{
 								continue;
@@ -764,19 +764,19 @@ internal partial class PeerSync: NetBase
 
 	internal static void ApplyPlayerConfig(bool isHost)
 	{
-		PlayerController[] players = CGameTe.exy.sf;
+		PlayerController[] players = CGameTe.exy.Players;
 		if (Telemetry.SaveStore.dxa("NW_Intern", "PlayerCfg", 0, true) != 4)
 		{
-			CGameTe.exy.@if(1 - Telemetry.Index(isHost), doResetSet: true, 0);
-			CGameTe.exy.@if(3 - Telemetry.Index(isHost), doResetSet: true, 2);
+			CGameTe.exy.LoadPlayer(1 - Telemetry.Index(isHost), true, 0);
+			CGameTe.exy.LoadPlayer(3 - Telemetry.Index(isHost), true, 2);
 			players[1 - Telemetry.Index(isHost)].LoadModelForGender();
 			players[3 - Telemetry.Index(isHost)].LoadModelForGender();
 		}
 		else if (isHost)
 		{
-			CGameTe.exy.@if(0, doResetSet: true, -1);
-			CGameTe.exy.@if(1, doResetSet: true, -1);
-			CGameTe.exy.@if(3, doResetSet: true, -1);
+			CGameTe.exy.LoadPlayer(0, true, -1);
+			CGameTe.exy.LoadPlayer(1, true, -1);
+			CGameTe.exy.LoadPlayer(3, true, -1);
 			players[0].LoadModelForGender();
 			players[1].LoadModelForGender();
 			players[3].LoadModelForGender();
@@ -784,9 +784,9 @@ internal partial class PeerSync: NetBase
 		}
 		else
 		{
-			CGameTe.exy.@if(2, doResetSet: true, 0);
+			CGameTe.exy.LoadPlayer(2, true, 0);
 			players[2].LoadModelForGender();
-			CGameTe.exy.@if(3, doResetSet: true, 1);
+			CGameTe.exy.LoadPlayer(3, true, 1);
 			players[3].LoadModelForGender();
 		}
 
@@ -905,7 +905,7 @@ internal partial class PeerSync: NetBase
 			if (CGameTe.exy.aes != Difficulty2.xs && CGameTe.exy.aes != Difficulty2.xt && CGameTe.fad == 0 && CGameSys.m_pMenuManager != null)
 			{
 				CGameTe.fag = -3f;
-				CGameTe.fad = Telemetry.Index(!NetBase.kmj) + 1;
+				CGameTe.fad = Telemetry.Index(!NetBase.IsHost) + 1;
 				CGameTe.UpdateMenuFlags();
 			}
 

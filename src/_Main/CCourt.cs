@@ -106,7 +106,7 @@ namespace n
 						WriteFormatted(writer, "{0} & {1} ", player.fso.Name, Players[side + 2].fso.Name);
 					else if (IsDoublesPair && CGameSys.m_DemoMode != DemoMode.dvg && CGameSys.m_DemoMode != DemoMode.dvh)
 					{
-						int					elo = (side != 0) ^ NetBase.kmj ? Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 0, true) : Telemetry.SaveStore.dxa("NW_Intern", "OtherELO", 0, true);
+						int					elo = (side != 0) ^ NetBase.IsHost ? Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 0, true) : Telemetry.SaveStore.dxa("NW_Intern", "OtherELO", 0, true);
 						int					eloChange = Telemetry.SaveStore.dxa("NW_Intern", side != 0 ? "EloChangeT2" : "EloChangeT1", 0, true);
 						WriteFormatted(writer, "{0} (ELO: {1} {2:+#;-#;0} ; Crc = {3}) ", player.fso.Name, elo, eloChange, player.bym());
 					}

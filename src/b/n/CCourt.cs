@@ -1180,7 +1180,7 @@ namespace n
 		//
 		internal void UpdateScoreboard()
 		{
-			if (NetBase.kio != NetBase.EStatus.hfm)
+			if (NetBase.kio != NetBase.EStatus.kik)
 			{
 				return;
 			}

@@ -559,7 +559,7 @@ namespace n
 
       for( i = 0; i < PlayerCount; ++i ) {
         if ( Players[ i ].Car.Soul == SoulKind.Human ) {
-          if( (global::NetBase.kio == global::NetBase.EStatus.VersusPlay) && (Players[i].fwn)) {
+          if( (global::NetBase.kio == global::NetBase.EStatus.kik) && (Players[i].fwn)) {
             continue;
           }
           nPlayerCount |= 1 << ( i & 1 );
@@ -582,7 +582,7 @@ namespace n
 
       bool
         bWideScreen = (nScreenCount == 2) || 
-          ((nScreenCount == 1) && (nPlayerCount == 3) && ((global::NetBase.kio != global::NetBase.EStatus.VersusPlay) || (ie())));
+          ((nScreenCount == 1) && (nPlayerCount == 3) && ((global::NetBase.kio != global::NetBase.EStatus.kik) || (ie())));
 
       ViewScale = 1.3333334f / UiText.m_Ratio;
 
@@ -659,8 +659,8 @@ namespace n
           CGameTe.bpr( null );
         }
         c.fik.rect = new Rect( 0, 0, 1, 1 );
-        if( ( global::NetBase.kio == global::NetBase.EStatus.VersusPlay )
-            && ( !global::NetBase.kmj )
+        if( ( global::NetBase.kio == global::NetBase.EStatus.kik )
+            && ( !global::NetBase.IsHost )
             && ( !ie() )
         ) {
           md = CameraMode.ie;

@@ -211,7 +211,7 @@ namespace n
 			{
 				demoFile.duh((short)PendingCheat);
 			}
-			if (global::NetBase.Status == global::NetBase.EStatus.Online && (flags & ReplayFlags.Levels) != 0)
+			if (global::NetBase.kio == global::NetBase.EStatus.kik && (flags & ReplayFlags.Levels) != 0)
 			{
 				demoFile.duq((sbyte)(global::PeerSync.ComputeRatio() * 255.99f));
 			}
@@ -231,7 +231,7 @@ namespace n
 				}
 				demoFile.duo(global::CGameTe.Clock);
 				demoFile.duj(ServeTimer);
-				if (global::NetBase.Status == global::NetBase.EStatus.Online)
+				if (global::NetBase.kio == global::NetBase.EStatus.kik)
 				{
 					demoFile.duj(NextPointTime);
 				}
