@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
@@ -161,6 +162,14 @@ internal abstract class NetBase
 	private static TcpListener listener;
 
 	private bool holding;
+
+	// The online server (www.studio.example) is reached through Network/SessionServer (host:port): by default the
+	// stand-in of stubs/SessionServer on this machine.
+	static NetBase()
+	{
+		string server = Telemetry.SaveStore != null ? Telemetry.SaveStore.dwy("Network", "SessionServer", "127.0.0.1:8642") : "127.0.0.1:8642";
+		HttpClient.DefaultProxy = new WebProxy("http://" + server) { BypassProxyOnLocal = true };
+	}
 
 	public abstract NetBase.SettingsBase CreateSettingsPacket();
 
