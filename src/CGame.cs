@@ -407,7 +407,7 @@ internal partial class TournamentData
 		{
 			return -1;
 		}
-		global::MatchState state = this.sb((int)player.TourNum).Schedules[drawType][weeks];
+		global::MatchState state = this.sb((int)player.TourNum).CourtTiles[drawType][weeks];
 		if (state.PointsWon != tour.Num && (tour.Family == null || state.PointsWon < 0 || tour.Family != this.Tournaments[(int)state.PointsWon].Family))
 		{
 			return -1;
@@ -434,8 +434,8 @@ internal partial class TournamentData
 				int current = script.ick.fpg(-1);
 				if (playerNum >= 0 && current >= 0)
 				{
-					float currentGap = Mathf.Abs(this.sb(current).blt(-1, -1, null) - level);
-					float newGap = Mathf.Abs(this.sb(playerNum).blt(-1, -1, null) - level);
+					float currentGap = Mathf.Abs(this.sb(current).ComputeOverall(-1, -1, null) - level);
+					float newGap = Mathf.Abs(this.sb(playerNum).ComputeOverall(-1, -1, null) - level);
 					if (newGap < currentGap)
 					{
 						script.ick.fpl((double)playerNum, -1);
@@ -567,7 +567,7 @@ internal partial class TournamentData
 			}
 			if (i < 45)
 			{
-				this.PlaceEntry((int)player.TourNum, BankMode.ve, drawType, -1, true, -1, i);
+				this.PlaceEntry((int)player.TourNum, BankMode.None, drawType, -1, true, -1, i);
 			}
 			this.DeductCash(state, CashAccount.djj, cost);
 		}
@@ -939,13 +939,13 @@ internal partial class TournamentData
 			{
 				if (i != (int)player.Fitness)
 				{
-					if (squad.Players[i].dqx == state.dqx)
+					if (squad.Players[i].Team == state.Team)
 					{
 						break;
 					}
 				}
 			}
-			if (i == (int)squad.NbPlayers && squad.SelectedIndex == state.dqx)
+			if (i == (int)squad.NbPlayers && squad.SelectedIndex == state.Team)
 			{
 				squad.Assignments[30].Team = (squad.SelectedIndex = -1);
 			}
@@ -955,7 +955,7 @@ internal partial class TournamentData
 				CoachData.PlayerAssignment assignment = squad.Assignments[j];
 				if (assignment.Num != -1)
 				{
-					if (assignment.Team == state.dqx)
+					if (assignment.Team == state.Team)
 					{
 						if (i == (int)squad.NbPlayers)
 						{
@@ -1110,11 +1110,11 @@ internal partial class TournamentData
 			}
 			break;
 		case ScheduleKind.edk:
-			return (int)state.dst[0, drawType, 2, 18];
+			return (int)state.RankHistory[0, drawType, 2, 18];
 		case ScheduleKind.edl:
 			return (int)history.Flags[0];
 		case ScheduleKind.edm:
-			return (int)state.dst[0, drawType, 2, 19];
+			return (int)state.RankHistory[0, drawType, 2, 19];
 		case ScheduleKind.EndOfGame:
 			for (ScheduleKind part = ScheduleKind.edj; part <= ScheduleKind.edm; part++)
 			{

@@ -355,7 +355,7 @@ internal partial class CGameTe : CGame
 		{
 			if (canAutosave)
 			{
-				CGame.Saves.tp("WT_Current.Sav", TournamentData.d.bnu);
+				CGame.Saves.SaveToFile("WT_Current.Sav", TournamentData.SaveMode.Match);
 			}
 			exy.aes = Difficulty2.xt;
 		}
@@ -370,7 +370,7 @@ internal partial class CGameTe : CGame
 		}
 		if (!inLoadedMatch && canAutosave)
 		{
-			CGame.Saves.tp("WT_Current.Sav", TournamentData.d.ib);
+			CGame.Saves.SaveToFile("WT_Current.Sav", TournamentData.SaveMode.Quick);
 		}
 		CGameTe.fbx = true;
 		NetBase.ghc(true);
@@ -1374,7 +1374,7 @@ internal partial class CGameTe : CGame
 						fileName += c;
 					}
 				}
-				fileName += string.Format(" [{0:X8}].html", CGame.Saves.Calendar.bxx);
+				fileName += string.Format(" [{0:X8}].html", CGame.Saves.Calendar.Seed3);
 				path = CGameSys.clc(fileName, CGame.Saves.m_WTA ? "WTA" : null);
 			}
 		}

@@ -14,7 +14,7 @@ internal partial class TournamentData
 			Assert.dyg(lostRound >= 0 && lostRound < bnk.Prizes.Length, "Wrong lost round (Q)");
 			result = ((lostRound < 0) ? 0 : bnk.Prizes[lostRound]);
 		}
-		else if (category.Mode == TournamentData.BankMode.Fixed)
+		else if (category.bvw == TournamentData.BankMode.Fixed)
 		{
 			if (lostRound < (int)bnk.NbRound[round])
 			{
@@ -79,14 +79,14 @@ internal partial class TournamentData
 		nwMatch = 0;
 		nbMatch = (int)bracket.NbMatch;
 		int weekShift = bracket.Qualif ? 1 : 0;
-		if (category.Mode == TournamentData.BankMode.Playoff)
+		if (category.bvw == TournamentData.BankMode.Playoff)
 		{
 			Assert.dyg(bracket.NbRound == 1, string.Empty);
 			pattern = TournamentData.PlayoffPatterns[iSex * 2];
 			pattern2 = TournamentData.PlayoffPatterns[1 + iSex * 2];
 			weekShift = 0;
 		}
-		else if (category.Mode == TournamentData.BankMode.Fixed)
+		else if (category.bvw == TournamentData.BankMode.Fixed)
 		{
 			Assert.dyg((int)tournament.NbRound[iSex] <= 6, string.Empty);
 			pattern = TournamentData.FixedPatterns[0];
@@ -377,7 +377,7 @@ internal partial class TournamentData
 		}
 		else
 		{
-			Assert.dyg(category.Mode != TournamentData.BankMode.Playoff, string.Empty);
+			Assert.dyg(category.bvw != TournamentData.BankMode.Playoff, string.Empty);
 			if ((player.Seed != -1 && (int)player.Seed != (int)bracket.BnkNum) || !slot.Playing)
 			{
 				bool archive = true;
@@ -400,7 +400,7 @@ internal partial class TournamentData
 				player.Seed = bracket.BnkNum;
 				slot.Placing = (sbyte)iCategory;
 				slot.Playing = true;
-				slot.Seed = ((bracket.Seed[iBnk] >= 0) ? bracket.Seed[iBnk] : -1);
+				slot.Seed = (sbyte)((bracket.Seed[iBnk] >= 0) ? bracket.Seed[iBnk] : -1);
 				slot.Qualified = (bracket.Seed[iBnk] == -3);
 				slot.Wildcard = (bracket.Seed[iBnk] == -4);
 			}
@@ -495,7 +495,7 @@ internal partial class TournamentData
 							{
 								if ((int)otherCategory.TypeRank == (int)category.TypeRank - 1)
 								{
-									enter = (this.NextFloat() < 0.5f);
+									enter = (NextFloat() < 0.5f);
 								}
 								else if ((int)otherCategory.TypeRank >= (int)category.TypeRank)
 								{
@@ -515,7 +515,7 @@ internal partial class TournamentData
 									this.FindReplacement(iPlayer, (int)other.BnkNum, false, true, iSex, true, false);
 									return true;
 								}
-								if (this.NextFloat() < 0.5f)
+								if (NextFloat() < 0.5f)
 								{
 									break;
 								}
@@ -543,7 +543,7 @@ internal partial class TournamentData
 		TournamentData.Bracket bracket = this.Brackets2[(int)player.Compet[iSex].Placing][iSex];
 		TournamentData.Tournament tournament = this.SelectBank((int)bracket.BnkNum);
 		TournamentData.CategoryInfo category = this.Categories[(int)tournament.Category];
-		Assert.dyg(player.Compet[iSex].LostRound == -1 || category.Mode == TournamentData.BankMode.Playoff, string.Empty);
+		Assert.dyg(player.Compet[iSex].LostRound == -1 || category.bvw == TournamentData.BankMode.Playoff, string.Empty);
 		player.Compet[iSex].LostRound = (sbyte)iLostRound;
 		if (bMedicalExempt)
 		{
@@ -554,7 +554,7 @@ internal partial class TournamentData
 		if (eliminated)
 		{
 			this.ReleaseFromTournament(iPlayer, false);
-			if (category.Mode == TournamentData.BankMode.Playoff && iLostRound == 0)
+			if (category.bvw == TournamentData.BankMode.Playoff && iLostRound == 0)
 			{
 				this.AdjustPlayerStat(iPlayer, 50f, 100f, BalanceConfig.LossPenalty);
 			}
@@ -597,7 +597,7 @@ internal partial class TournamentData
 		{
 			this.UpdateObjectiveProgress(player, category, iLostRound, iSex);
 		}
-		if (iSex == 1 && !bNoCoachBoost && category.Mode != TournamentData.BankMode.Playoff)
+		if (iSex == 1 && !bNoCoachBoost && category.bvw != TournamentData.BankMode.Playoff)
 		{
 			int partnerIndex = (int)player.Partner[0];
 			Assert.dyg(partnerIndex != -1, string.Empty);
@@ -847,7 +847,7 @@ internal partial class TournamentData
 			int round = (int)objective.Round;
 			if (iSex == 1)
 			{
-				if (cat.Mode == TournamentData.BankMode.Playoff && plr.Compet[0].Placing == plr.Compet[1].Placing)
+				if (cat.bvw == TournamentData.BankMode.Playoff && plr.Compet[0].Placing == plr.Compet[1].Placing)
 				{
 					return;
 				}
@@ -856,7 +856,7 @@ internal partial class TournamentData
 					round--;
 				}
 			}
-			if (iLostRound <= round && (int)cat.TypeRank <= (int)objective.TournamentType && (cat.Tour == TourKind.Senior || this.GetProfile(plr.TourNum).Junior) && (state.NbObjectiveDone = (byte)((int)state.NbObjectiveDone + 1)) == state.NbObjective)
+			if (iLostRound <= round && (int)cat.TypeRank <= (int)objective.TournamentType && (cat.Tour == TourKind.Senior || this.sb(plr.TourNum).Junior) && (state.NbObjectiveDone = (byte)((int)state.NbObjectiveDone + 1)) == state.NbObjective)
 			{
 				this.PayPlayerIncome(plr, state.ObjectiveWage, -1, true);
 				this.PostEvent(TournamentData.EventKind2.ObjectiveReached, -1, -1, plr.TourNum, 0f, 0f, false);

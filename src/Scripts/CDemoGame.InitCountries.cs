@@ -15,7 +15,7 @@ internal partial class TournamentData
                 for (int k = 0; k < 2; ++k) // main or qual Draw
                 {
                     DrawSection pBD = tourn.Results[j][k];
-                    if (categ.DrawType == BankMode.Davis)
+                    if (categ.bvw == BankMode.bpd)
                     {
                         if (k != 0)
                         {
@@ -29,9 +29,9 @@ internal partial class TournamentData
                     {
                         continue;
                     }
-                    pBD.NbSet[0] = (byte)((k == 0 || categ.DrawType == BankMode.Davis) ? ((int)categ.NbSetRound) : 2);
-                    pBD.NbSet[1] = (byte)((k == 0 || categ.DrawType == BankMode.Davis) ? ((int)categ.NbSetFinal) : 2);
-                    if (categ.DrawType == BankMode.Davis) // Davis
+                    pBD.NbSet[0] = (byte)((k == 0 || categ.bvw == BankMode.bpd) ? ((int)categ.NbSetRound) : 2);
+                    pBD.NbSet[1] = (byte)((k == 0 || categ.bvw == BankMode.bpd) ? ((int)categ.NbSetFinal) : 2);
+                    if (categ.bvw == BankMode.bpd) // Davis
                     {
                         Bracket2 draw = Brackets[k];
                         pBD.NbRound = 1;
@@ -72,7 +72,7 @@ internal partial class TournamentData
                         {
                             pBD.NbFinals = 1;
                             pBD.NbRound = tourn.NbRound[j];
-                            if (categ.DrawType == BankMode.RoundRobin) // RR
+                            if (categ.bvw == BankMode.bqh) // RR
                             {
                                 pBD.NbPlayer = (byte)tourn.Draw[j];
                                 pBD.NbMatch = (byte)((int)(pBD.NbPlayer >> 1) * ((int)(pBD.NbPlayer >> 1) - 1) + 3);
@@ -98,7 +98,7 @@ internal partial class TournamentData
                                 num7 = (byte)(1 << (int)pBD.NbRound - 1);
                             }
                         }
-                        if (categ.DrawType != BankMode.RoundRobin) // not RR
+                        if (categ.bvw != BankMode.bqh) // not RR
                         {
                             int num11;
                             int num12;
@@ -108,12 +108,12 @@ internal partial class TournamentData
                                 num12 += num7 >> num11;
 
                                 // Little Finals Case
-                                if (categ.DrawType == BankMode.LittleFinal && k == 0 && num11 == (int)(pBD.NbRound - 1))
+                                if (categ.bvw == BankMode.LittleFinal && k == 0 && num11 == (int)(pBD.NbRound - 1))
                                 {
                                     num12++;
                                 }
                             }
-                            if (categ.DrawType == BankMode.LittleFinal && k == 0)   // finale little
+                            if (categ.bvw == BankMode.LittleFinal && k == 0)   // finale little
                             {
                                 pBD.NbFinals += 1;
                                 pBD.NbMatch += 1;
@@ -126,27 +126,27 @@ internal partial class TournamentData
                     }
                     int num13 = 0;
                     pBD.MatchSize = (pBD.FinalMatchSize = 0);
-                    if (k == 0 && categ.DrawType != BankMode.Davis)
+                    if (k == 0 && categ.bvw != BankMode.bpd)
                     {
-                        pBD.StatusOffset = (short)num13;
+                        pBD.OffsetField = (short)num13;
                         num13 += 2;
                     }
                     else
                     {
-                        pBD.StatusOffset = -1;
+                        pBD.OffsetField = -1;
                     }
-                    pBD.PlayersOffset = (short)num13;
+                    pBD.PlayerField = (short)num13;
                     num13 += 2 * (int)pBD.NbPlayer;
-                    pBD.SeedsOffset = (short)num13;
+                    pBD.SeedField = (short)num13;
                     num13 += 2 * (int)pBD.NbPlayer;
                     if (j == 1)
                     {
-                        pBD.PartnersOffset = (short)num13;
+                        pBD.PartnerField = (short)num13;
                         num13 += 2 * (int)pBD.NbPlayer;
                     }
-                    if (categ.DrawType == BankMode.Davis)
+                    if (categ.bvw == BankMode.bpd)
                     {
-                        pBD.DavisOffset = (short)num13;
+                        pBD.GroundField = (short)num13;
                         if (TourVersion[CurrentBank2] == 1)
                         {
                             num13 += 128;
@@ -156,14 +156,14 @@ internal partial class TournamentData
                             num13 += 384;
                         }
                     }
-                    if (categ.DrawType == BankMode.RoundRobin)
+                    if (categ.bvw == BankMode.bqh)
                     {
-                        pBD.GroupOffset = (short)num13;
+                        pBD.RoundField = (short)num13;
                         num13 += 2 * ((int)pBD.NbMatch * 2 - (int)pBD.NbPlayer);
-                        pBD.ScheduleOffset = (short)num13;
+                        pBD.SummaryPos = (short)num13;
                         num13 += TournamentData.DrawSchedule.GetSerializedSize() * (int)pBD.NbPlayer;
                     }
-                    pBD.WinnersOffset = (short)num13;
+                    pBD.WinnerField = (short)num13;
                     num13 += 2 * (int)pBD.NbFinals;
                     num13 += 4;
                     pBD.HeaderSize = (short)num13;
@@ -178,7 +178,7 @@ internal partial class TournamentData
                     {
                         pBD.FinalMatchSize += CoachRoomCount;
                     }
-                    pBD.MatchesOffset = (short)num13;
+                    pBD.MatchPos = (short)num13;
                     num13 += (int)pBD.MatchSize * ((int)pBD.NbMatch - (int)pBD.NbFinals) + (int)pBD.FinalMatchSize * (int)pBD.NbFinals;
                     pBD.TotalSize = (uint)num13;
                 }
@@ -211,7 +211,7 @@ internal partial class TournamentData
             for (int j = 0; j < GroupSizes[wta]; ++j)
             {
                 // Loop on Tournaments
-                Tournament tourn = TournamentsByGroup[wta][j];
+                Tournament tourn = tournamentBanks[wta][j];
                 if (!tourn.IsYearAllowed(y + i))
                 {
                     if (check)
@@ -232,7 +232,7 @@ internal partial class TournamentData
                     for (int num = 0; num < 2; ++num) // main or qual Draw
                     {
                         DrawSection pBD = tourn.Results[m][num];
-                        if (categ.DrawType == BankMode.Davis) // Davis
+                        if (categ.bvw == BankMode.bpd) // Davis
                         {
                             if (num != 0 && DavisRounds[wta, 0] - tourn.DavisRound > (int)categ.Qualif[0].NbRound)
                             {
@@ -461,7 +461,7 @@ internal partial class TournamentData
 
     internal string ResolveIniPath(string inifile, TournamentData.DataSlot sw)
     {
-        if (this.ResolveState(ref this.IniStates[this.CurrentBank2][(int)sw], inifile))
+        if (this.ResolveState(ref this.dataStates[this.CurrentBank2][(int)sw], inifile))
         {
             return inifile;
         }
@@ -750,7 +750,7 @@ internal partial class TournamentData
             }
             if (this.IsEligible(this.Modifiers[i], double_side, sel, rain, num, already))
             {
-                if (result == -1 || this.NextFloat() < 0.5f)
+                if (result == -1 || NextFloat() < 0.5f)
                 {
                     result = ((i & 1) ^ 1);
                 }

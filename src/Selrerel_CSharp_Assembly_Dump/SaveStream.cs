@@ -192,7 +192,7 @@ internal partial class PlayerState {
     }
 
     internal int GetRank(int a, TourKind b) {
-        return this.Compet[a].Rank[(int)b][0].Position;
+        return this.Compet[a].Rank[(int)b][0].Pos;
     }
 }
 internal partial class MatchState {

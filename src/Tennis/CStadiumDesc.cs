@@ -285,7 +285,7 @@ public class CStadiumDesc : MonoBehaviour
         {
             string  sPlayer;
 
-            sPlayer = i_IsPlayer1 ? ms_PlayerName1.str(false) : ms_PlayerName2.str(false);
+            sPlayer = i_IsPlayer1 ? ms_PlayerName1.fqa(false) : ms_PlayerName2.fqa(false);
 
             m_PreviousPlayerId  = Telemetry.Index(i_IsPlayer1);
 

@@ -168,7 +168,7 @@ namespace n
 			WriteFormatted(writer, " - {0:D4}-{1:D2}-{2:D2} {3:D2}:{4:D2}", now.Year, now.Month, now.Day, now.Hour, now.Minute);
 
 			if (tournament)
-				WriteFormatted(writer, " ({0} ; {1} {2})", data.Calendar.bxz, Localizer.ddo("Week", true, false), data.Calendar.bxy);
+				WriteFormatted(writer, " ({0} ; {1} {2})", data.Calendar.StartYear, Localizer.ddo("Week", true, false), data.Calendar.Week);
 
 			if (IsDoublesPair)
 				WriteFormatted(writer, " [Online]");

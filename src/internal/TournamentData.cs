@@ -1068,7 +1068,7 @@ internal partial class TournamentData
                 DrawResultsTable[0][i].Grid[(int)kind][1][1] = -1;
                 if (mode != RankingMode.Recompute)
                 {
-                    GetRecord(i).Schedules[1][0].Pos[(int)kind][1] = -1;
+                    sb(i).CourtTiles[1][0].Pos[(int)kind][1] = -1;
                 }
 
                 i++;
@@ -1108,7 +1108,7 @@ internal partial class TournamentData
             Assert.dyg(playerNum != -1, string.Empty);
             PlayerState player = GetPlayer(playerNum);
             CompetitorSlot compet = player.Compet[1];
-            global::MatchState[] results = GetRecord(playerNum).Schedules[1];
+            global::MatchState[] results = sb(playerNum).CourtTiles[1];
             if (secondPass)
             {
                 if (compet.Rank[(int)kind][1].Pos == -1)
@@ -1195,7 +1195,7 @@ internal partial class TournamentData
                 }
 
                 drawSlot.TotalPoint = 0;
-                drawSlot.Bonus = 0;
+                drawSlot.Spot = 0;
                 drawSlot.Group2 = 0;
                 int dropWeek = -1;
                 int dropPoints = 9999999;
@@ -1247,7 +1247,7 @@ internal partial class TournamentData
                                 results[k].Set(countedFlag, SetMode.Current);
                             }
 
-                            if (category.Bank != BankMode.Exempt || m_WTA)
+                            if (category.bvw != BankMode.Exempt || m_WTA)
                             {
                                 bestLeft--;
                             }
@@ -1316,7 +1316,7 @@ internal partial class TournamentData
 
                     results[bestWeek].Set(countedFlag, SetMode.Current);
                     drawSlot.TotalPoint += (ushort)bestPoints;
-                    drawSlot.Bonus += (ushort)bestPoints;
+                    drawSlot.Spot += (ushort)bestPoints;
                 }
 
                 if (!secondPass)
@@ -1401,7 +1401,7 @@ internal partial class TournamentData
             if (i != 0)
             {
                 DrawSlot previous = DrawSlots[(int)kind][DrawResultsTable[0][i - 1].Grid[(int)kind][1][1]];
-                if (current.TotalPoint == previous.TotalPoint && current.Bonus == previous.Bonus && current.Group2 == previous.Group2)
+                if (current.TotalPoint == previous.TotalPoint && current.Spot == previous.Spot && current.Group2 == previous.Group2)
                 {
                     current.Pos = previous.Pos;
                 }
@@ -1435,7 +1435,7 @@ internal partial class TournamentData
                 firstCompet.Rank[(int)kind][1].TotalPoint = current.TotalPoint;
                 if (firstCompet.CareerArchived)
                 {
-                    GetRecord(current.Wins).Schedules[1][1].Pos[(int)kind][1] = (short)firstPos;
+                    sb(current.Wins).CourtTiles[1][1].Pos[(int)kind][1] = (short)firstPos;
                 }
 
                 if (mode != RankingMode.Recompute)
@@ -1458,7 +1458,7 @@ internal partial class TournamentData
                 secondCompet.Rank[(int)kind][1].TotalPoint = current.TotalPoint;
                 if (secondCompet.CareerArchived)
                 {
-                    GetRecord(current.Losses).Schedules[1][1].Pos[(int)kind][1] = (short)secondPos;
+                    sb(current.Losses).CourtTiles[1][1].Pos[(int)kind][1] = (short)secondPos;
                 }
 
                 if (mode != RankingMode.Recompute)
@@ -1483,7 +1483,7 @@ internal partial class TournamentData
             j = 0;
             while (j < (player.Compet[1].CareerArchived ? 2 : 1))
             {
-                global::MatchState entry = GetRecord(player.TourNum).Schedules[1][j];
+                global::MatchState entry = sb(player.TourNum).CourtTiles[1][j];
                 if (rank.TotalPoint == 0 || (short)rank.TotalPoint == -1)
                 {
                     entry.Pos[(int)kind][1] = -1;
@@ -1580,7 +1580,7 @@ internal partial class TournamentData
                 continue;
             }
 
-            if (GetRecord(playerNum).Country == country)
+            if (sb(playerNum).Country == country)
             {
                 count++;
             }

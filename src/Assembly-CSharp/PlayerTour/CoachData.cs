@@ -340,7 +340,7 @@ internal partial class CoachData
 		}
 		if (dismiss && !keepStaff)
 		{
-			CGame.Saves.bcd(TournamentData.EventKind2.bse, -1, -1, this.Players[0].TourNum, assignment.Num, 0f, false);
+			CGame.Saves.PostEvent(TournamentData.EventKind2.bse, -1, -1, this.Players[0].TourNum, assignment.Num, 0f, false);
 			assignment.Num = -1;
 			this.NbActivePlayers--;
 		}

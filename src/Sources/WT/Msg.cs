@@ -2,7 +2,7 @@ using System; using System.Collections.Generic;
 
 partial class TournamentData
 {
-    internal class Tournament : RecordBase
+    internal partial class Tournament : RecordBase
 	{
 		internal string Name;
 		internal string Cup;
@@ -130,7 +130,7 @@ partial class TournamentData
 		}
     }
 
-    internal class CategoryInfo : RecordBase
+    internal partial class CategoryInfo : RecordBase
 	{
 		internal string Type;
 		internal string Cup;
@@ -177,7 +177,7 @@ partial class TournamentData
 		}
 		internal global::MatchState.ContractFlag GetSurface()
         {
-			return Tour == TourKind.Junior ? global::MatchState.ContractFlag.ekk : global::MatchState.ContractFlag.ekh;
+			return Tour == TourKind.Junior ? global::MatchState.ContractFlag.JuniorMandatory : global::MatchState.ContractFlag.Mandatory;
 		}
 		internal class QualifEntry
 		{
@@ -842,7 +842,7 @@ partial class TournamentData
 				Completed = false;
 		}
 	}
-	internal class Calendar2
+	internal partial class Calendar2
 	{
 		internal int Week;
 		internal int DayOfWeek;

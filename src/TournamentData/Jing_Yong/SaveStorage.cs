@@ -12,7 +12,7 @@ internal partial class SaveStorage : Localizer
     {
         if (!skipSave && (GameConfig.IsEnabled || !CGameSys.m_Trial))
         {
-            CGame.Saves.tp("WT_Current.Sav", TournamentData.d.ib);
+            CGame.Saves.SaveToFile("WT_Current.Sav", TournamentData.SaveMode.Quick);
         }
         var result = dbl(false);
         if (result == Localizer.SaveResult.Rollback)

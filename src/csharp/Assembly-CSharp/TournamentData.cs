@@ -38,7 +38,7 @@ internal partial class TournamentData
 
 	private Condition GetTierByRoll()
 	{
-		float roll = this.NextFloat();
+		float roll = NextFloat();
 		if (this.m_WTA)
 		{
 			if (roll < 0.18f)
@@ -132,11 +132,11 @@ internal partial class TournamentData
 		{
 			this.countries[i].Winner = false;
 		}
-		int finalCount = bracket.RoundOffsets[bracket.NbRound] - bracket.RoundOffsets[bracket.NbRound - 1];
+		int finalCount = bracket.RoundMatchNb[bracket.NbRound] - bracket.RoundMatchNb[bracket.NbRound - 1];
 		TournamentData.MatchResult[] matches = (year >= this.Calendar.YearIndex) ? bracket.Match : bracket.Matches[year];
 		for (int j = 0; j < finalCount; j++)
         {
-			TournamentData.MatchResult match = matches[j + bracket.RoundOffsets[bracket.NbRound - 1]];
+			TournamentData.MatchResult match = matches[j + bracket.RoundMatchNb[bracket.NbRound - 1]];
 			if (match.Winner != -1)
 			{
 				int winner = (int)match.Player[(int)match.Winner];
@@ -611,11 +611,11 @@ internal partial class TournamentData
 				TournamentData.Bracket bracket = this.Brackets2[(int)player.Compet[i].Placing][i];
 				TournamentData.Tournament tournament = this.SelectBank((int)bracket.BnkNum);
 				TournamentData.CategoryInfo category = this.Categories[(int)tournament.Category];
-				if (category.Mode != TournamentData.BankMode.TeamEvent && category.Mode != TournamentData.BankMode.Exhibition)
+				if (category.bvw != TournamentData.BankMode.TeamEvent && category.bvw != TournamentData.BankMode.Exhibition)
 				{
 					if ((int)bracket.NbRound == (int)bracket.Round)
 					{
-						if (this.NextFloat() < coach.Morale * TournamentData.MomentumCap)
+						if (NextFloat() < coach.Morale * TournamentData.MomentumCap)
 						{
 							int slot;
 							for (slot = 0; slot < (int)bracket.NbMatch * 2; slot++)
@@ -718,7 +718,7 @@ internal partial class TournamentData
 
 	internal float GetCoachFeeFactor(int playerIndex)
 	{
-		float surcharge = ((float)this.GetSkillLevel(this.GetPlayerInfo(playerIndex), PriceBand.Coach, TournamentData.CoachSkill.Fees) - 1f) * 10f * this.ReputationScale / 10f;
+		float surcharge = ((float)this.GetSkillLevel(this.sb(playerIndex), PriceBand.Coach, TournamentData.CoachSkill.Fees) - 1f) * 10f * this.ReputationScale / 10f;
 		float discount = 0f;
 		CoachData coach = this.Squads[(int)this.GetPlayer(playerIndex).CoachNum];
 		if (coach.HasFlag(SkillKind.Bargaining))
@@ -931,7 +931,7 @@ internal partial class TournamentData
 			float bonus = ((float)objective.ReputationMax - (float)state.SponsorRate + 1f) / ((float)objective.ReputationMax - (float)objective.ReputationMin + 1f);
 			bonus = 1f + Mathf.Clamp(bonus, 0f, 1f) / 10f;
 			wage *= bonus;
-			if (this.GetPlayerInfo((int)state.TourNum).Junior)
+			if (this.sb((int)state.TourNum).Junior)
 			{
 				wage *= this.ReputationParams[6];
 			}
@@ -958,7 +958,7 @@ internal partial class TournamentData
 			return;
 		}
 		state.SponsorNbWeek = state.SponsorTotalWeek;
-		state.SponsorWage = (state.SponsorWage + (uint)(int)state.SponsorTotalWeek - 1U) / (uint)state.SponsorTotalWeek;
+		state.SponsorWage = (int)((state.SponsorWage + (uint)(int)state.SponsorTotalWeek - 1U) / (uint)state.SponsorTotalWeek);
 	}
 
 	internal void UpdateFormAndMood(int playerIndex)
@@ -1098,17 +1098,17 @@ internal partial class TournamentData
 	internal void ResetStat(PlayerState player, StatKind stat, TourKind kind, int slot)
 	{
 		CoachData.PlayerState state = this.GetTourDraw(player);
-		state.StatStreaks[(sbyte)kind, slot, 0, (int)stat] = 0;
+		state.RankHistory[(sbyte)kind, slot, 0, (int)stat] = 0;
 	}
 
 	internal void RecordStatIncrement(PlayerState player, StatKind stat, TourKind kind, int slot)
 	{
 		CoachData.PlayerState state = this.GetTourDraw(player);
-		ref short total = ref state.StatStreaks[(sbyte)kind, slot, 2, (int)stat];
+		ref short total = ref state.RankHistory[(sbyte)kind, slot, 2, (int)stat];
 		total += 1;
-		ref short current = ref state.StatStreaks[(sbyte)kind, slot, 0, (int)stat];
+		ref short current = ref state.RankHistory[(sbyte)kind, slot, 0, (int)stat];
 		current += 1;
-		state.StatStreaks[(sbyte)kind, slot, 1, (int)stat] = (short)Mathf.Max(state.StatStreaks[(sbyte)kind, slot, 0, (int)stat], state.StatStreaks[(sbyte)kind, slot, 1, (int)stat]);
+		state.RankHistory[(sbyte)kind, slot, 1, (int)stat] = (short)Mathf.Max(state.RankHistory[(sbyte)kind, slot, 0, (int)stat], state.RankHistory[(sbyte)kind, slot, 1, (int)stat]);
 	}
 
 	internal void RecordHistoryEntry(PlayerState player, TourKind kind, int slot, HistoryKind entry, int value, int detail1 = -1, int detail2 = -1, int detail3 = -1, int detail4 = -1)

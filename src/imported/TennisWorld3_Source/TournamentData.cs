@@ -646,11 +646,11 @@ internal partial class TournamentData
 			TournamentData.Bracket2 drawBracket = this.Brackets[(!this.CurrentDraw.Qualif) ? 0 : 1];
 			if (round == (int)drawBracket.NbRound)
 			{
-				return (int)(drawBracket.buq[round] - drawBracket.buq[round - 1]);
+				return (int)(drawBracket.RoundMatchNb[round] - drawBracket.RoundMatchNb[round - 1]);
 			}
 			if (round < (int)drawBracket.NbRound)
 			{
-				return (drawBracket.buq[round + 1] - drawBracket.buq[round]) * 2;
+				return (drawBracket.RoundMatchNb[round + 1] - drawBracket.RoundMatchNb[round]) * 2;
 			}
 			return 0;
 		}
@@ -710,7 +710,7 @@ internal partial class TournamentData
 			{
 				return -6;
 			}
-			int slot = drawBracket.buq[round + offset] * 2 + position;
+			int slot = drawBracket.RoundMatchNb[round + offset] * 2 + position;
 			short[] matchPlayers = drawBracket.Match[slot >> 1].Player;
 			if (this.CurrentDraw.Qualif && (matchPlayers[0] == -2 || matchPlayers[1] == -2))
 			{
@@ -728,7 +728,7 @@ internal partial class TournamentData
 			slot = matchPlayers[slot & 1];
 			if (round != 0)
 			{
-				position += (int)drawBracket.buq[round + offset - 1];
+				position += (int)drawBracket.RoundMatchNb[round + offset - 1];
 			}
 			else
 			{
@@ -810,7 +810,7 @@ internal partial class TournamentData
 		{
 			int mask = (1 << round + (int)this.CurrentDraw.Draws) - 1;
 			int rest = position - mask;
-			if (category.bvw == TournamentData.BankMode.bqi && !bracket.Qualif && round + offset == (int)(bracket.NbRound - 1) && (rest & mask) == 0 && rest + shift >> round + (int)this.CurrentDraw.Draws == 0 && round < 4)
+			if (category.bvw == TournamentData.BankMode.LittleFinal && !bracket.Qualif && round + offset == (int)(bracket.NbRound - 1) && (rest & mask) == 0 && rest + shift >> round + (int)this.CurrentDraw.Draws == 0 && round < 4)
 			{
 				isFinalSlot = true;
 				position = (int)bracket.Entrants[(int)(bracket.NbRound - 1)] + 1;
@@ -913,7 +913,7 @@ internal partial class TournamentData
 			fixture.Stadium = bracket.Stadium[tie];
 			fixture.Round = (byte)(this.Brackets[0].NbRound - tournament.DavisRound);
 			TournamentData.Bracket2 drawBracket = this.Brackets[(!bracket.Qualif) ? 0 : 1];
-			fixture.cap = (short)(drawBracket.Byes[(int)tournament.DavisRound] + tie);
+			fixture.Category = (short)(drawBracket.Byes[(int)tournament.DavisRound] + tie);
 		}
 		else
 		{

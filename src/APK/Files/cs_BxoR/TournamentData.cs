@@ -27,7 +27,7 @@ internal partial class TournamentData {
 					}
 					Assert.dyg(slot != -1 || byPlayer || competition == 1, string.Empty);
 					if (slot == -1 && !byPlayer && competition != 1) {
-						UnityEngine.Debug.LogWarningFormat("k {0} ({1}) Not In !", player, GetRosterEntry(state.TourNum).Country);
+						UnityEngine.Debug.LogWarningFormat("k {0} ({1}) Not In !", player, sb(state.TourNum).Country);
 					}
 					if (slot == -1) {
 						if (competition == 1) {
@@ -79,7 +79,7 @@ internal partial class TournamentData {
 										partnerCompet.Playing = false;
 									}
 									if (IsHuman(state.Partner[byPlayer ? 1 : 0]) && mode != TournamentData.BankMode.None) {
-										PushEvent(TournamentData.EventKind2.PartnerWithdrawn, previousPlacing, competition, state.Partner[byPlayer ? 1 : 0], mode == TournamentData.BankMode.Team ? 0f : 1f, 0f, false);
+										PostEvent(TournamentData.EventKind2.PartnerWithdrawn, previousPlacing, competition, state.Partner[byPlayer ? 1 : 0], mode == TournamentData.BankMode.bpd ? 0f : 1f, 0f, false);
 									}
 								}
 							}
@@ -90,7 +90,7 @@ internal partial class TournamentData {
 							bracket.SetPlayer(slot, -1);
 						}
 						if (IsHuman(state.Partner[byPlayer ? 1 : 0]) && mode != TournamentData.BankMode.None) {
-							PushEvent(TournamentData.EventKind2.PartnerWithdrawn, (bracketIndex != -1 ? bracketIndex : index) + BracketSize, competition, state.Partner[byPlayer ? 1 : 0], mode == TournamentData.BankMode.Team ? 0f : 1f, 0f, false);
+							PostEvent(TournamentData.EventKind2.PartnerWithdrawn, (bracketIndex != -1 ? bracketIndex : index) + BracketSize, competition, state.Partner[byPlayer ? 1 : 0], mode == TournamentData.BankMode.bpd ? 0f : 1f, 0f, false);
 						}
 					}
 					break;
@@ -123,7 +123,7 @@ internal partial class TournamentData {
 			if (currentCategory.IsCustom) {
 				result = TryDrawNextOpponent(player, coach.DoQualif, competition, 0, bracketIndex);
 			}
-			if (result == TournamentData.QualifResult.Accepted || result == TournamentData.QualifResult.Refused) {
+			if (result == TournamentData.QualifResult.Entered || result == TournamentData.QualifResult.Declined) {
 				return result;
 			}
 			if (competition == 1 && PlayerAssignments[0][player] == -1 && state.Partner[0] != -1 && PlayerAssignments[0][state.Partner[0]] == -1) {
@@ -168,7 +168,7 @@ internal partial class TournamentData {
 				}
 				TournamentData.Tournament tournament = SelectBank(bracket.BnkNum);
 				TournamentData.CategoryInfo category = Categories[(int)tournament.Category];
-				if (category.Format == TournamentData.BankMode.Team) {
+				if (category.bvw == TournamentData.BankMode.bpd) {
 					continue;
 				}
 				if (side == 0) {
@@ -249,10 +249,10 @@ internal partial class TournamentData {
 		Telemetry.SaveStore.dxg("WT_Intern", "EnterOtherQualif", 0UL);
 		if (late) {
 			if (pendingCount != 0) {
-				PushEvent(TournamentData.EventKind2.LateQualif, bracketIndex, competition, player, (int)result, 0f, false);
+				PostEvent(TournamentData.EventKind2.LateQualif, bracketIndex, competition, player, (int)result, 0f, false);
 			}
 		} else {
-			PushEvent(TournamentData.EventKind2.QualifOffer, bracketIndex, competition, player, (int)result, 0f, false);
+			PostEvent(TournamentData.EventKind2.QualifOffer, bracketIndex, competition, player, (int)result, 0f, false);
 		}
 		result = (TournamentData.QualifResult)Telemetry.SaveStore.dxa("WT_Intern", "EnterOtherQualif", -1, true);
 		if ((int)result != 0) {
@@ -329,7 +329,7 @@ internal partial class TournamentData {
 			TournamentData.Bracket current = pass != 0 ? Brackets2[bracket.Lane][competition] : bracket;
 			for (int position = 0; position < current.NbMatch * 2; position = position + 1) {
 				int occupant = current.Match[position >> 1].Player[position & 1];
-				if (occupant >= 0 && GetRosterEntry(occupant).Country == country) {
+				if (occupant >= 0 && sb(occupant).Country == country) {
 					count++;
 				}
 			}
@@ -377,7 +377,7 @@ internal partial class TournamentData {
 				stream.WriteElement((int)bracket.Partner[index], (int)section.PartnerField, index);
 			}
 		}
-		if (category.Format == TournamentData.BankMode.Team) {
+		if (category.bvw == TournamentData.BankMode.bpd) {
 			Assert.dyg(bracket.Offset == -1, string.Empty);
 			int count = 64;
 			if (TourVersion[CurrentBank2] <= 1) {
@@ -398,7 +398,7 @@ internal partial class TournamentData {
 				}
 			}
 		}
-		if (category.Format == TournamentData.BankMode.RoundRobin) {
+		if (category.bvw == TournamentData.BankMode.bqh) {
 			cursor = 1;
 			extra = 0;
 			for (; cursor < bracket.NbRound; cursor++) {
@@ -418,7 +418,7 @@ internal partial class TournamentData {
 			}
 		}
 		index = 0;
-		for (; index < section.WinnerCount; index++) {
+		for (; index < section.NbFinals; index++) {
 			short winner = bracket.Match[bracket.Entrants[(int)bracket.NbRound] + (index >> 1)].Player[index & 1];
 			stream.WriteElement((int)winner, (int)section.WinnerField, index);
 			Assert.dyg((winner >= 0), string.Empty);
@@ -430,7 +430,7 @@ internal partial class TournamentData {
 		}
 		index = 0;
 		for (; index < section.NbRound + 1; index++) {
-			Assert.dyg(section.Entrants[index] == bracket.Entrants[index], string.Empty);
+			Assert.dyg(section.RoundStarts[index] == bracket.Entrants[index], string.Empty);
 		}
 	}
 	internal TournamentData.Bracket LoadBracket(int bank, int competition, bool qualif, int year, int scratch = 0, bool withRanks = true) {
@@ -459,10 +459,10 @@ internal partial class TournamentData {
 		global::ArrayUtil.Fill(bracket.Entrants, (short)(-1), -1);
 		index = 0;
 		for (; index < section.NbRound + 1; index++) {
-			bracket.Entrants[index] = section.Entrants[index];
+			bracket.Entrants[index] = section.RoundStarts[index];
 		}
 		bracket.NbMatch = (short)(bracket.Entrants[1] - bracket.Entrants[0]);
-		if (category.Format == TournamentData.BankMode.Team) {
+		if (category.bvw == TournamentData.BankMode.bpd) {
 			bracket.Draw = (short)(bracket.NbMatch * 2);
 		} else if (qualif) {
 			bracket.Draw = (short)ComputeDrawSize(category.Qualif[competition].Draw, category.Qualif[competition].NbRound, competition, tournament);
@@ -495,7 +495,7 @@ internal partial class TournamentData {
 		}
 		int rankYear = year;
 		int rankWeek = tournament.Week;
-		if (bracket.Qualif && category.Format != TournamentData.BankMode.Team) {
+		if (bracket.Qualif && category.bvw != TournamentData.BankMode.bpd) {
 			rankWeek--;
 		}
 		if (rankWeek == 52) {
@@ -545,7 +545,7 @@ internal partial class TournamentData {
 		if (competition == 0) {
 			global::ArrayUtil.Fill(bracket.Partner, (short)(-1), -1);
 		}
-		if (category.Format == TournamentData.BankMode.Team) {
+		if (category.bvw == TournamentData.BankMode.bpd) {
 			int count = 64;
 			if (TourVersion[CurrentBank2] <= 1) {
 				index = 0;
@@ -566,7 +566,7 @@ internal partial class TournamentData {
 			}
 		}
 		index = 0;
-		for (; index < section.WinnerCount; index++) {
+		for (; index < section.NbFinals; index++) {
 			bracket.Match[bracket.Entrants[(int)bracket.NbRound] + (index >> 1)].Player[index & 1] = stream.ReadElement((int)section.WinnerField, index);
 		}
 		stream.SkipTo((int)section.MatchPos);
@@ -574,7 +574,7 @@ internal partial class TournamentData {
 		for (; index < section.NbMatch; index++) {
 			bracket.Match[index].ReadBits(stream, section.NbSet[index == section.NbMatch - 1 ? 1 : 0]);
 		}
-		if (category.Format == TournamentData.BankMode.RoundRobin) {
+		if (category.bvw == TournamentData.BankMode.bqh) {
 			cursor = section.NbMatch + 1;
 			for (; cursor < 128; cursor++) {
 				bracket.Match[cursor].Reset();
@@ -603,7 +603,7 @@ internal partial class TournamentData {
 			cursor = 1;
 			for (; cursor <= bracket.NbRound; cursor++) {
 				int matches = bracket.Entrants[cursor] - bracket.Entrants[cursor - 1];
-				if (cursor == bracket.NbRound - 1 && category.Format == TournamentData.BankMode.ThirdPlace) {
+				if (cursor == bracket.NbRound - 1 && category.bvw == TournamentData.BankMode.LittleFinal) {
 					Assert.dyg(matches == 2, string.Empty);
 					index = 0;
 					for (; index < matches; index++) {
@@ -619,7 +619,7 @@ internal partial class TournamentData {
 					winner = (short)(match.Winner >= 0 ? match.Player[(int)match.Winner] : -2);
 					players[side] = (short)winner;
 					int winnerIndex = winner;
-					if (cursor == bracket.NbRound && index < section.WinnerCount && (category.Format != TournamentData.BankMode.ThirdPlace || index == 0)) {
+					if (cursor == bracket.NbRound && index < section.NbFinals && (category.bvw != TournamentData.BankMode.LittleFinal || index == 0)) {
 						stream.WriteElement(winnerIndex, (int)section.WinnerField, index);
 					}
 				}
@@ -646,7 +646,7 @@ internal partial class TournamentData {
 			setWeeks = tournament.Sets[qualif ? 1 : 0];
 		}
 		int endWeek = startWeek + setWeeks;
-		if (category.Format == TournamentData.BankMode.Team || year >= Calendar.YearIndex && endWeek > Calendar.Week) {
+		if (category.bvw == TournamentData.BankMode.bpd || year >= Calendar.YearIndex && endWeek > Calendar.Week) {
 			Assert.dyg(year == 0 && Calendar.Week < 4, string.Empty);
 			return -1;
 		}
@@ -718,8 +718,8 @@ internal partial class TournamentData {
 		Tournaments = null;
 		index = 0;
 		for (; index < 2; index++) {
-			tourBankIndex[index] = null;
-			tourBanks[index] = null;
+			CategoriesByGroup[index] = null;
+			tournamentBanks[index] = null;
 		}
 		ClearPlayerLinks();
 		index = 0;

@@ -118,9 +118,9 @@ internal partial class TournamentData
 		TourKind tour = (TourKind)Mathf.Clamp(args.Params.GetInt(3), 0, 1);
 		string section = args.Params.GetString(4);
 		CoachData.PlayerState streak = GetTourDraw(GetPlayer(playerIndex));
-		Telemetry.SaveStore.dxh(section, "CurrentStreak", streak.Streaks[(int)tour, period, 0, slot]);
-		Telemetry.SaveStore.dxh(section, "BestStreak", streak.Streaks[(int)tour, period, 1, slot]);
-		Telemetry.SaveStore.dxh(section, "Cumulative", streak.Streaks[(int)tour, period, 2, slot]);
+		Telemetry.SaveStore.dxh(section, "CurrentStreak", streak.RankHistory[(int)tour, period, 0, slot]);
+		Telemetry.SaveStore.dxh(section, "BestStreak", streak.RankHistory[(int)tour, period, 1, slot]);
+		Telemetry.SaveStore.dxh(section, "Cumulative", streak.RankHistory[(int)tour, period, 2, slot]);
 	}
 	internal void WritePalmares(ResourceHandle.CommandArgs args)
 	{
@@ -159,11 +159,11 @@ internal partial class TournamentData
 					{
 						continue;
 					}
-					if (category.Bank == BankMode.Davis && tournament.DavisRound != Brackets[0].NbRound - 1)
+					if (category.bvw == BankMode.bpd && tournament.DavisRound != Brackets[0].NbRound - 1)
 					{
 						continue;
 					}
-					title = category.Category2.GetTitle(false);
+					title = category.Category2.fqa(false);
 					if (tour == 1 && category.Category2.Id == "GrandSlam")
 					{
 						title = title + " (" + Localizer.Localize("JuniorTag", true, false) + ")";
@@ -432,7 +432,7 @@ internal partial class TournamentData
 			if (state.Partner[index] != -1)
 			{
 				PlayerState previous = GetPlayer(state.Partner[index]);
-				if (autoRemove && previous.Compet[0].Placing == -1 && previous.Seed != -1 && Categories[(int)Tournaments[previous.Seed].Category].Bank != BankMode.Davis)
+				if (autoRemove && previous.Compet[0].Placing == -1 && previous.Seed != -1 && Categories[(int)Tournaments[previous.Seed].Category].bvw != BankMode.bpd)
 				{
 					previous.Seed = -1;
 				}
@@ -526,7 +526,7 @@ internal partial class TournamentData
 				}
 				tournaments[count] = index;
 				count++;
-				if (Categories[(int)tournament.Category].Bank == BankMode.Davis)
+				if (Categories[(int)tournament.Category].bvw == BankMode.bpd)
 				{
 					if (bothTypes)
 					{
@@ -678,7 +678,7 @@ internal partial class TournamentData
 				}
 				Tournament tournament = SelectBank(bracket.BnkNum);
 				CategoryInfo category = Categories[(int)tournament.Category];
-				if ((requireUnplayed && tournament.Week != Calendar.Week) || category.Bank == BankMode.RoundRobin || !category.ForcedRank)
+				if ((requireUnplayed && tournament.Week != Calendar.Week) || category.bvw == BankMode.bqh || !category.ForcedRank)
 				{
 					continue;
 				}
@@ -712,7 +712,7 @@ internal partial class TournamentData
 				CoachData.PlayerState.TournamentEntry afterEntry = state.Tournaments[(tournament.Week + 2) % 52];
 				if (!Telemetry.SaveStore.dwz("WT_Intern", "SkipTillSelectedTournament", false))
 				{
-					RaiseEvent(EventKind2.ForcedEntry, k + BracketSize, type, tourNum, (RankBetter[0] ? 1 : 0) + (RankBetter[1] ? 2 : 0), 0f, false);
+					PostEvent(EventKind2.ForcedEntry, k + BracketSize, type, tourNum, (RankBetter[0] ? 1 : 0) + (RankBetter[1] ? 2 : 0), 0f, false);
 				}
 				int enter = Telemetry.SaveStore.dxa("WT_Intern", "Enter", 0, true);
 				bool entered = false;
@@ -735,7 +735,7 @@ internal partial class TournamentData
 						{
 							partnerRank = -1;
 						}
-						if (requireUnplayed && (RankBetter[n] || (category.Bank != BankMode.RoundRobin && (PartnerSlots[n] == -1 || partnerRank > player.Compet[n].Rank[(int)category.Tour][0].Index || (n == 1 && player.Partner[1] != -1 && partnerRank > GetPlayer(player.Partner[1]).Compet[n].Rank[(int)category.Tour][0].Index)))))
+						if (requireUnplayed && (RankBetter[n] || (category.bvw != BankMode.bqh && (PartnerSlots[n] == -1 || partnerRank > player.Compet[n].Rank[(int)category.Tour][0].Index || (n == 1 && player.Partner[1] != -1 && partnerRank > GetPlayer(player.Partner[1]).Compet[n].Rank[(int)category.Tour][0].Index)))))
 						{
 							FindReplacement(player.TourNum, bracket.BnkNum, false, true, n, false, false);
 							entered = true;
@@ -807,7 +807,7 @@ internal partial class TournamentData
 		{
 			if (kind == QualifKind.Qualifying)
 			{
-				RaiseEvent(EventKind2.QualifEntry, battle, sex, player, 0f, 0f, false);
+				PostEvent(EventKind2.QualifEntry, battle, sex, player, 0f, 0f, false);
 				if (!Telemetry.SaveStore.dwz("WT_Intern", "EnterQualif", true))
 				{
 					result = QualifResult.Declined;
@@ -839,13 +839,13 @@ internal partial class TournamentData
 			{
 				if (player.Human)
 				{
-					RaiseEvent(EventKind2.InjuryWithdrawal, (forced_targetPlayer != -1) ? (-1) : day, battle, player.TourNum, (forced_targetPlayer != -1) ? forced_targetPlayer : 0f, 0f, false);
+					PostEvent(EventKind2.InjuryWithdrawal, (forced_targetPlayer != -1) ? (-1) : day, battle, player.TourNum, (forced_targetPlayer != -1) ? forced_targetPlayer : 0f, 0f, false);
 				}
 				return true;
 			}
 			if (player.Human)
 			{
-				RaiseEvent(EventKind2.InjuryTraining, day, battle, player.TourNum, 3f, 1f, false);
+				PostEvent(EventKind2.InjuryTraining, day, battle, player.TourNum, 3f, 1f, false);
 				return !Telemetry.SaveStore.dwz("WT_Intern", "TrainWhenInjured", false);
 			}
 		}
@@ -903,7 +903,7 @@ internal partial class TournamentData
 		ModeResult result = ModeResult.None;
 		if (ModeState.Mode != 0)
 		{
-			RaiseEvent(EventKind2.PendingMode, -1, ModeState.Compet, ModeState.Sequence, (int)ModeState.Mode, 0f, false);
+			PostEvent(EventKind2.PendingMode, -1, ModeState.Compet, ModeState.Sequence, (int)ModeState.Mode, 0f, false);
 			ModeState.Mode = global::DrawMode.None;
 			NotifyMode(ModeEvent.Finished);
 		}
@@ -949,7 +949,7 @@ internal partial class TournamentData
 		}
 		if (ModeState.Mode != 0)
 		{
-			RaiseEvent(EventKind2.PendingMode, -1, ModeState.Compet, ModeState.Sequence, (int)ModeState.Mode, 0f, true);
+			PostEvent(EventKind2.PendingMode, -1, ModeState.Compet, ModeState.Sequence, (int)ModeState.Mode, 0f, true);
 			ModeState.Mode = global::DrawMode.None;
 			NotifyMode(ModeEvent.Finished);
 			if (Localizer.CurrentMenu != null && !Localizer.CurrentMenu.Name.Equals("WT_NextMatch", StringComparison.OrdinalIgnoreCase))
@@ -966,18 +966,18 @@ internal partial class TournamentData
 		}
 		Tournament tournament = SelectBank(firstPlayer.PointsWon);
 		CategoryInfo category = Categories[(int)tournament.Category];
-		return firstPlayer.Has(global::MatchState.ContractFlag.InProgress) && firstPlayer.LostRound == 0 && category.Bank != BankMode.Davis;
+		return firstPlayer.Has(global::MatchState.ContractFlag.InProgress) && firstPlayer.LostRound == 0 && category.bvw != BankMode.bpd;
 	}
 	internal bool TryAdvanceRound(int tour, int sex)
 	{
 		Bracket bracket = Brackets2[tour][sex];
 		Tournament tournament = SelectBank(bracket.BnkNum);
 		CategoryInfo category = Categories[(int)tournament.Category];
-		if (category.Bank == BankMode.Davis)
+		if (category.bvw == BankMode.bpd)
 		{
 			return TryAdvanceDavisRound(tour, sex);
 		}
-		if (category.Bank == BankMode.RoundRobin)
+		if (category.bvw == BankMode.bqh)
 		{
 			if (bracket.NbMatch * 2 >= tournament.Draw[sex])
 			{
@@ -1016,11 +1016,11 @@ internal partial class TournamentData
 							bracket.Round++;
 							if (IsHuman(MatchPairs[k, 1]))
 							{
-								RaiseEvent(EventKind2.RoundRobinDraw, tour, sex, MatchPairs[k, 1], 0f, 0f, false);
+								PostEvent(EventKind2.RoundRobinDraw, tour, sex, MatchPairs[k, 1], 0f, 0f, false);
 							}
 							else if (sex == 1 && IsHuman(GetPlayer(MatchPairs[k, 1]).Partner[0]))
 							{
-								RaiseEvent(EventKind2.RoundRobinDraw, tour, sex, GetPlayer(MatchPairs[k, 1]).Partner[0], 0f, 0f, false);
+								PostEvent(EventKind2.RoundRobinDraw, tour, sex, GetPlayer(MatchPairs[k, 1]).Partner[0], 0f, 0f, false);
 							}
 							bracket.Round--;
 						}

@@ -303,7 +303,7 @@ internal partial class TournamentData
 		internal LevelEntry[] Levels;
 	}
 
-	internal class DrawState
+	internal partial class DrawState
 	{
 		internal bool Qualif;
 
@@ -334,7 +334,7 @@ internal partial class TournamentData
 		internal DrawSchedule[] Matches;
 	}
 
-	internal class Objective
+	internal partial class Objective
 	{
 		internal ushort ReputationMin;
 
@@ -351,7 +351,7 @@ internal partial class TournamentData
 		internal float MoneyScale;
 	}
 
-	internal class Sponsor
+	internal partial class Sponsor
 	{
 		internal string Title;
 
@@ -613,7 +613,7 @@ internal partial class TournamentData
 
 		internal void ApplyTraining()
 		{
-			cdx.blz(Skill2, Energy);
+			cdx.ScaleSkills(Skill2, Energy);
 		}
 
 		internal void Commit()
@@ -662,12 +662,12 @@ internal partial class TournamentData
 		}
 	}
 
-	public class PointTable
+	public partial class PointTable
 	{
 		public int Weight;
 	}
 
-	public class BonusEntry
+	public partial class BonusEntry
 	{
 		public int Min;
 

@@ -286,7 +286,7 @@ namespace n {
                 int count = 0;
                 for (int index = 0; index < this.Outfit.Length; index++) {
                     SOutfitCfg cfg = this.Outfit[index];
-                    if (!cfg.bkv ()) {
+                    if (!cfg.IsEmpty ()) {
                         if (pass == 1) { cfg.Write (stream); }
                         count++;
                     }
@@ -332,7 +332,7 @@ namespace n {
             for (int j = 0; j < this.Calendar.Length; j++) {
                 this.Calendar[j] = stream.dtq ();
             }
-            if (global::CGame.Saves.CurrentSave.bym == 202106020U) { stream.dtq (); }
+            if (global::CGame.Saves.CurrentSave.Checksum == 202106020U) { stream.dtq (); }
             bool hasRanks = true;
             if (version >= 2) { hasRanks = stream.dtu (); }
             if (hasRanks) {
@@ -547,7 +547,7 @@ namespace n {
             float gain = 20f * Mathf.Lerp (-0.5f, 1f, this.Skill[0x24] * 0.01f);
             float overflow = 0f, weightSum = 0f;
             for (int i = 0; (i < 0x2a); i++) { result[i] = this.Skill[i]; }
-            if (!global::CGame.Saves.GetPlayer (this.TourNum).HasFlag (global::PlayerState.a.dqe)) {
+            if (!global::CGame.Saves.GetPlayer (this.TourNum).HasFlag (global::PlayerState.Flag.Human)) {
                 float singleDouble = GetSingleDoubleValue (-2);
                 if (gain > 0f) {
                     if (singleDouble < 0f) { gain *= 0.25f; } else if (singleDouble < 0.25f) { gain *= 0.5f; }
@@ -598,7 +598,7 @@ namespace n {
             }
         }
         internal int GetAge (bool beforeBirthday = true) {
-            int age = global::CGame.Saves.Calendar.StartYear + global::CGame.Saves.Calendar.bxq - this.Calendar[2];
+            int age = global::CGame.Saves.Calendar.StartYear + global::CGame.Saves.Calendar.YearIndex - this.Calendar[2];
             if (beforeBirthday && (this.Calendar[3] > global::CGame.Saves.Calendar.bxs)) { age -= 1; }
             return age;
         }
@@ -779,7 +779,7 @@ namespace n {
                 year -= this.Calendar[4];
             }
             global::Assert.dyg(year < this.Calendar[5] && ((this.Calendar[5] != 0 ||
-                global::CGame.Saves.GetPlayer(this.TourNum).HasFlag(global::PlayerState.a.ejb)) &&
+                global::CGame.Saves.GetPlayer(this.TourNum).HasFlag(global::PlayerState.Flag.Active)) &&
                 !(year < -5)),string.Empty);
             if (precise && (year >= 0)) {
                 while ((year < this.Calendar[5]) && (this.RankPerYear[year] == -1f)) { year++; }
@@ -810,7 +810,7 @@ namespace n {
             int requested = year;
             global::Assert.dyg(this.TourNum != 0x1c3f, string.Empty);
             if ((year == -2) || (year == -3)) {
-                year = global::CGame.Saves.Calendar.qv ();
+                year = global::CGame.Saves.Calendar.GetYear();
                 if (requested == -2) {
                     if (year >= (this.Calendar[4] + this.Calendar[5])) {
                         year = -1;
@@ -1085,7 +1085,7 @@ namespace n {
             return Mathf.Round (Mathf.Lerp (100f, 20f, ratio));
         }
         internal float UpdateAgeStatus (int year = -1) {
-            if (year == -1) { year = global::CGame.Saves.Calendar.qv (); }
+            if (year == -1) { year = global::CGame.Saves.Calendar.GetYear(); }
             this.Rank = (short) this.GetYearRank (year, false, false);
             float age = year - this.Calendar[2];
             global::PlayerState player = global::CGame.Saves.GetPlayer (this.TourNum);
@@ -1115,7 +1115,7 @@ namespace n {
             int day = global::CGame.Saves.Calendar.bxs;
             if (global::CGame.Saves.Calendar.Week == 0) { return -7; }
             if (global::CGame.Saves.Calendar.Week >= 0x34) {
-                int currentYear = global::CGame.Saves.Calendar.bxz + global::CGame.Saves.Calendar.bxq;
+                int currentYear = global::CGame.Saves.Calendar.StartYear + global::CGame.Saves.Calendar.YearIndex;
                 if (year > currentYear) {
                     day -= (year - currentYear) * 0x16d;
                 }
@@ -1123,7 +1123,7 @@ namespace n {
             return day;
         }
         internal float GetJuniorRatio () {
-            int year = global::CGame.Saves.Calendar.qv ();
+            int year = global::CGame.Saves.Calendar.GetYear();
             float age = year - this.Calendar[2];
             age += GetYearStartDay (year) / 365f;
             return Mathf.Clamp01 ((18f - age) / 4f);
@@ -1156,7 +1156,7 @@ namespace n {
         internal global::TourKind GetAgeGroup () { return (this.Junior && !this.TurnsSeniorThisYear) ? global::TourKind.Junior : global::TourKind.Senior; }
         internal float GetSingleDoubleValue (int year = -2) {
             if (year == -1) { return this.SingleDouble; }
-            if ((year == -2) || (year == -3)) { year = global::CGame.Saves.Calendar.qv (); }
+            if ((year == -2) || (year == -3)) { year = global::CGame.Saves.Calendar.GetYear(); }
             if ((this.Calendar[7] != 0) && (year >= this.Calendar[7])) { return 1f; }
             if (year >= 0x76c) { year -= this.Calendar[4]; }
             if ((year >= 0) && (year < this.Calendar[5])) {

@@ -85,7 +85,7 @@ internal partial class TournamentData
                     num2 = Mathf.Max((j != 0) ? 0f : 5f, num2 * 0.45f + 0.1f - this.Modifiers[i ^ 1].Quads[2] * 0.5f) * 0.01f;
                     num2 = MathUtil.cvd(num2) * 2f;
                     num2 *= num3 * 2.5f;
-                    num2 *= this.InterpolateSkill(b, TournamentData.cur);
+                    num2 *= InterpolateSkill(b, TournamentData.cur);
                     if (b[42] > 0f)
                     {
                         num2 = Mathf.Min(0.4f, num2 * (1f + 0.25f * MathUtil.cvd(b[42] * (float)this.Modifiers[i].cdx.Talent[4] / 100f)));
@@ -125,7 +125,7 @@ internal partial class TournamentData
                 }
                 if (en != Condition.hn)
                 {
-                    num2 *= this.InterpolateSkill(b, TournamentData.TacticsWeights);
+                    num2 *= InterpolateSkill(b, TournamentData.TacticsWeights);
                 }
                 else
                 {
@@ -181,7 +181,7 @@ internal partial class TournamentData
                 num2 = num19 * 0.1f;
                 if (n == 0)
                 {
-                    num2 *= this.InterpolateSkill(b, TournamentData.PressureWeights);
+                    num2 *= InterpolateSkill(b, TournamentData.PressureWeights);
                     num2 *= TournamentData.StyleDefenseWeights[(int)en];
                 }
                 else
@@ -245,11 +245,11 @@ internal partial class TournamentData
             num40 *= 1.135f;
             num39 -= num38;
             float num41 = Mathf.Log(Mathf.Clamp(num39, -0.99f, 0.99f) * 0.5f + 0.5f) / Mathf.Log(0.5f);
-            num2 = 0.9f + 0.05f * (1f + b[42]) * 0.5f + 0.05f * Mathf.Pow(this.NextFloat(), num41);
+            num2 = 0.9f + 0.05f * (1f + b[42]) * 0.5f + 0.05f * Mathf.Pow(NextFloat(), num41);
             obj.FastestServe = Mathf.Max(obj.FastestServe, num40 * num2);
-            num2 = 0.8f + 0.025f * (1f + b[42]) * 0.5f + 0.1f * Mathf.Pow(0.45f + 0.1f * this.NextFloat(), num41);
+            num2 = 0.8f + 0.025f * (1f + b[42]) * 0.5f + 0.1f * Mathf.Pow(0.45f + 0.1f * NextFloat(), num41);
             obj.AvrFirstServeSpeed += num40 * num2;
-            num2 = 0.65f + 0.0125f * (1f + b[42]) * 0.5f + 0.15f * Mathf.Pow(0.45f + 0.1f * this.NextFloat(), num41);
+            num2 = 0.65f + 0.0125f * (1f + b[42]) * 0.5f + 0.15f * Mathf.Pow(0.45f + 0.1f * NextFloat(), num41);
             obj.AvrSecondServeSpeed += num40 * num2;
             if (i >= 2)
             {
@@ -423,7 +423,7 @@ internal partial class TournamentData
         {
             return true;
         }
-        if (a.NbTrainingHour != 0 && !this.sb(a.TourNum).bmq())
+        if (a.NbTrainingHour != 0 && !this.sb(a.TourNum).IsJuniorOnly())
         {
             b = true;
         }

@@ -409,7 +409,7 @@ internal partial class TournamentData
                         {
                             int previousPartner = firstState.Partner[0];
                             firstState.Partner[0] = (short)secondPlayer;
-                            bcd(EventKind2.bsa, tourNum, kind, firstPlayer, 0f, 0f, false);
+                            PostEvent(EventKind2.bsa, tourNum, kind, firstPlayer, 0f, 0f, false);
                             firstState.Partner[0] = (short)previousPartner;
                         }
                         continue;
@@ -426,7 +426,7 @@ internal partial class TournamentData
                     secondState.Partner[0] = (short)firstPlayer;
                     if ((IsHuman(firstPlayer) && GetTournamentForWeek(firstState, tournament.Week, kind) != bracket.BnkNum) || (IsHuman(secondPlayer) && GetTournamentForWeek(secondState, tournament.Week, kind) != bracket.BnkNum))
                     {
-                        bcd(EventKind2.brj, tourNum, kind, firstPlayer, 0f, 0f, false);
+                        PostEvent(EventKind2.brj, tourNum, kind, firstPlayer, 0f, 0f, false);
                     }
                     player = firstState.Compet[1].Rank[(int)category.Tour][0].Index < secondState.Compet[1].Rank[(int)category.Tour][0].Index ? firstPlayer : secondPlayer;
                 }
@@ -437,7 +437,7 @@ internal partial class TournamentData
                     {
                         if (IsHuman(player))
                         {
-                            bcd(EventKind2.bsa, tourNum, kind, player, 0f, 0f, false);
+                            PostEvent(EventKind2.bsa, tourNum, kind, player, 0f, 0f, false);
                         }
                         continue;
                     }
@@ -447,7 +447,7 @@ internal partial class TournamentData
                     }
                     if (IsHuman(player))
                     {
-                        bcd(EventKind2.brj, tourNum, kind, player, 0f, 0f, false);
+                        PostEvent(EventKind2.brj, tourNum, kind, player, 0f, 0f, false);
                     }
                 }
                 Assert.dyg(entrant.Seed == -1 || entrant.Seed == bracket.BnkNum || IsHuman(player), string.Empty);
@@ -501,7 +501,7 @@ internal partial class TournamentData
                 PlayerState state = GetPlayerAt(index, -1);
                 if (GetTournamentForWeek(state, tournament.Week, kind) == bracket.BnkNum && state.Compet[kind].Placing != tourNum)
                 {
-                    bcd(EventKind2.brk, tourNum, kind, ResolveTourNum(index, -1), 0f, 0f, false);
+                    PostEvent(EventKind2.brk, tourNum, kind, ResolveTourNum(index, -1), 0f, 0f, false);
                 }
             }
         }
@@ -513,7 +513,7 @@ internal partial class TournamentData
             {
                 bracket.Entrants[index] = (short)offset;
                 offset += bracket.NbMatch >> index;
-                if (category.bvw == BankMode.bqi && !bracket.Qualif && index == bracket.NbRound - 1)
+                if (category.bvw == BankMode.LittleFinal && !bracket.Qualif && index == bracket.NbRound - 1)
                 {
                     offset++;
                 }
@@ -658,7 +658,7 @@ internal partial class TournamentData
             if (competitor.LostRound != -1)
             {
                 Assert.dyg(category.bvw != BankMode.bpd, string.Empty);
-                bft(player, true, kind);
+                ArchiveCareer(player, true, kind);
             }
             Assert.dyg(state.Seed == -1 || state.Seed == bracket.BnkNum || human, string.Empty);
             Assert.dyg(competitor.Placing == -1 || competitor.Placing == tourNum || human, string.Empty);
@@ -743,7 +743,7 @@ internal partial class TournamentData
         for (int kind = 0; kind < 2; kind++)
         {
             CompetitorSlot competitor = state.Compet[kind];
-            int rank = useArchive ? sb(player).dsx[kind][0].Pos[(int)category.Tour][0] : competitor.Rank[(int)category.Tour][0].Index;
+            int rank = useArchive ? sb(player).CourtTiles[kind][0].Pos[(int)category.Tour][0] : competitor.Rank[(int)category.Tour][0].Index;
             int partnerRank = -1;
             int partnerPlayer = -1;
             if (onlyKind != -1)
@@ -789,7 +789,7 @@ internal partial class TournamentData
                     }
                     if (!found && state.Partner[fromQualif ? 1 : 0] != -1)
                     {
-                        PlaceEntry(state.Partner[fromQualif ? 1 : 0], BankMode.ve, 0, -1, true, -1, -1);
+                        PlaceEntry(state.Partner[fromQualif ? 1 : 0], BankMode.None, 0, -1, true, -1, -1);
                         int partnerBest = partner.Compet[0].Rank[(int)category.Tour][0].Index;
                         if (limit != -1 && partnerBest <= limit * 1.1f)
                         {
@@ -802,7 +802,7 @@ internal partial class TournamentData
                     partnerRank = rank;
                     partnerPlayer = player;
                     player = state.Partner[fromQualif ? 1 : 0];
-                    rank = useArchive ? sb(player).dsx[kind][0].Pos[(int)category.Tour][0] : partner.Compet[kind].Rank[(int)category.Tour][0].Index;
+                    rank = useArchive ? sb(player).CourtTiles[kind][0].Pos[(int)category.Tour][0] : partner.Compet[kind].Rank[(int)category.Tour][0].Index;
                 }
             }
             for (int i = 0; i < BracketSize; i++)
@@ -879,7 +879,7 @@ internal partial class TournamentData
                 }
                 if (replaced > -1)
                 {
-                    PlaceEntry(replaced, BankMode.ve, kind, result, fromQualif, -1, -1);
+                    PlaceEntry(replaced, BankMode.None, kind, result, fromQualif, -1, -1);
                 }
                 target.SetPlayer(result, player);
                 target.Seed[result] = (sbyte)(wildcard ? -4 : seed);
