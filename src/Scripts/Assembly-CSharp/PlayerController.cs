@@ -101,10 +101,10 @@ internal partial class PlayerController : ActorBase {
                             cgi(opponent, true);
                         }
                         break;
-                    case ModifierKind.eba:
+                    case ModifierKind.EnergySaving:
                         UpdateEnergySaving();
                         break;
-                    case ModifierKind.ebq:
+                    case ModifierKind.Reserved:
                         if (Strategy[side][index] != 0) {
                             Assert.dyg(Boost == 0, string.Empty);
                             Boost = Strategy[side][index] / Scale2;
@@ -313,7 +313,7 @@ internal partial class PlayerController : ActorBase {
         if ((int)fzv == 0 || fzv == SteerState.dfb) {
             return true;
         }
-        if (!quick && bhz == CarClass.Active && CGameTe.dao - LastAttemptTime <= waitTime * 1000) {
+        if (!quick && bhz == CarClass.den && CGameTe.dao - LastAttemptTime <= waitTime * 1000) {
             return true;
         }
         if (Countdown > 0 && stepOffset == 0) {
