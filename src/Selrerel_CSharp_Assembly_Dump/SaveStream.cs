@@ -264,9 +264,9 @@ internal partial class MatchState {
 
     internal void Reset() {
         this.flags = default(MatchState.ContractFlag);
-        ArrayUtil.cib<short>(this.Points);
-        ArrayUtil.Fill<short>(this.Pos, (short)(-1));
-        ArrayUtil.cib<sbyte>(this.Faults);
+        ArrayUtil.cic<short>(this.Points);
+        ArrayUtil.Fill2D<short>(this.Pos, (short)(-1));
+        ArrayUtil.cic<sbyte>(this.Faults);
         this.PointsWon = -1;
         this.Partner = -1;
         this.LostRound = -1;
@@ -274,9 +274,9 @@ internal partial class MatchState {
     }
 
     internal void CopyFrom(MatchState a) {
-        ArrayUtil.cih<short>(this.Points, a.Points, 0);
-        ArrayUtil.cih<short>(this.Pos, a.Pos, 0);
-        ArrayUtil.cih<sbyte>(this.Faults, a.Faults, 0);
+        for (int i = 0; i < this.Points.Length; i++) ArrayUtil.cih<short>(this.Points[i], a.Points[i], 0);
+        for (int i = 0; i < this.Pos.Length; i++) ArrayUtil.cih<short>(this.Pos[i], a.Pos[i], 0);
+        for (int i = 0; i < this.Faults.Length; i++) ArrayUtil.cih<sbyte>(this.Faults[i], a.Faults[i], 0);
         this.PointsWon = a.PointsWon;
         this.Partner = a.Partner;
         this.flags = a.flags;

@@ -637,8 +637,8 @@ internal partial class CoachData
 			this.Tiredness = 0f;
 			this.IsSuspended = false;
 			this.SkipTraining = false;
-			ArrayUtil.cib<short>(this.RankHistory);
-			ArrayUtil.cib<short>(this.RankTables);
+			System.Array.Clear(this.RankHistory);
+			System.Array.Clear(this.RankTables);
 			for (int i = 0; i < this.Rebook.Length; i++)
 			{
 				for (int j = 0; j < this.Rebook[i].Length; j++)

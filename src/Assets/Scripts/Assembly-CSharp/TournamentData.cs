@@ -362,7 +362,7 @@ internal partial class TournamentData
 			}
 			if (pos == text.Length && Mathf.Abs(setsWon[0] - setsWon[1]) > 0)
 			{
-				ArrayUtil.cih<sbyte>(CurrentResult.Score, sets, 0);
+				for (int s = 0; s < sets.Length; s++) ArrayUtil.cih<sbyte>(CurrentResult.Score[s], sets[s], 0);
 				ArrayUtil.cih<int>(SetWins, setsWon, 0);
 				Config.RoundIndex = set - 1;
 				ApplyResult(CurrentResult, false);

@@ -6,11 +6,11 @@ internal partial class TournamentData
 {
     internal void SimulateMatch(TournamentData.MatchState[] a, float[] b, int[] c, int d = -1)
     {
-        global::ArrayUtil.cib<float>(this.Momentum);
+        System.Array.Clear(this.Momentum);
         global::ArrayUtil.cib<float>(this.AttackRates);
         global::ArrayUtil.cib<float>(this.DefenseRates);
         global::ArrayUtil.cib<float>(this.LastRatio);
-        global::ArrayUtil.cib<float>(this.Pressure);
+        System.Array.Clear(this.Pressure);
         for (int i = 0; i < this.Config.NbPlayer; i++)
         {
             int num = i & 1;
