@@ -926,7 +926,7 @@ internal partial class PeerSync: NetBase
 		}
 		catch (System.Exception exception)
 		{
-			il.Log("Crashed in InterfaceUpdated()", exception, ResourceHandle.cyw() + CGame.Saves.sm());
+			il.Log("Crashed in InterfaceUpdated()", exception, ResourceHandle.cyw() + CGame.Saves.DescribeState());
 			il.djr((ik)5, exception);
 		}
 

@@ -1135,7 +1135,7 @@ internal partial class PlayerController : ActorBase
 
 	internal bool IsLocalControlled()
 	{
-		return (Car.Soul == SoulKind.Human && (object)Input == (object)CGameSys.m_pInput[0] && !IsNetworkDriven) || (CGame.Saves.Mode == TournamentData.ClipSet.Tour && Car.Soul == SoulKind.Computer && HorseProfile.TourNum != -1 && CGame.Saves.GetPlayer(HorseProfile.TourNum).Human);
+		return (Car.Soul == SoulKind.Human && (object)Input == (object)CGameSys.m_pInput[0] && !IsNetworkDriven) || (CGame.Saves.cqj == TournamentData.ClipSet.Tour && Car.Soul == SoulKind.Computer && HorseProfile.TourNum != -1 && CGame.Saves.GetPlayer(HorseProfile.TourNum).Human);
 	}
 
 	internal static void ApplyKnockback(PhysicsBody position, ref Point3 vector, Fixed diff)
