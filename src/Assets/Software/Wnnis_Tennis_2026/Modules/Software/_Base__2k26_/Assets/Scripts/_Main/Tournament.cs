@@ -342,7 +342,7 @@ internal partial class TournamentData
                         CategoryInfo other = Categories[slot];
                         if (other.bvw == BankMode.bqg && other.Tour == category.Tour)
                         {
-                            Tournament candidate = other.ghd as Tournament;
+                            Tournament candidate = other.Next as Tournament;
                             int best = -1;
                             while (candidate != null)
                             {
@@ -374,7 +374,7 @@ internal partial class TournamentData
                                         }
                                     }
                                 }
-                                candidate = candidate.ghd as Tournament;
+                                candidate = candidate.Next as Tournament;
                             }
                             if (best != -1)
                             {
