@@ -166,7 +166,7 @@ internal partial class TournamentData
 					title = category.Category2.fqa(false);
 					if (tour == 1 && category.Category2.Id == "GrandSlam")
 					{
-						title = title + " (" + Localizer.Localize("JuniorTag", true, false) + ")";
+						title = title + " (" + Localizer.ddo("JuniorTag", true, false) + ")";
 					}
 					int wins = 0;
 					int week = tournament.Week + tournament.Sets[0] - 2;
@@ -924,7 +924,7 @@ internal partial class TournamentData
 			}
 		}
 		CGame.SkipIntro = true;
-		if (CGameSys.m_pDevMode.IsActive() && Calendar.YearIndex < CGameSys.m_DevModeTest)
+		if (CGameSys.m_pDevMode.cjv() && Calendar.YearIndex < CGameSys.m_DevModeTest)
 		{
 			return true;
 		}
