@@ -10,11 +10,11 @@ internal partial class TournamentData
 	internal void ComputeHumanRank(ResourceHandle.CommandArgs args)
 	{
 		string[] sections = (m_WTA ? WtaSlotPrefixes : SlotPrefixes);
-		string section = args.Params.GetString(0);
+		string section = args.hsj.fpn(0);
 		int index;
 		int stat = 0;
-		ScheduleKind kind = (ScheduleKind)args.Params.GetInt(1);
-		int count = args.Params.GetInt(2);
+		ScheduleKind kind = (ScheduleKind)args.hsj.fpg(1);
+		int count = args.hsj.fpg(2);
 		if (kind == 0)
 		{
 			ArrayUtil.cib<float>(PointWeights);
@@ -112,11 +112,11 @@ internal partial class TournamentData
 	}
 	internal void ReportStreaks(ResourceHandle.CommandArgs args)
 	{
-		int playerIndex = args.Params.GetInt(0);
-		int slot = args.Params.GetInt(1);
-		int period = args.Params.GetInt(2);
-		TourKind tour = (TourKind)Mathf.Clamp(args.Params.GetInt(3), 0, 1);
-		string section = args.Params.GetString(4);
+		int playerIndex = args.hsj.fpg(0);
+		int slot = args.hsj.fpg(1);
+		int period = args.hsj.fpg(2);
+		TourKind tour = (TourKind)Mathf.Clamp(args.hsj.fpg(3), 0, 1);
+		string section = args.hsj.fpn(4);
 		CoachData.PlayerState streak = GetTourDraw(GetPlayer(playerIndex));
 		Telemetry.SaveStore.dxh(section, "CurrentStreak", streak.RankHistory[(int)tour, period, 0, slot]);
 		Telemetry.SaveStore.dxh(section, "BestStreak", streak.RankHistory[(int)tour, period, 1, slot]);
@@ -124,9 +124,9 @@ internal partial class TournamentData
 	}
 	internal void WritePalmares(ResourceHandle.CommandArgs args)
 	{
-		int playerIndex = args.Params.GetInt(0);
-		int slot = args.Params.GetInt(1);
-		string section = args.Params.GetString(2);
+		int playerIndex = args.hsj.fpg(0);
+		int slot = args.hsj.fpg(1);
+		string section = args.hsj.fpn(2);
 		PlayerState player = GetPlayer(playerIndex);
 		CoachData.PlayerState state = (player.Human ? GetTourDraw(player) : null);
 		int titleTotal = 0;
@@ -242,8 +242,8 @@ internal partial class TournamentData
 	}
 	internal void SetRankFromTable(ResourceHandle.CommandArgs args)
 	{
-		int month = args.Params.GetInt(0);
-		args.Params.SetNumber(MonthDays[month - 1], -1);
+		int month = args.hsj.fpg(0);
+		args.hsj.fpl(MonthDays[month - 1], -1);
 	}
 	internal void SetUnfinishedWinners(WinnerMark mark, Bracket bracket = null)
 	{
@@ -281,8 +281,8 @@ internal partial class TournamentData
 		{
 			return;
 		}
-		int column = args.Params.GetInt(0);
-		int match = args.Params.GetInt(1);
+		int column = args.hsj.fpg(0);
+		int match = args.hsj.fpg(1);
 		if (CurrentDraw.Rank3 > 0)
 		{
 			int player = ResolvePlayer(CurrentDraw.Schedule, column, CurrentDraw.MaxRound, ref match, CurrentDraw.Scroll);
@@ -310,7 +310,7 @@ internal partial class TournamentData
 	}
 	internal void ParseScoreString(ResourceHandle.CommandArgs args)
 	{
-		string text = args.Params.GetString(-1);
+		string text = args.hsj.fpn(-1);
 		if (CurrentResult != null && SetWins != null)
 		{
 			int pos = 0;
@@ -368,7 +368,7 @@ internal partial class TournamentData
 				ApplyResult(CurrentResult, false);
 			}
 		}
-		args.Params.SetText(string.Empty, -1, false);
+		args.hsj.fpo(string.Empty, -1, false);
 	}
 	internal bool HasPendingRoundAfter(int tour, int week)
 	{
