@@ -353,7 +353,7 @@ namespace n
                     if ((mc & global::CheatFlags.bdd) == ((global::CheatFlags)0))
                     {
                         global::CGameTe.LogLocalized("WinAllPoints", new object[0]);
-                        rr = global::CheatFlags.bdd;
+                        PendingCheat = global::CheatFlags.bdd;
                     }
                     mc |= global::CheatFlags.bdd;
                 }
@@ -362,7 +362,7 @@ namespace n
                     if ((mc & global::CheatFlags.bdd) != ((global::CheatFlags)0))
                     {
                         global::CGameTe.LogLocalized("NormalPoints", new object[0]);
-                        rr = global::CheatFlags.bdd;
+                        PendingCheat = global::CheatFlags.bdd;
                     }
                     mc &= (global::CheatFlags)(-2);
                 }
@@ -460,7 +460,7 @@ namespace n
                             }
                         }
                         global::CGameTe.LogLocalized((mc & global::CheatFlags.bdg) != ((global::CheatFlags)0) ? "Bozo" : "NoBozo", new object[0]);
-                        rr = global::CheatFlags.bdg;
+                        PendingCheat = global::CheatFlags.bdg;
                     }
                     else if (CheatBuffer == "mtwin" && CurrentSet2 < HomeSide * 2 - 1)
                     {
@@ -477,14 +477,14 @@ namespace n
                             global::Telemetry.SaveStore.dxh("Intern", "Retired", 1.0);
                         }
                         global::CGameTe.LogLocalized("CheatingSet", new object[0]);
-                        rr = global::CheatFlags.bdf;
+                        PendingCheat = global::CheatFlags.bdf;
                     }
                     else if (CheatBuffer == "mtkil")
                     {
                         global::Telemetry.SaveStore.dxh("Intern", "Retired", 1.0);
                         DoubleFaults[0] = HomeSide;
                         jg(0, false);
-                        rr = global::CheatFlags.bdh;
+                        PendingCheat = global::CheatFlags.bdh;
                     }
                     else if (CheatBuffer == "mtrun")
                     {
@@ -497,7 +497,7 @@ namespace n
                         {
                             global::CGameTe.LogLocalized("NormalSpeed", new object[0]);
                         }
-                        rr = global::CheatFlags.bde;
+                        PendingCheat = global::CheatFlags.bde;
                     }
                     else if (CheatBuffer == "mtall")
                     {
@@ -510,7 +510,7 @@ namespace n
                             global::CGameTe.LogLocalized("NormalPoints", new object[0]);
                         }
                         mc ^= global::CheatFlags.bdd;
-                        rr = global::CheatFlags.bdd;
+                        PendingCheat = global::CheatFlags.bdd;
                     }
                     else
                     {
@@ -860,7 +860,7 @@ namespace n
             ClosedRoof = stream.dtu();
             global::PlayerController.BrakeOffset = stream.dtx();
             global::PlayerController.SoulBonus = stream.dtx();
-            HasLiftOff = stream.dtu();
+            HasNet = stream.dtu();
             global::PlayerController.fqd = stream.dtx();
             if (!(bool)global::PlayerController.fqd)
             {

@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.PostProcessing;
 
-public class CStadiumDesc : MonoBehaviour
+public partial class CStadiumDesc : MonoBehaviour
 {
     /// <summary>This is the radius of the stadium</summary>
     public float    m_Radius = 100.0f;                          // 100 meters radius

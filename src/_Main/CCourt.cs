@@ -205,7 +205,7 @@ namespace n
 
 		public void WriteFormatted(LogWriter a, string b, params object[] Params)
 		{
-			((SaveStream)a).dus(string.Format(b, Params));
+			a.fri(string.Format(b, Params));
 		}
 
 		public void WriteTable(LogWriter a, int b, BallState c, BallState d)
@@ -782,9 +782,9 @@ namespace n
 
 			if (Stadium.HasDefinition())
 			{
-				for (int i = 0; i < Stadium.Definition.ew.Length; ++i)
+				for (int i = 0; i < Stadium.Definition.PropComponents.Length; ++i)
 				{
-					CStadiumProp[] props = Stadium.Definition.ew[i];
+					CStadiumProp[] props = Stadium.Definition.PropComponents[i];
 					if (props == null)
 						continue;
 

@@ -548,6 +548,7 @@ internal partial class CStadium
 					Debug.LogFormat("\tLoading 3D Stadium {0}", sceneName);
 					SceneManager.LoadScene(sceneName);
 					yield return null;
+					BindDefinition();
 
 					Localizer.hyf	= savedFlag;
 				}
@@ -621,7 +622,7 @@ internal partial class CStadium
 			return;
 		}
 
-		if (CGameTe.fao.Value == sunState && !force)
+		if (CGameTe.fao.bis == sunState && !force)
 			return;
 
 	    Light    light  = GetSunLight();
@@ -634,13 +635,13 @@ internal partial class CStadium
 	        }
 			       	        
 			Quaternion  rotation	= sunRotation;
-	        if ((sunForward.z * (int)CGameTe.fao.Value) < 0.0f)
+	        if ((sunForward.z * (int)CGameTe.fao.bis) < 0.0f)
 		        rotation	= Quaternion.Euler(0.0f, 180.0f, 0.0f) * rotation;
 
 			light.transform.rotation	= rotation;
 		}
 
-	    sunState.Set((int)CGameTe.fao.Value);
+	    sunState.Set((int)CGameTe.fao.bis);
 	}
 
 	public bool HasDefinition()

@@ -655,20 +655,20 @@ namespace n
 			float colorScale = (this.Stadium.ga == global::GameMode.bfv && this.Stadium.Definition != null) ? this.Stadium.Definition.m_ColorScale : 1f;
 
 			// Things to darken by ColorScale
-			this.SetColorScale(this.BallLine, colorScale);
-			this.SetColorScale(this.BallShadow, colorScale);
-			this.SetColorScale(this.BallMarker, colorScale);
-			this.SetColorScale(this.Aim.dbx, colorScale);
-			this.SetColorScale(this.Aim.Center, colorScale);
-			this.SetColorScale(this.Aim.Arrow, colorScale);
-			this.SetColorScale(this.Players[0].fxd, colorScale);
+			SetColorScale(this.BallLine, colorScale);
+			SetColorScale(this.BallShadow, colorScale);
+			SetColorScale(this.BallMarker, colorScale);
+			SetColorScale(this.Aim.Marker, colorScale);
+			SetColorScale(this.Aim.Center, colorScale);
+			SetColorScale(this.Aim.Arrow, colorScale);
+			SetColorScale(this.Players[0].fxd, colorScale);
 			for (int k = 0; k < 4; k++)
 			{
 				PlayerController player = this.Players[k];
 				if (player.Car.Soul != ie.e)
 				{
-					this.SetColorScale(player.fxg, colorScale);
-					this.SetColorScale(player.fxh, colorScale);
+					SetColorScale(player.fxg, colorScale);
+					SetColorScale(player.fxh, colorScale);
 				}
 			}
 		}

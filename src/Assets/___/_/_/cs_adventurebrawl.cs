@@ -582,7 +582,7 @@ namespace n
 
       bool
         bWideScreen = (nScreenCount == 2) || 
-          ((nScreenCount == 1) && (nPlayerCount == 3) && ((global::NetBase.kio != global::NetBase.EStatus.VersusPlay) || (ie())));
+          ((nScreenCount == 1) && (nPlayerCount == 3) && ((global::NetBase.kio != global::NetBase.EStatus.VersusPlay) || (HasFlag())));
 
       ViewScale = 1.3333334f / UiText.m_Ratio;
 
@@ -661,7 +661,7 @@ namespace n
         c.fik.rect = new Rect( 0, 0, 1, 1 );
         if( ( global::NetBase.kio == global::NetBase.EStatus.VersusPlay )
             && ( !global::NetBase.kmj )
-            && ( !ie() )
+            && ( !HasFlag() )
         ) {
           md = CameraMode.ie;
         }

@@ -215,7 +215,7 @@ namespace n
 			{
 				demoFile.WriteSByte((sbyte)(global::PeerSync.ComputeRatio() * 255.99f));
 			}
-			if ((FrameFlags & ReplayFlags.Action) == 0 && ActionStage != 0)
+			if ((flags & ReplayFlags.Action) == 0 && ActionStage != 0)
 			{
 				for (int u = 0; u < 7; u++)
 				{
@@ -260,7 +260,7 @@ namespace n
 			{
 				global::Localizer.ExitRequested = true;
 			}
-			else if (EndReason != global::Difficulty2.Abandoned && EndReason != global::Difficulty2.Disconnected)
+			else if (aes != global::Difficulty2.Abandoned && aes != global::Difficulty2.Disconnected)
 			{
 				Forfeit(1, true);
 			}
@@ -671,7 +671,7 @@ namespace n
 			global::Telemetry.SaveStore.SetNumber("Intern", "CurrentSet", CurrentSet2 + 1);
 			global::Telemetry.SaveStore.SetNumber("StatTeam1Set0", "Serv", (PrevPrevPlayer & 1) != 0 ? (-1.0) : 0.0);
 			global::Telemetry.SaveStore.SetNumber("StatTeam2Set0", "Serv", (PrevPrevPlayer & 1) != 0 ? 0.0 : (-1.0));
-			if (EndReason != global::Difficulty2.Abandoned && EndReason != global::Difficulty2.Disconnected)
+			if (aes != global::Difficulty2.Abandoned && aes != global::Difficulty2.Disconnected)
 			{
 				ElapsedSeconds[CurrentSet2] = ((global::CGameTe.Clock - ServeTimer) / 1000).ToInt();
 				ElapsedSeconds[5] = (global::CGameTe.Clock / 1000).ToInt();
