@@ -15,7 +15,7 @@ namespace n
             {
                 slot = side;
             }
-            else if ((mc & global::CheatFlags.bdd) != ((global::CheatFlags)0))
+            else if ((mc & global::CheatFlags.CheatAll) != ((global::CheatFlags)0))
             {
                 slot = 0;
             }
@@ -91,7 +91,7 @@ namespace n
                     else
                     {
                         int partner = i ^ 2;
-                        if (Players[partner].Car.Soul == global::SoulKind.dqe)
+                        if (Players[partner].Car.Soul == global::SoulKind.Human)
                         {
                             player.AnchorPosition.x = (global::Fixed)(Players[partner].PosX < 0 ? 256 : -256);
                         }
@@ -150,7 +150,7 @@ namespace n
         {
             int side = PlayerStates[0] & 1;
             global::PlayerController receiver = Players[side ^ 1];
-            return receiver.gay == global::ActionKind.ve && PlayerActive[side ^ 1] ? Players[(side ^ 1) + 2] : receiver;
+            return receiver.gay == global::ActionKind.None && PlayerActive[side ^ 1] ? Players[(side ^ 1) + 2] : receiver;
         }
 
         internal global::ActionKind GetShotType()
@@ -198,8 +198,8 @@ namespace n
                 int anim = 50;
                 bool loop = false;
                 delay = new global::Fixed();
-                track.Begin((global::AnimState)anim, loop, delay, global::AnimState.xw);
-                player.bhz = global::CarClass.ve;
+                track.Begin((global::AnimState)anim, loop, delay, global::AnimState.Default);
+                player.bhz = global::CarClass.None;
                 player.Circuit.Negate();
             }
             aet = aes;
@@ -215,9 +215,9 @@ namespace n
         {
             if (Applauding || Cheered)
             {
-                return global::ActionCode.vv;
+                return global::ActionCode.None;
             }
-            global::ActionCode action = global::ActionCode.vv;
+            global::ActionCode action = global::ActionCode.None;
             ApplauseTimer = (global::Fixed)0;
             Applauding = true;
             ApplauseLevel = (global::Fixed)0;
@@ -276,7 +276,7 @@ namespace n
                 }
                 LeftScore = 0;
             }
-            if (action != global::ActionCode.vv)
+            if (action != global::ActionCode.None)
             {
                 lo = ResolveAction(action, null);
                 CallDeadline = -1;
@@ -350,19 +350,19 @@ namespace n
             {
                 if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.BackQuote) && UnityEngine.Input.GetKey(UnityEngine.KeyCode.RightShift) && UnityEngine.Input.GetKey(UnityEngine.KeyCode.KeypadMinus))
                 {
-                    if ((mc & global::CheatFlags.bdd) == ((global::CheatFlags)0))
+                    if ((mc & global::CheatFlags.CheatAll) == ((global::CheatFlags)0))
                     {
                         global::CGameTe.LogLocalized("WinAllPoints", new object[0]);
-                        PendingCheat = global::CheatFlags.bdd;
+                        PendingCheat = global::CheatFlags.CheatAll;
                     }
-                    mc |= global::CheatFlags.bdd;
+                    mc |= global::CheatFlags.CheatAll;
                 }
                 else if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftControl) && UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftAlt) && UnityEngine.Input.GetKey(UnityEngine.KeyCode.Keypad0))
                 {
-                    if ((mc & global::CheatFlags.bdd) != ((global::CheatFlags)0))
+                    if ((mc & global::CheatFlags.CheatAll) != ((global::CheatFlags)0))
                     {
                         global::CGameTe.LogLocalized("NormalPoints", new object[0]);
-                        PendingCheat = global::CheatFlags.bdd;
+                        PendingCheat = global::CheatFlags.CheatAll;
                     }
                     mc &= (global::CheatFlags)(-2);
                 }
@@ -448,7 +448,7 @@ namespace n
                     }
                     else if (CheatBuffer == "mtbozo")
                     {
-                        mc ^= global::CheatFlags.bdg;
+                        mc ^= global::CheatFlags.CheatBozo;
                         for (i = 0; i < 4; i++)
                         {
                             global::PlayerController player = Players[i];
@@ -459,8 +459,8 @@ namespace n
                                 player.ccp(true);
                             }
                         }
-                        global::CGameTe.LogLocalized((mc & global::CheatFlags.bdg) != ((global::CheatFlags)0) ? "Bozo" : "NoBozo", new object[0]);
-                        PendingCheat = global::CheatFlags.bdg;
+                        global::CGameTe.LogLocalized((mc & global::CheatFlags.CheatBozo) != ((global::CheatFlags)0) ? "Bozo" : "NoBozo", new object[0]);
+                        PendingCheat = global::CheatFlags.CheatBozo;
                     }
                     else if (CheatBuffer == "mtwin" && CurrentSet2 < HomeSide * 2 - 1)
                     {
@@ -477,19 +477,19 @@ namespace n
                             global::Telemetry.SaveStore.dxh("Intern", "Retired", 1.0);
                         }
                         global::CGameTe.LogLocalized("CheatingSet", new object[0]);
-                        PendingCheat = global::CheatFlags.bdf;
+                        PendingCheat = global::CheatFlags.CheatWin;
                     }
                     else if (CheatBuffer == "mtkil")
                     {
                         global::Telemetry.SaveStore.dxh("Intern", "Retired", 1.0);
                         DoubleFaults[0] = HomeSide;
                         jg(0, false);
-                        PendingCheat = global::CheatFlags.bdh;
+                        PendingCheat = global::CheatFlags.CheatKill;
                     }
                     else if (CheatBuffer == "mtrun")
                     {
-                        mc ^= global::CheatFlags.bde;
-                        if ((mc & global::CheatFlags.bde) != ((global::CheatFlags)0))
+                        mc ^= global::CheatFlags.CheatRun;
+                        if ((mc & global::CheatFlags.CheatRun) != ((global::CheatFlags)0))
                         {
                             global::CGameTe.LogLocalized("HighSpeed", new object[0]);
                         }
@@ -497,11 +497,11 @@ namespace n
                         {
                             global::CGameTe.LogLocalized("NormalSpeed", new object[0]);
                         }
-                        PendingCheat = global::CheatFlags.bde;
+                        PendingCheat = global::CheatFlags.CheatRun;
                     }
                     else if (CheatBuffer == "mtall")
                     {
-                        if ((mc & global::CheatFlags.bdd) == ((global::CheatFlags)0))
+                        if ((mc & global::CheatFlags.CheatAll) == ((global::CheatFlags)0))
                         {
                             global::CGameTe.LogLocalized("WinAllPoints", new object[0]);
                         }
@@ -509,8 +509,8 @@ namespace n
                         {
                             global::CGameTe.LogLocalized("NormalPoints", new object[0]);
                         }
-                        mc ^= global::CheatFlags.bdd;
-                        PendingCheat = global::CheatFlags.bdd;
+                        mc ^= global::CheatFlags.CheatAll;
+                        PendingCheat = global::CheatFlags.CheatAll;
                     }
                     else
                     {
@@ -532,7 +532,7 @@ namespace n
                 server.ShowHud();
                 server.fxg.btn();
                 server.fxh.btn();
-                global::Telemetry.SaveStore.dxh("Intern", "TimeSweetSpot", global::Telemetry.cb);
+                global::Telemetry.SaveStore.dxh("Intern", "TimeSweetSpot", global::Telemetry.iiz);
                 global::Telemetry.SaveStore.dxh("Intern", "HudSweetSpot", (double)PlayerStates[2]);
                 global::Telemetry.SaveStore.dxh("Intern", "SweetSpotSide", (double)(server.Circuit * Conditions.Orientation));
             }
@@ -657,7 +657,7 @@ namespace n
                 sd = global::GaitKind.dbn;
             }
             this.ResetRally(true, false);
-            global::Telemetry.SaveStore.dxh("NW_Intern", "TimeResync", global::Telemetry.cb);
+            global::Telemetry.SaveStore.dxh("NW_Intern", "TimeResync", global::Telemetry.iiz);
             RecordedAction = seed;
             ExtraMinutes -= DefaultPressure;
             global::NetBase.kna++;

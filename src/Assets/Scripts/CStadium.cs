@@ -160,11 +160,11 @@ internal partial class CStadium
 
 			if (night)
 			{
-				Telemetry.djt( ToggleSeatZones(instant) );
+				Telemetry.StartRoutine( ToggleSeatZones(instant) );
 			}
 			else
 			{
-				Telemetry.djt( ToggleSeatZones(instant, false) );
+				Telemetry.StartRoutine( ToggleSeatZones(instant, false) );
 
 				isReady = false;
 			}
@@ -576,7 +576,7 @@ internal partial class CStadium
 			for (int i = 0; i < 8; ++i)
 			{
 				AnimationTrack	track	= game.Animators[10 + i];
-				track.Begin(AnimState.bby, false, default(Fixed), AnimState.xw);
+				track.Begin(AnimState.bby, false, default(Fixed), AnimState.Default);
 			}
 		}
 

@@ -8,7 +8,7 @@ internal partial class PlayerController : ActorBase
         PlayerController target = Game.sf[stats.StrengthLevel];
         ActorState state = Game.se;
 
-        stats.TravelVector.bn = (Fixed)0;
+        stats.TravelVector.z = (Fixed)0;
 
         if (MathUtil.cwo(target.PosY) < MathUtil.cwo(stats.SwimRate) - 100)
         {
@@ -190,7 +190,7 @@ internal partial class PlayerController : ActorBase
 
         if (!state.m_Hidden)
         {
-            if (force || (int)Game.aes <= 1 && (bhz != CarClass.den || state.cb >= FixedConst.cyk(5)) && state.fei < 2 && ((int)Game.aes != 0 || ActiveSide != Game.pb))
+            if (force || (int)Game.aes <= 1 && (bhz != CarClass.Active || state.cb >= FixedConst.cyk(5)) && state.fei < 2 && ((int)Game.aes != 0 || ActiveSide != Game.pb))
             {
                 if (LeftArm != null && RightArm != null)
                 {
@@ -314,36 +314,36 @@ internal partial class PlayerController : ActorBase
     internal IKMappingLimb GetLimbMapping()
     {
         FullBodyBipedChain chain = FullBodyBipedChain.LeftArm;
-        return FullBodyIk.solver.glu(chain);
+        return FullBodyIk.solver.GetLimbMapping(chain);
     }
 
     internal FBIKChain GetPrimaryChain()
     {
         FullBodyBipedChain chain = FullBodyBipedChain.LeftArm;
-        return FullBodyIk.solver.glq(chain);
+        return FullBodyIk.solver.GetChain(chain);
     }
 
     internal FBIKChain GetSecondaryChain()
     {
         FullBodyBipedChain chain = FullBodyBipedChain.RightArm;
-        return FullBodyIk.solver.glq(chain);
+        return FullBodyIk.solver.GetChain(chain);
     }
 
     internal IKEffector GetRightFootEffector()
     {
         FullBodyBipedEffector effector = FullBodyBipedEffector.RightHand;
-        return FullBodyIk.solver.gls(effector);
+        return FullBodyIk.solver.GetEffector(effector);
     }
 
     internal IKEffector GetLeftFootEffector()
     {
         FullBodyBipedEffector effector = FullBodyBipedEffector.LeftHand;
-        return FullBodyIk.solver.gls(effector);
+        return FullBodyIk.solver.GetEffector(effector);
     }
 
     internal void SolveIk()
     {
-        bool menuView = CGameSys.m_Menu == gp.GAME_MAIN_MENU && !Localizer.ddr();
+        bool menuView = CGameSys.m_Menu == gp.Main && !Localizer.ddr();
         if (FullBodyIk == null || menuView && !CGameSys.m_VisibilityCameraMenu3D.enabled)
         {
             return;
@@ -399,7 +399,7 @@ internal partial class PlayerController : ActorBase
     {
         AnimState pose = frp.el.czz;
 
-        if (pose != AnimState.vv)
+        if (pose != AnimState.None)
         {
             return pose;
         }
@@ -448,7 +448,7 @@ internal partial class PlayerController : ActorBase
         }
         for (int j = 0; j < 2; j++)
         {
-            IKEffector effector = FullBodyIk.solver.gls(j == 0 ? FullBodyBipedEffector.LeftFoot : FullBodyBipedEffector.RightFoot);
+            IKEffector effector = FullBodyIk.solver.GetEffector(j == 0 ? FullBodyBipedEffector.LeftFoot : FullBodyBipedEffector.RightFoot);
             Vector3 footPosition = effector.bone.transform.position;
             float sign = j == 0 ? -1f : 1f;
             Vector3 toFoot = footPosition - center;
@@ -574,7 +574,7 @@ internal partial class PlayerController : ActorBase
         for (int i = 0; i < FootStates.Length; i++)
         {
             FootState foot = FootStates[i];
-            IKEffector effector = FullBodyIk.solver.gls(i == 0 ? FullBodyBipedEffector.LeftFoot : FullBodyBipedEffector.RightFoot);
+            IKEffector effector = FullBodyIk.solver.GetEffector(i == 0 ? FullBodyBipedEffector.LeftFoot : FullBodyBipedEffector.RightFoot);
             Transform toe = effector.bone.GetChild(0);
             float ground = FootPlanter.legs[i].jcl + 0.015f;
             if (toe.position.y < ground)
@@ -611,7 +611,7 @@ internal partial class PlayerController : ActorBase
         bool changed = false;
         for (int j = 0; j < FootStates.Length; j++)
         {
-            IKEffector effector = FullBodyIk.solver.gls(j == 0 ? FullBodyBipedEffector.LeftFoot : FullBodyBipedEffector.RightFoot);
+            IKEffector effector = FullBodyIk.solver.GetEffector(j == 0 ? FullBodyBipedEffector.LeftFoot : FullBodyBipedEffector.RightFoot);
             Transform toe = effector.bone.GetChild(0);
             float lowest = Mathf.Min(effector.position.y, toe.position.y);
             if (lowest < 0f)
@@ -781,7 +781,7 @@ internal partial class PlayerController : ActorBase
             return;
         }
 
-        if (Car.Soul == SoulKind.dqf)
+        if (Car.Soul == SoulKind.Computer)
         {
             if (this.PosY * Circuit >= AnchorPosition.y * Circuit + 2 && MathUtil.cwo(this.PosY) > BaseOffset)
             {
@@ -815,9 +815,9 @@ internal partial class PlayerController : ActorBase
                 Fixed margin = BaseOffset * CGameTe.eyq;
                 bool overLimit = false;
                 Fixed previousDepth = state.bix > 0 || DefaultIndex > 0 ? state.bsx(DefaultIndex - 1, true, true).Pos.bn : currentDepth;
-                AnimState pose = bhz == CarClass.dem ? Behavior.dah : ftg;
+                AnimState pose = bhz == CarClass.Locked ? Behavior.dah : ftg;
 
-                if (pose == AnimState.yb)
+                if (pose == AnimState.Dodge)
                 {
                     lowerLimit = LeftShoulderX * FixedConst.cyk(90);
                     if (currentDepth > LeftShoulderX)
@@ -825,7 +825,7 @@ internal partial class PlayerController : ActorBase
                         overLimit = true;
                     }
                 }
-                else if (pose == AnimState.zc)
+                else if (pose == AnimState.SideStep)
                 {
                     lowerLimit = FastLateral * FixedConst.cyk(90);
                     if (currentDepth > FastLateral)
@@ -846,11 +846,11 @@ internal partial class PlayerController : ActorBase
                 {
                     moveDown = true;
                 }
-                else if (Car.AutoPos >= eAutoPos.dpe)
+                else if (Car.AutoPos >= AutoPositionKind.dpe)
                 {
                     Fixed upperLimit = GetUpperLimit();
                     margin = 75 * CGameTe.eyq;
-                    if (previousDepth + margin < currentDepth || currentDepth >= upperLimit && (pose != AnimState.yb && pose != AnimState.zc || currentDepth >= lowerLimit * FixedConst.cyk(105)))
+                    if (previousDepth + margin < currentDepth || currentDepth >= upperLimit && (pose != AnimState.Dodge && pose != AnimState.SideStep || currentDepth >= lowerLimit * FixedConst.cyk(105)))
                     {
                         moveDown = true;
                     }
@@ -859,7 +859,7 @@ internal partial class PlayerController : ActorBase
             else if (state.fei == 0 && first != null && this.PosY * Circuit < first.Pos.y * Circuit)
             {
                 Fixed depth = state.bsx(DefaultIndex, true, false).Pos.bn;
-                int poseIndex = (int)(bhz == CarClass.dem ? Behavior.dah : ftg);
+                int poseIndex = (int)(bhz == CarClass.Locked ? Behavior.dah : ftg);
                 Fixed limit = poseIndex == 7 ? FastLateral : LeftShoulderX;
 
                 if (depth > limit * FixedConst.cyk(98))
@@ -893,7 +893,7 @@ internal partial class PlayerController : ActorBase
                 flags = flags | AutoPosFlags.dev;
             }
         }
-        else if (Car.Soul == SoulKind.dqf && MathUtil.cwo(Velocity.y) <= speed)
+        else if (Car.Soul == SoulKind.Computer && MathUtil.cwo(Velocity.y) <= speed)
         {
             PosY = AnchorPosition.y;
             Velocity.y = (Fixed)0;
@@ -902,7 +902,7 @@ internal partial class PlayerController : ActorBase
         Point3 anchor = AnchorPosition;
         speed = MaxX[(int)Car.AutoPos];
 
-        if (Car.Soul == SoulKind.dqe && state.feg * Circuit > 0)
+        if (Car.Soul == SoulKind.Human && state.feg * Circuit > 0)
         {
             if (this.PosY * Circuit < state.y * Circuit)
             {
@@ -914,14 +914,14 @@ internal partial class PlayerController : ActorBase
             }
         }
 
-        if (bhz == CarClass.dem || ftg != AnimState.vv || Car.Soul == SoulKind.dqf)
+        if (bhz == CarClass.Locked || ftg != AnimState.None || Car.Soul == SoulKind.Computer)
         {
             Fixed center = anchor.x;
             Fixed range = (Fixed)3;
 
-            if (Car.Soul != SoulKind.dqf)
+            if (Car.Soul != SoulKind.Computer)
             {
-                AnimState activePose = bhz == CarClass.dem ? Behavior.dah : ftg;
+                AnimState activePose = bhz == CarClass.Locked ? Behavior.dah : ftg;
                 center -= GetBodyOffset(activePose).x * Circuit;
             }
             else if (Game.oq == GameState.yn)
@@ -974,7 +974,7 @@ internal partial class PlayerController : ActorBase
         }
         else if (Game.oq != GameState.yn && MathUtil.cwo(Velocity.x) <= speed)
         {
-            if (Car.Soul == SoulKind.dqf)
+            if (Car.Soul == SoulKind.Computer)
             {
                 PosX = anchor.x;
             }

@@ -193,13 +193,13 @@ namespace n
 					}
 					this.SetHudElement(this.LineJudges[k], CCourt.HudElement.jg, "LineJudgeSkin", null);
 					Transform objTransform = this.LineJudges[k].Transform;
-					bool active = this.PlayerActive[Telemetry.dkk(k >= 5)];
+					bool active = this.PlayerActive[Telemetry.Index(k >= 5)];
 					ActorRole role = (ActorRole)(k % 5);
 					Vector3 euler = Vector3.zero;
 					Vector3 localPosition = Vector3.zero;
 					if ((int)role < 3)
 					{
-						localPosition.x = FixedConst.cyu((!active) ? CCourt.BaseReachDistance : CCourt.LineMarkerRight) * ((float)((int)role - 1));
+						localPosition.x = ((!active) ? CCourt.BaseReachDistance : CCourt.LineMarkerRight).cyh() * ((float)((int)role - 1));
 						localPosition.y = this.Stadium.GetMaxHeight(k >= 5);
 					}
 					else
@@ -322,7 +322,7 @@ namespace n
 			{
 				ActorSlot slot = (ActorSlot)k;
 				AnimationTrack track = this.Animators[(int)slot];
-				track.dah = ((this.Stadium.ga == global::GameMode.bfv) ? AnimState.vv : AnimState.yu);
+				track.dah = ((this.Stadium.ga == global::GameMode.bfv) ? AnimState.None : AnimState.yu);
 				if (this.CallIndex == 0 && (k == 1 || k == 4))
 				{
 					this.SetAnimation(slot, AnimState.bbo, true);
@@ -665,7 +665,7 @@ namespace n
 			for (int k = 0; k < 4; k++)
 			{
 				PlayerController player = this.Players[k];
-				if (player.Car.Soul != ie.e)
+				if (player.Car.Soul != SoulKind.None)
 				{
 					SetColorScale(player.fxg, colorScale);
 					SetColorScale(player.fxh, colorScale);
@@ -714,7 +714,7 @@ namespace n
 								{
 									int index = k - 69;
 									this.AnimClips[index].gf = (AnimState)k;
-									this.AnimClips[index].LoadFrames(animationClip, AnimState.vv);
+									this.AnimClips[index].LoadFrames(animationClip, AnimState.None);
 									break;
 								}
 							}
@@ -742,14 +742,14 @@ namespace n
 			{
 				1189f,
 				640f,
-				FixedConst.cyu(CCourt.BaseReachDistance),
-				FixedConst.cyu(CCourt.LineMarkerRight),
+				CCourt.BaseReachDistance.cyh(),
+				CCourt.LineMarkerRight.cyh(),
 				1167f,
 				-1f
 			};
 			if (singles)
 			{
-				lengths[3] = FixedConst.cyu(CCourt.BaseReachDistance);
+				lengths[3] = CCourt.BaseReachDistance.cyh();
 			}
 
 			int[][] crossLines = new int[][]
@@ -1051,7 +1051,7 @@ namespace n
 			for (int k = 0; k < 4; k++)
 			{
 				PlayerController player = this.Players[k];
-				if (player.Car.Soul != ie.e)
+				if (player.Car.Soul != SoulKind.None)
 				{
 					player.bxo(false);
 					player.bxk(false);
@@ -1160,7 +1160,7 @@ namespace n
 				}
 				PlayerController display = player;
 				Telemetry.SaveStore.dxh("Intern", "Hud_p" + (index + 1), (double)(hudIndex + 1));
-				if (player.Car.Soul == ie.e || !player.Car.drc)
+				if (player.Car.Soul == SoulKind.None || !player.Car.drc)
 				{
 					display.fyq.cjx(2.0);
 				}

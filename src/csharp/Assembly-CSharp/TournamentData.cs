@@ -155,7 +155,7 @@ internal partial class TournamentData
 	{
 		if (wta != this.lastWta)
 		{
-			ArrayUtil.Clear<string>(this.recentSavePaths);
+			ArrayUtil.cib<string>(this.recentSavePaths);
 			this.lastWta = wta;
 		} else
         {
@@ -388,7 +388,7 @@ internal partial class TournamentData
 	internal SaveStream LoadSaveFile(string path, TournamentData.DrawResults save, int tour = -1, bool quick = false)
 	{
 		int playerTotal = this.ActiveCount;
-		SaveStream stream = SaveStream.Open(path, System.IO.FileAccess.Read, true);
+		SaveStream stream = SaveStream.drl(path, System.IO.FileAccess.Read, true);
 		if (stream == null)
 		{
 			save.Reset();
@@ -481,7 +481,7 @@ internal partial class TournamentData
 				save.RankingPoints,
 				check.TournamentCount
 			});
-			if (Telemetry.SaveStore.ReadBool("WT_Static", "SavCheckNbTrnt", true))
+			if (Telemetry.SaveStore.dwz("WT_Static", "SavCheckNbTrnt", true))
 			{
 				SaveStream.Close(ref stream);
 			}
@@ -542,7 +542,7 @@ internal partial class TournamentData
 		{
 			this.RestoreState(wta, false, true, previousVersion);
 		}
-		Assert.IsTrue(playerTotal == this.ActiveCount || quick, "CheckSav destroyed m_NbPlayerTotal !");
+		Assert.dyg(playerTotal == this.ActiveCount || quick, "CheckSav destroyed m_NbPlayerTotal !");
 		return stream;
 	}
 
@@ -625,7 +625,7 @@ internal partial class TournamentData
 									break;
 								}
 							}
-							Assert.IsTrue(slot < (int)bracket.NbMatch * 2, string.Empty);
+							Assert.dyg(slot < (int)bracket.NbMatch * 2, string.Empty);
 							if (slot != (int)bracket.NbMatch * 2)
 							{
 								int opponent = slot ^ 1;
@@ -666,11 +666,11 @@ internal partial class TournamentData
 										slot ^= 1;
 										opponent ^= 1;
 									}
-									Telemetry.Swap<sbyte>(ref bracket.Seed[slot], ref bracket.Seed[opponent]);
-									Telemetry.Swap<short>(ref bracket.Partner[slot], ref bracket.Partner[opponent]);
-									Telemetry.Swap<short>(ref bracket.Rank[slot][0], ref bracket.Rank[opponent][0]);
-									Telemetry.Swap<short>(ref bracket.Rank[slot][1], ref bracket.Rank[opponent][1]);
-									Telemetry.Swap<short>(ref bracket.Match[slot >> 1].Player[slot & 1], ref bracket.Match[opponent >> 1].Player[(int)opponent & 1]);
+									Telemetry.dkh<sbyte>(ref bracket.Seed[slot], ref bracket.Seed[opponent]);
+									Telemetry.dkh<short>(ref bracket.Partner[slot], ref bracket.Partner[opponent]);
+									Telemetry.dkh<short>(ref bracket.Rank[slot][0], ref bracket.Rank[opponent][0]);
+									Telemetry.dkh<short>(ref bracket.Rank[slot][1], ref bracket.Rank[opponent][1]);
+									Telemetry.dkh<short>(ref bracket.Match[slot >> 1].Player[slot & 1], ref bracket.Match[opponent >> 1].Player[(int)opponent & 1]);
 								}
 							}
 						}
@@ -707,7 +707,7 @@ internal partial class TournamentData
 		{
 			return PriceBand.Band6;
 		}
-		Assert.IsTrue(false, string.Empty);
+		Assert.dyg(false, string.Empty);
 		return PriceBand.None;
 	}
 
@@ -886,7 +886,7 @@ internal partial class TournamentData
 		if (this.IsHuman((int)player.TourNum))
 		{
 			this.PostEvent(TournamentData.EventKind2.CoachCenterRequest, -1, -1, (int)player.TourNum, 0f, 0f, false);
-			if (!Telemetry.SaveStore.ReadBool("WT_Intern", "Yes", false))
+			if (!Telemetry.SaveStore.dwz("WT_Intern", "Yes", false))
 			{
 				return false;
 			}
@@ -952,7 +952,7 @@ internal partial class TournamentData
 	{
 		PlayerState player = this.GetPlayer(playerIndex);
 		CoachData.PlayerState state = this.GetTourDraw(player);
-		Assert.IsTrue(state.Sponsor != -1, string.Empty);
+		Assert.dyg(state.Sponsor != -1, string.Empty);
 		if (state.Sponsor == -1)
 		{
 			return;

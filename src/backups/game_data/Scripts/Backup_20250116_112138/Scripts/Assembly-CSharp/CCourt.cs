@@ -87,7 +87,7 @@ namespace n
 				{
 					input.Score = 0;
 				}
-				demoFile.WriteInput(input.Data);
+				demoFile.dui(input.Data);
 			}
 			if ((ushort)flags != 0)
 			{
@@ -95,20 +95,20 @@ namespace n
 				{
 					flags |= ReplayFlags.Extended;
 				}
-				demoFile.WriteSByte((sbyte)(ushort)flags);
+				demoFile.duq((sbyte)(ushort)flags);
 				if ((flags & ReplayFlags.Extended) != 0)
 				{
-					demoFile.WriteSByte((sbyte)((ushort)flags >> 8));
+					demoFile.duq((sbyte)((ushort)flags >> 8));
 				}
 			}
 			if ((flags & ReplayFlags.BallEnergy) != 0)
 			{
-				demoFile.WriteSByte((sbyte)BallIndex);
-				demoFile.WriteFixed(Players[BallIndex].Energy);
+				demoFile.duq((sbyte)BallIndex);
+				demoFile.duo(Players[BallIndex].Energy);
 			}
 			if ((flags & ReplayFlags.Loadout) != 0)
 			{
-				demoFile.WriteSByte((sbyte)PlayerLoadoutMask);
+				demoFile.duq((sbyte)PlayerLoadoutMask);
 				for (int j = 0; j < 4; j++)
 				{
 					if ((PlayerLoadoutMask & (1 << j)) == 0)
@@ -123,11 +123,11 @@ namespace n
 						{
 							if ((player2.ChangedMask & (1 << n + l * 32)) != 0L)
 							{
-								demoFile.WriteSByte((sbyte)player2.Strategy[l][n]);
+								demoFile.duq((sbyte)player2.Strategy[l][n]);
 								if (n == 17)
 								{
-									demoFile.WriteSByte((sbyte)player2.Settings.GetInt("XpBoostCost", 0, true));
-									demoFile.WriteSByte((sbyte)player2.Settings.GetInt("XpBoostNbPoint", 0, true));
+									demoFile.duq((sbyte)player2.Settings.GetInt("XpBoostCost", 0, true));
+									demoFile.duq((sbyte)player2.Settings.GetInt("XpBoostNbPoint", 0, true));
 								}
 							}
 						}
@@ -141,33 +141,33 @@ namespace n
 					global::PlayerController player3 = global::CGameTe.LinkedCourt.Players[o];
 					if ((byte)player3.Car.Soul != 0)
 					{
-						demoFile.WriteFixed(player3.Rate);
-						demoFile.WriteFixed(player3.ChargeLevel);
+						demoFile.duo(player3.Rate);
+						demoFile.duo(player3.ChargeLevel);
 						if (player3.Car.Soul == global::SoulKind.Human)
 						{
-							demoFile.WriteByte((byte)(int)player3.Car.AutoPos);
-							demoFile.WriteSByte((sbyte)player3.Car.Level);
+							demoFile.dup((byte)(int)player3.Car.AutoPos);
+							demoFile.duq((sbyte)player3.Car.Level);
 						}
 					}
 				}
 			}
 			if ((flags & ReplayFlags.Action) != 0)
 			{
-				demoFile.WriteInt(RecordedAction);
+				demoFile.duj(RecordedAction);
 			}
 			if ((flags & ReplayFlags.Positions) != 0)
 			{
-				demoFile.WriteFixed(Ball.PosX);
-				demoFile.WriteFixed(Ball.PosY);
-				demoFile.WriteFixed(Ball.PosZ);
+				demoFile.duo(Ball.PosX);
+				demoFile.duo(Ball.PosY);
+				demoFile.duo(Ball.PosZ);
 				for (int p = 0; p < 4; p++)
 				{
 					global::PlayerController player4 = Players[p];
 					if ((byte)player4.Car.Soul != 0)
 					{
-						demoFile.WriteFixed(player4.PosX);
-						demoFile.WriteFixed(player4.PosY);
-						demoFile.WriteFixed(player4.PosZ);
+						demoFile.duo(player4.PosX);
+						demoFile.duo(player4.PosY);
+						demoFile.duo(player4.PosZ);
 					}
 				}
 			}
@@ -178,8 +178,8 @@ namespace n
 					global::PlayerController player5 = Players[q];
 					if ((byte)player5.Car.Soul != 0 && player5.Car.IsRetired)
 					{
-						demoFile.WriteFixed(player5.fatigue);
-						demoFile.WriteFixed(player5.ReferenceHeight);
+						demoFile.duo(player5.fatigue);
+						demoFile.duo(player5.ReferenceHeight);
 					}
 				}
 			}
@@ -194,50 +194,50 @@ namespace n
 					}
 					for (int s = 0; s < 4; s++)
 					{
-						demoFile.WriteInt(player6.SkillTable[s]);
+						demoFile.duj(player6.SkillTable[s]);
 					}
 					for (int t = 0; t < 2; t++)
 					{
-						demoFile.WriteInt(player6.LevelTable[t]);
-						demoFile.WriteInt(player6.BonusTable[t]);
+						demoFile.duj(player6.LevelTable[t]);
+						demoFile.duj(player6.BonusTable[t]);
 					}
 					if ((flags & ReplayFlags.Levels) != 0)
 					{
-						demoFile.WriteSByte(player6.Car.Level);
+						demoFile.duq(player6.Car.Level);
 					}
 				}
 			}
 			if (PendingCheat != global::CheatFlags.None)
 			{
-				demoFile.WriteShort((short)PendingCheat);
+				demoFile.duh((short)PendingCheat);
 			}
 			if (global::NetBase.Status == global::NetBase.EStatus.Online && (flags & ReplayFlags.Levels) != 0)
 			{
-				demoFile.WriteSByte((sbyte)(global::PeerSync.ComputeRatio() * 255.99f));
+				demoFile.duq((sbyte)(global::PeerSync.ComputeRatio() * 255.99f));
 			}
 			if ((flags & ReplayFlags.Action) == 0 && ActionStage != 0)
 			{
 				for (int u = 0; u < 7; u++)
 				{
-					demoFile.WriteInt(PlayerStates[u]);
+					demoFile.duj(PlayerStates[u]);
 				}
 				for (int v = 0; v < 4; v++)
 				{
 					global::PlayerController player7 = Players[v];
 					if ((byte)player7.Car.Soul != 0)
 					{
-						demoFile.WriteSByte((sbyte)player7.Animation);
+						demoFile.duq((sbyte)player7.Animation);
 					}
 				}
-				demoFile.WriteFixed(global::CGameTe.Clock);
-				demoFile.WriteInt(ServeTimer);
+				demoFile.duo(global::CGameTe.Clock);
+				demoFile.duj(ServeTimer);
 				if (global::NetBase.Status == global::NetBase.EStatus.Online)
 				{
-					demoFile.WriteInt(NextPointTime);
+					demoFile.duj(NextPointTime);
 				}
-				demoFile.WriteInt((int)global::CGameSys.m_Random.StateA);
-				demoFile.WriteInt((int)global::CGameSys.m_Random.StateB);
-				demoFile.WriteInt((int)global::CGameSys.m_Random.StateC);
+				demoFile.duj((int)global::CGameSys.m_Random.StateA);
+				demoFile.duj((int)global::CGameSys.m_Random.StateB);
+				demoFile.duj((int)global::CGameSys.m_Random.StateC);
 				if ((int)global::CGameTe.LogLevel >= 2)
 				{
 					demoFile.Flush();
@@ -269,7 +269,7 @@ namespace n
 
 		internal static global::Fixed QuantizeValue(global::Fixed a)
 		{
-			int num = (int)(global::MathUtil.Saturate(a) * 255 + global::FixedConst.Half);
+			int num = (int)(global::MathUtil.Saturate(a) * 255 + global::FixedConst.hlg);
 			return new global::Fixed(num) / 255;
 		}
 
@@ -310,8 +310,8 @@ namespace n
 					{
 						if (IsLetServe)
 						{
-							player2.fatigue = demoFile.ReadFixed();
-							player2.ReferenceHeight = demoFile.ReadFixed();
+							player2.fatigue = demoFile.dtx();
+							player2.ReferenceHeight = demoFile.dtx();
 							player2.QuantizedFatigue = QuantizeValue(player2.fatigue);
 							player2.QuantizedHeight = QuantizeValue(player2.ReferenceHeight);
 						}
@@ -335,26 +335,26 @@ namespace n
 					}
 					for (int m = 0; m < 4; m++)
 					{
-						player3.SkillTable[m] = demoFile.ReadInt();
+						player3.SkillTable[m] = demoFile.dts();
 					}
 					for (int n = 0; n < 2; n++)
 					{
-						player3.LevelTable[n] = demoFile.ReadInt();
-						player3.BonusTable[n] = demoFile.ReadInt();
+						player3.LevelTable[n] = demoFile.dts();
+						player3.BonusTable[n] = demoFile.dts();
 					}
-					if ((FrameFlags & ReplayFlags.Levels) != 0 && demoFile.ReadSByte() != player3.Car.Level && CurrentGame == -1)
+					if ((FrameFlags & ReplayFlags.Levels) != 0 && demoFile.dtz() != player3.Car.Level && CurrentGame == -1)
 					{
-						global::Assert.Check(false, string.Empty);
+						global::Assert.dyg(false, string.Empty);
 					}
 				}
 			}
 			if ((FrameFlags & ReplayFlags.Cheat) != 0)
 			{
-				PendingCheat = (global::CheatFlags)demoFile.ReadShort();
+				PendingCheat = (global::CheatFlags)demoFile.dtq();
 			}
 			if (IsLetServe && (FrameFlags & ReplayFlags.Levels) != 0)
 			{
-				demoFile.ReadSByte();
+				demoFile.dtz();
 			}
 			if ((FrameFlags & ReplayFlags.GiveUpFirst) != 0)
 			{
@@ -385,7 +385,7 @@ namespace n
 						text = "mtkil";
 						break;
 					default:
-						global::Assert.Check(false, string.Empty);
+						global::Assert.dyg(false, string.Empty);
 						break;
 				}
 				if (text != null)
@@ -399,27 +399,27 @@ namespace n
 			{
 				for (int num = 0; num < 7; num++)
 				{
-					PlayerStates[num] = demoFile.ReadInt();
+					PlayerStates[num] = demoFile.dts();
 				}
 				for (int num2 = 0; num2 < 4; num2++)
 				{
 					global::PlayerController player4 = Players[num2];
 					if ((byte)player4.Car.Soul != 0)
 					{
-						global::AnimState anim = (global::AnimState)demoFile.ReadSByte();
-						global::Assert.Check(global::CGameTe.SkipDesyncChecks || player4.Animation == anim, string.Empty);
+						global::AnimState anim = (global::AnimState)demoFile.dtz();
+						global::Assert.dyg(global::CGameTe.SkipDesyncChecks || player4.Animation == anim, string.Empty);
 						player4.Animation = (global::AnimState)Mathf.Clamp((int)anim, 0, 49);
 					}
 				}
 				bool flag = false;
-				global::Assert.Check(global::CGameTe.SkipDesyncChecks || CourtSide == ActionStage || ActionStage == -1, string.Empty);
+				global::Assert.dyg(global::CGameTe.SkipDesyncChecks || CourtSide == ActionStage || ActionStage == -1, string.Empty);
 				if (CourtSide != ActionStage)
 				{
 					flag = true;
 				}
 				global::Fixed clock = new global::Fixed(demoFile.ReadLong());
-				int num3 = demoFile.ReadInt();
-				global::Assert.Check(flag || global::CGameTe.SkipDesyncChecks || (global::CGameTe.Clock == clock && ServeTimer == num3), string.Empty);
+				int num3 = demoFile.dts();
+				global::Assert.dyg(flag || global::CGameTe.SkipDesyncChecks || (global::CGameTe.Clock == clock && ServeTimer == num3), string.Empty);
 				global::CGameTe.Clock = clock;
 				ServeTimer = num3;
 				if (CourtSide != ActionStage)
@@ -430,14 +430,14 @@ namespace n
 				{
 					global::PeerSync.TickCounter = 0;
 					GamesLeft = 0;
-					int num4 = demoFile.ReadInt();
-					global::Assert.Check(global::CGameTe.SkipDesyncChecks || num4 == NextPointTime, string.Empty);
+					int num4 = demoFile.dts();
+					global::Assert.dyg(global::CGameTe.SkipDesyncChecks || num4 == NextPointTime, string.Empty);
 					NextPointTime = num4;
 				}
-				uint stateA = (uint)demoFile.ReadInt();
-				uint stateB = (uint)demoFile.ReadInt();
-				uint stateC = (uint)demoFile.ReadInt();
-				global::Assert.Check(flag || global::CGameTe.SkipDesyncChecks || (global::CGameSys.m_Random.StateA == stateA && global::CGameSys.m_Random.StateB == stateB && global::CGameSys.m_Random.StateC == stateC), string.Empty);
+				uint stateA = (uint)demoFile.dts();
+				uint stateB = (uint)demoFile.dts();
+				uint stateC = (uint)demoFile.dts();
+				global::Assert.dyg(flag || global::CGameTe.SkipDesyncChecks || (global::CGameSys.m_Random.StateA == stateA && global::CGameSys.m_Random.StateB == stateB && global::CGameSys.m_Random.StateC == stateC), string.Empty);
 				global::CGameSys.m_Random.StateA = stateA;
 				global::CGameSys.m_Random.StateB = stateB;
 				global::CGameSys.m_Random.StateC = stateC;
@@ -461,11 +461,11 @@ namespace n
 		{
 			if ((LastHitter & 2) != 0)
 			{
-				global::Assert.Check(a == b.Raw, string.Empty);
+				global::Assert.dyg(a == b.vu, string.Empty);
 			}
 			if ((LastHitter & 1) != 0 || changeAngle)
 			{
-				b.Raw = a;
+				b.vu = a;
 			}
 		}
 
@@ -541,7 +541,7 @@ namespace n
 					}
 					num2++;
 				}
-				global::Assert.Check(num2 != 2, string.Empty);
+				global::Assert.dyg(num2 != 2, string.Empty);
 			}
 			c = global::CGameTe.PlayAction(c, d, e, f, g, h, null);
 			if (slot != null)
@@ -631,7 +631,7 @@ namespace n
 				PlayerStates[4] = f;
 				PlayerStates[5] = g;
 				PlayerStates[6] = (h ? 1 : 0);
-				BallOffset = Ball.Velocity.Length() * global::FixedConst.FromInt(36);
+				BallOffset = Ball.Velocity.Length() * global::FixedConst.cyi(36);
 				a.LastAttemptTime = global::CGameTe.Clock;
 			}
 			Players[PlayerStates[0]].Car.Matrix[PlayerStates[1]][0] += e;
@@ -668,9 +668,9 @@ namespace n
 				a = "StatTeam2Set" + (char)(49 + i);
 				BallStates[i][1].Export(a, BallStates[i][0]);
 			}
-			global::Telemetry.SaveStore.SetNumber("Intern", "CurrentSet", CurrentSet2 + 1);
-			global::Telemetry.SaveStore.SetNumber("StatTeam1Set0", "Serv", (PrevPrevPlayer & 1) != 0 ? (-1.0) : 0.0);
-			global::Telemetry.SaveStore.SetNumber("StatTeam2Set0", "Serv", (PrevPrevPlayer & 1) != 0 ? 0.0 : (-1.0));
+			global::Telemetry.SaveStore.dxh("Intern", "CurrentSet", CurrentSet2 + 1);
+			global::Telemetry.SaveStore.dxh("StatTeam1Set0", "Serv", (PrevPrevPlayer & 1) != 0 ? (-1.0) : 0.0);
+			global::Telemetry.SaveStore.dxh("StatTeam2Set0", "Serv", (PrevPrevPlayer & 1) != 0 ? 0.0 : (-1.0));
 			if (aes != global::Difficulty2.Abandoned && aes != global::Difficulty2.Disconnected)
 			{
 				ElapsedSeconds[CurrentSet2] = ((global::CGameTe.Clock - ServeTimer) / 1000).ToInt();
@@ -703,29 +703,29 @@ namespace n
 					text += " ";
 				}
 				text += text3;
-				global::Telemetry.SaveStore.SetString(text2, "PrScore", text3);
+				global::Telemetry.SaveStore.dxe(text2, "PrScore", text3);
 				int num = ElapsedSeconds[j];
 				if (global::CGameTe.ShowExtraTime.GetBool())
 				{
 					num += BonusSeconds[j];
 				}
 				text3 = $"{num / 3600:D}:{num / 60 % 60:D2}'{num % 60:D2}";
-				global::Telemetry.SaveStore.SetString(text2, "PrTime", text3);
-				global::Telemetry.SaveStore.SetNumber(text2, "PrTimeMin", num / 60);
+				global::Telemetry.SaveStore.dxe(text2, "PrTime", text3);
+				global::Telemetry.SaveStore.dxh(text2, "PrTimeMin", num / 60);
 				for (int k = 0; k < 2; k++)
 				{
-					global::Telemetry.SaveStore.SetNumber(text2, "Score", SetScores[j][k]);
+					global::Telemetry.SaveStore.dxh(text2, "Score", SetScores[j][k]);
 					if (j == CurrentSet2 && k == GiveUpTeam)
 					{
-						global::Telemetry.SaveStore.SetString(text2, "ScoreSmall", global::Localizer.Translate("EOM_Retired"));
+						global::Telemetry.SaveStore.dxe(text2, "ScoreSmall", global::Localizer.Translate("EOM_Retired"));
 					}
 					else if (PenaltyTable[j][k] != -1)
 					{
-						global::Telemetry.SaveStore.SetNumber(text2, "ScoreSmall", PenaltyTable[j][k]);
+						global::Telemetry.SaveStore.dxh(text2, "ScoreSmall", PenaltyTable[j][k]);
 					}
 					else
 					{
-						global::Telemetry.SaveStore.SetNumber(text2, "ScoreSmall", -1.0);
+						global::Telemetry.SaveStore.dxh(text2, "ScoreSmall", -1.0);
 					}
 					if (k == 0)
 					{
@@ -738,20 +738,20 @@ namespace n
 			{
 				string a = "StatTeam" + (char)(49 + j);
 				string text4 = global::Localizer.Resolve(a);
-				global::Telemetry.SaveStore.SetNumber(text4, "EloLevel", (((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.GetNumber("OnlineRanking", "Level", 0, true) : global::Telemetry.SaveStore.GetNumber("NW_Intern", "OtherLevel", 0, true)));
-				global::Telemetry.SaveStore.SetNumber(text4, "Elo", (((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.GetNumber("OnlineRanking", "Elo", 0, true) : global::Telemetry.SaveStore.GetNumber("NW_Intern", "OtherELO", 0, true)));
-				global::Telemetry.SaveStore.SetString(text4, "EloNbGame", ((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.GetString("OnlineRanking", "NbGame", string.Empty) : global::Telemetry.SaveStore.GetString("NW_Intern", "OtherNbGameELO", string.Empty));
-				global::Telemetry.SaveStore.SetNumber(text4, "NbSet", DoubleFaults[j]);
+				global::Telemetry.SaveStore.dxh(text4, "EloLevel", (((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.dxa("OnlineRanking", "Level", 0, true) : global::Telemetry.SaveStore.dxa("NW_Intern", "OtherLevel", 0, true)));
+				global::Telemetry.SaveStore.dxh(text4, "Elo", (((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 0, true) : global::Telemetry.SaveStore.dxa("NW_Intern", "OtherELO", 0, true)));
+				global::Telemetry.SaveStore.dxe(text4, "EloNbGame", ((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.dwy("OnlineRanking", "NbGame", string.Empty) : global::Telemetry.SaveStore.dwy("NW_Intern", "OtherNbGameELO", string.Empty));
+				global::Telemetry.SaveStore.dxh(text4, "NbSet", DoubleFaults[j]);
 			}
-			global::Telemetry.SaveStore.SetString("StatTeam1Set0", "PrScore", text);
+			global::Telemetry.SaveStore.dxe("StatTeam1Set0", "PrScore", text);
 			int num2 = ElapsedSeconds[5];
 			if (global::CGameTe.ShowExtraTime.GetBool())
 			{
 				num2 += BonusSeconds[5];
 			}
 			string text5 = $"{num2 / 3600:D}:{num2 / 60 % 60:D2}'{num2 % 60:D2}";
-			global::Telemetry.SaveStore.SetString("StatTeam1Set0", "PrTime", text5);
-			global::Telemetry.SaveStore.SetNumber("StatTeam1Set0", "GiveUp", GiveUpTeam);
+			global::Telemetry.SaveStore.dxe("StatTeam1Set0", "PrTime", text5);
+			global::Telemetry.SaveStore.dxh("StatTeam1Set0", "GiveUp", GiveUpTeam);
 			int slot = 0;
 			int num3 = 0;
 			for (; slot < 4; slot++)
@@ -763,8 +763,8 @@ namespace n
 					num3++;
 				}
 			}
-			global::Telemetry.SaveStore.SetNumber("Intern", "NbStatPlayer", num3);
-			global::Telemetry.SaveStore.SetString("Intern", "SectionMode", "InGame");
+			global::Telemetry.SaveStore.dxh("Intern", "NbStatPlayer", num3);
+			global::Telemetry.SaveStore.dxe("Intern", "SectionMode", "InGame");
 			if (!update)
 			{
 				return;
@@ -828,7 +828,7 @@ namespace n
 
 		internal void WritePlayerStats()
 		{
-			if (CourtKey.Length == 0 || global::CGameSys.m_DemoMode == global::DemoMode.Playing || global::CGameSys.m_DemoMode == global::DemoMode.Finished)
+			if (CourtKey.Length == 0 || global::CGameSys.m_DemoMode == global::DemoMode.Play || global::CGameSys.m_DemoMode == global::DemoMode.Finished)
 			{
 				return;
 			}
@@ -909,7 +909,7 @@ namespace n
 
 		internal static void WriteMatchLogHeader(global::SaveStream a, string b = "Ini/MatchLog-Header.html")
 		{
-			string text = global::SaveStream.LoadText(b);
+			string text = global::SaveStream.drb(b);
 			if (text != null)
 			{
 				a.WriteText(text);
