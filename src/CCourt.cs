@@ -795,7 +795,7 @@ namespace n
 
         internal int Deserialize(global::SaveStream stream)
         {
-            int version = stream.dty();
+            int version = DemoVersion = stream.dty();
             if (version >= 1)
             {
                 ActiveGround = stream.dtq();

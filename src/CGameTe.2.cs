@@ -92,10 +92,10 @@ internal partial class CGameTe : CGame
 
 	internal static void ApplyRenderSettings()
 	{
-		CGameTe.fao.fis = exy.ns.Focal;
-		CGameTe.fao.cyr.y = exy.ns.Height;
-		CGameTe.fao.cyr.z = ((CGameTe.fao.cyr.z > 0f) ? exy.ns.Dist : (-exy.ns.Dist));
-		CGameTe.fao.fil.x = -exy.ns.Angle;
+		CGameTe.fao.fis = exy.GameCamera.Focal;
+		CGameTe.fao.cyr.y = exy.GameCamera.Height;
+		CGameTe.fao.cyr.z = ((CGameTe.fao.cyr.z > 0f) ? exy.GameCamera.Dist : (-exy.GameCamera.Dist));
+		CGameTe.fao.fil.x = -exy.GameCamera.Angle;
 		CGameTe.fau = (cf)Telemetry.SaveStore.dxa("3dEngine", "Shadow", 2, true);
 	}
 
@@ -103,14 +103,14 @@ internal partial class CGameTe : CGame
 	{
 		if (base.RefreshMeshLod())
 		{
-			exy.tk.gt(CGameTe.GetStadiumType(), false);
+			exy.Stadium.ChangeMode(CGameTe.GetStadiumType(), false);
 			int meshLod = Telemetry.SaveStore.dxa("3dEngine", "MeshLOD", 1, true);
 			if (meshLod != CGameSys.m_MeshLod)
 			{
 				CGameSys.m_MeshLod = meshLod;
 				for (int i = 0; i < 4; i++)
 				{
-					PlayerController player = exy.sf[i];
+					PlayerController player = exy.Players[i];
 					if (player.dad != null)
 					{
 						float animTime = player.el.bhb(false);
@@ -147,9 +147,9 @@ internal partial class CGameTe : CGame
 	public override void ResetInput()
 	{
 		base.ResetInput();
-		if (exy.tk.ga != GameMode.bfv && exy.ob != null)
+		if (exy.Stadium.ga != GameMode.bfv && exy.ob != null)
 		{
-			exy.hr(false);
+			exy.ApplyCameraLayout(false);
 		}
 		if (CGame.CoachCenter != null)
 		{
@@ -244,7 +244,7 @@ internal partial class CGameTe : CGame
 		}
 		for (int i = 0; i < CGameSys.m_NbPlayer; i++)
 		{
-			PlayerController player = exy.sf[i];
+			PlayerController player = exy.Players[i];
 			if (player.Car.Soul == SoulKind.Human && ((eyc != null) ? (eyc[i] != -1 && eyc[i] < CGameSys.m_pInput.Length && CGameSys.m_pInput[eyc[i]] == CGameSys.m_pAttachedInput[0]) : (CGameSys.m_pInput[i] == CGameSys.m_pAttachedInput[0])))
 			{
 				return true;
@@ -375,9 +375,9 @@ internal partial class CGameTe : CGame
 		CGameTe.fbx = true;
 		NetBase.ghc(true);
 		Localizer.dba();
-		exy.tk.gi();
-		exy.hq(true);
-		exy.tl.bhq();
+		exy.Stadium.ClearGroundAndTexture();
+		exy.Reset3(true);
+		exy.Aim.DisposeParts();
 		CGameSys.m_pMenuManager.ddb();
 		CGameSys.m_pMenuManager = null;
 		ezx = null;
@@ -457,11 +457,11 @@ internal partial class CGameTe : CGame
 
 	internal static void ApplyAimingState()
 	{
-		bool canStart = CGameSys.m_pCurrent.CanStart(exy.op);
+		bool canStart = CGameSys.m_pCurrent.CanStart(exy.ActiveSlot);
 		Localizer.dbk(canStart ? Localizer.f.don : Localizer.f.doq, false);
-		exy.tl.Aiming = cz.dbu;
-		exy.tl.dbx.SetActive(false);
-		exy.tl.Center.SetActive(false);
+		exy.Aim.Aiming = cz.dbu;
+		exy.Aim.Marker.SetActive(false);
+		exy.Aim.Center.SetActive(false);
 	}
 
 	public override hd.c GetCollisionFlags(gi kind)
@@ -588,7 +588,7 @@ internal partial class CGameTe : CGame
 	{
 		if (exy.aes != Difficulty2.xt)
 		{
-			this.Stop((exy.lu != 0) ? "SaveMatch" : null);
+			this.Stop((exy.CallIndex != 0) ? "SaveMatch" : null);
 			Localizer.dci();
 			CGameSys.m_Menu = gp.Main;
 			PeerSync.ApplyPlayerConfig(true);
@@ -597,7 +597,7 @@ internal partial class CGameTe : CGame
 
 	internal bool IsInteractionBlocked()
 	{
-		return (!exy.mh && CGameTe.eyk) || NetBase.kio >= NetBase.EStatus.Connecting || CGameTe.faw != Cue.bfz;
+		return (!exy.IsReady && CGameTe.eyk) || NetBase.kio >= NetBase.EStatus.Connecting || CGameTe.faw != Cue.bfz;
 	}
 
 	public override void OnApplicationFocus(bool focus)
@@ -646,7 +646,7 @@ internal partial class CGameTe : CGame
 	{
 		if (CGameTe.eyk)
 		{
-			exy.kt();
+			exy.SyncCrowdPoses();
 		}
 		else if (CGameSys.m_Menu == gp.Main)
 		{
@@ -735,9 +735,9 @@ internal partial class CGameTe : CGame
 			{
 				if (CGameTe.faw != Cue.bfz && (CGameSys.m_Menu <= gp.None || Localizer.hxj == null || ((int)Localizer.hxj.grf & 512) != 0))
 				{
-					loopCount = ((exy.lz > 0) ? ((int)fcb) : 1);
+					loopCount = ((exy.FaultCooldown > 0) ? ((int)fcb) : 1);
 				}
-				else if (CGameTe.fat && !eya.bjq && ((exy.aes >= Difficulty2.xr && (exy.se.fei >= ((exy.se.fek != 0) ? 2 : 3) || exy.se.m_Hidden)) || exy.oq < GameState.aaj))
+				else if (CGameTe.fat && !eya.bjq && ((exy.aes >= Difficulty2.xr && (exy.Ball.fei >= ((exy.Ball.fek != 0) ? 2 : 3) || exy.Ball.m_Hidden)) || exy.oq < GameState.aaj))
 				{
 					loopCount = 1000;
 				}
@@ -760,7 +760,7 @@ internal partial class CGameTe : CGame
 					{
 						for (int k = 0; k < 4; k++)
 						{
-							PlayerController player = exy.sf[k];
+							PlayerController player = exy.Players[k];
 							if (player.Car.Soul != SoulKind.None)
 							{
 								player.el.Update(Time.fixedDeltaTime);
@@ -810,7 +810,7 @@ internal partial class CGameTe : CGame
 				}
 				for (int l = 0; l < 4; l++)
 				{
-					PlayerController human = exy.sf[l];
+					PlayerController human = exy.Players[l];
 					if (human.Car.Soul == SoulKind.Human)
 					{
 						if (eyc != null)
@@ -846,7 +846,7 @@ internal partial class CGameTe : CGame
 							string value = (seconds / 60).ToString("D2") + '\'' + (seconds % 60).ToString("D2");
 							Telemetry.SaveStore.dxe("NW_Intern", "TrialTime", value);
 						}
-						if (exy.qt > 20 && NetBase.kmi == NetBase.PeerState.Replay)
+						if (exy.ApplauseLevel > 20 && NetBase.kmi == NetBase.PeerState.Replay)
 						{
 							PeerSync.SetPeerState(NetBase.PeerState.Playing);
 						}
@@ -855,7 +855,7 @@ internal partial class CGameTe : CGame
 					{
 						for (int m = 0; m < 4; m++)
 						{
-							CGameTe.exz.sf[m].QueueSpecial(false);
+							CGameTe.exz.Players[m].QueueSpecial(false);
 						}
 					}
 				}
@@ -884,7 +884,7 @@ internal partial class CGameTe : CGame
 					remainingTime -= CGameSys.m_TimeByFrame;
 					if (CGameTe.eyk)
 					{
-						exy.kr(CGameSys.m_TimeByFrame);
+						exy.UpdateActors(CGameSys.m_TimeByFrame);
 					}
 				}
 				if (CGameSys.m_ProcessTime - CGameSys.m_FixedTime < 0.0 && CGameTe.faw != Cue.bfz)
@@ -894,7 +894,7 @@ internal partial class CGameTe : CGame
 				CGameSys.m_FixedTime += CGameSys.m_TimeByFrame;
 				if (CGameTe.faw != Cue.bfz)
 				{
-					if (exy.lu != 0)
+					if (exy.CallIndex != 0)
 					{
 						if (exy.aes != Difficulty2.xs && exy.aes != Difficulty2.xt)
 						{
@@ -902,15 +902,15 @@ internal partial class CGameTe : CGame
 							{
 							case Cue.bga:
 							default:
-								if (exy.pk[0] + exy.pk[1] != CGameTe.fay)
+								if (exy.FaultCounts[0] + exy.FaultCounts[1] != CGameTe.fay)
 								{
 									CGameTe.SetGamePhase(Cue.bfz);
 								}
 								break;
 							case Cue.bgb:
-								if (CGameTe.far && CGameTe.faz >= 0 && exy.lz == 0)
+								if (CGameTe.far && CGameTe.faz >= 0 && exy.FaultCooldown == 0)
 								{
-									if (CGameTe.faz != exy.pi[exy.@or][0] + exy.pi[exy.@or][1])
+									if (CGameTe.faz != exy.SetScores[exy.CurrentSet2][0] + exy.SetScores[exy.CurrentSet2][1])
 									{
 										if (CGameTe.fas)
 										{
@@ -921,11 +921,11 @@ internal partial class CGameTe : CGame
 									}
 									CGameTe.faz = -1;
 								}
-								if (exy.jo())
+								if (exy.ShouldUseTactic())
 								{
-									if (CGameTe.far && !exy.hn())
+									if (CGameTe.far && !exy.IsRallyActive())
 									{
-										CGameTe.faz = exy.pi[exy.@or][0] + exy.pi[exy.@or][1];
+										CGameTe.faz = exy.SetScores[exy.CurrentSet2][0] + exy.SetScores[exy.CurrentSet2][1];
 									}
 									else
 									{
@@ -938,13 +938,13 @@ internal partial class CGameTe : CGame
 								}
 								break;
 							case Cue.bgc:
-								if (exy.pi[exy.@or][0] + exy.pi[exy.@or][1] != CGameTe.fay)
+								if (exy.SetScores[exy.CurrentSet2][0] + exy.SetScores[exy.CurrentSet2][1] != CGameTe.fay)
 								{
 									CGameTe.SetGamePhase(Cue.bfz);
 								}
 								break;
 							case Cue.bgd:
-								if (exy.@or != CGameTe.fay)
+								if (exy.CurrentSet2 != CGameTe.fay)
 								{
 									CGameTe.SetGamePhase(Cue.bfz);
 								}
@@ -967,7 +967,7 @@ internal partial class CGameTe : CGame
 			while (CGameTe.eyk);
 			if (CGameTe.eyk)
 			{
-				exy.kr(remainingTime);
+				exy.UpdateActors(remainingTime);
 				fbz = true;
 				this.bqo();
 			}
@@ -979,21 +979,21 @@ internal partial class CGameTe : CGame
 	{
 		if (CGameTe.faw == Cue.bfz && CGameSys.m_Initializing == CGameSys.c.dnh && (CGameSys.m_Menu <= gp.None || (!Localizer.hxx && Localizer.hyf)))
 		{
-			if (CGameTe.exz.mr && !eya.bjq)
+			if (CGameTe.exz.Cheered && !eya.bjq)
 			{
 				if (!CGameTe.eyk)
 				{
-					CGameTe.exz.ns.hj(exy.ns);
-					CGameTe.exz.nt.hj(exy.nt);
+					CGameTe.exz.GameCamera.CopyFrom(exy.GameCamera);
+					CGameTe.exz.Conditions.CopyFrom(exy.Conditions);
 				}
 				PlayerController.ffk = CGameTe.exz;
-				CGameTe.exz.ld();
+				CGameTe.exz.SyncServeState();
 				PlayerController.ffk = CGameTe.exy;
-				exy.ns.hj(CGameTe.exz.ns);
-				exy.nt.hj(CGameTe.exz.nt);
+				exy.GameCamera.CopyFrom(CGameTe.exz.GameCamera);
+				exy.Conditions.CopyFrom(CGameTe.exz.Conditions);
 				return;
 			}
-			exy.ld();
+			exy.SyncServeState();
 		}
 	}
 
@@ -1156,14 +1156,14 @@ internal partial class CGameTe : CGame
 
 	private IEnumerator Save2dCourt()
 	{
-		if (CGameTe.exy.ti == null)
+		if (CGameTe.exy.LineMarkers == null)
 		{
 			yield break;
 		}
 		this.RefreshAllCameras(false, 4);
-		CGameTe.exy.ky(100, false);
-		CGameTe.exy.la(100);
-		CGameTe.exy.lb(false);
+		CGameTe.exy.ApplyVisibility(100, false);
+		CGameTe.exy.ApplyQuality(100);
+		CGameTe.exy.SetVisible(false);
 		CGameTe.fao.bty(CameraState.a.im);
 		CGameTe.fao.btz(CameraState.b.il);
 		bool wasPaused = CGameSys.m_Pause;
@@ -1193,18 +1193,18 @@ internal partial class CGameTe : CGame
 		CGameTe.fao.fik.targetTexture = null;
 		CGameTe.fao.fik.ResetAspect();
 		UnityEngine.Object.Destroy(renderTexture);
-		CGameTe.exy.ky(-111, false);
-		CGameTe.exy.la(-1);
-		CGameTe.exy.lb(true);
+		CGameTe.exy.ApplyVisibility(-111, false);
+		CGameTe.exy.ApplyQuality(-1);
+		CGameTe.exy.SetVisible(true);
 		CGameSys.m_Pause = wasPaused;
 		CGameTe.eyn = false;
-		string settings = string.Format("[Data]\n{0}", Telemetry.dnm("Boards", CGameTe.exy.tk.gc, 0));
-		var light = CGameTe.exy.tk.gp();
+		string settings = string.Format("[Data]\n{0}", Telemetry.dnm("Boards", CGameTe.exy.Stadium.gc, 0));
+		var light = CGameTe.exy.Stadium.GetSunLight();
 		if (light != null)
 		{
 			settings += string.Format("{0}{1}", Telemetry.dnn("LightRotX", light.transform.localEulerAngles.x, 0), Telemetry.dnn("LightRotY", light.transform.localEulerAngles.y, 0));
 		}
-		settings += string.Format("{0}{1}", Telemetry.dnn("LineJudgeX", CGameTe.exy.tk.gs(), 0), Telemetry.dnn("LineJudgeY", CGameTe.exy.tk.gr(false), 0));
+		settings += string.Format("{0}{1}", Telemetry.dnn("LineJudgeX", CGameTe.exy.Stadium.GetMinHeight(), 0), Telemetry.dnn("LineJudgeY", CGameTe.exy.Stadium.GetMaxHeight(false), 0));
 		settings += string.Format("\n\n[Camera]\n{0}{1}{2}{3}{4}", new object[]
 		{
 			Telemetry.dnn("AspectRatio", CGameTe.fao.m_AspectRatio, 0),
@@ -1254,7 +1254,7 @@ internal partial class CGameTe : CGame
 		CGameTe.eyh = ((CGameSys.m_Menu == gp.Main && (Localizer.hxx || !Localizer.hyf) && !replaying && (CGameSys.m_DemoMode != DemoMode.Play || replaying)) || !CGameTe.eyk || !ezv.cjv() || CGameSys.m_Pause) ? 1f : Mathf.Clamp01((Time.time - CGameSys.m_LastFixedTime) / Time.fixedDeltaTime);
 		if (!CGameTe.eyn)
 		{
-			if (CGameTe.exz.mr && !eya.bjq)
+			if (CGameTe.exz.Cheered && !eya.bjq)
 			{
 				PlayerController.ffk = CGameTe.exz;
 				CGameTe.exz.lg();
@@ -1276,8 +1276,8 @@ internal partial class CGameTe : CGame
 		{
 			return false;
 		}
-		eya.bjr = exy.se.m_Hidden;
-		exy.se.m_Hidden = false;
+		eya.bjr = exy.Ball.m_Hidden;
+		exy.Ball.m_Hidden = false;
 		if (CGameTe.EnterMenuScene("Replay", 0f))
 		{
 			PeerSync.SendPeerState(NetBase.PeerState.Replay, true);
@@ -1310,7 +1310,7 @@ internal partial class CGameTe : CGame
 			{
 				for (int i = 0; i < 4; i++)
 				{
-					PlayerController player = exy.sf[i];
+					PlayerController player = exy.Players[i];
 					if (player.Car.Soul != SoulKind.None && player.LevelHash != 0)
 					{
 						int level = player.LevelHash ^ (119 + player.ActiveSide);
@@ -1330,7 +1330,7 @@ internal partial class CGameTe : CGame
 				gameCount ^ mask,
 				giveUpCount ^ mask,
 				giveUp ? 2 : 0,
-				exy.sf[exy.sa[0]].fso.Style,
+				exy.Players[exy.SetTotals[0]].fso.Style,
 				levelMismatch
 			});
 			ia.dgd(url, null, null, false);
@@ -1521,7 +1521,7 @@ internal partial class CGameTe : CGame
 				CGameSys.m_pDemoFile = null;
 				return true;
 			}
-			demoStart = exy.jr(CGameSys.m_pDemoFile);
+			demoStart = exy.Deserialize(CGameSys.m_pDemoFile);
 			demoSide = exy.gf;
 			CGameSys.m_Random.ika = CGameSys.m_pDemoFile.dtt();
 			CGameSys.m_Random.ikb = CGameSys.m_pDemoFile.dtt();
@@ -1578,7 +1578,7 @@ internal partial class CGameTe : CGame
 		CGameSys.m_pDemoFile.dus(CGameTe.exv);
 		CGameSys.m_pDemoFile.dup(84);
 		CGameSys.m_pDemoFile.duk(GameConfig.Seed);
-		exy.jq(CGameSys.m_pDemoFile);
+		exy.Serialize(CGameSys.m_pDemoFile);
 		CGameSys.m_pDemoFile.duk(CGameSys.m_Random.ika);
 		CGameSys.m_pDemoFile.duk(CGameSys.m_Random.ikb);
 		CGameSys.m_pDemoFile.duk(CGameSys.m_Random.ikc);
@@ -1588,7 +1588,7 @@ internal partial class CGameTe : CGame
 			CGameSys.m_Random.ikb,
 			CGameSys.m_Random.ikc
 		});
-		if (exy.rj)
+		if (exy.HasNet)
 		{
 			CGame.Saves.SaveMatch(CGameSys.m_pDemoFile);
 		}
@@ -1615,14 +1615,14 @@ internal partial class CGameTe : CGame
 						now.Day,
 						now.Hour,
 						now.Minute,
-						exy.nz[0],
-						exy.nz[1]
+						exy.PlayerNames[0],
+						exy.PlayerNames[1]
 					}).Replace('/', '&');
-					if (exy.lu != 0)
+					if (exy.CallIndex != 0)
 					{
-						for (int i = 0; i < exy.@or + 1; i++)
+						for (int i = 0; i < exy.CurrentSet2 + 1; i++)
 						{
-							text += string.Format(" {0:D}-{1:D}", exy.pi[i][0], exy.pi[i][1]);
+							text += string.Format(" {0:D}-{1:D}", exy.SetScores[i][0], exy.SetScores[i][1]);
 						}
 					}
 					text += ".dmo";
@@ -1647,7 +1647,7 @@ internal partial class CGameTe : CGame
 			bool normal = CGameTe.faw == Cue.bfz;
 			for (int i = 0; i < 4; i++)
 			{
-				PlayerController player = exy.sf[i];
+				PlayerController player = exy.Players[i];
 				if (player.Car.Soul != SoulKind.None)
 				{
 					if (normal)
@@ -1667,7 +1667,7 @@ internal partial class CGameTe : CGame
 			}
 			if (!normal)
 			{
-				exy.tk.ge(0f, true);
+				exy.Stadium.SetNightLevel(0f, true);
 			}
 		}
 	}
@@ -1685,7 +1685,7 @@ internal partial class CGameTe : CGame
 		switch (phase)
 		{
 		case Cue.bga:
-			CGameTe.fay = exy.pk[0] + exy.pk[1];
+			CGameTe.fay = exy.FaultCounts[0] + exy.FaultCounts[1];
 			return;
 		case Cue.bfy:
 		case Cue.bgb:
@@ -1695,10 +1695,10 @@ internal partial class CGameTe : CGame
 			CGameTe.fat = skipFast;
 			return;
 		case Cue.bgc:
-			CGameTe.fay = exy.pi[exy.@or][0] + exy.pi[exy.@or][1];
+			CGameTe.fay = exy.SetScores[exy.CurrentSet2][0] + exy.SetScores[exy.CurrentSet2][1];
 			return;
 		case Cue.bgd:
-			CGameTe.fay = exy.@or;
+			CGameTe.fay = exy.CurrentSet2;
 			return;
 		default:
 			return;
@@ -1707,8 +1707,8 @@ internal partial class CGameTe : CGame
 
 	internal static void ApplyAudioVolumes()
 	{
-		exy.qf = Mathf.Pow(Mathf.Max(Telemetry.SaveStore.dxd("Sound", "CrowdVolume", 1f), 0f), 0.33f);
-		exy.qh = Mathf.Pow(Mathf.Max(Telemetry.SaveStore.dxd("Sound", "GruntVolume", 1f), 0f), 0.33f);
+		exy.BallZ = Mathf.Pow(Mathf.Max(Telemetry.SaveStore.dxd("Sound", "CrowdVolume", 1f), 0f), 0.33f);
+		exy.NetScale = Mathf.Pow(Mathf.Max(Telemetry.SaveStore.dxd("Sound", "GruntVolume", 1f), 0f), 0.33f);
 	}
 
 	internal partial class TextureDrawer

@@ -131,7 +131,7 @@ namespace n {
         internal void SwapSides() {
             SideSign *= -1f;
             if (Stadium.ga != global::GameMode.bfv) {
-                Conditions.Orientation.bgn ();
+                Conditions.Orientation.Negate ();
                 ApplyVisibility (AutoSideValue, false);
                 Stadium.ForceSunInBack (false);
             }

@@ -117,9 +117,9 @@ namespace n
 				}
 				else
 				{
-					for (int group = 0; group < this.Stadium.Definition.ew.Length; group++)
+					for (int group = 0; group < this.Stadium.Definition.PropComponents.Length; group++)
 					{
-						CStadiumProp[] props = this.Stadium.Definition.ew[group];
+						CStadiumProp[] props = this.Stadium.Definition.PropComponents[group];
 						if (props != null)
 						{
 							for (int p = 0; p < props.Length; p++)
