@@ -56,8 +56,8 @@ namespace UnityEngine
 		AssetBundle(string path) { this.path = path; name = Path.GetFileName(path).ToLowerInvariant(); }
 		public static AssetBundle LoadFromFile(string path)
 		{
-			if (open.Exists(b => b.path == path)) throw new InvalidOperationException("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.");
-			if (!File.Exists(path) && !Directory.Exists(path)) return null;
+			if (open.Exists(b => b.path == path)) { Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded."); return null; }
+			if (!File.Exists(path) && !Directory.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
 			AssetBundle bundle = new AssetBundle(path);
 			open.Add(bundle);
 			return bundle;
@@ -89,7 +89,6 @@ namespace UnityEngine.SceneManagement
 		internal const int DontDestroyOnLoad = -1, Assets = -2;
 		internal int handle;
 		internal static readonly List<string> names = new List<string> { "Main" };
-		internal static Scene FromHandle(int h) => new Scene { handle = h };
 		public string name => handle >= 0 && handle < names.Count ? names[handle] : handle == DontDestroyOnLoad ? "DontDestroyOnLoad" : null;
 		public string path => handle >= 0 ? "Assets/" + name + ".unity" : "";
 		public bool isLoaded => handle == SceneManager.GetActiveScene().handle;
@@ -100,8 +99,9 @@ namespace UnityEngine.SceneManagement
 		}
 	}
 
-	// One scene is loaded at a time (the first is "Main"). Loading a scene, which holds no objects as its art is not
-	// shipped, destroys the objects of the previous one except those kept by DontDestroyOnLoad, as Unity.
+	// One scene is active at a time (the first is "Main"). A loaded scene holds no objects of its own (scenes are not
+	// shipped), only those created while it is active; the objects made before stay alive (the host's main object
+	// with them), where Unity would destroy those not kept by DontDestroyOnLoad.
 	public static class SceneManager
 	{
 		static Scene active;
@@ -110,9 +110,8 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetSceneAt(int index) => index == 0 ? active : throw new ArgumentException("Invalid scene index " + index);
 		public static void LoadScene(string sceneName)
 		{
-			foreach (GameObject g in active.GetRootGameObjects()) Object.Destroy(g);
 			Scene.names.Add(sceneName);
-			active = Scene.FromHandle(Scene.names.Count - 1);
+			active = new Scene { handle = Scene.names.Count - 1 };
 		}
 	}
 }
