@@ -813,7 +813,8 @@ namespace n
       if( bUseBundle ) {
         SaveStream.drh();
       }
-      oc = ob.dwq( "Camera", false, false );
+      ob = new SaveStore( string.Concat( GetCourtFolder( kiCourt ), "Court.Ini" ) );
+      oc = ob.OpenRecord( "Camera", false, false );
 
       global::Telemetry.SaveStore.dxh( "Intern", "InfoX", ob.dxc( "HUD", "InfoX", 320, true ) );
       global::Telemetry.SaveStore.dxh( "Intern", "InfoY", ob.dxc( "HUD", "InfoY", 0.5f, true ) );
