@@ -530,8 +530,8 @@ namespace n
             if (global::CGameTe.eze.cjv() && PlayerStates[2] != -1 && aes != global::Difficulty2.xs)
             {
                 server.ShowHud();
-                server.fxg.btn();
-                server.fxh.btn();
+                server.fxg.SetActive(true);
+                server.fxh.SetActive(true);
                 global::Telemetry.SaveStore.dxh("Intern", "TimeSweetSpot", global::Telemetry.iiz);
                 global::Telemetry.SaveStore.dxh("Intern", "HudSweetSpot", (double)PlayerStates[2]);
                 global::Telemetry.SaveStore.dxh("Intern", "SweetSpotSide", (double)(server.Circuit * Conditions.Orientation));
@@ -545,17 +545,17 @@ namespace n
             global::CGameTe.LogLocalized("Fault", new object[0]);
             if (PlayerStates[1] == 6)
             {
-                BallStates[CurrentSet2][side].Values[9]++;
+                BallStates[CurrentSet2][side].Values[9] += 1;
             }
             else if (PlayerStates[1] != 5)
             {
                 if ((int)server.fwo == 0)
                 {
-                    BallStates[CurrentSet2][side].Values[12]++;
+                    BallStates[CurrentSet2][side].Values[12] += 1;
                 }
                 else if (server.fwo == global::Stroke.dfq || server.fwo == global::Stroke.dfp)
                 {
-                    BallStates[CurrentSet2][side].Values[11]++;
+                    BallStates[CurrentSet2][side].Values[11] += 1;
                 }
                 if (Ball.fej == 2 && CallIndex != 0)
                 {

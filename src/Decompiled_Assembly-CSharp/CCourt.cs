@@ -292,7 +292,7 @@ namespace n
 				this.NextPointTime = (CGameTe.dao + 500).cxs();
 				this.aes = Difficulty2.xu;
 				this.Ball.bsr();
-				this.Ball.biv.x = (this.Ball.biv.y = (this.Ball.biv.bn = (Fixed)0));
+				this.Ball.biv.x = (this.Ball.biv.y = (this.Ball.biv.z = (Fixed)0));
 			}
 			num = 0;
 			while (num < 5)
@@ -693,7 +693,7 @@ namespace n
 				this.IsServing = false;
 				if (back.Car.Soul != SoulKind.Human)
 				{
-					bool high = this.Ball.bsx(this.Ball.ffi[0], false, false).Pos.bn > (Fixed)275;
+					bool high = this.Ball.bsx(this.Ball.ffi[0], false, false).Pos.z > (Fixed)275;
 					Fixed slope = (this.Ball.feb.x - this.Ball.biw.x) / (this.Ball.feb.y - this.Ball.biw.y);
 					Fixed frontCross = ((high ? FixedConst.cyi(640 * front.Circuit) : front.PosY) - this.Ball.biw.y) * slope + this.Ball.biw.x;
 					Fixed backCross = ((high ? FixedConst.cyi(640 * front.Circuit) : back.PosY) - this.Ball.biw.y) * slope + this.Ball.biw.x;
