@@ -57,11 +57,11 @@ namespace n
             Applause();
             if (CallIndex != 0)
             {
-                jc(slot, resetTimer);
+                PointWon(slot, resetTimer);
             }
             else
             {
-                kf(slot);
+                TrainingPoint(slot);
                 SetStage(slot);
                 sd = global::GaitKind.dbj;
                 if (global::CGameSys.m_DemoMode == (global::DemoMode)2)
@@ -353,7 +353,7 @@ namespace n
                     if ((mc & global::CheatFlags.CheatAll) == ((global::CheatFlags)0))
                     {
                         global::CGameTe.LogLocalized("WinAllPoints", new object[0]);
-                        rr = global::CheatFlags.CheatAll;
+                        PendingCheat = global::CheatFlags.CheatAll;
                     }
                     mc |= global::CheatFlags.CheatAll;
                 }
@@ -362,7 +362,7 @@ namespace n
                     if ((mc & global::CheatFlags.CheatAll) != ((global::CheatFlags)0))
                     {
                         global::CGameTe.LogLocalized("NormalPoints", new object[0]);
-                        rr = global::CheatFlags.CheatAll;
+                        PendingCheat = global::CheatFlags.CheatAll;
                     }
                     mc &= (global::CheatFlags)(-2);
                 }
@@ -460,7 +460,7 @@ namespace n
                             }
                         }
                         global::CGameTe.LogLocalized((mc & global::CheatFlags.CheatBozo) != ((global::CheatFlags)0) ? "Bozo" : "NoBozo", new object[0]);
-                        rr = global::CheatFlags.CheatBozo;
+                        PendingCheat = global::CheatFlags.CheatBozo;
                     }
                     else if (CheatBuffer == "mtwin" && CurrentSet2 < HomeSide * 2 - 1)
                     {
@@ -471,20 +471,20 @@ namespace n
                         Ball.feh.Set(1);
                         FaultCounts[0] = FaultCounts[1] = 0;
                         NetTimer = 0;
-                        jf(0);
+                        SetWon(0);
                         if (DoubleFaults[0] >= HomeSide)
                         {
                             global::Telemetry.SaveStore.dxh("Intern", "Retired", 1.0);
                         }
                         global::CGameTe.LogLocalized("CheatingSet", new object[0]);
-                        rr = global::CheatFlags.CheatWin;
+                        PendingCheat = global::CheatFlags.CheatWin;
                     }
                     else if (CheatBuffer == "mtkil")
                     {
                         global::Telemetry.SaveStore.dxh("Intern", "Retired", 1.0);
                         DoubleFaults[0] = HomeSide;
-                        jg(0, false);
-                        rr = global::CheatFlags.CheatKill;
+                        EndMatch(0, false);
+                        PendingCheat = global::CheatFlags.CheatKill;
                     }
                     else if (CheatBuffer == "mtrun")
                     {
@@ -497,7 +497,7 @@ namespace n
                         {
                             global::CGameTe.LogLocalized("NormalSpeed", new object[0]);
                         }
-                        rr = global::CheatFlags.CheatRun;
+                        PendingCheat = global::CheatFlags.CheatRun;
                     }
                     else if (CheatBuffer == "mtall")
                     {
@@ -510,7 +510,7 @@ namespace n
                             global::CGameTe.LogLocalized("NormalPoints", new object[0]);
                         }
                         mc ^= global::CheatFlags.CheatAll;
-                        rr = global::CheatFlags.CheatAll;
+                        PendingCheat = global::CheatFlags.CheatAll;
                     }
                     else
                     {
@@ -530,8 +530,8 @@ namespace n
             if (global::CGameTe.eze.cjv() && PlayerStates[2] != -1 && aes != global::Difficulty2.xs)
             {
                 server.ShowHud();
-                server.fxg.btn();
-                server.fxh.btn();
+                server.fxg.SetActive(true);
+                server.fxh.SetActive(true);
                 global::Telemetry.SaveStore.dxh("Intern", "TimeSweetSpot", global::Telemetry.iiz);
                 global::Telemetry.SaveStore.dxh("Intern", "HudSweetSpot", (double)PlayerStates[2]);
                 global::Telemetry.SaveStore.dxh("Intern", "SweetSpotSide", (double)(server.Circuit * Conditions.Orientation));
@@ -545,17 +545,17 @@ namespace n
             global::CGameTe.LogLocalized("Fault", new object[0]);
             if (PlayerStates[1] == 6)
             {
-                BallStates[CurrentSet2][side].Values[9]++;
+                BallStates[CurrentSet2][side].Values[9] += 1;
             }
             else if (PlayerStates[1] != 5)
             {
                 if ((int)server.fwo == 0)
                 {
-                    BallStates[CurrentSet2][side].Values[12]++;
+                    BallStates[CurrentSet2][side].Values[12] += 1;
                 }
                 else if (server.fwo == global::Stroke.dfq || server.fwo == global::Stroke.dfp)
                 {
-                    BallStates[CurrentSet2][side].Values[11]++;
+                    BallStates[CurrentSet2][side].Values[11] += 1;
                 }
                 if (Ball.fej == 2 && CallIndex != 0)
                 {
@@ -795,7 +795,7 @@ namespace n
 
         internal int Deserialize(global::SaveStream stream)
         {
-            int version = stream.dty();
+            int version = DemoVersion = stream.dty();
             if (version >= 1)
             {
                 ActiveGround = stream.dtq();
@@ -860,7 +860,7 @@ namespace n
             ClosedRoof = stream.dtu();
             global::PlayerController.BrakeOffset = stream.dtx();
             global::PlayerController.SoulBonus = stream.dtx();
-            HasLiftOff = stream.dtu();
+            HasNet = stream.dtu();
             global::PlayerController.fqd = stream.dtx();
             if (!(bool)global::PlayerController.fqd)
             {

@@ -117,9 +117,9 @@ namespace n
 				}
 				else
 				{
-					for (int group = 0; group < this.Stadium.Definition.ew.Length; group++)
+					for (int group = 0; group < this.Stadium.Definition.PropComponents.Length; group++)
 					{
-						CStadiumProp[] props = this.Stadium.Definition.ew[group];
+						CStadiumProp[] props = this.Stadium.Definition.PropComponents[group];
 						if (props != null)
 						{
 							for (int p = 0; p < props.Length; p++)
@@ -655,20 +655,20 @@ namespace n
 			float colorScale = (this.Stadium.ga == global::GameMode.bfv && this.Stadium.Definition != null) ? this.Stadium.Definition.m_ColorScale : 1f;
 
 			// Things to darken by ColorScale
-			this.SetColorScale(this.BallLine, colorScale);
-			this.SetColorScale(this.BallShadow, colorScale);
-			this.SetColorScale(this.BallMarker, colorScale);
-			this.SetColorScale(this.Aim.dbx, colorScale);
-			this.SetColorScale(this.Aim.Center, colorScale);
-			this.SetColorScale(this.Aim.Arrow, colorScale);
-			this.SetColorScale(this.Players[0].fxd, colorScale);
+			SetColorScale(this.BallLine, colorScale);
+			SetColorScale(this.BallShadow, colorScale);
+			SetColorScale(this.BallMarker, colorScale);
+			SetColorScale(this.Aim.Marker, colorScale);
+			SetColorScale(this.Aim.Center, colorScale);
+			SetColorScale(this.Aim.Arrow, colorScale);
+			SetColorScale(this.Players[0].fxd, colorScale);
 			for (int k = 0; k < 4; k++)
 			{
 				PlayerController player = this.Players[k];
 				if (player.Car.Soul != SoulKind.None)
 				{
-					this.SetColorScale(player.fxg, colorScale);
-					this.SetColorScale(player.fxh, colorScale);
+					SetColorScale(player.fxg, colorScale);
+					SetColorScale(player.fxh, colorScale);
 				}
 			}
 		}
@@ -1072,7 +1072,7 @@ namespace n
 				if (!this.HasRecordedHit)
 				{
 					this.HasRecordedHit = true;
-					this.BallStates[this.CurrentSet2][this.CurrentPlayer & 1].Values[30]++;
+					this.BallStates[this.CurrentSet2][this.CurrentPlayer & 1].Values[30] += 1;
 				}
 				if (this.rd == HudEvent.bdo)
 				{

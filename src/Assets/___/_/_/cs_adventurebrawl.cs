@@ -582,7 +582,7 @@ namespace n
 
       bool
         bWideScreen = (nScreenCount == 2) || 
-          ((nScreenCount == 1) && (nPlayerCount == 3) && ((global::NetBase.kio != global::NetBase.EStatus.kik) || (ie())));
+          ((nScreenCount == 1) && (nPlayerCount == 3) && ((global::NetBase.kio != global::NetBase.EStatus.kik) || (HasFlag())));
 
       ViewScale = 1.3333334f / UiText.m_Ratio;
 
@@ -661,7 +661,7 @@ namespace n
         c.fik.rect = new Rect( 0, 0, 1, 1 );
         if( ( global::NetBase.kio == global::NetBase.EStatus.kik )
             && ( !global::NetBase.IsHost )
-            && ( !ie() )
+            && ( !HasFlag() )
         ) {
           md = CameraMode.ie;
         }
@@ -813,7 +813,8 @@ namespace n
       if( bUseBundle ) {
         SaveStream.drh();
       }
-      oc = ob.dwq( "Camera", false, false );
+      ob = new SaveStore( string.Concat( GetCourtFolder( kiCourt ), "Court.Ini" ) );
+      oc = ob.OpenRecord( "Camera", false, false );
 
       global::Telemetry.SaveStore.dxh( "Intern", "InfoX", ob.dxc( "HUD", "InfoX", 320, true ) );
       global::Telemetry.SaveStore.dxh( "Intern", "InfoY", ob.dxc( "HUD", "InfoY", 0.5f, true ) );
