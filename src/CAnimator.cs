@@ -27,7 +27,7 @@ namespace n
         {
             this.PreviousState = AnimState.None;
             this.CurrentState = a;
-            this.TimeStamp = CGameTe.GameTime;
+            this.TimeStamp = CGameTe.dao;
             if (!this.RootObject.activeSelf)
             {
                 return;
@@ -66,12 +66,12 @@ namespace n
                 this.PlayFixedTime(a, b, d);
                 return;
             }
-            this.TimeStamp = CGameTe.GameTime;
+            this.TimeStamp = CGameTe.dao;
             bool flag;
             if (a != this.CurrentState)
             {
                 this.PreviousState = this.CurrentState;
-                this.TransitionTime = CGameTe.Clock.Now();
+                this.TransitionTime = CGameTe.dao;
                 this.CurrentState = a;
                 flag = true;
             }
@@ -99,7 +99,7 @@ namespace n
             if (b != this.CurrentState)
             {
                 this.PreviousState = this.CurrentState;
-                this.TransitionTime = CGameTe.Clock.Now();
+                this.TransitionTime = CGameTe.dao;
                 this.CurrentState = b;
                 restart = true;
             }

@@ -53,11 +53,11 @@ partial class AnimationTrack
         this.Playback.State = this.State;
         this.Playback.Offset = -c.ToFloat();
         this.Playback.Looping = b;
-        this.Playback.StartTime = CGameTe.Clock.Now();
+        this.Playback.StartTime = CGameTe.dao;
         if (this.State == this.PreviousState)
         {
             return;
         }
-        this.TransitionStart = CGameTe.Clock.Now();
+        this.TransitionStart = CGameTe.dao;
     }
 }

@@ -46,7 +46,7 @@ namespace n
             {
                 this.Release();
             }
-            this.RootObject = CGameSys.SpawnPrefab(a, default(CGameSys.SpawnFlags));
+            this.RootObject = CGameSys.cmc(a, default(CGameSys.SpawnFlags));
             this.RootObject.name = a;
             this.Transform = this.RootObject.transform;
             if (b == default(MaterialMode))

@@ -38,11 +38,11 @@ internal partial class CGame : CGameSys {
 
     public override void ResetInput() {
         base.ResetInput();
-        StringCache.LastIndex = -1;
+        StringCache.fhx = -1;
     }
 
     internal static string GetCurrentSaveFile() {
-        return ((object)Telemetry.SaveStore == null || Telemetry.SaveStore.GetBool("WT_Intern", "InWT", false) || CGameSys.m_Initializing == CGameSys.InitPhase.Running) && (CGame.Saves != null && CGame.Saves.recentSavePaths[0] != null && SaveStream.FileExists(CGame.Saves.recentSavePaths[0], true)) ? CGame.Saves.recentSavePaths[0] : null;
+        return ((object)Telemetry.SaveStore == null || Telemetry.SaveStore.GetBool("WT_Intern", "InWT", false) || CGameSys.m_Initializing == CGameSys.c.dnh) && (CGame.Saves != null && CGame.Saves.recentSavePaths[0] != null && SaveStream.FileExists(CGame.Saves.recentSavePaths[0], true)) ? CGame.Saves.recentSavePaths[0] : null;
     }
 
     public override void UpdateSaveFlag() {
@@ -56,7 +56,7 @@ internal partial class CGame : CGameSys {
 
     internal void OnApplicationQuit() {
         if (!Telemetry.SaveStore.GetBool("WT_Intern", "CreatingNewGame", false) && !Telemetry.SaveStore.GetBool("WT_Intern", "NoSave", false) && CGame.Saves.HasError) {
-            if (!CGameSys.m_pDevMode.IsActive() || Localizer.IsReady) {
+            if (!CGameSys.m_pDevMode.cjv() || Localizer.hyh) {
                 if (!CGame.SaveLoaded) {
                     CGame.Saves.SaveToFile("WT_Current.Sav", TournamentData.SaveMode.Quick);
                 }

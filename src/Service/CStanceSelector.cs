@@ -205,7 +205,7 @@ internal partial class PlayerController : ActorBase
 			for (int m = 0; m < 2; m++)
 			{
 				AnimState anim = (AnimState)((m != 0) ? 51 : 8);
-				Fixed time = this.Anims[(int)anim].Times[(m != 0) ? 3 : 2] + CGameTe.FrameTime * FixedConst.FromInt(75);
+				Fixed time = this.Anims[(int)anim].Times[(m != 0) ? 3 : 2] + CGameTe.eyq * FixedConst.FromInt(75);
 				this.AnimPlayer.Play(anim, time.ToFloat(), 0);
 				this.AnimPlayer.Update(0f);
 				if (m == 0)

@@ -928,7 +928,7 @@ internal partial class TournamentData
     internal bool SaveMatch(string fileName = "LastLoaded.match", bool useWtaFolder = true)
     {
         string folder = useWtaFolder && m_WTA ? "WTA" : null;
-        string path = CGameSys.GetUserPath(fileName, folder);
+        string path = CGameSys.clc(fileName, folder);
         path = SaveStream.ChangeExtension(path, ".match");
         SaveStream stream = SaveStream.Create(path);
         if (stream == null)
@@ -948,7 +948,7 @@ internal partial class TournamentData
     internal bool LoadMatch(string fileName = "LastLoaded.match", bool useWtaFolder = true)
     {
         string folder = useWtaFolder && m_WTA ? "WTA" : null;
-        string path = CGameSys.GetUserPath(fileName, folder);
+        string path = CGameSys.clc(fileName, folder);
         path = SaveStream.ChangeExtension(path, ".match");
         SaveStream stream = SaveStream.Open(path, FileAccess.Read, true);
         if (stream == null)

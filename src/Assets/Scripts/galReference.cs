@@ -54,7 +54,7 @@ internal partial class PlayerController : ActorBase {
 					break;
 				}
 				candidate.z = (Fixed)0;
-				timeLeft = step * CGameTe.SecondsPerStep - ball.Time;
+				timeLeft = step * CGameTe.eyq - ball.Time;
 				if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal)) >= FixedConst.Percent(BaseMultiplier)) {
 					earlyStep = step;
 					backoff = (this.PosY - candidate.y) * Circuit;
@@ -193,7 +193,7 @@ internal partial class PlayerController : ActorBase {
 					Point3 pos = ball.GetSample(step, false, false).Pos;
 					if (MathUtil.Abs(pos.y) < 1800) {
 						if (!serveReturn || pos.z > Ceiling || step >= firstCandidate) {
-							timeLeft = step * CGameTe.SecondsPerStep - ball.Time;
+							timeLeft = step * CGameTe.eyq - ball.Time;
 							candidate.x = pos.x;
 							candidate.y = pos.y;
 							if (HitAnim == AnimState.None) {
@@ -302,7 +302,7 @@ internal partial class PlayerController : ActorBase {
 					timeLeft = step * ball.StepDuration - ball.Time;
 					Reward = timeLeft + extraTime;
 					AimMode = (step - ball.BaseStep + 1 + extraTime / ball.StepDuration + FixedConst.Percent(HalfScale)).ToInt();
-					Reward = Reward * 1000 + CGameTe.ClockMs;
+					Reward = Reward * 1000 + CGameTe.dao;
 					if (AimMode < 0) {
 						Reward = (Fixed)0;
 						AimMode = fps;
@@ -367,7 +367,7 @@ internal partial class PlayerController : ActorBase {
 			if (point.y * Circuit > BaseOffset - (40 * Aggressiveness - steerLimit)) {
 				if (point.z <= maxHeight * (ahead ? FixedConst.One : FixedConst.Percent(98)) && point.z >= lowerLimit * FixedConst.Percent(HalfScale)) {
 					if (step < ball.BounceSteps[0] || step > netStep) {
-						timeLeft = step * CGameTe.SecondsPerStep - ball.Time;
+						timeLeft = step * CGameTe.eyq - ball.Time;
 						candidate.x = point.x;
 						candidate.y = point.y;
 						if (timeLeft < minTime) {
@@ -553,7 +553,7 @@ internal partial class PlayerController : ActorBase {
 		}
 		Reward = step * ball.StepDuration - ball.Time;
 		AimMode = step - ball.BaseStep + 1;
-		Reward = Reward * 1000 + CGameTe.ClockMs;
+		Reward = Reward * 1000 + CGameTe.dao;
 		if (AimMode < 0) {
 			Reward = (Fixed)0;
 			AimMode = fps;
@@ -599,7 +599,7 @@ internal partial class PlayerController : ActorBase {
 				Fixed spinFactor = MathUtil.Clamp(Gains[33] - 170, (Fixed)(-15), (Fixed)DecayRate) / DecayRate + FixedConst.Percent(HalfScale);
 				speed *= 1 - spinFactor * FixedConst.Thousandths(14);
 				Point3 predicted;
-				PredictPosition(out predicted, steps * CGameTe.SecondsPerStep, true);
+				PredictPosition(out predicted, steps * CGameTe.eyq, true);
 				Point3 savedVelocity = Velocity;
 				if (predicted.x - leftMargin > targetX && this.PosX - leftMargin > targetX) {
 					if (Velocity.x > -speed) {
@@ -613,7 +613,7 @@ internal partial class PlayerController : ActorBase {
 					PendingForce += FixedConst.Thousandths(DivisorB);
 				}
 				if ((Flags & InputFlags.Dodge) != 0) {
-					PredictPosition(out predicted, steps * CGameTe.SecondsPerStep, true);
+					PredictPosition(out predicted, steps * CGameTe.eyq, true);
 					if (predicted.x - leftMargin > targetX || predicted.x + rightMargin < targetX) {
 						Velocity = savedVelocity;
 						ActorState.BoneSample sample = ball.GetSample((steps * FixedConst.Percent(66)).ToInt(), true, false);
@@ -628,7 +628,7 @@ internal partial class PlayerController : ActorBase {
 						direction.z = (Fixed)0;
 						direction.Normalize();
 						Velocity = direction * speed;
-						PredictPosition(out predicted, steps * CGameTe.SecondsPerStep, true);
+						PredictPosition(out predicted, steps * CGameTe.eyq, true);
 					}
 					ApplyFatigue(FatigueKind.Sprint, FixedConst.Percent(HalfScale));
 					Patience -= FixedConst.Percent(HalfScale);

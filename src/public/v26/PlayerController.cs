@@ -97,7 +97,7 @@ internal partial class PlayerController : ActorBase
 					Assert.Check(!(Car.Soul == SoulKind.Computer), string.Empty);
 					if (this.PendingAnim == AnimState.None)
 					{
-						this.ComputePitTime(out Point3 playerPosition, false, (this.AimMode - 1) * CGameTe.FrameTime);
+						this.ComputePitTime(out Point3 playerPosition, false, (this.AimMode - 1) * CGameTe.eyq);
 						this.PendingAnim = player_ground_stance = this.PickRallyAnim(ref this.AnchorPosition, ref playerPosition);
 					}
 					else
@@ -109,15 +109,15 @@ internal partial class PlayerController : ActorBase
 				{
 					if (this.Node != null)
 					{
-						Fixed alreadyDone = MathUtil.Max(this.AnimData[(int)this.PendingAnim].Timings[0], DecayRate * CGameTe.FrameTime);
-						if (alreadyDone >= this.AimMode * CGameTe.FrameTime)
+						Fixed alreadyDone = MathUtil.Max(this.AnimData[(int)this.PendingAnim].Timings[0], DecayRate * CGameTe.eyq);
+						if (alreadyDone >= this.AimMode * CGameTe.eyq)
 						{
 							this.TryChangeLane(false);
 						}
 					}
 					player_ground_stance = this.PendingAnim;
 				}
-				if (this.AimMode != Inactive && player_ground_stance != AnimState.None && this.AnimData[(int)player_ground_stance].Timings[0] >= this.AimMode * CGameTe.FrameTime)
+				if (this.AimMode != Inactive && player_ground_stance != AnimState.None && this.AnimData[(int)player_ground_stance].Timings[0] >= this.AimMode * CGameTe.eyq)
 				{
 					if (overPlayer.AirCount < 2 && (int)overPlayer.Stance == 0 || Game.Rule == 0)
 					{
@@ -143,7 +143,7 @@ internal partial class PlayerController : ActorBase
 						{
 							this.FarRange = this.Ceiling * FixedConst.FromPercent(105);
 						}
-						Fixed playerStateDurationI = this.AnimData[(int)player_ground_stance].Timings[0] - this.AimMode * CGameTe.FrameTime;
+						Fixed playerStateDurationI = this.AnimData[(int)player_ground_stance].Timings[0] - this.AimMode * CGameTe.eyq;
 						this.LastAnim = player_ground_stance;
 						this.Behavior.Begin(player_ground_stance, true, -playerStateDurationI, AnimState.Default);
 						this.ReactState = CarClass.Locked;
@@ -258,7 +258,7 @@ internal partial class PlayerController : ActorBase
 		}
 		else if (!isPlayerMoving && this.ReactState == CarClass.None)
 		{
-			Fixed twoPlayerHeightDist = this.Partner.Delay - CGameTe.FrameTime * this.AnimData[(int)this.Behavior.Anim].Direction;
+			Fixed twoPlayerHeightDist = this.Partner.Delay - CGameTe.eyq * this.AnimData[(int)this.Behavior.Anim].Direction;
 			this.Behavior.IsLocked = true;
 			this.Behavior.Begin(this.Partner.Anim, true, -twoPlayerHeightDist, AnimState.Default);
 			this.Behavior.Step(this.AnimData);
@@ -266,11 +266,11 @@ internal partial class PlayerController : ActorBase
 
 		if ((this.ReactState != CarClass.None || isPlayerMoving) && this.Partner.Anim != AnimState.None)
 		{
-			this.Blend += CGameTe.FrameTime;
+			this.Blend += CGameTe.eyq;
 		}
 		else if (playerCanMove)
 		{
-			this.Blend = MathUtil.Max(FixedConst.Zero, MathUtil.Min(FixedConst.FromPercent(HalfScale), this.Blend) - CGameTe.FrameTime);
+			this.Blend = MathUtil.Max(FixedConst.Zero, MathUtil.Min(FixedConst.FromPercent(HalfScale), this.Blend) - CGameTe.eyq);
 		}
 		else
 		{
@@ -914,9 +914,9 @@ internal partial class PlayerController : ActorBase
 
 	internal bool TryStartAnim(AnimState a, bool b = true)
 	{
-		if (ReactState == CarClass.Locked && this.AnimData[(int)a].Timings[0] >= this.AimMode * CGameTe.FrameTime)
+		if (ReactState == CarClass.Locked && this.AnimData[(int)a].Timings[0] >= this.AimMode * CGameTe.eyq)
 		{
-			Fixed dv = this.AnimData[(int)a].Timings[0] - (this.AimMode - 1) * CGameTe.FrameTime + FixedConst.Hundredth;
+			Fixed dv = this.AnimData[(int)a].Timings[0] - (this.AimMode - 1) * CGameTe.eyq + FixedConst.Hundredth;
 			this.Behavior.Begin(a, true, -dv, AnimState.Default);
 			this.AnchorPosition.x += this.GetBodyOffset(this.LastAnim).x * Circuit;
 			if (b)
@@ -966,7 +966,7 @@ internal partial class PlayerController : ActorBase
 			this.UpdatePose();
 			if (this.Latched)
 			{
-				float bsw = ((CGameTe.Clock - this.StartTime) / BaseOffset).ToFloat();
+				float bsw = ((CGameTe.dao - this.StartTime) / BaseOffset).ToFloat();
 				if (bsw < 1.0f)
 				{
 					this.BeginFade();

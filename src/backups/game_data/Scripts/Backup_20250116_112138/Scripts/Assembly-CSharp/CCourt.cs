@@ -229,7 +229,7 @@ namespace n
 						demoFile.WriteSByte((sbyte)player7.Animation);
 					}
 				}
-				demoFile.WriteFixed(global::CGameTe.Clock);
+				demoFile.WriteFixed(global::CGameTe.dao);
 				demoFile.WriteInt(ServeTimer);
 				if (global::NetBase.Status == global::NetBase.EStatus.Online)
 				{
@@ -419,8 +419,8 @@ namespace n
 				}
 				global::Fixed clock = new global::Fixed(demoFile.ReadLong());
 				int num3 = demoFile.ReadInt();
-				global::Assert.Check(flag || global::CGameTe.SkipDesyncChecks || (global::CGameTe.Clock == clock && ServeTimer == num3), string.Empty);
-				global::CGameTe.Clock = clock;
+				global::Assert.Check(flag || global::CGameTe.SkipDesyncChecks || (global::CGameTe.dao == clock && ServeTimer == num3), string.Empty);
+				global::CGameTe.dao = clock;
 				ServeTimer = num3;
 				if (CourtSide != ActionStage)
 				{
@@ -486,7 +486,7 @@ namespace n
 				{
 					return;
 				}
-				CooldownEnd = global::CGameTe.Clock + 90;
+				CooldownEnd = global::CGameTe.dao + 90;
 				EventParamA = b;
 				EventParamB = c;
 			}
@@ -632,10 +632,10 @@ namespace n
 				PlayerStates[5] = g;
 				PlayerStates[6] = (h ? 1 : 0);
 				BallOffset = Ball.Velocity.Length() * global::FixedConst.FromInt(36);
-				a.LastAttemptTime = global::CGameTe.Clock;
+				a.LastAttemptTime = global::CGameTe.dao;
 			}
 			Players[PlayerStates[0]].Car.Matrix[PlayerStates[1]][0] += e;
-			LastActionTick = global::CGameTe.Clock;
+			LastActionTick = global::CGameTe.dao;
 		}
 
 		internal void ResetAction()
@@ -673,8 +673,8 @@ namespace n
 			global::Telemetry.SaveStore.SetNumber("StatTeam2Set0", "Serv", (PrevPrevPlayer & 1) != 0 ? 0.0 : (-1.0));
 			if (EndReason != global::Difficulty2.Abandoned && EndReason != global::Difficulty2.Disconnected)
 			{
-				ElapsedSeconds[CurrentSet2] = ((global::CGameTe.Clock - ServeTimer) / 1000).ToInt();
-				ElapsedSeconds[5] = (global::CGameTe.Clock / 1000).ToInt();
+				ElapsedSeconds[CurrentSet2] = ((global::CGameTe.dao - ServeTimer) / 1000).ToInt();
+				ElapsedSeconds[5] = (global::CGameTe.dao / 1000).ToInt();
 				BonusSeconds[CurrentSet2] = ExtraMinutes - ClockOffset;
 				BonusSeconds[5] = ExtraMinutes;
 			}
