@@ -45,13 +45,13 @@ partial class AnimationTrack
         this.Delay = (Fixed)0;
     }
 
-    internal void Begin(AnimState a, bool b = true, Fixed c = default(Fixed), AnimState d = AnimState.FirstClip)
+    internal void Begin(AnimState a, bool b = true, Fixed c = default(Fixed), AnimState d = AnimState.Default)
     {
         this.PreviousState = this.State;
         this.State = a;
         this.Delay = -c;
         this.Playback.State = this.State;
-        this.Playback.Offset = -c.ToFloat();
+        this.Playback.Offset = -c.cyh();
         this.Playback.Looping = b;
         this.Playback.StartTime = CGameTe.dao;
         if (this.State == this.PreviousState)

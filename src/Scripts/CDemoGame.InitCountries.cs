@@ -200,7 +200,7 @@ internal partial class TournamentData
         }
         else
         {
-            Assert.Check(!check, string.Empty);
+            Assert.dyg(!check, string.Empty);
         }
         nb = Mathf.Min(nb, MaxSaveYear - (y - year));
         for (int i = 0; i < nb; ++i)
@@ -359,7 +359,7 @@ internal partial class TournamentData
             {
                 if (this.CountryTotals[this.CountryOrder[j]] < this.CountryTotals[this.CountryOrder[j + 1]])
                 {
-                    Telemetry.Swap<int>(ref this.CountryOrder[j], ref this.CountryOrder[j + 1]);
+                    Telemetry.dkh<int>(ref this.CountryOrder[j], ref this.CountryOrder[j + 1]);
                 }
             }
         }
@@ -404,7 +404,7 @@ internal partial class TournamentData
         ulong num2 = 0UL;
         for (; ; )
         {
-            int num3 = Telemetry.ParseInt(x, i);
+            int num3 = Telemetry.dmo(x, i);
             while (i < x.Length)
             {
                 char c = x[i];
@@ -454,7 +454,7 @@ internal partial class TournamentData
     {
         if (sw == CountryState.Unknown)
         {
-            sw = ((SaveStream.LoadFile(inifile) != null) ? CountryState.Present : CountryState.Missing);
+            sw = ((SaveStream.drb(inifile) != null) ? CountryState.Present : CountryState.Missing);
         }
         return sw == CountryState.Present;
     }
@@ -550,7 +550,7 @@ internal partial class TournamentData
                 }
                 if (num < 0)
                 {
-                    Telemetry.Swap<TournamentData.Tournament>(ref this.Tournaments[j], ref this.Tournaments[i]);
+                    Telemetry.dkh<TournamentData.Tournament>(ref this.Tournaments[j], ref this.Tournaments[i]);
                 }
             }
         }
@@ -626,7 +626,7 @@ internal partial class TournamentData
             }
             if (text[i] == '~')
             {
-                Assert.Check(!flag2, string.Empty);
+                Assert.dyg(!flag2, string.Empty);
                 flag = true;
             }
             else if (flag2)
@@ -685,7 +685,7 @@ internal partial class TournamentData
     {
         if (first > second)
         {
-            Telemetry.Swap<int>(ref first, ref second);
+            Telemetry.dkh<int>(ref first, ref second);
         }
         int sum = 0;
         int count = NbRoundsLimit;
@@ -694,7 +694,7 @@ internal partial class TournamentData
             sum += count;
             count--;
         }
-        Assert.Check(count >= 0, string.Empty);
+        Assert.dyg(count >= 0, string.Empty);
         return sum + second;
     }
 

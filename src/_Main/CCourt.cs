@@ -33,11 +33,11 @@ namespace n
 			int								tableId = (int)Telemetry.dkf();
 
 			path = CGameTe.GetMatchLogPath(tournament, out int fileIndex, false);
-			writer = SaveStream.drm(path, FileAccess.ReadWrite);
+			writer = SaveStream.drl(path, FileAccess.ReadWrite, true);
 
 			if (writer == null)
 			{
-				writer = SaveStream.dse(path, true);
+				writer = SaveStream.Create(path, true);
 				if (writer == null)
 				{
 					Debug.LogWarningFormat("Warning: can't create MatchLog '{0}'\n", path);
@@ -71,7 +71,7 @@ namespace n
 						int					partnerRank = data.GetPlayer(Players[side + 2].fso.TourNum).Compet[doubles].Rank[(sbyte)info.Tour][0].Pos + 1;
 						WriteFormatted(writer, "{0} ({1}) & {2} ({3}) ", player.fso.Name, rank, Players[side + 2].fso.Name, partnerRank);
 					}
-					else if (player.Car.Soul == SoulKind.dqf)
+					else if (player.Car.Soul == SoulKind.Computer)
 					{
 						if (player.staminaState >= 0 && Telemetry.SaveStore.dwz("WT_FormOfDay", "Active", false))
 						{
@@ -110,7 +110,7 @@ namespace n
 						int					eloChange = Telemetry.SaveStore.dxa("NW_Intern", side != 0 ? "EloChangeT2" : "EloChangeT1", 0, true);
 						WriteFormatted(writer, "{0} (ELO: {1} {2:+#;-#;0} ; Crc = {3}) ", player.fso.Name, elo, eloChange, player.bym());
 					}
-					else if (player.Car.Soul == SoulKind.dqf)
+					else if (player.Car.Soul == SoulKind.Computer)
 					{
 						levelKey = "Level0" + (char)(54 - player.Car.Level);
 						WriteFormatted(writer, "{0} ({1}-{2}) ", player.fso.Name, Localizer.ddo(levelKey, true, false), 10 - (int)(player.Aggression * 10 + FixedConst.cyk(50)));
@@ -185,7 +185,7 @@ namespace n
 				WriteFormatted(writer, "<p></p><p><a href=\"{0}\">{1}</a></p>", fileName, Localizer.ddo("Next", true, false));
 
 				path = CGameSys.clc(fileName, null);
-				LogWriter					nextWriter = SaveStream.dse(path, true);
+				LogWriter					nextWriter = SaveStream.Create(path, true);
 				WriteMatchLogHeader(nextWriter, "Ini/MatchLog-Header.html");
 				
 				fileName = string.Format("MatchLog - TrainingClub.{0:D3}.html", fileIndex);
@@ -205,7 +205,7 @@ namespace n
 
 		public void WriteFormatted(LogWriter a, string b, params object[] Params)
 		{
-			((SaveStream)a).dus(string.Format(b, Params));
+			((SaveStream)a).WriteText(string.Format(b, Params));
 		}
 
 		public void WriteTable(LogWriter a, int b, BallState c, BallState d)
@@ -403,14 +403,14 @@ namespace n
 				b = (AnimState)((int)b + 5);
 
 			CAnim3D							clip = AnimClips[AnimationTrack.ClampStateIndex(track.dah)];
-			if (track.dah != AnimState.vv && MathUtil.cwo(track.Delay) >= clip.FrameDuration)
+			if (track.dah != AnimState.None && MathUtil.cwo(track.Delay) >= clip.FrameDuration)
 			{
 				track.Delay = clip.FrameDuration;
 				if (clip.Speed < 0)
 					track.Delay *= -1;
 			}
 
-			if (track.dah != AnimState.vv && !restart && MathUtil.cwo(track.Delay) < clip.FrameDuration)
+			if (track.dah != AnimState.None && !restart && MathUtil.cwo(track.Delay) < clip.FrameDuration)
 			{
 				if (track.dah != b)
 				{
@@ -421,10 +421,10 @@ namespace n
 			else if (restart)
 			{
 				Fixed							start = AnimClips[AnimationTrack.ClampStateIndex(b)].FrameDuration - FixedConst.cym(1);
-				track.Begin(b, false, -start, AnimState.xw);
+				track.Begin(b, false, -start, AnimState.Default);
 			}
 			else if (track.dah != b)
-				track.Begin(b, false, Fixed.cya(Telemetry.dkc() * 0.3f), AnimState.xw);
+				track.Begin(b, false, Fixed.cya(Telemetry.dkc() * 0.3f), AnimState.Default);
 		}
 
 		public void UpdateBallLine(PlayerController a)
@@ -507,10 +507,10 @@ namespace n
 			{
 				ActorSlot					slot = (ActorSlot)i;
 				AnimationTrack				track = Animators[(int)slot];
-				if (track.dah == AnimState.vv)
+				if (track.dah == AnimState.None)
 					continue;
 
-				if (track.bhn(AnimClips, step, AnimState.yu) == ActorResult.daf)
+				if (track.bhn(AnimClips, step, AnimState.yu) == ActorResult.Finished)
 				{
 					AnimState				state = track.dah;
 					if ((int)state > 74)
@@ -538,7 +538,7 @@ namespace n
 					CCrowdAnimator				animator = CrowdAnimators2[i];
 
 					if (playback.bhi(animator, a) || Stadium.isReady)
-						animator.SetFloatParameter(playback.Weight, AnimState.vv);
+						animator.SetFloatParameter(playback.Weight, AnimState.None);
 				}
 			}
 		}
@@ -589,7 +589,7 @@ namespace n
 					float						distance = CallDeadline - j * 100f;
 					state = distance - CGameTe.dao.cxs() < 200 ? AnimState.bbi : AnimState.bbf;
 					if (track.dah != state)
-						track.Begin(state, true, FixedConst.cyk(j * 10), AnimState.xw);
+						track.Begin(state, true, FixedConst.cyk(j * 10), AnimState.Default);
 
 					float						scale = GetLerpScale(j);
 					if (distance - CGameTe.dao.cyh() < 1000)

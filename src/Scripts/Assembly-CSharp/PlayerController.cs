@@ -63,11 +63,11 @@ internal partial class PlayerController : ActorBase {
 
     internal bool IsUserControlled() {
         if (CGame.Saves.cqj == TournamentData.ClipSet.can) {
-            return Car.Soul == SoulKind.dqf
+            return Car.Soul == SoulKind.Computer
                 && HorseProfile.TourNum != -1
                 && CGame.Saves.GetPlayer(HorseProfile.TourNum).Human;
         }
-        return !(Car.Soul == SoulKind.ve);
+        return !(Car.Soul == SoulKind.None);
     }
 
     internal bool ApplyStrategy(int[][] values = null, bool keepCurrent = false) {
@@ -109,9 +109,9 @@ internal partial class PlayerController : ActorBase {
                             Assert.dyg(Boost == 0, string.Empty);
                             Boost = Strategy[side][index] / Scale2;
                             StrategyEntries[side][index].cjx(0d);
-                            Tuning[35] = MathUtil.Max(FixedConst.hlc, Tuning[35] - GameBalance.dwb(
+                            Tuning[35] = MathUtil.Max(FixedConst.hlc, Tuning[35] - GameBalance.GetInt(
                                 "XpBoostCost", 0, true));
-                            BoostPoints = GameBalance.dwb("XpBoostNbPoint", 0, true);
+                            BoostPoints = GameBalance.GetInt("XpBoostNbPoint", 0, true);
                             GameBalance.dwg("XpBoostChoice", Strategy[side][index], Telemetry.SaveStore);
                             if (CGameSys.m_DemoMode == DemoMode.av) {
                                 Strategy[side][index] = 0;
@@ -313,7 +313,7 @@ internal partial class PlayerController : ActorBase {
         if ((int)fzv == 0 || fzv == SteerState.dfb) {
             return true;
         }
-        if (!quick && bhz == CarClass.den && CGameTe.dao - LastAttemptTime <= waitTime * 1000) {
+        if (!quick && bhz == CarClass.Active && CGameTe.dao - LastAttemptTime <= waitTime * 1000) {
             return true;
         }
         if (Countdown > 0 && stepOffset == 0) {
@@ -325,10 +325,10 @@ internal partial class PlayerController : ActorBase {
                 }
             } else {
                 Countdown = cbv() ? FixedConst.hlc : FixedConst.cym(1);
-                if (bhz == CarClass.dem && aim != fps
-                    && (int)Behavior.dah < HalfScale && ftg != AnimState.vv) {
+                if (bhz == CarClass.Locked && aim != fps
+                    && (int)Behavior.dah < HalfScale && ftg != AnimState.None) {
                     Fixed startOffset = dah[(int)ftg].czi[0] - (aim - 1) * CGameTe.eyq;
-                    Behavior.Begin(ftg, true, -startOffset, AnimState.xw);
+                    Behavior.Begin(ftg, true, -startOffset, AnimState.Default);
                 }
             }
         }
@@ -364,7 +364,7 @@ internal partial class PlayerController : ActorBase {
         int segment;
         Point3 toOrigin = origin - CarPosition;
         Point3 direction = target - CarPosition;
-        direction.bn = (Fixed)0;
+        direction.z = (Fixed)0;
         exitSpeed = (Fixed)0;
         Fixed distance = direction.cns();
         Fixed along = toOrigin * direction;
@@ -380,7 +380,7 @@ internal partial class PlayerController : ActorBase {
         }
         if (along <= 0) {
             direction = target - origin;
-            direction.bn = (Fixed)0;
+            direction.z = (Fixed)0;
             Fixed offset = projection.cnq();
             elapsed = MathUtil.cwy(2 * offset / (100 * CurrentSegment.Acceleration2)) * timeScale;
             distance = direction.cns();
@@ -388,7 +388,7 @@ internal partial class PlayerController : ActorBase {
             Fixed covered = (direction * (Velocity * direction)).cnq();
             Point3 lateral = toOrigin - projection;
             direction = target - (CarPosition + lateral);
-            direction.bn = (Fixed)0;
+            direction.z = (Fixed)0;
             distance = direction.cns();
             Fixed spent = (Fixed)0;
             for (segment = 0; segment < 7; segment++) {
@@ -638,7 +638,7 @@ internal partial class PlayerController : ActorBase {
         for (int index = startIndex < 0 ? state.ffi[side] : startIndex; index < state.fff; index++) {
             Point3 position = state.bsx(index, false, false).Pos;
             if (lookAhead) {
-                if (candidate == -1 && position.bn <= Ceiling) {
+                if (candidate == -1 && position.z <= Ceiling) {
                     candidate = index;
                 }
                 if (MathUtil.cwo(position.y) >= 1800) {
@@ -647,10 +647,10 @@ internal partial class PlayerController : ActorBase {
                     }
                     return index;
                 }
-                if (position.bn <= limit) {
+                if (position.z <= limit) {
                     return index;
                 }
-            } else if (position.bn <= limit) {
+            } else if (position.z <= limit) {
                 return index;
             }
         }
@@ -659,14 +659,14 @@ internal partial class PlayerController : ActorBase {
 
     internal bool TryChangeLane(bool keepNode = false) {
         AnimState lane = cbs(keepNode);
-        if (lane != AnimState.vv) {
+        if (lane != AnimState.None) {
             AnchorPosition.x += GetBodyOffset(ftg).x * Circuit;
             AnchorPosition.x -= GetBodyOffset(lane).x * Circuit;
             FaceTargetAnim(lane);
             ftg = lane;
             Node = null;
-            if (bhz == CarClass.dem) {
-                bhz = CarClass.ve;
+            if (bhz == CarClass.Locked) {
+                bhz = CarClass.None;
             }
             return true;
         }

@@ -130,7 +130,7 @@ namespace n
 			Speed = 0;
 		}
 
-		internal void LoadFrames(AnimationClip clip, AnimState state = AnimState.vv)
+		internal void LoadFrames(AnimationClip clip, AnimState state = AnimState.None)
 		{
 			int frameRate = Mathf.RoundToInt(clip.frameRate);
 			int frames = Mathf.RoundToInt(clip.length * clip.frameRate);
@@ -244,7 +244,7 @@ namespace n
 			Duration = 0f;
 			ArrayUtil.cic<float>(IkSmoothTimes);
 			AnimState baseState = PlayerController.WrapIndex(state);
-			czs = ((state == AnimState.yb || state == AnimState.zc || state == AnimState.xy) ? PlayerController.p.dvl : PlayerController.p.fdh);
+			czs = ((state == AnimState.Dodge || state == AnimState.SideStep || state == AnimState.xy) ? PlayerController.p.dvl : PlayerController.p.fdh);
 			string acceleration = null;
 			AssetBundle bundle = null;
 			ArrayUtil.cib(Infos);
@@ -252,12 +252,12 @@ namespace n
 			{
 				if (state == AnimState.ya)
 				{
-					player.fuw.bn = -1;
-					player.fur.bn = -1;
+					player.fuw.z = -1;
+					player.fur.z = -1;
 				}
 				else if (state == AnimState.bat)
 				{
-					player.fuu.bn = -1;
+					player.fuu.z = -1;
 				}
 				if (TryLoadClip(ref animName, state, out acceleration, player, prefix, reload, out bundle))
 				{
@@ -318,7 +318,7 @@ namespace n
 						break;
 					case "anim:":
 					{
-						token = SaveStream.dst(Telemetry.dlu(description, ref position));
+						token = SaveStream.ChangeExtension(Telemetry.dlu(description, ref position));
 						if (!token.Equals(PlayerController.gbs[(int)PlayerController.bxc(state)], System.StringComparison.InvariantCultureIgnoreCase))
 						{
 							Debug.LogFormat("Going to load custom animation '{0}' (from '{1}')", token, path);
@@ -504,7 +504,7 @@ namespace n
 					}
 					}
 				}
-				if (!Speed)
+				if (!(bool)Speed)
 				{
 					Speed = 1;
 				}

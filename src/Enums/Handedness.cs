@@ -1,0 +1,4 @@
+internal enum Handedness
+{
+	bqj = 1,
+}
