@@ -1,0 +1,4 @@
+internal abstract partial class CGame
+{
+	internal enum StartMode { Default }
+}

@@ -1,0 +1,5 @@
+internal static class GameConfig
+{
+	internal static uint Seed;
+	internal static bool IsEnabled;
+}

@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+internal partial class Localizer
+{
+	internal enum c { dhi, dhj }
+	internal enum f { don, doq }
+	internal enum SaveResult { None, Saved, Rollback }
+
+	internal class MatchStat
+	{
+		internal class CEntry
+		{
+			internal string gc;
+			internal float foa = 1f;
+		}
+
+		internal string gc;
+		internal CEntry[] huo;
+		internal int Count;
+		internal bool huq;
+		internal float hur;
+	}
+
+	internal static ResourceHandle hxj;
+	internal static bool hxx;
+	internal static bool hyf = true;
+	internal static bool hyh;
+	internal static bool cqf;
+	internal static float hwt = -1f;
+	internal static long hzu;
+	internal static Dictionary<string, string> Texts = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+	internal static List<ResourceHandle> MenuStack = new List<ResourceHandle>();
+
+	internal object dzr;
+	internal object dzs;
+	internal ResourceHandle dzt;
+
+	internal static string ddo(string key, bool fallback = true, bool raw = false)
+	{
+		string text;
+		if (key != null && Texts.TryGetValue(key, out text))
+		{
+			return raw ? text : text.Replace("\\n", "\n");
+		}
+		return fallback ? key : string.Empty;
+	}
+
+	internal static string MakeKey(string key)
+	{
+		return key.Replace(' ', '_').Replace('=', '_').Replace('[', '(').Replace(']', ')');
+	}
+
+	internal static void Reset()
+	{
+		MenuStack.Clear();
+		hxj = null;
+		hyh = false;
+	}
+
+	internal static bool daw(string menu, c mode)
+	{
+		if (CGameSys.m_OnAnotherThread)
+		{
+			for (int i = 0; i < CGameSys.m_BufferedMenu.Length; i++)
+			{
+				if (CGameSys.m_BufferedMenu[i] == null)
+				{
+					CGameSys.m_BufferedMenu[i] = menu;
+					return true;
+				}
+			}
+			return false;
+		}
+		hxj = new ResourceHandle(menu);
+		MenuStack.Add(hxj);
+		hyh = true;
+		Debug.Log("Menu: " + menu);
+		return true;
+	}
+
+	internal static bool dau(string key, float a, float b, float c1, float d, float e, c mode)
+	{
+		return daw(key, mode);
+	}
+
+	internal static void dci()
+	{
+		MenuStack.Clear();
+		hxj = null;
+	}
+
+	internal static void dba()
+	{
+		dci();
+		Texts.Clear();
+		hyh = false;
+	}
+
+	internal static void dbk(f state, bool immediate)
+	{
+		Telemetry.SaveStore.dxh("Intern", "CanStart", state == f.don ? 1.0 : 0.0);
+	}
+
+	internal static MatchStat dbs(string file, ResourceHandle owner)
+	{
+		string text = SaveStream.drb(file + ".txt", false);
+		if (text == null)
+		{
+			return null;
+		}
+		List<MatchStat.CEntry> entries = new List<MatchStat.CEntry>();
+		MatchStat list = new MatchStat();
+		list.gc = file;
+		foreach (string line in text.Split('\n'))
+		{
+			string[] parts = line.Trim().Split('\t');
+			if (parts[0].Length == 0)
+			{
+				continue;
+			}
+			MatchStat.CEntry entry = new MatchStat.CEntry();
+			entry.gc = parts[0];
+			if (parts.Length > 1 && float.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out entry.foa))
+			{
+				list.huq = true;
+			}
+			list.hur += entry.foa;
+			entries.Add(entry);
+		}
+		list.huo = entries.ToArray();
+		list.Count = list.huo.Length;
+		return list;
+	}
+
+	internal bool bkc(ResourceHandle menu, ref int index, int systemValue, ref bool isStop, ref int selectedIndex, ResourceHandle result = null)
+	{
+		if (menu == null || index < 0 || index >= menu.hth.Length)
+		{
+			isStop = true;
+			return false;
+		}
+		selectedIndex = index++;
+		isStop = index >= menu.hth.Length;
+		return true;
+	}
+
+	internal void dcy()
+	{
+		this.dzr = null;
+		this.dzs = null;
+	}
+
+	internal void ddb()
+	{
+		this.dzs = null;
+		Localizer.dci();
+	}
+
+	internal SaveResult dbl(bool rollback)
+	{
+		if (Telemetry.SaveStore == null)
+		{
+			return SaveResult.None;
+		}
+		Telemetry.SaveStore.Flush(null);
+		return rollback ? SaveResult.Rollback : SaveResult.Saved;
+	}
+}

@@ -1,0 +1,81 @@
+using System.Globalization;
+
+internal class ResourceHandle
+{
+	internal class ParamList
+	{
+		internal string[] Values;
+		internal double Result;
+
+		internal ParamList(params string[] values)
+		{
+			this.Values = values;
+		}
+
+		internal string fpn(int index)
+		{
+			return index < this.Values.Length ? this.Values[index] : string.Empty;
+		}
+
+		internal int fpg(int index)
+		{
+			int value;
+			return int.TryParse(this.fpn(index), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : 0;
+		}
+
+		internal bool fpi(int index)
+		{
+			return this.fpg(index) != 0;
+		}
+
+		internal void fpl(double value, int index)
+		{
+			if (index < 0)
+			{
+				this.Result = value;
+				return;
+			}
+			this.SetString(index, value.ToString(CultureInfo.InvariantCulture));
+		}
+
+		internal void SetString(int index, string value)
+		{
+			if (index >= this.Values.Length)
+			{
+				System.Array.Resize(ref this.Values, index + 1);
+			}
+			this.Values[index] = value;
+		}
+	}
+
+	internal class CommandArgs
+	{
+		internal string Name;
+		internal ParamList hsj;
+
+		internal CommandArgs(string name, params string[] values)
+		{
+			this.Name = name;
+			this.hsj = new ParamList(values);
+		}
+	}
+
+	internal string Name;
+	internal int grf;
+	internal CommandArgs[] hth = new CommandArgs[0];
+
+	internal ResourceHandle(string name)
+	{
+		this.Name = name;
+	}
+
+	internal void cta()
+	{
+		this.hth = new CommandArgs[0];
+	}
+
+	internal static string cyw()
+	{
+		return Localizer.hxj != null ? "Menu = " + Localizer.hxj.Name + "\n" : "Menu = <none>\n";
+	}
+}

@@ -1,0 +1,6 @@
+internal static class SlotInfo
+{
+	internal enum Kind { None, Active }
+
+	internal delegate void Callback(int slot, Kind kind);
+}

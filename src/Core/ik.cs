@@ -1,0 +1,1 @@
+internal enum ik { None, cxu, fpq, fpr, fps }

@@ -1,0 +1,80 @@
+// Stand-in for the Unity player (not the engine): creates the scene's main GameObject (Camera, AudioListener,
+// the CGameTe component) and calls its lifecycle as Unity does: Awake, Start, then each frame the fixed steps
+// (FixedUpdate), Update, LateUpdate and the coroutines; OnApplicationQuit at the end. Runs in the current directory
+// (the game's data folder). Usage: Host [frames]
+using System;
+using System.Reflection;
+using UnityEngine;
+
+internal static class Host
+{
+	internal static int Errors;
+
+	internal static int Main(string[] args)
+	{
+		int frames = args.Length > 0 ? int.Parse(args[0]) : 100;
+		Run(frames);
+		Console.WriteLine("Host: {0} frames, {1} exception(s)", frames, Errors);
+		return Errors == 0 ? 0 : 1;
+	}
+
+	internal static MonoBehaviour Run(int frames)
+	{
+		Errors = 0;
+		GameObject main = new GameObject("Main Camera");
+		main.AddComponent<Camera>();
+		main.AddComponent<AudioListener>();
+		Type type = typeof(CGameSys).Assembly.GetType("CGameTe");
+		if (!typeof(MonoBehaviour).IsAssignableFrom(type))
+		{
+			Console.Error.WriteLine("Host: CGameTe is not a MonoBehaviour in this build");
+			Errors++;
+			return null;
+		}
+		MonoBehaviour game = (MonoBehaviour)typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(main, null);
+		Call(game, "Awake");
+		Call(game, "Start");
+		int fixedSteps = 0;
+		for (int frame = 0; frame < frames; frame++)
+		{
+			Time.time = (frame + 1) * Time.deltaTime;
+			for (; (fixedSteps + 1) * Time.fixedDeltaTime <= Time.time + 1e-5f; fixedSteps++)
+			{
+				Call(game, "FixedUpdate");
+			}
+			Call(game, "Update");
+			Call(game, "LateUpdate");
+			MonoBehaviour.StepCoroutines();
+			Input.EndFrame();
+		}
+		Call(game, "OnApplicationQuit");
+		return game;
+	}
+
+	// Unity's messages: the most derived method of that name, public or not, on an enabled component.
+	static void Call(MonoBehaviour target, string name)
+	{
+		if (!target.enabled)
+		{
+			return;
+		}
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			MethodInfo m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+			if (m == null)
+			{
+				continue;
+			}
+			try
+			{
+				m.Invoke(target, null);
+			}
+			catch (TargetInvocationException e)
+			{
+				Errors++;
+				Debug.LogError(name + ": " + e.InnerException);
+			}
+			return;
+		}
+	}
+}
