@@ -279,6 +279,12 @@ internal abstract partial class CGameSys : MonoBehaviour
 		return dir + file;
 	}
 
+	internal void ReportError(ErrorCode code)
+	{
+		Debug.LogErrorFormat("Error: {0}", code);
+		Telemetry.SaveStore.dxh("Intern", "ErrorCode", (double)(int)code);
+	}
+
 	internal void ReleaseResources()
 	{
 		if (m_pMenuManager != null)

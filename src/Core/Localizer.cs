@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using UnityEngine;
 
 internal partial class Localizer
@@ -137,6 +138,11 @@ internal partial class Localizer
 
 	internal bool bkc(ResourceHandle menu, ref int index, int systemValue, ref bool isStop, ref int selectedIndex, ResourceHandle result = null)
 	{
+		return Localizer.dbr(menu, ref index, systemValue, ref isStop, ref selectedIndex);
+	}
+
+	internal static bool dbr(ResourceHandle menu, ref int index, int systemValue, ref bool isStop, ref int selectedIndex)
+	{
 		if (menu == null || index < 0 || index >= menu.hth.Length)
 		{
 			isStop = true;
@@ -145,6 +151,45 @@ internal partial class Localizer
 		selectedIndex = index++;
 		isStop = index >= menu.hth.Length;
 		return true;
+	}
+
+	internal static void MenuBack(bool immediate, bool refresh)
+	{
+		if (MenuStack.Count > 0)
+		{
+			MenuStack.RemoveAt(MenuStack.Count - 1);
+		}
+		hxj = MenuStack.Count > 0 ? MenuStack[MenuStack.Count - 1] : null;
+	}
+
+	internal static bool ddr()
+	{
+		return hxj != null && (hxj.grf & 512) != 0;
+	}
+
+	internal static void dbw(string section, string file, bool load, string key, bool a, bool b, bool c1, bool d)
+	{
+		SaveStore.Section record = Telemetry.SaveStore.OpenRecord(section, true, false);
+		if (!load)
+		{
+			StringBuilder text = new StringBuilder();
+			foreach (KeyValuePair<string, string> pair in record.Values)
+			{
+				text.Append(pair.Key).Append('=').Append(pair.Value).Append('\n');
+			}
+			SaveStream.dsc(Path.GetDirectoryName(file));
+			File.WriteAllText(file, text.ToString());
+			return;
+		}
+		string saved = SaveStream.drb(file, false);
+		foreach (string line in (saved ?? string.Empty).Split('\n'))
+		{
+			int equals = line.IndexOf('=');
+			if (equals > 0)
+			{
+				record.Values[line.Substring(0, equals)] = line.Substring(equals + 1).Trim();
+			}
+		}
 	}
 
 	internal void dcy()

@@ -12,9 +12,14 @@ internal class ResourceHandle
 			this.Values = values;
 		}
 
+		internal int joe
+		{
+			get { return this.Values.Length; }
+		}
+
 		internal string fpn(int index)
 		{
-			return index < this.Values.Length ? this.Values[index] : string.Empty;
+			return index < 0 ? this.Result.ToString(CultureInfo.InvariantCulture) : index < this.Values.Length ? this.Values[index] : string.Empty;
 		}
 
 		internal int fpg(int index)
