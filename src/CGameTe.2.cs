@@ -380,7 +380,7 @@ internal partial class CGameTe : CGame
 		exy.tl.bhq();
 		CGameSys.m_pMenuManager.ddb();
 		CGameSys.m_pMenuManager = null;
-		ezx = null;
+		Config = null;
 		if (CGameTe.fbt != null)
 		{
 			CGameTe.fbt.Set();

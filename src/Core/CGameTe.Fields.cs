@@ -18,7 +18,7 @@ internal partial class CGameTe
 	internal static cf fau;
 	internal static Cue faw = Cue.bfz, fax = Cue.bfz;
 	internal static ci eyb;
-	internal static SaveStore ezx;
+	internal static SaveStore Config;
 	internal static WWW fbo;
 	internal static CGameSys.CIniEntry eu, eyw, eyx, eza, ezb, eze, ezg, ezh, ezj, ezp, ezv, ezw;
 
