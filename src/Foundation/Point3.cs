@@ -26,6 +26,20 @@ internal struct Point3
 		return 24;
 	}
 
+	internal void cnk(SaveStream stream)
+	{
+		stream.duo(this.x);
+		stream.duo(this.y);
+		stream.duo(this.z);
+	}
+
+	internal void Load(SaveStream stream)
+	{
+		this.x = stream.dtx();
+		this.y = stream.dtx();
+		this.z = stream.dtx();
+	}
+
 	internal Fixed cnq()
 	{
 		return MathUtil.cwy(this.cnr());
@@ -53,6 +67,5 @@ internal struct Point3
 	public static Point3 operator -(Point3 a) { return new Point3(-a.x, -a.y, -a.z); }
 	public static Fixed operator *(Point3 a, Point3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 	public static Point3 operator *(Point3 a, Fixed b) { return new Point3(a.x * b, a.y * b, a.z * b); }
-	public static Point3 operator *(Fixed a, Point3 b) { return b * a; }
 	public static Point3 operator /(Point3 a, Fixed b) { return new Point3(a.x / b, a.y / b, a.z / b); }
 }
