@@ -380,7 +380,7 @@ internal partial class CGameTe : CGame
 		exy.Aim.DisposeParts();
 		CGameSys.m_pMenuManager.ddb();
 		CGameSys.m_pMenuManager = null;
-		ezx = null;
+		Config = null;
 		if (CGameTe.fbt != null)
 		{
 			CGameTe.fbt.Set();

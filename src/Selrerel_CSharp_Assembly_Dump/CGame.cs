@@ -38,11 +38,11 @@ internal partial class CGame : CGameSys {
 
     public override void ResetInput() {
         base.ResetInput();
-        StringCache.LastIndex = -1;
+        StringCache.fhx = -1;
     }
 
     internal static string GetCurrentSaveFile() {
-        return ((object)Telemetry.SaveStore == null || Telemetry.SaveStore.dwz("WT_Intern", "InWT", false) || CGameSys.m_Initializing == CGameSys.InitPhase.Running) && (CGame.Saves != null && CGame.Saves.recentSavePaths[0] != null && SaveStream.FileExists(CGame.Saves.recentSavePaths[0], true)) ? CGame.Saves.recentSavePaths[0] : null;
+        return ((object)Telemetry.SaveStore == null || Telemetry.SaveStore.dwz("WT_Intern", "InWT", false) || CGameSys.m_Initializing == CGameSys.c.dnh) && (CGame.Saves != null && CGame.Saves.recentSavePaths[0] != null && SaveStream.FileExists(CGame.Saves.recentSavePaths[0], true)) ? CGame.Saves.recentSavePaths[0] : null;
     }
 
     public override void UpdateSaveFlag() {
