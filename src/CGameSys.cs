@@ -16,9 +16,9 @@ partial class AnimationTrack
 
     internal void CopyFrom(AnimationTrack a)
     {
-        this.State = a.State;
+        this.Anim = a.Anim;
         this.PreviousState = a.PreviousState;
-        this.QueuedState = a.QueuedState;
+        this.Queued = a.Queued;
         this.IsBlended = a.IsBlended;
         this.Delay = a.Delay;
         this.EndTime = a.EndTime;
@@ -29,32 +29,32 @@ partial class AnimationTrack
     internal void ClearState()
     {
         this.PreviousState = AnimState.Idle;
-        this.QueuedState = AnimState.None;
+        this.Queued = AnimState.None;
         this.IsBlended = false;
-        this.State = AnimState.None;
+        this.Anim = AnimState.None;
         this.EndTime=this.Delay=(this.TransitionStart=((Fixed)0));
         this.Playback.ResetDefaults();
     }
 
     internal void Reset()
     {
-        this.QueuedState = AnimState.None;
+        this.Queued = AnimState.None;
         AnimState none = AnimState.None;
         this.PreviousState = none;
-        this.State = none;
+        this.Anim = none;
         this.Delay = (Fixed)0;
     }
 
     internal void Begin(AnimState a, bool b = true, Fixed c = default(Fixed), AnimState d = AnimState.FirstClip)
     {
-        this.PreviousState = this.State;
-        this.State = a;
+        this.PreviousState = this.Anim;
+        this.Anim = a;
         this.Delay = -c;
-        this.Playback.State = this.State;
+        this.Playback.State = this.Anim;
         this.Playback.Offset = -c.ToFloat();
         this.Playback.Looping = b;
         this.Playback.StartTime = CGameTe.Clock.Now();
-        if (this.State == this.PreviousState)
+        if (this.Anim == this.PreviousState)
         {
             return;
         }

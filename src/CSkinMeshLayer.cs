@@ -161,7 +161,7 @@ namespace n
             ActorBase.BoneLink cBone3 = this.Bones[1];
             Vector3 localPosition = cBone2.Transform.localPosition;
             Vector3 localPosition2 = cBone3.Transform.localPosition;
-            if ((int)this.Character.Behavior.State >= 59 || localPosition2.y > localPosition.y)
+            if ((int)this.Character.Behavior.Anim >= 59 || localPosition2.y > localPosition.y)
             {
                 localPosition.y = Mathf.Lerp(localPosition.y, localPosition2.y, this.BlendWeight);
             }

@@ -116,8 +116,8 @@ partial class PlayerController : ActorBase
 		internal Point3 Share;
 		internal void Set(int start, int end, Point3 total)
 		{
-			this.From = start + PlayerController.ffk.lz;
-			this.EndIndex = end + PlayerController.ffk.lz;
+			this.From = start + PlayerController.Game.lz;
+			this.EndIndex = end + PlayerController.Game.lz;
 			this.Share = total / (end - start + 1);
 		}
 		internal bool IsActive()
@@ -129,7 +129,7 @@ partial class PlayerController : ActorBase
 			this.From = -1;
 		}
 	}
-	internal class AnimationLimit
+	internal partial class AnimationLimit
 	{
 		internal string Label;
 	}
@@ -292,12 +292,12 @@ partial class PlayerController : ActorBase
 			case 0:
 				if (this.Enabled)
 				{
-					this.Owner.dad.SetActive(true);
+					this.Owner.RootObject.SetActive(true);
 					return this.YieldNext(1);
 				}
 				break;
 			case 1:
-				this.Owner.dad.SetActive(true);
+				this.Owner.RootObject.SetActive(true);
 				break;
 			case 2:
 				this.Owner.ccp(this.Flag);
@@ -305,8 +305,8 @@ partial class PlayerController : ActorBase
 			default:
 				return false;
 			}
-			this.Owner.el.el.SetBool("Mirroring", this.Owner.bxq());
-			this.Owner.frp.el.el.SetBool("Mirroring", this.Owner.bxq());
+			this.Owner.el.Controller.SetBool("Mirroring", this.Owner.IsLeftHanded());
+			this.Owner.frp.el.Controller.SetBool("Mirroring", this.Owner.IsLeftHanded());
 			if (!this.Enabled)
 			{
 				return false;
@@ -444,7 +444,7 @@ partial class AthleteStats
 		this.ddx = other.ddx;
 		this.ddy = other.ddy;
 		this.ddz = other.ddz;
-		this.Schedule.dov(other.Schedule);
+		this.Schedule.CopyFrom(other.Schedule);
 		this.TrainingVector = other.TrainingVector;
 		this.OriginVector = other.OriginVector;
 		this.HomeVector = other.HomeVector;
@@ -537,7 +537,7 @@ partial class AthleteStats
 
 	internal bool IsMotivated;
 
-	internal TrainingPlan Schedule = new TrainingPlan();
+	internal TrainingSchedule Schedule = new TrainingSchedule();
 
 	internal Point3 TrainingVector;
 

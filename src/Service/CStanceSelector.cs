@@ -11,15 +11,15 @@ internal partial class PlayerController : ActorBase
 		Fixed z = this.PosZ;
 		Fixed midpoint = this.Midpoint;
 		int circuit = (int)this.Circuit;
-		this.savedBehavior.CopyFrom(this.Behavior);
-		this.savedPartner.CopyFrom(this.Partner);
+		gbp.CopyFrom(this.Behavior);
+		gbq.CopyFrom(this.Partner);
 		this.Ceiling = 240 * Aggressiveness;
 		this.LeftShoulderX = (this.FastLateral = 300 * Aggressiveness);
 		this.FarRange = this.LeftShoulderX;
-		this.LeftLimitOffset = (this.LeftReachOffset = (Fixed)(-50));
-		this.LeftVolleyOffset = (this.LeftStrokeOffset = this.LeftLimitOffset);
-		this.RightLimitOffset = (this.RightReachOffset = (Fixed)HalfScale);
-		this.RightVolleyOffset = (this.RightStrokeOffset = this.RightLimitOffset);
+		this.LeftLimitOffset = (this.gai = (Fixed)(-50));
+		this.gak = (this.gam = this.LeftLimitOffset);
+		this.RightLimitOffset = (this.gaj = (Fixed)HalfScale);
+		this.gal = (this.gan = this.RightLimitOffset);
 		this.Partner.Anim = AnimState.Neutral;
 		int calibrate = 0;
 		Fixed scale = this.GetHeightScale();
@@ -30,57 +30,57 @@ internal partial class PlayerController : ActorBase
 			{
 				Point3 hitBase;
 				Point3 hitDir;
-				if (i == 8 && this.customHitBase.z > 0)
+				if (i == 8 && this.fuw.z > 0)
 				{
-					hitBase = this.customHitBase;
-					hitDir = this.customHitDir;
+					hitBase = this.fuw;
+					hitDir = this.fux;
 					calibrate = -1;
 				}
 				else
 				{
-					hitBase.x = new Fixed(HitBaseTable[i][0]);
-					hitBase.y = new Fixed(HitBaseTable[i][1]);
-					hitBase.z = new Fixed(HitBaseTable[i][2]);
-					hitDir.x = new Fixed(HitDirTable[i][0]);
-					hitDir.y = new Fixed(HitDirTable[i][1]);
-					hitDir.z = new Fixed(HitDirTable[i][2]);
+					hitBase.x = new Fixed(gbl[i][0]);
+					hitBase.y = new Fixed(gbl[i][1]);
+					hitBase.z = new Fixed(gbl[i][2]);
+					hitDir.x = new Fixed(gbm[i][0]);
+					hitDir.y = new Fixed(gbm[i][1]);
+					hitDir.z = new Fixed(gbm[i][2]);
 				}
 				hitDir.Normalize();
-				this.hitPoints[i] = hitBase * scale + hitDir * this.hitOffset.y * Margin;
-				this.hitPoints[i].x *= this.Gains[DecayRate];
+				this.fun[i] = hitBase * scale + hitDir * this.fuq.y * Margin;
+				this.fun[i].x *= this.Gains[DecayRate];
 				Point3 maxBase;
-				maxBase.x = new Fixed(MaxBaseTable[i][0]);
-				maxBase.y = new Fixed(MaxBaseTable[i][1]);
-				maxBase.z = new Fixed(MaxBaseTable[i][2]);
+				maxBase.x = new Fixed(gbn[i][0]);
+				maxBase.y = new Fixed(gbn[i][1]);
+				maxBase.z = new Fixed(gbn[i][2]);
 				Point3 maxDir;
-				maxDir.x = new Fixed(MaxDirTable[i][0]);
-				maxDir.y = new Fixed(MaxDirTable[i][1]);
-				maxDir.z = new Fixed(MaxDirTable[i][2]);
+				maxDir.x = new Fixed(gbo[i][0]);
+				maxDir.y = new Fixed(gbo[i][1]);
+				maxDir.z = new Fixed(gbo[i][2]);
 				maxDir.Normalize();
-				this.basePoints[i] = maxBase * scale;
-				this.basePoints[i].x *= this.Gains[DecayRate];
+				this.fuo[i] = maxBase * scale;
+				this.fuo[i].x *= this.Gains[DecayRate];
 				int offset = IsKnockAnim((AnimState)i) ? -20 : 0;
-				this.maxPoints[i] = maxBase * scale + maxDir * this.GetReach((AnimState)i, offset).y * Margin;
-				this.maxPoints[i].x *= this.Gains[DecayRate];
+				this.fup[i] = maxBase * scale + maxDir * this.GetRaisedPoint((AnimState)i, offset).y * Margin;
+				this.fup[i].x *= this.Gains[DecayRate];
 			}
 		}
 		if (this.SlotThird == null)
 		{
 			for (int j = 0; j < DivisorB; j++)
 			{
-				this.hitPoints[j].x = (Fixed)125;
-				this.hitPoints[j].y = (Fixed)HalfScale;
-				this.hitPoints[j].z = (Fixed)20;
-				this.maxPoints[j] = this.hitPoints[j];
-				this.maxPoints[j].x = (Fixed)BaseOffset;
+				this.fun[j].x = (Fixed)125;
+				this.fun[j].y = (Fixed)HalfScale;
+				this.fun[j].z = (Fixed)20;
+				this.fup[j] = this.fun[j];
+				this.fup[j].x = (Fixed)BaseOffset;
 			}
 			return;
 		}
 		this.PosX = (this.PosY = (this.PosZ = (this.Midpoint = (Fixed)0)));
 		this.AimPitch = (this.AimYaw = 0f);
 		this.Circuit.Set(1);
-		this.Node.localPosition = UnityEngine.Vector3.zero;
-		this.Node.localEulerAngles = new UnityEngine.Vector3(0f, 180f, 0f);
+		this.fh.localPosition = UnityEngine.Vector3.zero;
+		this.fh.localEulerAngles = new UnityEngine.Vector3(0f, 180f, 0f);
 		UnityEngine.Vector3[] hitBases = null;
 		UnityEngine.Vector3[] hitDirs = null;
 		UnityEngine.Vector3[] maxBases = null;
@@ -89,7 +89,7 @@ internal partial class PlayerController : ActorBase
 		Point3 up = new Point3((Fixed)0, (Fixed)1, (Fixed)0);
 		Fixed scaleA;
 		Fixed scaleB;
-		this.GetScaleFactors(out scaleA, out scaleB);
+		GetBoneScales(out scaleA, out scaleB);
 		if (this.playMode == PlayMode.Dump)
 		{
 			hitBases = new UnityEngine.Vector3[DivisorB];
@@ -106,15 +106,15 @@ internal partial class PlayerController : ActorBase
 				{
 					k = 8;
 				}
-				this.AnimPlayer.Play((AnimState)k, this.Anims[k].Times[0].ToFloat(), 0);
-				this.AnimPlayer.Update(0f);
+				this.el.PlayFixedTime((AnimState)k, this.dah[k].Infos[0].ToFloat(), 0);
+				this.el.Update(0f);
 				this.UpdateCamera(false);
 				Fixed cheatScale = ((Game.Cheats & CheatFlags.SweetSpots) != 0) ? scaleB : (Fixed)1;
-				this.ToLocal(racket, this.hitOffset * cheatScale, out this.hitPoints[k]);
+				this.TransformBonePointFixed(racket, this.fuq * cheatScale, out this.fun[k]);
 				if (this.playMode == PlayMode.Dump)
 				{
-					this.ToLocalVector(racket, origin, out hitBases[k]);
-					this.ToLocalVector(racket, up, out hitDirs[k]);
+					this.TransformBonePoint(racket, origin, out hitBases[k]);
+					this.TransformBonePoint(racket, up, out hitDirs[k]);
 					hitDirs[k] -= hitBases[k];
 					hitDirs[k].Normalize();
 					if (Mathf.Abs(hitBases[k].y) > 60f)
@@ -123,36 +123,36 @@ internal partial class PlayerController : ActorBase
 						{
 							k,
 							(AnimState)k,
-							this.hitPoints[k].y.ToFloat()
+							this.fun[k].y.ToFloat()
 						});
 					}
 				}
-				if (this.Anims[k].Times[1] != this.Anims[k].Times[0])
+				if (this.dah[k].Infos[1] != this.dah[k].Infos[0])
 				{
-					this.AnimPlayer.Play((AnimState)k, this.Anims[k].Times[1].ToFloat(), 0);
-					this.AnimPlayer.Update(0f);
+					this.el.PlayFixedTime((AnimState)k, this.dah[k].Infos[1].ToFloat(), 0);
+					this.el.Update(0f);
 					this.UpdateCamera(false);
 				}
-				this.ToLocal(racket, this.GetReach((AnimState)k, 0) * Margin * cheatScale, out this.maxPoints[k]);
+				this.TransformBonePointFixed(racket, this.GetRaisedPoint((AnimState)k, 0) * Margin * cheatScale, out this.fup[k]);
 				if (this.playMode == PlayMode.Dump)
 				{
-					this.ToLocalVector(racket, origin, out maxBases[k]);
-					this.ToLocalVector(racket, up, out maxDirs[k]);
+					this.TransformBonePoint(racket, origin, out maxBases[k]);
+					this.TransformBonePoint(racket, up, out maxDirs[k]);
 					maxDirs[k] -= maxBases[k];
 					maxDirs[k].Normalize();
 				}
 				if (calibrate != 0)
 				{
 					UnityEngine.Vector3 spotBase;
-					this.ToLocalVector(racket, origin, out spotBase);
+					this.TransformBonePoint(racket, origin, out spotBase);
 					UnityEngine.Vector3 spotDir;
-					this.ToLocalVector(racket, up, out spotDir);
+					this.TransformBonePoint(racket, up, out spotDir);
 					spotDir -= spotBase;
 					spotBase /= scale.ToFloat();
 					spotDir.Normalize();
 					Debug.LogFormat("===> Service Sweet Spot : copy the line(s) below to 'Service/{0}.txt' <==\n", new object[]
 					{
-						this.Profile.Files[0]
+						this.fso.Files[0]
 					});
 					Debug.LogFormat("SweetSpot: {0:f1} {1:f1} {2:f1} {3:f3} {4:f3} {5:f3}\n", new object[]
 					{
@@ -169,121 +169,121 @@ internal partial class PlayerController : ActorBase
 		}
 		for (int l = 0; l < DivisorB; l++)
 		{
-			this.LeftLimitOffset = MathUtil.Min(this.LeftLimitOffset, this.hitPoints[l].x);
-			this.RightLimitOffset = MathUtil.Max(this.RightLimitOffset, this.hitPoints[l].x);
-			this.LeftReachOffset = MathUtil.Min(this.LeftReachOffset, this.maxPoints[l].x);
-			this.RightReachOffset = MathUtil.Max(this.RightReachOffset, this.maxPoints[l].x);
+			this.LeftLimitOffset = MathUtil.Min(this.LeftLimitOffset, this.fun[l].x);
+			this.RightLimitOffset = MathUtil.Max(this.RightLimitOffset, this.fun[l].x);
+			this.gai = MathUtil.Min(this.gai, this.fup[l].x);
+			this.gaj = MathUtil.Max(this.gaj, this.fup[l].x);
 			if (l == 9 || l == BaseMultiplier)
 			{
-				this.LeftVolleyOffset = MathUtil.Min(this.LeftVolleyOffset, this.hitPoints[l].x);
-				this.RightVolleyOffset = MathUtil.Max(this.RightVolleyOffset, this.hitPoints[l].x);
+				this.gak = MathUtil.Min(this.gak, this.fun[l].x);
+				this.gal = MathUtil.Max(this.gal, this.fun[l].x);
 			}
 			else if (l == (int)this.Gains[32] || l == 3 + (int)this.Gains[31])
 			{
-				this.LeftStrokeOffset = MathUtil.Min(this.LeftStrokeOffset, this.hitPoints[l].x);
-				this.RightStrokeOffset = MathUtil.Max(this.RightStrokeOffset, this.hitPoints[l].x);
+				this.gam = MathUtil.Min(this.gam, this.fun[l].x);
+				this.gan = MathUtil.Max(this.gan, this.fun[l].x);
 			}
 			if (l == 6)
 			{
-				this.LeftShoulderX = (this.FarRange = this.maxPoints[l].z);
+				this.LeftShoulderX = (this.FarRange = this.fup[l].z);
 			}
 			if (l == 7)
 			{
-				this.FastLateral = this.maxPoints[l].z;
+				this.FastLateral = this.fup[l].z;
 			}
 		}
-		this.LeftReachOffset -= DivisorB;
-		this.RightReachOffset += DivisorB;
-		if (this.throwBase.z <= 0 || this.bounceBase.z <= 0 || calibrate == 0)
+		this.gai -= DivisorB;
+		this.gaj += DivisorB;
+		if (this.fur.z <= 0 || this.fuu.z <= 0 || calibrate == 0)
 		{
 			Point3 upAxis = new Point3();
 			Point3 handCenter = this.ForcedPos;
-			upAxis[this.handUpAxis] = (Fixed)1;
-			handCenter[this.handUpAxis] = (Fixed)0;
+			upAxis[this.fui] = (Fixed)1;
+			handCenter[this.fui] = (Fixed)0;
 			ActorBase.BoneLink hand = this.GetSlotPrimary();
 			Assert.Check(!this.IsLeftHanded() || (Game.Cheats & CheatFlags.SweetSpots) != 0, "Should pre-compute with a right-handed player!");
 			for (int m = 0; m < 2; m++)
 			{
 				AnimState anim = (AnimState)((m != 0) ? 51 : 8);
-				Fixed time = this.Anims[(int)anim].Times[(m != 0) ? 3 : 2] + CGameTe.FrameTime * FixedConst.FromInt(75);
-				this.AnimPlayer.Play(anim, time.ToFloat(), 0);
-				this.AnimPlayer.Update(0f);
+				Fixed time = this.dah[(int)anim].Infos[(m != 0) ? 3 : 2] + CGameTe.FrameTime * FixedConst.FromInt(75);
+				this.el.PlayFixedTime(anim, time.ToFloat(), 0);
+				this.el.Update(0f);
 				if (m == 0)
 				{
-					if (this.throwBase.z <= 0)
+					if (this.fur.z <= 0)
 					{
 						Point3 throwOrigin;
-						this.ToLocal(hand, origin, out throwOrigin);
-						this.ToLocal(hand, upAxis, out this.throwDir);
-						this.ToLocal(hand, handCenter * scale, out this.throwBase);
-						this.throwDir -= throwOrigin;
-						this.throwDir.Normalize();
-						this.throwDir.x = this.throwDir.x * this.Gains[DecayRate];
-						this.throwBase /= scale;
-						this.throwBase.x = this.throwBase.x * this.Gains[DecayRate];
+						this.TransformBonePointFixed(hand, origin, out throwOrigin);
+						this.TransformBonePointFixed(hand, upAxis, out this.fus);
+						this.TransformBonePointFixed(hand, handCenter * scale, out this.fur);
+						this.fus -= throwOrigin;
+						this.fus.Normalize();
+						this.fus.x = this.fus.x * this.Gains[DecayRate];
+						this.fur /= scale;
+						this.fur.x = this.fur.x * this.Gains[DecayRate];
 						if (calibrate == 0)
 						{
 							Debug.LogFormat("===> Service HandThrow : copy the line below to 'Service/{0}.txt' <==\n", new object[]
 							{
-								this.Profile.Files[0]
+								this.fso.Files[0]
 							});
 						}
 						Debug.LogFormat("HandThrow: {0:f1} {1:f1} {2:f1} {3:f3} {4:f3} {5:f3}\n", new object[]
 						{
-							this.throwBase.x.ToFloat(),
-							this.throwBase.y.ToFloat(),
-							this.throwBase.z.ToFloat(),
-							this.throwDir.x.ToFloat(),
-							this.throwDir.y.ToFloat(),
-							this.throwDir.z.ToFloat()
+							this.fur.x.ToFloat(),
+							this.fur.y.ToFloat(),
+							this.fur.z.ToFloat(),
+							this.fus.x.ToFloat(),
+							this.fus.y.ToFloat(),
+							this.fus.z.ToFloat()
 						});
 					}
 				}
-				else if (this.bounceBase.z <= 0)
+				else if (this.fuu.z <= 0)
 				{
 					Point3 bounceOrigin;
-					this.ToLocal(hand, origin, out bounceOrigin);
-					this.ToLocal(hand, upAxis, out this.bounceDir);
-					this.ToLocal(hand, handCenter * scale, out this.bounceBase);
-					this.bounceDir -= bounceOrigin;
-					this.bounceDir.Normalize();
-					this.bounceDir.x = this.bounceDir.x * this.Gains[DecayRate];
-					this.bounceBase /= scale;
-					this.bounceBase.x = this.bounceBase.x * this.Gains[DecayRate];
+					this.TransformBonePointFixed(hand, origin, out bounceOrigin);
+					this.TransformBonePointFixed(hand, upAxis, out this.fuv);
+					this.TransformBonePointFixed(hand, handCenter * scale, out this.fuu);
+					this.fuv -= bounceOrigin;
+					this.fuv.Normalize();
+					this.fuv.x = this.fuv.x * this.Gains[DecayRate];
+					this.fuu /= scale;
+					this.fuu.x = this.fuu.x * this.Gains[DecayRate];
 					Debug.LogFormat("===> Service HandBounce : copy the line below to 'ServiceWaiting/{0}.txt' <==\n", new object[]
 					{
-						this.Profile.Files[0]
+						this.fso.Files[0]
 					});
 					Debug.LogFormat("HandBounce: {0:f1} {1:f1} {2:f1} {3:f3} {4:f3} {5:f3}\n", new object[]
 					{
-						this.bounceBase.x.ToFloat(),
-						this.bounceBase.y.ToFloat(),
-						this.bounceBase.z.ToFloat(),
-						this.bounceDir.x.ToFloat(),
-						this.bounceDir.y.ToFloat(),
-						this.bounceDir.z.ToFloat()
+						this.fuu.x.ToFloat(),
+						this.fuu.y.ToFloat(),
+						this.fuu.z.ToFloat(),
+						this.fuv.x.ToFloat(),
+						this.fuv.y.ToFloat(),
+						this.fuv.z.ToFloat()
 					});
 				}
 			}
 		}
-		Point3 throwDirection = this.throwDir;
-		Point3 bounceDirection = this.bounceDir;
+		Point3 throwDirection = this.fus;
+		Point3 bounceDirection = this.fuv;
 		throwDirection.x *= this.Gains[DecayRate];
 		bounceDirection.x *= this.Gains[DecayRate];
-		this.throwPoint = this.throwBase * scale;
-		this.throwPoint.x = this.throwPoint.x * this.Gains[DecayRate];
-		this.throwPoint += throwDirection * scale * this.ForcedPos[this.handUpAxis];
-		this.throwPoint.z += 5;
-		this.bouncePoint = this.bounceBase * scale;
+		this.fut = this.fur * scale;
+		this.fut.x = this.fut.x * this.Gains[DecayRate];
+		this.fut += throwDirection * scale * this.ForcedPos[this.fui];
+		this.fut.z += 5;
+		this.bouncePoint = this.fuu * scale;
 		this.bouncePoint.x = this.bouncePoint.x * this.Gains[DecayRate];
-		this.bouncePoint += bounceDirection * scale * this.ForcedPos[this.handUpAxis];
+		this.bouncePoint += bounceDirection * scale * this.ForcedPos[this.fui];
 		this.PosX = x;
 		this.PosY = y;
 		this.PosZ = z;
 		this.Midpoint = midpoint;
 		this.Circuit.Set(circuit);
-		this.Behavior.CopyFrom(this.savedBehavior);
-		this.Partner.CopyFrom(this.savedPartner);
+		this.Behavior.CopyFrom(gbp);
+		this.Partner.CopyFrom(gbq);
 		this.UpdateFacing(-1, false);
 		if (this.playMode == PlayMode.Dump)
 		{
@@ -370,10 +370,10 @@ internal partial class PlayerController : ActorBase
 			dump += "};";
 			Debug.Log(dump.Replace("\n", "\r\n"));
 		}
-		this.strokeWidth = MathUtil.Abs(this.maxPoints[(int)this.Gains[32]].x) - MathUtil.Abs(this.maxPoints[3 + (int)this.Gains[31]].x);
-		this.strokeWidth *= FixedConst.FromInt(HalfScale) * this.Gains[DecayRate];
-		this.volleyWidth = MathUtil.Abs(this.maxPoints[9].x) - MathUtil.Abs(this.maxPoints[BaseMultiplier].x);
-		this.volleyWidth *= FixedConst.FromInt(HalfScale) * this.Gains[DecayRate];
+		this.gao = MathUtil.Abs(this.fup[(int)this.Gains[32]].x) - MathUtil.Abs(this.fup[3 + (int)this.Gains[31]].x);
+		this.gao *= FixedConst.FromInt(HalfScale) * this.Gains[DecayRate];
+		this.gap = MathUtil.Abs(this.fup[9].x) - MathUtil.Abs(this.fup[BaseMultiplier].x);
+		this.gap *= FixedConst.FromInt(HalfScale) * this.Gains[DecayRate];
 	}
 
 	internal Point3 GetBodyPosition(AnimState anim)
@@ -390,17 +390,17 @@ internal partial class PlayerController : ActorBase
 		{
 			return PlayerController.MotionGroup.None;
 		}
-		return MotionGroups[(int)anim % DivisorB];
+		return gbw[(int)anim % DivisorB];
 	}
 
 	internal static bool HasOwnList(AnimState anim)
 	{
-		return (int)anim >= SharedAnims.Length || !SharedAnims[(int)anim];
+		return (int)anim >= gbv.Length || !gbv[(int)anim];
 	}
 
 	internal static bool UsesOffHand(AnimState anim)
 	{
-		return (uint)anim < 50u && OffHandAnims[(int)anim % DivisorB];
+		return (uint)anim < 50u && gbu[(int)anim % DivisorB];
 	}
 
 	internal static bool IsVariant(AnimState anim)
@@ -419,7 +419,7 @@ internal partial class PlayerController : ActorBase
 
 	internal static CAnimList.CAnimInfo FindAnim(AnimState anim, string animName, out string acceleration, string source, out AssetBundle bundle, string fallback = null, bool quiet = false)
 	{
-		foreach (CAnimList list in AnimLists[(int)ToBaseAnim(anim)])
+		foreach (CAnimList list in gcd[(int)ToBaseAnim(anim)])
 		{
 			for (int i = 0; i < list.m_List.Length; i++)
 			{
@@ -455,37 +455,37 @@ internal partial class PlayerController : ActorBase
 	{
 		for (int i = 0; i < 69; i++)
 		{
-			this.Anims[i].ClipName = "<None>";
+			this.dah[i].ClipName = "<None>";
 		}
 	}
 
 	internal void LoadProfile(string fileName)
 	{
-		this.Profile.Load(fileName);
-		this.Gains[31] = Fixed.Parse(this.Profile.Talent[31]);
-		this.Gains[32] = Fixed.Parse(this.Profile.Talent[32]);
+		this.fso.Load(fileName);
+		this.Gains[31] = Fixed.Parse(this.fso.Talent[31]);
+		this.Gains[32] = Fixed.Parse(this.fso.Talent[32]);
 	}
 
 	internal static void InitAnimLists()
 	{
-		if (StateHashes == null)
+		if (gby == null)
 		{
-			StateHashes = new int[AnimNames.Length];
-			LayerStateHashes = ArrayUtil.CreateJagged<int>(2, AnimNames.Length, true);
-			Assert.Check(AnimNames.Length == 82, string.Empty);
-			for (int i = 0; i < AnimNames.Length; i++)
+			gby = new int[gbs.Length];
+			gca = ArrayUtil.CreateJagged<int>(2, gbs.Length, true);
+			Assert.Check(gbs.Length == 82, string.Empty);
+			for (int i = 0; i < gbs.Length; i++)
 			{
-				StateHashes[i] = Animator.StringToHash(AnimNames[i]);
-				LayerStateHashes[0][i] = Animator.StringToHash("Base." + AnimNames[i]);
-				LayerStateHashes[1][i] = Animator.StringToHash("Legs." + AnimNames[i]);
+				gby[i] = Animator.StringToHash(gbs[i]);
+				gca[0][i] = Animator.StringToHash("Base." + gbs[i]);
+				gca[1][i] = Animator.StringToHash("Legs." + gbs[i]);
 			}
-			SpeedHashes = new int[AnimNames.Length];
-			for (int j = 0; j < SpeedHashes.Length; j++)
+			gbz = new int[gbs.Length];
+			for (int j = 0; j < gbz.Length; j++)
 			{
-				SpeedHashes[j] = Animator.StringToHash("Speed" + AnimNames[j]);
+				gbz[j] = Animator.StringToHash("Speed" + gbs[j]);
 			}
-			SpeedHash = Animator.StringToHash("Speed");
-			HeightHash = Animator.StringToHash("Height");
+			gcb = Animator.StringToHash("Speed");
+			gcc = Animator.StringToHash("Height");
 			for (AnimState anim = AnimState.Forehand; anim < (AnimState)69; anim += 1)
 			{
 				if (IsVariant(anim) || !HasOwnList(anim))
@@ -493,8 +493,8 @@ internal partial class PlayerController : ActorBase
 					continue;
 				}
 				int animIndex = (int)anim;
-				string listPath = "Animation/" + AnimNames[animIndex] + "/!List";
-				string animName = AnimNames[animIndex];
+				string listPath = "Animation/" + gbs[animIndex] + "/!List";
+				string animName = gbs[animIndex];
 				string prefabPath = "Assets/" + listPath + ".prefab";
 				for (int pass = 0; pass < 2; pass++)
 				{
@@ -516,7 +516,7 @@ internal partial class PlayerController : ActorBase
 									"Assets/Animation/",
 									SaveStream.ToFolder(bundleRef.Name),
 									"/",
-									AnimNames[animIndex],
+									gbs[animIndex],
 									"/!List.prefab"
 								});
 								prefab = (bundleRef.Bundle.LoadAsset(assetPath, typeof(GameObject)) as GameObject);
@@ -526,7 +526,7 @@ internal partial class PlayerController : ActorBase
 									prefab = (bundleRef.Bundle.LoadAsset(prefabPath, typeof(GameObject)) as GameObject);
 									if (prefab == null)
 									{
-										assetPath = "Assets/Animation/MyAnimMod/" + AnimNames[animIndex] + "/!List.prefab";
+										assetPath = "Assets/Animation/MyAnimMod/" + gbs[animIndex] + "/!List.prefab";
 										prefab = (bundleRef.Bundle.LoadAsset(assetPath, typeof(GameObject)) as GameObject);
 									}
 								}
@@ -542,7 +542,7 @@ internal partial class PlayerController : ActorBase
 								{
 									if (pass != 0)
 									{
-										AnimLists[animIndex][count] = component;
+										gcd[animIndex][count] = component;
 										if (mod != null)
 										{
 											component.m_AssetBundle = bundleRef.Bundle;
@@ -551,12 +551,12 @@ internal partial class PlayerController : ActorBase
 										{
 											CAnimList.CAnimInfo info = component.m_List[l];
 											Assert.Check(info.m_Strike != null, "Missing Animation in CAnimList");
-											if (mod == null && info.m_Strike != null && !Telemetry.Contains(info.m_Strike.name, AnimNames[animIndex], 0))
+											if (mod == null && info.m_Strike != null && !Telemetry.Contains(info.m_Strike.name, gbs[animIndex], 0))
 											{
 												Debug.LogWarningFormat("Wrong Animation '{0}' in CAnimList '{1}'\n", new object[]
 												{
 													info.m_Strike.name,
-													AnimNames[animIndex]
+													gbs[animIndex]
 												});
 											}
 											if (info.m_Name.Length == 0)
@@ -593,11 +593,11 @@ internal partial class PlayerController : ActorBase
 					}
 					if (pass == 0)
 					{
-						AnimLists[animIndex] = new CAnimList[count];
+						gcd[animIndex] = new CAnimList[count];
 					}
 					else
 					{
-						Assert.Check(count == AnimLists[animIndex].Length, string.Empty);
+						Assert.Check(count == gcd[animIndex].Length, string.Empty);
 					}
 				}
 			}
@@ -610,26 +610,26 @@ internal partial class PlayerController : ActorBase
 		{
 		case PlayerController.MotionGroup.Volley:
 		case PlayerController.MotionGroup.Smash:
-			return this.Profile.Files[2];
+			return this.fso.Files[2];
 		case PlayerController.MotionGroup.Slide:
-			return this.Profile.Files[3];
+			return this.fso.Files[3];
 		case PlayerController.MotionGroup.Serve:
-			return this.Profile.Files[4];
+			return this.fso.Files[4];
 		}
-		return this.Profile.Files[1];
+		return this.fso.Files[1];
 	}
 
 	internal void SetLooping(AnimState anim, bool loop)
 	{
 		for (int i = 0; i < 2; i++)
 		{
-			AnimationClip animationClip = ((i == 0) ? this.Clips : this.Mirror.Clips)[AnimNames[(int)anim] + "01"];
+			AnimationClip animationClip = ((i == 0) ? this.fkt : this.frp.fkt)[gbs[(int)anim] + "01"];
 			if (animationClip != null)
 			{
 				animationClip.wrapMode = (loop ? WrapMode.Loop : WrapMode.Once);
 			}
 		}
-		this.Anims[(int)anim].Looping = loop;
+		this.dah[(int)anim].Looping = loop;
 	}
 
 	internal static float GetIdealWeight(float height, bool female)
@@ -667,7 +667,7 @@ internal partial class PlayerController : ActorBase
 			}
 			return;
 		}
-		this.FootPlanter = this.Body.GetComponent<PlantHeels>();
+		this.FootPlanter = this.RootObject.GetComponent<PlantHeels>();
 		this.FootPlanter.m_DelayStart = false;
 		if (!Telemetry.SaveStore.GetBool("3dEngine", "PlantHeel", !SystemInfo.operatingSystem.Contains("Mac OS X 10.16.")))
 		{
@@ -685,54 +685,54 @@ internal partial class PlayerController : ActorBase
 		this.SlotPrimary = this.FindBone("HandL", true);
 		this.SlotSecondary = this.FindBone("HandR", true);
 		this.SlotThird = this.FindBone("Racket", true);
-		this.racketDelta = this.FindBone("RacketDelta", false);
+		this.ftj = this.FindBone("RacketDelta", false);
 		this.Root = this.FindBone("Pelvis", true);
-		this.rootRotation = this.FindBone("RootRotation", true);
-		this.baseBone = this.FindBone("Base", true);
+		this.ftk = this.FindBone("RootRotation", true);
+		this.ftl = this.FindBone("Base", true);
 		this.LeftArm = this.FindBone("Head", true);
 		this.RightArm = this.FindBone("Neck", true);
-		this.lowerSpine = this.FindBone("Spine", true);
+		this.fto = this.FindBone("Spine", true);
 		this.Spine = this.FindBone("UpperSpine", true);
-		this.thighLeft = this.FindBone("ThighL", true);
-		this.thighRight = this.FindBone("ThighR", true);
-		this.clavicleLeft = this.FindBone("ClavicleL", true);
-		this.clavicleRight = this.FindBone("ClavicleR", true);
-		this.racketVisible = this.FindBone("RacketVisible", false);
+		this.ftp = this.FindBone("ThighL", true);
+		this.ftq = this.FindBone("ThighR", true);
+		this.ftr = this.FindBone("ClavicleL", true);
+		this.fts = this.FindBone("ClavicleR", true);
+		this.ftt = this.FindBone("RacketVisible", false);
 		this.LeftHandIk = this.FindBone("ArmTwist0L", false);
-		this.armTwist1Left = this.FindBone("ArmTwist1L", false);
+		this.ftw = this.FindBone("ArmTwist1L", false);
 		this.RightHandIk = this.FindBone("ArmTwist0R", false);
-		this.armTwist1Right = this.FindBone("ArmTwist1R", false);
+		this.fty = this.FindBone("ArmTwist1R", false);
 		this.LeftHandTarget = this.FindBone("UpperArmL", false);
 		this.RightHandTarget = this.FindBone("UpperArmR", false);
 		bool doHandToRacket = this.FullBodyIk != null;
 		this.LeftHand = this.FindBone("SweetSpot", doHandToRacket);
-		this.offHandRegular = this.FindBone("OffHandRegular", doHandToRacket);
-		this.offHandAlternate = this.FindBone("OffHandAlternate", doHandToRacket);
+		this.fub = this.FindBone("OffHandRegular", doHandToRacket);
+		this.fuc = this.FindBone("OffHandAlternate", doHandToRacket);
 		this.SlotFourth = this.FindBone("HandCenterL", doHandToRacket);
-		this.handCenterRight = this.FindBone("HandCenterR", doHandToRacket);
+		this.fue = this.FindBone("HandCenterR", doHandToRacket);
 		if (this.SlotThird != null)
 		{
-			this.viewPosition = this.SlotThird.Node.localPosition;
-			this.viewRotation = this.SlotThird.Node.localRotation;
-			this.RegisterRacket(this.SlotThird.Node);
+			this.viewPosition = this.SlotThird.fh.localPosition;
+			this.viewRotation = this.SlotThird.fh.localRotation;
+			this.RegisterRacket(this.SlotThird.fh);
 		}
-		if (this.clavicleLeft != null)
+		if (this.ftr != null)
 		{
-			this.clavicleLeftPosition = this.clavicleLeft.Node.localPosition;
+			this.fuk = this.ftr.fh.localPosition;
 		}
-		if (this.clavicleRight != null)
+		if (this.fts != null)
 		{
-			this.clavicleRightPosition = this.clavicleRight.Node.localPosition;
+			this.ful = this.fts.fh.localPosition;
 		}
-		this.BodyState.TargetPos = this.Root.Node.localPosition;
-		this.BodyState.Facing = this.Root.Node.rotation;
+		this.BodyState.TargetPos = this.Root.fh.localPosition;
+		this.BodyState.Facing = this.Root.fh.rotation;
 		this.CacheBones();
-		this.PitchAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.configSection, "HeadAxisWorldX", -3, true), -3, 3);
-		this.YawAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.configSection, "HeadAxisWorldY", 1, true), -3, 3);
-		this.RollAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.configSection, "HeadAxisWorldZ", 2, true), -3, 3);
-		this.handUpAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.configSection, "HandUpAxis", 1, true), 0, 2);
-		this.ForcedPos = Telemetry.ParsePoint(CGameTe.Config.GetString(this.configSection, "HandCenter", "-10 4 0"));
-		this.handBounceScale = new Fixed(CGameTe.Config.GetString(this.configSection, "HandBounceScale", "1"));
+		this.PitchAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.boneMapSection, "HeadAxisWorldX", -3, true), -3, 3);
+		this.YawAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.boneMapSection, "HeadAxisWorldY", 1, true), -3, 3);
+		this.RollAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.boneMapSection, "HeadAxisWorldZ", 2, true), -3, 3);
+		this.fui = Mathf.Clamp(CGameTe.Config.GetInt(this.boneMapSection, "HandUpAxis", 1, true), 0, 2);
+		this.ForcedPos = Telemetry.ParsePoint(CGameTe.Config.GetString(this.boneMapSection, "HandCenter", "-10 4 0"));
+		this.handBounceScale = new Fixed(CGameTe.Config.GetString(this.boneMapSection, "HandBounceScale", "1"));
 	}
 
 	internal void StartCcp(bool flag)
@@ -742,7 +742,7 @@ internal partial class PlayerController : ActorBase
 
 	internal void RunCcp(bool flag)
 	{
-		this.DoCcp(flag);
+		this.ccp(flag);
 	}
 
 	[System.Diagnostics.DebuggerHidden]
@@ -772,9 +772,9 @@ internal partial class PlayerController : ActorBase
 	{
 		if (this.racketScaled)
 		{
-			this.SlotThird.Node.localScale = Vector3.one;
+			this.SlotThird.fh.localScale = Vector3.one;
 		}
-		this.RefreshRacket();
+		this.ApplyViewTransform();
 	}
 
 	internal void UpdateCheatGain(bool force = false)
@@ -792,7 +792,7 @@ internal partial class PlayerController : ActorBase
 
 	internal void UpdateGrunt()
 	{
-		this.gruntName = ((this.Profile.Grunt == "0") ? null : (GruntPrefix(this.Car.Female) + this.Profile.Grunt));
+		this.fxi = ((this.fso.Grunt == "0") ? null : (GruntPrefix(this.Car.Female) + this.fso.Grunt));
 	}
 
 	internal static string GruntPrefix(bool female)
@@ -823,7 +823,7 @@ internal partial class PlayerController : ActorBase
 		this.UpdateGrunt();
 		this.fatigueLimit = this.baseFatigueLimit;
 		this.fatigueLimit = MathUtil.Max(FixedConst.FromInt(1), this.fatigueLimit + ((this.Tuning[19] + this.Tuning[21]) / 2 - this.Tuning[34]) * FixedConst.FromInt(BaseMultiplier) / 20);
-		this.ParseStrategy(this.Profile.Strategy, true);
+		this.ParseStrategy(this.fso.Strategy, true);
 		this.SetStrategy(ModifierKind.Effort, 100);
 		this.talentLevel = this.Tuning[31].ToInt();
 	}
@@ -834,8 +834,8 @@ internal partial class PlayerController : ActorBase
 		this.matchRecord = Telemetry.SaveStore.OpenRecord(Localizer.Get(requestKey), true, true);
 		this.matchRecord.Persistent = true;
 		this.matchRecord.SetNumber("InjuryNum", -1.0, Telemetry.SaveStore);
-		this.matchRecord.SetText("NameS", this.Profile.ShortName, Telemetry.SaveStore);
-		this.matchRecord.SetText("NameVS", this.Profile.VsName, Telemetry.SaveStore);
+		this.matchRecord.SetText("NameS", this.fso.ShortName, Telemetry.SaveStore);
+		this.matchRecord.SetText("NameVS", this.fso.VsName, Telemetry.SaveStore);
 		this.Boost = (Fixed)(this.BoostPoints = 0);
 		this.fatigue = (Fixed)1;
 		this.ReferenceHeight = (Fixed)1;
@@ -846,7 +846,7 @@ internal partial class PlayerController : ActorBase
 		}
 		this.Gravity = ((this.Feminize() && this.Car.Female) ? FixedConst.FromInt(DivisorB) : FixedConst.Zero);
 		this.LastChangeTime = (Fixed)(-1000);
-		this.pendingModifier = ModifierKind.None;
+		this.fzn = ModifierKind.None;
 		this.HasPending = false;
 		this.Penalty = (Fixed)0;
 		this.TotalCost = this.PreviousCost;
@@ -911,19 +911,19 @@ internal partial class PlayerController : ActorBase
 	internal void SaveSkills(string key)
 	{
 		float total = 0f;
-		for (int i = 0; i < SkillGroups.Length; i++)
+		for (int i = 0; i < gck.Length; i++)
 		{
 			float sum = 0f;
-			for (int j = 0; j < SkillGroups[i].Length; j++)
+			for (int j = 0; j < gck[i].Length; j++)
 			{
-				sum += this.Tuning[(int)SkillGroups[i][j]].ToFloat();
+				sum += this.Tuning[(int)gck[i][j]].ToFloat();
 			}
-			this.skillScores[i] = Mathf.RoundToInt(sum / Mathf.Max(1, SkillGroups[i].Length));
-			if (SkillNames[i] != null)
+			this.skillScores[i] = Mathf.RoundToInt(sum / Mathf.Max(1, gck[i].Length));
+			if (eno[i] != null)
 			{
-				string skillKey = "Skill_" + SkillNames[i];
+				string skillKey = "Skill_" + eno[i];
 				Telemetry.SaveStore.SetValue(key, Localizer.Get(skillKey), (double)this.skillScores[i]);
-				total += this.skillScores[i] * SkillWeights[i];
+				total += this.skillScores[i] * gcl[i];
 			}
 		}
 		Telemetry.SaveStore.SetValue(key, "Skill_Total", (double)Mathf.Round(total));
@@ -936,7 +936,7 @@ internal partial class PlayerController : ActorBase
 	internal uint ComputeStatsCrc()
 	{
 		uint crc = 0u;
-		int count = this.AimLimitRatio;
+		int count = AimLimitRatio;
 		if (this.Car.Soul == SoulKind.Human)
 		{
 			count++;
@@ -958,7 +958,7 @@ internal partial class PlayerController : ActorBase
 						value = (uint)Mathf.RoundToInt(this.Gains[33].ToFloat());
 						break;
 					case 1:
-						value = (byte)this.Profile.Style;
+						value = (byte)this.fso.Style;
 						break;
 					case 2:
 						value = (uint)this.Car.AutoPos;
@@ -987,6 +987,6 @@ internal partial class PlayerController : ActorBase
 
 	internal Fixed GetStyleFactor()
 	{
-		return StyleFactors[(int)this.Profile.Style];
+		return StyleFactors[(int)this.fso.Style];
 	}
 }

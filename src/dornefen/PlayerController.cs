@@ -576,7 +576,7 @@ internal partial class PlayerController : ActorBase
             ClearCaches();
             for (int i = 0; i < 69; i++)
             {
-                dah[i].bgq();
+                dah[i].ResetSpeed();
             }
             if (fxe != null)
             {

@@ -10,7 +10,7 @@ partial class PlayerController : ActorBase
         {
             if (m_Sliding)
             {
-                if (bhz == CarClass.den || Game.se.feg * Circuit < 0 || !IsJumpAnim(Behavior.dah))
+                if (bhz == CarClass.den || Game.se.feg * Circuit < 0 || !IsJumpAnim(Behavior.Anim))
                 {
                     ftb = RallyPhase.hq;
                     Pending = true;
@@ -20,7 +20,7 @@ partial class PlayerController : ActorBase
             return false;
         }
 
-        if (AimMode <= 0 || (Partner.dah != AnimState.vv ? Partner : Behavior).dah != AnimState.bay)
+        if (AimMode <= 0 || (Partner.Anim != AnimState.vv ? Partner : Behavior).Anim != AnimState.bay)
         {
             return false;
         }
@@ -88,11 +88,11 @@ partial class PlayerController : ActorBase
         ComputeMinTime(out enemyPos, true);
 
         if (((enemyPos.x - bodyX).vu ^ (tempPos.x - bodyX).vu) < 0L
-            && dah[(int)obstructionSide].czi[0] >= AimMode * CGameTe.eyq
-            && dah[(int)obstructionSide].czi[0] < AimMode * CGameTe.eyq + 9)
+            && dah[(int)obstructionSide].Infos[0] >= AimMode * CGameTe.eyq
+            && dah[(int)obstructionSide].Infos[0] < AimMode * CGameTe.eyq + 9)
         {
-            ftc = (RallyPhase)1;
-            ftb = ftc;
+            NextPhase = (RallyPhase)1;
+            ftb = NextPhase;
             Drift = protectionCoord / 2;
             TryStartAnim(obstructionSide, true);
             Pending = false;
@@ -297,7 +297,7 @@ partial class PlayerController : ActorBase
 
                     missTimer *= FixedConst.cyl(MathUtil.cxc((Fixed)0, (Fixed)100, MathUtil.Min(FixedConst.hld, Energy / FixedConst.cyk(60))));
 
-                    Fixed cdLength = StyleWeights2[(int)HorseProfile.Style];
+                    Fixed cdLength = StyleWeights2[(int)fso.Style];
                     Fixed tDel = (Fixed)0;
 
                     if (HasFlag(ConditionKind.eii | ConditionKind.eip))
@@ -330,12 +330,12 @@ partial class PlayerController : ActorBase
 
     internal HitResult CheckOverlap()
     {
-        if ((int)Behavior.dah >= HalfScale)
+        if ((int)Behavior.Anim >= HalfScale)
         {
             return HitResult.dfj;
         }
 
-        Fixed phase = Behavior.Delay - dah[(int)Behavior.dah].czi[0];
+        Fixed phase = Behavior.Delay - dah[(int)Behavior.Anim].Infos[0];
         Fixed limit = FixedConst.cyk(20);
 
         if (phase > 0)
@@ -352,12 +352,12 @@ partial class PlayerController : ActorBase
 
         ActorState player = Game.se;
         int xb, spxp;
-        Point3 start = GetHurtOffset(Behavior.dah);
+        Point3 start = GetHurtOffset(Behavior.Anim);
 
         start.x *= Circuit;
         start.y *= Circuit;
 
-        Point3 end = GetHitOffset(Behavior.dah);
+        Point3 end = GetHitOffset(Behavior.Anim);
 
         end.x *= Circuit;
         end.y *= Circuit;
@@ -551,8 +551,8 @@ partial class PlayerController : ActorBase
         {
             if ((int)(hmm = CheckOverlap()) == 0)
             {
-                if ((int)Behavior.dah < HalfScale
-                    && Behavior.Delay < dah[(int)Behavior.dah].czi[0] + FixedConst.hle
+                if ((int)Behavior.Anim < HalfScale
+                    && Behavior.Delay < dah[(int)Behavior.Anim].Infos[0] + FixedConst.hle
                     && playerHeight >= frontBl
                     && frontPlayerHeight < frontBl + 12 && player.x >= PosX - hd && player.x <= PosX + lvl)
                 {
@@ -583,7 +583,7 @@ partial class PlayerController : ActorBase
 
         if (anim == AnimState.yx)
         {
-            anim = WrapIndex(forPlayer ? frp.el.czz : Behavior.dah);
+            anim = WrapIndex(forPlayer ? frp.el.CurrentState : Behavior.Anim);
         }
 
         if ((int)anim == 0)
@@ -591,7 +591,7 @@ partial class PlayerController : ActorBase
             return;
         }
 
-        if (bwy(Behavior.dah) == MotionGroup.fmb)
+        if (GetMotionGroup(Behavior.Anim) == MotionGroup.Volley)
         {
             g >>= 1;
         }
@@ -600,23 +600,23 @@ partial class PlayerController : ActorBase
         {
             if (forPlayer)
             {
-                if (el.czz != AnimState.bay)
+                if (el.CurrentState != AnimState.bay)
                 {
                     Fixed h = FixedConst.hlf;
 
-                    if (el.daa != AnimState.bay || Game.ip() - Behavior.Playback.daj > h)
+                    if (el.PreviousState != AnimState.bay || Game.ip() - Behavior.Playback.StartTime > h)
                     {
                         return;
                     }
 
-                    g *= FixedConst.hld - (Game.ip() - Behavior.Playback.daj) / h;
+                    g *= FixedConst.hld - (Game.ip() - Behavior.Playback.StartTime) / h;
                 }
             }
-            else if (Partner.dah != AnimState.bay)
+            else if (Partner.Anim != AnimState.bay)
             {
                 Fixed h = FixedConst.hlf;
 
-                if (Partner.dak != AnimState.bay || Game.ip() - Partner.TransitionStart > h)
+                if (Partner.PreviousState != AnimState.bay || Game.ip() - Partner.TransitionStart > h)
                 {
                     return;
                 }
@@ -827,9 +827,9 @@ partial class PlayerController : ActorBase
 
         axix *= 1 + axis >> 1;
 
-        bool wxx = bxa(ftg);
+        bool wxx = UsesOffHand(PendingAnim);
 
-        if (ftg == AnimState.xx)
+        if (PendingAnim == AnimState.xx)
         {
             axix *= FixedConst.cyk(105);
         }
@@ -859,11 +859,11 @@ partial class PlayerController : ActorBase
             {
                 ddsx = FixedConst.cyk(110);
 
-                if (ftg == AnimState.xx)
+                if (PendingAnim == AnimState.xx)
                 {
                     ddsx += FixedConst.cyk(60) * (1 - MathUtil.Max(FixedConst.hlc, stats.ServeAngle - FixedConst.cyk(HalfScale)));
                 }
-                else if (ftg == AnimState.za || ftg == AnimState.yw || ftg == AnimState.yz)
+                else if (PendingAnim == AnimState.za || PendingAnim == AnimState.yw || PendingAnim == AnimState.yz)
                 {
                     ddsx += FixedConst.cyk(20) * (1 - MathUtil.Max(FixedConst.hlc, FixedConst.cyk(HalfScale) - stats.ServeAngle));
                 }
@@ -1143,30 +1143,30 @@ partial class PlayerController : ActorBase
 
             AthleteStats enemy = PendingEnemy;
 
-            cfh(enemy, ActionKind2.dfz);
+            SetMode(enemy, ActionKind2.dfz);
             Serve(enemy);
 
             return;
         }
 
         Fixed protectStart = (Fixed)(Game.mo ? 12 : 20);
-        Behavior.dal = AnimState.bat;
+        Behavior.Queued = AnimState.bat;
         player.fdy.y = (Fixed)0;
 
         if ((int)Game.oq != 0)
         {
             if (Game.qt > protectStart)
             {
-                if (elapsed + CGameTe.eyq > dah[51].czj || elapsed <= dah[51].czi[0])
+                if (elapsed + CGameTe.eyq > dah[51].FrameDuration || elapsed <= dah[51].Infos[0])
                 {
                     Game.oq = GameState.yo;
-                    Behavior.dal = AnimState.vv;
+                    Behavior.Queued = AnimState.vv;
                     Behavior.Begin((AnimState)8, false, default(Fixed), AnimState.xw);
                     Cooldown = Delay = (Fixed)0;
                 }
             }
 
-            if (ActionCode != 0 && Game.qt >= dah[51].czi[0] * FixedConst.cyk(HalfScale) / 60)
+            if (ActionCode != 0 && Game.qt >= dah[51].Infos[0] * FixedConst.cyk(HalfScale) / 60)
             {
                 if (!Game.mo || Game.qt >= 1)
                 {
@@ -1176,9 +1176,9 @@ partial class PlayerController : ActorBase
             }
         }
 
-        if (Game.qt < protectStart && elapsed >= dah[51].czi[2] && elapsed < dah[51].czi[2] + CGameTe.eyq && CGameTe.RandomInt(3) != 0)
+        if (Game.qt < protectStart && elapsed >= dah[51].Infos[2] && elapsed < dah[51].Infos[2] + CGameTe.eyq && CGameTe.RandomInt(3) != 0)
         {
-            Behavior.Begin(AnimState.bat, false, -dah[51].czi[1], AnimState.xw);
+            Behavior.Begin(AnimState.bat, false, -dah[51].Infos[1], AnimState.xw);
         }
 
         if (ActionCode == 0 && (bool)Boost2)
@@ -1226,7 +1226,7 @@ partial class PlayerController : ActorBase
         Point3 pos;
         ActorState player = Game.se;
 
-        bwq(GetSlotPrimary(), ForcedPos, out pos);
+        TransformBonePointFixed(GetSlotPrimary(), ForcedPos, out pos);
         player.bss(pos.x, pos.y, pos.bn, player.fft);
     }
 

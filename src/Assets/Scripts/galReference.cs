@@ -1,10 +1,10 @@
 internal partial class PlayerController : ActorBase {
 	internal bool PlanIntercept() {
 		ActorState ball = Game.Ball;
-		if (ball.SampleCount == 0) {
+		if (ball.fff == 0) {
 			return false;
 		}
-		if (ball.BounceCount == 0 && ball.BounceSteps[0] != -1 && ball.BouncePoint.y * Circuit < 0) {
+		if (ball.fei == 0 && ball.ffj[0] != -1 && ball.feb.y * Circuit < 0) {
 			AnchorPosition.x = this.PosX;
 			AnchorPosition.y = this.PosY;
 			AnchorPosition.z = (Fixed)0;
@@ -23,11 +23,11 @@ internal partial class PlayerController : ActorBase {
 		Point3 reachPoint, candidate;
 		Fixed timeLeft;
 		Fixed minTime = ComputeMinTime(out reachPoint, false);
-		AnimState anim = HitAnim;
+		AnimState anim = PendingAnim;
 		AnimState bestAnim = AnimState.None;
-		int firstStep = (ball.Time * CGameTe.StepsPerSecond).ToInt();
+		int firstStep = (ball.cb * CGameTe.StepsPerSecond).ToInt();
 		int bestStep = -1;
-		int bounceIndex = ball.BounceCount != 0 ? 0 : 1;
+		int bounceIndex = ball.fei != 0 ? 0 : 1;
 		int step;
 		Fixed cost = new Fixed();
 		Fixed bestCost = new Fixed();
@@ -42,11 +42,11 @@ internal partial class PlayerController : ActorBase {
 		candidate.z = (Fixed)0;
 		int earlyStep = -1;
 		bool serveReturn = Game.RallyInfo[3] == 8 || Game.RallyInfo[3] == 5;
-		if (Game.HasPartner[ActiveSide & 1] && serveReturn && ball.BounceCount == 0 && ball.PeakSteps[0] != -1 && ball.BounceSteps[0] != -1) {
-			HitAnim = AnimState.None;
-			step = UnityEngine.Mathf.Max(firstStep, ball.PeakSteps[0]);
-			for (; step < ball.BounceSteps[0]; step++) {
-				candidate = ball.GetSample(step, false, false).Pos;
+		if (Game.HasPartner[ActiveSide & 1] && serveReturn && ball.fei == 0 && ball.ffi[0] != -1 && ball.ffj[0] != -1) {
+			PendingAnim = AnimState.None;
+			step = UnityEngine.Mathf.Max(firstStep, ball.ffi[0]);
+			for (; step < ball.ffj[0]; step++) {
+				candidate = ball.bsx(step, false, false).Pos;
 				if (candidate.z >= FarRange) {
 					continue;
 				}
@@ -54,7 +54,7 @@ internal partial class PlayerController : ActorBase {
 					break;
 				}
 				candidate.z = (Fixed)0;
-				timeLeft = step * CGameTe.SecondsPerStep - ball.Time;
+				timeLeft = step * CGameTe.SecondsPerStep - ball.cb;
 				if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal)) >= FixedConst.Percent(BaseMultiplier)) {
 					earlyStep = step;
 					backoff = (this.PosY - candidate.y) * Circuit;
@@ -63,21 +63,21 @@ internal partial class PlayerController : ActorBase {
 			}
 		}
 		if (MathUtil.Abs(this.PosY) > 1000 || MathUtil.Abs(this.PosY) > 800 && Velocity.y * Circuit > FixedConst.Percent(-50)) {
-			if (Game.Ball.StartPoint.z < 1200 && earlyStep == -1) {
+			if (Game.Ball.biw.z < 1200 && earlyStep == -1) {
 				step = -1;
-				if (ball.IsLive()) {
+				if (ball.bst()) {
 					int scanStep;
-					int scanEnd = ball.SampleCount;
-					if (ball.BounceCount == 0 && ball.BounceSteps[0] != -1) {
-						scanStep = ball.BounceSteps[0];
-						if (ball.BounceSteps[1] != -1) {
-							scanEnd = ball.BounceSteps[1];
+					int scanEnd = ball.fff;
+					if (ball.fei == 0 && ball.ffj[0] != -1) {
+						scanStep = ball.ffj[0];
+						if (ball.ffj[1] != -1) {
+							scanEnd = ball.ffj[1];
 						}
 					} else {
 						scanStep = firstStep;
 					}
 					for (; scanStep < scanEnd; scanStep++) {
-						Point3 samplePos = ball.GetSample(scanStep, false, false).Pos;
+						Point3 samplePos = ball.bsx(scanStep, false, false).Pos;
 						if (samplePos.y * Circuit > this.PosY * Circuit) {
 							if (samplePos.z < GetLowerLimit()) {
 								step = FindNextWaypoint(true, -1);
@@ -90,7 +90,7 @@ internal partial class PlayerController : ActorBase {
 						}
 					}
 					if (step == -1) {
-						if (MathUtil.Abs(ball.StartPoint.y) < 4000 || ball.BounceSteps[bounceIndex] != -1 && MathUtil.Abs(ball.GetSample(ball.BounceSteps[bounceIndex], false, false).Pos.y) < MathUtil.Abs(this.PosY) - 100) {
+						if (MathUtil.Abs(ball.biw.y) < 4000 || ball.ffj[bounceIndex] != -1 && MathUtil.Abs(ball.bsx(ball.ffj[bounceIndex], false, false).Pos.y) < MathUtil.Abs(this.PosY) - 100) {
 							step = FindNextWaypoint(true, -1);
 						}
 					}
@@ -101,20 +101,20 @@ internal partial class PlayerController : ActorBase {
 					return false;
 				}
 				int firstCandidate = step;
-				if (ball.BounceCount == 0 && ball.BounceSteps[0] != -1 && MathUtil.Abs(ball.GetSample(ball.BounceSteps[0], false, false).Pos.y) >= 1239) {
-					step = (ball.BounceSteps[0] + FixedConst.Percent(BonusRate) * CGameTe.StepsPerSecond + FixedConst.Percent(HalfScale)).ToInt();
-					if (step >= ball.SampleCount) {
+				if (ball.fei == 0 && ball.ffj[0] != -1 && MathUtil.Abs(ball.bsx(ball.ffj[0], false, false).Pos.y) >= 1239) {
+					step = (ball.ffj[0] + FixedConst.Percent(BonusRate) * CGameTe.StepsPerSecond + FixedConst.Percent(HalfScale)).ToInt();
+					if (step >= ball.fff) {
 						return false;
 					}
 				}
 				Fixed blend = (Fixed)1;
-				if (MathUtil.Abs(ball.GetSample(step, false, false).Pos.y) >= 1800) {
+				if (MathUtil.Abs(ball.bsx(step, false, false).Pos.y) >= 1800) {
 					blend = FixedConst.Percent(HalfScale);
 				} else {
 					if (IsCurrentStyle(Condition.Defensive)) {
 						blend = FixedConst.Percent(75);
 					}
-					Fixed apexHeight = ball.GetSample(ball.PeakSteps[bounceIndex], false, false).Pos.z;
+					Fixed apexHeight = ball.bsx(ball.ffi[bounceIndex], false, false).Pos.z;
 					if (apexHeight <= GetUpperLimit() * FixedConst.Percent(115)) {
 						blend = 1 - Gains[0] * FixedConst.Thousandths(1);
 					}
@@ -122,7 +122,7 @@ internal partial class PlayerController : ActorBase {
 				PlayerController server = Game.Players[Game.RallyInfo[0]];
 				bool useBallDepth = false;
 				if (serveReturn) {
-					if (Tuning[16] >= Tuning[0] - 65 && ball.PeakSteps[bounceIndex] != -1 && ball.GetSample(ball.PeakSteps[bounceIndex], false, false).Pos.z >= Ceiling) {
+					if (Tuning[16] >= Tuning[0] - 65 && ball.ffi[bounceIndex] != -1 && ball.bsx(ball.ffi[bounceIndex], false, false).Pos.z >= Ceiling) {
 						useBallDepth = true;
 						blend = (Fixed)0;
 					} else {
@@ -133,15 +133,15 @@ internal partial class PlayerController : ActorBase {
 					blend = MathUtil.Min(blend, FixedConst.Percent(80));
 				}
 				if (blend != 1) {
-					step = (ball.PeakSteps[bounceIndex] * blend).ToInt();
-					if (ball.BounceCount == 0) {
-						step += (int)(ball.BounceSteps[0] * (1 - blend));
+					step = (ball.ffi[bounceIndex] * blend).ToInt();
+					if (ball.fei == 0) {
+						step += (int)(ball.ffj[0] * (1 - blend));
 					}
 				}
 				step = UnityEngine.Mathf.Max(firstStep, step);
 				SearchStep direction = SearchStep.Forward;
 				int startStep = step;
-				Point3 startPos = ball.GetSample(step, false, false).Pos;
+				Point3 startPos = ball.bsx(step, false, false).Pos;
 				Fixed baseline = 1189 + Offset;
 				Fixed ballDepth = MathUtil.Abs(startPos.y);
 				Fixed ownDepth = MathUtil.Abs(useBallDepth ? startPos.y : this.PosY);
@@ -152,8 +152,8 @@ internal partial class PlayerController : ActorBase {
 				lowerLimit = GetLowerLimit();
 				if (ballDepth < baseline) {
 					if (ownDepth > ballDepth) {
-						for (; edgeStep < ball.SampleCount; edgeStep++) {
-							Point3 edgePos = ball.GetSample(edgeStep, false, false).Pos;
+						for (; edgeStep < ball.fff; edgeStep++) {
+							Point3 edgePos = ball.bsx(edgeStep, false, false).Pos;
 							Fixed edgeDepth = MathUtil.Abs(edgePos.y);
 							if (edgePos.z <= lowerLimit * FixedConst.Percent(85) || edgeDepth > baseline) {
 								edgeStep--;
@@ -170,9 +170,9 @@ internal partial class PlayerController : ActorBase {
 						}
 					}
 				} else if (ownDepth < ballDepth) {
-					int minStep = ball.BounceCount != 0 ? 0 : ball.BounceSteps[0];
+					int minStep = ball.fei != 0 ? 0 : ball.ffj[0];
 					for (int stopStep = (step - (step - minStep) * FixedConst.Percent(35)).ToInt(); edgeStep >= stopStep; edgeStep--) {
-						Point3 backPos = ball.GetSample(edgeStep, false, false).Pos;
+						Point3 backPos = ball.bsx(edgeStep, false, false).Pos;
 						Fixed backDepth = MathUtil.Abs(backPos.y);
 						if (backPos.z >= Ceiling * FixedConst.Percent(90) || backDepth < baseline) {
 							edgeStep++;
@@ -188,15 +188,15 @@ internal partial class PlayerController : ActorBase {
 						direction = SearchStep.Rewind;
 					}
 				}
-				step = UnityEngine.Mathf.Clamp(step, 0, ball.SampleCount - 1);
+				step = UnityEngine.Mathf.Clamp(step, 0, ball.fff - 1);
 				while (true) {
-					Point3 pos = ball.GetSample(step, false, false).Pos;
+					Point3 pos = ball.bsx(step, false, false).Pos;
 					if (MathUtil.Abs(pos.y) < 1800) {
 						if (!serveReturn || pos.z > Ceiling || step >= firstCandidate) {
-							timeLeft = step * CGameTe.SecondsPerStep - ball.Time;
+							timeLeft = step * CGameTe.SecondsPerStep - ball.cb;
 							candidate.x = pos.x;
 							candidate.y = pos.y;
-							if (HitAnim == AnimState.None) {
+							if (PendingAnim == AnimState.None) {
 								if (timeLeft < minTime) {
 									reach = reachPoint - moveDir * (Fixed)HalfScale * CurrentSegment.Acceleration2 * MathUtil.Square(minTime - timeLeft);
 								} else {
@@ -222,7 +222,7 @@ internal partial class PlayerController : ActorBase {
 								AnchorPosition.x = candidate.x;
 								AnchorPosition.y = candidate.y;
 								AnchorPosition.z = pos.z;
-								HitAnim = anim;
+								PendingAnim = anim;
 								break;
 							}
 							if (bestStep == -1 || cost > bestCost) {
@@ -251,10 +251,10 @@ internal partial class PlayerController : ActorBase {
 					}
 					bool exhausted = false;
 					if (direction == SearchStep.Backward) {
-						if (step < (ball.BounceCount != 0 ? 0 : ball.BounceSteps[0])) {
+						if (step < (ball.fei != 0 ? 0 : ball.ffj[0])) {
 							exhausted = true;
 						}
-					} else if (MathUtil.Abs(pos.y) >= 1800 || ball.BounceSteps[bounceIndex] != -1 && step >= ball.BounceSteps[bounceIndex]) {
+					} else if (MathUtil.Abs(pos.y) >= 1800 || ball.ffj[bounceIndex] != -1 && step >= ball.ffj[bounceIndex]) {
 						if (startStep < 2) {
 							exhausted = true;
 						} else {
@@ -268,23 +268,23 @@ internal partial class PlayerController : ActorBase {
 							AnchorPosition = bestTarget;
 							cost = bestCost;
 							planPoint = bestPlanPoint;
-							anim = HitAnim;
-							if (HitAnim == AnimState.None) {
-								HitAnim = PickRallyAnim(ref bestSample, ref bestReach);
+							anim = PendingAnim;
+							if (PendingAnim == AnimState.None) {
+								PendingAnim = PickRallyAnim(ref bestSample, ref bestReach);
 							}
 						} else {
 							step = -1;
 						}
 						break;
 					}
-					if (step >= ball.SampleCount) {
+					if (step >= ball.fff) {
 						return false;
 					}
 				}
 				Fixed reachHeight = (AnchorPosition.x - this.PosX) * Circuit * Gains[DecayRate] <= 0 ? LeftShoulderX : FastLateral;
 				if (AnchorPosition.z <= reachHeight * FixedConst.Percent(98) && step != -1) {
 					Fixed extraTime;
-					int sidePref = GetModifier(ModifierKind.SidePreference);
+					int sidePref = GetStrategy(ModifierKind.SidePreference);
 					bool switchSide = !(sidePref == 0);
 					if (switchSide && UnityEngine.Mathf.Abs(sidePref) < BaseMultiplier) {
 						switchSide = CGameTe.RandomInt(BaseMultiplier) < UnityEngine.Mathf.Abs(sidePref);
@@ -299,38 +299,38 @@ internal partial class PlayerController : ActorBase {
 					} else {
 						extraTime = (Fixed)0;
 					}
-					timeLeft = step * ball.StepDuration - ball.Time;
+					timeLeft = step * ball.fev - ball.cb;
 					Reward = timeLeft + extraTime;
-					AimMode = (step - ball.BaseStep + 1 + extraTime / ball.StepDuration + FixedConst.Percent(HalfScale)).ToInt();
+					AimMode = (step - ball.bix + 1 + extraTime / ball.fev + FixedConst.Percent(HalfScale)).ToInt();
 					Reward = Reward * 1000 + CGameTe.ClockMs;
 					if (AimMode < 0) {
 						Reward = (Fixed)0;
 						AimMode = fps;
 					} else {
-						PlanClass = CarClass.Planned;
+						bhz = CarClass.Planned;
 					}
 					PlanCost = cost;
 					PlanPoint = planPoint;
-					Node = ball.GetSample(step, false, false);
+					Node = ball.bsx(step, false, false);
 					if (CGameSys.m_pCurrent.m_LogGameplay >= 20) {
-						UnityEngine.Debug.LogFormat("AI.{0} => Good({1}, {2}); NBFS = {3} ; Step {4} = ({5}, {6}) -> {7}", ActiveSide, AnchorPosition.x.ToInt(), AnchorPosition.y.ToInt(), AimMode, step, Node.Pos.x.ToInt(), Node.Pos.y.ToInt(), ball.BaseStep + ball.StepOffset + step);
+						UnityEngine.Debug.LogFormat("AI.{0} => Good({1}, {2}); NBFS = {3} ; Step {4} = ({5}, {6}) -> {7}", ActiveSide, AnchorPosition.x.ToInt(), AnchorPosition.y.ToInt(), AimMode, step, Node.Pos.x.ToInt(), Node.Pos.y.ToInt(), ball.bix + ball.StepOffset + step);
 					}
 					if (AimMode >= 40) {
 						switchSide = !TryChangeLane(true);
 					}
 					if (switchSide && cost > FixedConst.Percent(5)) {
-						Facing facing = GetFacing(HitAnim);
+						Facing facing = GetFacing(PendingAnim);
 						if (facing == Facing.Left && sidePref < 0 || facing == Facing.Right && sidePref > 0) {
 							Fixed margin = cost - FixedConst.Percent(5) - FixedConst.Percent(DecayRate) * (1 - ScaledBand(BalanceConfig.Agility, true));
 							if (margin > FixedConst.Percent(DecayRate) * (1 - UnityEngine.Mathf.Abs(sidePref) * FixedConst.Hundredth)) {
 								AnimState altAnim = (AnimState)(facing == Facing.Left ? 3 + Gains[31].ToInt() : Gains[32].ToInt());
 								candidate = AnchorPosition;
-								candidate.x += GetBodyOffset(HitAnim).x * Circuit;
+								candidate.x += GetBodyOffset(PendingAnim).x * Circuit;
 								candidate.x -= GetBodyOffset(altAnim).x * Circuit;
 								if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal)) > FixedConst.Percent(5)) {
 									IsOvertaking = true;
 									AnchorPosition = candidate;
-									HitAnim = altAnim;
+									PendingAnim = altAnim;
 									PlanCost = cost;
 									PlanPoint = planPoint;
 								}
@@ -350,24 +350,24 @@ internal partial class PlayerController : ActorBase {
 		step = UnityEngine.Mathf.Max(firstStep, 0);
 		lowerLimit = GetLowerLimit();
 		bestStep = -1;
-		if (ball.BounceCount == 0 && ball.BounceSteps[0] != -1) {
-			depthLimit = MathUtil.Min(depthLimit, MathUtil.Abs(ball.BouncePoint.y) - 175);
+		if (ball.fei == 0 && ball.ffj[0] != -1) {
+			depthLimit = MathUtil.Min(depthLimit, MathUtil.Abs(ball.feb.y) - 175);
 		}
-		anim = HitAnim;
+		anim = PendingAnim;
 		int netStep = FindNextWaypoint(true, -1);
-		int firstBounce = ball.BounceSteps[0];
+		int firstBounce = ball.ffj[0];
 		if (netStep >= 0) {
 			netStep = netStep * 2 / 4 + firstBounce * 2 / 4;
 		}
 		while (true) {
-			Point3 point = ball.GetSample(step, false, false).Pos;
+			Point3 point = ball.bsx(step, false, false).Pos;
 			Fixed maxHeight = (point.x - this.PosX) * Circuit * Gains[DecayRate] <= 0 ? LeftShoulderX : FastLateral;
 			Fixed steerLimit = GetSteerLimit(step, ref point);
 			bool ahead = (point.y - this.PosY) * Circuit > 0;
 			if (point.y * Circuit > BaseOffset - (40 * Aggressiveness - steerLimit)) {
 				if (point.z <= maxHeight * (ahead ? FixedConst.One : FixedConst.Percent(98)) && point.z >= lowerLimit * FixedConst.Percent(HalfScale)) {
-					if (step < ball.BounceSteps[0] || step > netStep) {
-						timeLeft = step * CGameTe.SecondsPerStep - ball.Time;
+					if (step < ball.ffj[0] || step > netStep) {
+						timeLeft = step * CGameTe.SecondsPerStep - ball.cb;
 						candidate.x = point.x;
 						candidate.y = point.y;
 						if (timeLeft < minTime) {
@@ -401,26 +401,26 @@ internal partial class PlayerController : ActorBase {
 						}
 						if (cost >= 0) {
 							if (point.y * Circuit >= depthLimit || ahead) {
-								if (ball.BounceSteps[0] != -1 && netStep == -1 && bestStep != -1 && bestCost >= -FixedConst.Percent(5)) {
+								if (ball.ffj[0] != -1 && netStep == -1 && bestStep != -1 && bestCost >= -FixedConst.Percent(5)) {
 									step = bestStep;
 									AnchorPosition = bestTarget;
 									cost = bestCost;
-									if (HitAnim == AnimState.None) {
-										HitAnim = PickRallyAnim(ref bestSample, ref bestReach);
+									if (PendingAnim == AnimState.None) {
+										PendingAnim = PickRallyAnim(ref bestSample, ref bestReach);
 									}
 									break;
 								}
 								AnchorPosition.x = point.x - GetBodyOffset(anim).x * Circuit;
 								AnchorPosition.y = point.y + (40 * Aggressiveness - steerLimit) * Circuit;
 								AnchorPosition.z = point.z;
-								HitAnim = anim;
+								PendingAnim = anim;
 								if (ahead) {
-									HoldTicks = CurveTicks = Game.FrameCount + step - ball.BaseStep + 1;
+									HoldTicks = CurveTicks = Game.FrameCount + step - ball.bix + 1;
 								}
 								break;
 							}
 						}
-						if (ball.BounceCount == 0 && ball.BounceSteps[0] != -1 && step < ball.BounceSteps[0]) {
+						if (ball.fei == 0 && ball.ffj[0] != -1 && step < ball.ffj[0]) {
 							cost += FixedConst.Percent(6);
 						}
 						if (bestStep == -1 || cost > bestCost) {
@@ -441,7 +441,7 @@ internal partial class PlayerController : ActorBase {
 				}
 			}
 			step++;
-			if (ball.BounceSteps[bounceIndex] != -1 && step >= ball.BounceSteps[bounceIndex] - FixedConst.Percent(BaseMultiplier) * CGameTe.StepsPerSecond && bestStep != -1) {
+			if (ball.ffj[bounceIndex] != -1 && step >= ball.ffj[bounceIndex] - FixedConst.Percent(BaseMultiplier) * CGameTe.StepsPerSecond && bestStep != -1) {
 				bool giveUp = false;
 				if (step == firstStep && bestCost < -1 || bestCost < -2) {
 					giveUp = true;
@@ -462,7 +462,7 @@ internal partial class PlayerController : ActorBase {
 						partner.Flags &= ~InputFlags.Moving;
 					}
 					AimMode = fps;
-					HitAnim = AnimState.None;
+					PendingAnim = AnimState.None;
 					AnchorPosition.x = this.PosX;
 					AnchorPosition.y = this.PosY;
 					return true;
@@ -470,13 +470,13 @@ internal partial class PlayerController : ActorBase {
 				step = bestStep;
 				AnchorPosition = bestTarget;
 				cost = bestCost;
-				if (HitAnim == AnimState.None || (anim != AnimState.None && anim != HitAnim || bestAnim != AnimState.None && bestAnim != anim)) {
+				if (PendingAnim == AnimState.None || (anim != AnimState.None && anim != PendingAnim || bestAnim != AnimState.None && bestAnim != anim)) {
 					bestReach.y = AnchorPosition.y;
-					HitAnim = PickRallyAnim(ref bestSample, ref bestReach);
+					PendingAnim = PickRallyAnim(ref bestSample, ref bestReach);
 				}
 				break;
 			}
-			if (step >= ball.SampleCount) {
+			if (step >= ball.fff) {
 				if (bestStep != -1 && bestCost >= -FixedConst.Percent(5)) {
 					step = bestStep;
 					AnchorPosition = bestTarget;
@@ -484,8 +484,8 @@ internal partial class PlayerController : ActorBase {
 					planPoint = bestPlanPoint;
 					PlanCost = cost;
 					PlanPoint = planPoint;
-					if (HitAnim == AnimState.None || (anim != AnimState.None && anim != HitAnim || bestAnim != AnimState.None && bestAnim != anim)) {
-						HitAnim = PickRallyAnim(ref bestSample, ref bestReach);
+					if (PendingAnim == AnimState.None || (anim != AnimState.None && anim != PendingAnim || bestAnim != AnimState.None && bestAnim != anim)) {
+						PendingAnim = PickRallyAnim(ref bestSample, ref bestReach);
 					}
 					break;
 				}
@@ -516,11 +516,11 @@ internal partial class PlayerController : ActorBase {
 			} else if (MathUtil.Abs(AnchorPosition.y) > 840 && MathUtil.OppositeSigns(AnchorPosition.x, AnchorPosition.x + GetBodyOffset(anim).x * Circuit) && MathUtil.Abs(partner.PosY) > 840 && MathUtil.OppositeSigns(partner.AnchorPosition.x, AnchorPosition.x)) {
 				yieldBall = true;
 				swapSide = true;
-			} else if (MathUtil.Abs(AnchorPosition.y) > 840 && MathUtil.Abs(partner.PosY) > 1189 && ball.PeakSteps[0] != -1 && ball.GetSample(ball.PeakSteps[0], false, false).Pos.z >= Ceiling && ball.BounceSteps[0] != -1 && MathUtil.Abs(ball.BouncePoint.x) < 300) {
+			} else if (MathUtil.Abs(AnchorPosition.y) > 840 && MathUtil.Abs(partner.PosY) > 1189 && ball.ffi[0] != -1 && ball.bsx(ball.ffi[0], false, false).Pos.z >= Ceiling && ball.ffj[0] != -1 && MathUtil.Abs(ball.feb.x) < 300) {
 				yieldBall = true;
 			} else if (cost >= 0 || MathUtil.OppositeSigns(AnchorPosition.x - this.PosX, partner.PosX - this.PosX)) {
 				claimBall = true;
-			} else if (cost < FixedConst.Percent(-20) && ball.BounceSteps[0] != -1 && MathUtil.OppositeSigns(ball.BouncePoint.x, this.PosX) && MathUtil.SameSign(partner.AnchorPosition.x, ball.BouncePoint.x)) {
+			} else if (cost < FixedConst.Percent(-20) && ball.ffj[0] != -1 && MathUtil.OppositeSigns(ball.feb.x, this.PosX) && MathUtil.SameSign(partner.AnchorPosition.x, ball.feb.x)) {
 				yieldBall = true;
 				swapSide = true;
 			} else if (cost < FixedConst.Percent(-40)) {
@@ -530,7 +530,7 @@ internal partial class PlayerController : ActorBase {
 			if (yieldBall) {
 				Flags |= InputFlags.Moving | InputFlags.Yield;
 				AimMode = fps;
-				HitAnim = AnimState.None;
+				PendingAnim = AnimState.None;
 				AnchorPosition.x = (AnchorPosition.x < 0 ^ swapSide ? ArcLimit : -256) * FixedConst.Percent(75);
 				AnchorPosition.y = this.PosY;
 				if ((partner.Flags & InputFlags.Yield) == 0 && (partner.Flags & InputFlags.Moving) != 0 && partner.AimMode == fps) {
@@ -542,7 +542,7 @@ internal partial class PlayerController : ActorBase {
 			if (claimBall) {
 				partner.Flags |= InputFlags.Moving;
 				partner.AimMode = fps;
-				partner.HitAnim = AnimState.None;
+				partner.PendingAnim = AnimState.None;
 				partner.AnchorPosition.y = partner.PosY;
 				if (MathUtil.OppositeSigns(AnchorPosition.x, this.PosX)) {
 					partner.AnchorPosition.x = (Fixed)(this.PosX > 0 ^ MathUtil.Abs(AnchorPosition.x) > 200 ? -256 : ArcLimit);
@@ -551,8 +551,8 @@ internal partial class PlayerController : ActorBase {
 				}
 			}
 		}
-		Reward = step * ball.StepDuration - ball.Time;
-		AimMode = step - ball.BaseStep + 1;
+		Reward = step * ball.fev - ball.cb;
+		AimMode = step - ball.bix + 1;
 		Reward = Reward * 1000 + CGameTe.ClockMs;
 		if (AimMode < 0) {
 			Reward = (Fixed)0;
@@ -563,16 +563,16 @@ internal partial class PlayerController : ActorBase {
 	internal bool AdjustLateralVelocity() {
 		ActorState ball = Game.Ball;
 		int steps = Car.Soul == SoulKind.Computer ? AimMode : PreviousSteps;
-		if (ball.HeadingY * Circuit > 0 && steps != fps && MathUtil.Abs(AnchorPosition.y) < 740 && AnchorPosition.z < 200 && MathUtil.Abs(ball.y - this.PosY) < 400 && (Flags & InputFlags.Dodge) == 0 && ball.BounceCount == 0 && MathUtil.Abs(this.PosY) < 700) {
-			if (ball.Time >= FixedConst.Percent(20) + FixedConst.Percent(AimLimitRatio) * (1 - Tuning[LastStatIndex] * FixedConst.Hundredth) || ball.IsFast) {
+		if (ball.feg * Circuit > 0 && steps != fps && MathUtil.Abs(AnchorPosition.y) < 740 && AnchorPosition.z < 200 && MathUtil.Abs(ball.y - this.PosY) < 400 && (Flags & InputFlags.Dodge) == 0 && ball.fei == 0 && MathUtil.Abs(this.PosY) < 700) {
+			if (ball.cb >= FixedConst.Percent(20) + FixedConst.Percent(AimLimitRatio) * (1 - Tuning[LastStatIndex] * FixedConst.Hundredth) || ball.ffd) {
 				Fixed skill = (Tuning[21] + Tuning[LastStatIndex]) * FixedConst.Thousandths(5);
 				Fixed pressure = MathUtil.Min(FixedConst.Percent(DecayRate), (FixedConst.Percent(HalfScale) - Game.Pressure) * 5);
-				Fixed speed = (GetRunSpeed() * (FixedConst.Percent(80) + FixedConst.Percent(20) * skill) + skill) * (1 - pressure) + BaseOffset2;
+				Fixed speed = (GetMaxSpeed() * (FixedConst.Percent(80) + FixedConst.Percent(20) * skill) + skill) * (1 - pressure) + BaseOffset2;
 				Fixed leftMargin, rightMargin;
 				Fixed targetX = AnchorPosition.x;
 				if (Car.Soul == SoulKind.Computer) {
 					speed -= Car.Level + Aggression - 1 >> 2;
-					AnimState anim = (int)Behavior.CurrentAnim < HalfScale ? Behavior.CurrentAnim : HitAnim;
+					AnimState anim = (int)Behavior.Anim < HalfScale ? Behavior.Anim : PendingAnim;
 					if (anim != AnimState.None) {
 						Fixed width = MathUtil.Abs(GetBodyOffset(anim).x - GetHitOffset(anim).x) - 1;
 						if (GetBodyOffset(anim).x * Circuit > 0) {
@@ -585,8 +585,8 @@ internal partial class PlayerController : ActorBase {
 					} else {
 						leftMargin = rightMargin = (Fixed)60;
 					}
-					if (MathUtil.Abs(ball.Spin.y) > FixedConst.Percent(BaseMultiplier)) {
-						targetX += ball.Spin.x * (this.PosY - AnchorPosition.y) / ball.Spin.y;
+					if (MathUtil.Abs(ball.biv.y) > FixedConst.Percent(BaseMultiplier)) {
+						targetX += ball.biv.x * (this.PosY - AnchorPosition.y) / ball.biv.y;
 					}
 				} else {
 					leftMargin = LeftClearance;
@@ -599,7 +599,7 @@ internal partial class PlayerController : ActorBase {
 				Fixed spinFactor = MathUtil.Clamp(Gains[33] - 170, (Fixed)(-15), (Fixed)DecayRate) / DecayRate + FixedConst.Percent(HalfScale);
 				speed *= 1 - spinFactor * FixedConst.Thousandths(14);
 				Point3 predicted;
-				PredictPosition(out predicted, steps * CGameTe.SecondsPerStep, true);
+				cbi(out predicted, steps * CGameTe.SecondsPerStep, true);
 				Point3 savedVelocity = Velocity;
 				if (predicted.x - leftMargin > targetX && this.PosX - leftMargin > targetX) {
 					if (Velocity.x > -speed) {
@@ -613,10 +613,10 @@ internal partial class PlayerController : ActorBase {
 					PendingForce += FixedConst.Thousandths(DivisorB);
 				}
 				if ((Flags & InputFlags.Dodge) != 0) {
-					PredictPosition(out predicted, steps * CGameTe.SecondsPerStep, true);
+					cbi(out predicted, steps * CGameTe.SecondsPerStep, true);
 					if (predicted.x - leftMargin > targetX || predicted.x + rightMargin < targetX) {
 						Velocity = savedVelocity;
-						ActorState.BoneSample sample = ball.GetSample((steps * FixedConst.Percent(66)).ToInt(), true, false);
+						ActorState.BoneSample sample = ball.bsx((steps * FixedConst.Percent(66)).ToInt(), true, false);
 						Point3 direction = sample.Pos;
 						if (this.PosX > direction.x) {
 							direction.x += leftMargin;
@@ -628,7 +628,7 @@ internal partial class PlayerController : ActorBase {
 						direction.z = (Fixed)0;
 						direction.Normalize();
 						Velocity = direction * speed;
-						PredictPosition(out predicted, steps * CGameTe.SecondsPerStep, true);
+						cbi(out predicted, steps * CGameTe.SecondsPerStep, true);
 					}
 					ApplyFatigue(FatigueKind.Sprint, FixedConst.Percent(HalfScale));
 					Patience -= FixedConst.Percent(HalfScale);
@@ -674,7 +674,7 @@ internal partial class PlayerController : ActorBase {
 		}
 		bool committed = CurrentAction == ActionKind.Lunge || CurrentAction == ActionKind.Dive;
 		Fixed limit = (Fixed)690;
-		if (stats.EnemyType == EnemyKind.Strong) {
+		if (stats.ddz == EnemyKind.Strong) {
 			limit -= 200;
 		}
 		if (MathUtil.Abs(this.PosY) < limit && !committed) {
@@ -718,7 +718,7 @@ internal partial class PlayerController : ActorBase {
 		} else {
 			score += 128;
 		}
-		if (!stats.IsInjured && Behavior.CurrentAnim != AnimState.Lob && Patience >= 1) {
+		if (!stats.IsInjured && Behavior.Anim != AnimState.Lob && Patience >= 1) {
 			score -= BaseOffset;
 		} else if (IsCurrentStyle(Condition.Defensive)) {
 			score -= 100;
@@ -757,14 +757,14 @@ internal partial class PlayerController : ActorBase {
 		}
 		score *= StyleGains[(int)HorseProfile.Style];
 		score -= StyleBaseCost[(int)HorseProfile.Style] + StyleSlopeCost[(int)HorseProfile.Style] * CGameTe.NextRandomValue();
-		score += MathUtil.Interpolate(FixedConst.Zero, (Fixed)(-1500), (Fixed)1500, GetModifier(ModifierKind.NetApproach) * FixedConst.Hundredth);
+		score += MathUtil.Interpolate(FixedConst.Zero, (Fixed)(-1500), (Fixed)1500, GetStrategy(ModifierKind.NetApproach) * FixedConst.Hundredth);
 		if (committed) {
 			score -= 600;
 		}
 		if (score < 0) {
-			if (stats.EnemyType == EnemyKind.Strong) {
+			if (stats.ddz == EnemyKind.Strong) {
 				score *= FixedConst.Percent(60);
-			} else if (stats.EnemyType == EnemyKind.Medium) {
+			} else if (stats.ddz == EnemyKind.Medium) {
 				score *= FixedConst.Percent(80);
 			}
 		}

@@ -159,7 +159,7 @@ internal partial class PlayerController : ActorBase
     internal void ForceAnimationState(AnimState state, float time)
     {
         bzz(false);
-        this.el.bgy(state, time, 0);
+        this.el.PlayFixedTime(state, time, 0);
         this.el.Update(0f);
         UpdateCamera(false);
     }
@@ -195,10 +195,10 @@ internal partial class PlayerController : ActorBase
                 if (LeftArm != null && RightArm != null)
                 {
                     Vector3 axis = GetRollAxis();
-                    bws(LeftArm, Vector3.zero, out Vector3 leftBase, false);
-                    bws(LeftArm, axis, out Vector3 leftTip, false);
-                    bws(RightArm, Vector3.zero, out Vector3 rightBase, false);
-                    bws(RightArm, axis, out Vector3 rightTip, false);
+                    TransformBoneVector(LeftArm, Vector3.zero, out Vector3 leftBase, false);
+                    TransformBoneVector(LeftArm, axis, out Vector3 leftTip, false);
+                    TransformBoneVector(RightArm, Vector3.zero, out Vector3 rightBase, false);
+                    TransformBoneVector(RightArm, axis, out Vector3 rightTip, false);
                     float gain = Gains[DecayRate].cyh();
                     blocked = Game.kw(ref leftBase, ref leftTip, ref rightBase, ref rightTip, out pitchTarget, out yawTarget, gain);
                     Fixed delta = target - Midpoint;
@@ -397,14 +397,14 @@ internal partial class PlayerController : ActorBase
 
     internal AnimState GetActivePose()
     {
-        AnimState pose = frp.el.czz;
+        AnimState pose = frp.el.CurrentState;
 
         if (pose != AnimState.vv)
         {
             return pose;
         }
 
-        return this.el.czz;
+        return this.el.CurrentState;
     }
 
     internal void CopyBoneTransform(BoneSlot slot, Transform source)
@@ -429,7 +429,7 @@ internal partial class PlayerController : ActorBase
     {
         Vector3 side = this.fh.right;
         Vector3 center = Root.fkj.fh.position;
-        if (bxq())
+        if (IsLeftHanded())
         {
             Quaternion saved = GetBone(BoneSlot.fmr).localRotation;
             GetBone(BoneSlot.fmr).localRotation = BodyState.Facing;
@@ -442,7 +442,7 @@ internal partial class PlayerController : ActorBase
         }
         side.y = 0f;
         side.Normalize();
-        if (bxq())
+        if (IsLeftHanded())
         {
             side *= -1f;
         }
@@ -654,7 +654,7 @@ internal partial class PlayerController : ActorBase
 
     private bool FlipScaleIfMirrored()
     {
-        if (bxq())
+        if (IsLeftHanded())
         {
             Vector3 scale = this.fh.localScale;
             scale.x *= -1f;
@@ -673,7 +673,7 @@ internal partial class PlayerController : ActorBase
 
     internal void LoadModelForGender()
     {
-        HorseProfile.bmh(this.ModelName, Car.Female);
+        fso.bmh(this.ModelName, Car.Female);
     }
 
     internal static Color ShiftColorHue(Color color, float hueShift, float saturationScale, float valueScale, float saturationThreshold, bool invert, bool enabled, ColorBlendMode mode, bool keepAlpha)
@@ -759,7 +759,7 @@ internal partial class PlayerController : ActorBase
 
     internal bool IsCurrentStyle(Condition style)
     {
-        return style == HorseProfile.Style;
+        return style == fso.Style;
     }
 
     internal bool HasFlag(ConditionKind flag)
@@ -773,8 +773,8 @@ internal partial class PlayerController : ActorBase
         bool moveUp = false;
         bool moveDown = false;
         Fixed extraSpeed = (Fixed)0;
-        BoneSample first = state.ffj[0] != -1 ? state.bsx(state.ffj[0], false, false) : null;
-        BoneSample second = state.ffj[1] != -1 ? state.bsx(state.ffj[1], false, false) : null;
+        ActorState.BoneSample first = state.ffj[0] != -1 ? state.bsx(state.ffj[0], false, false) : null;
+        ActorState.BoneSample second = state.ffj[1] != -1 ? state.bsx(state.ffj[1], false, false) : null;
 
         if (ftb != 0)
         {
@@ -809,13 +809,13 @@ internal partial class PlayerController : ActorBase
             }
             else if (state.fei == 0 && first != null && this.PosY * Circuit > first.Pos.y * Circuit || state.fei != 0 && this.PosY * Circuit > state.y)
             {
-                BoneSample current = state.bsx(DefaultIndex, true, true);
+                ActorState.BoneSample current = state.bsx(DefaultIndex, true, true);
                 Fixed currentDepth = current.Pos.bn;
                 Fixed lowerLimit = GetLowerLimit();
                 Fixed margin = BaseOffset * CGameTe.eyq;
                 bool overLimit = false;
                 Fixed previousDepth = state.bix > 0 || DefaultIndex > 0 ? state.bsx(DefaultIndex - 1, true, true).Pos.bn : currentDepth;
-                AnimState pose = bhz == CarClass.dem ? Behavior.dah : ftg;
+                AnimState pose = bhz == CarClass.dem ? Behavior.Anim : PendingAnim;
 
                 if (pose == AnimState.yb)
                 {
@@ -859,7 +859,7 @@ internal partial class PlayerController : ActorBase
             else if (state.fei == 0 && first != null && this.PosY * Circuit < first.Pos.y * Circuit)
             {
                 Fixed depth = state.bsx(DefaultIndex, true, false).Pos.bn;
-                int poseIndex = (int)(bhz == CarClass.dem ? Behavior.dah : ftg);
+                int poseIndex = (int)(bhz == CarClass.dem ? Behavior.Anim : PendingAnim);
                 Fixed limit = poseIndex == 7 ? FastLateral : LeftShoulderX;
 
                 if (depth > limit * FixedConst.cyk(98))
@@ -914,21 +914,21 @@ internal partial class PlayerController : ActorBase
             }
         }
 
-        if (bhz == CarClass.dem || ftg != AnimState.vv || Car.Soul == SoulKind.dqf)
+        if (bhz == CarClass.dem || PendingAnim != AnimState.vv || Car.Soul == SoulKind.dqf)
         {
             Fixed center = anchor.x;
             Fixed range = (Fixed)3;
 
             if (Car.Soul != SoulKind.dqf)
             {
-                AnimState activePose = bhz == CarClass.dem ? Behavior.dah : ftg;
+                AnimState activePose = bhz == CarClass.dem ? Behavior.Anim : PendingAnim;
                 center -= GetBodyOffset(activePose).x * Circuit;
             }
             else if (Game.oq == GameState.yn)
             {
                 range = FixedConst.cyk(75);
 
-                if (Behavior.dah != AnimState.bar)
+                if (Behavior.Anim != AnimState.bar)
                 {
                     speed = FixedConst.cyk(60);
                 }

@@ -26,7 +26,7 @@ internal partial class PlayerController : ActorBase {
         default:
             UnityEngine.Debug.LogWarningFormat(
                 "Warning: Strategy '{0}' for player '{1}' should start by F or P\n", text,
-                HorseProfile.Name);
+                fso.Name);
             return;
         }
         for (int position = 1; position < text.Length; position++) {
@@ -53,7 +53,7 @@ internal partial class PlayerController : ActorBase {
                 } else if (count == 18) {
                     UnityEngine.Debug.LogWarningFormat(
                         "Warning: too many values in {0} section of Strategy '{1}' for player '{2}' (Max = {3})\n",
-                        section == 0 ? 'F' : 'P', text, HorseProfile.Name, 18);
+                        section == 0 ? 'F' : 'P', text, fso.Name, 18);
                 }
                 count++;
                 break;
@@ -64,8 +64,8 @@ internal partial class PlayerController : ActorBase {
     internal bool IsUserControlled() {
         if (CGame.Saves.cqj == TournamentData.ClipSet.can) {
             return Car.Soul == SoulKind.dqf
-                && HorseProfile.TourNum != -1
-                && CGame.Saves.GetPlayer(HorseProfile.TourNum).Human;
+                && fso.TourNum != -1
+                && CGame.Saves.GetPlayer(fso.TourNum).Human;
         }
         return !(Car.Soul == SoulKind.ve);
     }
@@ -155,14 +155,14 @@ internal partial class PlayerController : ActorBase {
 
     internal Fixed GetBoostPosition() {
         if (Game.se.bst()) {
-            Fixed bonus = byj(ModifierKind.ebh) * FixedConst.hle;
-            return MathUtil.cxd((Fixed)StyleOffsets[(int)HorseProfile.Style], (Fixed)(-150), (Fixed)500, bonus);
+            Fixed bonus = GetStrategy(ModifierKind.ebh) * FixedConst.hle;
+            return MathUtil.cxd((Fixed)StyleOffsets[(int)fso.Style], (Fixed)(-150), (Fixed)500, bonus);
         }
-        return MathUtil.cxd((Fixed)StyleOffsets[(int)HorseProfile.Style], (Fixed)(-200), (Fixed)350, byj(ModifierKind.ebb) * FixedConst.hle);
+        return MathUtil.cxd((Fixed)StyleOffsets[(int)fso.Style], (Fixed)(-200), (Fixed)350, GetStrategy(ModifierKind.ebb) * FixedConst.hle);
     }
 
     internal Fixed GetOverlapPosition(PlayerController other) {
-        Fixed bonus = byj(ModifierKind.ebd) * FixedConst.hle;
+        Fixed bonus = GetStrategy(ModifierKind.ebd) * FixedConst.hle;
         return MathUtil.cxd(other.StartX, other.Gains[DecayRate] * 5, -other.Gains[DecayRate] * 5, bonus * MathUtil.cwo(bonus));
     }
 
@@ -225,7 +225,7 @@ internal partial class PlayerController : ActorBase {
         case BrakeKind.dce:
         default:
             if (MathUtil.cwo(AnchorPosition.y) < 500) {
-                offset = StyleFactors[(int)HorseProfile.Style] * (Car.Level + Aggression) * CGameTe
+                offset = StyleFactors[(int)fso.Style] * (Car.Level + Aggression) * CGameTe
                     .eyq;
             }
             break;
@@ -299,10 +299,10 @@ internal partial class PlayerController : ActorBase {
             }
         }
         Fixed waitTime = FixedConst.cyk(DecayRate);
-        if (Behavior.dah == AnimState.ya) {
+        if (Behavior.Anim == AnimState.ya) {
             waitTime = MathUtil.cwo(AnchorPosition.y) >= 1189 ? FixedConst.cyk(20) : FixedConst.cyk(5);
         } else if (MathUtil.cwo(target.y - projected.y) > 350) {
-            if (Behavior.dah == AnimState.yz || Behavior.dah == AnimState.yw) {
+            if (Behavior.Anim == AnimState.yz || Behavior.Anim == AnimState.yw) {
                 waitTime = FixedConst.cyk(7);
             } else {
                 waitTime = FixedConst.cyk(BonusRate);
@@ -326,9 +326,9 @@ internal partial class PlayerController : ActorBase {
             } else {
                 Countdown = cbv() ? FixedConst.hlc : FixedConst.cym(1);
                 if (bhz == CarClass.dem && aim != fps
-                    && (int)Behavior.dah < HalfScale && ftg != AnimState.vv) {
-                    Fixed startOffset = dah[(int)ftg].czi[0] - (aim - 1) * CGameTe.eyq;
-                    Behavior.Begin(ftg, true, -startOffset, AnimState.xw);
+                    && (int)Behavior.Anim < HalfScale && PendingAnim != AnimState.vv) {
+                    Fixed startOffset = dah[(int)PendingAnim].Infos[0] - (aim - 1) * CGameTe.eyq;
+                    Behavior.Begin(PendingAnim, true, -startOffset, AnimState.xw);
                 }
             }
         }
@@ -660,10 +660,10 @@ internal partial class PlayerController : ActorBase {
     internal bool TryChangeLane(bool keepNode = false) {
         AnimState lane = cbs(keepNode);
         if (lane != AnimState.vv) {
-            AnchorPosition.x += GetBodyOffset(ftg).x * Circuit;
+            AnchorPosition.x += GetBodyOffset(PendingAnim).x * Circuit;
             AnchorPosition.x -= GetBodyOffset(lane).x * Circuit;
             FaceTargetAnim(lane);
-            ftg = lane;
+            PendingAnim = lane;
             Node = null;
             if (bhz == CarClass.dem) {
                 bhz = CarClass.ve;

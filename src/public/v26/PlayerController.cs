@@ -22,22 +22,22 @@ internal partial class PlayerController : ActorBase
 		{
 			if (this.Partner.Anim == this.Behavior.Anim)
 			{
-				this.Partner.Step(this.AnimData);
+				this.Partner.Step(this.dah);
 			}
 			if (!putCombo && this.Behavior.Queued == AnimState.Flip)
 			{
 				this.Behavior.Queued = AnimState.None;
 			}
-			switch (this.Behavior.Step(this.AnimData))
+			switch (this.Behavior.Step(this.dah))
 			{
 			case ActorResult.Finished:
-				if (this.AnimData[(int)this.Behavior.Anim].Direction >= 0)
+				if (this.dah[(int)this.Behavior.Anim].Speed >= 0)
 				{
-					this.Behavior.Delay = this.AnimData[(int)this.Behavior.Anim].Length - FixedConst.Epsilon;
+					this.Behavior.Delay = this.dah[(int)this.Behavior.Anim].FrameDuration - FixedConst.Epsilon;
 				}
 				else
 				{
-					this.Behavior.Delay = -(this.AnimData[(int)this.Behavior.Anim].Length - FixedConst.Epsilon);
+					this.Behavior.Delay = -(this.dah[(int)this.Behavior.Anim].FrameDuration - FixedConst.Epsilon);
 				}
 				this.Behavior.Begin((AnimState)(putCombo ? 52 : HalfScale), true, default(Fixed), AnimState.Default);
 				this.ReactState = CarClass.Active;
@@ -66,7 +66,7 @@ internal partial class PlayerController : ActorBase
 				break;
 			}
 		}
-		if (this.Partner.Anim == AnimState.Bounce && this.Partner.Step(this.AnimData) == ActorResult.Finished)
+		if (this.Partner.Anim == AnimState.Bounce && this.Partner.Step(this.dah) == ActorResult.Finished)
 		{
 			this.Partner.Anim = AnimState.None;
 		}
@@ -109,7 +109,7 @@ internal partial class PlayerController : ActorBase
 				{
 					if (this.Node != null)
 					{
-						Fixed alreadyDone = MathUtil.Max(this.AnimData[(int)this.PendingAnim].Timings[0], DecayRate * CGameTe.FrameTime);
+						Fixed alreadyDone = MathUtil.Max(this.dah[(int)this.PendingAnim].Infos[0], DecayRate * CGameTe.FrameTime);
 						if (alreadyDone >= this.AimMode * CGameTe.FrameTime)
 						{
 							this.TryChangeLane(false);
@@ -117,7 +117,7 @@ internal partial class PlayerController : ActorBase
 					}
 					player_ground_stance = this.PendingAnim;
 				}
-				if (this.AimMode != Inactive && player_ground_stance != AnimState.None && this.AnimData[(int)player_ground_stance].Timings[0] >= this.AimMode * CGameTe.FrameTime)
+				if (this.AimMode != Inactive && player_ground_stance != AnimState.None && this.dah[(int)player_ground_stance].Infos[0] >= this.AimMode * CGameTe.FrameTime)
 				{
 					if (overPlayer.AirCount < 2 && (int)overPlayer.Stance == 0 || Game.Rule == 0)
 					{
@@ -143,7 +143,7 @@ internal partial class PlayerController : ActorBase
 						{
 							this.FarRange = this.Ceiling * FixedConst.FromPercent(105);
 						}
-						Fixed playerStateDurationI = this.AnimData[(int)player_ground_stance].Timings[0] - this.AimMode * CGameTe.FrameTime;
+						Fixed playerStateDurationI = this.dah[(int)player_ground_stance].Infos[0] - this.AimMode * CGameTe.FrameTime;
 						this.LastAnim = player_ground_stance;
 						this.Behavior.Begin(player_ground_stance, true, -playerStateDurationI, AnimState.Default);
 						this.ReactState = CarClass.Locked;
@@ -180,7 +180,7 @@ internal partial class PlayerController : ActorBase
 				else
 				{
 					puppetMove = true;
-					if (this.Phase != RallyPhase.Idle && this.Behavior.Delay > this.AnimData[(int)this.Behavior.Anim].Timings[0] + FixedConst.FromPercent(60))
+					if (this.Phase != RallyPhase.Idle && this.Behavior.Delay > this.dah[(int)this.Behavior.Anim].Infos[0] + FixedConst.FromPercent(60))
 					{
 						this.Phase = RallyPhase.Idle;
 						this.Pending = true;
@@ -199,11 +199,11 @@ internal partial class PlayerController : ActorBase
 			}
 			else
 			{
-				if (this.Partner.Anim == this.Behavior.Anim && this.Partner.Step(this.AnimData) == ActorResult.Finished)
+				if (this.Partner.Anim == this.Behavior.Anim && this.Partner.Step(this.dah) == ActorResult.Finished)
 				{
 					this.Partner.Anim = AnimState.None;
 				}
-				if (this.Behavior.Step(this.AnimData) == ActorResult.Running || this.AnimData[(int)this.Behavior.Anim].Loops)
+				if (this.Behavior.Step(this.dah) == ActorResult.Running || this.dah[(int)this.Behavior.Anim].Wrap)
 				{
 					isPlayerMoving = true;
 				}
@@ -258,10 +258,10 @@ internal partial class PlayerController : ActorBase
 		}
 		else if (!isPlayerMoving && this.ReactState == CarClass.None)
 		{
-			Fixed twoPlayerHeightDist = this.Partner.Delay - CGameTe.FrameTime * this.AnimData[(int)this.Behavior.Anim].Direction;
+			Fixed twoPlayerHeightDist = this.Partner.Delay - CGameTe.FrameTime * this.dah[(int)this.Behavior.Anim].Speed;
 			this.Behavior.IsLocked = true;
 			this.Behavior.Begin(this.Partner.Anim, true, -twoPlayerHeightDist, AnimState.Default);
-			this.Behavior.Step(this.AnimData);
+			this.Behavior.Step(this.dah);
 		}
 
 		if ((this.ReactState != CarClass.None || isPlayerMoving) && this.Partner.Anim != AnimState.None)
@@ -482,15 +482,15 @@ internal partial class PlayerController : ActorBase
 				}
 
 				Fixed my_reak_rando = vd / (FixedConst.FromPercent(240) * Aggressiveness);
-				if (referencePlayerState.StepScaled(this.AnimData, my_reak_rando, AnimState.Default) == ActorResult.Finished)
+				if (referencePlayerState.Step(this.dah, my_reak_rando, AnimState.Default) == ActorResult.Finished)
 				{
-					if (this.AnimData[(int)referencePlayerState.Anim].Direction >= 0)
+					if (this.dah[(int)referencePlayerState.Anim].Speed >= 0)
 					{
-						referencePlayerState.Delay -= this.AnimData[(int)referencePlayerState.Anim].Length;
+						referencePlayerState.Delay -= this.dah[(int)referencePlayerState.Anim].FrameDuration;
 					}
 					else
 					{
-						referencePlayerState.Delay += this.AnimData[(int)referencePlayerState.Anim].Length;
+						referencePlayerState.Delay += this.dah[(int)referencePlayerState.Anim].FrameDuration;
 					}
 				}
 				if (cop != 0 || MathUtil.Abs(this.Velocity.y) >= dxToAIPlayerForLeg)
@@ -747,7 +747,7 @@ internal partial class PlayerController : ActorBase
 		}
 
 		Assert.Check((int)transform_into_animation < DivisorB, "SetRallyAnim got wrong anim");
-		if (this.IsInRecovery() && (int)transform_into_animation < DivisorB && this.AnimData[(int)transform_into_animation + DivisorB].IsAvailable())
+		if (this.IsInRecovery() && (int)transform_into_animation < DivisorB && this.dah[(int)transform_into_animation + DivisorB].IsAvailable())
 		{
 			return (AnimState)((int)transform_into_animation + DivisorB);
 		}
@@ -897,13 +897,13 @@ internal partial class PlayerController : ActorBase
 
 			if (dge_temp == AnimState.None && twoPlayerStance ^ RightFlagAnd0IsRight_2P && RightFlagAnd0IsRight_2P &&
 				(int)player_animation_or_jump >= 0 && (int)player_animation_or_jump < DivisorB &&
-				this.AnimData[(int)player_animation_or_jump + DivisorB].IsAvailable())
+				this.dah[(int)player_animation_or_jump + DivisorB].IsAvailable())
 			{
 				dge_temp = player_animation_or_jump;
 			}
 			if (dge_temp != AnimState.None)
 			{
-				if (RightFlagAnd0IsRight_2P && this.AnimData[(int)dge_temp + DivisorB].IsAvailable())
+				if (RightFlagAnd0IsRight_2P && this.dah[(int)dge_temp + DivisorB].IsAvailable())
 				{
 					dge_temp = (AnimState)((int)dge_temp + DivisorB);
 				}
@@ -914,9 +914,9 @@ internal partial class PlayerController : ActorBase
 
 	internal bool TryStartAnim(AnimState a, bool b = true)
 	{
-		if (ReactState == CarClass.Locked && this.AnimData[(int)a].Timings[0] >= this.AimMode * CGameTe.FrameTime)
+		if (ReactState == CarClass.Locked && this.dah[(int)a].Infos[0] >= this.AimMode * CGameTe.FrameTime)
 		{
-			Fixed dv = this.AnimData[(int)a].Timings[0] - (this.AimMode - 1) * CGameTe.FrameTime + FixedConst.Hundredth;
+			Fixed dv = this.dah[(int)a].Infos[0] - (this.AimMode - 1) * CGameTe.FrameTime + FixedConst.Hundredth;
 			this.Behavior.Begin(a, true, -dv, AnimState.Default);
 			this.AnchorPosition.x += this.GetBodyOffset(this.LastAnim).x * Circuit;
 			if (b)

@@ -108,7 +108,7 @@ internal partial class PlayerController : ActorBase
 				minimum += (int)((1 - Game.Intensity) * (Fixed)125);
 			}
 			AnchorPosition.y = (Fixed)Mathf.Clamp((int)(AnchorPosition.y + 450 * gap - Game.Intensity * (Fixed)50 + FixedConst.Half), minimum, 1800);
-			AnchorPosition.y = MathUtil.Blend(AnchorPosition.y, FixedConst.FromInt(1039 - Game.Level * 100), FixedConst.FromInt(1800 - Game.Level * 150), GetModifier(ModifierKind.Reaction) * FixedConst.Hundredth);
+			AnchorPosition.y = MathUtil.Blend(AnchorPosition.y, FixedConst.FromInt(1039 - Game.Level * 100), FixedConst.FromInt(1800 - Game.Level * 150), GetStrategy(ModifierKind.Reaction) * FixedConst.Hundredth);
 		}
 		AnchorPosition.y = AnchorPosition.y * Circuit;
 		return AnchorPosition.y;
@@ -126,7 +126,7 @@ internal partial class PlayerController : ActorBase
 	internal void RecordStrike()
 	{
 		StrikeType strikeType;
-		switch (ResolveFacing(BodyDirection))
+		switch (GetFacing(Behavior.Anim))
 		{
 		case Facing.Forehand:
 			strikeType = StrikeType.Forehand;
@@ -164,7 +164,7 @@ internal partial class PlayerController : ActorBase
 	{
 		if (Car.Soul != SoulKind.None)
 		{
-			Debug.LogFormat("=== Strike Stats for {0} ===", HorseProfile.Name);
+			Debug.LogFormat("=== Strike Stats for {0} ===", fso.Name);
 			for (int type = 0; type < StrikeBuckets.Length; type++)
 			{
 				Debug.LogFormat("\t==> {0}", (StrikeType)type);

@@ -35,7 +35,7 @@ internal partial class PlayerController : ActorBase
 		if (!Game.mo && staminaState.vu >= 0)
 		{
 			float deficit = (1f - staminaState.cyh()) * 50f;
-			effortRatio = deficit / (HorseProfile.Skill[29] + 50f);
+			effortRatio = deficit / (fso.Skill[29] + 50f);
 			effortRatio *= 5f;
 		}
 		if (previousStats[29] < Game.qn)
@@ -102,7 +102,7 @@ internal partial class PlayerController : ActorBase
 		}
 		else
 		{
-			int bonus = styleBonus[(int)(byte)HorseProfile.Style];
+			int bonus = styleBonus[(int)(byte)fso.Style];
 			Patience = (Tuning[20] + FixedConst.cyk(50)) / 25 + 1 + bonus;
 			tirednessTerm = 1 + FixedConst.cyk(150) * ScaledBand(BalanceConfig.efb, false);
 		}
@@ -280,7 +280,7 @@ internal partial class PlayerController : ActorBase
 
 	internal Fixed GetEffectiveStat(int mode, Fixed[] modifiers, Fixed bonus, PlayerController opponent, bool allStats = true)
 	{
-		Condition style = HorseProfile.Style;
+		Condition style = fso.Style;
 		if (mode == 1 || mode == -2)
 		{
 			style = ((style == Condition.eil || style == Condition.eim) ? Condition.hn : Condition.eim);
@@ -397,7 +397,7 @@ internal partial class PlayerController : ActorBase
 		}
 		Fixed recovery = MathUtil.cxc(FixedConst.cyk(875), FixedConst.cyi(20), Tuning[20] * FixedConst.hle);
 		rateTable[0] = 1 / (recovery * FixedConst.cyk(50) + FixedConst.cyk(750)) * FixedConst.cyk(5);
-		int bonus = styleBonus[(int)(byte)HorseProfile.Style];
+		int bonus = styleBonus[(int)(byte)fso.Style];
 		recovery *= 1 + new Fixed(bonus) / 10;
 		rateTable[1] = 1 / recovery;
 		Fixed balance = 1 + FixedConst.cyk(10) * (Tuning[32] - (Tuning[19] + Tuning[21]) / 2) / 20;
@@ -440,7 +440,7 @@ internal partial class PlayerController : ActorBase
 		heightGain *= FixedConst.cyk(85);
 		fatigueGain *= FixedConst.cyk(90);
 		ReferenceHeight = MathUtil.Min(FixedConst.hld, ReferenceHeight + heightGain * (before + after) * FixedConst.cyk(50));
-		ReferenceHeight = MathUtil.Min(ReferenceHeight, byb());
+		ReferenceHeight = MathUtil.Min(ReferenceHeight, GetFatigueFactor());
 		before = MathUtil.cxc(FixedConst.hld, FixedConst.cyk(50), fatigue);
 		after = MathUtil.cxc(FixedConst.hld, FixedConst.cyk(50), fatigue + fatigueGain);
 		fatigue += fatigueGain * (before + after) >> 1;
@@ -495,7 +495,7 @@ internal partial class PlayerController : ActorBase
 		{
 			ExtraLift = 0;
 		}
-		drain *= byj(ModifierKind.eba) * FixedConst.hle;
+		drain *= GetStrategy(ModifierKind.eba) * FixedConst.hle;
 		Tuning[24] -= drain;
 		Tuning[25] -= drain * FixedConst.cyk(33);
 	}
