@@ -20,7 +20,7 @@ namespace n
         {
             this.RootObject = a;
             this.Controller = a.GetComponent<Animator>();
-            Assert.IsTrue(this.Controller != null && this.Controller.GetLayerName(0) == "Base", string.Empty);
+            Assert.dyg(this.Controller != null && this.Controller.GetLayerName(0) == "Base", string.Empty);
         }
 
         internal void PlayFixedTime(AnimState a, float b = 0f, int c = 0)
@@ -87,7 +87,7 @@ namespace n
             this.Controller.CrossFadeInFixedTime(PlayerController.StateNames[(int)a], fade, d, b);
         }
 
-        internal void CrossFadeByDuration(CAnim3D[] a, AnimState b, float c = 0f, AnimState d = AnimState.FirstClip, bool e = true, int f = 0)
+        internal void CrossFadeByDuration(CAnim3D[] a, AnimState b, float c = 0f, AnimState d = AnimState.Default, bool e = true, int f = 0)
         {
             float length = a[(int)b - (int)d].Length;
             if (!e)

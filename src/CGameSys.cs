@@ -45,13 +45,13 @@ partial class AnimationTrack
         this.Delay = (Fixed)0;
     }
 
-    internal void Begin(AnimState a, bool b = true, Fixed c = default(Fixed), AnimState d = AnimState.FirstClip)
+    internal void Begin(AnimState a, bool b = true, Fixed c = default(Fixed), AnimState d = AnimState.Default)
     {
         this.PreviousState = this.Anim;
         this.Anim = a;
         this.Delay = -c;
         this.Playback.State = this.Anim;
-        this.Playback.Offset = -c.ToFloat();
+        this.Playback.Offset = -c.cyh();
         this.Playback.Looping = b;
         this.Playback.StartTime = CGameTe.Clock.Now();
         if (this.Anim == this.PreviousState)

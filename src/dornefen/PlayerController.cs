@@ -462,7 +462,7 @@ internal partial class PlayerController : ActorBase
     {
         if ((uint)a >= 50u)
         {
-            return Facing.xw;
+            return Facing.Forehand;
         }
         return fpw[(int)a % DivisorB];
     }
@@ -500,11 +500,11 @@ internal partial class PlayerController : ActorBase
     {
         get
         {
-            return CarPosition.bn;
+            return CarPosition.z;
         }
         set
         {
-            CarPosition.bn = value;
+            CarPosition.z = value;
         }
     }
 
@@ -512,7 +512,7 @@ internal partial class PlayerController : ActorBase
     {
         get
         {
-            return ftb == RallyPhase.fle;
+            return ftb == RallyPhase.Slide;
         }
     }
 
@@ -520,7 +520,7 @@ internal partial class PlayerController : ActorBase
     {
         get
         {
-            return ftb == RallyPhase.flf;
+            return ftb == RallyPhase.Leap;
         }
     }
 
@@ -655,7 +655,7 @@ internal partial class PlayerController : ActorBase
 
     internal static void GetBoneScales(out Fixed bodyScale, out Fixed racketScale)
     {
-        bodyScale = Fixed.cyb(275);
+        bodyScale = FixedConst.cyk(275);
         racketScale = 2 / (bodyScale + 1);
     }
 
@@ -665,7 +665,7 @@ internal partial class PlayerController : ActorBase
         GetBoneScales(out bodyScale, out racketScale);
         float bodyFactor = bodyScale.cyh();
         float racketFactor = racketScale.cyh();
-        if ((CGameTe.exy.mc & CheatFlags.bdg) == 0)
+        if ((CGameTe.exy.mc & CheatFlags.CheatBozo) == 0)
         {
             bodyFactor = 1f / bodyFactor;
             racketFactor = 10f / fdw;
@@ -741,9 +741,9 @@ internal partial class PlayerController : ActorBase
 
     internal Point3 GetRaisedPoint(AnimState a, int b = 0)
     {
-        if (a != AnimState.yb && a != AnimState.zc)
+        if (a != AnimState.Dodge && a != AnimState.SideStep)
         {
-            return new Point3(this.basePoint.x, this.basePoint.y + (40 + b) * Margin, this.basePoint.bn);
+            return new Point3(this.basePoint.x, this.basePoint.y + (40 + b) * Margin, this.basePoint.z);
         }
         return this.basePoint;
     }

@@ -12,7 +12,7 @@ partial class PlayerController : ActorBase
             {
                 if (bhz == CarClass.den || Game.se.feg * Circuit < 0 || !IsJumpAnim(Behavior.Anim))
                 {
-                    ftb = RallyPhase.hq;
+                    ftb = RallyPhase.Idle;
                     Pending = true;
                 }
             }
@@ -20,7 +20,7 @@ partial class PlayerController : ActorBase
             return false;
         }
 
-        if (AimMode <= 0 || (Partner.Anim != AnimState.vv ? Partner : Behavior).Anim != AnimState.bay)
+        if (AimMode <= 0 || (Partner.Anim != AnimState.None ? Partner : Behavior).Anim != AnimState.bay)
         {
             return false;
         }
@@ -47,14 +47,14 @@ partial class PlayerController : ActorBase
 
         Point3 playerPos = player.bsx(AimMode, true, true).Pos;
 
-        if (playerPos.bn >= GetDistanceFromBase(0) || (Velocity.x ^ (playerPos.x - PosX)) < 0L)
+        if (playerPos.z >= GetDistanceFromBase(0) || (Velocity.x.vu ^ (playerPos.x - PosX).vu) < 0L)
         {
             return false;
         }
 
         Point3 tempPos;
         Fixed playerDelta = ComputeMinTime(out tempPos, false);
-        int maxPlayerDelta = Car.Soul == SoulKind.dqf || ActionCode != 0 ? AimMode - 3 : AimMode + 3 - 2;
+        int maxPlayerDelta = Car.Soul == SoulKind.Computer || ActionCode != 0 ? AimMode - 3 : AimMode + 3 - 2;
 
         if (playerDelta < maxPlayerDelta * CGameTe.eyq || playerDelta > (AimMode + 3) * CGameTe.eyq)
         {
@@ -77,7 +77,7 @@ partial class PlayerController : ActorBase
             AnimState rightAnim = (AnimState)(14 + Gains[31].cxs());
 
             obstructionSide = ready ||
-                Car.Soul == SoulKind.dqe && rightAnim == AnimState.zh && (MathUtil.cwo(GetHitOffset(rightAnim).x) > MathUtil.cwo(deltaX)
+                Car.Soul == SoulKind.Human && rightAnim == AnimState.zh && (MathUtil.cwo(GetHitOffset(rightAnim).x) > MathUtil.cwo(deltaX)
                 && playerDelta > AimMode * CGameTe.eyq) ? (AnimState)16 : rightAnim;
 
             protectionCoord = Midpoint - 1024 * Gains[DecayRate].cxs();
@@ -240,7 +240,7 @@ partial class PlayerController : ActorBase
             {
                 int offset = 5;
 
-                if (stats.dcm == AnimState.xx)
+                if (stats.dcm == AnimState.Backhand)
                 {
                     offset -= 20;
                 }
@@ -253,10 +253,10 @@ partial class PlayerController : ActorBase
                     offset -= 5;
                 }
 
-                Fixed missTimer = MathUtil.cwo(GetDistanceFromBase(offset) - stats.TrainingVector.bn);
+                Fixed missTimer = MathUtil.cwo(GetDistanceFromBase(offset) - stats.TrainingVector.z);
                 Fixed trueTimer = DecayRate * Aggressiveness;
 
-                if (stats.dcm == AnimState.xx)
+                if (stats.dcm == AnimState.Backhand)
                 {
                     trueTimer *= FixedConst.cyk(DecayRate);
                 }
@@ -305,7 +305,7 @@ partial class PlayerController : ActorBase
                         cdLength = MathUtil.cxc(cdLength, FixedConst.cyk(HalfScale), MathUtil.Min(FixedConst.hld, stats.MoodSwing / FixedConst.cyk(120)));
                     }
 
-                    if (stats.dcm == AnimState.xx)
+                    if (stats.dcm == AnimState.Backhand)
                     {
                         tDel = FixedConst.cyk(300);
                     }
@@ -363,8 +363,8 @@ partial class PlayerController : ActorBase
         end.y *= Circuit;
 
         Fixed h;
-        end.bn = h = (Fixed)0;
-        start.bn = h;
+        end.z = h = (Fixed)0;
+        start.z = h;
         end -= start;
         h = phase * 1024;
         xb = h.cxs();
@@ -401,7 +401,7 @@ partial class PlayerController : ActorBase
         Point3 normal;
         normal.x = surface.y;
         normal.y = -surface.x;
-        normal.bn = (Fixed)0;
+        normal.z = (Fixed)0;
 
         Fixed ll = (Fixed)35;
 
@@ -415,7 +415,7 @@ partial class PlayerController : ActorBase
         Normals[3] = normal;
         Probes[0] = player.feq[0].Pos;
         Probes[1] = player.cyr;
-        Probes[0].bn = Probes[1].bn = (Fixed)0;
+        Probes[0].z = Probes[1].z = (Fixed)0;
 
         xb = 0;
 
@@ -508,7 +508,7 @@ partial class PlayerController : ActorBase
             return HitResult.dfj;
         }
 
-        Fixed reach = (int)bhz != 0 ? FarRange : CanAdvanceTo(player.x, player.y, PosX, AnimState.vv) ? FastLateral : FarRange;
+        Fixed reach = (int)bhz != 0 ? FarRange : CanAdvanceTo(player.x, player.y, PosX, AnimState.None) ? FastLateral : FarRange;
 
         if (Game.lu != 0
             && ((player.fei >= 2 || (int)player.fek != 0)
@@ -625,7 +625,7 @@ partial class PlayerController : ActorBase
             }
         }
 
-        bool locked = anim == AnimState.yb || anim == AnimState.zc;
+        bool locked = anim == AnimState.Dodge || anim == AnimState.SideStep;
         Fixed i = (Fixed)0;
 
         if (!locked && AimMode >= 0)
@@ -701,7 +701,7 @@ partial class PlayerController : ActorBase
 
     internal void ShapeVelocity(ref Fixed speedX, ref Fixed speedY, Facing facing)
     {
-        if (facing == Facing.xx || facing == Facing.xz)
+        if (facing == Facing.Backhand || facing == Facing.VolleyBH)
         {
             if ((bool)speedY)
             {
@@ -715,7 +715,7 @@ partial class PlayerController : ActorBase
                 speedX = (speedX - 20) * FixedConst.cyk(85) + 20;
             }
         }
-        else if ((int)facing == 0 || facing == Facing.xy)
+        else if ((int)facing == 0 || facing == Facing.VolleyFH)
         {
             if ((bool)Gains[32] && (bool)speedY)
             {
@@ -750,7 +750,7 @@ partial class PlayerController : ActorBase
             axis = MathUtil.cxc(FixedConst.cym(2), FixedConst.cym(5), MathUtil.cwp((wx - 1500) / 2000, FixedConst.hlc, FixedConst.hld));
             axix = MathUtil.Max(FixedConst.hlc, MathUtil.cwo(stats.dec.bn) * axis - 1);
 
-            if (stats.TrainingVector.bn < Ceiling)
+            if (stats.TrainingVector.z < Ceiling)
             {
                 Fixed h = -wx / 2;
 
@@ -829,17 +829,17 @@ partial class PlayerController : ActorBase
 
         bool wxx = UsesOffHand(PendingAnim);
 
-        if (PendingAnim == AnimState.xx)
+        if (PendingAnim == AnimState.Backhand)
         {
             axix *= FixedConst.cyk(105);
         }
 
-        if (stats.TrainingVector.bn < Ceiling)
+        if (stats.TrainingVector.z < Ceiling)
         {
             Fixed h;
             Fixed hh;
 
-            if (stats.deh == Facing.xx)
+            if (stats.deh == Facing.Backhand)
             {
                 h = Ceiling * FixedConst.cyk(40);
                 hh = (Fixed)BonusRate;
@@ -850,16 +850,16 @@ partial class PlayerController : ActorBase
                 hh = (Fixed)DecayRate;
             }
 
-            axis = MathUtil.Max(FixedConst.hlc, MathUtil.cwo(h - stats.TrainingVector.bn) - hh * Aggressiveness) / (h - hh * Aggressiveness);
+            axis = MathUtil.Max(FixedConst.hlc, MathUtil.cwo(h - stats.TrainingVector.z) - hh * Aggressiveness) / (h - hh * Aggressiveness);
 
-            bool hxh = stats.TrainingVector.bn - h > 0;
+            bool hxh = stats.TrainingVector.z - h > 0;
             Fixed ddsx = FixedConst.hld;
 
             if (wxx ^ hxh)
             {
                 ddsx = FixedConst.cyk(110);
 
-                if (PendingAnim == AnimState.xx)
+                if (PendingAnim == AnimState.Backhand)
                 {
                     ddsx += FixedConst.cyk(60) * (1 - MathUtil.Max(FixedConst.hlc, stats.ServeAngle - FixedConst.cyk(HalfScale)));
                 }
@@ -875,9 +875,9 @@ partial class PlayerController : ActorBase
             {
                 Fixed lh = GetDistanceFromBase(-15);
 
-                if (stats.TrainingVector.bn > lh)
+                if (stats.TrainingVector.z > lh)
                 {
-                    axis = (stats.TrainingVector.bn - lh) / (Ceiling - lh);
+                    axis = (stats.TrainingVector.z - lh) / (Ceiling - lh);
                     axix += axis * stats.dec.bn / HalfScale;
                 }
             }
@@ -921,7 +921,7 @@ partial class PlayerController : ActorBase
 
         switch (facing)
         {
-            case Facing.xw:
+            case Facing.Forehand:
                 stats.BaseStamina = Tuning[0];
                 stats.BaseAccel = Tuning[1];
                 stats.BounceRate = Tuning[2];
@@ -932,7 +932,7 @@ partial class PlayerController : ActorBase
                 }
 
                 break;
-            case Facing.xx:
+            case Facing.Backhand:
                 stats.BaseStamina = Tuning[3];
                 stats.BaseAccel = Tuning[4];
                 stats.BounceRate = Tuning[5];
@@ -947,25 +947,25 @@ partial class PlayerController : ActorBase
                 }
 
                 break;
-            case Facing.yb:
+            case Facing.Smash:
                 stats.BaseStamina = Tuning[16];
                 stats.BaseAccel = Tuning[16] + Tuning[LastStatIndex] >> 1;
                 stats.BounceRate = stats.BaseAccel * FixedConst.cyk(75);
                 break;
 
-            case Facing.ya:
+            case Facing.Service:
                 stats.BaseStamina = Tuning[6];
                 stats.BaseAccel = Tuning[7];
                 stats.BounceRate = Tuning[8];
                 break;
 
-            case Facing.xy:
+            case Facing.VolleyFH:
                 stats.BaseStamina = Tuning[14];
                 stats.BaseAccel = Tuning[14] + Tuning[LastStatIndex] >> 1;
                 stats.BounceRate = stats.BaseAccel * FixedConst.cyk(75);
                 break;
 
-            case Facing.xz:
+            case Facing.VolleyBH:
                 stats.BaseStamina = Tuning[BonusRate];
                 stats.BaseAccel = Tuning[BonusRate] + Tuning[LastStatIndex] >> 1;
                 stats.BounceRate = stats.BaseAccel * FixedConst.cyk(75);
@@ -1001,7 +1001,7 @@ partial class PlayerController : ActorBase
 
         if ((bool)Gravity)
         {
-            if (facing != Facing.ya)
+            if (facing != Facing.Service)
             {
                 stats.BaseStamina *= FixedConst.cym(1075);
             }
@@ -1028,7 +1028,7 @@ partial class PlayerController : ActorBase
 
         if (from.fcm == -1)
         {
-            Fixed hh = (Fixed.cyb(10700) + Fixed.cyb(335) - from.fcp) / (to.fcp - from.fcp);
+            Fixed hh = (FixedConst.cyk(10700) + FixedConst.cyk(335) - from.fcp) / (to.fcp - from.fcp);
 
             if (to.fcm != -1 && d >= hh)
             {
@@ -1049,7 +1049,7 @@ partial class PlayerController : ActorBase
         }
         else if (to.fcm == -1)
         {
-            Fixed hh = 1 - (Fixed.cyb(10700) + Fixed.cyb(335) - to.fcp) / (from.fcp - to.fcp);
+            Fixed hh = 1 - (FixedConst.cyk(10700) + FixedConst.cyk(335) - to.fcp) / (from.fcp - to.fcp);
 
             if (from.fcm != -1 && d <= hh)
             {
@@ -1074,9 +1074,9 @@ partial class PlayerController : ActorBase
             target.fcn = from.fcn * rt + to.fcn * d;
         }
 
-        Assert.dyg((target.dcr >= 800 * Fixed.cyb(HalfScale)), string.Empty);
+        Assert.dyg((target.dcr >= 800 * FixedConst.cyk(HalfScale)), string.Empty);
 
-        if (target.fcp >= Fixed.cyb(10700) + Fixed.cyb(335))
+        if (target.fcp >= FixedConst.cyk(10700) + FixedConst.cyk(335))
         {
             Assert.dyg(target.fcm != -1 && target.fcn != -1 || mode == ClampMode.cym, string.Empty);
         }
@@ -1160,8 +1160,8 @@ partial class PlayerController : ActorBase
                 if (elapsed + CGameTe.eyq > dah[51].FrameDuration || elapsed <= dah[51].Infos[0])
                 {
                     Game.oq = GameState.yo;
-                    Behavior.Queued = AnimState.vv;
-                    Behavior.Begin((AnimState)8, false, default(Fixed), AnimState.xw);
+                    Behavior.Queued = AnimState.None;
+                    Behavior.Begin((AnimState)8, false, default(Fixed), AnimState.Default);
                     Cooldown = Delay = (Fixed)0;
                 }
             }
@@ -1178,7 +1178,7 @@ partial class PlayerController : ActorBase
 
         if (Game.qt < protectStart && elapsed >= dah[51].Infos[2] && elapsed < dah[51].Infos[2] + CGameTe.eyq && CGameTe.RandomInt(3) != 0)
         {
-            Behavior.Begin(AnimState.bat, false, -dah[51].Infos[1], AnimState.xw);
+            Behavior.Begin(AnimState.bat, false, -dah[51].Infos[1], AnimState.Default);
         }
 
         if (ActionCode == 0 && (bool)Boost2)
@@ -1227,7 +1227,7 @@ partial class PlayerController : ActorBase
         ActorState player = Game.se;
 
         TransformBonePointFixed(GetSlotPrimary(), ForcedPos, out pos);
-        player.bss(pos.x, pos.y, pos.bn, player.fft);
+        player.bss(pos.x, pos.y, pos.z, player.fft);
     }
 
     internal bool TryGetSpan(Fixed angle, out Fixed left, out Fixed right)

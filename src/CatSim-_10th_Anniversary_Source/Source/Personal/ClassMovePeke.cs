@@ -30,7 +30,7 @@ internal partial class TournamentData
 			stream.duh(MaxPlayer);
 			stream.duh(FirstYear);
 			stream.duh(MaxYear);
-			stream.dum(Time.Ticks);
+			stream.WriteLong(Time.Ticks);
 			Options.Write(stream);
 			stream.duq((sbyte)GameMode);
 			stream.duk(Checksum);
@@ -72,7 +72,7 @@ internal partial class TournamentData
 			MaxYear = stream.dtq();
 			try
 			{
-				Time = new System.DateTime(stream.dtv());
+				Time = new System.DateTime(stream.ReadLong());
 			}
 			catch
 			{
@@ -423,7 +423,7 @@ internal partial class TournamentData
 
 		internal void Reset()
 		{
-			ArrayUtil.chv<short>(Player, (short)(-1), -1);
+			ArrayUtil.Fill<short>(Player, (short)(-1), -1);
 			Seed5 = -1;
 		}
 	}
