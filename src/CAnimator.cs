@@ -37,7 +37,7 @@ namespace n
                 this.Controller.PlayInFixedTime("T-Pose", c, b);
                 return;
             }
-            this.Controller.PlayInFixedTime(PlayerController.StateNames[(int)a], c, b);
+            this.Controller.PlayInFixedTime(PlayerController.gbs[(int)a], c, b);
         }
 
         internal void Update(float a = 0f)
@@ -56,7 +56,7 @@ namespace n
             {
                 return;
             }
-            this.Controller.Play(PlayerController.StateNames[(int)a], c, b);
+            this.Controller.Play(PlayerController.gbs[(int)a], c, b);
         }
 
         internal void Play(AnimState a, float b = 0f, bool c = true, int d = 0, float e = 9999f)
@@ -84,7 +84,7 @@ namespace n
                 return;
             }
             float fade = Mathf.Min(e, (!flag) ? 0.075f : 0.15f);
-            this.Controller.CrossFadeInFixedTime(PlayerController.StateNames[(int)a], fade, d, b);
+            this.Controller.CrossFadeInFixedTime(PlayerController.gbs[(int)a], fade, d, b);
         }
 
         internal void CrossFadeByDuration(CAnim3D[] a, AnimState b, float c = 0f, AnimState d = AnimState.Default, bool e = true, int f = 0)
@@ -112,7 +112,7 @@ namespace n
                 return;
             }
             float speed = ((!restart) ? 0.075f : 0.15f) / length;
-            this.Controller.CrossFade(PlayerController.StateNames[(int)b], speed, f, c);
+            this.Controller.CrossFade(PlayerController.gbs[(int)b], speed, f, c);
         }
 
         internal float GetCurrentProgress(bool a = false)
@@ -130,7 +130,7 @@ namespace n
             if (this.Controller.IsInTransition(0))
             {
                 animatorStateInfo = this.Controller.GetNextAnimatorStateInfo(0);
-                if (animatorStateInfo.fullPathHash != PlayerController.StateHashes[0][(int)a])
+                if (animatorStateInfo.fullPathHash != PlayerController.gca[0][(int)a])
                 {
                     animatorStateInfo = this.Controller.GetCurrentAnimatorStateInfo(0);
                 }
@@ -139,7 +139,7 @@ namespace n
             {
                 animatorStateInfo = this.Controller.GetCurrentAnimatorStateInfo(0);
             }
-            if (animatorStateInfo.fullPathHash != PlayerController.StateHashes[0][(int)a])
+            if (animatorStateInfo.fullPathHash != PlayerController.gca[0][(int)a])
             {
                 return -1f;
             }
@@ -161,7 +161,7 @@ namespace n
             {
                 return;
             }
-            this.Controller.SetFloat((b != AnimState.None) ? PlayerController.FloatParamNames[(int)b] : PlayerController.DefaultFloatParam, a);
+            this.Controller.SetFloat((b != AnimState.None) ? PlayerController.gbz[(int)b] : PlayerController.gcb, a);
         }
 
         internal void ReservedHook(float a)

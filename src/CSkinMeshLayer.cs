@@ -37,32 +37,32 @@ namespace n
         {
             if (this.BoneMap == null)
             {
-                this.BoneMap = new ActorBase.BoneLink[this.Bones.Length];
+                this.BoneMap = new ActorBase.BoneLink[this.fkn.Length];
             }
             this.RootObject.name = a.RootObject.name + '.' + this.LayerName;
             this.Character = a;
             this.RacketBone = this.WristBone = null;
-            this.Animator.Controller.avatar = a.Animator.Controller.avatar;
-            for (int i = 0; i < this.Bones.Length; i++)
+            this.Animator.Controller.avatar = a.el.Controller.avatar;
+            for (int i = 0; i < this.fkn.Length; i++)
             {
-                ActorBase.BoneLink cBone = this.Bones[i];
-                string name = cBone.Transform.name;
+                ActorBase.BoneLink cBone = this.fkn[i];
+                string name = cBone.fh.name;
                 this.BoneMap[i] = null;
                 if (i == 0)
                 {
-                    ActorBase.BoneLink cBone2 = a.Bones[0];
+                    ActorBase.BoneLink cBone2 = a.fkn[0];
                     this.BoneMap[i] = cBone2;
-                    cBone.Transform.localScale = cBone2.Transform.localScale;
+                    cBone.fh.localScale = cBone2.fh.localScale;
                 }
                 else
                 {
-                    for (int j = 0; j < a.Bones.Length; j++)
+                    for (int j = 0; j < a.fkn.Length; j++)
                     {
-                        ActorBase.BoneLink cBone3 = a.Bones[j];
-                        if (cBone3.Transform.name == name)
+                        ActorBase.BoneLink cBone3 = a.fkn[j];
+                        if (cBone3.fh.name == name)
                         {
                             this.BoneMap[i] = cBone3;
-                            cBone.Transform.localScale = cBone3.Transform.localScale;
+                            cBone.fh.localScale = cBone3.fh.localScale;
                             break;
                         }
                     }
@@ -71,7 +71,7 @@ namespace n
                 {
                     this.RacketBone = cBone;
                 }
-                else if (this.BoneMap[i] == a.Wrist)
+                else if (this.BoneMap[i] == a.fty)
                 {
                     this.WristBone = cBone;
                 }
@@ -122,17 +122,17 @@ namespace n
             {
                 return;
             }
-            Vector3 position = this.Character.FirstAnchor.Transform.position;
-            Vector3 position2 = this.Character.SecondAnchor.Transform.position;
-            Quaternion rotation = this.Character.FirstAnchor.Transform.rotation;
-            Quaternion rotation2 = this.Character.SecondAnchor.Transform.rotation;
-            Quaternion localRotation = this.Character.Wrist.Transform.localRotation;
-            for (int i = 1; i < this.Bones.Length; i++)
+            Vector3 position = this.Character.SlotPrimary.fh.position;
+            Vector3 position2 = this.Character.SlotSecondary.fh.position;
+            Quaternion rotation = this.Character.SlotPrimary.fh.rotation;
+            Quaternion rotation2 = this.Character.SlotSecondary.fh.rotation;
+            Quaternion localRotation = this.Character.fty.fh.localRotation;
+            for (int i = 1; i < this.fkn.Length; i++)
             {
                 ActorBase.BoneLink cBone = this.BoneMap[i];
                 if (cBone != null)
                 {
-                    cBone.Transform.localRotation = Quaternion.Lerp(cBone.Transform.localRotation, this.Bones[i].Transform.localRotation, this.BlendWeight);
+                    cBone.fh.localRotation = Quaternion.Lerp(cBone.fh.localRotation, this.fkn[i].fh.localRotation, this.BlendWeight);
                 }
             }
             if ((bool)this.Character.Midpoint)
@@ -145,22 +145,22 @@ namespace n
                 int num2 = Mathf.Abs(num);
                 float num3 = Mathf.Min(1f, (float)num2 / 1024f);
                 num3 = Mathf.Max(0f, (num3 - 0.5f) * 2f);
-                this.Strength = Mathf.Lerp(1f, 0.25f, num3) * this.Character.LayerScale;
+                this.Strength = Mathf.Lerp(1f, 0.25f, num3) * this.Character.geh;
             }
-            this.Character.Wrist.Transform.localRotation = Quaternion.Lerp(localRotation, this.WristBone.Transform.localRotation, this.BlendWeight * this.Strength * 0.25f);
+            this.Character.fty.fh.localRotation = Quaternion.Lerp(localRotation, this.WristBone.fh.localRotation, this.BlendWeight * this.Strength * 0.25f);
             this.Strength = Mathf.Min(1f, this.Strength + 4f * CGameSys.m_SecondByFrame);
-            this.Character.FirstAnchor.Transform.position = position;
-            this.Character.SecondAnchor.Transform.position = position2;
-            this.Character.FirstAnchor.Transform.rotation = rotation;
-            this.Character.SecondAnchor.Transform.rotation = rotation2;
+            this.Character.SlotPrimary.fh.position = position;
+            this.Character.SlotSecondary.fh.position = position2;
+            this.Character.SlotPrimary.fh.rotation = rotation;
+            this.Character.SlotSecondary.fh.rotation = rotation2;
             if (this.RacketBone != null)
             {
-                this.Character.SlotThird.Transform.localPosition = this.RacketBone.Transform.localPosition;
+                this.Character.SlotThird.fh.localPosition = this.RacketBone.fh.localPosition;
             }
             ActorBase.BoneLink cBone2 = this.BoneMap[1];
-            ActorBase.BoneLink cBone3 = this.Bones[1];
-            Vector3 localPosition = cBone2.Transform.localPosition;
-            Vector3 localPosition2 = cBone3.Transform.localPosition;
+            ActorBase.BoneLink cBone3 = this.fkn[1];
+            Vector3 localPosition = cBone2.fh.localPosition;
+            Vector3 localPosition2 = cBone3.fh.localPosition;
             if ((int)this.Character.Behavior.Anim >= 59 || localPosition2.y > localPosition.y)
             {
                 localPosition.y = Mathf.Lerp(localPosition.y, localPosition2.y, this.BlendWeight);
@@ -176,7 +176,7 @@ namespace n
                 localPosition.x = Mathf.Lerp(localPosition.x, localPosition2.x, this.BlendWeight);
                 localPosition.z = Mathf.Lerp(localPosition.z, localPosition2.z, this.BlendWeight);
             }
-            cBone2.Transform.localPosition = localPosition;
+            cBone2.fh.localPosition = localPosition;
         }
     }
 }

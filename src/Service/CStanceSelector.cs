@@ -106,7 +106,7 @@ internal partial class PlayerController : ActorBase
 				{
 					k = 8;
 				}
-				this.el.PlayFixedTime((AnimState)k, this.dah[k].Infos[0].ToFloat(), 0);
+				this.el.PlayFixedTime((AnimState)k, this.dah[k].Infos[0].cyh(), 0);
 				this.el.Update(0f);
 				this.UpdateCamera(false);
 				Fixed cheatScale = ((Game.Cheats & CheatFlags.SweetSpots) != 0) ? scaleB : (Fixed)1;
@@ -123,13 +123,13 @@ internal partial class PlayerController : ActorBase
 						{
 							k,
 							(AnimState)k,
-							this.fun[k].y.ToFloat()
+							this.fun[k].y.cyh()
 						});
 					}
 				}
 				if (this.dah[k].Infos[1] != this.dah[k].Infos[0])
 				{
-					this.el.PlayFixedTime((AnimState)k, this.dah[k].Infos[1].ToFloat(), 0);
+					this.el.PlayFixedTime((AnimState)k, this.dah[k].Infos[1].cyh(), 0);
 					this.el.Update(0f);
 					this.UpdateCamera(false);
 				}
@@ -217,7 +217,7 @@ internal partial class PlayerController : ActorBase
 						this.TransformBonePointFixed(hand, upAxis, out this.fus);
 						this.TransformBonePointFixed(hand, handCenter * scale, out this.fur);
 						this.fus -= throwOrigin;
-						this.fus.Normalize();
+						this.fus.cns();
 						this.fus.x = this.fus.x * this.Gains[DecayRate];
 						this.fur /= scale;
 						this.fur.x = this.fur.x * this.Gains[DecayRate];
@@ -230,12 +230,12 @@ internal partial class PlayerController : ActorBase
 						}
 						Debug.LogFormat("HandThrow: {0:f1} {1:f1} {2:f1} {3:f3} {4:f3} {5:f3}\n", new object[]
 						{
-							this.fur.x.ToFloat(),
-							this.fur.y.ToFloat(),
-							this.fur.z.ToFloat(),
-							this.fus.x.ToFloat(),
-							this.fus.y.ToFloat(),
-							this.fus.z.ToFloat()
+							this.fur.x.cyh(),
+							this.fur.y.cyh(),
+							this.fur.z.cyh(),
+							this.fus.x.cyh(),
+							this.fus.y.cyh(),
+							this.fus.z.cyh()
 						});
 					}
 				}
@@ -246,7 +246,7 @@ internal partial class PlayerController : ActorBase
 					this.TransformBonePointFixed(hand, upAxis, out this.fuv);
 					this.TransformBonePointFixed(hand, handCenter * scale, out this.fuu);
 					this.fuv -= bounceOrigin;
-					this.fuv.Normalize();
+					this.fuv.cns();
 					this.fuv.x = this.fuv.x * this.Gains[DecayRate];
 					this.fuu /= scale;
 					this.fuu.x = this.fuu.x * this.Gains[DecayRate];
@@ -256,12 +256,12 @@ internal partial class PlayerController : ActorBase
 					});
 					Debug.LogFormat("HandBounce: {0:f1} {1:f1} {2:f1} {3:f3} {4:f3} {5:f3}\n", new object[]
 					{
-						this.fuu.x.ToFloat(),
-						this.fuu.y.ToFloat(),
-						this.fuu.z.ToFloat(),
-						this.fuv.x.ToFloat(),
-						this.fuv.y.ToFloat(),
-						this.fuv.z.ToFloat()
+						this.fuu.x.cyh(),
+						this.fuu.y.cyh(),
+						this.fuu.z.cyh(),
+						this.fuv.x.cyh(),
+						this.fuv.y.cyh(),
+						this.fuv.z.cyh()
 					});
 				}
 			}
@@ -499,7 +499,7 @@ internal partial class PlayerController : ActorBase
 				for (int pass = 0; pass < 2; pass++)
 				{
 					int count = 0;
-					ModPack mod = (SaveStream.Current != null) ? (SaveStream.Current.FirstChild as ModPack) : null;
+					ModPack mod = (RecordBase.Current != null) ? (RecordBase.Current.FirstChild as ModPack) : null;
 					for (;;)
 					{
 						int bundleCount = (mod != null) ? ((mod.Bundles[0] != null) ? mod.Bundles[0].Length : 0) : 1;
@@ -916,7 +916,7 @@ internal partial class PlayerController : ActorBase
 			float sum = 0f;
 			for (int j = 0; j < gck[i].Length; j++)
 			{
-				sum += this.Tuning[(int)gck[i][j]].ToFloat();
+				sum += this.Tuning[(int)gck[i][j]].cyh();
 			}
 			this.skillScores[i] = Mathf.RoundToInt(sum / Mathf.Max(1, gck[i].Length));
 			if (eno[i] != null)

@@ -734,7 +734,7 @@ internal partial class PlayerController : ActorBase
 
     internal Fixed GetHeightScale()
     {
-        Fixed height = !ReferenceEquals(ftf, null) ? new Fixed(ftf.dvy("Height", "185", true)) : FixedConst.cyi(185);
+        Fixed height = !ReferenceEquals(matchRecord, null) ? FixedConst.cyi(matchRecord.GetInt("Height", 185, true)) : FixedConst.cyi(185);
         Fixed ratio = 185 / height;
         return sizeScale / ratio;
     }

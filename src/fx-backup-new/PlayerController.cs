@@ -234,7 +234,7 @@ partial class PlayerController : ActorBase
         Fixed prot = stats.BaseAccel * 60 + BonusRate;
         Fixed cdDelay = FixedConst.cyk(120) - stats.BaseAccel * FixedConst.cyk(DecayRate);
 
-        if (stats.dec.bn <= prot * 2 || stats.dec.bn >= MathUtil.cwo(stats.dec.y))
+        if (stats.dec.z <= prot * 2 || stats.dec.z >= MathUtil.cwo(stats.dec.y))
         {
             if (stats.CrowdBoost > cdDelay && Energy > 0)
             {
@@ -280,9 +280,9 @@ partial class PlayerController : ActorBase
                         missTimer >>= 1;
                     }
 
-                    if (stats.dec.bn > prot)
+                    if (stats.dec.z > prot)
                     {
-                        missTimer *= (prot * 2 - stats.dec.bn) / prot;
+                        missTimer *= (prot * 2 - stats.dec.z) / prot;
                     }
 
                     if (stats.CrowdBoost < cdDelay + FixedConst.cyk(40))
@@ -630,7 +630,7 @@ partial class PlayerController : ActorBase
 
         if (!locked && AimMode >= 0)
         {
-            Fixed j = GetCameraPoint((CameraTarget)(CGameTe.eya.bjq ? 1 : (int)target)).bn;
+            Fixed j = GetCameraPoint((CameraTarget)(CGameTe.eya.bjq ? 1 : (int)target)).z;
             Fixed k = GetDistanceFromBase(20);
 
             if (j > k)
@@ -743,20 +743,20 @@ partial class PlayerController : ActorBase
 
         if (stats.EnduranceLevel != 0)
         {
-            axix = MathUtil.Max(FixedConst.hlc, MathUtil.cwo(stats.dec.bn + HalfScale) / 100 - 1 - Gains[0] * FixedConst.cym(5));
+            axix = MathUtil.Max(FixedConst.hlc, MathUtil.cwo(stats.dec.z + HalfScale) / 100 - 1 - Gains[0] * FixedConst.cym(5));
         }
         else
         {
             axis = MathUtil.cxc(FixedConst.cym(2), FixedConst.cym(5), MathUtil.cwp((wx - 1500) / 2000, FixedConst.hlc, FixedConst.hld));
-            axix = MathUtil.Max(FixedConst.hlc, MathUtil.cwo(stats.dec.bn) * axis - 1);
+            axix = MathUtil.Max(FixedConst.hlc, MathUtil.cwo(stats.dec.z) * axis - 1);
 
             if (stats.TrainingVector.z < Ceiling)
             {
                 Fixed h = -wx / 2;
 
-                if (stats.dec.bn < h)
+                if (stats.dec.z < h)
                 {
-                    axix -= (stats.dec.bn + h) / BaseOffset;
+                    axix -= (stats.dec.z + h) / BaseOffset;
                 }
             }
         }
@@ -871,14 +871,14 @@ partial class PlayerController : ActorBase
 
             axix += MathUtil.cwy(axis) * ddsx;
 
-            if (stats.dec.bn > 0 && stats.EnduranceLevel > 0)
+            if (stats.dec.z > 0 && stats.EnduranceLevel > 0)
             {
                 Fixed lh = GetDistanceFromBase(-15);
 
                 if (stats.TrainingVector.z > lh)
                 {
                     axis = (stats.TrainingVector.z - lh) / (Ceiling - lh);
-                    axix += axis * stats.dec.bn / HalfScale;
+                    axix += axis * stats.dec.z / HalfScale;
                 }
             }
         }
@@ -1143,7 +1143,7 @@ partial class PlayerController : ActorBase
 
             AthleteStats enemy = PendingEnemy;
 
-            SetMode(enemy, ActionKind2.dfz);
+            cfh(enemy, ActionKind2.dfz);
             Serve(enemy);
 
             return;

@@ -25,7 +25,7 @@ internal partial class PlayerController : ActorBase {
 		Fixed minTime = ComputeMinTime(out reachPoint, false);
 		AnimState anim = PendingAnim;
 		AnimState bestAnim = AnimState.None;
-		int firstStep = (ball.cb * CGameTe.StepsPerSecond).ToInt();
+		int firstStep = (ball.cb * CGameTe.StepsPerSecond).cxs();
 		int bestStep = -1;
 		int bounceIndex = ball.fei != 0 ? 0 : 1;
 		int step;
@@ -55,7 +55,7 @@ internal partial class PlayerController : ActorBase {
 				}
 				candidate.z = (Fixed)0;
 				timeLeft = step * CGameTe.SecondsPerStep - ball.cb;
-				if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal)) >= FixedConst.cyk(BaseMultiplier)) {
+				if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.fmi)) >= FixedConst.cyk(BaseMultiplier)) {
 					earlyStep = step;
 					backoff = (this.PosY - candidate.y) * Circuit;
 					break;
@@ -102,7 +102,7 @@ internal partial class PlayerController : ActorBase {
 				}
 				int firstCandidate = step;
 				if (ball.fei == 0 && ball.ffj[0] != -1 && MathUtil.cwo(ball.bsx(ball.ffj[0], false, false).Pos.y) >= 1239) {
-					step = (ball.ffj[0] + FixedConst.cyk(BonusRate) * CGameTe.StepsPerSecond + FixedConst.cyk(HalfScale)).ToInt();
+					step = (ball.ffj[0] + FixedConst.cyk(BonusRate) * CGameTe.StepsPerSecond + FixedConst.cyk(HalfScale)).cxs();
 					if (step >= ball.fff) {
 						return false;
 					}
@@ -133,7 +133,7 @@ internal partial class PlayerController : ActorBase {
 					blend = MathUtil.Min(blend, FixedConst.cyk(80));
 				}
 				if (blend != 1) {
-					step = (ball.ffi[bounceIndex] * blend).ToInt();
+					step = (ball.ffi[bounceIndex] * blend).cxs();
 					if (ball.fei == 0) {
 						step += (int)(ball.ffj[0] * (1 - blend));
 					}
@@ -218,7 +218,7 @@ internal partial class PlayerController : ActorBase {
 								}
 							}
 							Fixed threshold = MathUtil.cwo(candidate.y) + HalfScale > MathUtil.cwo(this.PosY) ? FixedConst.hlc : FixedConst.cyk(BaseMultiplier);
-							if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal)) >= threshold) {
+							if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.fmi)) >= threshold) {
 								AnchorPosition.x = candidate.x;
 								AnchorPosition.y = candidate.y;
 								AnchorPosition.z = pos.z;
@@ -301,7 +301,7 @@ internal partial class PlayerController : ActorBase {
 					}
 					timeLeft = step * ball.fev - ball.cb;
 					Reward = timeLeft + extraTime;
-					AimMode = (step - ball.bix + 1 + extraTime / ball.fev + FixedConst.cyk(HalfScale)).ToInt();
+					AimMode = (step - ball.bix + 1 + extraTime / ball.fev + FixedConst.cyk(HalfScale)).cxs();
 					Reward = Reward * 1000 + CGameTe.ClockMs;
 					if (AimMode < 0) {
 						Reward = (Fixed)0;
@@ -313,7 +313,7 @@ internal partial class PlayerController : ActorBase {
 					PlanPoint = planPoint;
 					Node = ball.bsx(step, false, false);
 					if (CGameSys.m_pCurrent.m_LogGameplay >= 20) {
-						UnityEngine.Debug.LogFormat("AI.{0} => Good({1}, {2}); NBFS = {3} ; Step {4} = ({5}, {6}) -> {7}", ActiveSide, AnchorPosition.x.cxs(), AnchorPosition.y.cxs(), AimMode, step, Node.Pos.x.ToInt(), Node.Pos.y.ToInt(), ball.bix + ball.StepOffset + step);
+						UnityEngine.Debug.LogFormat("AI.{0} => Good({1}, {2}); NBFS = {3} ; Step {4} = ({5}, {6}) -> {7}", ActiveSide, AnchorPosition.x.cxs(), AnchorPosition.y.cxs(), AimMode, step, Node.Pos.x.cxs(), Node.Pos.y.cxs(), ball.bix + ball.StepOffset + step);
 					}
 					if (AimMode >= 40) {
 						switchSide = !TryChangeLane(true);
@@ -327,7 +327,7 @@ internal partial class PlayerController : ActorBase {
 								candidate = AnchorPosition;
 								candidate.x += GetBodyOffset(PendingAnim).x * Circuit;
 								candidate.x -= GetBodyOffset(altAnim).x * Circuit;
-								if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal)) > FixedConst.cyk(5)) {
+								if ((cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.fmi)) > FixedConst.cyk(5)) {
 									IsOvertaking = true;
 									AnchorPosition = candidate;
 									PendingAnim = altAnim;
@@ -391,13 +391,13 @@ internal partial class PlayerController : ActorBase {
 						if (MathUtil.OppositeSigns(candidate.y - baseReach.y, point.y - baseReach.y)) {
 							candidate.y = baseReach.y;
 						}
-						cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal);
+						cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.fmi);
 						if (cost < 0 && cost >= -FixedConst.cyk(5) && candidate.x != baseReach.x) {
 							candidate.x = originalX - GetHitOffset(anim).x * Circuit;
 							if (MathUtil.OppositeSigns(candidate.x - baseReach.x, point.x - baseReach.x)) {
 								candidate.x = baseReach.x;
 							}
-							cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.Normal);
+							cost = ComputeRemainingTime(ref candidate, timeLeft, ref reachPoint, out planPoint, BrakeMode.fmi);
 						}
 						if (cost >= 0) {
 							if (point.y * Circuit >= depthLimit || ahead) {
@@ -696,8 +696,8 @@ internal partial class PlayerController : ActorBase {
 		}
 		Fixed score = (FixedConst.cyk(HalfScale) + CGameTe.NextRandomValue()) * distance * weight;
 		Fixed bias = Tuning[31] * FixedConst.hle;
-		score -= MathUtil.Max(FixedConst.hlc, (MathUtil.cwo(this.PosY) - 1189) * 2 / StyleGains[(int)HorseProfile.Style]);
-		bias *= StyleWeights[(int)HorseProfile.Style] - FixedConst.cyk(75);
+		score -= MathUtil.Max(FixedConst.hlc, (MathUtil.cwo(this.PosY) - 1189) * 2 / StyleGains[(int)fso.Style]);
+		bias *= StyleWeights[(int)fso.Style] - FixedConst.cyk(75);
 		if (Game.HasPartner[ActiveSide & 1 ^ 1]) {
 			bias >>= 1;
 		}
@@ -706,7 +706,7 @@ internal partial class PlayerController : ActorBase {
 		} else if (stats.IsInjured) {
 			bias *= IsCurrentStyle(Condition.Defensive) ? FixedConst.cyk(BaseOffset) : (Fixed)2;
 		}
-		score *= StyleWeights[(int)HorseProfile.Style] * (1 + bias);
+		score *= StyleWeights[(int)fso.Style] * (1 + bias);
 		score -= MaxSpeedGap * bias;
 		bool hasPartner = Game.HasPartner[ActiveSide & 1];
 		if (!hasPartner) {
@@ -755,8 +755,8 @@ internal partial class PlayerController : ActorBase {
 			}
 			score += ratio * MathUtil.Max(FixedConst.hld, teamStats[16] >> 1);
 		}
-		score *= StyleGains[(int)HorseProfile.Style];
-		score -= StyleBaseCost[(int)HorseProfile.Style] + StyleSlopeCost[(int)HorseProfile.Style] * CGameTe.NextRandomValue();
+		score *= StyleGains[(int)fso.Style];
+		score -= StyleBaseCost[(int)fso.Style] + StyleSlopeCost[(int)fso.Style] * CGameTe.NextRandomValue();
 		score += MathUtil.cxd(FixedConst.hlc, (Fixed)(-1500), (Fixed)1500, GetStrategy(ModifierKind.NetApproach) * FixedConst.hle);
 		if (committed) {
 			score -= 600;

@@ -110,7 +110,7 @@ internal partial class PlayerController : ActorBase
             chance = 1 * FixedConst.cyk(DivisorB) + chance * FixedConst.cyk(75);
         }
 
-        chance = MathUtil.cxd(chance, FixedConst.hlc, FixedConst.hld, byj(ModifierKind.ebk) * FixedConst.hle);
+        chance = MathUtil.cxd(chance, FixedConst.hlc, FixedConst.hld, GetStrategy(ModifierKind.ebk) * FixedConst.hle);
 
         return CGameTe.NextRandomValue() < chance;
     }
@@ -668,7 +668,7 @@ internal partial class PlayerController : ActorBase
     {
         SkinnedCache.Clear();
         MaterialCache.Clear();
-        cec();
+        ClearClipNames();
     }
 
     internal void LoadModelForGender()
@@ -810,11 +810,11 @@ internal partial class PlayerController : ActorBase
             else if (state.fei == 0 && first != null && this.PosY * Circuit > first.Pos.y * Circuit || state.fei != 0 && this.PosY * Circuit > state.y)
             {
                 ActorState.BoneSample current = state.bsx(DefaultIndex, true, true);
-                Fixed currentDepth = current.Pos.bn;
+                Fixed currentDepth = current.Pos.z;
                 Fixed lowerLimit = GetLowerLimit();
                 Fixed margin = BaseOffset * CGameTe.eyq;
                 bool overLimit = false;
-                Fixed previousDepth = state.bix > 0 || DefaultIndex > 0 ? state.bsx(DefaultIndex - 1, true, true).Pos.bn : currentDepth;
+                Fixed previousDepth = state.bix > 0 || DefaultIndex > 0 ? state.bsx(DefaultIndex - 1, true, true).Pos.z : currentDepth;
                 AnimState pose = bhz == CarClass.Locked ? Behavior.Anim : PendingAnim;
 
                 if (pose == AnimState.Dodge)
@@ -858,7 +858,7 @@ internal partial class PlayerController : ActorBase
             }
             else if (state.fei == 0 && first != null && this.PosY * Circuit < first.Pos.y * Circuit)
             {
-                Fixed depth = state.bsx(DefaultIndex, true, false).Pos.bn;
+                Fixed depth = state.bsx(DefaultIndex, true, false).Pos.z;
                 int poseIndex = (int)(bhz == CarClass.Locked ? Behavior.Anim : PendingAnim);
                 Fixed limit = poseIndex == 7 ? FastLateral : LeftShoulderX;
 

@@ -109,10 +109,10 @@ internal partial class PlayerController : ActorBase {
                             Assert.dyg(Boost == 0, string.Empty);
                             Boost = Strategy[side][index] / Scale2;
                             StrategyEntries[side][index].cjx(0d);
-                            Tuning[35] = MathUtil.Max(FixedConst.hlc, Tuning[35] - GameBalance.GetInt(
+                            Tuning[35] = MathUtil.Max(FixedConst.hlc, Tuning[35] - matchRecord.GetInt(
                                 "XpBoostCost", 0, true));
-                            BoostPoints = GameBalance.GetInt("XpBoostNbPoint", 0, true);
-                            GameBalance.dwg("XpBoostChoice", Strategy[side][index], Telemetry.SaveStore);
+                            BoostPoints = matchRecord.GetInt("XpBoostNbPoint", 0, true);
+                            matchRecord.dwg("XpBoostChoice", Strategy[side][index], Telemetry.SaveStore);
                             if (CGameSys.m_DemoMode == DemoMode.av) {
                                 Strategy[side][index] = 0;
                             }

@@ -16,9 +16,9 @@ internal partial class PlayerController : ActorBase
 	{
 		AnimState player_ground_stance = AnimState.None;
 		bool putCombo = ActiveSide == Game.ServingSide && (int)Game.Stage < 3;
-		this.BackupTrack.CopyFrom(this.Behavior);
+		gct.CopyFrom(this.Behavior);
 		this.QueueSpecial(false);
-		if (this.ReactState != CarClass.None || this.Behavior.Anim == AnimState.Bounce || this.Behavior.Anim == AnimState.Recoil || this.Behavior.Anim == AnimState.Flip)
+		if (this.bhz != CarClass.None || this.Behavior.Anim == AnimState.Bounce || this.Behavior.Anim == AnimState.Recoil || this.Behavior.Anim == AnimState.Flip)
 		{
 			if (this.Partner.Anim == this.Behavior.Anim)
 			{
@@ -40,7 +40,7 @@ internal partial class PlayerController : ActorBase
 					this.Behavior.Delay = -(this.dah[(int)this.Behavior.Anim].FrameDuration - FixedConst.Epsilon);
 				}
 				this.Behavior.Begin((AnimState)(putCombo ? 52 : HalfScale), true, default(Fixed), AnimState.Default);
-				this.ReactState = CarClass.Active;
+				this.bhz = CarClass.Active;
 				if (putCombo && CGameTe.NextRandomValue() < FixedConst.cyk(HalfScale))
 				{
 					this.Behavior.Queued = AnimState.Flip;
@@ -51,17 +51,17 @@ internal partial class PlayerController : ActorBase
 				}
 				if (this.AimMode < 0)
 				{
-					this.AimMode = Inactive;
+					this.AimMode = fps;
 				}
 				break;
 			case ActorResult.Interrupted:
 				if (this.Behavior.Anim != AnimState.Land)
 				{
-					this.ReactState = CarClass.Active;
+					this.bhz = CarClass.Active;
 				}
 				if (this.AimMode < 0)
 				{
-					this.AimMode = Inactive;
+					this.AimMode = fps;
 				}
 				break;
 			}
@@ -70,25 +70,25 @@ internal partial class PlayerController : ActorBase
 		{
 			this.Partner.Anim = AnimState.None;
 		}
-		if (this.AimMode != Inactive)
+		if (this.AimMode != fps)
 		{
 			this.AimMode--;
 			if (this.AimMode < -3)
 			{
-				this.AimMode = this.DefaultIndex = Inactive;
+				this.AimMode = this.DefaultIndex = fps;
 			}
 			else
 			{
 				this.DefaultIndex--;
 			}
 		}
-		ActorState overPlayer = Game.Opponent;
+		ActorState overPlayer = Game.Ball;
 		int cpuReactionTime = this.IsOvertaking ? CGameTe.ReactionFrames >> 1 : CGameTe.ReactionFrames;
-		if (this.AimMode != Inactive && this.ReactState != CarClass.Locked && this.Circuit * overPlayer.Direction > 0)
+		if (this.AimMode != fps && this.bhz != CarClass.Locked && this.Circuit * overPlayer.feg > 0)
 		{
-			if ((this.InputState & InputFlags.Committed) != 0 && this.AimMode <= cpuReactionTime || Car.Soul == SoulKind.Human)
+			if ((this.Flags & InputFlags.Committed) != 0 && this.AimMode <= cpuReactionTime || Car.Soul == SoulKind.Human)
 			{
-				if (overPlayer.IsStunned)
+				if (overPlayer.m_Hidden)
 				{
 					this.CancelPendingMove(false);
 				}
@@ -117,13 +117,13 @@ internal partial class PlayerController : ActorBase
 					}
 					player_ground_stance = this.PendingAnim;
 				}
-				if (this.AimMode != Inactive && player_ground_stance != AnimState.None && this.dah[(int)player_ground_stance].Infos[0] >= this.AimMode * CGameTe.FrameTime)
+				if (this.AimMode != fps && player_ground_stance != AnimState.None && this.dah[(int)player_ground_stance].Infos[0] >= this.AimMode * CGameTe.FrameTime)
 				{
-					if (overPlayer.AirCount < 2 && (int)overPlayer.Stance == 0 || Game.Rule == 0)
+					if (overPlayer.fei < 2 && (int)overPlayer.fek == 0 || Game.Rule == 0)
 					{
 						if (WrapIndex(player_ground_stance) == AnimState.Dodge)
 						{
-							Fixed overPlayerX = (this.InputState & InputFlags.Committed) != 0 ? this.AnchorPosition.x : overPlayer.x;
+							Fixed overPlayerX = (this.Flags & InputFlags.Committed) != 0 ? this.AnchorPosition.x : overPlayer.x;
 							if (this.CanAdvanceTo(overPlayerX, overPlayer.y, this.PosX, AnimState.None))
 							{
 								this.PendingAnim = AnimState.SideStep;
@@ -146,7 +146,7 @@ internal partial class PlayerController : ActorBase
 						Fixed playerStateDurationI = this.dah[(int)player_ground_stance].Infos[0] - this.AimMode * CGameTe.FrameTime;
 						this.LastAnim = player_ground_stance;
 						this.Behavior.Begin(player_ground_stance, true, -playerStateDurationI, AnimState.Default);
-						this.ReactState = CarClass.Locked;
+						this.bhz = CarClass.Locked;
 						this.Behavior.Queued = AnimState.None;
 						this.IsOvertaking = false;
 					}
@@ -155,12 +155,12 @@ internal partial class PlayerController : ActorBase
 		}
 		Fixed my_x_acc = this.Midpoint;
 		this.TargetAngle = (Fixed)0;
-		bool puppetMove = !(this.Phase == RallyPhase.Idle);
+		bool puppetMove = !(this.ftb == RallyPhase.Idle);
 		if (this.NextPhase != RallyPhase.Idle)
 		{
 			if (this.NextPhase == RallyPhase.Slide)
 			{
-				if (this.Phase == RallyPhase.Idle && IsJumpAnim(this.Behavior.Anim))
+				if (this.ftb == RallyPhase.Idle && IsJumpAnim(this.Behavior.Anim))
 				{
 					puppetMove = true;
 				}
@@ -173,27 +173,27 @@ internal partial class PlayerController : ActorBase
 			{
 				if (!IsKnockAnim(this.Behavior.Anim) && !IsKnockAnim(this.PendingAnim))
 				{
-					this.Phase = this.NextPhase = RallyPhase.Idle;
+					this.ftb = this.NextPhase = RallyPhase.Idle;
 					puppetMove = false;
 					this.Pending = true;
 				}
 				else
 				{
 					puppetMove = true;
-					if (this.Phase != RallyPhase.Idle && this.Behavior.Delay > this.dah[(int)this.Behavior.Anim].Infos[0] + FixedConst.cyk(60))
+					if (this.ftb != RallyPhase.Idle && this.Behavior.Delay > this.dah[(int)this.Behavior.Anim].Infos[0] + FixedConst.cyk(60))
 					{
-						this.Phase = RallyPhase.Idle;
+						this.ftb = RallyPhase.Idle;
 						this.Pending = true;
 					}
 				}
 			}
 		}
 
-		this.Midpoint = puppetMove ? MathUtil.MoveTowards(this.Midpoint, this.Drift, (Fixed)128) : MathUtil.MoveTowards(this.Midpoint, FixedConst.hlc, (Fixed)SettleRate);
+		this.Midpoint = puppetMove ? MathUtil.MoveTowards(this.Midpoint, this.Drift, (Fixed)128) : MathUtil.MoveTowards(this.Midpoint, FixedConst.hlc, (Fixed)fpo);
 		bool isPlayerMoving = false;
 		if ((int)this.Behavior.Anim >= 59)
 		{
-			if (this.ReactState != CarClass.None)
+			if (this.bhz != CarClass.None)
 			{
 				isPlayerMoving = true;
 			}
@@ -232,12 +232,12 @@ internal partial class PlayerController : ActorBase
 		}
 		Fixed vd = this.Velocity.cnq();
 		Fixed vd2 = this.GetFrictionFactor();
-		bool playerCanMove = (isPlayerMoving || this.ReactState != CarClass.None) && (vd > vd2 && this.Behavior.Anim != AnimState.Hold) && this.Phase == RallyPhase.Idle;
+		bool playerCanMove = (isPlayerMoving || this.bhz != CarClass.None) && (vd > vd2 && this.Behavior.Anim != AnimState.Hold) && this.ftb == RallyPhase.Idle;
 		if (!playerCanMove)
 		{
 			if (this.Partner.Anim != AnimState.None)
 			{
-				if (this.ReactState != CarClass.None || isPlayerMoving)
+				if (this.bhz != CarClass.None || isPlayerMoving)
 				{
 					if (this.Partner.Anim != this.Behavior.Anim)
 					{
@@ -254,9 +254,9 @@ internal partial class PlayerController : ActorBase
 		}
 		else if (this.Partner.Anim == AnimState.None)
 		{
-			this.Partner.CopyFrom(this.BackupTrack);
+			this.Partner.CopyFrom(gct);
 		}
-		else if (!isPlayerMoving && this.ReactState == CarClass.None)
+		else if (!isPlayerMoving && this.bhz == CarClass.None)
 		{
 			Fixed twoPlayerHeightDist = this.Partner.Delay - CGameTe.FrameTime * this.dah[(int)this.Behavior.Anim].Speed;
 			this.Behavior.IsLocked = true;
@@ -264,20 +264,20 @@ internal partial class PlayerController : ActorBase
 			this.Behavior.Step(this.dah);
 		}
 
-		if ((this.ReactState != CarClass.None || isPlayerMoving) && this.Partner.Anim != AnimState.None)
+		if ((this.bhz != CarClass.None || isPlayerMoving) && this.Partner.Anim != AnimState.None)
 		{
-			this.Blend += CGameTe.FrameTime;
+			this.gep += CGameTe.FrameTime;
 		}
 		else if (playerCanMove)
 		{
-			this.Blend = MathUtil.Max(FixedConst.hlc, MathUtil.Min(FixedConst.cyk(HalfScale), this.Blend) - CGameTe.FrameTime);
+			this.gep = MathUtil.Max(FixedConst.hlc, MathUtil.Min(FixedConst.cyk(HalfScale), this.gep) - CGameTe.FrameTime);
 		}
 		else
 		{
-			this.Blend = (Fixed)0;
+			this.gep = (Fixed)0;
 		}
 		AnimationTrack referencePlayerState = playerCanMove ? this.Partner : this.Behavior;
-		if (!isPlayerMoving && this.ReactState == CarClass.None || playerCanMove)
+		if (!isPlayerMoving && this.bhz == CarClass.None || playerCanMove)
 		{
 			int cop = 0;
 			Fixed my_range_low = referencePlayerState.Anim == AnimState.LeanLeft || referencePlayerState.Anim == AnimState.LeanRight ? FixedConst.cyk(DecayRate) : FixedConst.cyk(AimLimitRatio);
@@ -317,12 +317,12 @@ internal partial class PlayerController : ActorBase
 			{
 				isStrafingForward = isStrafingBack = false;
 			}
-			else if (this.ReactState == CarClass.Locked)
+			else if (this.bhz == CarClass.Locked)
 			{
-				isStrafingBack = this.GetFacing(this.Behavior.Anim) == Facing.Forehand || this.Behavior.Anim == AnimState.TurnBack || this.Behavior.Anim == AnimState.Dodge;
-				isStrafingForward = this.GetFacing(this.Behavior.Anim) == Facing.Backhand || this.Behavior.Anim == AnimState.TurnForward || this.Behavior.Anim == AnimState.SideStep;
+				isStrafingBack = GetFacing(this.Behavior.Anim) == Facing.Forehand || this.Behavior.Anim == AnimState.TurnBack || this.Behavior.Anim == AnimState.Dodge;
+				isStrafingForward = GetFacing(this.Behavior.Anim) == Facing.Backhand || this.Behavior.Anim == AnimState.TurnForward || this.Behavior.Anim == AnimState.SideStep;
 			}
-			else if (Car.Soul == SoulKind.Computer && this.ReactState == CarClass.None && this.PendingAnim != AnimState.None && overPlayer.LandingFrames[0] != -1 && this.AnchorPosition.y * this.Circuit < overPlayer.GetFrame(overPlayer.LandingFrames[0], false, false).Pos.y * this.Circuit)
+			else if (Car.Soul == SoulKind.Computer && this.bhz == CarClass.None && this.PendingAnim != AnimState.None && overPlayer.ffj[0] != -1 && this.AnchorPosition.y * this.Circuit < overPlayer.bsx(overPlayer.ffj[0], false, false).Pos.y * this.Circuit)
 			{
 				isStrafingForward = this.PendingAnim == AnimState.TurnForward || this.PendingAnim == AnimState.SideStep;
 				isStrafingBack = this.PendingAnim == AnimState.TurnBack || this.PendingAnim == AnimState.Dodge;
@@ -339,9 +339,9 @@ internal partial class PlayerController : ActorBase
 				Fixed predictedDist = this.Velocity.x * this.Circuit * Gains[DecayRate];
 				if (MathUtil.cwo(this.PosY) >= 790)
 				{
-					if (overPlayer.Direction * this.Circuit > 0 && overPlayer.AirCount < 2)
+					if (overPlayer.feg * this.Circuit > 0 && overPlayer.fei < 2)
 					{
-						if ((int)Game.Stage >= 5 && overPlayer.LandingFrames[1] != -1 && this.PosY * this.Circuit > overPlayer.GetFrame(overPlayer.LandingFrames[1], false, false).Pos.y * this.Circuit + HalfScale)
+						if ((int)Game.Stage >= 5 && overPlayer.ffj[1] != -1 && this.PosY * this.Circuit > overPlayer.bsx(overPlayer.ffj[1], false, false).Pos.y * this.Circuit + HalfScale)
 						{
 							additional_bonus = (Fixed)0;
 						}
@@ -395,7 +395,7 @@ internal partial class PlayerController : ActorBase
 				bool decided_on_my_stance = false;
 				if (this.Velocity.cnq() > additional_bonus * Aggressiveness)
 				{
-					if (this.Velocity.x * MathUtil.cxb(this.AnchorPosition.x - this.PosX) >= -FixedConst.Epsilon || (Car.Soul == SoulKind.Human && overPlayer.Direction * this.Circuit < 0 || Game.Difficulty == Difficulty2.Lowest))
+					if (this.Velocity.x * MathUtil.cxb(this.AnchorPosition.x - this.PosX) >= -FixedConst.Epsilon || (Car.Soul == SoulKind.Human && overPlayer.feg * this.Circuit < 0 || Game.Difficulty == Difficulty2.Lowest))
 					{
 						if (!isStrafingBack || (this.AnchorPosition.x - this.PosX) * this.Circuit * Gains[DecayRate] < -5)
 						{
@@ -452,7 +452,7 @@ internal partial class PlayerController : ActorBase
 					{
 						if (MathUtil.cwo(this.PosY) < 1189 || (overPlayer.y - this.PosY) * this.Circuit > 100)
 						{
-							if (overPlayer.JumpCount > 1 && overPlayer.PeakFrames[0] != -1 && overPlayer.GetFrame(overPlayer.PeakFrames[0], false, false).Pos.Elevation > this.Ceiling)
+							if (overPlayer.fej > 1 && overPlayer.ffi[0] != -1 && overPlayer.bsx(overPlayer.ffi[0], false, false).Pos.z > this.Ceiling)
 							{
 								if (!isStrafingBack || (this.AnchorPosition.x - this.PosX) * this.Circuit * Gains[DecayRate] < -5)
 								{
@@ -517,13 +517,13 @@ internal partial class PlayerController : ActorBase
 						else if (cop == -3)
 						{
 							Fixed ctrAsAIX = (Fixed)0;
-							if (this.AimMode != Inactive)
+							if (this.AimMode != fps)
 							{
 								ctrAsAIX = this.AnchorPosition.x;
 							}
-							else if (overPlayer.PeakFrames[0] != -1)
+							else if (overPlayer.ffi[0] != -1)
 							{
-								ctrAsAIX = overPlayer.GetFrame(overPlayer.PeakFrames[0], false, false).Pos.x;
+								ctrAsAIX = overPlayer.bsx(overPlayer.ffi[0], false, false).Pos.x;
 							}
 							Fixed gra = 40 + MathUtil.cwo(this.PosY - overPlayer.y) / 8;
 							if ((ctrAsAIX - this.PosX) * this.Circuit < gra * Gains[DecayRate])
@@ -604,7 +604,7 @@ internal partial class PlayerController : ActorBase
 
 	internal Fixed GetFrictionFactor()
 	{
-		return (ReactState == CarClass.Braking) ? MathUtil.Max((Fixed)1, 4 - Game.Opponent.SpeedRatio * 6) : (Fixed)1;
+		return (bhz == CarClass.Braking) ? MathUtil.Max((Fixed)1, 4 - Game.Ball.fey * 6) : (Fixed)1;
 	}
 
 	internal bool CanAdvanceTo(Fixed a, Fixed b, Fixed c, AnimState d = AnimState.None)
@@ -628,7 +628,7 @@ internal partial class PlayerController : ActorBase
 	{
 		if (Car.Soul == SoulKind.Computer)
 		{
-			return PlannedAction == ActionKind.Ready;
+			return gax == ActionKind.Ready;
 		}
 
 		return ActionCode == 2 && OffsetY * Circuit >= 0 || ActionCode == 0 && Cooldown > 0 && !(bool)Delay;
@@ -641,17 +641,17 @@ internal partial class PlayerController : ActorBase
 
 	internal AnimState PickRallyAnim(ref Point3 a, ref Point3 b)
 	{
-		ActorState overPlayer = Game.Opponent;
+		ActorState overPlayer = Game.Ball;
 		AnimState transform_into_animation;
 		bool RightFlagAnd0IsRight_2P = this.IsReadyToAct();
 		bool normalGuard = false;
-		switch (Phase)
+		switch (ftb)
 		{
 		case RallyPhase.Leap:
 			transform_into_animation = PendingAnim == AnimState.None ? Behavior.Anim : PendingAnim;
 			break;
 		case RallyPhase.Slide:
-			transform_into_animation = ReactState == CarClass.Locked ? Behavior.Anim : PendingAnim;
+			transform_into_animation = bhz == CarClass.Locked ? Behavior.Anim : PendingAnim;
 			switch (WrapIndex(transform_into_animation))
 			{
 			case AnimState.SlideForehand:
@@ -675,7 +675,7 @@ internal partial class PlayerController : ActorBase
 			break;
 		case RallyPhase.Idle:
 		default:
-			if (a.z > Ceiling && overPlayer.JumpCount > 1)
+			if (a.z > Ceiling && overPlayer.fej > 1)
 			{
 				transform_into_animation = AnimState.Dodge;
 				this.LeftClearance = (Fixed)75;
@@ -724,10 +724,10 @@ internal partial class PlayerController : ActorBase
 		}
 
 		Fixed cpuClassJumpMultiplier = 40 * Aggressiveness;
-		if (overPlayer.AirCount == 0 && Phase == RallyPhase.Idle)
+		if (overPlayer.fei == 0 && ftb == RallyPhase.Idle)
 		{
-			if (overPlayer.LandingFrames[0] != -1 && b.y * Circuit - cpuClassJumpMultiplier < overPlayer.LandingPoint.y * Circuit ||
-				overPlayer.LandingFrames[0] == -1 && MathUtil.cwo(b.y) < 640)
+			if (overPlayer.ffj[0] != -1 && b.y * Circuit - cpuClassJumpMultiplier < overPlayer.feb.y * Circuit ||
+				overPlayer.ffj[0] == -1 && MathUtil.cwo(b.y) < 640)
 			{
 				if (transform_into_animation != AnimState.Dodge)
 				{
@@ -747,7 +747,7 @@ internal partial class PlayerController : ActorBase
 		}
 
 		Assert.dyg((int)transform_into_animation < DivisorB, "SetRallyAnim got wrong anim");
-		if (this.IsInRecovery() && (int)transform_into_animation < DivisorB && this.dah[(int)transform_into_animation + DivisorB].IsAvailable())
+		if (this.IsInRecovery() && (int)transform_into_animation < DivisorB && this.dah[(int)transform_into_animation + DivisorB].HasInfo())
 		{
 			return (AnimState)((int)transform_into_animation + DivisorB);
 		}
@@ -757,7 +757,7 @@ internal partial class PlayerController : ActorBase
 
 	internal void FaceTargetAnim(AnimState a)
 	{
-		Facing aType = this.GetFacing(a);
+		Facing aType = GetFacing(a);
 		if (aType == Facing.Smash)
 		{
 			this.LeftClearance = (Fixed)75;
@@ -812,7 +812,7 @@ internal partial class PlayerController : ActorBase
 
 	internal void TryAdvanceSlide()
 	{
-		if (PosY * Circuit + DecayRate < Game.Opponent.y * Circuit || AimMode == Inactive || m_Sliding && !IsJumpAnim(this.PendingAnim))
+		if (PosY * Circuit + DecayRate < Game.Ball.y * Circuit || AimMode == fps || m_Sliding && !IsJumpAnim(this.PendingAnim))
 		{
 			return;
 		}
@@ -836,29 +836,29 @@ internal partial class PlayerController : ActorBase
 
 	internal Point3 GetBodyOffset(AnimState a)
 	{
-		return this.BodyOffsets[(uint)a % 25u];
+		return this.fun[(uint)a % 25u];
 	}
 
 	internal Point3 GetHitOffset(AnimState a)
 	{
-		return this.HitOffsets[(uint)a % 25u];
+		return this.fup[(uint)a % 25u];
 	}
 
 	internal Point3 GetHurtOffset(AnimState a)
 	{
-		return this.HurtOffsets[(uint)a % 25u];
+		return this.fuo[(uint)a % 25u];
 	}
 
 	internal void ApplyRecordedInput()
 	{
 		AnimState dge_temp = AnimState.None;
-		if (this.ReactState == CarClass.Locked && !this.m_Sliding)
+		if (this.bhz == CarClass.Locked && !this.m_Sliding)
 		{
 			bool RightFlagAnd0IsRight_1P;
 			bool RightFlagAnd0IsRight_2P;
 			if (Game.InputDelay != 0 && this.AimMode < this.InputLag)
 			{
-				SplitTimes fxs_history = this.InputHistory[Game.FrameIndex + this.AimMode - this.InputLag & 31];
+				SplitTimes fxs_history = this.gbe[Game.FrameIndex + this.AimMode - this.InputLag & 31];
 				RightFlagAnd0IsRight_1P = fxs_history.Fire == 2 && fxs_history.Split2 * Circuit >= 0 || fxs_history.Fire == 0 && fxs_history.Split4 > 0 && !(bool)fxs_history.Split5;
 				RightFlagAnd0IsRight_2P = fxs_history.Fire == 3 && fxs_history.Split2 == 0;
 			}
@@ -897,13 +897,13 @@ internal partial class PlayerController : ActorBase
 
 			if (dge_temp == AnimState.None && twoPlayerStance ^ RightFlagAnd0IsRight_2P && RightFlagAnd0IsRight_2P &&
 				(int)player_animation_or_jump >= 0 && (int)player_animation_or_jump < DivisorB &&
-				this.dah[(int)player_animation_or_jump + DivisorB].IsAvailable())
+				this.dah[(int)player_animation_or_jump + DivisorB].HasInfo())
 			{
 				dge_temp = player_animation_or_jump;
 			}
 			if (dge_temp != AnimState.None)
 			{
-				if (RightFlagAnd0IsRight_2P && this.dah[(int)dge_temp + DivisorB].IsAvailable())
+				if (RightFlagAnd0IsRight_2P && this.dah[(int)dge_temp + DivisorB].HasInfo())
 				{
 					dge_temp = (AnimState)((int)dge_temp + DivisorB);
 				}
@@ -914,7 +914,7 @@ internal partial class PlayerController : ActorBase
 
 	internal bool TryStartAnim(AnimState a, bool b = true)
 	{
-		if (ReactState == CarClass.Locked && this.dah[(int)a].Infos[0] >= this.AimMode * CGameTe.FrameTime)
+		if (bhz == CarClass.Locked && this.dah[(int)a].Infos[0] >= this.AimMode * CGameTe.FrameTime)
 		{
 			Fixed dv = this.dah[(int)a].Infos[0] - (this.AimMode - 1) * CGameTe.FrameTime + FixedConst.hle;
 			this.Behavior.Begin(a, true, -dv, AnimState.Default);
@@ -936,9 +936,9 @@ internal partial class PlayerController : ActorBase
 
 		this.AnchorPosition.x -= this.GetBodyOffset(a).x * Circuit;
 		this.PendingAnim = a;
-		if (ReactState == CarClass.Locked)
+		if (bhz == CarClass.Locked)
 		{
-			ReactState = CarClass.Active;
+			bhz = CarClass.Active;
 			if (!IsStunAnim(this.Behavior.Anim))
 			{
 				this.Behavior.Begin(Partner.Anim != AnimState.None ? Partner.Anim : AnimState.Stand, true, default(Fixed), AnimState.Default);
@@ -955,7 +955,7 @@ internal partial class PlayerController : ActorBase
 
 	internal Point3 GetCameraPoint(CameraTarget a)
 	{
-		return a == CameraTarget.Spot ? CGameTe.Session.Anchors[ActiveSide].Origin : a == CameraTarget.Body ? Game.Opponent.Position : Game.Opponent.GetFrame(AimMode, true, true).Pos;
+		return a == CameraTarget.Spot ? CGameTe.Session.Anchors[ActiveSide].Origin : a == CameraTarget.Body ? Game.Ball.cyr : Game.Ball.bsx(AimMode, true, true).Pos;
 	}
 
 	internal void UpdateCamera(bool firstRun = true)
@@ -966,7 +966,7 @@ internal partial class PlayerController : ActorBase
 			this.UpdatePose();
 			if (this.Latched)
 			{
-				float bsw = ((CGameTe.Clock - this.StartTime) / BaseOffset).ToFloat();
+				float bsw = ((CGameTe.Clock - this.StartTime) / BaseOffset).cyh();
 				if (bsw < 1.0f)
 				{
 					this.BeginFade();
@@ -994,23 +994,23 @@ internal partial class PlayerController : ActorBase
 		if (this.Follower != null)
 		{
 			BoneLink weaponTransform = this.GetSlotThird();
-			this.Follower.Root.position = weaponTransform.Root.position;
-			this.Follower.Root.rotation = weaponTransform.Root.rotation;
+			this.Follower.Transform.position = weaponTransform.fh.position;
+			this.Follower.Transform.rotation = weaponTransform.fh.rotation;
 		}
 	}
 
 	internal void ShowHud()
 	{
-		this.HudLeft.Panel.SetActive(true);
-		this.HudRight.Panel.SetActive(true);
+		this.fxg.RootObject.SetActive(true);
+		this.fxh.RootObject.SetActive(true);
 	}
 
 	internal void HideHud(bool overrideKeep = false)
 	{
 		if (Car.Soul != SoulKind.Human || overrideKeep)
 		{
-			this.HudLeft.Panel.SetActive(false);
-			this.HudRight.Panel.SetActive(false);
+			this.fxg.RootObject.SetActive(false);
+			this.fxh.RootObject.SetActive(false);
 		}
 	}
 
@@ -1024,11 +1024,11 @@ internal partial class PlayerController : ActorBase
 
 		if ((int)CGameTe.ViewMode == 0)
 		{
-			Transform boneTransform = this.Bones[1].Root;
+			Transform boneTransform = this.fkn[1].fh;
 			Vector3 markerPosition = boneTransform.position;
 			markerPosition.y = 0.005f;
-			this.Marker.Root.localPosition = markerPosition;
-			this.Marker.Root.localRotation = this.Root.localRotation;
+			this.fxd.Transform.localPosition = markerPosition;
+			this.fxd.Transform.localRotation = this.fh.localRotation;
 		}
 	}
 
@@ -1060,16 +1060,16 @@ internal partial class PlayerController : ActorBase
 			height += 15f;
 		}
 
-		this.Root.localPosition = new Vector3(this.PosX.cyh(), height, this.PosY.cyh()) * 0.01f;
+		this.fh.localPosition = new Vector3(this.PosX.cyh(), height, this.PosY.cyh()) * 0.01f;
 		if (Game.IsRemote && Game.InterpolationEnabled && Car.Soul == SoulKind.Human && this.IsNetworkDriven)
 		{
 			float smoothing = Mathf.Lerp(1f, this.ActionCode != 0 ? 0.2f : 0.15f, Mathf.Min(1f, this.FramesSinceUpdate / 10f));
-			this.Root.localPosition = Vector3.Lerp(this.LastRenderedPosition, this.Root.localPosition, smoothing);
+			this.fh.localPosition = Vector3.Lerp(this.LastRenderedPosition, this.fh.localPosition, smoothing);
 		}
 
-		this.BlendWeight = Mathf.Min(1f, this.Blend.ToFloat() / 0.15f);
+		this.geo = Mathf.Min(1f, this.gep.cyh() / 0.15f);
 		float yawUnits = a == -1 ? 1024 * (1 + Circuit.Value) - this.Midpoint.cyh() : a;
-		this.Root.localEulerAngles = new Vector3(0f, yawUnits * 0.087890625f, 0f);
+		this.fh.localEulerAngles = new Vector3(0f, yawUnits * 0.087890625f, 0f);
 	}
 
 	internal void UpdateFacing(int a = -1, bool b = false)
@@ -1097,7 +1097,7 @@ internal partial class PlayerController : ActorBase
 
 	internal void RecordStrategyFrame(bool a = false)
 	{
-		SplitTimes fxs_test = this.InputHistory[Game.FrameIndex + Telemetry.Index(a) & 31];
+		SplitTimes fxs_test = this.gbe[Game.FrameIndex + Telemetry.Index(a) & 31];
 		fxs_test.Fire = (sbyte)this.ActionCode;
 		fxs_test.Split1 = this.Boost2;
 		fxs_test.Split2 = this.OffsetY;
@@ -1124,7 +1124,7 @@ internal partial class PlayerController : ActorBase
 			fx_idx++;
 		}
 
-		SplitTimes fxs_test = this.InputHistory[fx_idx & 31];
+		SplitTimes fxs_test = this.gbe[fx_idx & 31];
 		this.ActionCode = fxs_test.Fire;
 		this.Boost2 = fxs_test.Split1;
 		this.OffsetY = fxs_test.Split2;
@@ -1135,7 +1135,7 @@ internal partial class PlayerController : ActorBase
 
 	internal bool IsLocalControlled()
 	{
-		return (Car.Soul == SoulKind.Human && (object)Input == (object)CGameSys.m_pInput[0] && !IsNetworkDriven) || (CGame.Saves.Mode == TournamentData.ClipSet.Tour && Car.Soul == SoulKind.Computer && HorseProfile.TourNum != -1 && CGame.Saves.GetPlayer(HorseProfile.TourNum).Human);
+		return (Car.Soul == SoulKind.Human && (object)Input == (object)CGameSys.m_pInput[0] && !IsNetworkDriven) || (CGame.Saves.Mode == TournamentData.ClipSet.Tour && Car.Soul == SoulKind.Computer && fso.TourNum != -1 && CGame.Saves.GetPlayer(fso.TourNum).Human);
 	}
 
 	internal static void ApplyKnockback(PhysicsBody position, ref Point3 vector, Fixed diff)
@@ -1145,19 +1145,19 @@ internal partial class PlayerController : ActorBase
 
 	internal void ResetInputState()
 	{
-		this.InputState = InputFlags.None;
+		this.Flags = InputFlags.None;
 		this.CooldownFrames = -1;
 		this.PendingAnim = AnimState.None;
 	}
 
 	internal void RequestAnim(AnimState a)
 	{
-		if (AimMode != Inactive)
+		if (AimMode != fps)
 		{
 			return;
 		}
 		
-		if (this.ReactState != CarClass.None)
+		if (this.bhz != CarClass.None)
 		{
 			this.Behavior.Queued = a;
 			this.Behavior.IsBlended = true;
@@ -1166,14 +1166,14 @@ internal partial class PlayerController : ActorBase
 		{
 			this.Behavior.Begin(a, true, default(Fixed), AnimState.Default);
 		}
-		InputState |= InputFlags.Committed;
+		Flags |= InputFlags.Committed;
 		this.ComputeMinTime(out AnchorPosition, true);
 	}
 	
 	internal void CancelPendingMove(bool resetPos = false)
 	{
-		InputState |= InputFlags.Committed;
-		AimMode = Inactive;
+		Flags |= InputFlags.Committed;
+		AimMode = fps;
 		Countdown = (Fixed)0;
 		if (resetPos)
 		{
@@ -1184,7 +1184,7 @@ internal partial class PlayerController : ActorBase
 	
 	internal void RecalculateMoveSpeed()
 	{
-		Offset = (Fixed)SpeedTable[(int)HorseProfile.Style];
+		Offset = (Fixed)gcz[(int)fso.Style];
 		PlayerController rival = Game.Players[ActiveSide & 1 ^ 1];
 		if (!Game.IsHumanSide[ActiveSide & 1 ^ 1])
 		{
@@ -1206,7 +1206,7 @@ internal partial class PlayerController : ActorBase
 
 		Offset *= MathUtil.cxc(FixedConst.hld, FixedConst.cyk(40), (Game.Level + 1) / 2);
 
-		Offset = MathUtil.cxd(Offset, (Fixed)(-150), FixedConst.cym(611), GetModifier(ModifierKind.Reach) * FixedConst.hle);
+		Offset = MathUtil.cxd(Offset, (Fixed)(-150), FixedConst.cym(611), GetStrategy(ModifierKind.Reach) * FixedConst.hle);
 	}
 
 	internal bool IsOpponentSide()
@@ -1216,20 +1216,20 @@ internal partial class PlayerController : ActorBase
 
 	internal void UpdateEnergySaving()
 	{
-		float bsw = Mathf.Sqrt(GetStamina().ToFloat()) * Mathf.Lerp(TournamentData.LevelMultipliers[0, 1], 1f, 2f * (GetModifier(ModifierKind.EnergySaving) - HalfScale) * 0.01f);
-		GameBalance.dwg("EnergySaving", (double)bsw, Telemetry.SaveStore);
-		if (this.GetModifier(ModifierKind.EnergySaving) == 100)
+		float bsw = Mathf.Sqrt(ReferenceHeight.cyh()) * Mathf.Lerp(TournamentData.LevelMultipliers[0, 1], 1f, 2f * (GetStrategy(ModifierKind.EnergySaving) - HalfScale) * 0.01f);
+		matchRecord.dwg("EnergySaving", (double)bsw, Telemetry.SaveStore);
+		if (this.GetStrategy(ModifierKind.EnergySaving) == 100)
 		{
 			return;
 		}
 
-		Fixed clamped_save_range = 2 * (1 - this.GetModifier(ModifierKind.EnergySaving) * FixedConst.hle);
-		for (int i = 0; i < this.EnergyStats.Length; i++)
+		Fixed clamped_save_range = 2 * (1 - this.GetStrategy(ModifierKind.EnergySaving) * FixedConst.hle);
+		for (int i = 0; i < gda.Length; i++)
 		{
-			int veryBadCharMultiplier = (int)this.EnergyStats[i];
+			int veryBadCharMultiplier = (int)gda[i];
 			Fixed weight_gun = statsSnapshot[veryBadCharMultiplier];
 			Fixed weight_fpn = MathUtil.Min((Fixed)HalfScale, weight_gun);
-			Tuning[veryBadCharMultiplier] = weight_gun - weight_fpn * clamped_save_range * this.EnergyWeights[i];
+			Tuning[veryBadCharMultiplier] = weight_gun - weight_fpn * clamped_save_range * gdb[i];
 		}
 	}
 
@@ -1246,7 +1246,7 @@ internal partial class PlayerController : ActorBase
 
 				if (jef != ModifierKind.Reserved)
 				{
-					int value = this.StrategyEntries[i][j].GetValue();
+					int value = this.StrategyEntries[i][j].cju();
 					the_strategy_stats_t = the_strategy_stats_t + " " + value;
 					if (clip_strst)
 					{
@@ -1259,7 +1259,7 @@ internal partial class PlayerController : ActorBase
 		if (clip_strst)
 		{
 			Telemetry.SaveStore.dxe(this.ModelName, verify_strst, the_strategy_stats_t);
-			HorseProfile.Strategy = the_strategy_stats_t;
+			fso.Strategy = the_strategy_stats_t;
 		}
 
 		// Copy text to clipboard

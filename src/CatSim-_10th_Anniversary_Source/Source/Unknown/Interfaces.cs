@@ -149,7 +149,7 @@ namespace n
 		internal bool TryLoadClip(ref string name, AnimState state, out string acceleration, PlayerController player, string prefix, bool reload, out AssetBundle bundle, string source = null)
 		{
 			bool result = false;
-			CAnimList.CAnimInfo info = PlayerController.bxd(state, name, out acceleration, source, out bundle, prefix, reload);
+			CAnimList.CAnimInfo info = PlayerController.FindAnim(state, name, out acceleration, source, out bundle, prefix, reload);
 			AnimationClip strike = info?.m_Strike;
 			string key = PlayerController.gbs[(int)state] + "01";
 			player.fkt[key] = strike;
@@ -264,7 +264,7 @@ namespace n
 					return acceleration;
 				}
 			}
-			Targets = ((!PlayerController.bxa(baseState)) ? DefaultTargets : FollowTargets);
+			Targets = ((!PlayerController.UsesOffHand(baseState)) ? DefaultTargets : FollowTargets);
 			string path = folder + animName;
 			string content = null;
 			if (bundle != null)
@@ -319,7 +319,7 @@ namespace n
 					case "anim:":
 					{
 						token = SaveStream.ChangeExtension(Telemetry.dlu(description, ref position));
-						if (!token.Equals(PlayerController.gbs[(int)PlayerController.bxc(state)], System.StringComparison.InvariantCultureIgnoreCase))
+						if (!token.Equals(PlayerController.gbs[(int)PlayerController.ToBaseAnim(state)], System.StringComparison.InvariantCultureIgnoreCase))
 						{
 							Debug.LogFormat("Going to load custom animation '{0}' (from '{1}')", token, path);
 							TryLoadCustom(ref token, state, out acceleration, player, prefix, reload, path);
@@ -530,7 +530,7 @@ namespace n
 			}
 			if (Duration == 0f)
 			{
-				Duration = (PlayerController.bxa(baseState) ? Mathf.Max(0f, Length - 1f / 3f) : Length);
+				Duration = (PlayerController.UsesOffHand(baseState) ? Mathf.Max(0f, Length - 1f / 3f) : Length);
 			}
 			return acceleration;
 		}

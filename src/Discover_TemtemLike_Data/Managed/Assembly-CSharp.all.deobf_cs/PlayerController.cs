@@ -139,7 +139,7 @@ internal partial class PlayerController : ActorBase
 		}
 		Fixed height = MathUtil.cwo(Game.BallPosition.y);
 		StrikeLevel level = ((height > 889) ? StrikeLevel.High : ((height > 839) ? StrikeLevel.Mid : StrikeLevel.Low));
-		float time = Game.MatchTime.ToFloat();
+		float time = Game.MatchTime.cyh();
 		for (int i = 0; i < 3; i++)
 		{
 			StrikeBucket[] buckets = StrikeBuckets[(int)strikeType][(int)level];

@@ -1,0 +1,8 @@
+namespace n
+{
+    internal partial class CAnimator
+    {
+        internal AnimState CurrentState;
+        internal AnimState PreviousState;
+    }
+}

@@ -1,0 +1,12 @@
+namespace n
+{
+    internal partial class CSkinMeshLayer
+    {
+        internal enum LayerPhase
+        {
+            Inactive, FadeIn, Active, FadeOut
+        }
+
+        internal LayerPhase CurrentPhase;
+    }
+}

@@ -1,0 +1,4 @@
+internal partial class PlaybackInfo
+{
+    internal AnimState State;
+}

@@ -1,0 +1,9 @@
+internal partial class ScoreRecord
+{
+    internal enum a : byte
+    {
+        dfv
+    }
+
+    internal a Result;
+}

@@ -1,0 +1,5 @@
+internal partial class ShotState
+{
+    internal ActionCode CurrentAction;
+    internal ActionCode QueuedAction;
+}

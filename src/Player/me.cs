@@ -1,0 +1,7 @@
+// Holder type of PlayerController's cached instance slot (gci), which the static constructor clears.
+internal class me
+{
+    internal class b
+    {
+    }
+}
