@@ -10,7 +10,7 @@ partial class PlayerController : ActorBase
         {
             if (m_Sliding)
             {
-                if (bhz == CarClass.den || Game.se.feg * Circuit < 0 || !IsJumpAnim(Behavior.dah))
+                if (bhz == CarClass.den || Game.se.feg * Circuit < 0 || !IsJumpAnim(Behavior.Anim))
                 {
                     ftb = RallyPhase.Idle;
                     Pending = true;
@@ -20,7 +20,7 @@ partial class PlayerController : ActorBase
             return false;
         }
 
-        if (AimMode <= 0 || (Partner.dah != AnimState.None ? Partner : Behavior).dah != AnimState.bay)
+        if (AimMode <= 0 || (Partner.Anim != AnimState.None ? Partner : Behavior).Anim != AnimState.bay)
         {
             return false;
         }
@@ -88,11 +88,11 @@ partial class PlayerController : ActorBase
         ComputeMinTime(out enemyPos, true);
 
         if (((enemyPos.x - bodyX).vu ^ (tempPos.x - bodyX).vu) < 0L
-            && dah[(int)obstructionSide].czi[0] >= AimMode * CGameTe.eyq
-            && dah[(int)obstructionSide].czi[0] < AimMode * CGameTe.eyq + 9)
+            && dah[(int)obstructionSide].Infos[0] >= AimMode * CGameTe.eyq
+            && dah[(int)obstructionSide].Infos[0] < AimMode * CGameTe.eyq + 9)
         {
-            ftc = (RallyPhase)1;
-            ftb = ftc;
+            NextPhase = (RallyPhase)1;
+            ftb = NextPhase;
             Drift = protectionCoord / 2;
             TryStartAnim(obstructionSide, true);
             Pending = false;
@@ -234,7 +234,7 @@ partial class PlayerController : ActorBase
         Fixed prot = stats.BaseAccel * 60 + BonusRate;
         Fixed cdDelay = FixedConst.cyk(120) - stats.BaseAccel * FixedConst.cyk(DecayRate);
 
-        if (stats.dec.bn <= prot * 2 || stats.dec.bn >= MathUtil.cwo(stats.dec.y))
+        if (stats.dec.z <= prot * 2 || stats.dec.z >= MathUtil.cwo(stats.dec.y))
         {
             if (stats.CrowdBoost > cdDelay && Energy > 0)
             {
@@ -280,9 +280,9 @@ partial class PlayerController : ActorBase
                         missTimer >>= 1;
                     }
 
-                    if (stats.dec.bn > prot)
+                    if (stats.dec.z > prot)
                     {
-                        missTimer *= (prot * 2 - stats.dec.bn) / prot;
+                        missTimer *= (prot * 2 - stats.dec.z) / prot;
                     }
 
                     if (stats.CrowdBoost < cdDelay + FixedConst.cyk(40))
@@ -297,7 +297,7 @@ partial class PlayerController : ActorBase
 
                     missTimer *= FixedConst.cyl(MathUtil.cxc((Fixed)0, (Fixed)100, MathUtil.Min(FixedConst.hld, Energy / FixedConst.cyk(60))));
 
-                    Fixed cdLength = StyleWeights2[(int)HorseProfile.Style];
+                    Fixed cdLength = StyleWeights2[(int)fso.Style];
                     Fixed tDel = (Fixed)0;
 
                     if (HasFlag(ConditionKind.eii | ConditionKind.eip))
@@ -330,12 +330,12 @@ partial class PlayerController : ActorBase
 
     internal HitResult CheckOverlap()
     {
-        if ((int)Behavior.dah >= HalfScale)
+        if ((int)Behavior.Anim >= HalfScale)
         {
             return HitResult.dfj;
         }
 
-        Fixed phase = Behavior.Delay - dah[(int)Behavior.dah].czi[0];
+        Fixed phase = Behavior.Delay - dah[(int)Behavior.Anim].Infos[0];
         Fixed limit = FixedConst.cyk(20);
 
         if (phase > 0)
@@ -352,12 +352,12 @@ partial class PlayerController : ActorBase
 
         ActorState player = Game.se;
         int xb, spxp;
-        Point3 start = GetHurtOffset(Behavior.dah);
+        Point3 start = GetHurtOffset(Behavior.Anim);
 
         start.x *= Circuit;
         start.y *= Circuit;
 
-        Point3 end = GetHitOffset(Behavior.dah);
+        Point3 end = GetHitOffset(Behavior.Anim);
 
         end.x *= Circuit;
         end.y *= Circuit;
@@ -551,8 +551,8 @@ partial class PlayerController : ActorBase
         {
             if ((int)(hmm = CheckOverlap()) == 0)
             {
-                if ((int)Behavior.dah < HalfScale
-                    && Behavior.Delay < dah[(int)Behavior.dah].czi[0] + FixedConst.hle
+                if ((int)Behavior.Anim < HalfScale
+                    && Behavior.Delay < dah[(int)Behavior.Anim].Infos[0] + FixedConst.hle
                     && playerHeight >= frontBl
                     && frontPlayerHeight < frontBl + 12 && player.x >= PosX - hd && player.x <= PosX + lvl)
                 {
@@ -583,7 +583,7 @@ partial class PlayerController : ActorBase
 
         if (anim == AnimState.yx)
         {
-            anim = WrapIndex(forPlayer ? frp.el.czz : Behavior.dah);
+            anim = WrapIndex(forPlayer ? frp.el.CurrentState : Behavior.Anim);
         }
 
         if ((int)anim == 0)
@@ -591,7 +591,7 @@ partial class PlayerController : ActorBase
             return;
         }
 
-        if (bwy(Behavior.dah) == MotionGroup.fmb)
+        if (GetMotionGroup(Behavior.Anim) == MotionGroup.Volley)
         {
             g >>= 1;
         }
@@ -600,23 +600,23 @@ partial class PlayerController : ActorBase
         {
             if (forPlayer)
             {
-                if (el.czz != AnimState.bay)
+                if (el.CurrentState != AnimState.bay)
                 {
                     Fixed h = FixedConst.hlf;
 
-                    if (el.daa != AnimState.bay || Game.ip() - Behavior.Playback.daj > h)
+                    if (el.PreviousState != AnimState.bay || Game.ip() - Behavior.Playback.StartTime > h)
                     {
                         return;
                     }
 
-                    g *= FixedConst.hld - (Game.ip() - Behavior.Playback.daj) / h;
+                    g *= FixedConst.hld - (Game.ip() - Behavior.Playback.StartTime) / h;
                 }
             }
-            else if (Partner.dah != AnimState.bay)
+            else if (Partner.Anim != AnimState.bay)
             {
                 Fixed h = FixedConst.hlf;
 
-                if (Partner.dak != AnimState.bay || Game.ip() - Partner.TransitionStart > h)
+                if (Partner.PreviousState != AnimState.bay || Game.ip() - Partner.TransitionStart > h)
                 {
                     return;
                 }
@@ -630,7 +630,7 @@ partial class PlayerController : ActorBase
 
         if (!locked && AimMode >= 0)
         {
-            Fixed j = GetCameraPoint((CameraTarget)(CGameTe.eya.bjq ? 1 : (int)target)).bn;
+            Fixed j = GetCameraPoint((CameraTarget)(CGameTe.eya.bjq ? 1 : (int)target)).z;
             Fixed k = GetDistanceFromBase(20);
 
             if (j > k)
@@ -743,20 +743,20 @@ partial class PlayerController : ActorBase
 
         if (stats.EnduranceLevel != 0)
         {
-            axix = MathUtil.Max(FixedConst.hlc, MathUtil.cwo(stats.dec.bn + HalfScale) / 100 - 1 - Gains[0] * FixedConst.cym(5));
+            axix = MathUtil.Max(FixedConst.hlc, MathUtil.cwo(stats.dec.z + HalfScale) / 100 - 1 - Gains[0] * FixedConst.cym(5));
         }
         else
         {
             axis = MathUtil.cxc(FixedConst.cym(2), FixedConst.cym(5), MathUtil.cwp((wx - 1500) / 2000, FixedConst.hlc, FixedConst.hld));
-            axix = MathUtil.Max(FixedConst.hlc, MathUtil.cwo(stats.dec.bn) * axis - 1);
+            axix = MathUtil.Max(FixedConst.hlc, MathUtil.cwo(stats.dec.z) * axis - 1);
 
             if (stats.TrainingVector.z < Ceiling)
             {
                 Fixed h = -wx / 2;
 
-                if (stats.dec.bn < h)
+                if (stats.dec.z < h)
                 {
-                    axix -= (stats.dec.bn + h) / BaseOffset;
+                    axix -= (stats.dec.z + h) / BaseOffset;
                 }
             }
         }
@@ -827,9 +827,9 @@ partial class PlayerController : ActorBase
 
         axix *= 1 + axis >> 1;
 
-        bool wxx = bxa(ftg);
+        bool wxx = UsesOffHand(PendingAnim);
 
-        if (ftg == AnimState.Backhand)
+        if (PendingAnim == AnimState.Backhand)
         {
             axix *= FixedConst.cyk(105);
         }
@@ -859,11 +859,11 @@ partial class PlayerController : ActorBase
             {
                 ddsx = FixedConst.cyk(110);
 
-                if (ftg == AnimState.Backhand)
+                if (PendingAnim == AnimState.Backhand)
                 {
                     ddsx += FixedConst.cyk(60) * (1 - MathUtil.Max(FixedConst.hlc, stats.ServeAngle - FixedConst.cyk(HalfScale)));
                 }
-                else if (ftg == AnimState.za || ftg == AnimState.yw || ftg == AnimState.yz)
+                else if (PendingAnim == AnimState.za || PendingAnim == AnimState.yw || PendingAnim == AnimState.yz)
                 {
                     ddsx += FixedConst.cyk(20) * (1 - MathUtil.Max(FixedConst.hlc, FixedConst.cyk(HalfScale) - stats.ServeAngle));
                 }
@@ -871,14 +871,14 @@ partial class PlayerController : ActorBase
 
             axix += MathUtil.cwy(axis) * ddsx;
 
-            if (stats.dec.bn > 0 && stats.EnduranceLevel > 0)
+            if (stats.dec.z > 0 && stats.EnduranceLevel > 0)
             {
                 Fixed lh = GetDistanceFromBase(-15);
 
                 if (stats.TrainingVector.z > lh)
                 {
                     axis = (stats.TrainingVector.z - lh) / (Ceiling - lh);
-                    axix += axis * stats.dec.bn / HalfScale;
+                    axix += axis * stats.dec.z / HalfScale;
                 }
             }
         }
@@ -1150,23 +1150,23 @@ partial class PlayerController : ActorBase
         }
 
         Fixed protectStart = (Fixed)(Game.mo ? 12 : 20);
-        Behavior.dal = AnimState.bat;
+        Behavior.Queued = AnimState.bat;
         player.fdy.y = (Fixed)0;
 
         if ((int)Game.oq != 0)
         {
             if (Game.qt > protectStart)
             {
-                if (elapsed + CGameTe.eyq > dah[51].czj || elapsed <= dah[51].czi[0])
+                if (elapsed + CGameTe.eyq > dah[51].FrameDuration || elapsed <= dah[51].Infos[0])
                 {
                     Game.oq = GameState.yo;
-                    Behavior.dal = AnimState.None;
+                    Behavior.Queued = AnimState.None;
                     Behavior.Begin((AnimState)8, false, default(Fixed), AnimState.Default);
                     Cooldown = Delay = (Fixed)0;
                 }
             }
 
-            if (ActionCode != 0 && Game.qt >= dah[51].czi[0] * FixedConst.cyk(HalfScale) / 60)
+            if (ActionCode != 0 && Game.qt >= dah[51].Infos[0] * FixedConst.cyk(HalfScale) / 60)
             {
                 if (!Game.mo || Game.qt >= 1)
                 {
@@ -1176,9 +1176,9 @@ partial class PlayerController : ActorBase
             }
         }
 
-        if (Game.qt < protectStart && elapsed >= dah[51].czi[2] && elapsed < dah[51].czi[2] + CGameTe.eyq && CGameTe.RandomInt(3) != 0)
+        if (Game.qt < protectStart && elapsed >= dah[51].Infos[2] && elapsed < dah[51].Infos[2] + CGameTe.eyq && CGameTe.RandomInt(3) != 0)
         {
-            Behavior.Begin(AnimState.bat, false, -dah[51].czi[1], AnimState.Default);
+            Behavior.Begin(AnimState.bat, false, -dah[51].Infos[1], AnimState.Default);
         }
 
         if (ActionCode == 0 && (bool)Boost2)
@@ -1226,7 +1226,7 @@ partial class PlayerController : ActorBase
         Point3 pos;
         ActorState player = Game.se;
 
-        bwq(GetSlotPrimary(), ForcedPos, out pos);
+        TransformBonePointFixed(GetSlotPrimary(), ForcedPos, out pos);
         player.bss(pos.x, pos.y, pos.z, player.fft);
     }
 
