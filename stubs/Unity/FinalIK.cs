@@ -38,9 +38,10 @@ namespace RootMotion.FinalIK
 		readonly IKMappingLimb[] limbs = { new IKMappingLimb(), new IKMappingLimb() };
 		readonly IKEffector[] effectors = new IKEffector[9];
 		public IKSolverFullBodyBiped() { for (int i = 0; i < effectors.Length; i++) effectors[i] = new IKEffector(); }
-		public FBIKChain GetChain(FullBodyBipedChain chain) => chains[(int)chain];
-		public IKEffector GetEffector(FullBodyBipedEffector effector) => effectors[(int)effector];
-		public IKMappingLimb GetLimbMapping(FullBodyBipedChain chain) => limbs[(int)chain];
+		// Final IK's GetChain, GetEffector and GetLimbMapping, under the names the scripts call.
+		public FBIKChain glq(FullBodyBipedChain chain) => chains[(int)chain];
+		public IKEffector gls(FullBodyBipedEffector effector) => effectors[(int)effector];
+		public IKMappingLimb glu(FullBodyBipedChain chain) => limbs[(int)chain];
 		// No full-body solve: each effector's bone goes by its offset, then towards its position by its weight;
 		// the offsets are then cleared, as Final IK does after each update.
 		public void Update()

@@ -314,31 +314,31 @@ internal partial class PlayerController : ActorBase
     internal IKMappingLimb GetLimbMapping()
     {
         FullBodyBipedChain chain = FullBodyBipedChain.LeftArm;
-        return FullBodyIk.solver.GetLimbMapping(chain);
+        return FullBodyIk.solver.glu(chain);
     }
 
     internal FBIKChain GetPrimaryChain()
     {
         FullBodyBipedChain chain = FullBodyBipedChain.LeftArm;
-        return FullBodyIk.solver.GetChain(chain);
+        return FullBodyIk.solver.glq(chain);
     }
 
     internal FBIKChain GetSecondaryChain()
     {
         FullBodyBipedChain chain = FullBodyBipedChain.RightArm;
-        return FullBodyIk.solver.GetChain(chain);
+        return FullBodyIk.solver.glq(chain);
     }
 
     internal IKEffector GetRightFootEffector()
     {
         FullBodyBipedEffector effector = FullBodyBipedEffector.RightHand;
-        return FullBodyIk.solver.GetEffector(effector);
+        return FullBodyIk.solver.gls(effector);
     }
 
     internal IKEffector GetLeftFootEffector()
     {
         FullBodyBipedEffector effector = FullBodyBipedEffector.LeftHand;
-        return FullBodyIk.solver.GetEffector(effector);
+        return FullBodyIk.solver.gls(effector);
     }
 
     internal void SolveIk()
@@ -448,7 +448,7 @@ internal partial class PlayerController : ActorBase
         }
         for (int j = 0; j < 2; j++)
         {
-            IKEffector effector = FullBodyIk.solver.GetEffector(j == 0 ? FullBodyBipedEffector.LeftFoot : FullBodyBipedEffector.RightFoot);
+            IKEffector effector = FullBodyIk.solver.gls(j == 0 ? FullBodyBipedEffector.LeftFoot : FullBodyBipedEffector.RightFoot);
             Vector3 footPosition = effector.bone.transform.position;
             float sign = j == 0 ? -1f : 1f;
             Vector3 toFoot = footPosition - center;
@@ -574,7 +574,7 @@ internal partial class PlayerController : ActorBase
         for (int i = 0; i < FootStates.Length; i++)
         {
             FootState foot = FootStates[i];
-            IKEffector effector = FullBodyIk.solver.GetEffector(i == 0 ? FullBodyBipedEffector.LeftFoot : FullBodyBipedEffector.RightFoot);
+            IKEffector effector = FullBodyIk.solver.gls(i == 0 ? FullBodyBipedEffector.LeftFoot : FullBodyBipedEffector.RightFoot);
             Transform toe = effector.bone.GetChild(0);
             float ground = FootPlanter.legs[i].jcl + 0.015f;
             if (toe.position.y < ground)
@@ -611,7 +611,7 @@ internal partial class PlayerController : ActorBase
         bool changed = false;
         for (int j = 0; j < FootStates.Length; j++)
         {
-            IKEffector effector = FullBodyIk.solver.GetEffector(j == 0 ? FullBodyBipedEffector.LeftFoot : FullBodyBipedEffector.RightFoot);
+            IKEffector effector = FullBodyIk.solver.gls(j == 0 ? FullBodyBipedEffector.LeftFoot : FullBodyBipedEffector.RightFoot);
             Transform toe = effector.bone.GetChild(0);
             float lowest = Mathf.Min(effector.position.y, toe.position.y);
             if (lowest < 0f)
