@@ -34,6 +34,12 @@ namespace UnityEngine
 		}
 	}
 
+	// No sound plays: a clip holds only its length in seconds.
+	public class AudioClip : Object
+	{
+		public float length { get; set; }
+	}
+
 	public static class Resources
 	{
 		static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
