@@ -172,6 +172,12 @@ internal static partial class Telemetry
 			Telemetry.dkr(ref a);
 	}
 
+	// Runs a coroutine on the game's main component.
+	internal static Coroutine StartRoutine(IEnumerator routine)
+	{
+		return CGameSys.m_pCurrent.StartCoroutine(routine);
+	}
+
 	// Shows a folder in the system's file browser (made first when create).
 	internal static void djv(string folder, bool create)
 	{
