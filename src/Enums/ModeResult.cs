@@ -1,4 +1,4 @@
 internal enum ModeResult
 {
-	None, Aborted,
+	None, Aborted, Played,
 }
