@@ -733,7 +733,7 @@ partial class TrainingSchedule
 	}
 	#endregion
 }
-class PlayerRecord
+partial class PlayerRecord
 {
 	internal string Name;
 
