@@ -952,7 +952,7 @@ internal partial class TournamentData
 			PostEvent(EventKind2.PendingMode, -1, ModeState.Compet, ModeState.Sequence, (int)ModeState.Mode, 0f, true);
 			ModeState.Mode = global::DrawMode.None;
 			NotifyMode(ModeEvent.Finished);
-			if (Localizer.CurrentMenu != null && !Localizer.CurrentMenu.Name.Equals("WT_NextMatch", StringComparison.OrdinalIgnoreCase))
+			if (Localizer.hxj != null && !Localizer.hxj.Name.Equals("WT_NextMatch", StringComparison.OrdinalIgnoreCase))
 			{
 				Localizer.MenuBack(false, true);
 			}
