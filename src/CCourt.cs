@@ -57,11 +57,11 @@ namespace n
             Applause();
             if (CallIndex != 0)
             {
-                PointWon(slot, resetTimer);
+                jc(slot, resetTimer);
             }
             else
             {
-                TrainingPoint(slot);
+                kf(slot);
                 SetStage(slot);
                 sd = global::GaitKind.dbj;
                 if (global::CGameSys.m_DemoMode == (global::DemoMode)2)
@@ -471,7 +471,7 @@ namespace n
                         Ball.feh.Set(1);
                         FaultCounts[0] = FaultCounts[1] = 0;
                         NetTimer = 0;
-                        SetWon(0);
+                        jf(0);
                         if (DoubleFaults[0] >= HomeSide)
                         {
                             global::Telemetry.SaveStore.dxh("Intern", "Retired", 1.0);
@@ -483,7 +483,7 @@ namespace n
                     {
                         global::Telemetry.SaveStore.dxh("Intern", "Retired", 1.0);
                         DoubleFaults[0] = HomeSide;
-                        EndMatch(0, false);
+                        jg(0, false);
                         PendingCheat = global::CheatFlags.CheatKill;
                     }
                     else if (CheatBuffer == "mtrun")

@@ -865,7 +865,7 @@ internal partial class CGameTe : CGame
 					{
 						eya.ne();
 					}
-					else if (exy.Tick())
+					else if (exy.ix())
 					{
 						dao += eyp;
 						if (exy.aes == Difficulty2.xp || exy.aes == Difficulty2.xu || exy.aes == Difficulty2.xs || (exy.aes == Difficulty2.Rally && exy.oq >= GameState.aaj))
@@ -1257,11 +1257,11 @@ internal partial class CGameTe : CGame
 			if (CGameTe.exz.Cheered && !eya.bjq)
 			{
 				PlayerController.ffk = CGameTe.exz;
-				CGameTe.exz.UpdateVisuals();
+				CGameTe.exz.lg();
 				PlayerController.ffk = CGameTe.exy;
 				return;
 			}
-			exy.UpdateVisuals();
+			exy.lg();
 		}
 	}
 
@@ -1601,7 +1601,7 @@ internal partial class CGameTe : CGame
 		{
 			if (CGameSys.m_DemoMode == DemoMode.Record)
 			{
-				exy.EndRecording(true);
+				exy.js(true);
 				CGameSys.m_pDemoFile.Close();
 				CGameSys.m_pDemoFile = null;
 				if (CGameTe.eyb != ci.bhr)

@@ -582,7 +582,7 @@ internal partial class CStadium
 
 		game.ApplyCameraLayout(false);
 		game.ApplyVisibility(-111, false);
-		game.BuildCourtObjects(false);
+		game.hy(false);
 
 		sunState.Set(0);
 		sunRotation.y	= -1000.0f;
