@@ -108,7 +108,7 @@ internal partial class PlayerController : ActorBase
 				minimum += (int)((1 - Game.Intensity) * (Fixed)125);
 			}
 			AnchorPosition.y = (Fixed)Mathf.Clamp((int)(AnchorPosition.y + 450 * gap - Game.Intensity * (Fixed)50 + FixedConst.hlg), minimum, 1800);
-			AnchorPosition.y = MathUtil.cxd(AnchorPosition.y, FixedConst.cyi(1039 - Game.Level * 100), FixedConst.cyi(1800 - Game.Level * 150), GetModifier(ModifierKind.Reaction) * FixedConst.hle);
+			AnchorPosition.y = MathUtil.cxd(AnchorPosition.y, FixedConst.cyi(1039 - Game.Level * 100), FixedConst.cyi(1800 - Game.Level * 150), GetStrategy(ModifierKind.Reaction) * FixedConst.hle);
 		}
 		AnchorPosition.y = AnchorPosition.y * Circuit;
 		return AnchorPosition.y;
@@ -126,7 +126,7 @@ internal partial class PlayerController : ActorBase
 	internal void RecordStrike()
 	{
 		StrikeType strikeType;
-		switch (ResolveFacing(BodyDirection))
+		switch (GetFacing(Behavior.Anim))
 		{
 		case Facing.Forehand:
 			strikeType = StrikeType.Forehand;
@@ -139,7 +139,7 @@ internal partial class PlayerController : ActorBase
 		}
 		Fixed height = MathUtil.cwo(Game.BallPosition.y);
 		StrikeLevel level = ((height > 889) ? StrikeLevel.High : ((height > 839) ? StrikeLevel.Mid : StrikeLevel.Low));
-		float time = Game.MatchTime.ToFloat();
+		float time = Game.MatchTime.cyh();
 		for (int i = 0; i < 3; i++)
 		{
 			StrikeBucket[] buckets = StrikeBuckets[(int)strikeType][(int)level];
@@ -164,7 +164,7 @@ internal partial class PlayerController : ActorBase
 	{
 		if (Car.Soul != SoulKind.None)
 		{
-			Debug.LogFormat("=== Strike Stats for {0} ===", HorseProfile.Name);
+			Debug.LogFormat("=== Strike Stats for {0} ===", fso.Name);
 			for (int type = 0; type < StrikeBuckets.Length; type++)
 			{
 				Debug.LogFormat("\t==> {0}", (StrikeType)type);

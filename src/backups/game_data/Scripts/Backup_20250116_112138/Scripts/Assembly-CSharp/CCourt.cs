@@ -211,7 +211,7 @@ namespace n
 			{
 				demoFile.duh((short)PendingCheat);
 			}
-			if (global::NetBase.Status == global::NetBase.EStatus.Online && (flags & ReplayFlags.Levels) != 0)
+			if (global::NetBase.kio == global::NetBase.EStatus.kik && (flags & ReplayFlags.Levels) != 0)
 			{
 				demoFile.duq((sbyte)(global::PeerSync.ComputeRatio() * 255.99f));
 			}
@@ -229,9 +229,9 @@ namespace n
 						demoFile.duq((sbyte)player7.Animation);
 					}
 				}
-				demoFile.duo(global::CGameTe.Clock);
+				demoFile.duo(global::CGameTe.dao);
 				demoFile.duj(ServeTimer);
-				if (global::NetBase.Status == global::NetBase.EStatus.Online)
+				if (global::NetBase.kio == global::NetBase.EStatus.kik)
 				{
 					demoFile.duj(NextPointTime);
 				}
@@ -419,8 +419,8 @@ namespace n
 				}
 				global::Fixed clock = new global::Fixed(demoFile.ReadLong());
 				int num3 = demoFile.dts();
-				global::Assert.dyg(flag || global::CGameTe.SkipDesyncChecks || (global::CGameTe.Clock == clock && ServeTimer == num3), string.Empty);
-				global::CGameTe.Clock = clock;
+				global::Assert.dyg(flag || global::CGameTe.SkipDesyncChecks || (global::CGameTe.dao == clock && ServeTimer == num3), string.Empty);
+				global::CGameTe.dao = clock;
 				ServeTimer = num3;
 				if (CourtSide != ActionStage)
 				{
@@ -486,7 +486,7 @@ namespace n
 				{
 					return;
 				}
-				CooldownEnd = global::CGameTe.Clock + 90;
+				CooldownEnd = global::CGameTe.dao + 90;
 				EventParamA = b;
 				EventParamB = c;
 			}
@@ -632,10 +632,10 @@ namespace n
 				PlayerStates[5] = g;
 				PlayerStates[6] = (h ? 1 : 0);
 				BallOffset = Ball.Velocity.Length() * global::FixedConst.cyi(36);
-				a.LastAttemptTime = global::CGameTe.Clock;
+				a.LastAttemptTime = global::CGameTe.dao;
 			}
 			Players[PlayerStates[0]].Car.Matrix[PlayerStates[1]][0] += e;
-			LastActionTick = global::CGameTe.Clock;
+			LastActionTick = global::CGameTe.dao;
 		}
 
 		internal void ResetAction()
@@ -673,8 +673,8 @@ namespace n
 			global::Telemetry.SaveStore.dxh("StatTeam2Set0", "Serv", (PrevPrevPlayer & 1) != 0 ? 0.0 : (-1.0));
 			if (aes != global::Difficulty2.Abandoned && aes != global::Difficulty2.Disconnected)
 			{
-				ElapsedSeconds[CurrentSet2] = ((global::CGameTe.Clock - ServeTimer) / 1000).cxs();
-				ElapsedSeconds[5] = (global::CGameTe.Clock / 1000).cxs();
+				ElapsedSeconds[CurrentSet2] = ((global::CGameTe.dao - ServeTimer) / 1000).cxs();
+				ElapsedSeconds[5] = (global::CGameTe.dao / 1000).cxs();
 				BonusSeconds[CurrentSet2] = ExtraMinutes - ClockOffset;
 				BonusSeconds[5] = ExtraMinutes;
 			}
