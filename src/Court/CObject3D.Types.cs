@@ -1,0 +1,12 @@
+namespace n
+{
+    partial class CObject3D
+    {
+        internal enum MaterialMode
+        {
+            None,
+            Instanced,
+            dcd
+        }
+    }
+}

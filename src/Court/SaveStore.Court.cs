@@ -1,0 +1,16 @@
+internal partial class SaveStore
+{
+    internal string gxe
+    {
+        get { return this.path; }
+    }
+
+    internal float dxc(string section, string key, float def, bool addDefault)
+    {
+        if (this.Get(section, key) == null && addDefault)
+        {
+            this.dxh(section, key, def);
+        }
+        return this.dxd(section, key, def);
+    }
+}

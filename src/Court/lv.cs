@@ -1,0 +1,4 @@
+internal static class lv
+{
+    internal static readonly int jjw = UnityEngine.Shader.PropertyToID("_MainTex");
+}
