@@ -24,5 +24,6 @@ namespace n
         internal global::SaveStore ob;
         internal global::SaveStore.Section oc;
         internal CourtView og;
+        internal ActionHook ActionScript;
     }
 }

@@ -196,6 +196,17 @@ namespace n
             }
         }
 
+        internal class ActionHook
+        {
+            internal global::ResourceHandle.ParamList Params = new global::ResourceHandle.ParamList();
+            internal System.Action<global::ResourceHandle.ParamList, bool> Script;
+
+            internal void OnEnter(bool immediate)
+            {
+                Script(Params, immediate);
+            }
+        }
+
         internal class Counter2
         {
         }

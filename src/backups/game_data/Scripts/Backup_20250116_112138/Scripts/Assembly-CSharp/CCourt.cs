@@ -562,7 +562,7 @@ namespace n
 			if ((object)ActionScript != null)
 			{
 				int num2 = -3;
-				ActionScript.Params.SetNumber(0, (int)a + num2);
+				ActionScript.Params.fpl((int)a + num2, 0);
 				ActionScript.Params.SetString(1, b ?? "-1");
 				InfoIniEntry.SetValue(-2.0);
 				ServeIniEntry.SetValue(-2.0);
