@@ -13,21 +13,21 @@ internal static class Host
 	internal static int Main(string[] args)
 	{
 		int frames = args.Length > 0 ? int.Parse(args[0]) : 100;
-		Run(frames);
+		Run(typeof(CGameSys).Assembly.GetType("CGameTe"), frames);
 		Console.WriteLine("Host: {0} frames, {1} exception(s)", frames, Errors);
 		return Errors == 0 ? 0 : 1;
 	}
 
-	internal static MonoBehaviour Run(int frames)
+	// type: the game's component (CGameTe, taken by name as a scene names its scripts).
+	internal static MonoBehaviour Run(Type type, int frames)
 	{
 		Errors = 0;
 		GameObject main = new GameObject("Main Camera");
 		main.AddComponent<Camera>();
 		main.AddComponent<AudioListener>();
-		Type type = typeof(CGameSys).Assembly.GetType("CGameTe");
-		if (!typeof(MonoBehaviour).IsAssignableFrom(type))
+		if (type == null || type.IsAbstract || !typeof(MonoBehaviour).IsAssignableFrom(type))
 		{
-			Console.Error.WriteLine("Host: CGameTe is not a MonoBehaviour in this build");
+			Console.Error.WriteLine("Host: {0} is not a component of this build", type);
 			Errors++;
 			return null;
 		}

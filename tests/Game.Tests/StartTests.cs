@@ -1,0 +1,46 @@
+using System.IO;
+using Xunit;
+
+namespace Game.Tests
+{
+using Assert = Xunit.Assert;
+
+public class StartTests
+{
+	[Fact]
+	public void IniWithoutKeyRunsOnTheCodesDefault()
+	{
+		DataFolder.Enter();
+		File.WriteAllText("Tennis.Ini", File.ReadAllText("Tennis.Ini").Replace("MeshLOD=1\n", ""));
+		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
+		Assert.Equal(3, CGameTe.ezg.cju());
+		Assert.Equal(2, Telemetry.SaveStore.dxa("3dEngine", "Shadow", 0, true));
+		Assert.Equal(1, Telemetry.SaveStore.dxa("3dEngine", "MeshLOD", 1, true));
+	}
+
+	[Fact]
+	public void RandomStateIsSavedOverAPause()
+	{
+		CGameSys.CRandom random = new CGameSys.CRandom();
+		random.dpl(1u, 613566701u, 858993401u);
+		random.dpn();
+		float first = random.dpg();
+		random.dpg();
+		random.dpm();
+		Assert.Equal(first, random.dpg());
+		Assert.InRange(new Fixed(random.dph()).cyh(), 0f, 1f);
+	}
+
+	[Fact]
+	public void OnlineRankingSectionIsSavedAndLoaded()
+	{
+		DataFolder.Enter();
+		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
+		Telemetry.SaveStore.dxh("OnlineRanking", "Elo", 1200);
+		Localizer.dbw("OnlineRanking", "Profiles/Mana.dat", false, null, false, true, false, true);
+		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
+		Localizer.dbw("OnlineRanking", "Profiles/Mana.dat", true, null, false, true, false, true);
+		Assert.Equal(1200, Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 0));
+	}
+}
+}
