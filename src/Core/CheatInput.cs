@@ -1,3 +1,5 @@
+using UnityEngine;
+
 internal class CheatInput
 {
 	internal class Binding
@@ -8,6 +10,18 @@ internal class CheatInput
 
 	internal static Binding[] hcr = new Binding[32];
 	internal static int hdo;
+
+	internal static bool cty()
+	{
+		for (KeyCode key = KeyCode.A; key <= KeyCode.Z; key++)
+		{
+			if (Input.GetKeyDown(key))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
 
 	static CheatInput()
 	{

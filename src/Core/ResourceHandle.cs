@@ -6,6 +6,7 @@ internal class ResourceHandle
 	{
 		internal string[] Values;
 		internal double Result;
+		internal string ResultText;
 
 		internal ParamList(params string[] values)
 		{
@@ -19,7 +20,32 @@ internal class ResourceHandle
 
 		internal string fpn(int index)
 		{
-			return index < 0 ? this.Result.ToString(CultureInfo.InvariantCulture) : index < this.Values.Length ? this.Values[index] : string.Empty;
+			return index < 0 ? this.ResultText ?? this.Result.ToString(CultureInfo.InvariantCulture) : index < this.Values.Length ? this.Values[index] : string.Empty;
+		}
+
+		internal float fph(int index)
+		{
+			float value;
+			return float.TryParse(this.fpn(index), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0f;
+		}
+
+		internal double fpf(int index)
+		{
+			return index < 0 ? this.Result : this.fph(index);
+		}
+
+		internal void fpo(string text, int index, bool translate)
+		{
+			if (translate)
+			{
+				text = Localizer.ddo(text, true, false);
+			}
+			if (index < 0)
+			{
+				this.ResultText = text;
+				return;
+			}
+			this.SetString(index, text);
 		}
 
 		internal int fpg(int index)
@@ -38,6 +64,7 @@ internal class ResourceHandle
 			if (index < 0)
 			{
 				this.Result = value;
+				this.ResultText = null;
 				return;
 			}
 			this.SetString(index, value.ToString(CultureInfo.InvariantCulture));
