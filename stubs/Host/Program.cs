@@ -1,7 +1,7 @@
 // Stand-in for the Unity player (not the engine): creates the scene's main GameObject (Camera, AudioListener,
 // the CGameTe component) and calls its lifecycle as Unity does: Awake, Start, then each frame the fixed steps
 // (FixedUpdate), Update, LateUpdate and the coroutines; OnApplicationQuit at the end. Runs in the current directory
-// (the game's data folder). Usage: Host [frames]
+// (the game's data folder). Usage: Host [frames] [the game's own arguments]
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -12,7 +12,11 @@ internal static class Host
 
 	internal static int Main(string[] args)
 	{
-		int frames = args.Length > 0 ? int.Parse(args[0]) : 100;
+		int frames;
+		if (args.Length == 0 || !int.TryParse(args[0], out frames))
+		{
+			frames = 100;
+		}
 		Run(typeof(CGameSys).Assembly.GetType("CGameTe"), frames);
 		Console.WriteLine("Host: {0} frames, {1} exception(s)", frames, Errors);
 		return Errors == 0 ? 0 : 1;
@@ -32,6 +36,15 @@ internal static class Host
 			return null;
 		}
 		MonoBehaviour game = (MonoBehaviour)typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(main, null);
+		// The scene's other cameras, which the component's serialized fields point at.
+		foreach (string name in new string[] { "m_SplitCam", "m_CameraMenu3D" })
+		{
+			FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (field != null)
+			{
+				field.SetValue(game, new GameObject(name).AddComponent<Camera>());
+			}
+		}
 		Call(game, "Awake");
 		Call(game, "Start");
 		int fixedSteps = 0;
