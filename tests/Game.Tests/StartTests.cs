@@ -42,5 +42,15 @@ public class StartTests
 		Localizer.dbw("OnlineRanking", "Profiles/Mana.dat", true, null, false, true, false, true);
 		Assert.Equal(1200, Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 0));
 	}
+
+	[Fact]
+	public void TextureScaleAveragesInLinearLight()
+	{
+		UnityEngine.Texture2D source = new UnityEngine.Texture2D(2, 2);
+		source.SetPixels32(new UnityEngine.Color32[] { new UnityEngine.Color32(0, 0, 0, 255), new UnityEngine.Color32(255, 255, 255, 255), new UnityEngine.Color32(0, 0, 0, 255), new UnityEngine.Color32(255, 255, 255, 255) });
+		UnityEngine.Color32 gray = ii.Scale(source, 0.5f, false, 1f, 0, null, null).GetPixels32()[0];
+		Assert.Equal(128, gray.r);
+		Assert.Equal(180, ii.Scale(source, 0.5f, false, 2f, 0, null, null).GetPixels32()[0].g);
+	}
 }
 }
