@@ -828,7 +828,7 @@ internal partial class CGameTe : CGame
 				}
 				if (CGameSys.m_Menu == gp.None && NetBase.kio == NetBase.EStatus.kik && exy.aes != Difficulty2.xs && exy.aes != Difficulty2.xt)
 				{
-					CGameTe.eyk = exx.os(loop > 0);
+					CGameTe.eyk = exx.UpdateInterface(loop > 0);
 					if (CGameTe.eyk)
 					{
 						if (fag > 0f)
