@@ -615,7 +615,7 @@ internal partial class PeerSync: NetBase
 						int playerIndex = 0;
 						for (int side = 0; side < 2; side++)
 						{
-							PlayerController player = CGameTe.exy.Players[CGameTe.exy.sb[side]];
+							PlayerController player = CGameTe.exy.Players[CGameTe.exy.GameTotals[side]];
 							if ((byte)player.Car.Soul == 0)
 							{
 								continue;
