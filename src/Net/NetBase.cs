@@ -163,12 +163,9 @@ internal abstract class NetBase
 
 	private bool holding;
 
-	// The online server (www.studio.example) is reached through Network/SessionServer (host:port): by default the
-	// stand-in of stubs/SessionServer on this machine.
 	static NetBase()
 	{
-		string server = Telemetry.SaveStore != null ? Telemetry.SaveStore.dwy("Network", "SessionServer", "127.0.0.1:8642") : "127.0.0.1:8642";
-		HttpClient.DefaultProxy = new WebProxy("http://" + server) { BypassProxyOnLocal = true };
+		NetBase.PointSessionServer();
 	}
 
 	public abstract NetBase.SettingsBase CreateSettingsPacket();
@@ -240,8 +237,8 @@ internal abstract class NetBase
 
 	internal static int HostPort { get { return NetBase.listener == null ? 0 : ((IPEndPoint)NetBase.listener.LocalEndpoint).Port; } }
 
-	// Guest: connects to the host and sends its settings.
-	internal void Join(string address, int port)
+	// Guest: connects to the host (then sends its settings); false when the host doesn't answer.
+	internal bool Join(string address, int port)
 	{
 		this.Begin(false);
 		NetBase.kio = NetBase.EStatus.Connecting;
@@ -255,9 +252,10 @@ internal abstract class NetBase
 			UnityEngine.Debug.LogFormat("\tCan't join {0}:{1} ({2})\n", address, port, e.Message);
 			NetBase.kio = NetBase.EStatus.None;
 			NetBase.giu();
-			return;
+			return false;
 		}
 		this.Attach(client);
+		return true;
 	}
 
 	private void Begin(bool host)
@@ -270,6 +268,15 @@ internal abstract class NetBase
 		{
 			NetBase.pt = Telemetry.SaveStore.dxa("Network", "InputDelay", NetBase.pt);
 		}
+		NetBase.PointSessionServer();
+	}
+
+	// The online server (www.studio.example) is reached through Network/SessionServer (host:port): by default the
+	// stand-in of stubs/SessionServer on this machine.
+	private static void PointSessionServer()
+	{
+		string server = Telemetry.SaveStore != null ? Telemetry.SaveStore.dwy("Network", "SessionServer", "127.0.0.1:8642") : "127.0.0.1:8642";
+		HttpClient.DefaultProxy = new WebProxy("http://" + server) { BypassProxyOnLocal = true };
 	}
 
 	private void Attach(TcpClient client)
@@ -459,38 +466,43 @@ internal abstract class NetBase
 		}
 	}
 
-	// The start from the command line: "-host [port]" or "-join address[:port]"; the game's frames poll it.
-	internal bool Launch(string[] args, MonoBehaviour owner)
+	// The start from the command line, once the ini is loaded: "-host [port]" or "-join address[:port]" (tried for
+	// 30 s); then the game's frames poll the session.
+	internal void Launch(string[] args, MonoBehaviour owner)
 	{
 		int at = Array.FindIndex(args, a => a == "-host" || a == "-join");
-		if (at < 0)
+		if (at >= 0)
 		{
-			return false;
+			owner.StartCoroutine(this.Run(args[at] == "-host", at + 1 < args.Length ? args[at + 1] : string.Empty));
 		}
-		int port = 7411;
-		if (args[at] == "-host")
+	}
+
+	private IEnumerator Run(bool host, string address)
+	{
+		while (Telemetry.SaveStore == null)
 		{
-			if (at + 1 < args.Length)
-			{
-				int.TryParse(args[at + 1], out port);
-			}
+			yield return null;
+		}
+		string[] parts = address.Split(':');
+		int port;
+		if (!int.TryParse(parts[parts.Length - 1], out port) || !host && parts.Length < 2)
+		{
+			port = 7411;
+		}
+		if (host)
+		{
 			this.Host(port);
 		}
 		else
 		{
-			string[] parts = (at + 1 < args.Length ? args[at + 1] : "127.0.0.1").Split(':');
-			if (parts.Length > 1)
+			for (int retry = 0; !this.Join(parts[0].Length > 0 ? parts[0] : "127.0.0.1", port) && retry < 30; retry++)
 			{
-				int.TryParse(parts[1], out port);
+				for (long until = Telemetry.dkf() + 1000; Telemetry.dkf() < until;)
+				{
+					yield return null;
+				}
 			}
-			this.Join(parts[0], port);
 		}
-		owner.StartCoroutine(this.PollEachFrame());
-		return true;
-	}
-
-	private IEnumerator PollEachFrame()
-	{
 		while (NetBase.Current == this)
 		{
 			this.Poll();
