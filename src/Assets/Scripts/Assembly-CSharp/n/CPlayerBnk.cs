@@ -484,7 +484,7 @@ namespace n {
                         this.Photos[i].PhotoSize /= PhotoDivisors[i];
                         if (parts.Length >= 4) { this.Photos[i].PhotoSize *= MathUtil.cwf (parts[3]); }
                         for (int j = 0; j < 2; j++) {
-                            if (Mathf.Approximately (this.Photos[i].PhotoSize[j], 0f)) {
+                            if (Mathf.Approximately ((j == 0) ? this.Photos[i].PhotoSize.x : this.Photos[i].PhotoSize.y, 0f)) {
                                 Debug.LogWarningFormat ("Warning: getting 0 size for photo '{0}' for player '{1}' (typo ?)\n", new object[] { entries[i], this.Name });
                                 break;
                             }
