@@ -1250,7 +1250,7 @@ internal partial class CGameTe : CGame
 
 	internal static void UpdateBlendFactor()
 	{
-		bool replaying = eya.bjq && eya.bjx != 0f;
+		bool replaying = eya.bjq && eya.PlaybackSpeed != 0f;
 		CGameTe.eyh = ((CGameSys.m_Menu == gp.Main && (Localizer.hxx || !Localizer.hyf) && !replaying && (CGameSys.m_DemoMode != DemoMode.Play || replaying)) || !CGameTe.eyk || !ezv.cjv() || CGameSys.m_Pause) ? 1f : Mathf.Clamp01((Time.time - CGameSys.m_LastFixedTime) / Time.fixedDeltaTime);
 		if (!CGameTe.eyn)
 		{

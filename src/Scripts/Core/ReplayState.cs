@@ -186,6 +186,6 @@ internal partial class ReplayState {
 	}
 
 	internal class PlayerStateCodec {
-		internal cq_segments_placeholder_removed_marker_do_not_use_ignore_this_never Unused_never;
+		internal object Unused_never;
 	}
 }
