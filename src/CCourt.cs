@@ -117,7 +117,7 @@ namespace n
                     if ((player.BoostPoints -= 1) == 0)
                     {
                         player.Boost = (global::Fixed)0;
-                        player.gbg.dwg("XpBoostChoice", 0.0, global::Telemetry.SaveStore);
+                        player.matchRecord.dwg("XpBoostChoice", 0.0, global::Telemetry.SaveStore);
                     }
                 }
                 if (player.Penalty > 0)
@@ -150,13 +150,13 @@ namespace n
         {
             int side = PlayerStates[0] & 1;
             global::PlayerController receiver = Players[side ^ 1];
-            return receiver.gay == global::ActionKind.None && PlayerActive[side ^ 1] ? Players[(side ^ 1) + 2] : receiver;
+            return receiver.CurrentAction == global::ActionKind.None && PlayerActive[side ^ 1] ? Players[(side ^ 1) + 2] : receiver;
         }
 
         internal global::ActionKind GetShotType()
         {
             global::PlayerController server = Players[PlayerStates[0]];
-            return server.fwo == global::Stroke.dfp ? GetStriker().gay : (global::ActionKind)PlayerStates[3];
+            return server.fwo == global::Stroke.dfp ? GetStriker().CurrentAction : (global::ActionKind)PlayerStates[3];
         }
 
         internal void SendScores()
@@ -455,7 +455,7 @@ namespace n
                             if ((byte)player.Car.Soul != (byte)0)
                             {
                                 player.Bozo();
-                                player.bww();
+                                player.ComputeHitPoints();
                                 player.ccp(true);
                             }
                         }
@@ -666,8 +666,8 @@ namespace n
                 global::PlayerController player = Players[i];
                 if ((byte)player.Car.Soul != (byte)0)
                 {
-                    player.BodyState.bwb();
-                    global::CGameTe.exz.Players[i].BodyState.bwb();
+                    player.BodyState.Reset2();
+                    global::CGameTe.exz.Players[i].BodyState.Reset2();
                 }
             }
             this.ResetBounds(true);

@@ -113,15 +113,15 @@ internal partial class CGameTe : CGame
 					PlayerController player = exy.Players[i];
 					if (player.dad != null)
 					{
-						float animTime = player.el.bhb(false);
+						float animTime = player.el.GetCurrentProgress(false);
 						int layer = player.dad.layer;
 						bool activeSelf = player.dad.activeSelf;
 						player.bxo(false);
 						player.bvk(layer);
 						player.dad.SetActive(activeSelf);
-						if (player.el.czz != AnimState.None)
+						if (player.el.CurrentState != AnimState.None)
 						{
-							player.el.bgy(player.el.czz, animTime, 0);
+							player.el.PlayFixedTime(player.el.CurrentState, animTime, 0);
 						}
 						player.el.Update(0f);
 						player.ApplyTransform(-1, true);
@@ -986,9 +986,9 @@ internal partial class CGameTe : CGame
 					CGameTe.exz.GameCamera.CopyFrom(exy.GameCamera);
 					CGameTe.exz.Conditions.CopyFrom(exy.Conditions);
 				}
-				PlayerController.ffk = CGameTe.exz;
+				PlayerController.Game = CGameTe.exz;
 				CGameTe.exz.SyncServeState();
-				PlayerController.ffk = CGameTe.exy;
+				PlayerController.Game = CGameTe.exy;
 				exy.GameCamera.CopyFrom(CGameTe.exz.GameCamera);
 				exy.Conditions.CopyFrom(CGameTe.exz.Conditions);
 				return;
@@ -1256,9 +1256,9 @@ internal partial class CGameTe : CGame
 		{
 			if (CGameTe.exz.Cheered && !eya.bjq)
 			{
-				PlayerController.ffk = CGameTe.exz;
+				PlayerController.Game = CGameTe.exz;
 				CGameTe.exz.UpdateVisuals();
-				PlayerController.ffk = CGameTe.exy;
+				PlayerController.Game = CGameTe.exy;
 				return;
 			}
 			exy.UpdateVisuals();
@@ -1661,7 +1661,7 @@ internal partial class CGameTe : CGame
 					player.frp.dad.SetActive(normal);
 					if (normal)
 					{
-						player.bxt(false);
+						player.RunCcp(false);
 					}
 				}
 			}

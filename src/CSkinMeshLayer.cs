@@ -19,7 +19,7 @@ namespace n
         {
             this.LoadMesh(a, b, false, false, false);
             this.LayerName = a;
-            this.Animator = new CAnimator(this.RootObject);
+            this.Animator = new CAnimator(this.dad);
             this.OverrideController = new AnimatorOverrideController(this.Animator.Controller.runtimeAnimatorController);
             this.Animator.Controller.runtimeAnimatorController = this.OverrideController;
             this.ResetLayer();
@@ -39,7 +39,7 @@ namespace n
             {
                 this.BoneMap = new ActorBase.BoneLink[this.fkn.Length];
             }
-            this.RootObject.name = a.RootObject.name + '.' + this.LayerName;
+            this.dad.name = a.dad.name + '.' + this.LayerName;
             this.Character = a;
             this.RacketBone = this.WristBone = null;
             this.Animator.Controller.avatar = a.el.Controller.avatar;
@@ -81,7 +81,7 @@ namespace n
                 }
                 if (this.BoneMap[i] == null)
                 {
-                    Debug.LogWarningFormat("CSkinMeshLayer : Can't fint base bone for {0}-{1}\n", new object[]{this.RootObject.name, name});
+                    Debug.LogWarningFormat("CSkinMeshLayer : Can't fint base bone for {0}-{1}\n", new object[]{this.dad.name, name});
                 }
             }
             if (this.RacketBone == null)

@@ -116,7 +116,7 @@ namespace n {
                     }
                 }
                 global::PlayerController player = this.Players[i];
-                player.bwo(player.LeftArm, new global::Point3(global::FixedConst.hlc, 10 * player.Aggressiveness, global::FixedConst.hlc), out camPos);
+                player.TransformBonePoint(player.LeftArm, new global::Point3(global::FixedConst.hlc, 10 * player.Aggressiveness, global::FixedConst.hlc), out camPos);
                 if (player.Behavior.dah == global::AnimState.bar) {
                     camPos.x = player.PosX.cyh();
                 }

@@ -93,7 +93,7 @@ namespace n {
                     }
                 }
             }
-            Ball.RootObject.SetActive (vis);
+            Ball.dad.SetActive (vis);
             if (Ball.fgd != null) {
                 Ball.fgd.gameObject.SetActive (vis);
             }

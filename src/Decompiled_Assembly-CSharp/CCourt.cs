@@ -775,7 +775,7 @@ namespace n
 							if (front.Car.Soul == SoulKind.Computer)
 							{
 								front.AnchorPosition.x = (Fixed)(((back.PosX < 0) ^ backSide) ? -256 : 256);
-								if ((back.fxj & InputFlags.dep) == 0)
+								if ((back.Flags & InputFlags.dep) == 0)
 								{
 									back.AnchorPosition.x = -front.AnchorPosition.x;
 								}
@@ -796,7 +796,7 @@ namespace n
 						{
 							back.CancelPendingMove(false);
 							back.AnchorPosition.x = (Fixed)(((front.PosX < 0) ^ frontSide) ? -256 : 256);
-							if ((front.fxj & InputFlags.dep) == 0)
+							if ((front.Flags & InputFlags.dep) == 0)
 							{
 								front.AnchorPosition.x = -back.AnchorPosition.x;
 							}
@@ -855,11 +855,11 @@ namespace n
 						{
 							if (this.Ball.feg * partner.Circuit > 0 && this.Ball.ffj[0] != -1 && this.Ball.fei == 0 && partner.AnchorPosition.x * this.Ball.feb.x >= 0)
 							{
-								partner.fxj &= ~InputFlags.dep;
+								partner.Flags &= ~InputFlags.dep;
 							}
 							else
 							{
-								partner.fxj |= InputFlags.dep;
+								partner.Flags |= InputFlags.dep;
 							}
 							partner.AimMode = -125;
 						}
@@ -926,7 +926,7 @@ namespace n
 						}
 						else
 						{
-							actor.fxj &= ~(InputFlags.def | InputFlags.deg);
+							actor.Flags &= ~(InputFlags.def | InputFlags.deg);
 							if (CGameTe.dao - actor.fyx > 350)
 							{
 								actor.fyu = di.dfh;

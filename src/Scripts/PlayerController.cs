@@ -140,7 +140,7 @@ partial class PlayerController : ActorBase
 		internal float Score;
 		internal bool IsBest;
 	}
-	internal struct BodyState2
+	internal partial struct BodyState2
 	{
 		private const float PositionScale = 1000f;
 		private const float FatigueScale = 50f;
@@ -292,12 +292,12 @@ partial class PlayerController : ActorBase
 			case 0:
 				if (this.Enabled)
 				{
-					this.Owner.RootObject.SetActive(true);
+					this.Owner.dad.SetActive(true);
 					return this.YieldNext(1);
 				}
 				break;
 			case 1:
-				this.Owner.RootObject.SetActive(true);
+				this.Owner.dad.SetActive(true);
 				break;
 			case 2:
 				this.Owner.ccp(this.Flag);

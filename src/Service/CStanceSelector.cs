@@ -667,7 +667,7 @@ internal partial class PlayerController : ActorBase
 			}
 			return;
 		}
-		this.FootPlanter = this.RootObject.GetComponent<PlantHeels>();
+		this.FootPlanter = this.dad.GetComponent<PlantHeels>();
 		this.FootPlanter.m_DelayStart = false;
 		if (!Telemetry.SaveStore.dwz("3dEngine", "PlantHeel", !SystemInfo.operatingSystem.Contains("Mac OS X 10.16.")))
 		{

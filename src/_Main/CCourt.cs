@@ -108,7 +108,7 @@ namespace n
 					{
 						int					elo = (side != 0) ^ NetBase.IsHost ? Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 0, true) : Telemetry.SaveStore.dxa("NW_Intern", "OtherELO", 0, true);
 						int					eloChange = Telemetry.SaveStore.dxa("NW_Intern", side != 0 ? "EloChangeT2" : "EloChangeT1", 0, true);
-						WriteFormatted(writer, "{0} (ELO: {1} {2:+#;-#;0} ; Crc = {3}) ", player.fso.Name, elo, eloChange, player.bym());
+						WriteFormatted(writer, "{0} (ELO: {1} {2:+#;-#;0} ; Crc = {3}) ", player.fso.Name, elo, eloChange, player.ComputeStatsCrc());
 					}
 					else if (player.Car.Soul == SoulKind.Computer)
 					{

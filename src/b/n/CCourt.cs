@@ -1055,7 +1055,7 @@ namespace n
 				{
 					player.bxo(false);
 					player.bxk(false);
-					player.bww();
+					player.ComputeHitPoints();
 				}
 			}
 		}
@@ -1167,7 +1167,7 @@ namespace n
 				else
 				{
 					display.fyq.cjx((double)MathUtil.cwp(player.fatigue, FixedConst.hlc, FixedConst.hld).cyh());
-					display.fyr.cjx((double)(Mathf.Sqrt(player.ReferenceHeight.cyh()) * Mathf.Lerp(TournamentData.LevelMultipliers[0, 1], 1f, 2f * (float)(player.byj(ModifierKind.EnergySaving) - 50) * 0.01f)));
+					display.fyr.cjx((double)(Mathf.Sqrt(player.ReferenceHeight.cyh()) * Mathf.Lerp(TournamentData.LevelMultipliers[0, 1], 1f, 2f * (float)(player.GetStrategy(ModifierKind.EnergySaving) - 50) * 0.01f)));
 					display.fys.cjx((double)player.Tuning[24].cyh());
 					float effort = player.effortRatio * 2f * Mathf.Lerp(1.5f, 1f, Mathf.Clamp01((player.effortRatio - 10f) / 30f));
 					display.fyt.cjx((double)effort);
@@ -1260,7 +1260,7 @@ namespace n
 			player.ModelName += (char)(sourceIndex + 49);
 			if (CGameSys.m_DemoMode == DemoMode.bhy)
 			{
-				player.bxz();
+				player.UpdateGrunt();
 				return;
 			}
 			player.Load(player.ModelName, reload);

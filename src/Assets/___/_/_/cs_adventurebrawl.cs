@@ -539,7 +539,7 @@ namespace n
         Telemetry.Free( ref DangerTexture, DangerTextureFromCache );
       }
       for( i = 0; i < PlayerCount; ++i ) {
-        Players[ i ].bwg( bFreeAll );
+        Players[ i ].ResetState( bFreeAll );
       }
       if( bFreeAll ) {
         for( i = 0; i < 5; ++i ) {
