@@ -828,7 +828,7 @@ internal partial class CGameTe : CGame
 				}
 				if (CGameSys.m_Menu == gp.None && NetBase.kio == NetBase.EStatus.kik && exy.aes != Difficulty2.xs && exy.aes != Difficulty2.xt)
 				{
-					CGameTe.eyk = exx.os(loop > 0);
+					CGameTe.eyk = exx.UpdateInterface(loop > 0);
 					if (CGameTe.eyk)
 					{
 						if (fag > 0f)
@@ -865,7 +865,7 @@ internal partial class CGameTe : CGame
 					{
 						eya.ne();
 					}
-					else if (exy.Tick())
+					else if (exy.ix())
 					{
 						dao += eyp;
 						if (exy.aes == Difficulty2.xp || exy.aes == Difficulty2.xu || exy.aes == Difficulty2.xs || (exy.aes == Difficulty2.Rally && exy.oq >= GameState.aaj))
@@ -1257,11 +1257,11 @@ internal partial class CGameTe : CGame
 			if (CGameTe.exz.Cheered && !eya.bjq)
 			{
 				PlayerController.Game = CGameTe.exz;
-				CGameTe.exz.UpdateVisuals();
+				CGameTe.exz.lg();
 				PlayerController.Game = CGameTe.exy;
 				return;
 			}
-			exy.UpdateVisuals();
+			exy.lg();
 		}
 	}
 
@@ -1601,7 +1601,7 @@ internal partial class CGameTe : CGame
 		{
 			if (CGameSys.m_DemoMode == DemoMode.Record)
 			{
-				exy.EndRecording(true);
+				exy.js(true);
 				CGameSys.m_pDemoFile.Close();
 				CGameSys.m_pDemoFile = null;
 				if (CGameTe.eyb != ci.bhr)

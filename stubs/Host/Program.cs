@@ -1,7 +1,7 @@
 // Stand-in for the Unity player (not the engine): creates the scene's main GameObject (Camera, AudioListener,
 // the CGameTe component) and calls its lifecycle as Unity does: Awake, Start, then each frame the fixed steps
 // (FixedUpdate), Update, LateUpdate and the coroutines; OnApplicationQuit at the end. Runs in the current directory
-// (the game's data folder). Usage: Host [frames]
+// (the game's data folder). Usage: Host [frames] [the game's own arguments]
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -12,26 +12,39 @@ internal static class Host
 
 	internal static int Main(string[] args)
 	{
-		int frames = args.Length > 0 ? int.Parse(args[0]) : 100;
-		Run(frames);
+		int frames;
+		if (args.Length == 0 || !int.TryParse(args[0], out frames))
+		{
+			frames = 100;
+		}
+		Run(typeof(CGameSys).Assembly.GetType("CGameTe"), frames);
 		Console.WriteLine("Host: {0} frames, {1} exception(s)", frames, Errors);
 		return Errors == 0 ? 0 : 1;
 	}
 
-	internal static MonoBehaviour Run(int frames)
+	// type: the game's component (CGameTe, taken by name as a scene names its scripts).
+	internal static MonoBehaviour Run(Type type, int frames)
 	{
 		Errors = 0;
 		GameObject main = new GameObject("Main Camera");
 		main.AddComponent<Camera>();
 		main.AddComponent<AudioListener>();
-		Type type = typeof(CGameSys).Assembly.GetType("CGameTe");
-		if (!typeof(MonoBehaviour).IsAssignableFrom(type))
+		if (type == null || type.IsAbstract || !typeof(MonoBehaviour).IsAssignableFrom(type))
 		{
-			Console.Error.WriteLine("Host: CGameTe is not a MonoBehaviour in this build");
+			Console.Error.WriteLine("Host: {0} is not a component of this build", type);
 			Errors++;
 			return null;
 		}
 		MonoBehaviour game = (MonoBehaviour)typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(main, null);
+		// The scene's other cameras, which the component's serialized fields point at.
+		foreach (string name in new string[] { "m_SplitCam", "m_CameraMenu3D" })
+		{
+			FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (field != null)
+			{
+				field.SetValue(game, new GameObject(name).AddComponent<Camera>());
+			}
+		}
 		Call(game, "Awake");
 		Call(game, "Start");
 		int fixedSteps = 0;
