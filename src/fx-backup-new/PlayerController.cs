@@ -1106,7 +1106,7 @@ partial class PlayerController : ActorBase
         frl = stats.deh;
         frm = mode;
 
-        ScratchPoint = FixedConst.cyq(ref player.biw);
+        ScratchPoint = new RallyState(player.biw);
 
         ActorState.PlayerState tmp = cfv(player.biw, out player.fdy, ref stats.KickPower, ref stats.SwimRate, angle, ref speedX, ref speedY,
             stats.deh, stats.Precision, mode, stats.IsRested, player.fei != 0, false);
