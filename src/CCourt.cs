@@ -138,7 +138,7 @@ namespace n
                 for (int actor = 0; actor < 5; actor++)
                 {
                     global::ActorSlot actorSlot = (global::ActorSlot)actor;
-                    if (Animators[(int)actorSlot].dah != global::AnimState.bbo)
+                    if (Animators[(int)actorSlot].Anim != global::AnimState.bbo)
                     {
                         SetAnimation(actorSlot, global::AnimState.bbo, true);
                     }

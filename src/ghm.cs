@@ -117,7 +117,7 @@ namespace n {
                 }
                 global::PlayerController player = this.Players[i];
                 player.TransformBonePoint(player.LeftArm, new global::Point3(global::FixedConst.hlc, 10 * player.Aggressiveness, global::FixedConst.hlc), out camPos);
-                if (player.Behavior.dah == global::AnimState.bar) {
+                if (player.Behavior.Anim == global::AnimState.bar) {
                     camPos.x = player.PosX.cyh();
                 }
                 if ((int)player.Circuit > 0f) {

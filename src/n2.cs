@@ -100,7 +100,7 @@ namespace n {
             for (int i = 0; i < 4; i++) {
                 PlayerController cLine = Players [i];
                 if (cLine.Car.Soul != 0) {
-                    cLine.RootObject.SetActive (vis);
+                    cLine.dad.SetActive (vis);
                     if (!vis) {
                         cLine.HideHud (false);
                     }

@@ -244,7 +244,7 @@ namespace n
 					this.Ball.bss(server.PosX + server.GetBodyOffset(AnimState.Default).x * server.Circuit, server.PosY - 50 * server.Circuit, (Fixed)120, false);
 					this.aes = Difficulty2.xp;
 					server.bhz = CarClass.den;
-					server.Behavior.Begin((AnimState)((bool)server.Gains[32] ? 1 : 0), false, -server.dah[0].czi[0], AnimState.Default);
+					server.Behavior.Begin((AnimState)((bool)server.Gains[32] ? 1 : 0), false, -server.dah[0].Infos[0], AnimState.Default);
 					server.bzl(false);
 					server.el.Update(0f);
 					server.BodyState.fnl = 0f;
@@ -608,7 +608,7 @@ namespace n
 			second.Behavior.Begin((AnimState)52, false, default(Fixed), AnimState.Default);
 			if (this.IsDoublesPair)
 			{
-				first.Behavior.Begin(AnimState.bat, false, -first.dah[51].czi[1], AnimState.Default);
+				first.Behavior.Begin(AnimState.bat, false, -first.dah[51].Infos[1], AnimState.Default);
 			}
 			else
 			{

@@ -402,19 +402,19 @@ namespace n
 			if (a == ActorSlot.bcl || a == ActorSlot.bcm || a == ActorSlot.bcq || a == ActorSlot.bcr)
 				b = (AnimState)((int)b + 5);
 
-			CAnim3D							clip = AnimClips[AnimationTrack.ClampStateIndex(track.dah)];
-			if (track.dah != AnimState.None && MathUtil.cwo(track.Delay) >= clip.FrameDuration)
+			CAnim3D							clip = AnimClips[AnimationTrack.ClampStateIndex(track.Anim)];
+			if (track.Anim != AnimState.None && MathUtil.cwo(track.Delay) >= clip.FrameDuration)
 			{
 				track.Delay = clip.FrameDuration;
 				if (clip.Speed < 0)
 					track.Delay *= -1;
 			}
 
-			if (track.dah != AnimState.None && !restart && MathUtil.cwo(track.Delay) < clip.FrameDuration)
+			if (track.Anim != AnimState.None && !restart && MathUtil.cwo(track.Delay) < clip.FrameDuration)
 			{
-				if (track.dah != b)
+				if (track.Anim != b)
 				{
-					track.dal = b;
+					track.Queued = b;
 					track.EndTime = Fixed.cya(Telemetry.dkc() * 0.3f);
 				}
 			}
@@ -423,7 +423,7 @@ namespace n
 				Fixed							start = AnimClips[AnimationTrack.ClampStateIndex(b)].FrameDuration - FixedConst.cym(1);
 				track.Begin(b, false, -start, AnimState.Default);
 			}
-			else if (track.dah != b)
+			else if (track.Anim != b)
 				track.Begin(b, false, Fixed.cya(Telemetry.dkc() * 0.3f), AnimState.Default);
 		}
 
@@ -507,12 +507,12 @@ namespace n
 			{
 				ActorSlot					slot = (ActorSlot)i;
 				AnimationTrack				track = Animators[(int)slot];
-				if (track.dah == AnimState.None)
+				if (track.Anim == AnimState.None)
 					continue;
 
-				if (track.bhn(AnimClips, step, AnimState.yu) == ActorResult.Finished)
+				if (track.Step(AnimClips, step, AnimState.yu) == ActorResult.Finished)
 				{
-					AnimState				state = track.dah;
+					AnimState				state = track.Anim;
 					if ((int)state > 74)
 						state = (AnimState)((int)state - 5);
 
@@ -588,16 +588,16 @@ namespace n
 					AnimState					state;
 					float						distance = CallDeadline - j * 100f;
 					state = distance - CGameTe.dao.cxs() < 200 ? AnimState.bbi : AnimState.bbf;
-					if (track.dah != state)
+					if (track.Anim != state)
 						track.Begin(state, true, FixedConst.cyk(j * 10), AnimState.Default);
 
 					float						scale = GetLerpScale(j);
 					if (distance - CGameTe.dao.cyh() < 1000)
 						scale *= Mathf.Lerp(0.5f, 1, (distance - (int)CGameTe.dao) / 1000);
 
-					if ((int)track.bhn(AnimClips, Fixed.cya(Stadium.inputAmount * scale), AnimState.yu) != 0)
+					if ((int)track.Step(AnimClips, Fixed.cya(Stadium.inputAmount * scale), AnimState.yu) != 0)
 					{
-						Fixed					duration = AnimClips[AnimationTrack.ClampStateIndex(track.dah)].FrameDuration;
+						Fixed					duration = AnimClips[AnimationTrack.ClampStateIndex(track.Anim)].FrameDuration;
 						if (track.Delay >= duration)
 							track.Delay -= duration;
 					}

@@ -322,7 +322,7 @@ namespace n
 			{
 				ActorSlot slot = (ActorSlot)k;
 				AnimationTrack track = this.Animators[(int)slot];
-				track.dah = ((this.Stadium.ga == global::GameMode.bfv) ? AnimState.None : AnimState.yu);
+				track.Anim = ((this.Stadium.ga == global::GameMode.bfv) ? AnimState.None : AnimState.yu);
 				if (this.CallIndex == 0 && (k == 1 || k == 4))
 				{
 					this.SetAnimation(slot, AnimState.bbo, true);
