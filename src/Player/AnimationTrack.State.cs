@@ -1,0 +1,6 @@
+internal partial class AnimationTrack
+{
+    internal AnimState Anim;
+    internal AnimState PreviousState;
+    internal AnimState Queued;
+}
