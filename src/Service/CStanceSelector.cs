@@ -23,7 +23,7 @@ internal partial class PlayerController : ActorBase
 		this.Partner.Anim = AnimState.Neutral;
 		int calibrate = 0;
 		Fixed scale = this.GetHeightScale();
-		if (((Game.Cheats & CheatFlags.SweetSpots) == 0 && this.playMode == PlayMode.Normal) || (Game.Calibrating && this.playMode != PlayMode.Normal))
+		if (((Game.mc & CheatFlags.SweetSpots) == 0 && this.playMode == PlayMode.Normal) || (Game.Calibrating && this.playMode != PlayMode.Normal))
 		{
 			calibrate = 1;
 			for (int i = 0; i < DivisorB; i++)
@@ -109,7 +109,7 @@ internal partial class PlayerController : ActorBase
 				this.el.PlayFixedTime((AnimState)k, this.dah[k].Infos[0].cyh(), 0);
 				this.el.Update(0f);
 				this.UpdateCamera(false);
-				Fixed cheatScale = ((Game.Cheats & CheatFlags.SweetSpots) != 0) ? scaleB : (Fixed)1;
+				Fixed cheatScale = ((Game.mc & CheatFlags.SweetSpots) != 0) ? scaleB : (Fixed)1;
 				this.TransformBonePointFixed(racket, this.fuq * cheatScale, out this.fun[k]);
 				if (this.playMode == PlayMode.Dump)
 				{
@@ -201,7 +201,7 @@ internal partial class PlayerController : ActorBase
 			upAxis[this.fui] = (Fixed)1;
 			handCenter[this.fui] = (Fixed)0;
 			ActorBase.BoneLink hand = this.GetSlotPrimary();
-			Assert.dyg(!this.IsLeftHanded() || (Game.Cheats & CheatFlags.SweetSpots) != 0, "Should pre-compute with a right-handed player!");
+			Assert.dyg(!this.IsLeftHanded() || (Game.mc & CheatFlags.SweetSpots) != 0, "Should pre-compute with a right-handed player!");
 			for (int m = 0; m < 2; m++)
 			{
 				AnimState anim = (AnimState)((m != 0) ? 51 : 8);

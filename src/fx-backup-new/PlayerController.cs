@@ -10,7 +10,7 @@ partial class PlayerController : ActorBase
         {
             if (m_Sliding)
             {
-                if (bhz == CarClass.den || Game.se.feg * Circuit < 0 || !IsJumpAnim(Behavior.Anim))
+                if (bhz == CarClass.den || Game.Ball.feg * Circuit < 0 || !IsJumpAnim(Behavior.Anim))
                 {
                     ftb = RallyPhase.Idle;
                     Pending = true;
@@ -37,7 +37,7 @@ partial class PlayerController : ActorBase
             return false;
         }
 
-        ActorState player = Game.se;
+        ActorState player = Game.Ball;
         bool inAir = player.fei > 0 || player.bix + AimMode > player.ffj[0];
 
         if (!inAir)
@@ -196,7 +196,7 @@ partial class PlayerController : ActorBase
 
     internal Fixed ComputeHitDamage(AthleteStats stats, Fixed power)
     {
-        ActorState player = Game.se;
+        ActorState player = Game.Ball;
         Fixed rt, dmgMax;
         Fixed hh = 1 + stats.BaseAccel * FixedConst.cyk(20);
 
@@ -350,7 +350,7 @@ partial class PlayerController : ActorBase
 
         phase /= limit;
 
-        ActorState player = Game.se;
+        ActorState player = Game.Ball;
         int xb, spxp;
         Point3 start = GetHurtOffset(Behavior.Anim);
 
@@ -494,15 +494,15 @@ partial class PlayerController : ActorBase
 
     internal HitResult ResolveContact()
     {
-        ActorState player = Game.se;
+        ActorState player = Game.Ball;
 
         if (Game.lz < HoldTicks && AimMode > 0)
         {
             return HitResult.dfj;
         }
 
-        if (player.m_Hidden || (Game.ph[0] & 1) == (ActiveSide & 1)
-            || ((int)Game.oq < 7 && Game.pa != ActiveSide
+        if (player.m_Hidden || (Game.PlayerStates[0] & 1) == (ActiveSide & 1)
+            || ((int)Game.oq < 7 && Game.CurrentPlayer != ActiveSide
             || player.feg * Circuit < 0))
         {
             return HitResult.dfj;
@@ -510,9 +510,9 @@ partial class PlayerController : ActorBase
 
         Fixed reach = (int)bhz != 0 ? FarRange : CanAdvanceTo(player.x, player.y, PosX, AnimState.None) ? FastLateral : FarRange;
 
-        if (Game.lu != 0
+        if (Game.CallIndex != 0
             && ((player.fei >= 2 || (int)player.fek != 0)
-            && ((int)bhz == 0 || Game.mo && Game.op == 3))
+            && ((int)bhz == 0 || Game.mo && Game.ActiveSlot == 3))
             || (player.z > reach || player.fep))
         {
             return HitResult.dfj;
@@ -693,7 +693,7 @@ partial class PlayerController : ActorBase
 
     internal void PrepareAim(AthleteStats stats, ref Point3 pos, ref Fixed speedX, ref Fixed speedY, ScanMode mode = ScanMode.foo)
     {
-        ActorState player = Game.se;
+        ActorState player = Game.Ball;
         Point3 gg = (player.biw - player.feq[0].Pos) / player.fev;
 
         cfq(stats, ref pos, ref speedX, ref speedY, mode, ref gg);
@@ -1084,7 +1084,7 @@ partial class PlayerController : ActorBase
 
     internal ActorState.PlayerState BuildFrame(AthleteStats stats, Fixed angle, Fixed speedX, Fixed speedY, ClampMode mode = ClampMode.cyn)
     {
-        ActorState player = Game.se;
+        ActorState player = Game.Ball;
 
         if (mode == ClampMode.cyn)
         {
@@ -1126,7 +1126,7 @@ partial class PlayerController : ActorBase
     internal void UpdateState()
     {
         Fixed elapsed = Behavior.Delay;
-        ActorState player = Game.se;
+        ActorState player = Game.Ball;
 
         if ((int)Game.oq > 1)
         {
@@ -1197,7 +1197,7 @@ partial class PlayerController : ActorBase
             }
 
             cfz(true);
-            Game.sf[Game.pa].cgi(this, true);
+            Game.Players[Game.CurrentPlayer].cgi(this, true);
         }
     }
 
@@ -1224,7 +1224,7 @@ partial class PlayerController : ActorBase
     internal void DrawOutline()
     {
         Point3 pos;
-        ActorState player = Game.se;
+        ActorState player = Game.Ball;
 
         TransformBonePointFixed(GetSlotPrimary(), ForcedPos, out pos);
         player.bss(pos.x, pos.y, pos.z, player.fft);

@@ -12,7 +12,7 @@ internal partial class PlayerController : ActorBase {
 			return true;
 		}
 		PlayerController partner = Game.Players[ActiveSide ^ 2];
-		if (Game.HasPartner[ActiveSide & 1] && Game.AssistMode && partner.Car.Soul != SoulKind.Human && Game.Difficulty == Difficulty2.Easy) {
+		if (Game.PlayerActive[ActiveSide & 1] && Game.AssistMode && partner.Car.Soul != SoulKind.Human && Game.aes == Difficulty2.Easy) {
 			return false;
 		}
 		HoldTicks = CurveTicks = 0;
@@ -41,8 +41,8 @@ internal partial class PlayerController : ActorBase {
 		moveDir.cns();
 		candidate.z = (Fixed)0;
 		int earlyStep = -1;
-		bool serveReturn = Game.RallyInfo[3] == 8 || Game.RallyInfo[3] == 5;
-		if (Game.HasPartner[ActiveSide & 1] && serveReturn && ball.fei == 0 && ball.ffi[0] != -1 && ball.ffj[0] != -1) {
+		bool serveReturn = Game.PlayerStates[3] == 8 || Game.PlayerStates[3] == 5;
+		if (Game.PlayerActive[ActiveSide & 1] && serveReturn && ball.fei == 0 && ball.ffi[0] != -1 && ball.ffj[0] != -1) {
 			PendingAnim = AnimState.None;
 			step = UnityEngine.Mathf.Max(firstStep, ball.ffi[0]);
 			for (; step < ball.ffj[0]; step++) {
@@ -119,7 +119,7 @@ internal partial class PlayerController : ActorBase {
 						blend = 1 - Gains[0] * FixedConst.cym(1);
 					}
 				}
-				PlayerController server = Game.Players[Game.RallyInfo[0]];
+				PlayerController server = Game.Players[Game.PlayerStates[0]];
 				bool useBallDepth = false;
 				if (serveReturn) {
 					if (Tuning[16] >= Tuning[0] - 65 && ball.ffi[bounceIndex] != -1 && ball.bsx(ball.ffi[bounceIndex], false, false).Pos.z >= Ceiling) {
@@ -128,7 +128,7 @@ internal partial class PlayerController : ActorBase {
 					} else {
 						serveReturn = false;
 					}
-				} else if (Game.RallyInfo[3] == 9 && server.Velocity.y * server.Circuit < 0) {
+				} else if (Game.PlayerStates[3] == 9 && server.Velocity.y * server.Circuit < 0) {
 					useBallDepth = true;
 					blend = MathUtil.Min(blend, FixedConst.cyk(80));
 				}
@@ -445,7 +445,7 @@ internal partial class PlayerController : ActorBase {
 				bool giveUp = false;
 				if (step == firstStep && bestCost < -1 || bestCost < -2) {
 					giveUp = true;
-				} else if (cost <= FixedConst.cyk(5) && Game.HasPartner[ActiveSide & 1] && MathUtil.cwo(partner.PosY) > 1114) {
+				} else if (cost <= FixedConst.cyk(5) && Game.PlayerActive[ActiveSide & 1] && MathUtil.cwo(partner.PosY) > 1114) {
 					Fixed gap = (this.PosY - ball.y) * Circuit;
 					if (gap < 0 || gap > 200 || MathUtil.cwo(ball.x - this.PosX) > BaseOffset) {
 						Fixed spanY = point.y - ball.y;
@@ -496,7 +496,7 @@ internal partial class PlayerController : ActorBase {
 				return false;
 			}
 		}
-		if (Game.HasPartner[ActiveSide & 1]) {
+		if (Game.PlayerActive[ActiveSide & 1]) {
 			bool yieldBall = false;
 			bool claimBall = false;
 			bool swapSide = false;
@@ -698,7 +698,7 @@ internal partial class PlayerController : ActorBase {
 		Fixed bias = Tuning[31] * FixedConst.hle;
 		score -= MathUtil.Max(FixedConst.hlc, (MathUtil.cwo(this.PosY) - 1189) * 2 / StyleGains[(int)fso.Style]);
 		bias *= StyleWeights[(int)fso.Style] - FixedConst.cyk(75);
-		if (Game.HasPartner[ActiveSide & 1 ^ 1]) {
+		if (Game.PlayerActive[ActiveSide & 1 ^ 1]) {
 			bias >>= 1;
 		}
 		if (CurrentAction == ActionKind.Volley && MathUtil.cwo(stats.SwimRate) > 939) {
@@ -708,7 +708,7 @@ internal partial class PlayerController : ActorBase {
 		}
 		score *= StyleWeights[(int)fso.Style] * (1 + bias);
 		score -= MaxSpeedGap * bias;
-		bool hasPartner = Game.HasPartner[ActiveSide & 1];
+		bool hasPartner = Game.PlayerActive[ActiveSide & 1];
 		if (!hasPartner) {
 			Fixed depthGap = 1089 - MathUtil.cwo(opponentReach.y);
 			if (MathUtil.cwo(opponentReach.y) < 640) {

@@ -5,8 +5,8 @@ internal partial class PlayerController : ActorBase
 {
     internal void ComputeDeltaPosition(AthleteStats stats)
     {
-        PlayerController target = Game.sf[stats.StrengthLevel];
-        ActorState state = Game.se;
+        PlayerController target = Game.Players[stats.StrengthLevel];
+        ActorState state = Game.Ball;
 
         stats.TravelVector.z = (Fixed)0;
 
@@ -36,7 +36,7 @@ internal partial class PlayerController : ActorBase
     {
         int limit = Mathf.Clamp(700 - Mathf.Abs((int)other.PosY), near ? BaseOffset : ArcLimit, 640);
 
-        if (MathUtil.cwo(other.PosY) < 640 || Game.oy[ActiveSide & 1 ^ 1] && MathUtil.cwo(Game.sf[other.ActiveSide ^ 2].PosY) < 640)
+        if (MathUtil.cwo(other.PosY) < 640 || Game.PlayerActive[ActiveSide & 1 ^ 1] && MathUtil.cwo(Game.Players[other.ActiveSide ^ 2].PosY) < 640)
         {
             int minimum = 500;
             if (!near)
@@ -52,9 +52,9 @@ internal partial class PlayerController : ActorBase
     internal int SelectLowerSide()
     {
         int side = ActiveSide + 1 & 1;
-        if (Game.oy[side])
+        if (Game.PlayerActive[side])
         {
-            if (MathUtil.cwo(Game.sf[side].PosY) < MathUtil.cwo(Game.sf[side + 2].PosY))
+            if (MathUtil.cwo(Game.Players[side].PosY) < MathUtil.cwo(Game.Players[side + 2].PosY))
             {
                 return side;
             }
@@ -69,7 +69,7 @@ internal partial class PlayerController : ActorBase
     {
         Fixed[] values = Game.qa[ActiveSide & 1].ho;
 
-        if (!Game.oy[ActiveSide & 1])
+        if (!Game.PlayerActive[ActiveSide & 1])
         {
             if ((bool)values[21])
             {
@@ -183,14 +183,14 @@ internal partial class PlayerController : ActorBase
 
     internal void SmoothAimAngles(Fixed target, float scale = 0f, bool force = false)
     {
-        ActorState state = Game.se;
+        ActorState state = Game.Ball;
         float pitchTarget = 0f;
         float yawTarget = 0f;
         bool blocked = false;
 
         if (!state.m_Hidden)
         {
-            if (force || (int)Game.aes <= 1 && (bhz != CarClass.den || state.cb >= FixedConst.cyk(5)) && state.fei < 2 && ((int)Game.aes != 0 || ActiveSide != Game.pb))
+            if (force || (int)Game.aes <= 1 && (bhz != CarClass.den || state.cb >= FixedConst.cyk(5)) && state.fei < 2 && ((int)Game.aes != 0 || ActiveSide != Game.Receiver))
             {
                 if (LeftArm != null && RightArm != null)
                 {
@@ -769,7 +769,7 @@ internal partial class PlayerController : ActorBase
 
     internal void AutoPos(ref AutoPosFlags flags)
     {
-        ActorState state = Game.se;
+        ActorState state = Game.Ball;
         bool moveUp = false;
         bool moveDown = false;
         Fixed extraSpeed = (Fixed)0;

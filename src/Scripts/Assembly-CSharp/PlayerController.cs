@@ -93,10 +93,10 @@ internal partial class PlayerController : ActorBase {
                         RecalculateMoveSpeed();
                         break;
                     case ModifierKind.ebg:
-                        if (Game.lu != 0
+                        if (Game.CallIndex != 0
                             && (int)Game.oq < 4
-                            && ActiveSide == Game.pa) {
-                            PlayerController opponent = Game.sf[Game.pb];
+                            && ActiveSide == Game.CurrentPlayer) {
+                            PlayerController opponent = Game.Players[Game.Receiver];
                             ComputeDelay(opponent);
                             cgi(opponent, true);
                         }
@@ -154,7 +154,7 @@ internal partial class PlayerController : ActorBase {
     }
 
     internal Fixed GetBoostPosition() {
-        if (Game.se.bst()) {
+        if (Game.Ball.bst()) {
             Fixed bonus = GetStrategy(ModifierKind.ebh) * FixedConst.hle;
             return MathUtil.cxd((Fixed)StyleOffsets[(int)fso.Style], (Fixed)(-150), (Fixed)500, bonus);
         }
@@ -319,7 +319,7 @@ internal partial class PlayerController : ActorBase {
         if (Countdown > 0 && stepOffset == 0) {
             Countdown -= CGameTe.eyq;
             if (Countdown > 0) {
-                bool holdDepth = Game.ph[3] == 8 || Game.ph[3] == 5;
+                bool holdDepth = Game.PlayerStates[3] == 8 || Game.PlayerStates[3] == 5;
                 if (!holdDepth || (PosY - target.y) * Circuit < 200) {
                     target.y = this.PosY;
                 }
@@ -626,7 +626,7 @@ internal partial class PlayerController : ActorBase {
 
     internal int FindNextWaypoint(bool lookAhead = false, int startIndex = -1) {
         Fixed limit = GetUpperLimit();
-        ActorState state = Game.se;
+        ActorState state = Game.Ball;
         int side = state.fei != 0 ? 0 : 1;
         if (state.ffi[side] == -1) {
             return -1;
@@ -677,7 +677,7 @@ internal partial class PlayerController : ActorBase {
     }
 
     internal Fixed GetSteerLimit(int index, ref Point3 position) {
-        return index > 0 ? MathUtil.cwp(MathUtil.cwo(position.y - Game.se.bsx(index - 1, false, false).Pos.y) / 4, FixedConst
+        return index > 0 ? MathUtil.cwp(MathUtil.cwo(position.y - Game.Ball.bsx(index - 1, false, false).Pos.y) / 4, FixedConst
             .hld, (Fixed)5) : (Fixed)5;
     }
 }

@@ -395,7 +395,7 @@ internal partial class PlayerController : ActorBase
 				bool decided_on_my_stance = false;
 				if (this.Velocity.cnq() > additional_bonus * Aggressiveness)
 				{
-					if (this.Velocity.x * MathUtil.cxb(this.AnchorPosition.x - this.PosX) >= -FixedConst.Epsilon || (Car.Soul == SoulKind.Human && overPlayer.feg * this.Circuit < 0 || Game.Difficulty == Difficulty2.Lowest))
+					if (this.Velocity.x * MathUtil.cxb(this.AnchorPosition.x - this.PosX) >= -FixedConst.Epsilon || (Car.Soul == SoulKind.Human && overPlayer.feg * this.Circuit < 0 || Game.aes == Difficulty2.Lowest))
 					{
 						if (!isStrafingBack || (this.AnchorPosition.x - this.PosX) * this.Circuit * Gains[DecayRate] < -5)
 						{
@@ -1055,7 +1055,7 @@ internal partial class PlayerController : ActorBase
 		}
 
 		float height = this.PosZ.cyh();
-		if ((Game.Cheats & CheatFlags.Hover) != 0)
+		if ((Game.mc & CheatFlags.Hover) != 0)
 		{
 			height += 15f;
 		}

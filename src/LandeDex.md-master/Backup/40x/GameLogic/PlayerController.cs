@@ -25,8 +25,8 @@ internal partial class PlayerController : ActorBase
 
 	internal void UpdateStrategy()
 	{
-		bool serving = Game.oy[(ActiveSide + 1) & 1];
-		recoveryRate = GetEffectiveStat(serving ? 1 : 0, ModifierTable, 0, Game.sf[serving ? ActiveSide ^ 1 : (ActiveSide & 1) ^ 1], true);
+		bool serving = Game.PlayerActive[(ActiveSide + 1) & 1];
+		recoveryRate = GetEffectiveStat(serving ? 1 : 0, ModifierTable, 0, Game.Players[serving ? ActiveSide ^ 1 : (ActiveSide & 1) ^ 1], true);
 		Fixed band = ScaledBand(BalanceConfig.efk, false);
 		baseDrag = FixedConst.cyk(150) - band * FixedConst.cyk(75);
 		sprintLimit = MathUtil.cxc(FixedConst.hlc, FixedConst.cyk(10), (band - FixedConst.cyk(50)) * 2);
@@ -423,7 +423,7 @@ internal partial class PlayerController : ActorBase
 		case GaitKind.dbh:
 			if (kind == GaitKind.dbi)
 			{
-				int[] scores = Game.pi[Game.@or];
+				int[] scores = Game.SetScores[Game.CurrentSet2];
 				if (scores[0] + scores[1] == 1)
 				{
 					heightGain = (heightGain + effectTables[1][0] * scale) >> 1;
