@@ -666,7 +666,7 @@ internal partial class PlayerController : ActorBase {
 		}
 	}
 	internal bool IsTooHigh(AthleteStats stats) {
-		return MathUtil.cwo(stats.Pos.y) > 1389 - stats.ServeAngle * 200 + Game.CourtScale * BaseOffset;
+		return MathUtil.cwo(stats.Pos.y) > 1389 - stats.ServeAngle * 200 + Fixed.cya(Game.CourtScale * BaseOffset);
 	}
 	internal bool ShouldYield(AthleteStats stats) {
 		if (MathUtil.cwo(this.PosY) >= 1389) {
