@@ -93,14 +93,14 @@ namespace n {
                     }
                 }
             }
-            Ball.RootObject.SetActive (vis);
+            Ball.dad.SetActive (vis);
             if (Ball.fgd != null) {
                 Ball.fgd.gameObject.SetActive (vis);
             }
             for (int i = 0; i < 4; i++) {
                 PlayerController cLine = Players [i];
                 if (cLine.Car.Soul != 0) {
-                    cLine.RootObject.SetActive (vis);
+                    cLine.dad.SetActive (vis);
                     if (!vis) {
                         cLine.HideHud (false);
                     }
