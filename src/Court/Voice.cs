@@ -1,0 +1,4 @@
+internal static partial class Voice
+{
+    internal static UnityEngine.AudioClip igk;
+}
