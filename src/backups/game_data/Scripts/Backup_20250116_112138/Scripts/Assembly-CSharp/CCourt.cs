@@ -138,7 +138,7 @@ namespace n
 			{
 				for (int o = 0; o < 4; o++)
 				{
-					global::PlayerController player3 = global::CGameTe.LinkedCourt.Players[o];
+					global::PlayerController player3 = global::CGameTe.exy.Players[o];
 					if ((byte)player3.Car.Soul != 0)
 					{
 						demoFile.duo(player3.Rate);
@@ -157,9 +157,9 @@ namespace n
 			}
 			if ((flags & ReplayFlags.Positions) != 0)
 			{
-				demoFile.duo(Ball.PosX);
-				demoFile.duo(Ball.PosY);
-				demoFile.duo(Ball.PosZ);
+				demoFile.duo(Ball.x);
+				demoFile.duo(Ball.y);
+				demoFile.duo(Ball.z);
 				for (int p = 0; p < 4; p++)
 				{
 					global::PlayerController player4 = Players[p];
@@ -235,9 +235,9 @@ namespace n
 				{
 					demoFile.duj(NextPointTime);
 				}
-				demoFile.duj((int)global::CGameSys.m_Random.StateA);
-				demoFile.duj((int)global::CGameSys.m_Random.StateB);
-				demoFile.duj((int)global::CGameSys.m_Random.StateC);
+				demoFile.duj((int)global::CGameSys.m_Random.ika);
+				demoFile.duj((int)global::CGameSys.m_Random.ikb);
+				demoFile.duj((int)global::CGameSys.m_Random.ikc);
 				if ((int)global::CGameTe.LogLevel >= 2)
 				{
 					demoFile.Flush();
@@ -286,9 +286,9 @@ namespace n
 				}
 				else
 				{
-					this.ApplyDemoValue(demoFile.ReadLong(), ref Ball.CarPosition.x);
-					this.ApplyDemoValue(demoFile.ReadLong(), ref Ball.CarPosition.y);
-					this.ApplyDemoValue(demoFile.ReadLong(), ref Ball.CarPosition.z);
+					this.ApplyDemoValue(demoFile.ReadLong(), ref Ball.cyr.x);
+					this.ApplyDemoValue(demoFile.ReadLong(), ref Ball.cyr.y);
+					this.ApplyDemoValue(demoFile.ReadLong(), ref Ball.cyr.z);
 				}
 				for (int i = 0; i < 4; i++)
 				{
@@ -437,10 +437,10 @@ namespace n
 				uint stateA = (uint)demoFile.dts();
 				uint stateB = (uint)demoFile.dts();
 				uint stateC = (uint)demoFile.dts();
-				global::Assert.dyg(flag || global::CGameTe.SkipDesyncChecks || (global::CGameSys.m_Random.StateA == stateA && global::CGameSys.m_Random.StateB == stateB && global::CGameSys.m_Random.StateC == stateC), string.Empty);
-				global::CGameSys.m_Random.StateA = stateA;
-				global::CGameSys.m_Random.StateB = stateB;
-				global::CGameSys.m_Random.StateC = stateC;
+				global::Assert.dyg(flag || global::CGameTe.SkipDesyncChecks || (global::CGameSys.m_Random.ika == stateA && global::CGameSys.m_Random.ikb == stateB && global::CGameSys.m_Random.ikc == stateC), string.Empty);
+				global::CGameSys.m_Random.ika = stateA;
+				global::CGameSys.m_Random.ikb = stateB;
+				global::CGameSys.m_Random.ikc = stateC;
 			}
 			else if (CourtSide != ActionStage && !a)
 			{
@@ -478,7 +478,7 @@ namespace n
 		{
 			if (Cheered)
 			{
-				global::CGameTe.LinkedCourt.QueueEvent(a, b, c);
+				global::CGameTe.exy.QueueEvent(a, b, c);
 			}
 			else
 			{
@@ -514,12 +514,12 @@ namespace n
 						}
 					}
 				}
-				return global::CGameTe.LinkedCourt.RequestAction(a, b, c, d, e, f, g, h);
+				return global::CGameTe.exy.RequestAction(a, b, c, d, e, f, g, h);
 			}
 			global::ShotState slot = null;
-			if (global::CGameTe.HostCourt.Cheered)
+			if (global::CGameTe.exz.Cheered)
 			{
-				int num = (IsLocalOwner ? global::CGameTe.HostCourt.FaultCooldown : FaultCooldown) & 0x1F;
+				int num = (IsLocalOwner ? global::CGameTe.exz.FaultCooldown : FaultCooldown) & 0x1F;
 				global::ShotState[] array = ((a != -1) ? Players[a].ShotSlots[num] : CourtSurfaces[num]);
 				int num2 = 0;
 				while (num2 < 2)
@@ -564,10 +564,10 @@ namespace n
 				int num2 = -3;
 				ActionScript.Params.fpl((int)a + num2, 0);
 				ActionScript.Params.SetString(1, b ?? "-1");
-				InfoIniEntry.SetValue(-2.0);
-				ServeIniEntry.SetValue(-2.0);
+				InfoIniEntry.cjx(-2.0);
+				ServeIniEntry.cjx(-2.0);
 				ActionScript.OnEnter(false);
-				int num3 = InfoIniEntry.GetInt();
+				int num3 = InfoIniEntry.cju();
 				if (num3 >= 0)
 				{
 					a = (global::ActionCode)(num3 - num2);
@@ -631,7 +631,7 @@ namespace n
 				PlayerStates[4] = f;
 				PlayerStates[5] = g;
 				PlayerStates[6] = (h ? 1 : 0);
-				BallOffset = Ball.Velocity.Length() * global::FixedConst.cyi(36);
+				BallOffset = Ball.biv.cnq() * global::FixedConst.cyi(36);
 				a.LastAttemptTime = global::CGameTe.dao;
 			}
 			Players[PlayerStates[0]].Car.Matrix[PlayerStates[1]][0] += e;
@@ -881,11 +881,11 @@ namespace n
 				string text = CourtKey + "_p";
 				if (AutoAdjustScores)
 				{
-					if (!global::CGame.Saves.Contains(player.TourEntry.TourNum))
+					if (!global::CGame.Saves.Contains(player.fso.TourNum))
 					{
 						continue;
 					}
-					global::PlayerState state = global::CGame.Saves.Find(player.TourEntry.TourNum);
+					global::PlayerState state = global::CGame.Saves.Find(player.fso.TourNum);
 					global::CoachData.PlayerState coachState = global::CGame.Saves.GetState(state);
 					global::ArrayUtil.Add(coachState.Profile.Matrix, record.Matrix);
 					global::ArrayUtil.Add(coachState.Profile.Dist, record.Dist);
