@@ -1,0 +1,144 @@
+#if PLAYER_PARTS // comes in with the PlayerController parts (src/Game.csproj Remove list); delete this line and the last one then
+using UnityEngine;
+
+// What the court and the game call on a player that no part declares.
+internal partial class PlayerController
+{
+    internal n.CPlayerBnk fso;
+
+    // Loads model a (again when b): the mesh and its mirror, the animator with its clips, the bones, the hit points.
+    internal void Load(string a, bool b)
+    {
+        if (b || this.dad == null || this.dad.name != a)
+        {
+            this.bhr();
+            this.LoadMesh(a, n.CObject3D.MaterialMode.None, false, false, false);
+        }
+        if (this.frp == null)
+        {
+            this.frp = new PlayerController();
+        }
+        if (b || this.frp.dad == null || this.frp.dad.name != a)
+        {
+            this.frp.bhr();
+            this.frp.LoadMesh(a, n.CObject3D.MaterialMode.None, false, false, false);
+        }
+        this.ModelName = this.boneMapSection = a;
+        foreach (PlayerController p in new[] { this, this.frp })
+        {
+            p.el = new n.CAnimator(p.dad);
+            p.fkt = new AnimatorOverrideController(p.el.Controller != null ? p.el.Controller.runtimeAnimatorController : null);
+            if (p.el.Controller != null)
+            {
+                p.el.Controller.runtimeAnimatorController = p.fkt;
+            }
+        }
+        InitAnimLists();
+        for (int i = 0; i < 69; i++)
+        {
+            if (!IsVariant((AnimState)i) && HasOwnList((AnimState)i))
+            {
+                this.dah[i].Load("Animation/" + gbs[i] + "/", fso != null ? fso.Name : a, (AnimState)i, this, null, b);
+            }
+        }
+        this.FindBones();
+        this.SetupFootPlanter();
+        this.ComputeHitPoints();
+    }
+
+    // The player stops for a new point: input, tracks, run and plan cleared (and the run profile solved again when a).
+    internal void Reset(bool a)
+    {
+        this.ResetInputState();
+        this.Behavior.Reset();
+        this.Partner.Reset();
+        this.Velocity = new Point3();
+        this.AnchorPosition = this.CarPosition;
+        this.AimMode = this.DefaultIndex = fps;
+        this.bhz = default(CarClass);
+        this.Flags = default(InputFlags);
+        this.Node = null;
+        if (a)
+        {
+            this.SimulateRace();
+        }
+    }
+
+    // The animator takes the tracks' state now (and the body its place when a).
+    internal void bzl(bool a)
+    {
+        this.UpdatePose();
+        this.ApplyTransform(-1, !a);
+    }
+
+    // The computer player's step: it plans its hit when it has none, then runs toward its anchor.
+    internal void cbn()
+    {
+        if (this.AimMode == fps && Game.Ball.bst())
+        {
+            this.PlanIntercept();
+        }
+        this.UpdateDriverTarget(this.AnchorPosition, false, 0);
+        this.cey(default(AutoPosFlags), false, 0);
+    }
+
+    // The racket back at its place in the hand.
+    internal void Racket(bool a)
+    {
+        if (a)
+        {
+            this.RestoreRacket();
+        }
+        else if (this.SlotThird != null)
+        {
+            this.ApplyViewTransform();
+        }
+    }
+
+    internal void SetActive(bool a)
+    {
+        if (this.dad != null)
+        {
+            this.dad.SetActive(a);
+        }
+    }
+
+    // The animation tracks are cleared (the player stops moving).
+    internal void bxo(bool a)
+    {
+        this.Behavior.ClearState();
+        this.Partner.ClearState();
+        if (a)
+        {
+            this.UpdatePose();
+        }
+    }
+
+    // The pending input is dropped.
+    internal void bxk(bool a)
+    {
+        this.ResetInputState();
+        this.Velocity = new Point3();
+    }
+
+    internal void but()
+    {
+        this.FindBones();
+    }
+
+    internal void buz()
+    {
+        this.SetupFootPlanter();
+    }
+
+    // The player turns toward the point's end b (and goes back to standing when d).
+    internal void cgk(Reaction a, ref Point3 b, ScoreRecord.a c, bool d)
+    {
+        this.Midpoint = MathUtil.Atan2(this.Circuit * (b.x - this.PosX), -(b.y - this.PosY) * this.Circuit) * 2048 / FixedConst.Pi;
+        if (d)
+        {
+            this.Behavior.Queued = AnimState.Stand;
+        }
+    }
+}
+#endif
