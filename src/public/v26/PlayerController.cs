@@ -581,7 +581,7 @@ internal partial class PlayerController : ActorBase
 		this.ApplyTransform(-1, false);
 		if (!Game.IsNetworkGame || Game.IsRemote)
 		{
-			if ((int)CGameTe.ReplayMode != 0)
+			if (CGameTe.eya.bjq)
 			{
 				this.AimPitch = this.AimYaw = 0f;
 			}
@@ -955,13 +955,13 @@ internal partial class PlayerController : ActorBase
 
 	internal Point3 GetCameraPoint(CameraTarget a)
 	{
-		return a == CameraTarget.Spot ? CGameTe.Session.Anchors[ActiveSide].Origin : a == CameraTarget.Body ? Game.Ball.cyr : Game.Ball.bsx(AimMode, true, true).Pos;
+		return a == CameraTarget.Spot ? SavedOrigin : a == CameraTarget.Body ? Game.Ball.cyr : Game.Ball.bsx(AimMode, true, true).Pos;
 	}
 
 	internal void UpdateCamera(bool firstRun = true)
 	{
 		PrepareFrame();
-		if (!CGameTe.Session.IsPaused || CGameTe.Session.IsStepping)
+		if (!CGameSys.m_Pause)
 		{
 			this.UpdatePose();
 			if (this.Latched)
@@ -1022,7 +1022,7 @@ internal partial class PlayerController : ActorBase
 			return;
 		}
 
-		if ((int)CGameTe.ViewMode == 0)
+		if ((int)Game.md == 0)
 		{
 			Transform boneTransform = this.fkn[1].fh;
 			Vector3 markerPosition = boneTransform.position;
@@ -1074,7 +1074,7 @@ internal partial class PlayerController : ActorBase
 
 	internal void UpdateFacing(int a = -1, bool b = false)
 	{
-		if ((int)CGameTe.ReplayMode != 0)
+		if (CGameTe.eya.bjq)
 		{
 			this.ApplyTransform(a, true);
 			return;
