@@ -7,10 +7,16 @@ internal class ResourceHandle
 		internal string[] Values;
 		internal double Result;
 		internal string ResultText;
+		internal object[] Objects = new object[0];
 
 		internal ParamList(params string[] values)
 		{
 			this.Values = values;
+		}
+
+		internal ScriptValue fpc(int index)
+		{
+			return new ScriptValue(this, index, index >= 0 && index < this.Objects.Length ? this.Objects[index] : null);
 		}
 
 		internal int joe
