@@ -227,7 +227,7 @@ internal partial class CStadium
 
 		for (int j = 0; j < CGameTe.exy.CrowdAnimators2.Length; ++j)
 		{
-			CGameTe.exy.CrowdAnimators2[j].el.enabled = enable;
+			CGameTe.exy.CrowdAnimators2[j].Controller.enabled = enable;
 		}
 
 		if (enable)
