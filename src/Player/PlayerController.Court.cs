@@ -121,6 +121,12 @@ internal partial class PlayerController
         this.Velocity = new Point3();
     }
 
+    // The player's skills and form written to section a of the ini store (b and c: which stats, unused by the store).
+    internal void WriteStats(string a, StatOptions b, bool c)
+    {
+        this.SaveSkills(a);
+    }
+
     internal void but()
     {
         this.FindBones();

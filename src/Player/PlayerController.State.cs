@@ -80,3 +80,9 @@ internal partial class PlayerController
     internal Stroke fwo;
     internal di fyu;
 }
+
+internal partial class PlayerController
+{
+    internal Fixed QuantizedFatigue;
+    internal Fixed QuantizedHeight;
+}

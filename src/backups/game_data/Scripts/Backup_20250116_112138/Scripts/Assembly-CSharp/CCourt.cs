@@ -126,8 +126,8 @@ namespace n
 								demoFile.duq((sbyte)player2.Strategy[l][n]);
 								if (n == 17)
 								{
-									demoFile.duq((sbyte)player2.Settings.GetInt("XpBoostCost", 0, true));
-									demoFile.duq((sbyte)player2.Settings.GetInt("XpBoostNbPoint", 0, true));
+									demoFile.duq((sbyte)player2.matchRecord.GetInt("XpBoostCost", 0, true));
+									demoFile.duq((sbyte)player2.matchRecord.GetInt("XpBoostNbPoint", 0, true));
 								}
 							}
 						}
@@ -194,12 +194,12 @@ namespace n
 					}
 					for (int s = 0; s < 4; s++)
 					{
-						demoFile.duj(player6.SkillTable[s]);
+						demoFile.duj(player6.fvi[s]);
 					}
 					for (int t = 0; t < 2; t++)
 					{
 						demoFile.duj(player6.LevelTable[t]);
-						demoFile.duj(player6.BonusTable[t]);
+						demoFile.duj(player6.fvk[t]);
 					}
 					if ((flags & ReplayFlags.Levels) != 0)
 					{
@@ -226,7 +226,7 @@ namespace n
 					global::PlayerController player7 = Players[v];
 					if ((byte)player7.Car.Soul != 0)
 					{
-						demoFile.duq((sbyte)player7.Animation);
+						demoFile.duq((sbyte)player7.PendingAnim);
 					}
 				}
 				demoFile.duo(global::CGameTe.dao);
@@ -335,12 +335,12 @@ namespace n
 					}
 					for (int m = 0; m < 4; m++)
 					{
-						player3.SkillTable[m] = demoFile.dts();
+						player3.fvi[m] = demoFile.dts();
 					}
 					for (int n = 0; n < 2; n++)
 					{
 						player3.LevelTable[n] = demoFile.dts();
-						player3.BonusTable[n] = demoFile.dts();
+						player3.fvk[n] = demoFile.dts();
 					}
 					if ((FrameFlags & ReplayFlags.Levels) != 0 && demoFile.dtz() != player3.Car.Level && CurrentGame == -1)
 					{
@@ -407,8 +407,8 @@ namespace n
 					if ((byte)player4.Car.Soul != 0)
 					{
 						global::AnimState anim = (global::AnimState)demoFile.dtz();
-						global::Assert.dyg(global::CGameTe.SkipDesyncChecks || player4.Animation == anim, string.Empty);
-						player4.Animation = (global::AnimState)Mathf.Clamp((int)anim, 0, 49);
+						global::Assert.dyg(global::CGameTe.SkipDesyncChecks || player4.PendingAnim == anim, string.Empty);
+						player4.PendingAnim = (global::AnimState)Mathf.Clamp((int)anim, 0, 49);
 					}
 				}
 				bool flag = false;
@@ -520,22 +520,22 @@ namespace n
 			if (global::CGameTe.exz.Cheered)
 			{
 				int num = (IsLocalOwner ? global::CGameTe.exz.FaultCooldown : FaultCooldown) & 0x1F;
-				global::ShotState[] array = ((a != -1) ? Players[a].ShotSlots[num] : CourtSurfaces[num]);
+				global::ShotState[] array = ((a != -1) ? Players[a].tm[num] : CourtSurfaces[num]);
 				int num2 = 0;
 				while (num2 < 2)
 				{
 					global::ShotState slot2 = array[num2];
-					if (slot2.Action == global::ActionCode.None)
+					if (slot2.CurrentAction == global::ActionCode.None)
 					{
-						slot2.Action = c;
+						slot2.CurrentAction = c;
 						slot = slot2;
 						break;
 					}
-					if (slot2.Action == c)
+					if (slot2.CurrentAction == c)
 					{
 						if (!IsLocalOwner)
 						{
-							global::CGameTe.Audio.Retrigger(slot2.ResolvedAction, d, slot2.Phase, h);
+							global::CGameTe.Audio.Retrigger(slot2.QueuedAction, d, slot2.Phase, h);
 						}
 						return global::ActionCode.Blocked;
 					}
@@ -546,7 +546,7 @@ namespace n
 			c = global::CGameTe.PlayAction(c, d, e, f, g, h, null);
 			if (slot != null)
 			{
-				slot.ResolvedAction = c;
+				slot.QueuedAction = c;
 				slot.Phase = global::CGameTe.FrameCount;
 			}
 			return c;
