@@ -909,7 +909,7 @@ internal partial class PeerSync: NetBase
 				CGameTe.UpdateMenuFlags();
 			}
 
-			CGameTe.exz.mr = false;
+			CGameTe.exz.Cheered = false;
 		}
 
 		NetBase.giu();
