@@ -116,8 +116,8 @@ partial class PlayerController : ActorBase
 		internal Point3 Share;
 		internal void Set(int start, int end, Point3 total)
 		{
-			this.From = start + PlayerController.Game.lz;
-			this.EndIndex = end + PlayerController.Game.lz;
+			this.From = start + PlayerController.Game.FaultCooldown;
+			this.EndIndex = end + PlayerController.Game.FaultCooldown;
 			this.Share = total / (end - start + 1);
 		}
 		internal bool IsActive()

@@ -557,10 +557,10 @@ internal partial class PlayerController : ActorBase
         {
             if (MathUtil.cwo(Velocity.x) >= FixedConst.cyk(190) && Game.aev != null)
             {
-                float volume = Circuit * Game.nt.hu > 0 ? 0.65f : 0.9f;
+                float volume = Circuit * Game.Conditions.Orientation > 0 ? 0.65f : 0.9f;
                 skidCount--;
                 skidTime = CGameTe.dao.cxs();
-                Game.ka(ActiveSide, false, global::ActionCode.wi, (int)(this.PosX.cyh() / 16f), true, 0, -1, volume);
+                Game.RequestAction(ActiveSide, false, global::ActionCode.wi, (int)(this.PosX.cyh() / 16f), true, 0, -1, volume);
             }
             else
             {

@@ -496,7 +496,7 @@ partial class PlayerController : ActorBase
     {
         ActorState player = Game.Ball;
 
-        if (Game.lz < HoldTicks && AimMode > 0)
+        if (Game.FaultCooldown < HoldTicks && AimMode > 0)
         {
             return HitResult.dfj;
         }
@@ -604,24 +604,24 @@ partial class PlayerController : ActorBase
                 {
                     Fixed h = FixedConst.hlf;
 
-                    if (el.PreviousState != AnimState.bay || Game.ip() - Behavior.Playback.StartTime > h)
+                    if (el.PreviousState != AnimState.bay || Game.GetTotalTime() - Behavior.Playback.StartTime > h)
                     {
                         return;
                     }
 
-                    g *= FixedConst.hld - (Game.ip() - Behavior.Playback.StartTime) / h;
+                    g *= FixedConst.hld - (Game.GetTotalTime() - Behavior.Playback.StartTime) / h;
                 }
             }
             else if (Partner.Anim != AnimState.bay)
             {
                 Fixed h = FixedConst.hlf;
 
-                if (Partner.PreviousState != AnimState.bay || Game.ip() - Partner.TransitionStart > h)
+                if (Partner.PreviousState != AnimState.bay || Game.GetTotalTime() - Partner.TransitionStart > h)
                 {
                     return;
                 }
 
-                g *= FixedConst.hld - (Game.ip() - Partner.TransitionStart) / h;
+                g *= FixedConst.hld - (Game.GetTotalTime() - Partner.TransitionStart) / h;
             }
         }
 

@@ -96,7 +96,7 @@ internal partial class PlayerController : ActorBase
                     adjusted = chance * MathUtil.Max(FixedConst.cyk(DivisorB), 1 + ratio);
                 }
 
-                if (Game.ow != 0 && ratio >= 0)
+                if (Game.Outcome != 0 && ratio >= 0)
                 {
                     adjusted = adjusted + chance >> 1;
                 }
@@ -200,14 +200,14 @@ internal partial class PlayerController : ActorBase
                     TransformBoneVector(RightArm, Vector3.zero, out Vector3 rightBase, false);
                     TransformBoneVector(RightArm, axis, out Vector3 rightTip, false);
                     float gain = Gains[DecayRate].cyh();
-                    blocked = Game.kw(ref leftBase, ref leftTip, ref rightBase, ref rightTip, out pitchTarget, out yawTarget, gain);
+                    blocked = Game.ComputeHeadAngles(ref leftBase, ref leftTip, ref rightBase, ref rightTip, out pitchTarget, out yawTarget, gain);
                     Fixed delta = target - Midpoint;
                     AimYaw += delta.cyh() * gain * 3.1415927f / 2048f;
                 }
             }
         }
 
-        int steps = Game.ms ? Game.pt / 2 + 1 : 1;
+        int steps = Game.ms ? Game.GuardPressure / 2 + 1 : 1;
         float stepSize = 0.05235988f;
 
         if (scale != 0f)
@@ -267,9 +267,9 @@ internal partial class PlayerController : ActorBase
         {
             SmoothAimAngles(PreviousAngle, Time.deltaTime / CGameSys.m_SecondByFrame, false);
             PreviousAngle = Midpoint;
-            if (Game.ms && Game.pt != 0)
+            if (Game.ms && Game.GuardPressure != 0)
             {
-                float blend = 5f / (Game.pt + 5);
+                float blend = 5f / (Game.GuardPressure + 5);
                 AimPitch = Mathf.Lerp(AimPitchBase, AimPitch, blend);
                 AimYaw = Mathf.Lerp(AimYawBase, AimYaw, blend);
             }

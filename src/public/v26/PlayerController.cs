@@ -248,7 +248,7 @@ internal partial class PlayerController : ActorBase
 				{
 					this.Behavior.CopyFrom(this.Partner);
 					this.Partner.Anim = AnimState.None;
-					this.Behavior.TransitionStart = this.Partner.TransitionStart = Game.Now();
+					this.Behavior.TransitionStart = this.Partner.TransitionStart = Game.GetTotalTime();
 				}
 			}
 		}

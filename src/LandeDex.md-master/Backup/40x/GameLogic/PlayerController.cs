@@ -43,7 +43,7 @@ internal partial class PlayerController : ActorBase
 			pushForce = MathUtil.Min(pushLimit, (Game.qn - previousStats[29]) * FixedConst.hle);
 			pushForce += pushBonus;
 			effortRatio += pushForce.cyh() * 100f;
-			if (Game.pl[ActiveSide & 1] < Game.pl[(ActiveSide & 1) ^ 1])
+			if (Game.DoubleFaults[ActiveSide & 1] < Game.DoubleFaults[(ActiveSide & 1) ^ 1])
 			{
 				pushForce >>= 1;
 			}
@@ -434,7 +434,7 @@ internal partial class PlayerController : ActorBase
 			fatigueGain *= FixedConst.hld + FixedConst.cyk(10) * MathUtil.cwp((Tuning[20] - Tuning[19]) / 20, FixedConst.hlc, FixedConst.hld);
 			break;
 		}
-		heightGain *= (Game.ot + 2) / new Fixed(8);
+		heightGain *= (Game.BallSpeed + 2) / new Fixed(8);
 		Fixed before = MathUtil.cxc(FixedConst.hld, FixedConst.cyk(60), ReferenceHeight);
 		Fixed after = MathUtil.cxc(FixedConst.hld, FixedConst.cyk(60), ReferenceHeight + heightGain);
 		heightGain *= FixedConst.cyk(85);
