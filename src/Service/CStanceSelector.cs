@@ -461,7 +461,7 @@ internal partial class PlayerController : ActorBase
 
 	internal void LoadProfile(string fileName)
 	{
-		this.fso.Load(fileName);
+		this.fso.LoadOptions(fileName);
 		this.Gains[31] = Fixed.cya(this.fso.Talent[31]);
 		this.Gains[32] = Fixed.cya(this.fso.Talent[32]);
 	}
@@ -834,8 +834,8 @@ internal partial class PlayerController : ActorBase
 		this.matchRecord = Telemetry.SaveStore.OpenRecord(Localizer.Get(requestKey), true, true);
 		this.matchRecord.Persistent = true;
 		this.matchRecord.dwg("InjuryNum", -1.0, Telemetry.SaveStore);
-		this.matchRecord.dwf("NameS", this.fso.ShortName, Telemetry.SaveStore);
-		this.matchRecord.dwf("NameVS", this.fso.VsName, Telemetry.SaveStore);
+		this.matchRecord.dwf("NameS", this.fso.CompactName, Telemetry.SaveStore);
+		this.matchRecord.dwf("NameVS", this.fso.DisplayName, Telemetry.SaveStore);
 		this.Boost = (Fixed)(this.BoostPoints = 0);
 		this.fatigue = (Fixed)1;
 		this.ReferenceHeight = (Fixed)1;
