@@ -135,4 +135,9 @@ internal partial class ReplayState
         return a.dpy(0, true);
     }
 }
+internal partial class CGameTe
+{
+    // The replay of the last point.
+    internal static ReplayState eya = new ReplayState();
+}
 #endif
