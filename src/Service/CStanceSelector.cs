@@ -831,7 +831,7 @@ internal partial class PlayerController : ActorBase
 	internal void StartMatch()
 	{
 		string requestKey = string.Format("InGame_p{0:D}", this.ActiveSide + 1);
-		this.matchRecord = Telemetry.SaveStore.OpenRecord(Localizer.Get(requestKey), true, true);
+		this.matchRecord = Telemetry.SaveStore.OpenRecord(Localizer.ddo(requestKey), true, true);
 		this.matchRecord.Persistent = true;
 		this.matchRecord.dwg("InjuryNum", -1.0, Telemetry.SaveStore);
 		this.matchRecord.dwf("NameS", this.fso.CompactName, Telemetry.SaveStore);
@@ -922,7 +922,7 @@ internal partial class PlayerController : ActorBase
 			if (eno[i] != null)
 			{
 				string skillKey = "Skill_" + eno[i];
-				Telemetry.SaveStore.dxh(key, Localizer.Get(skillKey), (double)this.skillScores[i]);
+				Telemetry.SaveStore.dxh(key, Localizer.ddo(skillKey), (double)this.skillScores[i]);
 				total += this.skillScores[i] * gcl[i];
 			}
 		}

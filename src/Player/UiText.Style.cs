@@ -1,0 +1,11 @@
+#if PLAYER_PARTS // comes in with the PlayerController parts (src/Game.csproj Remove list); delete this line and the last one then
+// Rich-text styling of the screens' texts.
+internal static partial class UiText
+{
+    // Text a shown in the screens' style b (TextMeshPro style tag).
+    internal static string cpd(string a, string b)
+    {
+        return "<style=\"" + b + "\">" + a + "</style>";
+    }
+}
+#endif
