@@ -52,5 +52,37 @@ public class StartTests
 		Assert.Equal(128, gray.r);
 		Assert.Equal(180, ii.Scale(source, 0.5f, false, 2f, 0, null, null).GetPixels32()[0].g);
 	}
+
+	// A component on CGameSys as CGameTe is (its own start and deferred update), to watch the host's calls.
+	class Probe : CGameSys
+	{
+		internal int Fixed, Deferred, Late, Steps;
+		void Start() { this.cka("Tennis.Ini"); base.StartCoroutine(this.Count()); }
+		void FixedUpdate() { this.Fixed++; }
+		void LateUpdate() { this.Late++; }
+		System.Collections.IEnumerator Count() { for (;;) { this.Steps++; yield return null; } }
+		public override void ProcessDeferredUpdate() { this.Deferred++; Telemetry.SaveStore.dxa("Game", "Autosave", 3, true); }
+		public override bool CanStart(int a = 0) { return true; }
+		public override string GetSaveName() { return "Probe"; }
+		public override void CheckSceneLoaded(string sceneName) { }
+		public override hd.c GetCollisionFlags(gi kind) { return 0; }
+		public override int GetIndexForKind(gi kind) { return 0; }
+		public override int GetMaxPlayerCount() { return 4; }
+		public override bool Stop(string mode = null) { return true; }
+		public override void SubmitOnlineResult(int elo, int gameCount, int giveUpCount, bool giveUp = false, bool localOnly = false, bool skipLevels = false) { }
+	}
+
+	[Fact]
+	public void HostRunsTheLifecycleAndQuits()
+	{
+		DataFolder.Enter();
+		File.WriteAllText("Tennis.Ini", File.ReadAllText("Tennis.Ini").Replace("Autosave=3\n", ""));
+		Probe probe = (Probe)Host.Run(typeof(Probe), 5);
+		Assert.Equal(0, Host.Errors);
+		Assert.Equal(CGameSys.c.dnh, CGameSys.m_Initializing);
+		Assert.Equal(new[] { 5, 1, 5, 6 }, new[] { probe.Fixed, probe.Deferred, probe.Late, probe.Steps });
+		Assert.Contains("Autosave=3", File.ReadAllText("Tennis.Ini"));
+		Assert.Null(CGameSys.m_pCurrent);
+	}
 }
 }
