@@ -25,114 +25,95 @@ public class NetTests
 		}
 	}
 
-	// A NetBase that exchanges settings as PeerSync does (Connection, then Ready) and counts Input messages.
-	internal class Peer : NetBase
+	// One side of a match: settings from its ini, online, then 64 lockstep frames with its inputs, the desync
+	// check (the guest spoils frame 16's), a peer state. Runs as host (port 0) or joins the port, in its own copy.
+	internal static string Side(int port, int elo)
 	{
-		internal SettingsBase Other;
-		internal int Inputs;
-
-		public override SettingsBase CreateSettingsPacket() { return new SettingsBase(); }
-
-		internal override void SendSettings()
+		Telemetry.SaveStore = new SaveStore(Path.GetTempFileName());
+		Telemetry.SaveStore.dxh("OnlineRanking", "Elo", elo);
+		Telemetry.SaveStore.dxh("NW_Intern", "SkillMode", elo / 500);
+		PeerSync side = new PeerSync();
+		bool host = port == 0;
+		if (host)
+			side.Host(0);
+		else
+			side.Join("127.0.0.1", port);
+		Func<Func<bool>, bool> until = done =>
 		{
-			lock (kox)
+			for (int i = 0; i < 1000; i++, Thread.Sleep(5))
 			{
-				NetSender.Start(kox, MessageType.Connection, 0);
-				new SettingsBase { Session = knt }.WriteFields(kox);
-				kox.dfj(SendFlags.Immediate, null, false);
+				if (done())
+					return true;
+				side.Poll();
 			}
-		}
-
-		public override void OnConnectionCompleted(ConnectionData connection)
+			return false;
+		};
+		if (host)
+			File.WriteAllText(Path.Combine(Path.GetTempPath(), "tem-net-port"), NetBase.HostPort.ToString());
+		bool online = until(() => NetBase.kio == NetBase.EStatus.kik);
+		PeerSync.StartSync(1);
+		string wrong = string.Empty;
+		PeerSync.PackedInput[] local = new PeerSync.PackedInput[1], remote = new PeerSync.PackedInput[1];
+		for (int step = 0; step < 64; step++)
 		{
-			if (connection.klr == MessageType.Connection)
-				kio = EStatus.Connected;
-			else
-				base.OnConnectionCompleted(connection);
-		}
-
-		public override void HandleReceived(ByteReader reader)
-		{
-			MessageHeader header = new MessageHeader(reader.fqj());
-			if (header.Id == MessageType.Connection && kio != EStatus.Connected)
+			if (PeerSync.IsInputDue())
 			{
-				this.Other = this.CreateSettingsPacket();
-				this.Other.ReadFields(reader);
-				if (IsHost)
-					this.SendSettings();
-				else
-					knt = this.Other.Session;
-				this.OnConnectionCompleted(new ConnectionData { klr = header.Id });
+				int sent = NetBase.Session.Pending.Position;
+				PeerSync.SendInputs(new[] { Input(PeerSync.SendHead, host) });
+				lock (NetBase.Session.Pending)
+				{
+					if (host && PeerSync.SendHead > 10 && PeerSync.SendHead <= 15 && NetBase.Session.Pending.Position == sent + 12)
+						NetBase.Session.Pending.Position = sent;
+				}
 			}
-			else if (header.Id == MessageType.Input)
-				this.Inputs += reader.ReadByte();
-			reader.fqd(0);
-			base.HandleReceived(reader);
+			if (!until(() => PeerSync.TakeFrame(local, remote)))
+				return "stuck at " + step;
+			int frame = PeerSync.LastCount;
+			if (local[0].Data != (frame < NetBase.pt ? 0 : Input(frame, host).Data) || remote[0].Data != (frame < NetBase.pt ? 0 : Input(frame, !host).Data))
+				wrong += " " + frame;
+			PeerSync.SyncFrame check = PeerSync.SyncFrames[frame & 63];
+			check.Indices[0] = frame;
+			check.Values[18] = (Fixed)(frame * 3 + (!host && frame == 16 ? 1 : 0));
+			if ((frame & 15) == 0 && frame >= 32)
+				PeerSync.SendSyncCheck(PeerSync.SyncFrames[frame - 32 & 63]);
 		}
-
-		// Polls until the condition holds (10 s at most).
-		internal bool Until(Func<bool> done)
-		{
-			for (int i = 0; i < 1000 && !done(); i++)
-			{
-				this.Poll();
-				Thread.Sleep(10);
-			}
-			return done();
-		}
-
-		internal void SendInput(byte value)
-		{
-			lock (kox)
-			{
-				NetSender.Start(kox, MessageType.Input, 1);
-				kox.WriteByte(value);
-				kox.dfj(SendFlags.None, null, false);
-			}
-		}
-
-		// The guest's side, run in the other copy: joins, goes online, sends 3 inputs, waits for the host's 2, leaves.
-		internal static string Guest(int port)
-		{
-			Peer guest = new Peer();
-			guest.Join("127.0.0.1", port);
-			bool online = guest.Until(() => kio == EStatus.kik);
-			for (byte i = 1; i <= 3; i++)
-				guest.SendInput(i);
-			guest.Poll();
-			bool inputs = guest.Until(() => guest.Inputs == 3);
-			bool lost = guest.Until(() => kio == EStatus.Lost);
-			return string.Format("{0} {1} {2} {3}", online, knt, inputs, lost);
-		}
-	}
-
-	[Fact]
-	public void HostAndGuestConnectExchangeSettingsAndInputsOverLoopback()
-	{
-		Peer host = new Peer();
-		host.Host(0);
-		MethodInfo guestSide = new Copy().LoadFromAssemblyPath(typeof(Peer).Assembly.Location).GetType(typeof(Peer).FullName).GetMethod("Guest", BindingFlags.Static | BindingFlags.NonPublic);
-		Task<object> guest = Task.Run(() => guestSide.Invoke(null, new object[] { NetBase.HostPort }));
-		Assert.True(host.Until(() => NetBase.kio == NetBase.EStatus.kik));
-		Assert.True(NetBase.IsHost);
-		Assert.True(host.Until(() => host.Inputs == 6));
-		host.SendInput(1);
-		host.SendInput(2);
-		host.Poll();
-		Thread.Sleep(300);
+		PeerSync.SendPeerState(host ? NetBase.PeerState.Paused : NetBase.PeerState.TrialOver);
+		side.Poll();
+		until(() => NetBase.kmi != NetBase.PeerState.Playing);
+		NetBase.PeerState state = NetBase.kmi;
+		until(() => Telemetry.SaveStore.dwy("NW_Intern", "InPing", null) != null);
+		Thread.Sleep(200);
+		side.Poll();
+		string result = string.Format("online={0} session={1} other={2} skill={3} wrong=[{4}] state={5} ping={6} resent={7}", online, NetBase.knt != 0, Telemetry.SaveStore.dxa("NW_Intern", "OtherELO", 0), Telemetry.SaveStore.dxa("NW_Intern", "SkillMode", 0), wrong.Trim(), state, Telemetry.SaveStore.dwy("NW_Intern", "InPing", null) != null, PeerSync.ResendCount > 0);
 		NetBase.ghc(true);
-		Assert.Equal(string.Format("True {0} True True", NetBase.knt), (string)guest.Result);
-		Assert.Equal(NetBase.SettingsBase.ProtocolVersion, host.Other.Version);
+		return result;
+	}
+
+	static PeerSync.PackedInput Input(int frame, bool host)
+	{
+		return new PeerSync.PackedInput { Direction = frame * 3 & 63, Amplitude = frame % 7, Button = host ? frame & 15 : 15 - (frame & 15) };
 	}
 
 	[Fact]
-	public void MessageHeaderKeepsTypeAndCount()
+	public void HostAndGuestPeerSyncPlayLockstepFramesOverLoopback()
 	{
-		NetSender sender = new NetSender();
-		NetSender.Start(sender, NetBase.MessageType.Resend, 8191 + 6);
-		NetBase.MessageHeader header = new NetBase.MessageHeader(new ByteReader(sender.Buffer, sender.Position).fqj());
-		Assert.Equal(NetBase.MessageType.Resend, header.Id);
-		Assert.Equal(5, header.Count);
+		StringWriter output = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(output);
+		File.Delete(Path.Combine(Path.GetTempPath(), "tem-net-port"));
+		MethodInfo side = new Copy().LoadFromAssemblyPath(typeof(NetTests).Assembly.Location).GetType(typeof(NetTests).FullName).GetMethod("Side", BindingFlags.Static | BindingFlags.NonPublic);
+		Task<string> host = Task.Run(() => Side(0, 1500));
+		string portFile = Path.Combine(Path.GetTempPath(), "tem-net-port");
+		for (int i = 0; i < 500 && !File.Exists(portFile); i++)
+			Thread.Sleep(10);
+		Task<object> guest = Task.Run(() => side.Invoke(null, new object[] { int.Parse(File.ReadAllText(portFile)), 1234 }));
+		string hostResult = host.Result, guestResult = (string)guest.Result;
+		Console.SetOut(console);
+		Assert.StartsWith("online=True session=True other=1234 skill=3 wrong=[] state=TrialOver ping=True", hostResult);
+		Assert.Equal("online=True session=True other=1500 skill=3 wrong=[] state=Paused ping=True resent=True", guestResult);
+		string log = output.ToString();
+		Assert.Equal(2, log.Split("NbSynchroDiffI = 0 DiffF = 1 (Process = 16)").Length - 1);
+		Assert.DoesNotContain("(Process = 0)", log);
 	}
 
 	[Fact]
