@@ -555,7 +555,7 @@ internal partial class PlayerController : ActorBase
         }
         if (skidCount != 0 && CGameTe.dao > skidTime + MathUtil.cwo(Velocity.x) * 40)
         {
-            if (MathUtil.cwo(Velocity.x) >= FixedConst.cyk(190) && Game.aev != null)
+            if (MathUtil.cwo(Velocity.x) >= FixedConst.cyk(190) && Game.ActionScript != null)
             {
                 float volume = Circuit * Game.Conditions.Orientation > 0 ? 0.65f : 0.9f;
                 skidCount--;

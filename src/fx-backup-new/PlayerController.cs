@@ -25,7 +25,7 @@ partial class PlayerController : ActorBase
             return false;
         }
 
-        Fixed wall = Game.ra;
+        Fixed wall = Game.SlowAnim;
 
         if ((bool)Gravity)
         {
@@ -512,7 +512,7 @@ partial class PlayerController : ActorBase
 
         if (Game.CallIndex != 0
             && ((player.fei >= 2 || (int)player.fek != 0)
-            && ((int)bhz == 0 || Game.mo && Game.ActiveSlot == 3))
+            && ((int)bhz == 0 || Game.IsDoublesPair && Game.ActiveSlot == 3))
             || (player.z > reach || player.fep))
         {
             return HitResult.dfj;
@@ -1149,13 +1149,13 @@ partial class PlayerController : ActorBase
             return;
         }
 
-        Fixed protectStart = (Fixed)(Game.mo ? 12 : 20);
+        Fixed protectStart = (Fixed)(Game.IsDoublesPair ? 12 : 20);
         Behavior.Queued = AnimState.bat;
         player.fdy.y = (Fixed)0;
 
         if ((int)Game.oq != 0)
         {
-            if (Game.qt > protectStart)
+            if (Game.ApplauseLevel > protectStart)
             {
                 if (elapsed + CGameTe.eyq > dah[51].FrameDuration || elapsed <= dah[51].Infos[0])
                 {
@@ -1166,17 +1166,17 @@ partial class PlayerController : ActorBase
                 }
             }
 
-            if (ActionCode != 0 && Game.qt >= dah[51].Infos[0] * FixedConst.cyk(HalfScale) / 60)
+            if (ActionCode != 0 && Game.ApplauseLevel >= dah[51].Infos[0] * FixedConst.cyk(HalfScale) / 60)
             {
-                if (!Game.mo || Game.qt >= 1)
+                if (!Game.IsDoublesPair || Game.ApplauseLevel >= 1)
                 {
-                    Game.qt = protectStart + 1;
+                    Game.ApplauseLevel = protectStart + 1;
                     Timeout = Cooldown = Delay = (Fixed)0;
                 }
             }
         }
 
-        if (Game.qt < protectStart && elapsed >= dah[51].Infos[2] && elapsed < dah[51].Infos[2] + CGameTe.eyq && CGameTe.RandomInt(3) != 0)
+        if (Game.ApplauseLevel < protectStart && elapsed >= dah[51].Infos[2] && elapsed < dah[51].Infos[2] + CGameTe.eyq && CGameTe.RandomInt(3) != 0)
         {
             Behavior.Begin(AnimState.bat, false, -dah[51].Infos[1], AnimState.Default);
         }

@@ -738,7 +738,7 @@ internal partial class PlayerController : ActorBase {
 		} else {
 			score += 100 - MathUtil.Min((Fixed)350, MathUtil.cwo(dx)) * FixedConst.cyk(BaseOffset);
 		}
-		Fixed[] teamStats = Game.TeamStats[ActiveSide & 1].Values;
+		Fixed[] teamStats = Game.AverageStats[ActiveSide & 1].Values;
 		if (!hasPartner && (bool)teamStats[16]) {
 			Fixed ratio = teamStats[BonusRate] / teamStats[16];
 			Fixed expected = NeutralSteer;

@@ -67,7 +67,7 @@ internal partial class PlayerController : ActorBase
 
     internal bool RollStepChance(ref Fixed chance)
     {
-        Fixed[] values = Game.qa[ActiveSide & 1].ho;
+        Fixed[] values = Game.AverageStats[ActiveSide & 1].Values;
 
         if (!Game.PlayerActive[ActiveSide & 1])
         {
@@ -207,7 +207,7 @@ internal partial class PlayerController : ActorBase
             }
         }
 
-        int steps = Game.ms ? Game.GuardPressure / 2 + 1 : 1;
+        int steps = Game.IsInPlay ? Game.GuardPressure / 2 + 1 : 1;
         float stepSize = 0.05235988f;
 
         if (scale != 0f)
@@ -267,7 +267,7 @@ internal partial class PlayerController : ActorBase
         {
             SmoothAimAngles(PreviousAngle, Time.deltaTime / CGameSys.m_SecondByFrame, false);
             PreviousAngle = Midpoint;
-            if (Game.ms && Game.GuardPressure != 0)
+            if (Game.IsInPlay && Game.GuardPressure != 0)
             {
                 float blend = 5f / (Game.GuardPressure + 5);
                 AimPitch = Mathf.Lerp(AimPitchBase, AimPitch, blend);
@@ -306,7 +306,7 @@ internal partial class PlayerController : ActorBase
 
     internal float ComputeSideWeight(float range, float scale = 1f)
     {
-        float weight = AimMode == fps ? 1f - Mathf.Abs(Game.nl - BodyState.Stamina) / (range * 0.5f) : 0f;
+        float weight = AimMode == fps ? 1f - Mathf.Abs(Game.ServeBias - BodyState.Stamina) / (range * 0.5f) : 0f;
 
         return Mathf.Clamp01(weight * scale) * (1f - BodyState.Fatigue);
     }

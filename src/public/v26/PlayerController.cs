@@ -15,7 +15,7 @@ internal partial class PlayerController : ActorBase
 	internal void UpdateMovement()
 	{
 		AnimState player_ground_stance = AnimState.None;
-		bool putCombo = ActiveSide == Game.ServingSide && (int)Game.Stage < 3;
+		bool putCombo = ActiveSide == Game.ServingSide && (int)Game.aes < 3;
 		gct.CopyFrom(this.Behavior);
 		this.QueueSpecial(false);
 		if (this.bhz != CarClass.None || this.Behavior.Anim == AnimState.Bounce || this.Behavior.Anim == AnimState.Recoil || this.Behavior.Anim == AnimState.Flip)
@@ -341,7 +341,7 @@ internal partial class PlayerController : ActorBase
 				{
 					if (overPlayer.feg * this.Circuit > 0 && overPlayer.fei < 2)
 					{
-						if ((int)Game.Stage >= 5 && overPlayer.ffj[1] != -1 && this.PosY * this.Circuit > overPlayer.bsx(overPlayer.ffj[1], false, false).Pos.y * this.Circuit + HalfScale)
+						if ((int)Game.aes >= 5 && overPlayer.ffj[1] != -1 && this.PosY * this.Circuit > overPlayer.bsx(overPlayer.ffj[1], false, false).Pos.y * this.Circuit + HalfScale)
 						{
 							additional_bonus = (Fixed)0;
 						}
@@ -579,7 +579,7 @@ internal partial class PlayerController : ActorBase
 		}
 
 		this.ApplyTransform(-1, false);
-		if (!Game.IsNetworkGame || Game.IsRemote)
+		if (!Game.IsDoublesPair || Game.IsRemote)
 		{
 			if (CGameTe.eya.bjq)
 			{
@@ -856,7 +856,7 @@ internal partial class PlayerController : ActorBase
 		{
 			bool RightFlagAnd0IsRight_1P;
 			bool RightFlagAnd0IsRight_2P;
-			if (Game.InputDelay != 0 && this.AimMode < this.InputLag)
+			if (Game.GuardPressure != 0 && this.AimMode < this.InputLag)
 			{
 				SplitTimes fxs_history = this.gbe[Game.FrameIndex + this.AimMode - this.InputLag & 31];
 				RightFlagAnd0IsRight_1P = fxs_history.Fire == 2 && fxs_history.Split2 * Circuit >= 0 || fxs_history.Fire == 0 && fxs_history.Split4 > 0 && !(bool)fxs_history.Split5;
@@ -1109,7 +1109,7 @@ internal partial class PlayerController : ActorBase
 	// Load input history
 	internal void ReplayStrategyFrame(bool overridePredictionWithInput = false)
 	{
-		if (this.InputLag == 0 || overridePredictionWithInput && (Game.InputDelay == 0 || Car.Soul != SoulKind.Human))
+		if (this.InputLag == 0 || overridePredictionWithInput && (Game.GuardPressure == 0 || Car.Soul != SoulKind.Human))
 		{
 			return;
 		}

@@ -137,9 +137,9 @@ internal partial class PlayerController : ActorBase
 		default:
 			return;
 		}
-		Fixed height = MathUtil.cwo(Game.BallPosition.y);
+		Fixed height = MathUtil.cwo(Game.Ball.cyr.y);
 		StrikeLevel level = ((height > 889) ? StrikeLevel.High : ((height > 839) ? StrikeLevel.Mid : StrikeLevel.Low));
-		float time = Game.MatchTime.cyh();
+		float time = Game.GetTotalTime().cyh();
 		for (int i = 0; i < 3; i++)
 		{
 			StrikeBucket[] buckets = StrikeBuckets[(int)strikeType][(int)level];

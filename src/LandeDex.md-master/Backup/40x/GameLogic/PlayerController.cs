@@ -20,7 +20,7 @@ internal partial class PlayerController : ActorBase
 	{
 		low = input * FixedConst.cyk(100) + 9;
 		high = input * FixedConst.cyk(120) + 9;
-		high = MathUtil.Max(new Fixed(9), high * Game.ql);
+		high = MathUtil.Max(new Fixed(9), high * Game.ForehandAnim);
 	}
 
 	internal void UpdateStrategy()
@@ -32,15 +32,15 @@ internal partial class PlayerController : ActorBase
 		sprintLimit = MathUtil.cxc(FixedConst.hlc, FixedConst.cyk(10), (band - FixedConst.cyk(50)) * 2);
 		pushForce = 0;
 		effortRatio = 0f;
-		if (!Game.mo && staminaState.vu >= 0)
+		if (!Game.IsDoublesPair && staminaState.vu >= 0)
 		{
 			float deficit = (1f - staminaState.cyh()) * 50f;
 			effortRatio = deficit / (fso.Skill[29] + 50f);
 			effortRatio *= 5f;
 		}
-		if (previousStats[29] < Game.qn)
+		if (previousStats[29] < Game.Gravity)
 		{
-			pushForce = MathUtil.Min(pushLimit, (Game.qn - previousStats[29]) * FixedConst.hle);
+			pushForce = MathUtil.Min(pushLimit, (Game.Gravity - previousStats[29]) * FixedConst.hle);
 			pushForce += pushBonus;
 			effortRatio += pushForce.cyh() * 100f;
 			if (Game.DoubleFaults[ActiveSide & 1] < Game.DoubleFaults[(ActiveSide & 1) ^ 1])
@@ -147,7 +147,7 @@ internal partial class PlayerController : ActorBase
 		CaptureAimIkTarget();
 		if (CGameSys.m_pCurrent.m_LogGameplay >= 10)
 		{
-			UnityEngine.Debug.LogFormat("\tLastReset.{0} - GetAccl: MaxSpeed = {1:g}; Tiredness = {2:g}; AccCoeff = {3:g}; Court->HiDecl = {4:g}\n", ActiveSide, Grip.cyh(), ExtraLift.cyh(), BaseHeight.cyh(), Game.ql.cyh());
+			UnityEngine.Debug.LogFormat("\tLastReset.{0} - GetAccl: MaxSpeed = {1:g}; Tiredness = {2:g}; AccCoeff = {3:g}; Court->HiDecl = {4:g}\n", ActiveSide, Grip.cyh(), ExtraLift.cyh(), BaseHeight.cyh(), Game.ForehandAnim.cyh());
 		}
 		CheatFlags savedFlags = Game.mc;
 		Game.mc &= ~CheatFlags.hqt;
@@ -476,7 +476,7 @@ internal partial class PlayerController : ActorBase
 		amount *= rateTable[(int)kind];
 		fatigue -= amount;
 		ReferenceHeight = MathUtil.Max(FixedConst.hlc, ReferenceHeight - amount * heightLoss);
-		Fixed drain = amount * Game.qo;
+		Fixed drain = amount * Game.Acceleration;
 		if (kind == FatigueKind.dbq && fatigue < fatigueLimit * FixedConst.cyk(110) && amount < FixedConst.cyk(12) && Game.aes == Difficulty2.xp)
 		{
 			amount = 1 - amount * 8;
