@@ -53,6 +53,12 @@ internal abstract partial class CGameSys : MonoBehaviour
 		{
 			Telemetry.SaveStore.dxe(this.Section, this.Key, value);
 		}
+
+		internal string GetString()
+		{
+			string def = this.Default.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			return Telemetry.SaveStore != null ? Telemetry.SaveStore.dwy(this.Section, this.Key, def) : def;
+		}
 	}
 
 	internal class CRandom

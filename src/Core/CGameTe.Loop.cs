@@ -24,6 +24,11 @@ internal partial class CGameTe
 			fbv.Start();
 			CGameTe.fbu.WaitOne();
 		}
+		if (Localizer.ExitRequested)
+		{
+			Localizer.ExitRequested = false;
+			this.ExitMatchIfNeeded();
+		}
 		this.CheckBufferedMenu();
 		CGameTe.UpdateBlendFactor();
 	}

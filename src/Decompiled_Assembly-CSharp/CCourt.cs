@@ -268,7 +268,7 @@ namespace n
 					this.Ball.bsm(true);
 					this.Players[num].ResetInputState();
 					this.Players[num + 2].ResetInputState();
-					CGameTe.brp(ActionCode.xn, (int)(this.Ball.x / 16), true, 0, -1, 1f, null, -1);
+					CGameTe.PlayAction(ActionCode.xn, (int)(this.Ball.x / 16), true, 0, -1, 1f, null, -1);
 					this.Ball.fej = 1;
 				}
 				if (this.CallIndex == 0 || this.Outcome == 0)

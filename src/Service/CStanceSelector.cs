@@ -979,10 +979,10 @@ internal partial class PlayerController : ActorBase
 
 	internal void ResetStats(string key)
 	{
-		ArrayUtil.cic<int>(this.Car.Records);
+		ArrayUtil.cic<int>(this.Car.Matrix);
 		ArrayUtil.cib<int>(this.Car.Ace);
 		ArrayUtil.cib<int>(this.Car.Dist);
-		this.Car.Apply(key, StatOptions.Default, true);
+		this.Car.WriteStats(key, StatOptions.Default, true);
 	}
 
 	internal Fixed GetStyleFactor()

@@ -1,7 +1,7 @@
 internal partial class Localizer
 {
 	// Opens a screen's section for a command's results (cleared) and gives its name back.
-	internal static string ddp(string section)
+	internal static string Resolve(string section)
 	{
 		Telemetry.SaveStore.OpenRecord(section, true, true);
 		return section;

@@ -83,7 +83,7 @@ namespace n
 						else
 						{
 							levelKey = "Level0" + (char)(54 - player.Car.Level);
-							WriteFormatted(writer, "{0} ({1} - {2}-{3}) ", player.fso.Name, rank, Localizer.ddo(levelKey, true, false), 10 - (int)(player.Car.dqy * 10 + 0.5f));
+							WriteFormatted(writer, "{0} ({1} - {2}-{3}) ", player.fso.Name, rank, Localizer.ddo(levelKey, true, false), 10 - (int)(player.Car.PrecisionScale * 10 + 0.5f));
 						}
 					}
 					else if (player.staminaState >= 0 && Telemetry.SaveStore.dwz("WT_FormOfDay", "Active", false))

@@ -1079,7 +1079,7 @@ internal partial class CoachData
 			}
 		}
 
-		internal class PlayerRecord : CoachData.PlayerState.PlayerProfile
+		internal partial class PlayerRecord : CoachData.PlayerState.PlayerProfile
 		{
 			internal float Weight;
 

@@ -1160,7 +1160,7 @@ namespace n
 				}
 				PlayerController display = player;
 				Telemetry.SaveStore.dxh("Intern", "Hud_p" + (index + 1), (double)(hudIndex + 1));
-				if (player.Car.Soul == SoulKind.None || !player.Car.drc)
+				if (player.Car.Soul == SoulKind.None || !player.Car.IsRetired)
 				{
 					display.fyq.cjx(2.0);
 				}
@@ -1184,7 +1184,7 @@ namespace n
 			{
 				return;
 			}
-			NetBase.klb = this.Players[0].fso.byd + " vs " + this.Players[1].fso.byd;
+			NetBase.klb = this.Players[0].fso.DisplayName + " vs " + this.Players[1].fso.DisplayName;
 			NetBase.pi = string.Empty;
 			for (int k = 0; k <= this.CurrentSet2; k++)
 			{
@@ -1268,9 +1268,9 @@ namespace n
 			if (player.fso.TourNum == -1)
 			{
 				int lastSpace = player.fso.Name.LastIndexOf(' ');
-				player.fso.eoo = (byte)Mathf.Max(0, lastSpace);
+				player.fso.SurnameStart = (byte)Mathf.Max(0, lastSpace);
 			}
-			player.fso.ble(true);
+			player.fso.UpdateNames(true);
 		}
 	}
 }

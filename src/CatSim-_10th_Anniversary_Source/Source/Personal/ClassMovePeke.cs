@@ -549,7 +549,7 @@ internal partial class TournamentData
 
 		internal void Export(string section)
 		{
-			section = Localizer.ddp(section);
+			section = Localizer.Resolve(section);
 			WriteRatio(section, "1stServe", FirstServe);
 			Telemetry.SaveStore.dxh(section, "FastestServe", (int)(FastestServe + 0.5f));
 			Telemetry.SaveStore.dxh(section, "FastestServeUs", (int)(FastestServe * 0.621f + 0.5f));

@@ -705,7 +705,7 @@ namespace n
 				text += text3;
 				global::Telemetry.SaveStore.dxe(text2, "PrScore", text3);
 				int num = ElapsedSeconds[j];
-				if (global::CGameTe.ShowExtraTime.GetBool())
+				if (global::CGameTe.ShowExtraTime.cjv())
 				{
 					num += BonusSeconds[j];
 				}
@@ -717,7 +717,7 @@ namespace n
 					global::Telemetry.SaveStore.dxh(text2, "Score", SetScores[j][k]);
 					if (j == CurrentSet2 && k == GiveUpTeam)
 					{
-						global::Telemetry.SaveStore.dxe(text2, "ScoreSmall", global::Localizer.Translate("EOM_Retired"));
+						global::Telemetry.SaveStore.dxe(text2, "ScoreSmall", global::Localizer.ddo("EOM_Retired"));
 					}
 					else if (PenaltyTable[j][k] != -1)
 					{
@@ -745,7 +745,7 @@ namespace n
 			}
 			global::Telemetry.SaveStore.dxe("StatTeam1Set0", "PrScore", text);
 			int num2 = ElapsedSeconds[5];
-			if (global::CGameTe.ShowExtraTime.GetBool())
+			if (global::CGameTe.ShowExtraTime.cjv())
 			{
 				num2 += BonusSeconds[5];
 			}
@@ -881,12 +881,12 @@ namespace n
 				string text = CourtKey + "_p";
 				if (AutoAdjustScores)
 				{
-					if (!global::CGame.Saves.Contains(player.fso.TourNum))
+					if (!global::CGame.Saves.IsHuman(player.fso.TourNum))
 					{
 						continue;
 					}
-					global::PlayerState state = global::CGame.Saves.Find(player.fso.TourNum);
-					global::CoachData.PlayerState coachState = global::CGame.Saves.GetState(state);
+					global::PlayerState state = global::CGame.Saves.GetPlayer(player.fso.TourNum);
+					global::CoachData.PlayerState coachState = global::CGame.Saves.GetTourDraw(state);
 					global::ArrayUtil.Add(coachState.Profile.Matrix, record.Matrix);
 					global::ArrayUtil.Add(coachState.Profile.Dist, record.Dist);
 					global::ArrayUtil.Add(coachState.Profile.Ace, record.Ace);
@@ -898,8 +898,8 @@ namespace n
 					text += (char)(num2 + 49);
 					global::Fixed rate = player.Rate;
 					global::Fixed chargeLevel = player.ChargeLevel;
-					player.Rate = player.BaseRate;
-					player.ChargeLevel = player.BaseChargeLevel;
+					player.Rate = global::PlayerController.fqf;
+					player.ChargeLevel = global::PlayerController.fqg;
 					player.WriteStats(global::Localizer.Resolve(text), global::StatOptions.Career, flag);
 					player.Rate = rate;
 					player.ChargeLevel = chargeLevel;
