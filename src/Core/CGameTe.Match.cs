@@ -4,8 +4,24 @@ internal partial class CGameTe
 	internal static CGameSys.CIniEntry ShowExtraTime = new CGameSys.CIniEntry("Display", "ShowExtraTime");
 	internal static ActionAudio Audio = new ActionAudio();
 
-	// Time.time when the online match started; -1 off line.
-	internal static float OnlineStartTime = -1f;
+	private static float onlineStart = -1f;
+
+	// Time.time when the game was first seen on line (the online match's start); -1 off line.
+	internal static float OnlineStartTime
+	{
+		get
+		{
+			if (NetBase.kio != NetBase.EStatus.kik)
+			{
+				onlineStart = -1f;
+			}
+			else if (onlineStart < 0f)
+			{
+				onlineStart = UnityEngine.Time.time;
+			}
+			return onlineStart;
+		}
+	}
 
 	// 2 and more: the demo file is flushed after each frame.
 	internal static int LogLevel
