@@ -1,4 +1,3 @@
-#if PLAYER_PARTS // comes in with the PlayerController parts (src/Game.csproj Remove list); delete this line and the last one then
 internal partial class AnimationTrack
 {
     // Advances the animation by a (one step when zero) at the clip's speed; Finished at the end of a clip that doesn't wrap.
@@ -22,4 +21,3 @@ internal partial class AnimationTrack
         return ActorResult.Finished;
     }
 }
-#endif

@@ -1,4 +1,3 @@
-#if PLAYER_PARTS // comes in with the PlayerController parts (src/Game.csproj Remove list); delete this line and the last one then
 // A track's playback applied to an animator.
 internal partial class PlaybackInfo
 {
@@ -18,4 +17,3 @@ internal partial class PlaybackInfo
         return changed;
     }
 }
-#endif

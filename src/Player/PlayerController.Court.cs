@@ -1,4 +1,3 @@
-#if PLAYER_PARTS // comes in with the PlayerController parts (src/Game.csproj Remove list); delete this line and the last one then
 using UnityEngine;
 
 // What the court and the game call on a player that no part declares.
@@ -147,4 +146,3 @@ internal partial class PlayerController
         }
     }
 }
-#endif

@@ -1,4 +1,3 @@
-#if PLAYER_PARTS // comes in with the PlayerController parts (src/Game.csproj Remove list); delete this line and the last one then
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -44,4 +43,3 @@ internal partial class PlayerController
         this.PendingAnim = AnimState.None;
     }
 }
-#endif

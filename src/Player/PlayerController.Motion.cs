@@ -1,4 +1,3 @@
-#if PLAYER_PARTS // comes in with the PlayerController parts (src/Game.csproj Remove list); delete this line and the last one then
 using UnityEngine;
 
 // The methods the parts call that no part declares: the run step, the shot's launch, positions and the plain visual steps.
@@ -310,4 +309,3 @@ internal partial class PlayerController
         Input = a;
     }
 }
-#endif

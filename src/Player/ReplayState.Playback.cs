@@ -1,4 +1,3 @@
-#if PLAYER_PARTS // comes in with the PlayerController parts (src/Game.csproj Remove list); delete this line and the last one then
 using UnityEngine;
 
 // The replay of the last point: each court step (nf) stores the players' places and poses and the ball in fixed-size
@@ -140,4 +139,3 @@ internal partial class CGameTe
     // The replay of the last point.
     internal static ReplayState eya = new ReplayState();
 }
-#endif

@@ -1,4 +1,3 @@
-#if PLAYER_PARTS // comes in with the PlayerController parts (src/Game.csproj Remove list); delete this line and the last one then
 // Rich-text styling of the screens' texts.
 internal static partial class UiText
 {
@@ -8,4 +7,3 @@ internal static partial class UiText
         return "<style=\"" + b + "\">" + a + "</style>";
     }
 }
-#endif

@@ -108,7 +108,7 @@ public class CourtTests
 		Telemetry.SaveStore.dxe("WT_Intern", "TrnName", "Roland");
 		for (int i = 0; i < 2; i++)
 		{
-			court.Players[i].fso.TourNum = i;
+			court.Players[i].fso.TourNum = (short)i;
 			court.Players[i].fso.Name = i == 0 ? "Ann Alpha" : "Bea Beta";
 		}
 		court.SetScores[0][0] = 6; court.SetScores[0][1] = 4;

@@ -1,4 +1,3 @@
-#if PLAYER_PARTS // comes in with the PlayerController parts (src/Game.csproj Remove list); delete this line and the last one then
 using System;
 using Xunit;
 
@@ -111,4 +110,3 @@ public class PlayerTests
 	}
 }
 }
-#endif
