@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Loader;
@@ -124,7 +123,8 @@ public class NetTests
 		TcpListener listener = new TcpListener(System.Net.IPAddress.Loopback, 8642);
 		listener.Start();
 		new Thread(() => SessionServer.Serve(listener, log)) { IsBackground = true }.Start();
-		string reply = new HttpClient().GetStringAsync("http://www.studio.example/tennis/online/TE4_SessionAlive.php?kc=&emc=1F&State=" + (1200 ^ 17185).ToString("X4") + (7 ^ 17185).ToString("X4") + (17185).ToString("X4") + "&Ac=0&s=1&ll=0").Result;
+		string reply = null;
+		ia.dgd("http://www.studio.example/tennis/online/TE4_SessionAlive.php?kc=&emc=1F&State=" + (1200 ^ 17185).ToString("X4") + (7 ^ 17185).ToString("X4") + (17185).ToString("X4") + "&Ac=0&s=1&ll=0", null, text => reply = text, true);
 		listener.Stop();
 		Assert.Equal("OK", reply);
 		Assert.Contains("GET http://www.studio.example/tennis/online/TE4_SessionAlive.php?kc=&emc=1F", File.ReadAllText(log));
