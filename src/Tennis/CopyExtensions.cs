@@ -10,9 +10,9 @@ internal static class CopyExtensions
         if (target.Car.Soul)
         {
             target.ResetPose();
-            target.RestPosition = target.Body.localPosition;
-            target.IkWeights = source.IkWeights;
-            target.IkTargets = source.IkTargets;
+            target.gbd = target.fh.localPosition;
+            target.geg = source.geg;
+            target.geh = source.geh;
             target.FullBodyIk = source.FullBodyIk;
             target.FootPlanter = source.FootPlanter;
             target.BoneTransforms = source.BoneTransforms;
@@ -49,8 +49,8 @@ internal static class CopyExtensions
         target.Balance = source.Balance;
         target.Offset = source.Offset;
         target.Facing = source.Facing;
-        target.MoveDirection.CopyHolder(source.MoveDirection);
-        target.LookDirection.CopyHolder(source.LookDirection);
+        target.feg.CopyHolder(source.feg);
+        target.feh.CopyHolder(source.feh);
         target.Grounded = source.Grounded;
         target.Moving = source.Moving;
         target.Turning = source.Turning;
@@ -68,9 +68,9 @@ internal static class CopyExtensions
         target.PartCount = source.PartCount;
         target.SampleIndex = source.SampleIndex;
 
-        for (int i = 0; i < target.Samples.Length; i++)
+        for (int i = 0; i < target.feq.Length; i++)
         {
-            target.Samples[i].CopyMotion(source.Samples[i]);
+            target.feq[i].CopyMotion(source.feq[i]);
         }
 
         Array.Copy(source.Weights, target.Weights, target.Weights.Length);
@@ -106,7 +106,7 @@ internal static class CopyExtensions
         target.ErrorScale = source.ErrorScale;
         target.Tag = source.Tag;
         target.ActorId = source.ActorId;
-        target.Body = source.Body;
+        target.fh = source.fh;
         target.Visual = source.Visual;
         target.Flags = source.Flags;
     }
@@ -141,14 +141,14 @@ internal static class CopyExtensions
         target.Rate = source.Rate;
         target.ChargeLevel = source.ChargeLevel;
         target.Aggression = source.Aggression;
-        target.Stability = source.Stability;
+        target.sizeScale = source.sizeScale;
         target.baseDrag = source.baseDrag;
         target.sprintLimit = source.sprintLimit;
         target.pushForce = source.pushForce;
         target.cornerForce = source.cornerForce;
         target.recoveryRate = source.recoveryRate;
-        target.SprintForce = source.SprintForce;
-        target.BrakeForce = source.BrakeForce;
+        target.fsj = source.fsj;
+        target.fsk = source.fsk;
         target.Drift = source.Drift;
         target.DriftLimit = source.DriftLimit;
         target.Blocked = source.Blocked;
@@ -167,89 +167,89 @@ internal static class CopyExtensions
         target.SlotPrimary = source.SlotPrimary;
         target.SlotSecondary = source.SlotSecondary;
         target.SlotThird = source.SlotThird;
-        target.Hips = source.Hips;
+        target.ftj = source.ftj;
         target.Root = source.Root;
-        target.Head = source.Head;
-        target.Neck = source.Neck;
+        target.ftk = source.ftk;
+        target.ftl = source.ftl;
         target.LeftArm = source.LeftArm;
         target.RightArm = source.RightArm;
         target.Spine = source.Spine;
-        target.LeftForearm = source.LeftForearm;
-        target.RightForearm = source.RightForearm;
-        target.LeftShoulder = source.LeftShoulder;
-        target.RightShoulder = source.RightShoulder;
-        target.LeftElbow = source.LeftElbow;
-        target.RightElbow = source.RightElbow;
+        target.fto = source.fto;
+        target.ftp = source.ftp;
+        target.ftq = source.ftq;
+        target.ftr = source.ftr;
+        target.fts = source.fts;
+        target.ftt = source.ftt;
         target.LeftHand = source.LeftHand;
         target.LeftHandIk = source.LeftHandIk;
-        target.RightHand = source.RightHand;
+        target.ftw = source.ftw;
         target.RightHandIk = source.RightHandIk;
-        target.LeftElbowHint = source.LeftElbowHint;
+        target.fty = source.fty;
         target.LeftHandTarget = source.LeftHandTarget;
         target.RightHandTarget = source.RightHandTarget;
-        target.RightElbowHint = source.RightElbowHint;
-        target.HeadTarget = source.HeadTarget;
+        target.fub = source.fub;
+        target.fuc = source.fuc;
         target.SlotFourth = source.SlotFourth;
-        target.HeadIk = source.HeadIk;
+        target.fue = source.fue;
         target.PitchAxis = source.PitchAxis;
         target.YawAxis = source.YawAxis;
         target.RollAxis = source.RollAxis;
-        target.ViewAxis = source.ViewAxis;
+        target.fui = source.fui;
         target.viewPosition = source.viewPosition;
         target.viewRotation = source.viewRotation;
-        target.viewForward = source.viewForward;
-        target.viewUp = source.viewUp;
-        target.viewScale = source.viewScale;
-        target.PreviousPosition = source.PreviousPosition;
-        target.PreviousRotation = source.PreviousRotation;
-        target.TargetPosition = source.TargetPosition;
-        target.TargetRotation = source.TargetRotation;
-        target.StartPosition = source.StartPosition;
-        target.StartRotation = source.StartRotation;
-        target.EndPosition = source.EndPosition;
-        target.EndRotation = source.EndRotation;
+        target.fun = source.fun;
+        target.fuo = source.fuo;
+        target.fup = source.fup;
+        target.fuq = source.fuq;
+        target.fur = source.fur;
+        target.fus = source.fus;
+        target.fut = source.fut;
+        target.fuu = source.fuu;
+        target.fuv = source.fuv;
+        target.fuw = source.fuw;
+        target.fux = source.fux;
         target.AnchorPosition = source.AnchorPosition;
-        target.AnchorRotation = source.AnchorRotation;
+        target.fuz = source.fuz;
         target.Velocity = source.Velocity;
-        target.Acceleration = source.Acceleration;
+        target.fvb = source.fvb;
         target.SavedOrigin = source.SavedOrigin;
         target.SavedAnchor = source.SavedAnchor;
         target.ActionCode = source.ActionCode;
-        target.ActionTime = source.ActionTime;
-        target.ActionTarget = source.ActionTarget;
-        target.ActionSide = source.ActionSide;
-        Array.Copy(source.HistoryX, target.HistoryX, target.HistoryX.Length);
+        target.fvf = source.fvf;
+        target.fvg = source.fvg;
+        target.fvh = source.fvh;
+        Array.Copy(source.fvi, target.fvi, target.fvi.Length);
         Array.Copy(source.LevelTable, target.LevelTable, target.LevelTable.Length);
-        Array.Copy(source.HistoryY, target.HistoryY, target.HistoryY.Length);
-        target.StepCount = source.StepCount;
-        target.StepIndex = source.StepIndex;
-        target.StepTime = source.StepTime;
-        target.StepLength = source.StepLength;
+        Array.Copy(source.fvk, target.fvk, target.fvk.Length);
+        target.fvl = source.fvl;
+        target.fvm = source.fvm;
+        target.fvn = source.fvn;
+        target.fvo = source.fvo;
         target.effortRatio = source.effortRatio;
         target.Timeout = source.Timeout;
         target.Cooldown = source.Cooldown;
         target.Delay = source.Delay;
         target.Boost2 = source.Boost2;
         target.OffsetY = source.OffsetY;
-        target.OffsetX = source.OffsetX;
-        target.OffsetZ = source.OffsetZ;
-        target.LeanAngle = source.LeanAngle;
+        target.fvu = source.fvu;
+        target.fvv = source.fvv;
+        target.fvw = source.fvw;
         target.staminaState = source.staminaState;
-        target.recoveryLimit = source.recoveryLimit;
+        target.fvx = source.fvx;
         target.PlanCost = source.PlanCost;
         target.PlanPoint = source.PlanPoint;
-        target.PlanStart = source.PlanStart;
-        target.PlanEnd = source.PlanEnd;
-        target.PlanTime = source.PlanTime;
-        target.PlanSpeed = source.PlanSpeed;
+        target.fwa = source.fwa;
+        target.fwb = source.fwb;
+        target.fwc = source.fwc;
+        target.fwd = source.fwd;
         target.Energy = source.Energy;
-        target.EnergyMax = source.EnergyMax;
-        target.EnergyDrain = source.EnergyDrain;
+        target.fwf = source.fwf;
+        target.fwg = source.fwg;
         target.WantsDrop = source.WantsDrop;
-        target.WantsStop = source.WantsStop;
-        target.WantsJump = source.WantsJump;
-        target.WantsDive = source.WantsDive;
-        target.IsSliding = source.IsSliding;
+        target.fwi = source.fwi;
+        target.fwj = source.fwj;
+        target.fwk = source.fwk;
+        target.fwl = source.fwl;
         target.IsOvertaking = source.IsOvertaking;
         target.IsRecovering = source.IsRecovering;
         target.IsWaiting = source.IsWaiting;
@@ -260,22 +260,22 @@ internal static class CopyExtensions
         target.DefaultIndex = source.DefaultIndex;
         target.HoldTicks = source.HoldTicks;
         target.CurveTicks = source.CurveTicks;
-        target.SideTime = source.SideTime;
-        target.SideCount = source.SideCount;
+        target.fwr = source.fwr;
+        target.fws = source.fws;
         target.ActiveSide = source.ActiveSide;
         target.PreviousSide = source.PreviousSide;
         target.SideChanged = source.SideChanged;
         target.LevelIndex = source.LevelIndex;
         target.LevelHash = source.LevelHash;
-        target.FrameCount = source.FrameCount;
-        target.FrameLimit = source.FrameLimit;
-        target.HitCount = source.HitCount;
-        target.MissCount = source.MissCount;
-        target.StreakCount = source.StreakCount;
-        target.ErrorCount = source.ErrorCount;
-        target.WinCount = source.WinCount;
-        target.LossCount = source.LossCount;
-        target.CooldownTime = source.CooldownTime;
+        target.fxa = source.fxa;
+        target.fxb = source.fxb;
+        target.fxc = source.fxc;
+        target.fxd = source.fxd;
+        target.fxe = source.fxe;
+        target.fxf = source.fxf;
+        target.fxg = source.fxg;
+        target.fxh = source.fxh;
+        target.fxi = source.fxi;
         target.CooldownFrames = source.CooldownFrames;
         target.PendingForce = source.PendingForce;
         target.Countdown = source.Countdown;
@@ -288,46 +288,46 @@ internal static class CopyExtensions
         target.kickFactor = source.kickFactor;
         target.kickRemainder = source.kickRemainder;
         target.Offset = source.Offset;
-        target.OffsetScale = source.OffsetScale;
-        target.tirednessBase = source.tirednessBase;
+        target.fxw = source.fxw;
+        target.fxx = source.fxx;
         target.tirednessTerm = source.tirednessTerm;
         target.Patience = source.Patience;
         target.fatigue = source.fatigue;
         target.ReferenceHeight = source.ReferenceHeight;
-        target.fatigueRate = source.fatigueRate;
-        target.fatigueRecovery = source.fatigueRecovery;
+        target.fyb = source.fyb;
+        target.fyc = source.fyc;
         target.fatigueLimit = source.fatigueLimit;
         target.ExtraLift = source.ExtraLift;
         target.RearSlip = source.RearSlip;
-        target.FrontSlip = source.FrontSlip;
-        target.SlipLimit = source.SlipLimit;
+        target.fyg = source.fyg;
+        target.fyh = source.fyh;
         target.Reward = source.Reward;
         target.LastAttemptTime = source.LastAttemptTime;
-        target.LastSuccessTime = source.LastSuccessTime;
-        target.AttemptCount = source.AttemptCount;
-        target.SuccessCount = source.SuccessCount;
+        target.fyj = source.fyj;
+        target.fyk = source.fyk;
+        target.fyl = source.fyl;
         target.StartX = source.StartX;
-        target.StartZ = source.StartZ;
+        target.fyn = source.fyn;
         Array.Copy(source.rateTable, target.rateTable, target.rateTable.Length);
-        target.rateIndex = source.rateIndex;
-        target.rateScale = source.rateScale;
-        target.rateMin = source.rateMin;
-        target.rateMax = source.rateMax;
-        target.Seed = source.Seed;
-        target.NodeIndex = source.NodeIndex;
-        target.NodeCount = source.NodeCount;
-        target.NodeTime = source.NodeTime;
-        target.NodeDistance = source.NodeDistance;
-        target.NodeAngle = source.NodeAngle;
+        target.fyp = source.fyp;
+        target.fyq = source.fyq;
+        target.fyr = source.fyr;
+        target.fys = source.fys;
+        target.eyv = source.eyv;
+        target.fyt = source.fyt;
+        target.fyu = source.fyu;
+        target.fyv = source.fyv;
+        target.fyw = source.fyw;
+        target.fyx = source.fyx;
         target.Node = source.Node;
         target.AimSolver = source.AimSolver;
-        target.AimError = source.AimError;
-        target.AimSpread = source.AimSpread;
+        target.fza = source.fza;
+        target.fzb = source.fzb;
         target.Strategy = source.Strategy;
         target.DefaultStrategy = source.DefaultStrategy;
         target.ChangedMask = source.ChangedMask;
         target.BoostPoints = source.BoostPoints;
-        target.BoostCount = source.BoostCount;
+        target.fzf = source.fzf;
         target.StrategyEntries = source.StrategyEntries;
         target.ScoreEntry = source.ScoreEntry;
         target.Scale2 = source.Scale2;
@@ -336,9 +336,9 @@ internal static class CopyExtensions
         target.PreviousCost = source.PreviousCost;
         target.Penalty = source.Penalty;
         target.LastChangeTime = source.LastChangeTime;
-        target.PendingTime = source.PendingTime;
+        target.fzn = source.fzn;
         target.HasPending = source.HasPending;
-        target.PendingValue = source.PendingValue;
+        target.fzp = source.fzp;
 
         for (int i = 0; i < target.Segments.Length; i++)
         {
@@ -348,15 +348,15 @@ internal static class CopyExtensions
         target.finishSplit.CopyTimedSample(source.finishSplit);
         target.endSplit.CopyTimedSample(source.endSplit);
         target.CurrentSegment.CopyTimedSample(source.CurrentSegment);
-        target.SegmentIndex = source.SegmentIndex;
+        target.fzv = source.fzv;
         target.Circuit.CopyHolder(source.Circuit);
-        target.Heading.CopyHolder(source.Heading);
+        target.fzw.CopyHolder(source.fzw);
         target.LeftClearance = source.LeftClearance;
         target.RightClearance = source.RightClearance;
         target.Midpoint = source.Midpoint;
         target.PreviousAngle = source.PreviousAngle;
-        target.AngleDelta = source.AngleDelta;
-        target.AngularSpeed = source.AngularSpeed;
+        target.fzy = source.fzy;
+        target.fzz = source.fzz;
         target.Aggressiveness = source.Aggressiveness;
         target.Margin = source.Margin;
         target.FarRange = source.FarRange;
@@ -365,21 +365,21 @@ internal static class CopyExtensions
         target.Ceiling = source.Ceiling;
         target.LeftLimitOffset = source.LeftLimitOffset;
         target.RightLimitOffset = source.RightLimitOffset;
-        target.LeftLimit = source.LeftLimit;
-        target.RightLimit = source.RightLimit;
-        target.FrontLimit = source.FrontLimit;
-        target.BackLimit = source.BackLimit;
-        target.NearRange = source.NearRange;
-        target.MidRange = source.MidRange;
-        target.SlowLateral = source.SlowLateral;
-        target.Floor = source.Floor;
-        target.RightShoulderX = source.RightShoulderX;
+        target.gai = source.gai;
+        target.gaj = source.gaj;
+        target.gak = source.gak;
+        target.gal = source.gal;
+        target.gam = source.gam;
+        target.gan = source.gan;
+        target.gao = source.gao;
+        target.gap = source.gap;
+        target.gaq = source.gaq;
         target.AimPitch = source.AimPitch;
         target.AimYaw = source.AimYaw;
         target.AimPitchBase = source.AimPitchBase;
         target.AimYawBase = source.AimYawBase;
-        target.AimDistance = source.AimDistance;
-        target.AimRoll = source.AimRoll;
+        target.bhw = source.bhw;
+        target.skidDirection = source.skidDirection;
         target.Phase = source.Phase;
         target.PhaseTime = source.PhaseTime;
         target.PhaseStart = source.PhaseStart;
@@ -387,17 +387,17 @@ internal static class CopyExtensions
         target.PhaseLength = source.PhaseLength;
         target.PhaseSpeed = source.PhaseSpeed;
         target.PhaseOffset = source.PhaseOffset;
-        target.RestPosition = source.RestPosition;
+        target.gbd = source.gbd;
 
-        for (int i = 0; i < target.SplitTable.Length; i++)
+        for (int i = 0; i < target.gbe.Length; i++)
         {
-            target.SplitTable[i].CopyFireInfo(source.SplitTable[i]);
+            target.gbe[i].CopyFireInfo(source.gbe[i]);
         }
 
-        for (int row = 0; row < target.ShotGrid.Length; row++)
+        for (int row = 0; row < target.tm.Length; row++)
         {
-            ShotState[] targetRow = target.ShotGrid[row];
-            ShotState[] sourceRow = source.ShotGrid[row];
+            ShotState[] targetRow = target.tm[row];
+            ShotState[] sourceRow = source.tm[row];
 
             for (int col = 0; col < sourceRow.Length; col++)
             {
@@ -429,7 +429,7 @@ internal static class CopyExtensions
         target.BoundsValid = source.BoundsValid;
         target.BoundsScale = source.BoundsScale;
         target.ActorId = source.ActorId;
-        target.Body = source.Body;
+        target.fh = source.fh;
         target.Visual = source.Visual;
     }
 
@@ -499,9 +499,9 @@ internal static class CopyExtensions
 
     internal static void CopyLink(this AnimationTrack target, AnimationTrack source)
     {
-        target.Clip = source.Clip;
-        target.Layer = source.Layer;
-        target.Speed = source.Speed;
+        target.Anim = source.Anim;
+        target.PreviousState = source.PreviousState;
+        target.Queued = source.Queued;
         target.IsBlended = source.IsBlended;
         target.Delay = source.Delay;
         target.EndTime = source.EndTime;
@@ -511,15 +511,15 @@ internal static class CopyExtensions
 
     internal static void CopyQuad(this Quad target, Quad source)
     {
-        target.Corner0 = source.Corner0;
-        target.Corner1 = source.Corner1;
-        target.Corner2 = source.Corner2;
-        target.Corner3 = source.Corner3;
+        target.ijk = source.ijk;
+        target.ijl = source.ijl;
+        target.ijm = source.ijm;
+        target.ijn = source.ijn;
     }
 
     internal static void CopySubLink(this PlaybackInfo target, PlaybackInfo source)
     {
-        target.Clip = source.Clip;
+        target.State = source.State;
         target.Offset = source.Offset;
         target.Weight = source.Weight;
         target.Looping = source.Looping;
@@ -533,7 +533,7 @@ internal static class CopyExtensions
 
     internal static void CopyAim(this TrajectoryView target, TrajectoryView source)
     {
-        target.Line = source.Line;
+        target.Marker = source.Marker;
         target.Center = source.Center;
         target.Arrow = source.Arrow;
         target.HighlightMaterial = source.HighlightMaterial;
@@ -546,8 +546,8 @@ internal static class CopyExtensions
 
     internal static void CopyCell(this ShotState target, ShotState source)
     {
-        target.Count = source.Count;
-        target.Score = source.Score;
+        target.CurrentAction = source.CurrentAction;
+        target.QueuedAction = source.QueuedAction;
         target.Phase = source.Phase;
     }
 }
