@@ -25,6 +25,8 @@ internal partial class CGameTe : CGame
 		this.m_Interpolation = true;
 		this.m_ForceMenuAnimation = AnimState.None;
 		fcb = 100f;
+		CGameTe.exy = new n.CCourt();
+		CGameTe.exz = new n.CCourt();
 	}
 
 	internal static CGameTe GetInstance()

@@ -6,6 +6,11 @@ internal class CCoachCenter : MonoBehaviour
 	internal bool Shown;
 	internal bool SceneReady;
 
+	private void Awake()
+	{
+		CGame.CoachCenter = this;
+	}
+
 	internal void Set()
 	{
 		this.Shown = true;

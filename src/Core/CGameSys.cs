@@ -212,6 +212,7 @@ internal abstract partial class CGameSys : MonoBehaviour
 			m_pCurrent = this;
 		}
 		this.LoadIni(iniFile);
+		m_pMenuManager = new StringCache();
 		this.m_LogGameplay = Telemetry.SaveStore.dxa("Game", "LogGameplay", 0);
 		m_DevModeTest = Telemetry.SaveStore.dxa("Game", "DevModeTest", 0);
 		m_DataFolder = Telemetry.SaveStore.dwy("Game", "DataFolder", "");

@@ -27,7 +27,7 @@ internal partial class Localizer
 
 	internal static ResourceHandle hxj;
 	internal static bool hxx;
-	internal static bool hyf = true;
+	internal static bool hyf;
 	internal static bool hyh;
 	internal static bool cqf;
 	internal static float hwt = -1f;

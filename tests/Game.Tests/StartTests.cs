@@ -77,6 +77,7 @@ public class StartTests
 	{
 		DataFolder.Enter();
 		File.WriteAllText("Tennis.Ini", File.ReadAllText("Tennis.Ini").Replace("Autosave=3\n", ""));
+		CGameSys.m_pCurrent = null;
 		Probe probe = (Probe)Host.Run(typeof(Probe), 5);
 		Assert.Equal(0, Host.Errors);
 		Assert.Equal(CGameSys.c.dnh, CGameSys.m_Initializing);
