@@ -1,8 +1,3 @@
-// Waits (.pending) until CGameTe.2.cs compiles. Then also: in CGameTe.2.cs Initialize, after StartCoroutine(WaitForStartup),
-// add "base.StartCoroutine(this.ProcessAfterFixedUpdate());"; mend "exx.os(" to "exx.UpdateInterface(" (PeerSync's name);
-// declare "internal static ReplayState eya = new ReplayState();" in CGameTe.Fields.cs. With Selrerel CGame.cs: the CGame()
-// constructor makes the career ("CGame.Saves = new TournamentData();"), CGameSys.cka the menus
-// ("m_pMenuManager = new StringCache();"), and CCoachCenter registers itself ("private void Awake() { CGame.CoachCenter = this; }").
 using System.Text;
 using System.Threading;
 using UnityEngine;

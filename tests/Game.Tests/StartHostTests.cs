@@ -1,5 +1,5 @@
-// Waits (.pending) until Selrerel CGame.cs (with TournamentData) and then CGameTe.2.cs compile; the test project
-// then references stubs/Host/Host.csproj.
+// The game's start through stubs/Host: CGameTe's Start (Tennis.Ini, SubBuild.txt), the running phase, the career
+// (LoadCurrentSave: a new one, no WT_Current.Sav), frames, and OnApplicationQuit's autosave.
 using System.IO;
 using Xunit;
 
@@ -9,30 +9,6 @@ using Assert = Xunit.Assert;
 
 public class StartHostTests
 {
-	// CGameTe's start (Initialize's ini, ProcessDeferredUpdate's career) on CGame's first-commit code, for while
-	// CGameTe.2.cs is out of the build.
-	class StartGame : CGame
-	{
-		void Start() { this.SetAppName("Tennis Elbow Manager"); this.cka("Tennis.Ini"); }
-		public override void ProcessDeferredUpdate() { this.LoadCurrentSave(); }
-		public override void CheckSceneLoaded(string sceneName) { }
-		public override hd.c GetCollisionFlags(gi kind) { return 0; }
-		public override int GetIndexForKind(gi kind) { return 0; }
-		public override int GetMaxPlayerCount() { return 4; }
-		public override bool Stop(string mode = null) { return true; }
-		public override void SubmitOnlineResult(int elo, int gameCount, int giveUpCount, bool giveUp = false, bool localOnly = false, bool skipLevels = false) { }
-	}
-
-	[Fact]
-	public void StartThroughTheHostMakesANewCareer()
-	{
-		DataFolder.Enter();
-		Host.Run(typeof(StartGame), 5);
-		Assert.Equal(0, Host.Errors);
-		Assert.Equal(CGameSys.c.dnh, CGameSys.m_Initializing);
-		Assert.False(Telemetry.SaveStore.dwz("Game", "SaveCorrupted", true));
-	}
-
 	[Fact]
 	public void GameStartsThroughTheHostOnAnIniLackingAKey()
 	{
@@ -42,6 +18,8 @@ public class StartHostTests
 		Assert.Equal(0, Host.Errors);
 		Assert.Equal(CGameSys.c.dnh, CGameSys.m_Initializing);
 		Assert.Equal((GameMode)1, CGameTe.GetStadiumType());
+		Assert.Equal(GameConfig.Seed, CGameSys.m_GameSubBuild);
+		Assert.True(File.Exists("WT_Current.Sav"));
 	}
 }
 }
