@@ -434,6 +434,7 @@ internal partial class CGameTe : CGame
 		CGameSys.m_GameSubBuild = GameConfig.Seed;
 		base.cka(iniFile);
 		base.StartCoroutine(this.WaitForStartup());
+		base.StartCoroutine(this.ProcessAfterFixedUpdate());
 	}
 
 	private IEnumerator WaitForStartup()
