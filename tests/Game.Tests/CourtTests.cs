@@ -9,6 +9,7 @@ public class CourtTests
 	static CCourt NewMatch(int setsToWin = 2)
 	{
 		DataFolder.Enter();
+		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
 		CGame.Saves = new TournamentData();
 		CGame.Saves.cqj = TournamentData.ClipSet.cam;
 		CCourt court = new CCourt();
@@ -22,6 +23,11 @@ public class CourtTests
 		for (int i = 0; i < 5; i++)
 			court.PenaltyTable[i][0] = court.PenaltyTable[i][1] = -1;
 		court.Ball.feh.Set(1);
+		for (int i = 0; i < 4; i++)
+		{
+			court.Players[i].Car ??= new CoachData.PlayerState.PlayerRecord();
+			court.Players[i].fso ??= new CPlayerBnk();
+		}
 		return court;
 	}
 
@@ -43,6 +49,8 @@ public class CourtTests
 		Assert.True(a.Serialize(writer));
 		writer.Close();
 		CCourt b = new CCourt();
+		for (int i = 0; i < 4; i++)
+			b.Players[i].Car ??= new CoachData.PlayerState.PlayerRecord();
 		SaveStream reader = SaveStream.drl(path, FileAccess.Read, true);
 		Assert.Equal(5, b.Deserialize(reader));
 		reader.Close();
