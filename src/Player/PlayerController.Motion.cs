@@ -310,4 +310,45 @@ internal partial class PlayerController
         Input = a;
     }
 }
+
+internal partial class PlayerController
+{
+    private int inputDirection;
+    private int inputAmplitude;
+
+    // The stick as the network and the demo files carry it: 64 directions of (Boost2, OffsetY) and 8 amplitudes.
+    internal int InputDirection
+    {
+        get
+        {
+            if ((bool)Boost2 || (bool)OffsetY)
+            {
+                inputDirection = ((MathUtil.Atan2(OffsetY, Boost2) * 32 / FixedConst.Pi).cxs() + 64) & 63;
+            }
+            return inputDirection;
+        }
+        set
+        {
+            inputDirection = value & 63;
+            ApplyInput();
+        }
+    }
+
+    internal int InputAmplitude
+    {
+        get { return MathUtil.Min((Fixed)7, new Point3(Boost2, OffsetY, (Fixed)0).cnq() * 7 + FixedConst.hlg).cxs(); }
+        set
+        {
+            inputAmplitude = value & 7;
+            ApplyInput();
+        }
+    }
+
+    private void ApplyInput()
+    {
+        Fixed length = (Fixed)inputAmplitude / 7;
+        Boost2 = FixedConst.cyj(inputDirection * 64) * length;
+        OffsetY = FixedConst.Sin(inputDirection * 64) * length;
+    }
+}
 #endif
