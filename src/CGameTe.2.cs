@@ -25,6 +25,8 @@ internal partial class CGameTe : CGame
 		this.m_Interpolation = true;
 		this.m_ForceMenuAnimation = AnimState.None;
 		fcb = 100f;
+		CGameTe.exy = new n.CCourt();
+		CGameTe.exz = new n.CCourt();
 	}
 
 	internal static CGameTe GetInstance()
@@ -432,6 +434,7 @@ internal partial class CGameTe : CGame
 		CGameSys.m_GameSubBuild = GameConfig.Seed;
 		base.cka(iniFile);
 		base.StartCoroutine(this.WaitForStartup());
+		base.StartCoroutine(this.ProcessAfterFixedUpdate());
 	}
 
 	private IEnumerator WaitForStartup()

@@ -53,6 +53,12 @@ internal abstract partial class CGameSys : MonoBehaviour
 		{
 			Telemetry.SaveStore.dxe(this.Section, this.Key, value);
 		}
+
+		internal string GetString()
+		{
+			string def = this.Default.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			return Telemetry.SaveStore != null ? Telemetry.SaveStore.dwy(this.Section, this.Key, def) : def;
+		}
 	}
 
 	internal class CRandom
@@ -206,6 +212,7 @@ internal abstract partial class CGameSys : MonoBehaviour
 			m_pCurrent = this;
 		}
 		this.LoadIni(iniFile);
+		m_pMenuManager = new StringCache();
 		this.m_LogGameplay = Telemetry.SaveStore.dxa("Game", "LogGameplay", 0);
 		m_DevModeTest = Telemetry.SaveStore.dxa("Game", "DevModeTest", 0);
 		m_DataFolder = Telemetry.SaveStore.dwy("Game", "DataFolder", "");
