@@ -6,6 +6,8 @@ internal partial class PlayerController
 {
     internal PlayerController()
     {
+        this.Car = new CoachData.PlayerState.PlayerRecord();
+        this.fso = new n.CPlayerBnk();
         this.Behavior = new AnimationTrack();
         this.Partner = new AnimationTrack();
         this.Circuit = new Direction();
