@@ -1,4 +1,4 @@
 internal enum ColumnKind
 {
-	bel, bem, bfg = 21, bfh, bfi,
+	bel = 3, bem = 4, bfg = 24, bfh, bfi,
 }
