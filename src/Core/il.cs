@@ -7,6 +7,7 @@ internal static class il
 	internal static ik Current;
 	private static readonly ik[] stack = new ik[32];
 	private static int depth;
+	private static Exception logged;
 
 	internal static void Enter(ik section)
 	{
@@ -29,7 +30,10 @@ internal static class il
 
 	internal static void djr(ik section, Exception exception)
 	{
-		Debug.LogErrorFormat("Crash in section {0}: {1}", section, exception.Message);
+		if (exception != logged)
+		{
+			Log("Crashed in section " + section, exception, string.Empty);
+		}
 		djq(section);
 	}
 
@@ -37,6 +41,7 @@ internal static class il
 	{
 		string text = string.Format("{0:u} {1} [{2}]\n{3}\n{4}\n{5}\n", DateTime.Now, CGameSys.m_AppName, Current, message, exception, context);
 		Debug.LogError(text);
+		logged = exception;
 		File.AppendAllText(CGameSys.clc("CrashLog.txt", null), text);
 	}
 }
