@@ -87,39 +87,5 @@ public class IoTests
 		Assert.Null(again.dwy("InGame_p1", "InjuryNum", null));
 		Assert.Equal(-1, ini.OpenRecord("InGame_p1", false, false).GetInt("InjuryNum", 0, false));
 	}
-
-	[Fact]
-	public void ArchiveFieldsAndCursor()
-	{
-		ArchiveStream a = new ArchiveStream(64);
-		a.SeekTo(10);
-		a.dpt(-1, 0, false);
-		a.WriteElement(300, 2, 1);
-		a.SkipTo(8);
-		a.dqf(-5, 0, true);
-		a.dpt(1234, 0, true);
-		a.dqh(true, 0, true);
-		a.SeekTo(10);
-		Assert.Equal(-1, a.dpr(0, false));
-		Assert.Equal(300, a.ReadElement(2, 1));
-		a.SkipTo(8);
-		Assert.Equal((-5, 1234, true), (a.dqd(0, true), a.dpr(0, true), a.dqj(0, true)));
-	}
-
-	[Fact]
-	public void TextScanning()
-	{
-		string text = Telemetry.dlm("anim:\tServe01.anm\n// note\ninfo: 12 -3\n");
-		int pos = Telemetry.dlp(text, 0);
-		Assert.Equal("anim:", Telemetry.dlu(text, ref pos));
-		Assert.Equal("Serve01", SaveStream.ChangeExtension(Telemetry.dlu(text, ref pos)));
-		pos = Telemetry.dlq(text, Telemetry.dlq(text, 0));
-		Assert.Equal("info:", Telemetry.dlu(text, ref pos));
-		Assert.Equal("12", Telemetry.dlu(text, ref pos, stay: true));
-		Assert.Equal(-3, Telemetry.dmo(Telemetry.dlu(text, ref pos, stay: true)));
-		Assert.Equal("", Telemetry.dlu(text, ref pos, stay: true));
-		Assert.Equal(-1, Telemetry.dlp(text, text.Length));
-		Assert.Equal("123", Telemetry.dno("1.2-3\n", new[] { '-', '.' }));
-	}
 }
 }

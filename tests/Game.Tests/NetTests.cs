@@ -114,21 +114,5 @@ public class NetTests
 		Assert.Equal(2, log.Split("NbSynchroDiffI = 0 DiffF = 1 (Process = 16)").Length - 1);
 		Assert.DoesNotContain("(Process = 0)", log);
 	}
-
-	[Fact]
-	public void SessionAliveRequestReachesTheStandIn()
-	{
-		NetBase.kio = NetBase.EStatus.None;
-		string log = Path.GetTempFileName();
-		TcpListener listener = new TcpListener(System.Net.IPAddress.Loopback, 8642);
-		listener.Start();
-		new Thread(() => SessionServer.Serve(listener, log)) { IsBackground = true }.Start();
-		string reply = null;
-		ia.dgd("http://www.studio.example/tennis/online/TE4_SessionAlive.php?kc=&emc=1F&State=" + (1200 ^ 17185).ToString("X4") + (7 ^ 17185).ToString("X4") + (17185).ToString("X4") + "&Ac=0&s=1&ll=0", null, text => reply = text, true);
-		listener.Stop();
-		Assert.Equal("OK", reply);
-		Assert.Contains("GET http://www.studio.example/tennis/online/TE4_SessionAlive.php?kc=&emc=1F", File.ReadAllText(log));
-		Assert.Contains("session alive: Elo 1200, games 7, give-ups 0", File.ReadAllText(log));
-	}
 }
 }

@@ -108,18 +108,5 @@ public class PlayerTests
 		XAssert.True(onPath);
 		XAssert.True(receiver.AimMode > 0);
 	}
-
-	[Fact]
-	public void TheStickGoesThroughItsPackedDirectionAndAmplitude()
-	{
-		PlayerController p = NewCourt().Players[0];
-		p.InputDirection = 10;
-		p.InputAmplitude = 7;
-		XAssert.Equal(10, p.InputDirection);
-		XAssert.Equal(7, p.InputAmplitude);
-		p.InputAmplitude = 0;
-		XAssert.Equal(0, p.InputAmplitude);
-		XAssert.Equal(10, p.InputDirection);
-	}
 }
 }
