@@ -360,7 +360,7 @@ internal abstract class NetBase
 		{
 			this.SendReady();
 		}
-		if (NetBase.kio == NetBase.EStatus.kik && NetBase.IsHost && !NetBase.kmq && Telemetry.dkf() >= NetBase.kod + 1000)
+		if (NetBase.kio == NetBase.EStatus.kik && NetBase.IsHost && Telemetry.dkf() >= NetBase.kod + (NetBase.kmq ? 2000 : 1000))
 		{
 			lock (NetBase.kox)
 			{

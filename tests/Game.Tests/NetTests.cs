@@ -48,7 +48,7 @@ public class NetTests
 			return false;
 		};
 		if (host)
-			File.WriteAllText(Path.Combine(Path.GetTempPath(), "tem-net-port"), NetBase.HostPort.ToString());
+			File.WriteAllText(Path.Combine(Path.GetTempPath(), "tem-net-port-" + Environment.ProcessId), NetBase.HostPort.ToString());
 		bool online = until(() => NetBase.kio == NetBase.EStatus.kik);
 		PeerSync.StartSync(1);
 		string wrong = string.Empty;
@@ -99,13 +99,14 @@ public class NetTests
 		StringWriter output = new StringWriter();
 		TextWriter console = Console.Out;
 		Console.SetOut(output);
-		File.Delete(Path.Combine(Path.GetTempPath(), "tem-net-port"));
+		File.Delete(Path.Combine(Path.GetTempPath(), "tem-net-port-" + Environment.ProcessId));
 		MethodInfo side = new Copy().LoadFromAssemblyPath(typeof(NetTests).Assembly.Location).GetType(typeof(NetTests).FullName).GetMethod("Side", BindingFlags.Static | BindingFlags.NonPublic);
 		Task<string> host = Task.Run(() => Side(0, 1500));
-		string portFile = Path.Combine(Path.GetTempPath(), "tem-net-port");
-		for (int i = 0; i < 500 && !File.Exists(portFile); i++)
+		string portFile = Path.Combine(Path.GetTempPath(), "tem-net-port-" + Environment.ProcessId);
+		int port = 0;
+		for (int i = 0; i < 500 && !(File.Exists(portFile) && int.TryParse(File.ReadAllText(portFile), out port)); i++)
 			Thread.Sleep(10);
-		Task<object> guest = Task.Run(() => side.Invoke(null, new object[] { int.Parse(File.ReadAllText(portFile)), 1234 }));
+		Task<object> guest = Task.Run(() => side.Invoke(null, new object[] { port, 1234 }));
 		string hostResult = host.Result, guestResult = (string)guest.Result;
 		Console.SetOut(console);
 		Assert.StartsWith("online=True session=True other=1234 skill=3 wrong=[] state=TrialOver ping=True", hostResult);
