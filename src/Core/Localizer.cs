@@ -150,7 +150,7 @@ internal partial class Localizer
 		}
 		selectedIndex = index++;
 		isStop = index >= menu.hth.Length;
-		return true;
+		return RunCommand(menu.hth[selectedIndex]);
 	}
 
 	internal static void MenuBack(bool immediate, bool refresh)

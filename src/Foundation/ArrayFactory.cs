@@ -31,7 +31,14 @@ internal static partial class ArrayFactory
 
 	internal static TrainingSchedule[] eb(int n) { return Fill<TrainingSchedule>(n); }
 
-	internal static global::MatchState[][] eh(int n, int m) { return Fill<global::MatchState>(n, m); }
+	internal static global::MatchState[][] eh(int n, int m)
+	{
+		global::MatchState[][] array = Fill<global::MatchState>(n, m);
+		foreach (global::MatchState[] row in array)
+			foreach (global::MatchState week in row)
+				week.Reset();
+		return array;
+	}
 
 	internal static n.SOutfitCfg[] ec(int n) { return Fill<n.SOutfitCfg>(n); }
 
