@@ -571,6 +571,8 @@ internal partial class CGameTe : CGame
 			try
 			{
 				CGame.PendingStart = CGame.Saves.CanAdvanceWeek();
+				if (CGame.PendingStart)
+					CGame.Saves.PlayWeek();
 				il.djq(ik.fps);
 			}
 			catch (Exception exception)

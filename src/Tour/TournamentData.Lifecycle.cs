@@ -23,6 +23,11 @@ internal partial class TournamentData
 		this.DavisRounds = new int[2, 2];
 		this.recentSavePaths = new string[8];
 		this.CrcCache = new ArchiveStream[MaxSaveYear];
+		this.archiveMasks = new ulong[][] { new ulong[MaxSaveYear], new ulong[MaxSaveYear] };
+		this.TourNames = new string[] { "ATP", "WTA" };
+		this.scratchBrackets = ArrayUtil.chq<Bracket>(2, true);
+		foreach (Bracket bracket in this.scratchBrackets)
+			bracket.Reset();
 		this.tournamentCrcs = new ulong[MaxSaveYear];
 		this.CurrentSave = new DrawResults();
 		this.CurrentSave.Reset();
