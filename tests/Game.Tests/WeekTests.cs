@@ -1,10 +1,12 @@
+using System.Threading;
 using Xunit;
 
 namespace Game.Tests
 {
 using Assert = Xunit.Assert;
 
-// The career's weeks (issue 3): the week a tournament starts, its draw is made and played out and the calendar moves.
+// The career's weeks (issue 3): each step of the tour's thread plays a week (the draw of a tournament starting that
+// week made and played out, its prize money paid, its draw archived) and moves the calendar.
 public class WeekTests
 {
 	[Fact]
@@ -17,8 +19,13 @@ public class WeekTests
 		tour.StartNew(TournamentData.ModeEvent.NewGame);
 		tour.Calendar.Week = 3;
 		int cash = tour.Squads[0].Players[0].Cash;
-		Assert.True(tour.CanAdvanceWeek());
-		tour.PlayWeek();
+		CGameTe.fbx = CGameTe.fby = false;
+		CGameTe.fbt.Reset();
+		CGameTe.fbu.Reset();
+		Thread thread = new Thread(new UnityEngine.GameObject("Main").AddComponent<CGameTe>().RunTourLoop) { IsBackground = true };
+		thread.Start();
+		Assert.True(CGameTe.fbu.WaitOne(20000));
+		Assert.True(CGame.PendingStart);
 		Assert.Equal(4, tour.Calendar.Week);
 		TournamentData.Bracket draw = tour.Brackets2[0][0];
 		Assert.Equal(0, draw.BnkNum);
@@ -37,8 +44,12 @@ public class WeekTests
 		Assert.Equal(1, champions);
 		Assert.Equal(24, entered);
 		Assert.True(tour.Squads[0].Players[0].Cash > cash);
-		tour.PlayWeek();
+		CGameTe.fbt.Set();
+		Assert.True(CGameTe.fbu.WaitOne(20000));
 		Assert.Equal(5, tour.Calendar.Week);
+		CGameTe.fbx = true;
+		CGameTe.fbt.Set();
+		Assert.True(thread.Join(20000));
 		TournamentData.Bracket archived = tour.LoadBracket(0, 0, false, 0);
 		Assert.Equal(champion, archived.GetPlayer(archived.Entrants[archived.NbRound] * 2));
 		Assert.Equal(draw.GetPlayer(0), archived.GetPlayer(0));
