@@ -20,7 +20,7 @@ internal partial class PlayerController
         this.Tuning = new Fixed[42];
         this.previousStats = new Fixed[42];
         this.statsSnapshot = new Fixed[42];
-        this.Gains = new Fixed[34];
+        this.Gains = new Fixed[38];
         this.rateTable = new Fixed[3];
         this.Strategy = ArrayUtil.chr<int>(2, 18, true);
         this.DefaultStrategy = ArrayUtil.chr<int>(2, 18, true);

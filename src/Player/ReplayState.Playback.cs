@@ -26,7 +26,8 @@ internal partial class ReplayState
         int size = Point3.cnj();
         foreach (PlayerController p in CGameTe.exy.Players)
         {
-            size += ReplayState.TransformCodec.GetSize() + ReplayState.PoseCodec.GetSize(p);
+            if (p.Car.Soul != SoulKind.None)
+                size += ReplayState.TransformCodec.GetSize() + ReplayState.PoseCodec.GetSize(p);
         }
         return size;
     }
@@ -50,6 +51,8 @@ internal partial class ReplayState
         this.Stream.SeekTo(this.bjk * size);
         foreach (PlayerController p in CGameTe.exy.Players)
         {
+            if (p.Car.Soul == SoulKind.None)
+                continue;
             ReplayState.TransformCodec.WriteTransform(this.Stream, p);
             ReplayState.PoseCodec.WritePoses(this.Stream, p);
         }
@@ -79,6 +82,8 @@ internal partial class ReplayState
         this.Stream.SeekTo(this.CurrentIndex * this.FrameSize());
         foreach (PlayerController p in CGameTe.exy.Players)
         {
+            if (p.Car.Soul == SoulKind.None)
+                continue;
             ReplayState.TransformCodec.Load(this.Stream, p);
             ReplayState.PoseCodec.Load(this.Stream, p, -1f);
             p.ApplyTransform(-1, true);
