@@ -102,6 +102,9 @@ public class MatchFileTests
 		CGameTe.eyb = ci.bhs;
 		court.Config = true;
 		court.RecordedAction = -1;
+		court.CheatBuffer = string.Empty;
+		court.aes = Difficulty2.xs;
+		court.NextPointTime = CGameTe.dao.cxs() + 1000;
 		Assert.True(CGameTe.CreateDemoFile());
 		Assert.Equal(DemoMode.Record, CGameSys.m_DemoMode);
 		string[] recorded = new string[4];
@@ -109,7 +112,7 @@ public class MatchFileTests
 		{
 			Place(court, step + 1);
 			recorded[step] = Positions(court);
-			court.WriteFrame(false);
+			Assert.True(court.ix());
 		}
 		court.SetScores[0][0] = 2;
 		court.SetScores[0][1] = 1;
@@ -130,15 +133,15 @@ public class MatchFileTests
 		court.LastHitter = 1;
 		foreach (string frame in recorded)
 		{
-			Assert.True(court.NextDemoFrame());
-			court.ReadFrame(false);
+			Place(court, 0);
+			Assert.True(court.ix());
 			Assert.Equal(frame, Positions(court));
 		}
 		Place(court, 0);
-		Assert.True(court.NextDemoFrame());
-		court.ReadFrame(false);
+		Assert.True(court.ix());
 		Assert.Equal(recorded[recorded.Length - 1], Positions(court));
-		Assert.False(court.NextDemoFrame());
+		Assert.False(court.ix());
+		Assert.Equal(DemoMode.Finished, CGameSys.m_DemoMode);
 		CGameSys.m_pDemoFile.Close();
 		CGameSys.m_pDemoFile = null;
 	}
