@@ -144,6 +144,8 @@ public class MatchFileTests
 		Assert.Equal(DemoMode.Finished, CGameSys.m_DemoMode);
 		CGameSys.m_pDemoFile.Close();
 		CGameSys.m_pDemoFile = null;
+		CGameSys.m_DemoMode = DemoMode.None;
+		CGameTe.eyb = ci.bhr;
 	}
 
 	[Fact]
