@@ -1529,6 +1529,10 @@ internal partial class CGameTe : CGame
 			CGameSys.m_Random.ika = CGameSys.m_pDemoFile.dtt();
 			CGameSys.m_Random.ikb = CGameSys.m_pDemoFile.dtt();
 			CGameSys.m_Random.ikc = CGameSys.m_pDemoFile.dtt();
+			if (exy.HasNet && !CGame.Saves.LoadMatch(CGameSys.m_pDemoFile, CGameSys.m_DemoName, false))
+			{
+				throw new InvalidDataException("match");
+			}
 			Debug.LogFormat("\tStarted Demo '{0}' with Seed = {1:X8} {2:X8} {3:X8}\n", new object[]
 			{
 				CGameSys.m_DemoName,

@@ -101,6 +101,7 @@ public class MatchFileTests
 		n.CCourt court = CGameTe.exy;
 		CGameTe.eyb = ci.bhs;
 		court.Config = true;
+		court.HasNet = true;
 		court.RecordedAction = -1;
 		court.CheatBuffer = string.Empty;
 		court.aes = Difficulty2.xs;
