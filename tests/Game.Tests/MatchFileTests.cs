@@ -59,7 +59,10 @@ public class MatchFileTests
 
 	static string Positions(n.CCourt court)
 	{
-		return court.Ball.cyr + " " + court.Players[0].CarPosition + " " + court.Players[1].CarPosition;
+		string text = "";
+		foreach (Point3 v in new[] { court.Ball.cyr, court.Players[0].CarPosition, court.Players[1].CarPosition })
+			text += v.x + "," + v.y + "," + v.z + " ";
+		return text;
 	}
 
 	[Fact]
