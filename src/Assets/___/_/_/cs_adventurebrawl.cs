@@ -377,6 +377,7 @@ namespace n
       GameCamera = new CameraSetup();
       Conditions = new CameraSetup();
       CourtKey = string.Empty;
+      CheatBuffer = string.Empty;
       PlayerNames = new string[2];
       PlayerLabels = new string[2];
       PlayerActive = new bool[ 2 ];
