@@ -33,9 +33,37 @@ public class MatchTests
 			court.Players[i].Car ??= new CoachData.PlayerState.PlayerRecord();
 			court.Players[i].fso ??= new CPlayerBnk();
 		}
+		// No stadium scene outside Unity: no umpire, line judges or ball boys animate.
+		foreach (AnimationTrack track in court.Animators)
+			track.Anim = AnimState.None;
 		court.aes = Difficulty2.xu;
 		court.NextPointTime = 1 << 30;
 		return court;
+	}
+
+	static void FixedUpdate(CGameTe game)
+	{
+		typeof(CGameTe).GetMethod("FixedStep", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(game, null);
+	}
+
+	[Fact]
+	public void FastForwardToTheEndOfTheGameStopsWithTheGameCounted()
+	{
+		CCourt court = NewMatch();
+		CGameTe game = (CGameTe)CGameSys.m_pCurrent;
+		CGameSys.m_Active = true;
+		CGameTe.eyk = true;
+		CGameTe.BeginPhase(Cue.bgc);
+		for (int point = 0; point < 3; point++)
+		{
+			court.Debugger(0, true);
+			FixedUpdate(game);
+			Assert.Equal(Cue.bgc, CGameTe.faw);
+		}
+		court.Debugger(0, true);
+		FixedUpdate(game);
+		Assert.Equal(Cue.bfz, CGameTe.faw);
+		Assert.Equal(1, court.SetScores[0][0]);
 	}
 
 	[Fact]
