@@ -41,7 +41,8 @@ public class MatchTests
 		return court;
 	}
 
-	static void FixedUpdate(CGameTe game)
+	// The step Unity runs each fixed update (FixedUpdate -> RunFixedStep -> FixedStep, which would swallow a crash).
+	static void FixedStep(CGameTe game)
 	{
 		typeof(CGameTe).GetMethod("FixedStep", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(game, null);
 	}
@@ -57,11 +58,11 @@ public class MatchTests
 		for (int point = 0; point < 3; point++)
 		{
 			court.Debugger(0, true);
-			FixedUpdate(game);
+			FixedStep(game);
 			Assert.Equal(Cue.bgc, CGameTe.faw);
 		}
 		court.Debugger(0, true);
-		FixedUpdate(game);
+		FixedStep(game);
 		Assert.Equal(Cue.bfz, CGameTe.faw);
 		Assert.Equal(1, court.SetScores[0][0]);
 	}
