@@ -12,7 +12,12 @@ public class CourtTests
 		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
 		CGame.Saves = new TournamentData();
 		CGame.Saves.cqj = TournamentData.ClipSet.cam;
-		CCourt court = new CCourt();
+		return Prepare(new CCourt(), setsToWin);
+	}
+
+	// A best of (2 * setsToWin - 1) sets, each player with his record and profile.
+	internal static CCourt Prepare(CCourt court, int setsToWin = 2)
+	{
 		court.CallIndex = 1;
 		court.BallSpeed = 6;
 		court.Advantage = 7;

@@ -16,23 +16,8 @@ public class MatchTests
 		CGame.Saves = new TournamentData();
 		CGame.Saves.cqj = TournamentData.ClipSet.cam;
 		CGameSys.m_pCurrent = new CGameTe();
-		CCourt court = CGameTe.exy;
+		CCourt court = GameTests.CourtTests.Prepare(CGameTe.exy);
 		PlayerController.Game = court;
-		court.CallIndex = 1;
-		court.BallSpeed = 6;
-		court.Advantage = 7;
-		court.AltTargetIndex = 10;
-		court.HomeSide = 2;
-		court.ServingSide = 2;
-		court.GiveUpTeam = -1;
-		for (int i = 0; i < 5; i++)
-			court.PenaltyTable[i][0] = court.PenaltyTable[i][1] = -1;
-		court.Ball.feh.Set(1);
-		for (int i = 0; i < 4; i++)
-		{
-			court.Players[i].Car ??= new CoachData.PlayerState.PlayerRecord();
-			court.Players[i].fso ??= new CPlayerBnk();
-		}
 		// No stadium scene outside Unity: no umpire, line judges or ball boys animate.
 		foreach (AnimationTrack track in court.Animators)
 			track.Anim = AnimState.None;

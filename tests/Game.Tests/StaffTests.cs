@@ -9,20 +9,11 @@ using Assert = Xunit.Assert;
 // Players and staff (job 5): the player bank's skills, ageing and photos, and the coach's staff payments.
 public class StaffTests
 {
-	static TournamentData NewCareer()
-	{
-		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
-		TournamentData tour = new TournamentData();
-		CGame.Saves = tour;
-		tour.StartNew(TournamentData.ModeEvent.NewGame);
-		return tour;
-	}
-
 	[Fact]
 	public void SkillsAreSolvedFromTheRankAndAgedPastThePeak()
 	{
 		DataFolder.Enter();
-		TournamentData tour = NewCareer();
+		TournamentData tour = TourTests.StartCareer();
 		n.CPlayerBnk player = tour.sb(1);
 		Assert.InRange(player.ComputeOverall(-1, -1, null) - n.CPlayerBnk.GetCurveValue(player.BestRank, -1), -0.001f, 0.001f);
 		player.RefreshPotential(true);
@@ -45,7 +36,7 @@ public class StaffTests
 	{
 		DataFolder.Enter();
 		File.AppendAllText("Tennis.Ini", "\n[Coach]\nStartCash=20000\nMinNbWeekRecruit=3\n");
-		TournamentData tour = NewCareer();
+		TournamentData tour = TourTests.StartCareer();
 		CoachData squad = tour.Squads[0];
 		Assert.Equal(20000, squad.StartCash);
 		Assert.Equal(4, squad.RecruitWeekLimit);

@@ -11,6 +11,12 @@ public class TourTests
 	static TournamentData NewCareer()
 	{
 		DataFolder.Enter();
+		return StartCareer();
+	}
+
+	// A new career from the data folder's database, held as the program holds it (CGame.Saves).
+	internal static TournamentData StartCareer()
+	{
 		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
 		TournamentData tour = new TournamentData();
 		CGame.Saves = tour;
