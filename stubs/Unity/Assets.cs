@@ -26,7 +26,14 @@ namespace UnityEngine
 			if (type.IsAssignableFrom(typeof(TextAsset)) && FromFile(path) is TextAsset t) return t;
 			if (type == typeof(TextAsset) || type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
 			string name = Path.GetFileNameWithoutExtension(path);
-			if (type == typeof(GameObject)) return new GameObject(name, SceneManagement.Scene.Assets);
+			// A blank model: a renderer with its material and an animator without clips, as a model prefab has.
+			if (type == typeof(GameObject))
+			{
+				GameObject g = new GameObject(name, SceneManagement.Scene.Assets);
+				g.AddComponent<MeshRenderer>().sharedMaterial = new Material() { name = name };
+				g.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+				return g;
+			}
 			if (typeof(Component).IsAssignableFrom(type)) return null;
 			Object o = type == typeof(Texture2D) ? new Texture2D(1, 1) : type == typeof(AnimationClip) ? new AnimationClip() : type == typeof(Material) ? new Material() : (Object)Activator.CreateInstance(type, true);
 			o.name = name;
