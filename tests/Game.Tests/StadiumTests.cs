@@ -8,8 +8,8 @@ using Assert = Xunit.Assert;
 
 public class StadiumTests
 {
-	[Fact]
-	public void StadiumRebuiltForACourtHasItsOfficialsNetAndCamera()
+	// The game started through the host, its court given a match's set-up and its 2D stadium built (ChangeMode).
+	internal static CGameTe BuildCourt()
 	{
 		DataFolder.Enter();
 		CGameTe game = (CGameTe)Host.Run(typeof(CGameTe), 3);
@@ -17,7 +17,8 @@ public class StadiumTests
 		// The 2D stadium: no 3D stadium scene (CStadiumDesc) ships with the stand-in.
 		Telemetry.SaveStore.dxh("3dEngine", "Stadium3d", 0.0);
 		n.CCourt court = CGameTe.exy;
-		// What a match's set-up gives the court; nothing in the first commit sets the key, the aim and the player markers.
+		// What a match's set-up gives the court; nothing in the first commit sets the key,
+		// loads the ball or makes the aim's and the players' markers.
 		court.CourtKey = "Match";
 		court.Commentator = "Umpire01";
 		court.LineJudgeName = "LineJudge";
@@ -30,6 +31,7 @@ public class StadiumTests
 			player.fxg = new n.CObject3D("ServeMarker", n.CObject3D.MaterialMode.dcd, false);
 			player.fxh = new n.CObject3D("PlayerShadow", n.CObject3D.MaterialMode.dcd, false);
 		}
+		court.Ball.LoadMesh("Ball", n.CObject3D.MaterialMode.dcd, false, false, false);
 		court.hy(true);
 		court.Stadium.Load(2, CGameTe.GetStadiumType());
 		court.LoadCourtTextures();
@@ -38,6 +40,14 @@ public class StadiumTests
 		for (int i = 0; i < 3; i++)
 			MonoBehaviour.StepCoroutines();
 		Assert.Equal(errors, MonoBehaviour.CoroutineErrors);
+		return game;
+	}
+
+	[Fact]
+	public void StadiumRebuiltForACourtHasItsOfficialsNetAndCamera()
+	{
+		BuildCourt();
+		n.CCourt court = CGameTe.exy;
 		Assert.Equal(GameMode.bfu, court.Stadium.ga);
 		Assert.Equal("Umpire01", court.ChairUmpire.RootObject.name);
 		Assert.All(court.LineJudges, judge => Assert.Equal("LineJudge", judge.RootObject.name));

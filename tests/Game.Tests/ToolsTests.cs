@@ -1,0 +1,32 @@
+// Tools (job 15): Save2dCourt's picture of the court, the animation description files CAnim3D.Load reads.
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+using Assert = Xunit.Assert;
+
+public class ToolsTests
+{
+	[Fact]
+	public void Save2dCourtWritesThePictureOfTheCourt()
+	{
+		CGameTe game = StadiumTests.BuildCourt();
+		Telemetry.SaveStore.dxh("3dEngine", "RenderTexW", 64.0);
+		Telemetry.SaveStore.dxh("3dEngine", "RenderTexH", 32.0);
+		int errors = MonoBehaviour.CoroutineErrors;
+		game.StartCoroutine((IEnumerator)typeof(CGameTe).GetMethod("Save2dCourt", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(game, null));
+		for (int i = 0; i < 4; i++)
+			MonoBehaviour.StepCoroutines();
+		Assert.Equal(errors, MonoBehaviour.CoroutineErrors);
+		byte[] png = File.ReadAllBytes("TEM2_2dCourt.0000.png");
+		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png[0..4]);
+		Assert.True(File.Exists("TEM2_2dCourt.0000.jpg"));
+		Assert.False(CGameSys.m_Pause);
+		Assert.Null(CGameTe.fao.fik.targetTexture);
+	}
+}
+}
