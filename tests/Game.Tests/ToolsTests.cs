@@ -28,5 +28,22 @@ public class ToolsTests
 		Assert.False(CGameSys.m_Pause);
 		Assert.Null(CGameTe.fao.fik.targetTexture);
 	}
+	[Fact]
+	public void AnimationDescriptionIsReadFromTheDataFolder()
+	{
+		DataFolder.Enter();
+		AnimState state = (AnimState)2;
+		string folder = "Animation/" + PlayerController.gbs[(int)state] + "/";
+		Directory.CreateDirectory(folder);
+		File.WriteAllText(folder + "Tester", "// calibration\nspeed: 2\nauthor: Jane Doe\ninfo: 30 60\nbaseframe: 15\nikhandmethod: nothing\n");
+		n.CAnim3D anim = new n.CAnim3D();
+		Assert.Null(anim.Load(folder, "Tester", state, null));
+		Assert.Equal(2f, anim.Speed.cyh());
+		Assert.Equal("Jane Doe", anim.Author);
+		Assert.Equal(0.5f, anim.Infos[0].cyh(), 3);
+		Assert.Equal(1f, anim.Infos[1].cyh(), 3);
+		Assert.Equal(0.5f, anim.BaseFrame, 3);
+		Assert.Equal(state, anim.gf);
+	}
 }
 }
