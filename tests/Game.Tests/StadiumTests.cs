@@ -56,6 +56,27 @@ public class StadiumTests
 		Assert.NotNull(court.LinesObject.RootObject.GetComponent<MeshFilter>().mesh);
 		court.SyncServeState();
 		Assert.Equal(Mathf.PI, CGameTe.fao.fil.y, 3);
+		// The 3D stadium set in the ini: RefreshMeshLod changes the mode, the scene's stadium is bound and the crowd built.
+		CStadiumDesc stadium = new GameObject("Stadium01").AddComponent<CStadiumDesc>();
+		stadium.m_Ground = new GameObject("Ground");
+		stadium.m_Extra = new GameObject("Extra");
+		stadium.m_ShadowingLight = new Light[] { new GameObject("Sun").AddComponent<Light>() };
+		stadium.m_Prop = stadium.m_ServeSpeed = stadium.m_SpeedUnit = stadium.m_MatchTime = new GameObject[0];
+		Telemetry.SaveStore.dxh("3dEngine", "Stadium3d", 1.0);
+		int errors = MonoBehaviour.CoroutineErrors;
+		Assert.True(CGameTe.GetInstance().RefreshMeshLod());
+		for (int i = 0; i < 3; i++)
+			MonoBehaviour.StepCoroutines();
+		Assert.Equal(errors, MonoBehaviour.CoroutineErrors);
+		Assert.Equal(GameMode.bfv, court.Stadium.ga);
+		Assert.Same(stadium, court.Stadium.Definition);
+		Assert.Same(stadium.m_ShadowingLight[0], court.Stadium.GetSunLight());
+		Assert.All(court.CrowdAnimators2, crowd => Assert.NotNull(crowd.Controller));
+		Assert.Equal("CrowdStaticF_8", court.CrowdModels[0][1][1][7].RootObject.name);
+		// The host has quit: the linked copy of the match comes back as CGameTe's constructor makes it.
+		CGameTe.exz = new n.CCourt();
+		court.UpdateActors(0.02f);
+		court.SyncCrowdPoses();
 	}
 }
 }
