@@ -1,4 +1,5 @@
-// The stadium and court (job 13): CStadium.ChangeMode's routine -> LoadCourtTextures -> RebuildScene, then the camera.
+// The stadium and court (job 13): CStadium.ChangeMode's routine -> LoadCourtTextures -> RebuildScene (2D, then 3D
+// through RefreshMeshLod), the camera, the crowd.
 using UnityEngine;
 using Xunit;
 
@@ -77,6 +78,7 @@ public class StadiumTests
 		CGameTe.exz = new n.CCourt();
 		court.UpdateActors(0.02f);
 		court.SyncCrowdPoses();
+		Object.Destroy(stadium.gameObject);
 	}
 }
 }
