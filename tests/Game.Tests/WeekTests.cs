@@ -1,0 +1,58 @@
+using System.Threading;
+using Xunit;
+
+namespace Game.Tests
+{
+using Assert = Xunit.Assert;
+
+// The career's weeks (issue 3): each step of the tour's thread plays a week (the draw of a tournament starting that
+// week made and played out, its prize money paid, its draw archived) and moves the calendar.
+public class WeekTests
+{
+	[Fact]
+	public void PlayingAWeekPlaysItsTournamentAndMovesTheCalendar()
+	{
+		DataFolder.Enter();
+		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
+		TournamentData tour = new TournamentData();
+		CGame.Saves = tour;
+		tour.StartNew(TournamentData.ModeEvent.NewGame);
+		tour.Calendar.Week = 3;
+		int cash = tour.Squads[0].Players[0].Cash;
+		CGameTe.fbx = CGameTe.fby = false;
+		CGameTe.fbt.Reset();
+		CGameTe.fbu.Reset();
+		Thread thread = new Thread(new UnityEngine.GameObject("Main").AddComponent<CGameTe>().RunTourLoop) { IsBackground = true };
+		thread.Start();
+		Assert.True(CGameTe.fbu.WaitOne(20000));
+		Assert.True(CGame.PendingStart);
+		Assert.Equal(4, tour.Calendar.Week);
+		TournamentData.Bracket draw = tour.Brackets2[0][0];
+		Assert.Equal(0, draw.BnkNum);
+		int champions = 0, entered = 0, champion = -1;
+		for (int i = 0; i < tour.ActiveCount; i++)
+		{
+			TournamentData.CompetitorSlot slot = tour.GetPlayer(i).Compet[0];
+			if (slot.LostRound == 0)
+			{
+				champions++;
+				champion = i;
+			}
+			if (slot.LostRound >= 0)
+				entered++;
+		}
+		Assert.Equal(1, champions);
+		Assert.Equal(24, entered);
+		Assert.True(tour.Squads[0].Players[0].Cash > cash);
+		CGameTe.fbt.Set();
+		Assert.True(CGameTe.fbu.WaitOne(20000));
+		Assert.Equal(5, tour.Calendar.Week);
+		CGameTe.fbx = true;
+		CGameTe.fbt.Set();
+		Assert.True(thread.Join(20000));
+		TournamentData.Bracket archived = tour.LoadBracket(0, 0, false, 0);
+		Assert.Equal(champion, archived.GetPlayer(archived.Entrants[archived.NbRound] * 2));
+		Assert.Equal(draw.GetPlayer(0), archived.GetPlayer(0));
+	}
+}
+}
