@@ -26,6 +26,7 @@ internal static class Host
 	internal static MonoBehaviour Run(Type type, int frames)
 	{
 		Errors = 0;
+		MonoBehaviour.CoroutineErrors = 0;
 		GameObject main = new GameObject("Main Camera");
 		main.AddComponent<Camera>();
 		main.AddComponent<AudioListener>();
@@ -61,6 +62,7 @@ internal static class Host
 			Input.EndFrame();
 		}
 		Call(game, "OnApplicationQuit");
+		Errors += MonoBehaviour.CoroutineErrors;
 		return game;
 	}
 
