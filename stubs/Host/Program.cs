@@ -49,9 +49,12 @@ internal static class Host
 		Call(game, "Awake");
 		Call(game, "Start");
 		int fixedSteps = 0;
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 		for (int frame = 0; frame < frames; frame++)
 		{
 			Time.time = (frame + 1) * Time.deltaTime;
+			// Frames in real time, as the player runs them.
+			System.Threading.Thread.Sleep(Math.Max(0, (int)(Time.time * 1000 - clock.ElapsedMilliseconds)));
 			for (; (fixedSteps + 1) * Time.fixedDeltaTime <= Time.time + 1e-5f; fixedSteps++)
 			{
 				Call(game, "FixedUpdate");
