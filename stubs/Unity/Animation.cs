@@ -64,7 +64,7 @@ namespace UnityEngine
 
 		public static int StringToHash(string name)
 		{
-			byte[] b = Encoding.UTF8.GetBytes(name);
+			byte[] b = Encoding.UTF8.GetBytes(name ?? "");
 			return (int)(Texture2D.Crc32(b, 0, b.Length, 0xFFFFFFFF) ^ 0xFFFFFFFF);
 		}
 		public string GetLayerName(int layerIndex) => layerIndex == 0 ? "Base" : throw new ArgumentOutOfRangeException(nameof(layerIndex));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Loader;
@@ -114,6 +115,41 @@ public class NetTests
 		string log = output.ToString();
 		Assert.Equal(2, log.Split("NbSynchroDiffI = 0 DiffF = 1 (Process = 16)").Length - 1);
 		Assert.DoesNotContain("(Process = 0)", log);
+	}
+	// The quit penalty of an online match: the rating drops by it, the give-up is taken back, the ranking is stored
+	// with its checksum and the session-alive request goes to the session server that the setting names.
+	[Fact]
+	public void QuitPenaltyStoresTheRankingAndSendsItToTheSessionServer()
+	{
+		DataFolder.Enter();
+		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+		server.Start();
+		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
+		Telemetry.SaveStore.dxe("Network", "SessionServer", "127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);
+		Telemetry.SaveStore.dxh("OnlineRanking", "Elo", 1200);
+		Telemetry.SaveStore.dxh("OnlineRanking", "NbGame", 10);
+		Telemetry.SaveStore.dxh("OnlineRanking", "NbGiveUp", 2);
+		Telemetry.SaveStore.dxh("NW_Intern", "QuitPenalty", -30);
+		CGameSys.m_pCurrent = new CGameTe();
+		foreach (PlayerController player in CGameTe.exy.Players)
+		{
+			player.Car = new CoachData.PlayerState.PlayerRecord();
+			player.fso = new n.CPlayerBnk();
+		}
+		new PeerSync().Host(0);
+		NetBase.ghc(false);
+		CGameTe.ApplyQuitPenalty();
+		Assert.Equal(1170, Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 0));
+		Assert.Equal(1, Telemetry.SaveStore.dxa("OnlineRanking", "NbGiveUp", 0));
+		Assert.Equal((1171 * 11 + 1 & 65535) ^ 4664, Telemetry.SaveStore.dxa("OnlineRanking", "Mana", 0));
+		Assert.Equal(0, Telemetry.SaveStore.dxa("NW_Intern", "QuitPenalty", -1));
+		Task<TcpClient> accepted = server.AcceptTcpClientAsync();
+		Assert.True(accepted.Wait(10000));
+		string request = new StreamReader(accepted.Result.GetStream()).ReadLine();
+		accepted.Result.Close();
+		server.Stop();
+		Assert.StartsWith("GET http://www.studio.example/tennis/online/TE4_SessionAlive.php?", request);
+		Assert.Contains(string.Format("State={0:X4}{1:X4}{2:X4}&Ac=0", 1170 ^ 17185, 10 ^ 17185, 1 ^ 17185), request);
 	}
 }
 }
