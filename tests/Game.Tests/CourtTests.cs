@@ -109,6 +109,30 @@ public class CourtTests
 		Assert.Equal(Difficulty2.xs, court.aes);
 	}
 
+	// Training (no call, CallIndex 0): a point is only counted for its side, no game is played, and each player
+	// goes back to the middle of his baseline for the next ball.
+	[Fact]
+	public void TrainingPointCountsNoGameAndSendsThePlayersBack()
+	{
+		CCourt court = NewMatch();
+		court.CallIndex = 0;
+		for (int i = 0; i < 4; i++)
+		{
+			court.Players[i].Car.Soul = i < 2 ? SoulKind.Computer : SoulKind.None;
+			court.Players[i].Circuit.Set((i & 1) == 0 ? 1 : -1);
+		}
+		court.PlayerActive[0] = court.PlayerActive[1] = false;
+		Points(court, 1, 5);
+		Assert.Equal(5, court.FaultCounts[1]);
+		Assert.Equal(0, court.FaultCounts[0]);
+		Assert.Equal(0, court.SetScores[0][0] + court.SetScores[0][1]);
+		Assert.Equal(1, court.LastHitIndex);
+		Assert.Equal(Difficulty2.xu, court.aes);
+		Assert.Equal(1300, court.Players[0].AnchorPosition.y.cxs());
+		Assert.Equal(-1300, court.Players[1].AnchorPosition.y.cxs());
+		Assert.Equal(0, court.Players[1].AnchorPosition.x.cxs());
+	}
+
 	[Fact]
 	public void MatchLogEntry()
 	{
