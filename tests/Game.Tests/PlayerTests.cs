@@ -108,5 +108,34 @@ public class PlayerTests
 		XAssert.True(onPath);
 		XAssert.True(receiver.AimMode > 0);
 	}
+	// The sweet-spot calibration (a tool): while the court calibrates, a player in dump mode plays the serve's hit
+	// frame and logs where its racket's sweet spot stands, for its Service file.
+	[Fact]
+	public void CalibrationLogsTheServeSweetSpotOfTheRacket()
+	{
+		n.CCourt court = NewCourt();
+		PlayerController p = court.Players[0];
+		// The player's model (art that isn't shipped): its placeholder gets the bones the calibration reaches.
+		UnityEngine.GameObject model = (UnityEngine.GameObject)UnityEngine.Resources.Load("Calibrated", typeof(UnityEngine.GameObject));
+		foreach (string bone in new[] { "Base", "Pelvis", "ThighL", "ThighR", "HandL", "Racket" })
+			new UnityEngine.GameObject(bone).transform.SetParent(model.transform, false);
+		model.transform.Find("Racket").localPosition = new UnityEngine.Vector3(0.3f, 1.2f, 0.1f);
+		CGameTe.Config = Telemetry.SaveStore;
+		p.LoadMesh("Calibrated", n.CObject3D.MaterialMode.None, false, false, false);
+		p.boneMapSection = "Calibrated";
+		p.el = new n.CAnimator(p.dad);
+		p.FindBones();
+		p.fso.Files[0] = "Server";
+		p.playMode = PlayMode.Dump;
+		court.Calibrating = true;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter console = Console.Out;
+		Console.SetOut(log);
+		p.ComputeHitPoints();
+		Console.SetOut(console);
+		XAssert.Contains("copy the line(s) below to 'Service/Server.txt'", log.ToString());
+		// The racket bone, turned with the player facing the net (180 degrees), in court axes (cm, height last).
+		XAssert.Contains("SweetSpot: -30.0 -10.0 120.0 0.000 0.000 1.000", log.ToString());
+	}
 }
 }
