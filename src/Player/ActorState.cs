@@ -177,6 +177,14 @@ internal partial class ActorState : ActorBase
                 bounces++;
             }
         }
+        if (bounces == 2 && i < MaxSamples)
+        {
+            // The sample just after the second bounce, where the flight ends.
+            this.feq[i].Pos = pos;
+            this.feq[i].Speed = vel;
+            this.feq[i].Time = i * dt;
+            i++;
+        }
         this.fff = i;
         this.fef = i * dt;
     }

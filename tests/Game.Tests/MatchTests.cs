@@ -68,5 +68,40 @@ public class MatchTests
 		Assert.Equal(CheatFlags.CheatWin, court.PendingCheat);
 		Assert.Equal(string.Empty, court.CheatBuffer);
 	}
+	// A shot that lands in and bounces twice out of the receiver's reach: the fixed steps fly the ball along its
+	// path, count its bounces and end the point at the second one, won by the side that hit it.
+	[Fact]
+	public void BallThatBouncesTwiceEndsThePointForItsHitter()
+	{
+		CCourt court = NewMatch();
+		CGameTe game = (CGameTe)CGameSys.m_pCurrent;
+		CGameSys.m_Active = true;
+		CGameTe.eyk = true;
+		for (int i = 0; i < 4; i++)
+		{
+			PlayerController p = court.Players[i];
+			p.ActiveSide = i;
+			p.Circuit.Set((i & 1) == 0 ? 1 : -1);
+			p.matchRecord = Telemetry.SaveStore.OpenRecord("InGame_p" + (i + 1), true, true);
+			for (int k = 0; k < 42; k++)
+				p.Tuning[k] = p.previousStats[k] = (Fixed)50;
+			p.PosY = (Fixed)(1189 * p.Circuit.Value);
+			p.SimulateRace();
+		}
+		court.aes = Difficulty2.xp;
+		court.oq = GameState.yt;
+		court.Ball.bss((Fixed)0, (Fixed)(-1100), (Fixed)100, false);
+		court.Ball.fdy = new Point3((Fixed)0, (Fixed)20, (Fixed)4);
+		court.Ball.bsk((Fixed)0, (Fixed)0, true, default(CameraCut));
+		Point3 bounce = court.Ball.bsx(court.Ball.ffj[0], false, false).Pos;
+		Assert.True(bounce.y > 0 && bounce.y < 1189);
+		int steps = 0;
+		while (court.aes == Difficulty2.xp && steps++ < 500)
+			FixedStep(game);
+		Assert.Equal(court.Ball.ffj[1], steps);
+		Assert.Equal(2, court.Ball.fei);
+		Assert.Equal(Difficulty2.xu, court.aes);
+		Assert.Equal(new[] { 1, 0 }, new[] { court.FaultCounts[0], court.FaultCounts[1] });
+	}
 }
 }
