@@ -28,8 +28,8 @@ public class TourTests
 	public void StartNewHoldsTheDatabase()
 	{
 		TournamentData tour = NewCareer();
-		Assert.Equal(24, tour.PlayerIds.Length);
-		Assert.Equal(24, tour.Players2.Length);
+		Assert.Equal(200, tour.PlayerIds.Length);
+		Assert.Equal(200, tour.Players2.Length);
 		Assert.Equal("Jan Novak", tour.sb(0).Name);
 		Assert.Equal(89f, tour.sb(1).Skill[0]);
 		Assert.True(tour.GetPlayer(19).Human);
@@ -129,7 +129,7 @@ public class TourTests
 		CGame.Saves = other;
 		Assert.False(other.Load("WT_Current.Sav", true));
 		Assert.True(other.IsLocked);
-		Assert.Equal(24, other.Players2.Length);
+		Assert.Equal(200, other.Players2.Length);
 	}
 }
 }

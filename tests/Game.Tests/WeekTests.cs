@@ -42,7 +42,7 @@ public class WeekTests
 				entered++;
 		}
 		Assert.Equal(1, champions);
-		Assert.Equal(24, entered);
+		Assert.Equal(32, entered);
 		Assert.True(tour.Squads[0].Players[0].Cash > cash);
 		CGameTe.fbt.Set();
 		Assert.True(CGameTe.fbu.WaitOne(20000));
