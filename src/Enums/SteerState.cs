@@ -1,4 +1,4 @@
 internal enum SteerState
 {
-	dfa, dfb, dfc, dfd,
+	None, dfa, dfb, dfc, dfd,
 }

@@ -51,7 +51,7 @@ internal partial class ActorState : ActorBase
     internal PointPhase fek;
     internal fw su;
     internal Fixed cb;
-    internal Fixed fev;
+    internal Fixed fev = CGameTe.eyq;
     internal Fixed fef;
     internal Fixed fey;
     internal Fixed fez;

@@ -3,12 +3,13 @@ using UnityEngine;
 // The methods the parts call that no part declares: the run step, the shot's launch, positions and the plain visual steps.
 internal partial class PlayerController
 {
-    // One step of running: the velocity goes toward the input direction (Boost2, OffsetY) at full speed, accelerating
-    // less as it nears that speed and braking harder; the position follows unless b. Returns the speed.
+    // One step of running: the velocity goes toward the input direction (Boost2 along x, OffsetY along -y, as
+    // UpdateDriverTarget sets them) at full speed, accelerating less as it nears that speed and braking harder; the
+    // position follows unless b. Returns the speed.
     internal Fixed cey(AutoPosFlags a, bool b, int c)
     {
         Fixed max = GetMaxSpeed();
-        Point3 input = new Point3(Boost2, OffsetY, (Fixed)0);
+        Point3 input = new Point3(Boost2, -OffsetY, (Fixed)0);
         Fixed length = input.cnq();
         if (length > 1)
         {

@@ -32,6 +32,23 @@ public class MatchTests
 		typeof(CGameTe).GetMethod("FixedStep", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(game, null);
 	}
 
+	// Each player gets mid-level stats, his record and his run profile, on his baseline (side 0 at -y, as
+	// ResetRally turns them).
+	static void Ready(CCourt court)
+	{
+		for (int i = 0; i < 4; i++)
+		{
+			PlayerController p = court.Players[i];
+			p.ActiveSide = i;
+			p.Circuit.Set((i & 1) == 0 ? -1 : 1);
+			p.matchRecord = Telemetry.SaveStore.OpenRecord("InGame_p" + (i + 1), true, true);
+			for (int k = 0; k < 42; k++)
+				p.Tuning[k] = p.previousStats[k] = (Fixed)50;
+			p.PosY = (Fixed)(1189 * p.Circuit.Value);
+			p.SimulateRace();
+		}
+	}
+
 	[Fact]
 	public void FastForwardToTheEndOfTheGameStopsWithTheGameCounted()
 	{
@@ -77,17 +94,7 @@ public class MatchTests
 		CGameTe game = (CGameTe)CGameSys.m_pCurrent;
 		CGameSys.m_Active = true;
 		CGameTe.eyk = true;
-		for (int i = 0; i < 4; i++)
-		{
-			PlayerController p = court.Players[i];
-			p.ActiveSide = i;
-			p.Circuit.Set((i & 1) == 0 ? 1 : -1);
-			p.matchRecord = Telemetry.SaveStore.OpenRecord("InGame_p" + (i + 1), true, true);
-			for (int k = 0; k < 42; k++)
-				p.Tuning[k] = p.previousStats[k] = (Fixed)50;
-			p.PosY = (Fixed)(1189 * p.Circuit.Value);
-			p.SimulateRace();
-		}
+		Ready(court);
 		court.aes = Difficulty2.xp;
 		court.oq = GameState.yt;
 		court.Ball.bss((Fixed)0, (Fixed)(-1100), (Fixed)100, false);
@@ -102,6 +109,42 @@ public class MatchTests
 		Assert.Equal(2, court.Ball.fei);
 		Assert.Equal(Difficulty2.xu, court.aes);
 		Assert.Equal(new[] { 1, 0 }, new[] { court.FaultCounts[0], court.FaultCounts[1] });
+	}
+	// Training: the ball machine on the far side feeds a ball; the computer player plans where he'll hit it and
+	// runs there (the plan's steer, then the run), coming nearer to his planned place step by step.
+	[Fact]
+	public void ComputerPlayerRunsToWhereHePlansToHitTheFedBall()
+	{
+		CCourt court = NewMatch();
+		court.CallIndex = 0;
+		Ready(court);
+		// The players' models are art that isn't shipped: their placeholders get the bones and the foot planter.
+		court.CourtKey = "Match";
+		CGameTe.Config = Telemetry.SaveStore;
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject model = (GameObject)Resources.Load("Match_p" + (i + 1), typeof(GameObject));
+			foreach (string bone in new[] { "Base", "Pelvis", "Racket", "HandL", "ThighL", "ThighR" })
+				new GameObject(bone).transform.SetParent(model.transform, false);
+			model.AddComponent<PlantHeels>();
+			court.LoadPlayer(i);
+			court.Players[i].Car.Soul = i < 2 ? SoulKind.Computer : SoulKind.None;
+		}
+		court.hy(true);
+		court.NextPointTime = 0;
+		Assert.True(court.ix());
+		Assert.Equal(Difficulty2.xp, court.aes);
+		PlayerController receiver = court.Players[0];
+		for (int step = 0; step < 5; step++)
+			Assert.True(court.ix());
+		Assert.True(receiver.AimMode > 0);
+		Point3 anchor = receiver.AnchorPosition;
+		Fixed before = (anchor - receiver.CarPosition).cnq();
+		for (int step = 0; step < 20; step++)
+			Assert.True(court.ix());
+		Assert.Equal(anchor, receiver.AnchorPosition);
+		Assert.True((anchor - receiver.CarPosition).cnq() < before - 50);
+		Assert.True(receiver.PosX * anchor.x > 0);
 	}
 }
 }
