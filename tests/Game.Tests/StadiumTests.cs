@@ -57,6 +57,11 @@ public class StadiumTests
 		Assert.NotNull(court.LinesObject.RootObject.GetComponent<MeshFilter>().mesh);
 		court.SyncServeState();
 		Assert.Equal(Mathf.PI, CGameTe.fao.fil.y, 3);
+		// In normal play (no fast-forward: CGameTe.faw == 0) the camera follows the ball each frame.
+		float offset = CGameTe.fao.fjk;
+		court.Ball.cyr = new Point3((Fixed)400, (Fixed)(-600), (Fixed)100);
+		court.SyncServeState();
+		Assert.NotEqual(offset, CGameTe.fao.fjk);
 		// The 3D stadium set in the ini: RefreshMeshLod changes the mode, the scene's stadium is bound and the crowd built.
 		CStadiumDesc stadium = new GameObject("Stadium01").AddComponent<CStadiumDesc>();
 		stadium.m_Ground = new GameObject("Ground");
