@@ -8,5 +8,7 @@ internal enum AnimState
 	StretchForehand, za, yw, StretchBackhand, yy = 22, StretchVolleyForehand, yz,
 	bar = 49, Stand, bat, bay, Flip, LeanLeft, LeanRight, Rise, Duck, Idle,
 	Bounce, Recoil, Land, Hold, Neutral, Lob,
-	yu = 69, bbn, bbo, bby, yv, bbq, bbi = 80, bbf, TPose,
+	yu = 69, bbn, bbo, bby, yv, bbq,
+	// 80 CrowdApplause, 81 CrowdIdle: _Main/CCourt.cs:590 idles the crowd (bbi) once the applause deadline is near.
+	bbf = 80, bbi, TPose,
 }
