@@ -53,6 +53,8 @@ public class StadiumTests
 		Assert.Equal("Umpire01", court.ChairUmpire.RootObject.name);
 		Assert.All(court.LineJudges, judge => Assert.Equal("LineJudge", judge.RootObject.name));
 		Assert.All(court.BallBoys, boy => Assert.NotNull(boy.RootObject));
+		// The side judges: one on the baseline, one on the service line.
+		Assert.NotEqual(court.LineJudges[3].Transform.localPosition, court.LineJudges[4].Transform.localPosition);
 		Assert.Equal("Net", court.NetObject.RootObject.name);
 		Assert.NotNull(court.LinesObject.RootObject.GetComponent<MeshFilter>().mesh);
 		court.SyncServeState();
