@@ -214,7 +214,7 @@ internal partial class CGameTe : CGame
 		bool low = Graphics.activeTier <= UnityEngine.Rendering.GraphicsTier.Tier1 || QualitySettings.GetQualityLevel() == 0;
 		Telemetry.SaveStore.dxh("3dEngine", "MeshLOD", 1.0);
 		Telemetry.SaveStore.dxh("3dEngine", "Shadow", (double)(high ? 3f : 2f));
-		Telemetry.SaveStore.dxh("3dEngine", "Stadium3d", (double)Telemetry.Index(low));
+		Telemetry.SaveStore.dxh("3dEngine", "Stadium3d", (double)Telemetry.dkk(low));
 		Telemetry.SaveStore.dxh("Game", "LOD", 3.0);
 		Telemetry.SaveStore.dxh("Display", "FSAA", (double)(high ? 2 : (medium ? 1 : 0)));
 		Telemetry.SaveStore.SetBool("Display", "AmbientOcclusion", medium);

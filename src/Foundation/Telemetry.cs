@@ -27,6 +27,9 @@ internal static partial class Telemetry
 
 	internal static int Index(bool a) { return a ? 1 : 0; }
 
+	// Index's opposite (the files call both): 0 when a, 1 when not; low graphics take Stadium3d 0, the 2D stadium.
+	internal static int dkk(bool a) { return a ? 0 : 1; }
+
 	internal static void dkh<T>(ref T a, ref T b)
 	{
 		T c = a;

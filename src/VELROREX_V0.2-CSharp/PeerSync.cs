@@ -495,7 +495,7 @@ internal partial class PeerSync: NetBase
 						case (NetBase.PeerState)9:
 							if ((int)CGameTe.exy.aes < 4 || (int)CGameTe.exy.aes >= 6)
 							{
-								CGameTe.fad = Telemetry.Index(NetBase.IsHost) + 1;
+								CGameTe.fad = Telemetry.dkk(NetBase.IsHost) + 1;
 								CGameTe.UpdateMenuFlags();
 								SetPeerState((NetBase.PeerState)0);
 							}
@@ -505,7 +505,7 @@ internal partial class PeerSync: NetBase
 							SetPeerState(state);
 							if (!CGameSys.m_Trial && ((int)CGameTe.exy.aes < 4 || (int)CGameTe.exy.aes >= 6))
 							{
-								CGameTe.fad = Telemetry.Index(NetBase.IsHost) + 1;
+								CGameTe.fad = Telemetry.dkk(NetBase.IsHost) + 1;
 								CGameTe.fag = -2f;
 							}
 

@@ -30,6 +30,7 @@ public class GraphicsTests
 		Assert.Equal(3, Telemetry.SaveStore.dxa("Display", "Quality", 0));
 		Assert.Equal(2, Telemetry.SaveStore.dxa("Display", "FSAA", 0));
 		Assert.True(Telemetry.SaveStore.dwz("Display", "AmbientOcclusion", false));
+		Assert.Equal(GameMode.bfv, CGameTe.GetStadiumType());
 		CGameTe.exy.GameCamera.Focal = 2f;
 		CGameTe.exy.GameCamera.Height = 900f;
 		CGameTe.ApplyRenderSettings();
@@ -56,6 +57,9 @@ public class GraphicsTests
 		Assert.False(CGameSys.m_Pause);
 		Assert.Equal(-1, Telemetry.SaveStore.dxa("Intern", "IG_Message", 0));
 		CGameTe.eyk = false;
+		// The lowest quality takes the 2D stadium (high-end graphics kept the 3D one above).
+		game.ApplyGraphicsQuality();
+		Assert.Equal(GameMode.bfu, CGameTe.GetStadiumType());
 	}
 }
 }

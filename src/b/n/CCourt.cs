@@ -193,7 +193,7 @@ namespace n
 					}
 					this.SetHudElement(this.LineJudges[k], CCourt.HudElement.jg, "LineJudgeSkin", null);
 					Transform objTransform = this.LineJudges[k].Transform;
-					bool active = this.PlayerActive[Telemetry.Index(k >= 5)];
+					bool active = this.PlayerActive[Telemetry.dkk(k >= 5)];
 					ActorRole role = (ActorRole)(k % 5);
 					Vector3 euler = Vector3.zero;
 					Vector3 localPosition = Vector3.zero;
