@@ -110,10 +110,9 @@ internal partial class TournamentData
 	}
 
 	// Posts a career event for the screens: written to the "WT_Event" section of the ini store, the last one first.
+	// The callers choose which events the human players see (the player may be the human's partner, or no player).
 	internal void PostEvent(EventKind2 kind, int tour, int sex, int player, float value, float value2, bool urgent)
 	{
-		if (player >= 0 && !this.IsHuman(player) && kind != EventKind2.ObjectiveReached)
-			return;
 		int count = Telemetry.SaveStore.dxa("WT_Event", "Count", 0, true);
 		string key = "e" + Mathf.Min(count, MaxEvents - 1).ToString("D3");
 		Telemetry.SaveStore.dxe("WT_Event", key, string.Format("{0};{1};{2};{3};{4};{5};{6};{7}", (int)kind, tour, sex, player, value, value2, urgent ? 1 : 0, this.Calendar.Week));
