@@ -119,7 +119,8 @@ internal partial class TournamentData
 		Telemetry.SaveStore.dxh("WT_Event", "Count", Mathf.Min(count + 1, MaxEvents));
 	}
 
-	// Moves a player's week history one week back (index 0 becomes the new week) and marks it done for the competition.
+	// Moves a player's week history one week back (index 0 becomes the new week) and marks it done for the competition;
+	// the competition's last result is cleared (LostRound -1) for the next entry.
 	internal void ArchiveCareer(int player, bool archive, int kind)
 	{
 		global::MatchState[] weeks = this.sb(player).CourtTiles[kind];
@@ -129,6 +130,7 @@ internal partial class TournamentData
 		last.Reset();
 		weeks[0] = last;
 		this.GetPlayer(player).Compet[kind].CareerArchived = archive;
+		this.GetPlayer(player).Compet[kind].LostRound = -1;
 	}
 
 	// Takes a player out of the tournament it is entered in.
