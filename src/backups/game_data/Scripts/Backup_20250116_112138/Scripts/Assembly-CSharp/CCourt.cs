@@ -121,7 +121,7 @@ namespace n
 					{
 						for (int n = 0; n < 18; n++)
 						{
-							if ((player2.ChangedMask & (1 << n + l * 32)) != 0L)
+							if ((player2.ChangedMask & (1L << n + l * 32)) != 0L)
 							{
 								demoFile.duq((sbyte)player2.Strategy[l][n]);
 								if (n == 17)
