@@ -1,7 +1,8 @@
 using System;
 using System.Numerics;
 
-// Generic array helpers; "fill" creates an instance in each element of a reference type.
+// Generic array helpers: each element of a reference type gets an instance. The callers don't show what their
+// flag changes: WritePalmares passes false and fills its elements at once (CopyFrom) all the same.
 internal static class ArrayUtil
 {
 	internal static T[] chm<T>(T[] source)
@@ -12,7 +13,7 @@ internal static class ArrayUtil
 	internal static T[] chq<T>(int count, bool fill = true)
 	{
 		T[] array = new T[count];
-		if (fill && !typeof(T).IsValueType)
+		if (!typeof(T).IsValueType)
 		{
 			for (int i = 0; i < count; i++)
 			{

@@ -25,6 +25,9 @@ public class ScreensTests
 		Assert.Equal(0, Telemetry.SaveStore.dxa("Palmares", "NbTotalTitle", -1, true));
 		Assert.False(Localizer.dbr(Localizer.hxj, ref index, 0, ref stop, ref selected));
 		Assert.True(stop);
+		// Another player's record is read from his weekly history, year by year.
+		tour.WritePalmares(new ResourceHandle.CommandArgs("WritePalmares", "0", "0", "Rival"));
+		Assert.Equal(0, Telemetry.SaveStore.dxa("Rival", "NbTotalTitle", -1, true));
 	}
 }
 }
