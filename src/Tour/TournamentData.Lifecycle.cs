@@ -45,6 +45,7 @@ internal partial class TournamentData
 		this.Config = new ChampionList();
 		this.Modifiers = ArrayUtil.chq<ChampionEntry>(4, true);
 		this.CurrentResult = new MatchResult();
+		this.CurrentDraw = new DrawState();
 		this.SetWins = new int[2];
 		this.Offers = ArrayUtil.chq<PlayerRecord>(81, true);
 		this.BracketsByPlayer = new Bracket[9][];
