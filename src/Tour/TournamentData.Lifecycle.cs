@@ -48,7 +48,7 @@ internal partial class TournamentData
 		this.CurrentDraw = new DrawState();
 		this.SetWins = new int[2];
 		this.Offers = ArrayUtil.chq<PlayerRecord>(81, true);
-		this.BracketsByPlayer = new Bracket[9][];
+		this.BracketsByPlayer = new Bracket[BracketSize][];
 		for (int i = 0; i < this.BracketsByPlayer.Length; i++)
 			this.BracketsByPlayer[i] = ArrayUtil.chq<Bracket>(2, true);
 		this.DrawResultsTable = new BracketSlot[8][];
