@@ -125,7 +125,7 @@ internal partial class TournamentData
 		Telemetry.SaveStore.dxe(section, "TrnName", tour.Name);
 		Telemetry.SaveStore.dxh(section, "Week", tour.Week);
 		Telemetry.SaveStore.dxh(section, "Prize", tour.GetPrizeMoney());
-		Telemetry.SaveStore.dxh(section, "Entered", player >= 0 && this.GetPlayer(player).Seed == tournament ? 1 : 0);
+		Telemetry.SaveStore.dxh(section, "Entered", player >= 0 && this.GetPlayerAt(player, -1).Seed == tournament ? 1 : 0);
 	}
 
 	// Whether a player entered a tournament through its qualifying.
