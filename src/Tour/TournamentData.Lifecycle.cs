@@ -41,6 +41,7 @@ internal partial class TournamentData
 		this.Interns = ArrayUtil.chq<Intern>(16, true);
 		this.Squads = new CoachData[] { new CoachData() };
 		this.MatchIds = new int[BracketSize];
+		ArrayUtil.Fill<int>(this.MatchIds, -1, -1);
 		this.Players = ArrayUtil.chq<global::MatchState>(52, true);
 		this.Config = new ChampionList();
 		this.Modifiers = ArrayUtil.chq<ChampionEntry>(4, true);

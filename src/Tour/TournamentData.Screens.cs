@@ -117,11 +117,13 @@ internal partial class TournamentData
 			this.SaveToFile("WT_Current.Sav", SaveMode.Quick);
 	}
 
-	// Writes a tournament of the week, as a player sees it, into a section.
+	// Writes a tournament of the week (-1: none), as a player of the squad (-1: none) sees it, into a section.
 	internal void bcm(int tournament, int player, string section, bool full)
 	{
-		Tournament tour = this.SelectBank(tournament);
 		Telemetry.SaveStore.dxh(section, "BnkNum", tournament);
+		if (tournament < 0)
+			return;
+		Tournament tour = this.SelectBank(tournament);
 		Telemetry.SaveStore.dxe(section, "TrnName", tour.Name);
 		Telemetry.SaveStore.dxh(section, "Week", tour.Week);
 		Telemetry.SaveStore.dxh(section, "Prize", tour.GetPrizeMoney());
