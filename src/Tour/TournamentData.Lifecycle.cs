@@ -132,6 +132,7 @@ internal partial class TournamentData
 		squad.Players[0].Reset();
 		squad.Players[0].TourNum = human;
 		squad.Players[0].ChemistryC = squad.Players[0].RebookWeek = -1;
+		squad.Players[0].Sponsor = squad.Players[0].Objective = -1;
 		this.Players2[human].Human = true;
 		this.Players2[human].Fitness = 0;
 		this.ActiveSquadIndex = 0;
