@@ -190,7 +190,6 @@ internal partial class TournamentData
 	{
 		result.Winner = (sbyte)(this.SetWins[0] >= this.SetWins[1] ? 0 : 1);
 		result.Retired = retired;
-		this.Config.Finished = true;
 	}
 
 	// Moves a Davis tie to its next round when every match of the round has a winner.
