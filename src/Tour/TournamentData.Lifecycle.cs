@@ -34,6 +34,7 @@ internal partial class TournamentData
 		this.Calendar = new Calendar2();
 		this.Season = new CalendarEntry();
 		this.ModeState = new CompetitionOptions();
+		this.CurrentDraw = new DrawState();
 		this.Brackets = new Bracket2[] { new Bracket2(), new Bracket2() };
 		this.Brackets2 = new Bracket[BracketSize][];
 		for (int i = 0; i < BracketSize; i++)
