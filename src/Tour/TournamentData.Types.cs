@@ -31,7 +31,7 @@ internal partial class TournamentData
 
 	internal enum ModeEvent { NewGame, Finished }
 
-	internal enum DrawMode { None, bpb, bpc, bpd }
+	internal enum DrawMode { bpb, bpc, bpd }
 
 	internal enum ClipSet { Tour, cam, can }
 
