@@ -38,7 +38,11 @@ internal partial class TournamentData
 		this.Brackets = new Bracket2[] { new Bracket2(), new Bracket2() };
 		this.Brackets2 = new Bracket[BracketSize][];
 		for (int i = 0; i < BracketSize; i++)
+		{
 			this.Brackets2[i] = ArrayUtil.chq<Bracket>(2, true);
+			foreach (Bracket bracket in this.Brackets2[i])
+				bracket.Reset();
+		}
 		this.Interns = ArrayUtil.chq<Intern>(16, true);
 		this.Squads = new CoachData[] { new CoachData() };
 		this.MatchIds = new int[BracketSize];
@@ -78,6 +82,9 @@ internal partial class TournamentData
 		this.Objectives = new Objective[0];
 		this.ClubLevels = new sbyte[520];
 		this.GroundWeights = new float[520];
+		this.seedMap = new int[520];
+		for (int i = 0; i < this.seedMap.Length; i++)
+			this.seedMap[i] = i;
 		this.DrawSlots = new DrawSlot[][] { ArrayUtil.chq<DrawSlot>(MaxSlots, true), ArrayUtil.chq<DrawSlot>(MaxSlots, true) };
 	}
 
