@@ -121,6 +121,9 @@ internal partial class TournamentData
 				player.Compet[k].Placing = -1;
 				player.Compet[k].LostRound = -1;
 				player.Compet[k].Seed = -1;
+				foreach (PlayerRank[] ranks in player.Compet[k].Rank)
+					foreach (PlayerRank unranked in ranks)
+						unranked.Pos = unranked.Index = -1;
 				player.Compet[k].Rank[(int)(bank.Junior ? TourKind.Junior : TourKind.Senior)][0].Pos = (short)(bank.Rank - 1);
 			}
 			this.Players2[i] = player;
@@ -131,6 +134,7 @@ internal partial class TournamentData
 		Array.Sort(this.ActiveIndices, (a, b) => this.PlayerIds[a].Rank.CompareTo(this.PlayerIds[b].Rank));
 		this.ActiveCount = this.PlayerCount = this.EntryLimit = count;
 		this.NbRoundsLimit = count;
+		this.FillRankingTable();
 		CoachData squad = this.Squads[0];
 		squad.Reset(0, false, true);
 		squad.NbPlayers = squad.NbActivePlayers = 1;
@@ -305,8 +309,35 @@ internal partial class TournamentData
 		for (int i = 0; i < players.Length; i++)
 			this.ActiveIndices[i] = (short)i;
 		Array.Sort(this.ActiveIndices, (a, b) => this.PlayerIds[a].Rank.CompareTo(this.PlayerIds[b].Rank));
+		this.FillRankingTable();
 		this.cmd = this.CurrentSave.GameMode;
 		this.IsLocked = this.Locked(this.CurrentSave);
+	}
+
+	// The ranking table of each tour (singles and doubles, the ranking, period 0): DrawResultsTable[0][position]
+	// .Grid[tour][compet][0] is the player at that position (-1: none), and his PlayerRank.Index that position (the
+	// screens read it both ways, PixelPerfect/TournamentData.cs:581, 697, 767-786).
+	private void FillRankingTable()
+	{
+		for (int pos = 0; pos < MaxSlots; pos++)
+			for (int tour = 0; tour < 2; tour++)
+				for (int k = 0; k < 2; k++)
+					this.DrawResultsTable[0][pos].Grid[tour][k][0] = -1;
+		for (int i = 0; i < this.Players2.Length; i++)
+		{
+			for (int tour = 0; tour < 2; tour++)
+			{
+				for (int k = 0; k < 2; k++)
+				{
+					PlayerRank rank = this.Players2[i].Compet[k].Rank[tour][0];
+					if (rank.Pos >= 0 && rank.Pos < MaxSlots)
+					{
+						this.DrawResultsTable[0][rank.Pos].Grid[tour][k][0] = i;
+						rank.Index = rank.Pos;
+					}
+				}
+			}
+		}
 	}
 
 	// Locks the career (a locked save can't be loaded back, as LoadSaveFile says).
