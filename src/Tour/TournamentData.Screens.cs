@@ -171,9 +171,21 @@ internal partial class TournamentData
 			NamedItems[slot].Name = name;
 	}
 
-	// The index in players (PlayerSlot) of the player at a rank of a tour, or -1.
+	// The index in players (PlayerSlot) of the player at a rank of a tour, or -1. players lists the tour's ranked
+	// players (not excluded) in ranking order; LoadPlayerName reads the player from it.
 	internal int bbx(int[] exclude, int rank, int compet, TourKind tour, ck order, float[] weights)
 	{
+		if (this.players == null || this.players.Length < MaxSlots)
+			this.players = ArrayUtil.chq<PlayerSlot>(MaxSlots, true);
+		this.playerSlotCount = 0;
+		for (int pos = 0; pos < MaxSlots; pos++)
+		{
+			int player = this.DrawResultsTable[0][pos].Grid[(int)tour][compet < 0 ? 0 : compet][0];
+			if (player < 0 || (exclude != null && System.Array.IndexOf(exclude, player) >= 0))
+				continue;
+			this.players[this.playerSlotCount].Player = (short)player;
+			this.players[this.playerSlotCount++].Seed4 = pos;
+		}
 		for (int i = 0; i < this.playerSlotCount; i++)
 		{
 			PlayerState state = this.GetPlayer(this.players[i].Player);
