@@ -132,12 +132,12 @@ internal partial class TournamentData
 		for (int i = 0; i < count; i++)
 			this.ActiveIndices[i] = (short)i;
 		Array.Sort(this.ActiveIndices, (a, b) => this.PlayerIds[a].Rank.CompareTo(this.PlayerIds[b].Rank));
-		this.ActiveCount = this.PlayerCount = this.EntryLimit = count;
+		this.ActiveCount = this.EntryLimit = count;
 		this.NbRoundsLimit = count;
 		this.FillRankingTable();
 		CoachData squad = this.Squads[0];
 		squad.Reset(0, false, true);
-		squad.NbPlayers = squad.NbActivePlayers = 1;
+		squad.NbPlayers = squad.NbActivePlayers = this.PlayerCount = 1;
 		squad.Players[0].Reset();
 		squad.Players[0].TourNum = human;
 		squad.Players[0].ChemistryC = squad.Players[0].RebookWeek = -1;
@@ -304,7 +304,10 @@ internal partial class TournamentData
 		foreach (Bracket[] brackets in this.Brackets2)
 			foreach (Bracket bracket in brackets)
 				bracket.Load(stream, version);
-		this.ActiveCount = this.PlayerCount = this.EntryLimit = this.NbRoundsLimit = players.Length;
+		this.ActiveCount = this.EntryLimit = this.NbRoundsLimit = players.Length;
+		this.PlayerCount = 0;
+		foreach (CoachData squad in this.Squads)
+			this.PlayerCount += squad.NbPlayers;
 		this.ActiveIndices = new short[players.Length];
 		for (int i = 0; i < players.Length; i++)
 			this.ActiveIndices[i] = (short)i;
