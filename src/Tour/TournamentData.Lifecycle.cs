@@ -319,9 +319,15 @@ internal partial class TournamentData
 
 	// The ranking table of each tour (singles and doubles, the ranking, period 0): DrawResultsTable[0][position]
 	// .Grid[tour][compet][0] is the player at that position (-1: none), and his PlayerRank.Index that position (the
-	// screens read it both ways, PixelPerfect/TournamentData.cs:581, 697, 767-786).
+	// screens read it both ways, PixelPerfect/TournamentData.cs:581, 697, 767-786). Its rows are made again after
+	// ClearArrays (APK/.../TournamentData.cs:713, OnApplicationQuit) when the career is started again.
 	private void FillRankingTable()
 	{
+		for (int i = 0; i < this.DrawResultsTable.Length; i++)
+		{
+			if (this.DrawResultsTable[i] == null)
+				this.DrawResultsTable[i] = ArrayUtil.chq<BracketSlot>(MaxSlots, true);
+		}
 		for (int pos = 0; pos < MaxSlots; pos++)
 			for (int tour = 0; tour < 2; tour++)
 				for (int k = 0; k < 2; k++)
