@@ -36,6 +36,9 @@ internal partial class TournamentData
 		this.ModeState = new CompetitionOptions();
 		this.CurrentDraw = new DrawState();
 		this.Brackets = new Bracket2[] { new Bracket2(), new Bracket2() };
+		foreach (Bracket2 draw in this.Brackets)
+			foreach (Bracket2.Placement team in draw.Team)
+				team.Reset();
 		this.Brackets2 = new Bracket[BracketSize][];
 		for (int i = 0; i < BracketSize; i++)
 		{
