@@ -34,10 +34,18 @@ internal partial class TournamentData
 		this.Calendar = new Calendar2();
 		this.Season = new CalendarEntry();
 		this.ModeState = new CompetitionOptions();
+		this.CurrentDraw = new DrawState();
 		this.Brackets = new Bracket2[] { new Bracket2(), new Bracket2() };
+		foreach (Bracket2 draw in this.Brackets)
+			foreach (Bracket2.Placement team in draw.Team)
+				team.Reset();
 		this.Brackets2 = new Bracket[BracketSize][];
 		for (int i = 0; i < BracketSize; i++)
+		{
 			this.Brackets2[i] = ArrayUtil.chq<Bracket>(2, true);
+			foreach (Bracket bracket in this.Brackets2[i])
+				bracket.Reset();
+		}
 		this.Interns = ArrayUtil.chq<Intern>(16, true);
 		this.Squads = new CoachData[] { new CoachData() };
 		this.MatchIds = new int[BracketSize];
@@ -79,6 +87,9 @@ internal partial class TournamentData
 		this.Objectives = new Objective[0];
 		this.ClubLevels = new sbyte[520];
 		this.GroundWeights = new float[520];
+		this.seedMap = new int[520];
+		for (int i = 0; i < this.seedMap.Length; i++)
+			this.seedMap[i] = i;
 		this.DrawSlots = new DrawSlot[][] { ArrayUtil.chq<DrawSlot>(MaxSlots, true), ArrayUtil.chq<DrawSlot>(MaxSlots, true) };
 	}
 
@@ -115,6 +126,9 @@ internal partial class TournamentData
 				player.Compet[k].Placing = -1;
 				player.Compet[k].LostRound = -1;
 				player.Compet[k].Seed = -1;
+				foreach (PlayerRank[] ranks in player.Compet[k].Rank)
+					foreach (PlayerRank unranked in ranks)
+						unranked.Pos = unranked.Index = -1;
 				player.Compet[k].Rank[(int)(bank.Junior ? TourKind.Junior : TourKind.Senior)][0].Pos = (short)(bank.Rank - 1);
 			}
 			this.Players2[i] = player;
@@ -125,6 +139,7 @@ internal partial class TournamentData
 		Array.Sort(this.ActiveIndices, (a, b) => this.PlayerIds[a].Rank.CompareTo(this.PlayerIds[b].Rank));
 		this.ActiveCount = this.EntryLimit = count;
 		this.NbRoundsLimit = count;
+		this.FillRankingTable();
 		CoachData squad = this.Squads[0];
 		squad.Reset(0, false, true);
 		squad.NbPlayers = squad.NbActivePlayers = 1;
@@ -304,8 +319,41 @@ internal partial class TournamentData
 		for (int i = 0; i < players.Length; i++)
 			this.ActiveIndices[i] = (short)i;
 		Array.Sort(this.ActiveIndices, (a, b) => this.PlayerIds[a].Rank.CompareTo(this.PlayerIds[b].Rank));
+		this.FillRankingTable();
 		this.cmd = this.CurrentSave.GameMode;
 		this.IsLocked = this.Locked(this.CurrentSave);
+	}
+
+	// The ranking table of each tour (singles and doubles, the ranking, period 0): DrawResultsTable[0][position]
+	// .Grid[tour][compet][0] is the player at that position (-1: none), and his PlayerRank.Index that position (the
+	// screens read it both ways, PixelPerfect/TournamentData.cs:581, 697, 767-786). Its rows are made again after
+	// ClearArrays (APK/.../TournamentData.cs:713, OnApplicationQuit) when the career is started again.
+	private void FillRankingTable()
+	{
+		for (int i = 0; i < this.DrawResultsTable.Length; i++)
+		{
+			if (this.DrawResultsTable[i] == null)
+				this.DrawResultsTable[i] = ArrayUtil.chq<BracketSlot>(MaxSlots, true);
+		}
+		for (int pos = 0; pos < MaxSlots; pos++)
+			for (int tour = 0; tour < 2; tour++)
+				for (int k = 0; k < 2; k++)
+					this.DrawResultsTable[0][pos].Grid[tour][k][0] = -1;
+		for (int i = 0; i < this.Players2.Length; i++)
+		{
+			for (int tour = 0; tour < 2; tour++)
+			{
+				for (int k = 0; k < 2; k++)
+				{
+					PlayerRank rank = this.Players2[i].Compet[k].Rank[tour][0];
+					if (rank.Pos >= 0 && rank.Pos < MaxSlots)
+					{
+						this.DrawResultsTable[0][rank.Pos].Grid[tour][k][0] = i;
+						rank.Index = rank.Pos;
+					}
+				}
+			}
+		}
 	}
 
 	// Locks the career (a locked save can't be loaded back, as LoadSaveFile says).
