@@ -29,5 +29,47 @@ public class ScreensTests
 		tour.WritePalmares(new ResourceHandle.CommandArgs("WritePalmares", "0", "0", "Rival"));
 		Assert.Equal(0, Telemetry.SaveStore.dxa("Rival", "NbTotalTitle", -1, true));
 	}
+	static ResourceHandle.ParamList Run(string name, params string[] values)
+	{
+		ResourceHandle.CommandArgs args = new ResourceHandle.CommandArgs(name, values);
+		Assert.True(Localizer.RunCommand(args));
+		return args.hsj;
+	}
+
+	// The commands a new career's screens run, then the week's draw once the week is played: the week list's free
+	// slot, no sponsor yet, the ranking's page and names, a typed score read twice, the draws of the week.
+	[Fact]
+	public void CommandsReadTheCareersRankingScoresAndTheWeeksDraw()
+	{
+		DataFolder.Enter();
+		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
+		TournamentData tour = new TournamentData();
+		CGame.Saves = tour;
+		tour.StartNew(TournamentData.ModeEvent.NewGame);
+		Run("AssignMatchAt", "0", "0", "Slot");
+		Assert.Equal(-1, Telemetry.SaveStore.dxa("Slot", "BnkNum", 0));
+		Run("WriteSponsorInfo", "0", "Sponsor");
+		Assert.Equal(-1, Telemetry.SaveStore.dxa("Sponsor", "Sponsor", 0));
+		Run("ApplyWinnerOverride", "0", "0");
+		Assert.Equal(10.0, Run("UpdateRankingSeed", "0", "0", "10", "0", "0").Result);
+		ResourceHandle.ParamList name = Run("LoadPlayerName", "5", "0", "");
+		Assert.Equal(5.0, name.Result);
+		Assert.Equal("Rafa Chen", name.Values[2]);
+		foreach (string score in new[] { "6-4 3-6 7-6(5)", "6-4 6-3" })
+		{
+			ResourceHandle.CommandArgs args = new ResourceHandle.CommandArgs("ParseScoreString");
+			args.hsj.ResultText = score;
+			Assert.True(Localizer.RunCommand(args));
+		}
+		Assert.Equal(new sbyte[] { 6, 4 }, tour.CurrentResult.Score[0][..2]);
+		Assert.Equal(0, tour.CurrentResult.Winner);
+		Assert.Equal(0.0, Run("GetMatchCount", "0", "0", "-1", "0").Result);
+		tour.Calendar.Week = 3;
+		tour.PlayWeek();
+		Assert.Equal(1.0, Run("GetMatchCount", "0", "0", "-1", "0").Result);
+		Run("LoadDrawState", "0", "0", "0", "0", "6", "0", "Draw", "1", "32", "0", "0");
+		Assert.Equal("Melbourne Open", Telemetry.SaveStore.dwy("Draw", "TrnName", null));
+		Assert.Equal(32, Telemetry.SaveStore.dxa("Draw", "NbPlayer", 0));
+	}
 }
 }
