@@ -6,6 +6,9 @@ internal partial class TournamentData
 	// starting this week are drawn and played out, the standings are recomputed and the calendar moves a week on.
 	internal void PlayWeek()
 	{
+		// The year's draw archive is made before a draw is saved in it (SaveBracket asserts it, APK/.../TournamentData.cs:357-361).
+		if (this.CrcCache[this.Calendar.YearIndex] == null)
+			this.AccumulateCrc(this.Calendar.GetYear(), this.Calendar.StartYear, 1, this.archiveMasks[this.CurrentBank2], true, -1);
 		int slot = 0;
 		for (int t = 0; t < this.TournamentCount && slot < BracketSize; t++)
 		{
@@ -58,15 +61,19 @@ internal partial class TournamentData
 		{
 			for (int m = 0; m < bracket.NbMatch >> round; m++)
 			{
-				MatchResult match = bracket.Match[bracket.Entrants[round] + m];
-				int first = match.Player[0], second = match.Player[1];
+				int index = bracket.Entrants[round] + m;
+				MatchResult match = bracket.Match[index];
+				// TryEnterMatch gives the player back, or -7 when he is injured (a walkover; TournamentData.cs:282-289)
+				int first = this.TryEnterMatch(match.Player[0], slot, 0, index * 2), second = this.TryEnterMatch(match.Player[1], slot, 0, index * 2 + 1);
+				match.Wo = first != match.Player[0] || second != match.Player[1];
 				match.Winner = (sbyte)(second < 0 || (first >= 0 && NextFloat() * (this.MatchScore(first) + this.MatchScore(second)) < this.MatchScore(first)) ? 0 : 1);
 				int winner = match.Player[match.Winner], loser = match.Player[match.Winner ^ 1];
-				this.EndRun(tournament, loser, bracket.NbRound - round);
+				this.EndRun(tournament, loser, bracket.NbRound - round, match.Wo);
 				bracket.SetPlayer(bracket.Entrants[round + 1] * 2 + m, winner);
 				if (round + 1 == bracket.NbRound)
-					this.EndRun(tournament, winner, 0);
+					this.EndRun(tournament, winner, 0, false);
 			}
+			this.TryAdvanceRound(slot, 0);
 		}
 		bracket.Round = 0;
 		this.SaveBracket(bracket, 0);
@@ -78,11 +85,12 @@ internal partial class TournamentData
 		return Mathf.Max(1f, this.zq(bank, 0, null, 0f, null, false, 0) + this.zp(bank, 0, null) + this.zt(bank, 0, null, 0f, null, null, 0f, 0));
 	}
 
-	private void EndRun(Tournament tournament, int player, int lostRound)
+	// A player out of the tournament (injured: with the medical exemption, HandleRoundLoss TournamentData.cs:549-552).
+	private void EndRun(Tournament tournament, int player, int lostRound, bool injured)
 	{
 		if (player < 0)
 			return;
-		this.HandleRoundLoss(player, 0, lostRound);
+		this.HandleRoundLoss(player, 0, lostRound, false, injured);
 		this.PayPlayerIncome(this.GetPlayer(player), this.CalculatePrizeMoney(tournament, false, 0, lostRound), tournament.Category);
 	}
 }
