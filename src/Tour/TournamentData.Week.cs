@@ -3,19 +3,26 @@ using UnityEngine;
 internal partial class TournamentData
 {
 	// The week the tour's thread plays once CanAdvanceWeek lets it (RunTourLoop): the singles knockout tournaments
-	// starting this week are drawn and played out, the standings are recomputed and the calendar moves a week on.
+	// starting this week are drawn, then played day by day (a round on each day its draw's day pattern gives,
+	// GetPlannedMatchCounts), the standings are recomputed and the calendar moves a week on.
 	internal void PlayWeek()
 	{
 		// The year's draw archive is made before a draw is saved in it (SaveBracket asserts it, APK/.../TournamentData.cs:357-361).
 		if (this.CrcCache[this.Calendar.YearIndex] == null)
 			this.AccumulateCrc(this.Calendar.GetYear(), this.Calendar.StartYear, 1, this.archiveMasks[this.CurrentBank2], true, -1);
-		int slot = 0;
-		for (int t = 0; t < this.TournamentCount && slot < BracketSize; t++)
+		int draws = 0;
+		for (int t = 0; t < this.TournamentCount && draws < BracketSize; t++)
 		{
 			Tournament tournament = this.SelectBank(t);
 			BankMode mode = this.Categories[tournament.Category].bvw;
 			if (tournament.Week == this.Calendar.Week && tournament.Draw[0] >= 2 && (mode == BankMode.None || mode == BankMode.Fixed))
-				this.PlayDraw(slot++, t);
+				this.PlayDraw(draws++, t);
+		}
+		for (int day = 1; day <= DaysPerWeek; day++)
+		{
+			this.Calendar.DayOfWeek = day;
+			for (int slot = 0; slot < draws; slot++)
+				this.PlayDay(slot, day);
 		}
 		this.RecalculateStandings(TourKind.Senior);
 		if (++this.Calendar.Week >= 52)
@@ -27,8 +34,7 @@ internal partial class TournamentData
 		this.Calendar.UpdateWeekSlot();
 	}
 
-	// Draws a tournament from the best-ranked free players (GenerateDraw) and plays its rounds: the better player
-	// by skills wins more often, each loser goes out with its round (HandleRoundLoss) and its prize money.
+	// Draws a tournament from the best-ranked free players (GenerateDraw); its rounds are played by PlayDay.
 	private void PlayDraw(int slot, int t)
 	{
 		Tournament tournament = this.SelectBank(t);
@@ -57,26 +63,6 @@ internal partial class TournamentData
 			entries[count++] = i;
 		}
 		this.GenerateDraw(slot, entries, 0);
-		for (int round = 0; round < bracket.NbRound; round++)
-		{
-			for (int m = 0; m < bracket.NbMatch >> round; m++)
-			{
-				int index = bracket.Entrants[round] + m;
-				MatchResult match = bracket.Match[index];
-				// TryEnterMatch gives the player back, or -7 when he is injured (a walkover; TournamentData.cs:282-289)
-				int first = this.TryEnterMatch(match.Player[0], slot, 0, index * 2), second = this.TryEnterMatch(match.Player[1], slot, 0, index * 2 + 1);
-				match.Wo = first != match.Player[0] || second != match.Player[1];
-				match.Winner = (sbyte)(second < 0 || (first >= 0 && NextFloat() * (this.MatchScore(first) + this.MatchScore(second)) < this.MatchScore(first)) ? 0 : 1);
-				int winner = match.Player[match.Winner], loser = match.Player[match.Winner ^ 1];
-				this.EndRun(tournament, loser, bracket.NbRound - round, match.Wo);
-				bracket.SetPlayer(bracket.Entrants[round + 1] * 2 + m, winner);
-				if (round + 1 == bracket.NbRound)
-					this.EndRun(tournament, winner, 0, false);
-			}
-			this.TryAdvanceRound(slot, 0);
-		}
-		bracket.Round = 0;
-		this.SaveBracket(bracket, 0);
 	}
 
 	private float MatchScore(int player)
