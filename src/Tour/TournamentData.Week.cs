@@ -15,6 +15,7 @@ internal partial class TournamentData
 				this.PlayDraw(slot++, t);
 		}
 		this.RecalculateStandings(TourKind.Senior);
+		this.WeekUpkeep();
 		if (++this.Calendar.Week >= 52)
 		{
 			this.Calendar.Week = 0;
