@@ -31,7 +31,7 @@ internal partial class TournamentData
 				this.UpdateFormAndMood(squad.Players[i].TourNum);
 	}
 
-	// Whether a player is in the draw of a tournament running this week (its Week to Week + NbWeek - 1).
+	// Whether a player is in the draw of a tournament running this week (its Week to Week + NbWeek - 1, Sets = NbWeek).
 	private bool PlaysThisWeek(PlayerState player)
 	{
 		for (int k = 0; k < 2; k++)
@@ -42,8 +42,12 @@ internal partial class TournamentData
 			if (bracket.BnkNum == -1)
 				continue;
 			Tournament tournament = this.SelectBank(bracket.BnkNum);
-			if (tournament.Week <= this.Calendar.Week && this.Calendar.Week < tournament.Week + tournament.Sets[k] && this.FindMatchIndex(bracket, player.TourNum, true) != -1)
-				return true;
+			if (tournament.Week > this.Calendar.Week || this.Calendar.Week >= tournament.Week + tournament.Sets[k])
+				continue;
+			// In the draw, or a doubles partner (as ApplySeedSwaps looks for him, csharp/.../TournamentData.cs:622).
+			for (int slot = 0; slot < bracket.NbMatch * 2; slot++)
+				if (bracket.GetPlayer(slot) == player.TourNum || (k == 1 && bracket.Partner[slot] == player.TourNum))
+					return true;
 		}
 		return false;
 	}
