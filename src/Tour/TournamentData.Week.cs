@@ -25,6 +25,7 @@ internal partial class TournamentData
 				this.PlayDay(slot, day);
 		}
 		this.RecalculateStandings(TourKind.Senior);
+		this.WeekUpkeep();
 		if (++this.Calendar.Week >= 52)
 		{
 			this.Calendar.Week = 0;
