@@ -54,5 +54,30 @@ public class WeekTests
 		Assert.Equal(champion, archived.GetPlayer(archived.Entrants[archived.NbRound] * 2));
 		Assert.Equal(draw.GetPlayer(0), archived.GetPlayer(0));
 	}
+	// An injured player entered in the week's draw doesn't play: his first match is a walkover, he goes out with a
+	// medical exemption and keeps the first round's prize.
+	[Fact]
+	public void InjuredPlayerGivesAWalkoverWithAMedicalExemption()
+	{
+		DataFolder.Enter();
+		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
+		TournamentData tour = new TournamentData();
+		CGame.Saves = tour;
+		tour.StartNew(TournamentData.ModeEvent.NewGame);
+		tour.Calendar.Week = 3;
+		CoachData.PlayerState human = tour.Squads[0].Players[0];
+		human.InjuryGravity = (InjuryGravity2)2;
+		human.MaxEnergy = 10;
+		human.CurrentEnergy = 5;
+		tour.PlayWeek();
+		TournamentData.CompetitorSlot slot = tour.GetPlayer(19).Compet[0];
+		Assert.Equal(5, slot.LostRound);
+		Assert.Equal(TournamentData.CompetitorSlot.SlotAction.MedicalExempt, slot.bxa & TournamentData.CompetitorSlot.SlotAction.MedicalExempt);
+		TournamentData.Bracket draw = tour.Brackets2[0][0];
+		TournamentData.MatchResult walkover = System.Array.Find(draw.Match, m => m.Player[0] == 19 || m.Player[1] == 19);
+		Assert.True(walkover.Wo);
+		Assert.True(human.Cash > 0);
+		Assert.Equal(0, tour.Calendar.DayOfWeek);
+	}
 }
 }
