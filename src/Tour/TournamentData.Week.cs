@@ -33,6 +33,7 @@ internal partial class TournamentData
 		}
 		this.Calendar.DayOfWeek = 0;
 		this.Calendar.UpdateWeekSlot();
+		this.SeasonStep();
 	}
 
 	// Draws a tournament from the best-ranked free players (GenerateDraw); its rounds are played by PlayDay.
