@@ -8,7 +8,7 @@ internal partial class TournamentData
 {
 	internal void SeasonStep()
 	{
-		if (this.Calendar.Week != 0 || this.Calendar.YearIndex == 0)
+		if (this.Calendar.Week != 0)
 			return;
 		int year = this.Calendar.GetYear();
 		for (int i = 0; i < this.ActiveCount; i++)
