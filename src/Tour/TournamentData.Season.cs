@@ -1,5 +1,3 @@
-using UnityEngine;
-
 // The players' evolution over the career (the player bank, n.CPlayerBnk), once per PlayWeek after the calendar has
 // moved: on the first week of a year (Calendar.Week 0, GetYearStartDay's -7) each player's finished year is ranked,
 // he ages a year (UpdateAgeStatus), his physical potential decays past the peak age (RefreshPotential ->
