@@ -79,5 +79,24 @@ public class WeekTests
 		Assert.True(human.Cash > 0);
 		Assert.Equal(0, tour.Calendar.DayOfWeek);
 	}
+	// The year's end: the older players' ageing skills lose potential (past the peak age) and the year's rank is
+	// kept for each player.
+	[Fact]
+	public void YearsEndAgesThePlayersAndKeepsTheirRank()
+	{
+		DataFolder.Enter();
+		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
+		TournamentData tour = new TournamentData();
+		CGame.Saves = tour;
+		tour.StartNew(TournamentData.ModeEvent.NewGame);
+		n.CPlayerBnk veteran = tour.sb(0);
+		float speed = veteran.Potential[(int)BalanceConfig.efa];
+		tour.Calendar.Week = 51;
+		tour.PlayWeek();
+		Assert.Equal(0, tour.Calendar.Week);
+		Assert.True(veteran.AgeDecay > 0f);
+		Assert.True(veteran.Potential[(int)BalanceConfig.efa] < speed);
+		Assert.Equal(1, veteran.GetYearRank(tour.Calendar.YearIndex - 1));
+	}
 }
 }
