@@ -97,6 +97,12 @@ internal partial class TournamentData
 			{
 				c.Qualif[k].Draw = (short)ini.dxa(s, k == 0 ? "QualifDraw" : "QualifDrawDouble", 0);
 				c.Qualif[k].NbRound = (sbyte)ini.dxa(s, k == 0 ? "QualifRound" : "QualifRoundDouble", 0);
+				// Ranking points by round lost (0 = the winner, 7 = the first round), Rankings[tour][entry, race]
+				// [main, qualifying] as LoadDrawState reads them (imported/.../TournamentData.cs:553-560): one list per
+				// draw, the same for the entry ranking and the race.
+				string[] points = (ini.dwy(s, k == 0 ? "Points" : "QualifPoints", null) ?? string.Empty).Split(',');
+				for (int r = 0; r < points.Length && r < 9 && points[r].Trim().Length != 0; r++)
+					c.Rankings[(int)c.Tour][0][k][r] = c.Rankings[(int)c.Tour][1][k][r] = short.Parse(points[r].Trim());
 			}
 			list.Add(c);
 		}
