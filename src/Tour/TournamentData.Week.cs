@@ -4,12 +4,14 @@ internal partial class TournamentData
 {
 	// The week the tour's thread plays once CanAdvanceWeek lets it (RunTourLoop): the singles knockout tournaments
 	// starting this week are drawn, then played day by day (a round on each day its draw's day pattern gives,
-	// GetPlannedMatchCounts), the standings are recomputed and the calendar moves a week on.
+	// GetPlannedMatchCounts), each player's result is the week's entry of his results, the standings (the
+	// doubles' and the singles') are made from them and the calendar moves a week on.
 	internal void PlayWeek()
 	{
 		// The year's draw archive is made before a draw is saved in it (SaveBracket asserts it, APK/.../TournamentData.cs:357-361).
 		if (this.CrcCache[this.Calendar.YearIndex] == null)
 			this.AccumulateCrc(this.Calendar.GetYear(), this.Calendar.StartYear, 1, this.archiveMasks[this.CurrentBank2], true, -1);
+		this.StartWeekResults();
 		int draws = 0;
 		for (int t = 0; t < this.TournamentCount && draws < BracketSize; t++)
 		{
@@ -24,7 +26,10 @@ internal partial class TournamentData
 			for (int slot = 0; slot < draws; slot++)
 				this.PlayDay(slot, day);
 		}
+		for (int slot = 0; slot < draws; slot++)
+			this.RecordWeekResults(slot);
 		this.RecalculateStandings(TourKind.Senior);
+		this.RankSingles(TourKind.Senior);
 		this.WeekUpkeep();
 		if (++this.Calendar.Week >= 52)
 		{
