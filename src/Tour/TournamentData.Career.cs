@@ -220,17 +220,21 @@ internal partial class TournamentData
 			this.GetPlayer(player).Compet[0].DisplayFlag = false;
 	}
 
-	// Fills Players (52 weeks) with a player's results of a year; only the running year is kept per player.
+	// Fills Players with a player's results of a year, its last week first (WritePalmares turns them back into
+	// weeks 0-51 and reads a tournament's result at week Week + Sets - 2, Assembly-CSharp/TournamentData.cs:136-141,
+	// 173-175). The results are kept weeks back (CourtTiles, the last 52 weeks): week w of the year is WeekSlot - 2 - w
+	// weeks back, one more once archived ahead, WeekSlot 52 being the last year's (GetNextRoundIndex, CGame.cs:397-405).
 	internal void LoadHistory(int player, int year, int slot)
 	{
 		global::MatchState[] weeks = this.sb(player).CourtTiles[slot];
+		int slotYear = this.Calendar.YearIndex - (this.Calendar.WeekSlot != this.Calendar.Week ? 1 : 0);
+		int first = (slotYear - year) * 52 + this.Calendar.WeekSlot - 53 + (this.GetPlayer(player).Compet[slot].CareerArchived ? 1 : 0);
 		for (int week = 0; week < 52; week++)
 		{
 			global::MatchState target = this.Players[week];
 			target.Reset();
-			int back = (this.Calendar.YearIndex - year) * 52 + week;
-			if (back < weeks.Length)
-				target.CopyFrom(weeks[back]);
+			if (first + week >= 0 && first + week < weeks.Length)
+				target.CopyFrom(weeks[first + week]);
 		}
 	}
 

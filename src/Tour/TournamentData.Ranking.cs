@@ -9,7 +9,9 @@ using System.Collections;
 internal partial class TournamentData
 {
 	// A new week for every player's results (ArchiveCareer), unless his entry has already archived it
-	// (CareerArchived, PlaceEntry TournamentData.cs:396); done at the start of the week.
+	// (CareerArchived, PlaceEntry TournamentData.cs:396); done at the start of the week. A result stays in the
+	// tournament's last week (Week + Sets - 1), where GetNextRoundIndex and WritePalmares look for it
+	// (CGame.cs:397, Assembly-CSharp/TournamentData.cs:173): last week's result of a tournament still on moves on.
 	private void StartWeekResults()
 	{
 		for (int i = 0; i < this.Players2.Length; i++)
@@ -17,9 +19,15 @@ internal partial class TournamentData
 			for (int k = 0; k < 2; k++)
 			{
 				if (this.Players2[i].Compet[k].CareerArchived)
+				{
 					this.Players2[i].Compet[k].CareerArchived = false;
-				else
-					this.ArchiveCareer(i, false, k);
+					continue;
+				}
+				this.ArchiveCareer(i, false, k);
+				global::MatchState[] weeks = this.sb(i).CourtTiles[k];
+				Tournament last = weeks[1].PointsWon < 0 ? null : this.Tournaments[weeks[1].PointsWon];
+				if (last != null && (this.Calendar.Week - last.Week + 52) % 52 - 1 < last.Sets[k] - 1)
+					Telemetry.dkh(ref weeks[0], ref weeks[1]);
 			}
 		}
 	}
@@ -39,7 +47,10 @@ internal partial class TournamentData
 			int lost = player < 0 ? -1 : this.GetPlayer(player).Compet[0].LostRound;
 			if (lost < 0)
 				continue;
-			global::MatchState week = this.sb(player).CourtTiles[0][0];
+			global::MatchState[] weeks = this.sb(player).CourtTiles[0];
+			if (weeks[0].PointsWon != -1)
+				Telemetry.dkh(ref weeks[0], ref weeks[1]);
+			global::MatchState week = weeks[0];
 			week.PointsWon = (short)tournament.Num;
 			week.Partner = -1;
 			week.LostRound = (sbyte)lost;
