@@ -32,9 +32,10 @@ internal partial class TournamentData
 		}
 	}
 
-	// Writes the result of each player of a played singles draw as this week's entry: the round lost
-	// (Compet.LostRound, HandleRoundLoss) and its ranking points, Rankings[tour][period][qualif][round lost]
-	// where the first round takes index 7 (LoadDrawState, imported/.../TournamentData.cs:551-560).
+	// Writes the result of each player of a played singles draw as this week's entry (pushing back a result moved
+	// into this week, StartWeekResults): the round lost (Compet.LostRound, HandleRoundLoss) and its ranking points,
+	// Rankings[tour][period][qualif][round lost] where the first round takes index 7 (LoadDrawState,
+	// imported/.../TournamentData.cs:551-560).
 	private void RecordWeekResults(int slot)
 	{
 		Bracket bracket = this.Brackets2[slot][0];
@@ -56,6 +57,11 @@ internal partial class TournamentData
 			week.LostRound = (sbyte)lost;
 			for (int period = 0; period < 2; period++)
 				week.Points[tour][period] = category.Rankings[tour][period][bracket.Qualif ? 1 : 0][lost >= bracket.NbRound ? 7 : lost];
+			// A squad's player keeps his whole career's results by year and week, read by WritePalmares (Schedules
+			// [compet][week + year * 52], week = Week + Sets - 2, Assembly-CSharp/TournamentData.cs:173-175).
+			int at = tournament.Week + tournament.Sets[0] - 2 + this.Calendar.YearIndex * 52;
+			if (this.GetPlayer(player).Human && at >= 0 && at < this.GetTourDraw(this.GetPlayer(player)).Schedules[0].Length)
+				this.GetTourDraw(this.GetPlayer(player)).Schedules[0][at].CopyFrom(week);
 		}
 	}
 
