@@ -7,7 +7,7 @@ internal partial class TournamentData
 	// The build date a save records (DrawResults.Checksum).
 	internal const uint BuildDate = 20210603u;
 
-	private const ushort HeaderChunk = 18688, CrcChunk = 18689, CalendarChunk = 18690, PlayerChunk = 18691, BankChunk = 18692, SquadChunk = 18693, InternChunk = 18694, DrawChunk = 18695, BracketChunk = 18696;
+	private const ushort HeaderChunk = 18688, CrcChunk = 18689, CalendarChunk = 18690, PlayerChunk = 18691, BankChunk = 18692, SquadChunk = 18693, InternChunk = 18694, DrawChunk = 18695, BracketChunk = 18696, HistoryChunk = 18697;
 
 	internal bool IsLocked;
 
@@ -228,6 +228,12 @@ internal partial class TournamentData
 		foreach (Bracket[] brackets in this.Brackets2)
 			foreach (Bracket bracket in brackets)
 				bracket.Write(stream);
+		// Each player's weekly results (the rankings and the palmares are made from them).
+		stream.WriteChunkHeader(HistoryChunk, 0);
+		foreach (n.CPlayerBnk player in this.PlayerIds)
+			foreach (global::MatchState[] weeks in player.CourtTiles)
+				foreach (global::MatchState week in weeks)
+					week.WriteTo(stream);
 		stream.Close();
 		if (mode != SaveMode.Quick)
 			this.AddRecentPath(path, this.m_WTA);
@@ -311,6 +317,11 @@ internal partial class TournamentData
 		foreach (Bracket[] brackets in this.Brackets2)
 			foreach (Bracket bracket in brackets)
 				bracket.Load(stream, version);
+		version = NextChunk(stream, HistoryChunk);
+		foreach (n.CPlayerBnk player in this.PlayerIds)
+			foreach (global::MatchState[] weeks in player.CourtTiles)
+				foreach (global::MatchState week in weeks)
+					week.Load(stream, version);
 		this.ActiveCount = this.EntryLimit = this.NbRoundsLimit = players.Length;
 		this.PlayerCount = 0;
 		foreach (CoachData squad in this.Squads)

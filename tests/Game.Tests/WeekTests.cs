@@ -98,5 +98,32 @@ public class WeekTests
 		Assert.True(veteran.Potential[(int)BalanceConfig.efa] < speed);
 		Assert.Equal(1, veteran.GetYearRank(tour.Calendar.YearIndex - 1));
 	}
+	// The week's results make the ranking: the Grand Slam's champion takes its 2000 points and the first place, a
+	// first-round loser 10; a saved career keeps the results it is ranked from.
+	[Fact]
+	public void ChampionTakesTheFirstPlaceAndTheSaveKeepsTheResults()
+	{
+		DataFolder.Enter();
+		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
+		TournamentData tour = new TournamentData();
+		CGame.Saves = tour;
+		tour.StartNew(TournamentData.ModeEvent.NewGame);
+		tour.Calendar.Week = 3;
+		tour.PlayWeek();
+		int champion = System.Array.FindIndex(tour.Players2, p => p.Compet[0].LostRound == 0);
+		TournamentData.PlayerRank rank = tour.GetPlayer(champion).Compet[0].Rank[(int)TourKind.Senior][0];
+		Assert.Equal(2000, rank.TotalPoint);
+		Assert.Equal(0, rank.Pos);
+		int loser = System.Array.FindIndex(tour.Players2, p => p.Compet[0].LostRound == 5);
+		Assert.Equal(10, tour.GetPlayer(loser).Compet[0].Rank[(int)TourKind.Senior][0].TotalPoint);
+		Assert.True(tour.SaveToFile("WT_Current.Sav", TournamentData.SaveMode.Quick));
+		TournamentData loaded = new TournamentData();
+		CGame.Saves = loaded;
+		Assert.True(loaded.Load("WT_Current.Sav", false));
+		global::MatchState result = loaded.sb(champion).CourtTiles[0][0];
+		Assert.Equal(0, result.PointsWon);
+		Assert.Equal(0, result.LostRound);
+		Assert.Equal(2000, result.Points[(int)TourKind.Senior][0]);
+	}
 }
 }
