@@ -158,6 +158,7 @@ public class CourtTests
 		Assert.Contains("Bea Beta", log);
 		Assert.Contains(" 6/4 7/6(5)", log);
 		Assert.Contains("Roland", log);
+		Assert.StartsWith(File.ReadAllText("Ini/MatchLog-Header.html"), log);
 		Assert.EndsWith("</body>\n</html>\n", log);
 	}
 }
