@@ -11,10 +11,7 @@ public class ScreensTests
 	public void MenuCommandFillsItsSection()
 	{
 		DataFolder.Enter();
-		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
-		TournamentData tour = new TournamentData();
-		CGame.Saves = tour;
-		tour.StartNew(TournamentData.ModeEvent.NewGame);
+		TournamentData tour = TourTests.StartCareer();
 		Assert.True(Localizer.daw("WT_Palmares", Localizer.c.dhi));
 		Localizer.hxj.hth = new[] { new ResourceHandle.CommandArgs("WritePalmares", "19", "0", "Palmares"), new ResourceHandle.CommandArgs("NoSuchCommand") };
 		int index = 0, selected = -1;
@@ -42,10 +39,7 @@ public class ScreensTests
 	public void CommandsReadTheCareersRankingScoresAndTheWeeksDraw()
 	{
 		DataFolder.Enter();
-		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
-		TournamentData tour = new TournamentData();
-		CGame.Saves = tour;
-		tour.StartNew(TournamentData.ModeEvent.NewGame);
+		TournamentData tour = TourTests.StartCareer();
 		Run("AssignMatchAt", "0", "0", "Slot");
 		Assert.Equal(-1, Telemetry.SaveStore.dxa("Slot", "BnkNum", 0));
 		Run("WriteSponsorInfo", "0", "Sponsor");

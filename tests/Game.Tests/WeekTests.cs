@@ -13,10 +13,7 @@ public class WeekTests
 	public void PlayingAWeekPlaysItsTournamentAndMovesTheCalendar()
 	{
 		DataFolder.Enter();
-		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
-		TournamentData tour = new TournamentData();
-		CGame.Saves = tour;
-		tour.StartNew(TournamentData.ModeEvent.NewGame);
+		TournamentData tour = TourTests.StartCareer();
 		tour.Calendar.Week = 3;
 		int cash = tour.Squads[0].Players[0].Cash;
 		CGameTe.fbx = CGameTe.fby = false;
@@ -60,10 +57,7 @@ public class WeekTests
 	public void InjuredPlayerGivesAWalkoverWithAMedicalExemption()
 	{
 		DataFolder.Enter();
-		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
-		TournamentData tour = new TournamentData();
-		CGame.Saves = tour;
-		tour.StartNew(TournamentData.ModeEvent.NewGame);
+		TournamentData tour = TourTests.StartCareer();
 		tour.Calendar.Week = 3;
 		CoachData.PlayerState human = tour.Squads[0].Players[0];
 		human.InjuryGravity = (InjuryGravity2)2;
@@ -85,10 +79,7 @@ public class WeekTests
 	public void YearsEndAgesThePlayersAndKeepsTheirRank()
 	{
 		DataFolder.Enter();
-		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
-		TournamentData tour = new TournamentData();
-		CGame.Saves = tour;
-		tour.StartNew(TournamentData.ModeEvent.NewGame);
+		TournamentData tour = TourTests.StartCareer();
 		n.CPlayerBnk veteran = tour.sb(0);
 		float speed = veteran.Potential[(int)BalanceConfig.efa];
 		tour.Calendar.Week = 51;
@@ -104,10 +95,7 @@ public class WeekTests
 	public void ChampionTakesTheFirstPlaceAndTheSaveKeepsTheResults()
 	{
 		DataFolder.Enter();
-		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
-		TournamentData tour = new TournamentData();
-		CGame.Saves = tour;
-		tour.StartNew(TournamentData.ModeEvent.NewGame);
+		TournamentData tour = TourTests.StartCareer();
 		tour.Calendar.Week = 3;
 		tour.PlayWeek();
 		int champion = System.Array.FindIndex(tour.Players2, p => p.Compet[0].LostRound == 0);
