@@ -545,17 +545,17 @@ namespace n
             global::CGameTe.LogLocalized("Fault", new object[0]);
             if (PlayerStates[1] == 6)
             {
-                BallStates[CurrentSet2][side].Values[9] += 1;
+                BallStates[CurrentSet2][side].Values[9]++;
             }
             else if (PlayerStates[1] != 5)
             {
                 if ((int)server.fwo == 0)
                 {
-                    BallStates[CurrentSet2][side].Values[12] += 1;
+                    BallStates[CurrentSet2][side].Values[12]++;
                 }
                 else if (server.fwo == global::Stroke.dfq || server.fwo == global::Stroke.dfp)
                 {
-                    BallStates[CurrentSet2][side].Values[11] += 1;
+                    BallStates[CurrentSet2][side].Values[11]++;
                 }
                 if (Ball.fej == 2 && CallIndex != 0)
                 {

@@ -135,7 +135,7 @@ namespace n
                     cBone.fh.localRotation = Quaternion.Lerp(cBone.fh.localRotation, this.fkn[i].fh.localRotation, this.BlendWeight);
                 }
             }
-            if ((bool)this.Character.Midpoint)
+            if (this.Character.Midpoint)
             {
                 int num = this.Character.Midpoint.cxs() & 4095;
                 if (num >= 2048)

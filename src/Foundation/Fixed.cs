@@ -49,6 +49,10 @@ internal struct Fixed
 	public static explicit operator Fixed(float value) { return Fixed.cya(value); }
 	public static explicit operator int(Fixed a) { return a.cxs(); }
 	public static explicit operator bool(Fixed a) { return a.vu != 0; }
+	public static bool operator true(Fixed a) { return a.vu != 0; }
+	public static bool operator false(Fixed a) { return a.vu == 0; }
+	public static bool operator !(Fixed a) { return a.vu == 0; }
+	public static Fixed operator ++(Fixed a) { return a + 1; }
 
 	public static Fixed operator -(Fixed a) { return new Fixed(-a.vu); }
 	public static Fixed operator +(Fixed a, Fixed b) { return new Fixed(a.vu + b.vu); }

@@ -24,9 +24,9 @@ partial class PlayerController : ActorBase
 		internal Fixed SolveTime(Fixed distance)
 		{
 			Fixed discriminant;
-			if (!(bool)this.CubicLeading)
+			if (!this.CubicLeading)
 			{
-				if (!(bool)this.Drift)
+				if (!this.Drift)
 				{
 					return distance / this.Drift2;
 				}

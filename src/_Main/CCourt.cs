@@ -242,7 +242,7 @@ namespace n
 					if (column.Mode == CourtColumn.a.ht)
 					{
 						WriteCell(a, style, string.Empty);
-						if ((bool)c.Values[34])
+						if (c.Values[34])
 							WriteValueCell(a, style + 2, column, c, d);
 						else
 							WriteValueCell(a, style + 2, column, d, c);
@@ -338,14 +338,14 @@ namespace n
 			}
 			else if (c.Mode == CourtColumn.a.ht)
 			{
-				int								tenths = (bool)d.Values[(int)c.Other] ? (int)((d.Values[(int)c.Num] * 10 + (e.Values[(int)c.Other] >> 1)) / d.Values[(int)c.Other]) : 0;
+				int								tenths = d.Values[(int)c.Other] ? (int)((d.Values[(int)c.Num] * 10 + (e.Values[(int)c.Other] >> 1)) / d.Values[(int)c.Other]) : 0;
 				WriteCell(a, b, Localizer.ddo(c.Name, true, false), (tenths / 10).ToString() + '.' + (tenths % 10).ToString());
 			}
 			else
 			{
 				float value;
 				if (c.Mode == CourtColumn.a.hs)
-					value = (bool)d.Values[(int)c.Other] ? (d.Values[(int)c.Num] / d.Values[(int)c.Other]).cyh() : 0;
+					value = d.Values[(int)c.Other] ? (d.Values[(int)c.Num] / d.Values[(int)c.Other]).cyh() : 0;
 				else
 					value = d.Values[(int)c.Num].cyh();
 

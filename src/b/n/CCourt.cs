@@ -1072,7 +1072,7 @@ namespace n
 				if (!this.HasRecordedHit)
 				{
 					this.HasRecordedHit = true;
-					this.BallStates[this.CurrentSet2][this.CurrentPlayer & 1].Values[30] += 1;
+					this.BallStates[this.CurrentSet2][this.CurrentPlayer & 1].Values[30]++;
 				}
 				if (this.rd == HudEvent.bdo)
 				{

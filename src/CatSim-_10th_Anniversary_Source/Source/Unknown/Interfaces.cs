@@ -504,7 +504,7 @@ namespace n
 					}
 					}
 				}
-				if (!(bool)Speed)
+				if (!Speed)
 				{
 					Speed = 1;
 				}
