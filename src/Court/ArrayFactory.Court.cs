@@ -2,21 +2,11 @@ internal static partial class ArrayFactory
 {
     internal static n.CCourt.BallState[][] es(int count, int size)
     {
-        n.CCourt.BallState[][] array = new n.CCourt.BallState[count][];
-        for (int i = 0; i < count; i++)
-        {
-            array[i] = ArrayUtil.chq<n.CCourt.BallState>(size, true);
-        }
-        return array;
+        return ArrayUtil.chr<n.CCourt.BallState>(count, size);
     }
 
     internal static ShotState[][] et(int count, int size)
     {
-        ShotState[][] array = new ShotState[count][];
-        for (int i = 0; i < count; i++)
-        {
-            array[i] = ArrayUtil.chq<ShotState>(size, true);
-        }
-        return array;
+        return ArrayUtil.chr<ShotState>(count, size);
     }
 }
