@@ -21,8 +21,6 @@ namespace n
                 if (FaultCounts[side] >= RallyPhase + 4 && FaultCounts[side] - FaultCounts[other] >= 2)
                 {
                     PenaltyTable[CurrentSet2][other] = FaultCounts[other];
-                    RallyPhase = 0;
-                    CallIndex = 1;
                     PrevPrevPlayer = SavedPrevPlayer;
                     PrevPlayer = BounceCount;
                     WinGame(side, true);
@@ -106,7 +104,6 @@ namespace n
         {
             RotateServer();
             DoubleFaults[side]++;
-            FaultCounts[0] = FaultCounts[1] = 0;
             RallyPhase = 0;
             if (CallIndex != 0)
             {
