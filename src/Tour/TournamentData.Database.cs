@@ -12,7 +12,7 @@ internal partial class TournamentData
 	private SaveStore OpenIni(string path, DataSlot slot)
 	{
 		path = this.SwapTourSegment(this.ResolveIniPath(path, slot));
-		if (SaveStream.drb(path) == null)
+		if (!SaveStream.FileExists(path, false))
 		{
 			Debug.LogWarningFormat("Warning: can't read database file '{0}'\n", new object[] { path });
 			return null;

@@ -54,15 +54,10 @@ internal partial class TournamentData
 		this.Config = new ChampionList();
 		this.Modifiers = ArrayUtil.chq<ChampionEntry>(4, true);
 		this.CurrentResult = new MatchResult();
-		this.CurrentDraw = new DrawState();
 		this.SetWins = new int[2];
 		this.Offers = ArrayUtil.chq<PlayerRecord>(81, true);
-		this.BracketsByPlayer = new Bracket[BracketSize][];
-		for (int i = 0; i < this.BracketsByPlayer.Length; i++)
-			this.BracketsByPlayer[i] = ArrayUtil.chq<Bracket>(2, true);
-		this.DrawResultsTable = new BracketSlot[8][];
-		for (int i = 0; i < this.DrawResultsTable.Length; i++)
-			this.DrawResultsTable[i] = ArrayUtil.chq<BracketSlot>(MaxSlots, true);
+		this.BracketsByPlayer = ArrayUtil.chr<Bracket>(BracketSize, 2);
+		this.DrawResultsTable = ArrayUtil.chr<BracketSlot>(8, MaxSlots);
 		this.drawsByYear = new PairSlot[MaxSaveYear][];
 		this.PlayerAssignments = new int[2][];
 		this.Matches = new MatchBuffer[][] { ArrayUtil.chq<MatchBuffer>(MaxSaveYear, true), ArrayUtil.chq<MatchBuffer>(MaxSaveYear, true) };
@@ -108,7 +103,6 @@ internal partial class TournamentData
 		this.Prepare();
 		int count = this.PlayerIds.Length;
 		this.Players2 = new PlayerState[count];
-		this.ActiveIndices = new short[count];
 		for (int i = 0; i < count; i++)
 		{
 			n.CPlayerBnk bank = this.PlayerIds[i];
@@ -134,12 +128,7 @@ internal partial class TournamentData
 			this.Players2[i] = player;
 		}
 		int human = Mathf.Clamp(this.databaseHuman, 0, count - 1);
-		for (int i = 0; i < count; i++)
-			this.ActiveIndices[i] = (short)i;
-		Array.Sort(this.ActiveIndices, (a, b) => this.PlayerIds[a].Rank.CompareTo(this.PlayerIds[b].Rank));
-		this.ActiveCount = this.EntryLimit = count;
-		this.NbRoundsLimit = count;
-		this.FillRankingTable();
+		this.IndexPlayers();
 		CoachData squad = this.Squads[0];
 		squad.Reset(0, false, true);
 		squad.NbPlayers = squad.NbActivePlayers = 1;
@@ -322,17 +311,24 @@ internal partial class TournamentData
 			foreach (global::MatchState[] weeks in player.CourtTiles)
 				foreach (global::MatchState week in weeks)
 					week.Load(stream, version);
-		this.ActiveCount = this.EntryLimit = this.NbRoundsLimit = players.Length;
 		this.PlayerCount = 0;
 		foreach (CoachData squad in this.Squads)
 			this.PlayerCount += squad.NbPlayers;
-		this.ActiveIndices = new short[players.Length];
-		for (int i = 0; i < players.Length; i++)
+		this.IndexPlayers();
+		this.cmd = this.CurrentSave.GameMode;
+		this.IsLocked = this.Locked(this.CurrentSave);
+	}
+
+	// The players on the tour, all active, listed by their database rank; then the ranking table.
+	private void IndexPlayers()
+	{
+		int count = this.Players2.Length;
+		this.ActiveCount = this.EntryLimit = this.NbRoundsLimit = count;
+		this.ActiveIndices = new short[count];
+		for (int i = 0; i < count; i++)
 			this.ActiveIndices[i] = (short)i;
 		Array.Sort(this.ActiveIndices, (a, b) => this.PlayerIds[a].Rank.CompareTo(this.PlayerIds[b].Rank));
 		this.FillRankingTable();
-		this.cmd = this.CurrentSave.GameMode;
-		this.IsLocked = this.Locked(this.CurrentSave);
 	}
 
 	// The ranking table of each tour (singles and doubles, the ranking, period 0): DrawResultsTable[0][position]

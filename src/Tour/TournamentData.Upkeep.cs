@@ -20,7 +20,7 @@ internal partial class TournamentData
 					this.UpdateTravelState(player);
 				// A junior of age 18 plays his last junior year (CPlayerBnk.UpdateAgeStatus): older next year, his
 				// junior entries go.
-				if (yearEnd && this.Calendar.GetYear() + 1 - this.sb(state.TourNum).Calendar[2] > 18)
+				if (yearEnd && this.sb(state.TourNum).GetAge(false) >= 18)
 					this.ClearWorldTourEntries(player);
 			}
 			squad.SettleAllPayments();
