@@ -127,8 +127,8 @@ internal partial class CGameTe : CGame
 						}
 						player.el.Update(0f);
 						player.ApplyTransform(-1, true);
-						player.but();
-						player.buz();
+						player.FindBones();
+						player.SetupFootPlanter();
 					}
 				}
 			}

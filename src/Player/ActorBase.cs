@@ -88,11 +88,7 @@ internal partial class ActorBase
 
     internal void bhr()
     {
-        if (this.dad != null)
-        {
-            UnityEngine.Object.Destroy(this.dad);
-        }
-        this.dad = null;
+        Telemetry.dkr(ref this.dad);
         this.fh = null;
         this.fkn = null;
         this.fko = 0;
@@ -106,13 +102,9 @@ internal partial class ActorBase
     // Puts the model and all its parts on layer a.
     internal void bvk(int a)
     {
-        if (this.dad == null)
+        if (this.dad != null)
         {
-            return;
-        }
-        foreach (Transform t in this.dad.GetComponentsInChildren<Transform>(true))
-        {
-            t.gameObject.layer = a;
+            Telemetry.dkt(this.dad.transform, a);
         }
     }
 }

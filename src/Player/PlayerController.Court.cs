@@ -8,23 +8,18 @@ internal partial class PlayerController
     // Loads model a (again when b): the mesh and its mirror, the animator with its clips, the bones, the hit points.
     internal void Load(string a, bool b)
     {
-        if (b || this.dad == null || this.dad.name != a)
-        {
-            this.bhr();
-            this.LoadMesh(a, n.CObject3D.MaterialMode.None, false, false, false);
-        }
         if (this.frp == null)
         {
             this.frp = new PlayerController();
         }
-        if (b || this.frp.dad == null || this.frp.dad.name != a)
-        {
-            this.frp.bhr();
-            this.frp.LoadMesh(a, n.CObject3D.MaterialMode.None, false, false, false);
-        }
         this.ModelName = this.boneMapSection = a;
         foreach (PlayerController p in new[] { this, this.frp })
         {
+            if (b || p.dad == null || p.dad.name != a)
+            {
+                p.bhr();
+                p.LoadMesh(a, n.CObject3D.MaterialMode.None, false, false, false);
+            }
             p.el = new n.CAnimator(p.dad);
             p.fkt = new AnimatorOverrideController(p.el.Controller != null ? p.el.Controller.runtimeAnimatorController : null);
             if (p.el.Controller != null)
@@ -55,7 +50,6 @@ internal partial class PlayerController
         this.AnchorPosition = this.CarPosition;
         this.AimMode = this.DefaultIndex = fps;
         this.bhz = default(CarClass);
-        this.Flags = default(InputFlags);
         this.Node = null;
         if (a)
         {
@@ -124,16 +118,6 @@ internal partial class PlayerController
     internal void WriteStats(string a, StatOptions b, bool c)
     {
         this.SaveSkills(a);
-    }
-
-    internal void but()
-    {
-        this.FindBones();
-    }
-
-    internal void buz()
-    {
-        this.SetupFootPlanter();
     }
 
     // The player turns toward the point's end b (and goes back to standing when d).

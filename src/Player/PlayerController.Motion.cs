@@ -267,10 +267,7 @@ internal partial class PlayerController
 
     internal void BeginFade()
     {
-        if (frp != null && frp.dad != null)
-        {
-            frp.dad.SetActive(true);
-        }
+        ccp(true);
     }
 
     internal void SetFade(float a)
