@@ -6,7 +6,5 @@ internal enum BalanceConfig
 	ees = 8, dav = 9, eet = 11, eeu = 12, eev = 13, Agility = 14, eex = 15, yb = 16,
 	eey = 17, eez = 18, efa = 19, efb = 20, efc = 21, efd = 22, efe = 23, eff = 24,
 	efg = 25, Anticipation = 26, efi = 27, Control = 28, efk = 29, Endurance = 30, Reaction = 31, Speed = 32,
-	Spin = 33, Backhand1H = 34, Backhand2H = 35, BackhandSlice = 36, Forehand = 37, Forehand2H = 38, ForehandSlice = 39, FormA = 40,
-	FormB = 41, FormC = 42, FormD = 43, Service1 = 44, Service2 = 45, Service3 = 46, Shared = 47, Smash = 48,
-	VolleyBH = 49, VolleyFH = 50, Special = 52, Lifestyle = 53, LossPenalty = 54,
+	Spin = 33, Special = 52, Lifestyle = 53, LossPenalty = 54,
 }

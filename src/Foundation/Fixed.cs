@@ -30,7 +30,7 @@ internal struct Fixed
 		return (int)(this.vu / OneRaw);
 	}
 
-	internal static Fixed cya(float value)
+	internal static Fixed cya(double value)
 	{
 		return new Fixed((long)Math.Round((double)value * OneRaw, MidpointRounding.AwayFromZero));
 	}

@@ -10,11 +10,6 @@ internal static class MathUtil
 		return (double)a.vu / Fixed.OneRaw;
 	}
 
-	private static Fixed D(double v)
-	{
-		return new Fixed((long)Math.Round(v * Fixed.OneRaw, MidpointRounding.AwayFromZero));
-	}
-
 	internal static float cvd(float a)
 	{
 		return a * a;
@@ -98,12 +93,12 @@ internal static class MathUtil
 
 	internal static Fixed cwv(Fixed a)
 	{
-		return MathUtil.D(Math.Log(MathUtil.F(a)));
+		return Fixed.cya(Math.Log(MathUtil.F(a)));
 	}
 
 	internal static Fixed cwx(Fixed a, Fixed b)
 	{
-		return a.vu <= 0 ? new Fixed(0L) : MathUtil.D(Math.Pow(MathUtil.F(a), MathUtil.F(b)));
+		return a.vu <= 0 ? new Fixed(0L) : Fixed.cya(Math.Pow(MathUtil.F(a), MathUtil.F(b)));
 	}
 
 	// Square root by integer steps on the raw value (floor).
@@ -149,22 +144,22 @@ internal static class MathUtil
 
 	internal static Fixed cxf(Fixed cosine)
 	{
-		return MathUtil.D(Math.Acos(Math.Clamp(MathUtil.F(cosine), -1.0, 1.0)) * 2048 / Math.PI);
+		return Fixed.cya(Math.Acos(Math.Clamp(MathUtil.F(cosine), -1.0, 1.0)) * 2048 / Math.PI);
 	}
 
 	internal static Fixed cxh(Fixed angle)
 	{
-		return MathUtil.D(Math.Cos(MathUtil.F(angle) * Math.PI / 2048));
+		return Fixed.cya(Math.Cos(MathUtil.F(angle) * Math.PI / 2048));
 	}
 
 	internal static Fixed Sin(Fixed angle)
 	{
-		return MathUtil.D(Math.Sin(MathUtil.F(angle) * Math.PI / 2048));
+		return Fixed.cya(Math.Sin(MathUtil.F(angle) * Math.PI / 2048));
 	}
 
 	internal static Fixed Atan2(Fixed y, Fixed x)
 	{
-		return MathUtil.D(Math.Atan2(MathUtil.F(y), MathUtil.F(x)));
+		return Fixed.cya(Math.Atan2(MathUtil.F(y), MathUtil.F(x)));
 	}
 
 	internal static Fixed Max(Fixed a, Fixed b)

@@ -1,4 +1,0 @@
-internal enum StrikeLevel
-{
-	Low, Mid, High,
-}

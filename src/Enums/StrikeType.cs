@@ -1,4 +1,0 @@
-internal enum StrikeType
-{
-	Forehand, Backhand,
-}
