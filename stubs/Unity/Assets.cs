@@ -104,12 +104,6 @@ namespace UnityEngine.SceneManagement
 		internal static readonly List<string> names = new List<string> { "Main" };
 		public string name => handle >= 0 && handle < names.Count ? names[handle] : handle == DontDestroyOnLoad ? "DontDestroyOnLoad" : null;
 		public string path => handle >= 0 ? "Assets/" + name + ".unity" : "";
-		public bool isLoaded => handle == SceneManager.GetActiveScene().handle;
-		public GameObject[] GetRootGameObjects()
-		{
-			int h = handle;
-			return GameObject.all.FindAll(g => (object)g.transform.parent == null && g.sceneHandle == h).ToArray();
-		}
 	}
 
 	// One scene is active at a time (the first is "Main"). A loaded scene holds no objects of its own (scenes are not

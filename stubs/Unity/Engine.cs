@@ -48,7 +48,7 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		// Set by CancelQuit (called from OnApplicationQuit); the host reads and clears it.
+		// Set by CancelQuit (called from OnApplicationQuit); the host's run ends after its frames all the same.
 		public static bool quitCancelled { get; set; }
 		public static void CancelQuit() => quitCancelled = true;
 	}
@@ -73,12 +73,10 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		// Nothing is drawn: the host can read the draws of the frame.
-		public static readonly List<(Rect position, Texture image, Rect texCoords)> draws = new List<(Rect, Texture, Rect)>();
+		// Nothing is drawn: only the texture is checked, as Unity does.
 		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords)
 		{
 			if (image == null) throw new ArgumentNullException(nameof(image));
-			draws.Add((position, image, texCoords));
 		}
 	}
 

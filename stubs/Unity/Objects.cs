@@ -306,7 +306,6 @@ namespace UnityEngine
 			foreach (Routine r in routines.ToArray())
 				if (r.owner.destroyed || r.owner.gameObject != null && !r.owner.gameObject.activeInHierarchy || !Advance(r)) Finish(r);
 		}
-		public static int CoroutineCount => routines.Count;
 
 		static void Finish(Routine r) { routines.Remove(r); r.handle.done = true; }
 		// Runs the routine to its next real wait; false once it has ended.
