@@ -279,10 +279,7 @@ internal abstract partial class CGameSys : MonoBehaviour
 	internal static string clc(string file, string folder)
 	{
 		string dir = m_DataFolder + (folder != null ? folder + "/" : "");
-		if (dir.Length > 0)
-		{
-			Directory.CreateDirectory(dir);
-		}
+		SaveStream.dsc(dir);
 		return dir + file;
 	}
 
