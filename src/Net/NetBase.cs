@@ -347,6 +347,7 @@ internal abstract class NetBase
 				}
 				continue;
 			}
+			NetBase.EStatus before = NetBase.kio;
 			try
 			{
 				this.HandleReceived(reader);
@@ -354,6 +355,12 @@ internal abstract class NetBase
 			catch (Exception e)
 			{
 				UnityEngine.Debug.LogError(e);
+			}
+			// Going online ends the pass: the game starts its lockstep (StartSync) before the other side's inputs
+			// that came with its Ready are handed over.
+			if (before != NetBase.EStatus.kik && NetBase.kio == NetBase.EStatus.kik)
+			{
+				break;
 			}
 		}
 		if (NetBase.kio == NetBase.EStatus.Connected)
