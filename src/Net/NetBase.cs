@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
@@ -163,11 +162,6 @@ internal abstract class NetBase
 
 	private bool holding;
 
-	static NetBase()
-	{
-		NetBase.PointSessionServer();
-	}
-
 	public abstract NetBase.SettingsBase CreateSettingsPacket();
 
 	// Sends this side's settings (the Connection message).
@@ -268,15 +262,6 @@ internal abstract class NetBase
 		{
 			NetBase.pt = Telemetry.SaveStore.dxa("Network", "InputDelay", NetBase.pt);
 		}
-		NetBase.PointSessionServer();
-	}
-
-	// The online server (www.studio.example) is reached through Network/SessionServer (host:port): by default the
-	// stand-in of stubs/SessionServer on this machine.
-	private static void PointSessionServer()
-	{
-		string server = Telemetry.SaveStore != null ? Telemetry.SaveStore.dwy("Network", "SessionServer", "127.0.0.1:8642") : "127.0.0.1:8642";
-		HttpClient.DefaultProxy = new WebProxy("http://" + server) { BypassProxyOnLocal = true };
 	}
 
 	private void Attach(TcpClient client)

@@ -136,8 +136,6 @@ public class NetTests
 			player.Car = new CoachData.PlayerState.PlayerRecord();
 			player.fso = new n.CPlayerBnk();
 		}
-		new PeerSync().Host(0);
-		NetBase.ghc(false);
 		CGameTe.ApplyQuitPenalty();
 		Assert.Equal(1170, Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 0));
 		Assert.Equal(1, Telemetry.SaveStore.dxa("OnlineRanking", "NbGiveUp", 0));
