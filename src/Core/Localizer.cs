@@ -175,7 +175,7 @@ internal partial class Localizer
 			StringBuilder text = new StringBuilder();
 			foreach (KeyValuePair<string, string> pair in record.Values)
 			{
-				text.Append(pair.Key).Append('=').Append(pair.Value).Append('\n');
+				text.Append(Telemetry.dnm(pair.Key, pair.Value, 0));
 			}
 			SaveStream.dsc(Path.GetDirectoryName(file));
 			File.WriteAllText(file, text.ToString());

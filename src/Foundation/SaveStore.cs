@@ -120,7 +120,7 @@ internal partial class SaveStore
 				continue;
 			text.Append('[').Append(section.Name).Append("]\n");
 			foreach (KeyValuePair<string, string> pair in section.Values)
-				text.Append(pair.Key).Append('=').Append(pair.Value).Append('\n');
+				text.Append(Telemetry.dnm(pair.Key, pair.Value, 0));
 			text.Append('\n');
 		}
 		SaveStream.dsc(Path.GetDirectoryName(file ?? this.path));

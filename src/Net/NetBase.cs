@@ -88,8 +88,7 @@ internal abstract class NetBase
 		{
 			lock (this.Pending)
 			{
-				this.Pending.WriteByte((byte)length);
-				this.Pending.WriteByte((byte)(length >> 8));
+				this.Pending.dfq((ushort)length);
 				for (int i = 0; i < length; i++)
 				{
 					this.Pending.WriteByte(data[i]);
