@@ -6,24 +6,21 @@ using Xunit;
 
 public class CourtTests
 {
-	static CCourt NewMatch(int setsToWin = 2)
+	// A best of three sets on a new court (or the given one, e.g. the game's), each player with his record and
+	// profile.
+	internal static CCourt NewMatch(CCourt court = null)
 	{
 		DataFolder.Enter();
 		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
 		CGame.Saves = new TournamentData();
 		CGame.Saves.cqj = TournamentData.ClipSet.cam;
-		return Prepare(new CCourt(), setsToWin);
-	}
-
-	// A best of (2 * setsToWin - 1) sets, each player with his record and profile.
-	internal static CCourt Prepare(CCourt court, int setsToWin = 2)
-	{
+		court ??= new CCourt();
 		court.CallIndex = 1;
 		court.BallSpeed = 6;
 		court.Advantage = 7;
 		court.AltTargetIndex = 10;
-		court.HomeSide = setsToWin;
-		court.ServingSide = setsToWin * 2 - 2;
+		court.HomeSide = 2;
+		court.ServingSide = 2;
 		court.GiveUpTeam = -1;
 		for (int i = 0; i < 5; i++)
 			court.PenaltyTable[i][0] = court.PenaltyTable[i][1] = -1;

@@ -11,9 +11,7 @@ public class DemoFrameTests
 	[Fact]
 	public void LoadoutFrameWritesOnlyTheChangedSidesStrategy()
 	{
-		DataFolder.Enter();
-		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
-		CCourt court = CourtTests.Prepare(new CCourt());
+		CCourt court = CourtTests.NewMatch();
 		court.Players[0].Car.Soul = SoulKind.Human;
 		court.Players[1].Car.Soul = SoulKind.Computer;
 		court.RecordedAction = -1;

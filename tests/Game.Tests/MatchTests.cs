@@ -11,12 +11,8 @@ public class MatchTests
 	// A match as the court tests set one up (best of three), held by a game as the program holds it (CGameTe.exy).
 	static CCourt NewMatch()
 	{
-		DataFolder.Enter();
-		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
-		CGame.Saves = new TournamentData();
-		CGame.Saves.cqj = TournamentData.ClipSet.cam;
 		CGameSys.m_pCurrent = new CGameTe();
-		CCourt court = GameTests.CourtTests.Prepare(CGameTe.exy);
+		CCourt court = GameTests.CourtTests.NewMatch(CGameTe.exy);
 		PlayerController.Game = court;
 		// No stadium scene outside Unity: no umpire, line judges or ball boys animate.
 		foreach (AnimationTrack track in court.Animators)

@@ -48,8 +48,6 @@ public class NetTests
 			}
 			return false;
 		};
-		if (host)
-			File.WriteAllText(Path.Combine(Path.GetTempPath(), "tem-net-port-" + Environment.ProcessId), NetBase.HostPort.ToString());
 		bool online = until(() => NetBase.kio == NetBase.EStatus.kik);
 		PeerSync.StartSync(1);
 		string wrong = string.Empty;
@@ -100,12 +98,10 @@ public class NetTests
 		StringWriter output = new StringWriter();
 		TextWriter console = Console.Out;
 		Console.SetOut(output);
-		File.Delete(Path.Combine(Path.GetTempPath(), "tem-net-port-" + Environment.ProcessId));
 		MethodInfo side = new Copy().LoadFromAssemblyPath(typeof(NetTests).Assembly.Location).GetType(typeof(NetTests).FullName).GetMethod("Side", BindingFlags.Static | BindingFlags.NonPublic);
 		Task<string> host = Task.Run(() => Side(0, 1500));
-		string portFile = Path.Combine(Path.GetTempPath(), "tem-net-port-" + Environment.ProcessId);
 		int port = 0;
-		for (int i = 0; i < 500 && !(File.Exists(portFile) && int.TryParse(File.ReadAllText(portFile), out port)); i++)
+		for (int i = 0; i < 500 && (port = NetBase.HostPort) == 0; i++)
 			Thread.Sleep(10);
 		Task<object> guest = Task.Run(() => side.Invoke(null, new object[] { port, 1234 }));
 		string hostResult = host.Result, guestResult = (string)guest.Result;

@@ -10,8 +10,7 @@ public class ScreensTests
 	[Fact]
 	public void MenuCommandFillsItsSection()
 	{
-		DataFolder.Enter();
-		TournamentData tour = TourTests.StartCareer();
+		TournamentData tour = TourTests.NewCareer();
 		Assert.True(Localizer.daw("WT_Palmares", Localizer.c.dhi));
 		Localizer.hxj.hth = new[] { new ResourceHandle.CommandArgs("WritePalmares", "19", "0", "Palmares"), new ResourceHandle.CommandArgs("NoSuchCommand") };
 		int index = 0, selected = -1;
@@ -38,8 +37,7 @@ public class ScreensTests
 	[Fact]
 	public void CommandsReadTheCareersRankingScoresAndTheWeeksDraw()
 	{
-		DataFolder.Enter();
-		TournamentData tour = TourTests.StartCareer();
+		TournamentData tour = TourTests.NewCareer();
 		Run("AssignMatchAt", "0", "0", "Slot");
 		Assert.Equal(-1, Telemetry.SaveStore.dxa("Slot", "BnkNum", 0));
 		Run("WriteSponsorInfo", "0", "Sponsor");

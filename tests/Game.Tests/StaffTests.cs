@@ -12,8 +12,7 @@ public class StaffTests
 	[Fact]
 	public void SkillsAreSolvedFromTheRankAndAgedPastThePeak()
 	{
-		DataFolder.Enter();
-		TournamentData tour = TourTests.StartCareer();
+		TournamentData tour = TourTests.NewCareer();
 		n.CPlayerBnk player = tour.sb(1);
 		Assert.InRange(player.ComputeOverall(-1, -1, null) - n.CPlayerBnk.GetCurveValue(player.BestRank, -1), -0.001f, 0.001f);
 		player.RefreshPotential(true);

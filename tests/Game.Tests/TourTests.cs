@@ -8,7 +8,8 @@ using Assert = Xunit.Assert;
 // The career (issue 3): a new career from the database files, saved and loaded back through LoadSaveFile's checks.
 public class TourTests
 {
-	static TournamentData NewCareer()
+	// A new career in a fresh data folder.
+	internal static TournamentData NewCareer()
 	{
 		DataFolder.Enter();
 		return StartCareer();

@@ -12,8 +12,7 @@ public class WeekTests
 	[Fact]
 	public void PlayingAWeekPlaysItsTournamentAndMovesTheCalendar()
 	{
-		DataFolder.Enter();
-		TournamentData tour = TourTests.StartCareer();
+		TournamentData tour = TourTests.NewCareer();
 		tour.Calendar.Week = 3;
 		int cash = tour.Squads[0].Players[0].Cash;
 		CGameTe.fbx = CGameTe.fby = false;
@@ -56,8 +55,7 @@ public class WeekTests
 	[Fact]
 	public void InjuredPlayerGivesAWalkoverWithAMedicalExemption()
 	{
-		DataFolder.Enter();
-		TournamentData tour = TourTests.StartCareer();
+		TournamentData tour = TourTests.NewCareer();
 		tour.Calendar.Week = 3;
 		CoachData.PlayerState human = tour.Squads[0].Players[0];
 		human.InjuryGravity = (InjuryGravity2)2;
@@ -78,8 +76,7 @@ public class WeekTests
 	[Fact]
 	public void YearsEndAgesThePlayersAndKeepsTheirRank()
 	{
-		DataFolder.Enter();
-		TournamentData tour = TourTests.StartCareer();
+		TournamentData tour = TourTests.NewCareer();
 		n.CPlayerBnk veteran = tour.sb(0);
 		float speed = veteran.Potential[(int)BalanceConfig.efa];
 		tour.Calendar.Week = 51;
@@ -94,8 +91,7 @@ public class WeekTests
 	[Fact]
 	public void ChampionTakesTheFirstPlaceAndTheSaveKeepsTheResults()
 	{
-		DataFolder.Enter();
-		TournamentData tour = TourTests.StartCareer();
+		TournamentData tour = TourTests.NewCareer();
 		tour.Calendar.Week = 3;
 		tour.PlayWeek();
 		int champion = System.Array.FindIndex(tour.Players2, p => p.Compet[0].LostRound == 0);
