@@ -25,7 +25,22 @@ internal partial class CGameTe
 			this.ExitMatchIfNeeded();
 		}
 		this.CheckBufferedMenu();
+		if (CGameSys.m_pMenuManager != null && fbv != null)
+		{
+			CGameSys.m_pMenuManager.Update();
+		}
 		CGameTe.UpdateBlendFactor();
+	}
+
+	// The career's "play the week": the tour's thread takes its next step (CanAdvanceWeek, then the week) while the
+	// game waits, as OnApplicationQuit hands over to it.
+	internal void PlayTourStep()
+	{
+		if (fbv != null && !fby)
+		{
+			CGameTe.fbt.Set();
+			CGameTe.fbu.WaitOne();
+		}
 	}
 
 	internal void bqo()

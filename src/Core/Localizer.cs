@@ -75,10 +75,11 @@ internal partial class Localizer
 			}
 			return false;
 		}
-		hxj = new ResourceHandle(menu);
+		hxj = Localizer.LoadMenu(menu);
 		MenuStack.Add(hxj);
 		hyh = true;
 		Debug.Log("Menu: " + menu);
+		Localizer.ShowMenu(hxj);
 		return true;
 	}
 
@@ -160,6 +161,10 @@ internal partial class Localizer
 			MenuStack.RemoveAt(MenuStack.Count - 1);
 		}
 		hxj = MenuStack.Count > 0 ? MenuStack[MenuStack.Count - 1] : null;
+		if (refresh && hxj != null)
+		{
+			Localizer.ShowMenu(hxj);
+		}
 	}
 
 	internal static bool ddr()

@@ -90,6 +90,9 @@ internal class ResourceHandle
 	{
 		internal string Name;
 		internal ParamList hsj;
+		// An item's label (null: a command the screen runs when it opens); the ini value its result goes to.
+		internal string Label;
+		internal string[] Target;
 
 		internal CommandArgs(string name, params string[] values)
 		{

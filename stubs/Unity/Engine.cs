@@ -25,7 +25,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		Backspace = 8, BackQuote = 96, A = 97, M = 109, T = 116, Z = 122,
+		None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, BackQuote = 96, A = 97, M = 109, T = 116, Z = 122,
 		Keypad0 = 256, KeypadMinus = 269, RightShift = 303, LeftShift = 304, LeftControl = 306, LeftAlt = 308
 	}
 
@@ -37,7 +37,9 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 		public static void Press(KeyCode key) { if (held.Add(key)) down.Add(key); }
 		public static void Release(KeyCode key) => held.Remove(key);
-		public static void EndFrame() => down.Clear();
+		// The characters typed in this frame ("\n" for the Return key), as Unity gives them.
+		public static string inputString { get; set; } = "";
+		public static void EndFrame() { down.Clear(); inputString = ""; }
 	}
 
 	public static class Screen
@@ -51,6 +53,9 @@ namespace UnityEngine
 		// Set by CancelQuit (called from OnApplicationQuit); the host's run ends after its frames all the same.
 		public static bool quitCancelled { get; set; }
 		public static void CancelQuit() => quitCancelled = true;
+		// Set by Quit: the host ends its frames and sends OnApplicationQuit.
+		public static bool quitRequested { get; set; }
+		public static void Quit() => quitRequested = true;
 	}
 
 	// No GPU: the lowest tier and quality level unless the host sets others.

@@ -7,20 +7,23 @@ using Assert = Xunit.Assert;
 // The career screens (issue 4): a menu's script command, run by name, fills its ini section.
 public class ScreensTests
 {
+	// The career's hub opened from its menu script finds the human player; its Palmares item opens that screen, whose
+	// script fills its section; an unknown item leaves the screen as it is; Back goes to the hub.
 	[Fact]
-	public void MenuCommandFillsItsSection()
+	public void CareerScreenOpensFromItsMenuScript()
 	{
 		TournamentData tour = TourTests.NewCareer();
-		Assert.True(Localizer.daw("WT_Palmares", Localizer.c.dhi));
-		Localizer.hxj.hth = new[] { new ResourceHandle.CommandArgs("WritePalmares", "19", "0", "Palmares"), new ResourceHandle.CommandArgs("NoSuchCommand") };
-		int index = 0, selected = -1;
-		bool stop = false;
-		Assert.True(Localizer.dbr(Localizer.hxj, ref index, 0, ref stop, ref selected));
-		Assert.Equal(0, selected);
-		Assert.False(stop);
+		Assert.True(Localizer.daw("WT_Main", Localizer.c.dhi));
+		Assert.Equal(19, Telemetry.SaveStore.dxa("WT_Intern", "Human", -1, true));
+		Telemetry.SaveStore.dxh("Palmares", "NbTotalTitle", -1.0);
+		Localizer.Choose("2");
+		Assert.Equal("WT_Palmares", Localizer.hxj.Name);
 		Assert.Equal(0, Telemetry.SaveStore.dxa("Palmares", "NbTotalTitle", -1, true));
-		Assert.False(Localizer.dbr(Localizer.hxj, ref index, 0, ref stop, ref selected));
-		Assert.True(stop);
+		Assert.Equal("GrandSlam", Telemetry.SaveStore.dwy("Palmares", "Palmares01_n", null));
+		Localizer.Choose("9");
+		Assert.Equal("WT_Palmares", Localizer.hxj.Name);
+		Localizer.Choose("1");
+		Assert.Equal("WT_Main", Localizer.hxj.Name);
 		// Another player's record is read from his weekly history, year by year.
 		tour.WritePalmares(new ResourceHandle.CommandArgs("WritePalmares", "0", "0", "Rival"));
 		Assert.Equal(0, Telemetry.SaveStore.dxa("Rival", "NbTotalTitle", -1, true));
