@@ -10,6 +10,7 @@ using UnityEngine;
 internal partial class Localizer
 {
 	private static readonly StringBuilder typedLine = new StringBuilder();
+	private static string shownScene;
 
 	internal static ResourceHandle LoadMenu(string menu)
 	{
@@ -112,7 +113,8 @@ internal partial class Localizer
 		}
 	}
 
-	// Each frame: the main menu when no menu nor match is shown, the in-match menu on Return, the typed choice.
+	// Each frame: the main menu when no menu nor match is shown, the menu of a scene loaded during a match (Replay)
+	// until the replay ends, the in-match menu on Return, the typed choice.
 	internal void Update()
 	{
 		if (CGame.Saves == null || CGameSys.m_Initializing != CGameSys.c.dnh)
@@ -123,6 +125,19 @@ internal partial class Localizer
 		{
 			CGameSys.m_Menu = gp.Main;
 			Localizer.daw("Main", c.dhi);
+		}
+		string scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+		if (scene != shownScene)
+		{
+			shownScene = scene;
+			if (CGameTe.eyk && SaveStream.FileExists("Menu/" + scene + ".txt", false))
+			{
+				Localizer.daw(scene, c.dhi);
+			}
+		}
+		if (hxj != null && hxj.Name == "Replay" && !CGameTe.eya.bjq)
+		{
+			Localizer.MenuBack(false, true);
 		}
 		foreach (char typed in Input.inputString)
 		{
