@@ -74,10 +74,11 @@ internal partial class CameraState
         fik.gameObject.SetActive(active);
     }
 
+    // The pitch fil.x is negative looking down (ApplyRenderSettings: -GameCamera.Angle; ghm.cs:183), Unity's x angle the other way.
     internal void Update(float blend)
     {
         fh.localPosition = Vector3.Lerp(fh.localPosition, cyr * 0.01f, blend);
-        fh.localRotation = Quaternion.Slerp(fh.localRotation, Quaternion.Euler(fil * Mathf.Rad2Deg), blend);
+        fh.localRotation = Quaternion.Slerp(fh.localRotation, Quaternion.Euler(new Vector3(-fil.x, fil.y, fil.z) * Mathf.Rad2Deg), blend);
         fik.orthographic = View == a.im;
         fik.clearFlags = Clear == b.il ? CameraClearFlags.SolidColor : CameraClearFlags.Skybox;
         fik.fieldOfView = 114.59156f * Mathf.Atan(0.5f / (fis * Mathf.Max(0.01f, fji)));

@@ -298,11 +298,12 @@ namespace UnityEngine
 		// Host API: the exceptions thrown by coroutines, which Unity logs and which end their coroutine.
 		public static int CoroutineErrors { get; set; }
 
-		// Host API: resumes every kept coroutine once (call once per frame, after Update). A coroutine that
+		// Host API: renders the frame's cameras (Camera.RenderTargets), then resumes every kept coroutine once (call once per frame, after Update). A coroutine that
 		// yielded null, WaitForEndOfFrame, WaitForFixedUpdate or a finished Coroutine goes on to its next yield;
 		// a yielded IEnumerator runs nested. Coroutines of destroyed or inactive objects stop, as in Unity.
 		public static void StepCoroutines()
 		{
+			Camera.RenderTargets();
 			foreach (Routine r in routines.ToArray())
 				if (r.owner.destroyed || r.owner.gameObject != null && !r.owner.gameObject.activeInHierarchy || !Advance(r)) Finish(r);
 		}
