@@ -433,6 +433,13 @@ internal partial class CGameTe : CGame
 		}));
 		CGameSys.m_GameSubBuild = GameConfig.Seed;
 		base.cka(iniFile);
+		CGameTe.ApplyRenderSettings();
+		CGameTe.ApplyAudioVolumes();
+		if (SaveStream.FileExists(CGameSys.clc("CrashLog.txt", null), false))
+		{
+			eyu = CGameSys.clc("CrashLog.txt", null);
+			CGameTe.StartSendingRequest("http://www.studio.example/tennis/online/", subBuildFile + " " + CGameSys.m_GameSubBuild);
+		}
 		base.StartCoroutine(this.WaitForStartup());
 		base.StartCoroutine(this.ProcessAfterFixedUpdate());
 	}

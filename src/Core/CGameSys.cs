@@ -212,6 +212,7 @@ internal abstract partial class CGameSys : MonoBehaviour
 			m_pCurrent = this;
 		}
 		this.LoadIni(iniFile);
+		QualitySettings.SetQualityLevel(Telemetry.SaveStore.dxa("Display", "Quality", QualitySettings.GetQualityLevel()));
 		m_pMenuManager = new StringCache();
 		this.m_LogGameplay = Telemetry.SaveStore.dxa("Game", "LogGameplay", 0);
 		m_DevModeTest = Telemetry.SaveStore.dxa("Game", "DevModeTest", 0);
@@ -336,6 +337,7 @@ internal abstract partial class CGameSys : MonoBehaviour
 
 	public virtual void ApplyGraphicsQuality()
 	{
+		QualitySettings.SetQualityLevel(Telemetry.SaveStore.dxa("Display", "Quality", QualitySettings.GetQualityLevel()));
 		Telemetry.SaveStore.dxh("Display", "Quality", (double)QualitySettings.GetQualityLevel());
 	}
 

@@ -66,6 +66,7 @@ internal partial class CGameTe
 				{
 					CGameTe.AddFormTextData(form, total, "CrashLog", crashLog, "text/plain");
 				}
+				System.Net.Http.HttpClient.DefaultProxy = ia.Proxy();
 				CGameTe.fbo = new WWW(this.exr, form);
 				this.fu = 1;
 				return true;

@@ -1,6 +1,6 @@
 // Stand-in for the game's online server www.studio.example (not rebuilt). It answers every HTTP request on this
 // machine, as a server or as the proxy that the game's Network/SessionServer setting names, with "OK", and logs
-// each TE4_SessionAlive.php request with its decoded result (Elo, games, give-ups). Usage: SessionServer [port] [log]
+// each TE4_SessionAlive.php request with its decoded result (Elo, games, give-ups) and a crash log's first line. Usage: SessionServer [port] [log]
 using System;
 using System.IO;
 using System.Net;
@@ -52,9 +52,13 @@ internal static class SessionServer
 					length = int.Parse(header.Substring(15).Trim());
 				}
 			}
-			reader.Read(new char[length], 0, length);
+			char[] body = new char[length];
+			for (int read = 0, n; read < length && (n = reader.Read(body, read, length - read)) > 0;)
+			{
+				read += n;
+			}
 			string[] parts = (line ?? string.Empty).Split(' ');
-			string entry = DateTime.Now.ToString("s") + " " + (parts.Length > 1 ? parts[0] + " " + parts[1] : line) + Describe(parts.Length > 1 ? parts[1] : string.Empty);
+			string entry = DateTime.Now.ToString("s") + " " + (parts.Length > 1 ? parts[0] + " " + parts[1] : line) + Describe(parts.Length > 1 ? parts[1] : string.Empty) + CrashLog(new string(body));
 			lock (typeof(SessionServer))
 			{
 				Console.WriteLine(entry);
@@ -63,6 +67,14 @@ internal static class SessionServer
 			byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/plain\r\nContent-Length: 2\r\nConnection: close\r\n\r\nOK");
 			stream.Write(reply, 0, reply.Length);
 		}
+	}
+
+	// The crash log's upload (CGameTe.PostBodyRoutine): a form whose "CrashLog" file part is logged by its first line.
+	static string CrashLog(string body)
+	{
+		int at = body.IndexOf("name=\"CrashLog\"", StringComparison.Ordinal);
+		at = at < 0 ? -1 : body.IndexOf("\r\n\r\n", at, StringComparison.Ordinal);
+		return at < 0 ? string.Empty : " -> crash log: " + body.Substring(at + 4).Split('\n')[0].TrimEnd('\r');
 	}
 
 	// State holds Elo, games and give-ups as 3 x 4 hex digits, each xor 17185 (SubmitOnlineResult).

@@ -56,17 +56,19 @@ public class CrashTests
 			}
 		}) { IsBackground = true };
 		server.Start();
-		CGameSys.m_pCurrent = new UnityEngine.GameObject("Upload").AddComponent<CGameTe>();
-		CGameTe.StartSendingRequest("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/Upload.php", "Version 2.0");
+		// The next start finds the crash log and uploads it to the game's server, through the proxy that the setting names.
+		File.AppendAllText("Tennis.Ini", "\n[Network]\nSessionServer=127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "\n");
+		CGameTe.fbo = null;
+		CGameSys.m_pCurrent = null;
+		Host.Run(typeof(CGameTe), 1);
 		for (int i = 0; i < 500 && (CGameTe.fbo == null || !CGameTe.fbo.isDone); i++)
 		{
-			UnityEngine.MonoBehaviour.StepCoroutines();
 			Thread.Sleep(10);
 		}
 		listener.Stop();
 		CGameSys.m_pCurrent = null;
-		Assert.StartsWith("POST /Upload.php", request);
-		Assert.Contains("name=\"Body\"; filename=\"Body.txt\"\r\nContent-Type: text/plain\r\n\r\nVersion 2.0\r\n", request);
+		Assert.StartsWith("POST http://www.studio.example/tennis/online/", request);
+		Assert.Contains("name=\"Body\"; filename=\"Body.txt\"\r\nContent-Type: text/plain\r\n\r\nSubBuild.txt ", request);
 		Assert.Contains("name=\"CrashLog\"; filename=\"CrashLog.txt\"", request);
 		Assert.Contains("Crashed in FixedUpdate()", request);
 		Assert.Null(CGameTe.fbo.error);
