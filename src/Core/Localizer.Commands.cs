@@ -28,7 +28,7 @@ internal partial class Localizer
 			foreach (MethodInfo method in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 			{
 				ParameterInfo[] parameters = method.GetParameters();
-				if (method.Name != args.Name || parameters.Length < args.hsj.joe || Array.Exists(parameters, p => p.ParameterType.IsByRef))
+				if (method.Name != args.Name || parameters.Length < args.hsj.joe || Array.Exists(parameters, p => p.ParameterType.IsByRef && !p.IsOut))
 					continue;
 				object[] values = new object[parameters.Length];
 				int i;
@@ -36,6 +36,8 @@ internal partial class Localizer
 				{
 					Type type = parameters[i].ParameterType;
 					string text = args.hsj.fpn(i);
+					if (parameters[i].IsOut)
+						continue;
 					if (type == typeof(ResourceHandle.CommandArgs))
 						values[i] = args;
 					else if (i >= args.hsj.joe && !parameters[i].HasDefaultValue)

@@ -188,7 +188,8 @@ internal partial class Localizer
 			hxj.grf = p.fpg(0);
 			return true;
 		case "Show":
-			foreach (KeyValuePair<string, string> pair in Telemetry.SaveStore.OpenRecord(p.fpn(0), true, false).Values)
+			SaveStore.Section section = Telemetry.SaveStore.OpenRecord(p.fpn(0), false, false);
+			foreach (KeyValuePair<string, string> pair in section != null ? section.Values : new OrderedDictionary<string, string>())
 			{
 				Debug.Log("  " + pair.Key + " = " + pair.Value);
 			}
