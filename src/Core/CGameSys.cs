@@ -149,6 +149,7 @@ internal abstract partial class CGameSys : MonoBehaviour
 	internal static gp m_Menu = gp.Main;
 	internal static bool m_Active = true;
 	internal static bool m_Pause;
+	internal static bool m_PausedByFocus;
 	internal static int m_NbPlayer = 2;
 	internal static int m_MeshLod = -1;
 	internal static int m_MaxPlayers = 4;
@@ -357,6 +358,13 @@ internal abstract partial class CGameSys : MonoBehaviour
 		if (!focus && !blocked && !m_Pause)
 		{
 			this.SetPauseState(true, 1);
+			m_PausedByFocus = true;
+		}
+		else if (focus && m_PausedByFocus)
+		{
+			// Focus back resumes what the focus loss paused.
+			m_PausedByFocus = false;
+			this.SetPauseState(false, 1);
 		}
 	}
 

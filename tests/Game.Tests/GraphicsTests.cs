@@ -43,7 +43,7 @@ public class GraphicsTests
 		Telemetry.SaveStore.dxh("Sound", "CrowdVolume", 0.125);
 		CGameTe.ApplyAudioVolumes();
 		Assert.Equal(Mathf.Pow(0.125f, 0.33f), CGameTe.exy.BallZ, 4);
-		// The match runs (eyk); losing the focus pauses it and the fixed steps no longer advance the game's time.
+		// The match runs (eyk); losing the focus pauses it and the fixed steps no longer advance the game's time; focus back resumes it.
 		CGameSys.m_Pause = false;
 		CGameTe.eyk = true;
 		game.OnApplicationFocus(false);
@@ -53,7 +53,7 @@ public class GraphicsTests
 		double time = CGameSys.m_ProcessTime;
 		typeof(CGameTe).GetMethod("FixedUpdate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(game, null);
 		Assert.Equal(time, CGameSys.m_ProcessTime);
-		game.SetPauseState(false, 1);
+		game.OnApplicationFocus(true);
 		Assert.False(CGameSys.m_Pause);
 		Assert.Equal(-1, Telemetry.SaveStore.dxa("Intern", "IG_Message", 0));
 		CGameTe.eyk = false;
