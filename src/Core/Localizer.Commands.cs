@@ -66,6 +66,6 @@ internal partial class Localizer
 	private static void StoreResult(ResourceHandle.CommandArgs args)
 	{
 		if (args.Target != null)
-			Telemetry.SaveStore.dxe(args.Target[0], args.Target[1], args.hsj.fpn(-1));
+			Telemetry.SaveStore.dxe(args.Target[0], args.Target[1], args.hsj.fpn(args.Target.Length > 2 ? int.Parse(args.Target[2]) : -1));
 	}
 }

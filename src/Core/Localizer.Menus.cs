@@ -5,7 +5,7 @@ using UnityEngine;
 
 // The menus: a menu's script (Menu/<name>.txt) holds, one a line, the commands that fill its screen when it opens
 // and its items ("> label | command ; command"); a command is its name and its arguments, "[Section]Key" standing
-// for that ini value, "> Section Key" after it storing its result there. The screen is written to the log; the
+// for that ini value, "> Section Key [n]" after it storing its result (or its argument n) there. The screen is written to the log; the
 // player's choice is the item's number, typed (Unity's Input.inputString) and ended with Return.
 internal partial class Localizer
 {
@@ -47,9 +47,11 @@ internal partial class Localizer
 		return handle;
 	}
 
-	// Runs the menu's screen commands in order, then lists its items.
+	// Runs the menu's screen commands in order (from its script, read again: each showing starts from its words),
+	// then lists its items.
 	internal static void ShowMenu(ResourceHandle menu)
 	{
+		menu.hth = Localizer.LoadMenu(menu.Name).hth;
 		bool stop = menu.hth.Length == 0;
 		int selected = -1;
 		int number = 0;
@@ -152,7 +154,9 @@ internal partial class Localizer
 			}
 			else
 			{
-				Localizer.Choose(typedLine.ToString());
+				string line = typedLine.ToString();
+				typedLine.Length = 0;
+				Localizer.Choose(line);
 			}
 			typedLine.Length = 0;
 		}

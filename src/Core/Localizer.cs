@@ -75,7 +75,7 @@ internal partial class Localizer
 			}
 			return false;
 		}
-		hxj = Localizer.LoadMenu(menu);
+		hxj = new ResourceHandle(menu);
 		MenuStack.Add(hxj);
 		hyh = true;
 		Debug.Log("Menu: " + menu);
