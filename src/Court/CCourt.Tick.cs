@@ -30,6 +30,10 @@ namespace n
                 {
                     FaultCooldown++;
                 }
+                if (oq == global::GameState.yn)
+                {
+                    ApplauseLevel += 1;
+                }
                 UpdateCourtPlay();
             }
             if (global::CGameTe.dao >= NextPointTime)
@@ -46,6 +50,12 @@ namespace n
                         aes = aet;
                         break;
                     case global::Difficulty2.xs:
+                        // The match is over: a career match's result goes into its draw, and the game goes back to the menus.
+                        if (AutoAdjustScores)
+                        {
+                            global::CGame.Saves.SetPendingResult(this);
+                        }
+                        global::CGameSys.m_pCurrent.OnMatchEnd();
                         return false;
                 }
             }

@@ -918,7 +918,11 @@ namespace n
 				PlayerController actor = this.Players[this.IsCrowdOn ? (4 - k - 1) : k];
 				if (actor.Car.Soul != default(SoulKind))
 				{
-					if (actor.Car.Soul == SoulKind.Human)
+					if (this.oq < GameState.yt && actor.ActiveSide == this.Receiver)
+					{
+						actor.UpdateState();
+					}
+					else if (actor.Car.Soul == SoulKind.Human)
 					{
 						if (actor.ActionCode != 0)
 						{

@@ -204,6 +204,38 @@ internal partial class ActorState : ActorBase
         if (this.fei < 2 && this.ffj[this.fei] != -1 && this.bix >= this.ffj[this.fei])
         {
             this.fei++;
+            if (this.fei == 1 && this.fek == PointPhase.ve)
+            {
+                this.bsc(false);
+            }
+        }
+        else if (this.fei == 0 && this.fek == PointPhase.ve && this.feq[this.bix - 1].Pos.y * s.Pos.y <= 0 && s.Pos.z < 91)
+        {
+            this.bsc(true);
+        }
+    }
+
+    // The umpire's call: a shot into the net (a: it crosses y = 0 below the net's height) ends the point at once (vh);
+    // at its first bounce (feb), out of the other court (a serve: out of the service box across from the server) is
+    // called (fek 1) and the point ends at the ball's second bounce; a first serve into the net or out is a fault, and
+    // the second serve is set up (PrepareServe, Outcome 1).
+    internal void bsc(bool a)
+    {
+        n.CCourt court = PlayerController.Game;
+        bool across = this.feb.y * this.biw.y < 0;
+        bool inside = this.ffd ? across && MathUtil.cwo(this.feb.y) <= n.CCourt.DoublesWidth && this.feb.x * this.biw.x <= 0 && MathUtil.cwo(this.feb.x) <= n.CCourt.BaseReachDistance
+            : across && MathUtil.cwo(this.feb.y) <= 1189 && MathUtil.cwo(this.feb.x) <= n.CCourt.BaseReachDistance;
+        if (inside && !a)
+        {
+            return;
+        }
+        this.fek = a ? PointPhase.vh : (PointPhase)1;
+        CGameTe.LogLocalized(this.ffd ? "Fault" : a ? "Net" : "Out", new object[0]);
+        if (this.ffd && court.Outcome == 0)
+        {
+            court.Outcome = 1;
+            court.ApplauseLevel = (Fixed)0;
+            court.PrepareServe(false);
         }
     }
 

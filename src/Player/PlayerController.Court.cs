@@ -5,7 +5,8 @@ internal partial class PlayerController
 {
     internal n.CPlayerBnk fso;
 
-    // Loads model a (again when b): the mesh and its mirror, the animator with its clips, the bones, the hit points.
+    // Loads model a (again when b): the mesh and its mirror, the animator with its clips (each animation's first, "01",
+    // as CPlayerBnk numbers its AnimOverrides), the bones, the hit points.
     internal void Load(string a, bool b)
     {
         if (this.frp == null)
@@ -32,7 +33,7 @@ internal partial class PlayerController
         {
             if (!IsVariant((AnimState)i) && HasOwnList((AnimState)i))
             {
-                this.dah[i].Load("Animation/" + gbs[i] + "/", fso != null ? fso.Name : a, (AnimState)i, this, null, b);
+                this.dah[i].Load("Animation/" + gbs[i] + "/", "01", (AnimState)i, this, null, b);
             }
         }
         this.FindBones();
@@ -64,12 +65,17 @@ internal partial class PlayerController
         this.ApplyTransform(-1, !a);
     }
 
-    // The computer player's step: it plans its hit when it has none, then runs toward its anchor.
+    // The computer player's step: it plans its hit when it has none, commits to it, then runs toward its anchor.
     internal void cbn()
     {
         if (this.AimMode == fps && Game.Ball.bst())
         {
             this.PlanIntercept();
+        }
+        // A planned hit is his decision: UpdateMovement starts its stroke only for a committed computer player.
+        if (this.AimMode != fps && this.PendingAnim != AnimState.None)
+        {
+            this.Flags |= InputFlags.Committed;
         }
         this.UpdateDriverTarget(this.AnchorPosition, false, 0);
         this.cey(default(AutoPosFlags), false, 0);
@@ -86,6 +92,20 @@ internal partial class PlayerController
         {
             this.ApplyViewTransform();
         }
+    }
+
+    // The step's hit (after UpdateMovement, which counts AimMode down to the planned hit step): at that step the
+    // racket meets the ball when it is within reach (ResolveContact) and the return goes deep into the other court;
+    // the serve is over (oq: the rally).
+    internal void Strike()
+    {
+        if (this.AimMode != 0 || this.ResolveContact() == HitResult.dfj)
+        {
+            return;
+        }
+        cfh(PendingEnemy, ActionKind2.dfx);
+        Shoot(PendingEnemy, (CGameTe.NextRandomValue() * 2 - 1) * 380, -this.Circuit * (850 + CGameTe.NextRandomValue() * 400), false);
+        Game.oq = GameState.yt;
     }
 
     internal void SetActive(bool a)

@@ -131,10 +131,36 @@ internal partial class PlayerController
         a.StrengthLevel = ActiveSide;
     }
 
-    // The server hits the serve a describes.
+    // The server's step in his Service clip (UpdateState): the ball is held at the clip's hit point above him until
+    // the clip's hit time (Infos[0]), then served across into the service box (the ball's first shot, fej).
     internal void Serve(AthleteStats a)
     {
-        BuildFrame(a, a.Speed, (Fixed)10, (Fixed)0, ClampMode.cyn);
+        if (Game.Ball.fej != 0 || Behavior.Anim != AnimState.ya)
+        {
+            return;
+        }
+        Point3 hit = GetBodyOffset(AnimState.ya);
+        Game.Ball.bss(PosX + hit.x * Circuit, PosY + hit.y * Circuit, hit.z, false);
+        if (Behavior.Delay >= dah[(int)AnimState.ya].Infos[0])
+        {
+            Shoot(a, -MathUtil.cxb(PosX) * CGameTe.NextRandomValue() * 150, -Circuit * (400 + CGameTe.NextRandomValue() * 280), true);
+            Game.Ball.bsm(true);
+        }
+    }
+
+    // The ball met at a (target x, y) at b km/h (a serve: the player's serve power, ComputeDamage), with the spin and
+    // precision of his skills, launched from where it is (BuildFrame); the player is the last hitter (PlayerStates[0]).
+    internal void Shoot(AthleteStats a, Fixed x, Fixed y, bool serve)
+    {
+        Fixed power, spin, quality;
+        ComputeDamage(FixedConst.hlg, out power, out spin, out quality, (Fixed)0, (Fixed)0);
+        a.KickPower = x;
+        a.SwimRate = y;
+        a.Speed = serve ? power : 90 + CGameTe.NextRandomValue() * 10;
+        a.Precision = MathUtil.cwp(quality * 100, (Fixed)0, (Fixed)100);
+        Game.Ball.bss(Game.Ball.x, Game.Ball.y, Game.Ball.z, false);
+        BuildFrame(a, a.Speed, (Fixed)0, spin, ClampMode.cyn);
+        Game.PlayerStates[0] = ActiveSide;
     }
 
     // The player's pressed action: the pending stroke starts.

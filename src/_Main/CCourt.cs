@@ -616,6 +616,7 @@ namespace n
 					continue;
 
 				player.UpdateMovement();
+				player.Strike();
 			}
 
 			if (CameraTransform != null)

@@ -32,6 +32,7 @@ namespace UnityEngine
 				GameObject g = new GameObject(name, SceneManagement.Scene.Assets);
 				g.AddComponent<MeshRenderer>().sharedMaterial = new Material() { name = name };
 				g.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+				if (File.Exists(path + ".prefab")) Prefab.Fill(g, File.ReadAllText(path + ".prefab"));
 				return g;
 			}
 			if (typeof(Component).IsAssignableFrom(type)) return null;

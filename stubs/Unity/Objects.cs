@@ -129,9 +129,10 @@ namespace UnityEngine
 		public bool activeInHierarchy => m_Active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public void SetActive(bool value) { m_Active = value; }
 
-		public T AddComponent<T>() where T : Component
+		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+		internal Component AddComponent(Type type)
 		{
-			T c = (T)Activator.CreateInstance(typeof(T), true);
+			Component c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
 			return c;
 		}

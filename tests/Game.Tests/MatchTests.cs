@@ -142,5 +142,39 @@ public class MatchTests
 		Assert.True((anchor - receiver.CarPosition).cnq() < before - 50);
 		Assert.True(receiver.PosX * anchor.x > 0);
 	}
+
+	// An exhibition between two computer players (a one-set tie-break: Games 0, Sets 1) started as the menu's command
+	// does, played through the fixed steps to its end: serves, returns and rallies, the points counted by the umpire's
+	// calls; the match's log entry, the demo file renamed with the names and score, and the menus again.
+	[Fact]
+	public void ComputerExhibitionPlaysFromItsStartToItsEnd()
+	{
+		CGameTe game = StadiumTests.BuildCourt();
+		CGame.Saves = TourTests.StartCareer();
+		CGameTe.exz = new CCourt();
+		CGameTe.Config = Telemetry.SaveStore;
+		Telemetry.SaveStore.dxh("Match", "Games", 0.0);
+		Telemetry.SaveStore.dxh("Match", "Sets", 1.0);
+		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Exhibition", "Computer"));
+		Assert.Equal(gp.None, CGameSys.m_Menu);
+		CGameSys.m_Active = true;
+		CCourt court = CGameTe.exy;
+		int steps = 0, longest = 0;
+		while (CGameTe.eyk && steps++ < 50000)
+		{
+			FixedStep(game);
+			longest = System.Math.Max(longest, court.Ball.fej);
+		}
+		Assert.False(CGameTe.eyk);
+		Assert.Equal(gp.Main, CGameSys.m_Menu);
+		Assert.True(longest >= 3);
+		int winner = court.DoubleFaults[0] == 1 ? 0 : 1;
+		Assert.Equal(1, court.SetScores[0][winner]);
+		Assert.Equal(0, court.SetScores[0][winner ^ 1]);
+		string score = court.PlayerNames[0] + " vs " + court.PlayerNames[1] + " " + court.SetScores[0][0] + "-" + court.SetScores[0][1] + ".dmo";
+		Assert.EndsWith(score, CGameSys.m_DemoName);
+		Assert.True(System.IO.File.Exists(CGameSys.m_DemoName));
+		Assert.Contains(court.PlayerNames[winner], System.IO.File.ReadAllText("MatchLog - TrainingClub.001.html"));
+	}
 }
 }

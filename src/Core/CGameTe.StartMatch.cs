@@ -1,0 +1,79 @@
+using UnityEngine;
+
+// The match's start, as the menus run it (the menu-script command "StartMatch Exhibition Human|Computer" or
+// "StartMatch Career"): the court's players and their souls, the stadium and court, each player's start, the demo
+// file, the first point; the menu is left, so FixedStep runs the court's tick.
+internal partial class CGameTe
+{
+	internal void StartMatch(ResourceHandle.CommandArgs args)
+	{
+		n.CCourt court = exy;
+		PlayerController.Game = court;
+		bool career = args.hsj.fpn(0) == "Career";
+		// The match's ini section (CourtKey): its players' models are "Match_p1".. (LoadPlayer), its format below.
+		court.CourtKey = "Match";
+		int[] players = career ? CGame.Saves.GetPendingMatch() : new int[] { Config.dxa("Match", "Player1", 0), Config.dxa("Match", "Player2", 1) };
+		if (players == null)
+		{
+			return;
+		}
+		// A career match is the tour's (its save "LastLoaded.match", its match log the career's), else the training club's.
+		CGame.Saves.cqj = career ? TournamentData.ClipSet.can : TournamentData.ClipSet.cam;
+		court.AutoAdjustScores = career;
+		court.CallIndex = 1;
+		court.HomeSide = Mathf.Max(1, Config.dxa("Match", "Sets", 2));
+		court.BallSpeed = Config.dxa("Match", "Games", 6);
+		court.Advantage = Config.dxa("Match", "TieBreak", 7);
+		court.AltTargetIndex = Config.dxa("Match", "SuperTieBreak", 10);
+		court.ServingSide = court.HomeSide * 2 - 2;
+		court.GiveUpTeam = -1;
+		// Player 0 serves first (PrevPrevPlayer: the server, PrevPlayer: the receiver; RotateServer turns both).
+		court.CurrentSet2 = court.RallyPhase = court.PrevPrevPlayer = 0;
+		court.PrevPlayer = 1;
+		for (int i = 0; i < 5; i++)
+		{
+			court.SetScores[i][0] = court.SetScores[i][1] = 0;
+			court.PenaltyTable[i][0] = court.PenaltyTable[i][1] = -1;
+		}
+		court.FaultCounts[0] = court.FaultCounts[1] = court.DoubleFaults[0] = court.DoubleFaults[1] = 0;
+		court.PlayerActive[0] = court.PlayerActive[1] = false;
+		court.Ball.feh.Set(1);
+		court.Commentator = "Umpire01";
+		court.LineJudgeName = "LineJudge";
+		court.Ball.LoadMesh("Ball", n.CObject3D.MaterialMode.dcd, false, false, false);
+		court.Stadium.Load(Config.dxa("Match", "Stadium", 0), CGameTe.GetStadiumType());
+		court.Stadium.LoadStadiumScene();
+		court.Stadium.ChangeMode(CGameTe.GetStadiumType(), true);
+		for (int i = 0; i < 4; i++)
+		{
+			PlayerController player = court.Players[i];
+			player.ActiveSide = i;
+			player.Car.Soul = SoulKind.None;
+			player.StartMatch();
+			if (i >= 2)
+			{
+				continue;
+			}
+			player.fso = CGame.Saves.sb(players[i]);
+			player.Car.Soul = career ? (CGame.Saves.IsHuman(players[i]) ? SoulKind.Human : SoulKind.Computer) : (i == 0 && args.hsj.fpn(1) == "Human" ? SoulKind.Human : SoulKind.Computer);
+			court.PlayerNames[i] = player.fso.Name;
+			for (int k = 0; k < 42; k++)
+			{
+				player.Tuning[k] = Fixed.cya(player.fso.Skill[k]);
+			}
+			// As LoadProfile takes them from the bank (without its options file).
+			player.Gains[31] = Fixed.cya(player.fso.Talent[31]);
+			player.Gains[32] = Fixed.cya(player.fso.Talent[32]);
+			court.LoadPlayer(i);
+			player.ResetMatchStats();
+		}
+		// The demo's keeping (eyb, read by CreateDemoFile and CloseDemoFile; bhs: kept, renamed with the players and
+		// score), set beside the match log's ([Record] LogMatch).
+		CGameTe.eyb = (ci)Telemetry.SaveStore.dxa("Record", "Demo", (int)ci.bhs);
+		CGameTe.CreateDemoFile();
+		court.ResetBounds(true);
+		court.ResetRally(true, true);
+		CGameSys.m_Menu = gp.None;
+		CGameTe.eyk = true;
+	}
+}
