@@ -239,14 +239,14 @@ internal partial class ActorState : ActorBase
         }
     }
 
-    // Sample a, counted from the shot (b: from the current step; c: clamped into the flight).
+    // Sample a, counted from the shot (b: from the current step; c: clamped into the flight, as a step past its ends is).
     internal BoneSample bsx(int a, bool b, bool c)
     {
         if (b)
         {
             a += this.bix;
         }
-        if (c || a >= this.fff)
+        if (c || a >= this.fff || a < 0)
         {
             a = Mathf.Clamp(a, 0, Mathf.Max(0, this.fff - 1));
         }

@@ -163,9 +163,14 @@ internal partial class PlayerController
         Game.PlayerStates[0] = ActiveSide;
     }
 
-    // The player's pressed action: the pending stroke starts.
+    // The player's pressed action: he plans his hit of the coming ball (its step and stroke, PlanIntercept) unless he
+    // has one, which UpdateMovement starts in time and Strike hits; a pending stroke starts.
     internal void cet(bool a)
     {
+        if (AimMode == fps && Game.Ball.bst() && Game.Ball.feg * Circuit > 0)
+        {
+            PlanIntercept();
+        }
         if (PendingAnim != AnimState.None)
         {
             TryStartAnim(PendingAnim, a);
@@ -327,9 +332,10 @@ internal partial class PlayerController
 
 internal partial class PlayerController
 {
-    // The controller that drives this player (a human's input device).
+    // The controller that drives this player (a human's input device), read into his input for this step.
     internal void caj(CheatInput a)
     {
         Input = a;
+        a.Read(this);
     }
 }

@@ -25,7 +25,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		Backspace = 8, BackQuote = 96, A = 97, M = 109, T = 116, Z = 122,
+		Backspace = 8, Space = 32, BackQuote = 96, A = 97, D = 100, K = 107, L = 108, M = 109, S = 115, T = 116, W = 119, Z = 122,
 		Keypad0 = 256, KeypadMinus = 269, RightShift = 303, LeftShift = 304, LeftControl = 306, LeftAlt = 308
 	}
 

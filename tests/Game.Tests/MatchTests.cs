@@ -155,6 +155,8 @@ public class MatchTests
 		CGameTe.Config = Telemetry.SaveStore;
 		Telemetry.SaveStore.dxh("Match", "Games", 0.0);
 		Telemetry.SaveStore.dxh("Match", "Sets", 1.0);
+		// The game's random numbers from a set seed (as ResyncGame sets them), so the match is played the same each run.
+		CGameSys.m_Random.dpl(2u, 613566701u, 858993401u);
 		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Exhibition", "Computer"));
 		Assert.Equal(gp.None, CGameSys.m_Menu);
 		CGameSys.m_Active = true;
@@ -167,6 +169,8 @@ public class MatchTests
 		}
 		Assert.False(CGameTe.eyk);
 		Assert.Equal(gp.Main, CGameSys.m_Menu);
+		Assert.Equal("InGame", CGameSys.m_PendingScene);
+		CGameSys.m_PendingScene = null;
 		Assert.True(longest >= 3);
 		int winner = court.DoubleFaults[0] == 1 ? 0 : 1;
 		Assert.Equal(1, court.SetScores[0][winner]);
@@ -175,6 +179,39 @@ public class MatchTests
 		Assert.EndsWith(score, CGameSys.m_DemoName);
 		Assert.True(System.IO.File.Exists(CGameSys.m_DemoName));
 		Assert.Contains(court.PlayerNames[winner], System.IO.File.ReadAllText("MatchLog - TrainingClub.001.html"));
+	}
+	// A human player (side 0, the keyboard): D moves him to his right while he waits to serve; Space held serves and,
+	// when the computer's return comes, swings at it (a stroke of the planned hit).
+	[Fact]
+	public void HumanPlayersKeysMoveAndSwingHim()
+	{
+		CGameTe game = StadiumTests.BuildCourt();
+		CGame.Saves = TourTests.StartCareer();
+		CGameTe.exz = new CCourt();
+		CGameTe.Config = Telemetry.SaveStore;
+		CGameSys.m_Random.dpl(2u, 613566701u, 858993401u);
+		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Exhibition", "Human"));
+		CGameSys.m_Active = true;
+		CCourt court = CGameTe.exy;
+		PlayerController human = court.Players[0];
+		Assert.Equal(SoulKind.Human, human.Car.Soul);
+		Fixed start = human.PosX;
+		int step = 0;
+		for (KeyCode key = KeyCode.D; step < 3000 && !(court.Ball.fej >= 2 && court.PlayerStates[0] == 1 && human.Behavior.Anim >= AnimState.Default && human.Behavior.Anim < AnimState.SlideForehand); step++)
+		{
+			if (step == 10)
+			{
+				Assert.True(human.PosX > start + 20);
+				Input.Release(key);
+				key = KeyCode.Space;
+			}
+			Input.Press(key);
+			FixedStep(game);
+			Input.EndFrame();
+		}
+		Input.Release(KeyCode.Space);
+		Assert.True(step < 3000);
+		Assert.Equal(GameState.yt, court.oq);
 	}
 }
 }
