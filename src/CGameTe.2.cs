@@ -433,6 +433,7 @@ internal partial class CGameTe : CGame
 		}));
 		CGameSys.m_GameSubBuild = GameConfig.Seed;
 		base.cka(iniFile);
+		CGameTe.Config = Telemetry.SaveStore;
 		CGameTe.ApplyRenderSettings();
 		CGameTe.ApplyAudioVolumes();
 		if (SaveStream.FileExists(CGameSys.clc("CrashLog.txt", null), false))

@@ -41,8 +41,23 @@ internal partial class CGameTe
 		court.Commentator = "Umpire01";
 		court.LineJudgeName = "LineJudge";
 		court.Ball.LoadMesh("Ball", n.CObject3D.MaterialMode.dcd, false, false, false);
+		// The aim's and the players' markers, which the court shows and nothing else makes.
+		if (court.Aim.Marker == null)
+		{
+			court.Aim.Marker = new n.CObject3D("AimMarker", n.CObject3D.MaterialMode.dcd, false);
+			court.Aim.Center = new n.CObject3D("AimCenter", n.CObject3D.MaterialMode.dcd, false);
+			court.Aim.Arrow = new n.CObject3D("AimArrow", n.CObject3D.MaterialMode.dcd, false);
+			foreach (PlayerController marked in court.Players)
+			{
+				marked.fxd = new n.CObject3D("PlayerMarker", n.CObject3D.MaterialMode.dcd, false);
+				marked.fxg = new n.CObject3D("ServeMarker", n.CObject3D.MaterialMode.dcd, false);
+				marked.fxh = new n.CObject3D("PlayerShadow", n.CObject3D.MaterialMode.dcd, false);
+			}
+		}
+		court.hy(true);
 		court.Stadium.Load(Config.dxa("Match", "Stadium", 0), CGameTe.GetStadiumType());
 		court.Stadium.LoadStadiumScene();
+		court.LoadCourtTextures();
 		court.Stadium.ChangeMode(CGameTe.GetStadiumType(), true);
 		for (int i = 0; i < 4; i++)
 		{
@@ -73,6 +88,7 @@ internal partial class CGameTe
 		CGameTe.CreateDemoFile();
 		court.ResetBounds(true);
 		court.ResetRally(true, true);
+		Localizer.dci();
 		CGameSys.m_Menu = gp.None;
 		CGameTe.eyk = true;
 	}

@@ -28,7 +28,8 @@ internal partial class Localizer
 			foreach (MethodInfo method in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 			{
 				ParameterInfo[] parameters = method.GetParameters();
-				if (method.Name != args.Name || parameters.Length < args.hsj.joe || Array.Exists(parameters, p => p.ParameterType.IsByRef && !p.IsOut))
+				bool takesArgs = parameters.Length == 1 && parameters[0].ParameterType == typeof(ResourceHandle.CommandArgs);
+				if (method.Name != args.Name || parameters.Length < args.hsj.joe && !takesArgs || Array.Exists(parameters, p => p.ParameterType.IsByRef && !p.IsOut))
 					continue;
 				object[] values = new object[parameters.Length];
 				int i;
@@ -38,7 +39,7 @@ internal partial class Localizer
 					string text = args.hsj.fpn(i);
 					if (parameters[i].IsOut)
 						continue;
-					if (type == typeof(ResourceHandle.CommandArgs))
+					if (takesArgs)
 						values[i] = args;
 					else if (i >= args.hsj.joe && !parameters[i].HasDefaultValue)
 						break;

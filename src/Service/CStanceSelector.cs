@@ -833,6 +833,11 @@ internal partial class PlayerController : ActorBase
 		string requestKey = string.Format("InGame_p{0:D}", this.ActiveSide + 1);
 		this.matchRecord = Telemetry.SaveStore.OpenRecord(Localizer.ddo(requestKey), true, true);
 		this.matchRecord.Persistent = true;
+		this.fyq = new CGameSys.CIniEntry(requestKey, "Energy");
+		this.fyr = new CGameSys.CIniEntry(requestKey, "EnergyMax");
+		this.fys = new CGameSys.CIniEntry(requestKey, "ShortTermForm");
+		this.eyv = new CGameSys.CIniEntry(requestKey, "Distance");
+		this.fyt = new CGameSys.CIniEntry(requestKey, "Effort");
 		this.matchRecord.dwg("InjuryNum", -1.0, Telemetry.SaveStore);
 		this.matchRecord.dwf("NameS", this.fso.CompactName, Telemetry.SaveStore);
 		this.matchRecord.dwf("NameVS", this.fso.DisplayName, Telemetry.SaveStore);

@@ -13,7 +13,7 @@ public class StartHostTests
 	public void GameStartsThroughTheHostOnAnIniLackingAKey()
 	{
 		DataFolder.Enter();
-		File.WriteAllText("Tennis.Ini", File.ReadAllText("Tennis.Ini").Replace("Stadium3d=1\n", ""));
+		File.WriteAllText("Tennis.Ini", File.ReadAllText("Tennis.Ini").Replace("Stadium3d=0\n", ""));
 		Host.Run(typeof(CGameTe), 10);
 		Assert.Equal(0, Host.Errors);
 		Assert.Equal(CGameSys.c.dnh, CGameSys.m_Initializing);
