@@ -267,16 +267,11 @@ internal partial class TournamentData
 		Telemetry.SaveStore.dxh("WT_Intern", "ModeEvent", (int)mode);
 	}
 
-	// Whether the human players played their matches of the week: None if one still has a match to play.
+	// Whether the human players played their matches of the week: None while a human's match waits to be played
+	// (PlayWeek stopped at it, GetPendingMatch).
 	internal ModeResult CheckWeekPlayed(bool silent)
 	{
-		for (int i = 0; i < this.ActiveCount; i++)
-		{
-			PlayerState player = this.GetPlayer(i);
-			if (player != null && player.Human && this.HasActiveMatch(player, false) && this.Calendar.DayOfWeek < DaysPerWeek)
-				return ModeResult.None;
-		}
-		return ModeResult.Played;
+		return this.GetPendingMatch() != null ? ModeResult.None : ModeResult.Played;
 	}
 
 	// Shows a message to the player ("WT_Intern" Message, for the menu).

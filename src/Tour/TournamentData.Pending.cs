@@ -1,28 +1,58 @@
 internal partial class TournamentData
 {
-	// The human player's match that the week waits for (PlayRound stops at it): its draw slot and match index (-1: none).
-	internal int PendingSlot = -1, PendingIndex = -1;
+	// The day each draw last played (PlayWeek goes on from a human's match without playing a draw's day twice).
+	private int[] dayPlayed = new int[BracketSize];
 
-	// The players of the human player's pending match, or null when none is pending.
-	internal int[] GetPendingMatch()
+	// Whether the round the draw plays next has the human player's match (not a walkover, TryEnterMatch) and its
+	// result isn't given yet: it becomes the current match (CurrentResult: its players and round, no winner;
+	// ParseScoreString or the court gives the result), for which the week waits.
+	private bool WaitsForHumanMatch(int slot)
 	{
-		if (this.PendingSlot < 0)
-			return null;
-		MatchResult match = this.Brackets2[this.PendingSlot][0].Match[this.PendingIndex];
-		return new int[] { match.Player[0], match.Player[1] };
+		Bracket bracket = this.Brackets2[slot][0];
+		int round = bracket.NbRound - bracket.Round;
+		for (int m = 0; m < bracket.NbMatch >> round; m++)
+		{
+			int index = bracket.Entrants[round] + m;
+			MatchResult match = bracket.Match[index];
+			if (!this.IsHuman(match.Player[0]) && !this.IsHuman(match.Player[1]) || this.IsCurrentMatch(match) && this.CurrentResult.Winner != -1
+				|| this.TryEnterMatch(match.Player[0], slot, 0, index * 2) != match.Player[0] || this.TryEnterMatch(match.Player[1], slot, 0, index * 2 + 1) != match.Player[1])
+				continue;
+			this.CurrentResult.Reset();
+			this.CurrentResult.Player[0] = match.Player[0];
+			this.CurrentResult.Player[1] = match.Player[1];
+			this.CurrentResult.Round = (sbyte)round;
+			return true;
+		}
+		return false;
 	}
 
-	// The human player's pending match was played on the court: its winner and its sets' games go into its draw
-	// (MatchResult.Score[set][player]), where PlayRound takes them when the week goes on.
+	private bool IsCurrentMatch(MatchResult match)
+	{
+		return this.CurrentResult.Player[0] == match.Player[0] && this.CurrentResult.Player[1] == match.Player[1];
+	}
+
+	// The players of the human player's match that waits to be played, or null when none waits.
+	internal int[] GetPendingMatch()
+	{
+		if (this.CurrentResult.Player[0] == -1 || this.CurrentResult.Winner != -1)
+			return null;
+		return new int[] { this.CurrentResult.Player[0], this.CurrentResult.Player[1] };
+	}
+
+	// The pending match was played on the court: each set's games (and a tie-break's loser's points) and the sets
+	// won give its result (ApplyResult), which PlayRound takes when the week goes on.
 	internal void SetPendingResult(n.CCourt court)
 	{
-		MatchResult match = this.Brackets2[this.PendingSlot][0].Match[this.PendingIndex];
-		match.Winner = (sbyte)(court.DoubleFaults[0] >= court.HomeSide ? 0 : 1);
-		for (int set = 0; set <= court.CurrentSet2 && set < match.Score.Length; set++)
+		for (int set = 0; set < this.CurrentResult.Score.Length; set++)
 		{
-			match.Score[set][0] = (sbyte)court.SetScores[set][0];
-			match.Score[set][1] = (sbyte)court.SetScores[set][1];
+			sbyte[] score = this.CurrentResult.Score[set];
+			bool played = set <= court.CurrentSet2 && court.SetScores[set][0] + court.SetScores[set][1] > 0;
+			score[0] = (sbyte)(played ? court.SetScores[set][0] : -1);
+			score[1] = (sbyte)(played ? court.SetScores[set][1] : -1);
+			score[2] = (sbyte)(played ? UnityEngine.Mathf.Max(court.PenaltyTable[set][0], court.PenaltyTable[set][1]) : -1);
 		}
-		this.PendingSlot = -1;
+		this.SetWins[0] = court.DoubleFaults[0];
+		this.SetWins[1] = court.DoubleFaults[1];
+		this.ApplyResult(this.CurrentResult, court.GiveUpTeam != -1);
 	}
 }

@@ -6,25 +6,42 @@ internal partial class TournamentData
 	// starting this week are drawn, then played day by day (a round on each day its draw's day pattern gives,
 	// GetPlannedMatchCounts), each player's result is the week's entry of his results, the standings (the
 	// doubles' and the singles') are made from them and the calendar moves a week on.
+	// A human player's match stops the week on its day (the match waits to be played, CheckWeekPlayed); the next
+	// call goes on from that day.
 	internal void PlayWeek()
 	{
+		bool resumed = this.Calendar.DayOfWeek > 0;
 		// The year's draw archive is made before a draw is saved in it (SaveBracket asserts it, APK/.../TournamentData.cs:357-361).
 		if (this.CrcCache[this.Calendar.YearIndex] == null)
 			this.AccumulateCrc(this.Calendar.GetYear(), this.Calendar.StartYear, 1, this.archiveMasks[this.CurrentBank2], true, -1);
-		this.StartWeekResults();
+		if (!resumed)
+			this.StartWeekResults();
 		int draws = 0;
 		for (int t = 0; t < this.TournamentCount && draws < BracketSize; t++)
 		{
 			Tournament tournament = this.SelectBank(t);
 			BankMode mode = this.Categories[tournament.Category].bvw;
 			if (tournament.Week == this.Calendar.Week && tournament.Draw[0] >= 2 && (mode == BankMode.None || mode == BankMode.Fixed))
-				this.PlayDraw(draws++, t);
+			{
+				if (!resumed)
+				{
+					this.dayPlayed[draws] = 0;
+					this.PlayDraw(draws, t);
+				}
+				draws++;
+			}
 		}
-		for (int day = 1; day <= DaysPerWeek; day++)
+		for (int day = UnityEngine.Mathf.Max(1, this.Calendar.DayOfWeek); day <= DaysPerWeek; day++)
 		{
 			this.Calendar.DayOfWeek = day;
 			for (int slot = 0; slot < draws; slot++)
-				this.PlayDay(slot, day);
+			{
+				if (this.dayPlayed[slot] == day)
+					continue;
+				if (!this.PlayDay(slot, day))
+					return;
+				this.dayPlayed[slot] = day;
+			}
 		}
 		for (int slot = 0; slot < draws; slot++)
 			this.RecordWeekResults(slot);

@@ -213,5 +213,42 @@ public class MatchTests
 		Assert.True(step < 3000);
 		Assert.Equal(GameState.yt, court.oq);
 	}
+	// A career's week stops at the human player's first match of the Grand Slam (week 3); "StartMatch Career" plays
+	// it on the court to its end (the human player left alone) and the week goes on with its result in the draw.
+	[Fact]
+	public void CareerMatchIsPlayedAndItsResultGoesIntoTheDraw()
+	{
+		CGameTe game = StadiumTests.BuildCourt();
+		TournamentData tour = TourTests.StartCareer();
+		CGameTe.exz = new CCourt();
+		CGameTe.Config = Telemetry.SaveStore;
+		Telemetry.SaveStore.dxh("Match", "Games", 0.0);
+		Telemetry.SaveStore.dxh("Match", "Sets", 1.0);
+		tour.Calendar.Week = 3;
+		tour.PlayWeek();
+		Assert.Equal(3, tour.Calendar.Week);
+		Assert.Equal(ModeResult.None, tour.CheckWeekPlayed(false));
+		int[] players = tour.GetPendingMatch();
+		int side = System.Array.IndexOf(players, 19);
+		CGameSys.m_Random.dpl(2u, 613566701u, 858993401u);
+		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Career"));
+		CCourt court = CGameTe.exy;
+		Assert.Equal(SoulKind.Human, court.Players[side].Car.Soul);
+		Assert.Equal(SoulKind.Computer, court.Players[side ^ 1].Car.Soul);
+		CGameSys.m_Active = true;
+		for (int step = 0; CGameTe.eyk && step < 50000; step++)
+			FixedStep(game);
+		Assert.False(CGameTe.eyk);
+		CGameSys.m_PendingScene = null;
+		int winner = court.DoubleFaults[0] == 1 ? 0 : 1;
+		Assert.Equal(ModeResult.Played, tour.CheckWeekPlayed(false));
+		tour.PlayWeek();
+		TournamentData.MatchResult played = System.Array.Find(tour.Brackets2[0][0].Match, m => m.Player[0] == players[0] && m.Player[1] == players[1]);
+		Assert.Equal(winner, played.Winner);
+		Assert.Equal(new sbyte[] { (sbyte)court.SetScores[0][0], (sbyte)court.SetScores[0][1] }, played.Score[0][0..2]);
+		// The loser is out in the first round and the week ends; a winner's next match stops it again.
+		Assert.Equal(winner == side ? 3 : 4, tour.Calendar.Week);
+		Assert.Equal(winner == side ? -1 : 5, tour.GetPlayer(19).Compet[0].LostRound);
+	}
 }
 }

@@ -14,7 +14,12 @@ public class WeekTests
 	{
 		TournamentData tour = TourTests.NewCareer();
 		tour.Calendar.Week = 3;
-		int cash = tour.Squads[0].Players[0].Cash;
+		// The human player is injured: his first match is a walkover (a match he could play would stop the week, MatchTests).
+		CoachData.PlayerState human = tour.Squads[0].Players[0];
+		human.InjuryGravity = (InjuryGravity2)2;
+		human.MaxEnergy = 10;
+		human.CurrentEnergy = 5;
+		int cash = human.Cash;
 		CGameTe.fbx = CGameTe.fby = false;
 		CGameTe.fbt.Reset();
 		CGameTe.fbu.Reset();
@@ -93,6 +98,8 @@ public class WeekTests
 	{
 		TournamentData tour = TourTests.NewCareer();
 		tour.Calendar.Week = 3;
+		// The human player's matches are simulated too (a human's match would stop the week, MatchTests).
+		tour.GetPlayer(19).Human = false;
 		tour.PlayWeek();
 		int champion = System.Array.FindIndex(tour.Players2, p => p.Compet[0].LostRound == 0);
 		TournamentData.PlayerRank rank = tour.GetPlayer(champion).Compet[0].Rank[(int)TourKind.Senior][0];
