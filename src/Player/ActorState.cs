@@ -206,12 +206,12 @@ internal partial class ActorState : ActorBase
             this.fei++;
             if (this.fei == 1 && this.fek == PointPhase.ve)
             {
-                this.bsc(false);
+                this.UmpireCall(false);
             }
         }
         else if (this.fei == 0 && this.fek == PointPhase.ve && this.feq[this.bix - 1].Pos.y * s.Pos.y <= 0 && s.Pos.z < 91)
         {
-            this.bsc(true);
+            this.UmpireCall(true);
         }
     }
 
@@ -219,7 +219,7 @@ internal partial class ActorState : ActorBase
     // at its first bounce (feb), out of the other court (a serve: out of the service box across from the server) is
     // called (fek 1) and the point ends at the ball's second bounce; a first serve into the net or out is a fault, and
     // the second serve is set up (PrepareServe, Outcome 1).
-    internal void bsc(bool a)
+    internal void UmpireCall(bool a)
     {
         n.CCourt court = PlayerController.Game;
         bool across = this.feb.y * this.biw.y < 0;

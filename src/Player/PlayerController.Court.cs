@@ -104,7 +104,7 @@ internal partial class PlayerController
             return;
         }
         cfh(PendingEnemy, ActionKind2.dfx);
-        Shoot(PendingEnemy, (CGameTe.NextRandomValue() * 2 - 1) * 380, -this.Circuit * (850 + CGameTe.NextRandomValue() * 400), false);
+        Shoot(PendingEnemy, (CGameTe.NextRandomValue() * 2 - 1) * 400, -this.Circuit * (850 + CGameTe.NextRandomValue() * 500), false);
         Game.oq = GameState.yt;
     }
 
