@@ -1,6 +1,6 @@
 internal abstract partial class CGameSys
 {
-	// A team gave up: the match stops (and is left for the menus).
+	// The match is over (or a team gave up): it stops and the menus come back.
 	internal void OnMatchEnd()
 	{
 		this.Stop(null);

@@ -12,7 +12,7 @@ internal partial class CGameTe
 		bool career = args.hsj.fpn(0) == "Career";
 		// The match's ini section (CourtKey): its players' models are "Match_p1".. (LoadPlayer), its format below.
 		court.CourtKey = "Match";
-		int[] players = career ? CGame.Saves.GetPendingMatch() : new int[] { Config.dxa("Match", "Player1", 0), Config.dxa("Match", "Player2", 1) };
+		int[] players = career ? CGame.Saves.GetPendingMatch() : new int[] { Telemetry.SaveStore.dxa("Match", "Player1", 0), Telemetry.SaveStore.dxa("Match", "Player2", 1) };
 		if (players == null)
 		{
 			return;
@@ -21,10 +21,10 @@ internal partial class CGameTe
 		CGame.Saves.cqj = career ? TournamentData.ClipSet.can : TournamentData.ClipSet.cam;
 		court.AutoAdjustScores = career;
 		court.CallIndex = 1;
-		court.HomeSide = Mathf.Max(1, Config.dxa("Match", "Sets", 2));
-		court.BallSpeed = Config.dxa("Match", "Games", 6);
-		court.Advantage = Config.dxa("Match", "TieBreak", 7);
-		court.AltTargetIndex = Config.dxa("Match", "SuperTieBreak", 10);
+		court.HomeSide = Mathf.Max(1, Telemetry.SaveStore.dxa("Match", "Sets", 2));
+		court.BallSpeed = Telemetry.SaveStore.dxa("Match", "Games", 6);
+		court.Advantage = Telemetry.SaveStore.dxa("Match", "TieBreak", 7);
+		court.AltTargetIndex = Telemetry.SaveStore.dxa("Match", "SuperTieBreak", 10);
 		court.ServingSide = court.HomeSide * 2 - 2;
 		court.GiveUpTeam = -1;
 		// Player 0 serves first (PrevPrevPlayer: the server, PrevPlayer: the receiver; RotateServer turns both).
@@ -41,7 +41,9 @@ internal partial class CGameTe
 		court.Commentator = "Umpire01";
 		court.LineJudgeName = "LineJudge";
 		court.Ball.LoadMesh("Ball", n.CObject3D.MaterialMode.dcd, false, false, false);
-		court.Stadium.Load(Config.dxa("Match", "Stadium", 0), CGameTe.GetStadiumType());
+		// The models' bone settings (FindBones reads [<model>] HeadAxisWorldX...; nothing sets the store): the game's ini.
+		CGameTe.Config = CGameTe.Config ?? Telemetry.SaveStore;
+		court.Stadium.Load(Telemetry.SaveStore.dxa("Match", "Stadium", 0), CGameTe.GetStadiumType());
 		court.Stadium.LoadStadiumScene();
 		court.Stadium.ChangeMode(CGameTe.GetStadiumType(), true);
 		for (int i = 0; i < 4; i++)

@@ -152,7 +152,6 @@ public class MatchTests
 		CGameTe game = StadiumTests.BuildCourt();
 		CGame.Saves = TourTests.StartCareer();
 		CGameTe.exz = new CCourt();
-		CGameTe.Config = Telemetry.SaveStore;
 		Telemetry.SaveStore.dxh("Match", "Games", 0.0);
 		Telemetry.SaveStore.dxh("Match", "Sets", 1.0);
 		// The game's random numbers from a set seed (as ResyncGame sets them), so the match is played the same each run.
@@ -188,7 +187,6 @@ public class MatchTests
 		CGameTe game = StadiumTests.BuildCourt();
 		CGame.Saves = TourTests.StartCareer();
 		CGameTe.exz = new CCourt();
-		CGameTe.Config = Telemetry.SaveStore;
 		CGameSys.m_Random.dpl(2u, 613566701u, 858993401u);
 		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Exhibition", "Human"));
 		CGameSys.m_Active = true;
@@ -221,7 +219,6 @@ public class MatchTests
 		CGameTe game = StadiumTests.BuildCourt();
 		TournamentData tour = TourTests.StartCareer();
 		CGameTe.exz = new CCourt();
-		CGameTe.Config = Telemetry.SaveStore;
 		Telemetry.SaveStore.dxh("Match", "Games", 0.0);
 		Telemetry.SaveStore.dxh("Match", "Sets", 1.0);
 		tour.Calendar.Week = 3;
