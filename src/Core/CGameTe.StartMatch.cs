@@ -51,13 +51,16 @@ internal partial class CGameTe
 			PlayerController player = court.Players[i];
 			player.ActiveSide = i;
 			player.Car.Soul = SoulKind.None;
+			if (i < 2)
+			{
+				player.fso = CGame.Saves.sb(players[i]);
+				player.Car.Soul = career ? (CGame.Saves.IsHuman(players[i]) ? SoulKind.Human : SoulKind.Computer) : (i == 0 && args.hsj.fpn(1) == "Human" ? SoulKind.Human : SoulKind.Computer);
+			}
 			player.StartMatch();
 			if (i >= 2)
 			{
 				continue;
 			}
-			player.fso = CGame.Saves.sb(players[i]);
-			player.Car.Soul = career ? (CGame.Saves.IsHuman(players[i]) ? SoulKind.Human : SoulKind.Computer) : (i == 0 && args.hsj.fpn(1) == "Human" ? SoulKind.Human : SoulKind.Computer);
 			court.PlayerNames[i] = player.fso.Name;
 			for (int k = 0; k < 42; k++)
 			{
