@@ -16,7 +16,7 @@ public class ScreensTests
 		Assert.True(Localizer.daw("WT_Main", Localizer.c.dhi));
 		Assert.Equal(19, Telemetry.SaveStore.dxa("WT_Intern", "Human", -1, true));
 		Telemetry.SaveStore.dxh("Palmares", "NbTotalTitle", -1.0);
-		Localizer.Choose("2");
+		Localizer.Choose("3");
 		Assert.Equal("WT_Palmares", Localizer.hxj.Name);
 		Assert.Equal(0, Telemetry.SaveStore.dxa("Palmares", "NbTotalTitle", -1, true));
 		Assert.Equal("GrandSlam", Telemetry.SaveStore.dwy("Palmares", "Palmares01_n", null));
