@@ -29,7 +29,8 @@ internal partial class Localizer
 			{
 				ParameterInfo[] parameters = method.GetParameters();
 				bool takesArgs = parameters.Length == 1 && parameters[0].ParameterType == typeof(ResourceHandle.CommandArgs);
-				if (method.Name != args.Name || parameters.Length < args.hsj.joe && !takesArgs || Array.Exists(parameters, p => p.ParameterType.IsByRef && !p.IsOut))
+				// A locked career stays locked: no menu reaches its lock.
+				if (method.Name != args.Name || method.Name == "SetLocked" || parameters.Length < args.hsj.joe && !takesArgs || Array.Exists(parameters, p => p.ParameterType.IsByRef && !p.IsOut))
 					continue;
 				object[] values = new object[parameters.Length];
 				int i;
