@@ -170,6 +170,10 @@ internal class SaveStream
 	// Creates (or truncates) a file for writing, its folder too; null when it can't.
 	internal static SaveStream Create(string path, bool createFolder = true, FileAccess access = FileAccess.Write, FileShare share = FileShare.Read, int bufferSize = 4096)
 	{
+		// The game's platform takes none of <>:"|?* in a file name: such a name (the trial's match log "<none>",
+		// CGameTe.GetMatchLogPath) is not created, on any system.
+		if (Path.GetFileName(path).IndexOfAny("<>:\"|?*".ToCharArray()) >= 0)
+			return null;
 		try
 		{
 			if (createFolder)

@@ -138,8 +138,6 @@ public class CourtTests
 		CGame.Saves = tour;
 		tour.StartNew(TournamentData.ModeEvent.NewGame);
 		tour.cqj = TournamentData.ClipSet.Tour;
-		Telemetry.SaveStore.dxh("WT_Intern", "Round", 3);
-		Telemetry.SaveStore.dxe("WT_Intern", "TrnName", "Roland");
 		for (int i = 0; i < 2; i++)
 		{
 			court.Players[i].fso.TourNum = (short)i;
@@ -149,12 +147,15 @@ public class CourtTests
 		court.SetScores[1][0] = 7; court.SetScores[1][1] = 6; court.PenaltyTable[1][1] = 5;
 		court.CurrentSet2 = 1;
 		court.DoubleFaults[0] = 2;
+		// A trial writes no career match log (its path is "<none>"); the training club's is written.
 		court.WriteMatchLog(DemoMode.None);
-		string log = File.ReadAllText(CGameTe.GetMatchLogPath(true, out int index, false));
+		Assert.False(File.Exists(CGameTe.GetMatchLogPath(true, out int index, false)));
+		tour.cqj = TournamentData.ClipSet.cam;
+		court.WriteMatchLog(DemoMode.None);
+		string log = File.ReadAllText(CGameTe.GetMatchLogPath(false, out index, false));
 		Assert.Contains("Ann Alpha", log);
 		Assert.Contains("Bea Beta", log);
 		Assert.Contains(" 6/4 7/6(5)", log);
-		Assert.Contains("Roland", log);
 		Assert.StartsWith(File.ReadAllText("Ini/MatchLog-Header.html"), log);
 		Assert.EndsWith("</body>\n</html>\n", log);
 	}
