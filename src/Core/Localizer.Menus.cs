@@ -148,17 +148,16 @@ internal partial class Localizer
 				typedLine.Append(typed);
 				continue;
 			}
+			string line = typedLine.ToString();
+			typedLine.Length = 0;
 			if (hxj == null)
 			{
 				Localizer.daw("InGame", c.dhi);
 			}
 			else
 			{
-				string line = typedLine.ToString();
-				typedLine.Length = 0;
 				Localizer.Choose(line);
 			}
-			typedLine.Length = 0;
 		}
 	}
 
