@@ -25,6 +25,7 @@ internal partial class CGameTe
 			this.ExitMatchIfNeeded();
 		}
 		this.CheckBufferedMenu();
+		this.UpdateOnlineMatch();
 		if (CGameSys.m_pMenuManager != null && fbv != null)
 		{
 			CGameSys.m_pMenuManager.Update();
@@ -57,6 +58,12 @@ internal partial class CGameTe
 	private bool bqz(bool discard, bool quitting)
 	{
 		this.CloseDemoFile();
+		// Leaving an online match before its end tells the other side (as quitting the game does).
+		if (!quitting && exy.aes != Difficulty2.xs && exy.aes != Difficulty2.xt)
+		{
+			PeerSync.SendPeerState(NetBase.PeerState.Quit, true);
+			md.fqu();
+		}
 		CGameTe.eyk = false;
 		CGameTe.SetGamePhase(Cue.bfz);
 		exy.aes = Difficulty2.xt;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
-// The match's start, as the menus run it (the menu-script command "StartMatch Exhibition Human|Computer" or
-// "StartMatch Career"): the court's players and their souls, the stadium and court, each player's start, the demo
+// The match's start, as the menus run it (the menu-script command "StartMatch Exhibition Human|Computer",
+// "StartMatch Online Human|Computer" once online, or "StartMatch Career"): the court's players and their souls, the stadium and court, each player's start, the demo
 // file, the first point; the menu is left, so FixedStep runs the court's tick.
 internal partial class CGameTe
 {
@@ -10,10 +10,11 @@ internal partial class CGameTe
 		n.CCourt court = exy;
 		PlayerController.Game = court;
 		bool career = args.hsj.fpn(0) == "Career";
+		bool online = args.hsj.fpn(0) == "Online";
 		// The match's ini section (CourtKey): its players' models are "Match_p1".. (LoadPlayer), its format below.
 		court.CourtKey = "Match";
 		int[] players = career ? CGame.Saves.GetPendingMatch() : new int[] { Telemetry.SaveStore.dxa("Match", "Player1", 0), Telemetry.SaveStore.dxa("Match", "Player2", 1) };
-		if (players == null)
+		if (players == null || online && NetBase.kio != NetBase.EStatus.kik)
 		{
 			return;
 		}
@@ -61,6 +62,12 @@ internal partial class CGameTe
 		court.Stadium.LoadStadiumScene();
 		court.LoadCourtTextures();
 		court.Stadium.ChangeMode(CGameTe.GetStadiumType(), true);
+		// Online (the settings exchanged), each side takes its own players' models (ApplyPlayerConfig: a model
+		// loaded again after the players' start would stop their serve).
+		if (online)
+		{
+			PeerSync.ApplyPlayerConfig(NetBase.IsHost);
+		}
 		for (int i = 0; i < 4; i++)
 		{
 			PlayerController player = court.Players[i];
@@ -69,8 +76,10 @@ internal partial class CGameTe
 			if (i < 2)
 			{
 				player.fso = CGame.Saves.sb(players[i]);
-				player.Car.Soul = career ? (CGame.Saves.IsHuman(players[i]) ? SoulKind.Human : SoulKind.Computer) : (i == 0 && args.hsj.fpn(1) == "Human" ? SoulKind.Human : SoulKind.Computer);
+				player.Car.Soul = career ? (CGame.Saves.IsHuman(players[i]) ? SoulKind.Human : SoulKind.Computer) : ((i == 0 || online) && args.hsj.fpn(1) == "Human" ? SoulKind.Human : SoulKind.Computer);
 			}
+			// Online, the other side's players (the host plays the first, the guest the second) take its inputs.
+			player.fwn = online && (i & 1) == Telemetry.Index(NetBase.IsHost);
 			player.StartMatch();
 			if (i >= 2)
 			{
@@ -86,6 +95,15 @@ internal partial class CGameTe
 			player.Gains[32] = Fixed.cya(player.fso.Talent[32]);
 			court.LoadPlayer(i);
 			player.ResetMatchStats();
+		}
+		// Online: the keyboard drives its own only (eyc), and both
+		// start from the host's session code (the same random numbers and clock), nobody gone yet (fad).
+		CGameTe.eyc = online ? new int[] { NetBase.IsHost ? 0 : -1, NetBase.IsHost ? -1 : 0, -1, -1 } : null;
+		if (online)
+		{
+			CGameSys.m_Random.dpl((uint)NetBase.knt, (uint)NetBase.knt >> 8, (uint)NetBase.knt >> 16);
+			CGameTe.dao = (Fixed)0;
+			CGameTe.fad = 0;
 		}
 		// The demo's keeping (eyb, read by CreateDemoFile and CloseDemoFile; bhs: kept, renamed with the players and
 		// score), set beside the match log's ([Record] LogMatch).
