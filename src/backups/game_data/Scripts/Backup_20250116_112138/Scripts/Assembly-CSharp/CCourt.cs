@@ -739,7 +739,7 @@ namespace n
 				string a = "StatTeam" + (char)(49 + j);
 				string text4 = global::Localizer.Resolve(a);
 				global::Telemetry.SaveStore.dxh(text4, "EloLevel", (((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.dxa("OnlineRanking", "Level", 0, true) : global::Telemetry.SaveStore.dxa("NW_Intern", "OtherLevel", 0, true)));
-				global::Telemetry.SaveStore.dxh(text4, "Elo", (((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 0, true) : global::Telemetry.SaveStore.dxa("NW_Intern", "OtherELO", 0, true)));
+				global::Telemetry.SaveStore.dxh(text4, "Elo", (((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 1000, true) : global::Telemetry.SaveStore.dxa("NW_Intern", "OtherELO", 0, true)));
 				global::Telemetry.SaveStore.dxe(text4, "EloNbGame", ((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.dwy("OnlineRanking", "NbGame", string.Empty) : global::Telemetry.SaveStore.dwy("NW_Intern", "OtherNbGameELO", string.Empty));
 				global::Telemetry.SaveStore.dxh(text4, "NbSet", DoubleFaults[j]);
 			}
