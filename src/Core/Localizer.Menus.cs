@@ -116,7 +116,7 @@ internal partial class Localizer
 	}
 
 	// Each frame: the main menu when no menu nor match is shown, the menu of a scene loaded during a match (Replay)
-	// until the replay ends, the in-match menu on Return, the typed choice.
+	// until the replay ends, the in-match menu on an empty line, the typed choice.
 	internal void Update()
 	{
 		if (CGame.Saves == null || CGameSys.m_Initializing != CGameSys.c.dnh)
@@ -152,7 +152,11 @@ internal partial class Localizer
 			typedLine.Length = 0;
 			if (hxj == null)
 			{
-				Localizer.daw("InGame", c.dhi);
+				// In a match a typed line is the player's keys: only an empty one opens the in-match menu.
+				if (line.Length == 0)
+				{
+					Localizer.daw("InGame", c.dhi);
+				}
 			}
 			else
 			{
