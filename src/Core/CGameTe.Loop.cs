@@ -25,6 +25,12 @@ internal partial class CGameTe
 			this.ExitMatchIfNeeded();
 		}
 		this.CheckBufferedMenu();
+		// Skipping to the end of the point, game or set (BeginPhase): FixedUpdate steps only the normal phase; each
+		// frame then runs FixedStep's loop of up to fcb steps, fcb fitted to the frame rate (m_MaxLoopWhenSkipping).
+		if (CGameTe.faw != Cue.bfz)
+		{
+			this.RunFixedStep();
+		}
 		if (CGameSys.m_pMenuManager != null && fbv != null)
 		{
 			CGameSys.m_pMenuManager.Update();
