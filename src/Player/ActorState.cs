@@ -31,7 +31,8 @@ internal partial class ActorState : ActorBase
     }
 
     internal const int MaxSamples = 512;
-    internal static CGameSys.CIniEntry fdg;
+    // The "mtbal" cheat's ball size step (0: normal, 1..9: bigger); the code gives no key name: Intern/BallSize.
+    internal static CGameSys.CIniEntry fdg = new CGameSys.CIniEntry("Intern", "BallSize");
     internal BoneSample[] feq = ArrayUtil.chq<BoneSample>(MaxSamples, true);
     internal int[] ffi = new int[] { -1, -1 };
     internal int[] ffj = new int[] { -1, -1 };
