@@ -27,6 +27,8 @@ internal partial class CGameTe
 		court.AltTargetIndex = Telemetry.SaveStore.dxa("Match", "SuperTieBreak", 10);
 		court.ServingSide = court.HomeSide * 2 - 2;
 		court.GiveUpTeam = -1;
+		// The game clock is the match's (PublishStats takes dao / 1000 as the match's time): a demo's frames replay it from 0.
+		CGameTe.dao = (Fixed)0;
 		// Player 0 serves first (PrevPrevPlayer: the server, PrevPlayer: the receiver; RotateServer turns both).
 		court.CurrentSet2 = court.RallyPhase = court.PrevPrevPlayer = 0;
 		court.PrevPlayer = 1;
@@ -90,7 +92,25 @@ internal partial class CGameTe
 		// The demo's keeping (eyb, read by CreateDemoFile and CloseDemoFile; bhs: kept, renamed with the players and
 		// score), set beside the match log's ([Record] LogMatch).
 		CGameTe.eyb = (ci)Telemetry.SaveStore.dxa("Record", "Demo", (int)ci.bhs);
-		CGameTe.CreateDemoFile();
+		// "StartMatch Demo [name]": the demo file (by name in Demos/, else the last one recorded) gives the match's
+		// set-up, players and random seed (OpenDemoFile), and its frames drive the ticks (ix); one of another build
+		// (CanOpenDemo's check) or a damaged one is refused and starts nothing.
+		if (args.hsj.fpn(0) == "Demo")
+		{
+			int start, side;
+			CGameSys.m_DemoName = args.hsj.joe > 1 ? string.Join(" ", args.hsj.Values[1..]) : CGameSys.m_DemoName ?? "LastGame";
+			if (!CGameTe.CanOpenDemo(true) || !CGameTe.OpenDemoFile(out start, out side))
+			{
+				CGameSys.m_pDemoFile?.Close();
+				CGameSys.m_pDemoFile = null;
+				return;
+			}
+			CGameSys.m_DemoMode = DemoMode.Play;
+		}
+		else
+		{
+			CGameTe.CreateDemoFile();
+		}
 		court.ResetBounds(true);
 		court.ResetRally(true, true);
 		Localizer.dci();
