@@ -1243,6 +1243,7 @@ internal partial class CGameTe : CGame
 			{
 				if (CGame.Saves.cqj == TournamentData.ClipSet.can)
 				{
+					CGame.Saves.TakeScore(exy, true);
 					CGame.Saves.SaveMatch("LastLoaded.match", true);
 					Telemetry.SaveStore.dxh("WT_Sav", "InMatch", 1.0);
 					CGame.Saves.cqj = TournamentData.ClipSet.cam;

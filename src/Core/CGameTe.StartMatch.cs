@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // The match's start, as the menus run it (the menu-script command "StartMatch Exhibition Human|Computer",
-// "StartMatch Online Human|Computer" once online, or "StartMatch Career"): the court's players and their souls, the stadium and court, each player's start, the demo
+// "StartMatch Online Human|Computer" once online, "StartMatch Career [Resume]"): the court's players and their souls, the stadium and court, each player's start, the demo
 // file, the first point; the menu is left, so FixedStep runs the court's tick.
 internal partial class CGameTe
 {
@@ -39,6 +39,10 @@ internal partial class CGameTe
 			court.PenaltyTable[i][0] = court.PenaltyTable[i][1] = -1;
 		}
 		court.FaultCounts[0] = court.FaultCounts[1] = court.DoubleFaults[0] = court.DoubleFaults[1] = 0;
+		if (career && args.hsj.fpn(1) == "Resume")
+		{
+			CGame.Saves.GiveScore(court);
+		}
 		court.PlayerActive[0] = court.PlayerActive[1] = false;
 		court.Ball.feh.Set(1);
 		court.Commentator = "Umpire01";
@@ -134,5 +138,16 @@ internal partial class CGameTe
 		Localizer.dci();
 		CGameSys.m_Menu = gp.None;
 		CGameTe.eyk = true;
+	}
+
+	// The main menu's "resume the saved match": the career match saved mid-way (Stop("SaveMatch"): LastLoaded.match,
+	// WT_Sav/InMatch) is loaded (LoadMatch) and goes on at its score, from the start of the game being played.
+	internal void ResumeMatch()
+	{
+		if (Telemetry.SaveStore.dxa("WT_Sav", "InMatch", 0) != 0 && CGame.Saves.LoadMatch())
+		{
+			Telemetry.SaveStore.dxh("WT_Sav", "InMatch", 0.0);
+			this.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Career", "Resume"));
+		}
 	}
 }

@@ -39,18 +39,45 @@ internal partial class TournamentData
 		return new int[] { this.CurrentResult.Player[0], this.CurrentResult.Player[1] };
 	}
 
-	// The pending match was played on the court: each set's games (and a tie-break's loser's points) and the sets
-	// won give its result (ApplyResult), which PlayRound takes when the week goes on.
-	internal void SetPendingResult(n.CCourt court)
+	// The court's score so far into the current match's result: each set's games (and a tie-break's loser's points),
+	// the set being played too when the match goes on (saved mid-way, Stop("SaveMatch")).
+	internal void TakeScore(n.CCourt court, bool ongoing)
 	{
 		for (int set = 0; set < this.CurrentResult.Score.Length; set++)
 		{
 			sbyte[] score = this.CurrentResult.Score[set];
-			bool played = set <= court.CurrentSet2 && court.SetScores[set][0] + court.SetScores[set][1] > 0;
+			bool played = set < court.CurrentSet2 || set == court.CurrentSet2 && (ongoing || court.SetScores[set][0] + court.SetScores[set][1] > 0);
 			score[0] = (sbyte)(played ? court.SetScores[set][0] : -1);
 			score[1] = (sbyte)(played ? court.SetScores[set][1] : -1);
 			score[2] = (sbyte)(played ? UnityEngine.Mathf.Max(court.PenaltyTable[set][0], court.PenaltyTable[set][1]) : -1);
 		}
+	}
+
+	// A saved match's score back on the court (its result loaded by LoadMatch): the sets' games, the tie-breaks'
+	// points, the sets won, the set being played (the last one) and its server; nothing for a match not begun.
+	internal void GiveScore(n.CCourt court)
+	{
+		int games = 0;
+		for (int set = 0; set < this.CurrentResult.Score.Length && this.CurrentResult.Score[set][0] >= 0; set++)
+		{
+			sbyte[] score = this.CurrentResult.Score[set];
+			if (set > 0)
+				court.DoubleFaults[Telemetry.Index(court.SetScores[set - 1][1] > court.SetScores[set - 1][0])]++;
+			court.SetScores[set][0] = score[0];
+			court.SetScores[set][1] = score[1];
+			court.PenaltyTable[set][Telemetry.Index(score[0] > score[1])] = score[2];
+			court.CurrentSet2 = set;
+			games += score[0] + score[1];
+		}
+		court.PrevPrevPlayer = games & 1;
+		court.PrevPlayer = court.PrevPrevPlayer ^ 1;
+	}
+
+	// The pending match was played on the court: each set's games (and a tie-break's loser's points) and the sets
+	// won give its result (ApplyResult), which PlayRound takes when the week goes on.
+	internal void SetPendingResult(n.CCourt court)
+	{
+		this.TakeScore(court, false);
 		this.SetWins[0] = court.DoubleFaults[0];
 		this.SetWins[1] = court.DoubleFaults[1];
 		this.ApplyResult(this.CurrentResult, court.GiveUpTeam != -1);

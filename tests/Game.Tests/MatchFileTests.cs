@@ -75,8 +75,8 @@ public class MatchFileTests
 		tour.CurrentResult.Player[0] = 19;
 		tour.CurrentResult.Player[1] = 4;
 		tour.CurrentResult.Round = 2;
-		tour.CurrentResult.Score[0][0] = 6;
-		tour.CurrentResult.Score[0][1] = 3;
+		CGameTe.exy.SetScores[0][0] = 6;
+		CGameTe.exy.SetScores[0][1] = 3;
 		Assert.True(game.Stop("SaveMatch"));
 		Assert.Equal(Difficulty2.xt, CGameTe.exy.aes);
 		Assert.Equal("InGame", CGameSys.m_PendingScene);

@@ -247,5 +247,32 @@ public class MatchTests
 		Assert.Equal(winner == side ? 3 : 4, tour.Calendar.Week);
 		Assert.Equal(winner == side ? -1 : 5, tour.GetPlayer(19).Compet[0].LostRound);
 	}
+
+	// A career match saved mid-way (the in-match menu's "save and leave": Stop("SaveMatch")) goes on at its score,
+	// with the server of the next game, from the main menu's resume.
+	[Fact]
+	public void SavedCareerMatchResumesAtItsScore()
+	{
+		CGameTe game = StadiumTests.BuildCourt();
+		TournamentData tour = TourTests.StartCareer();
+		CGameTe.exz = new CCourt();
+		tour.Calendar.Week = 3;
+		tour.PlayWeek();
+		CGameSys.m_Random.dpl(2u, 613566701u, 858993401u);
+		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Career"));
+		CCourt court = CGameTe.exy;
+		CGameSys.m_Active = true;
+		for (int step = 0; court.SetScores[0][0] + court.SetScores[0][1] < 3 && step < 50000; step++)
+			FixedStep(game);
+		int[] games = { court.SetScores[0][0], court.SetScores[0][1] };
+		Assert.True(game.Stop("SaveMatch"));
+		CGameSys.m_PendingScene = null;
+		Assert.False(CGameTe.eyk);
+		game.ResumeMatch();
+		Assert.True(CGameTe.eyk);
+		Assert.Equal(games, new[] { court.SetScores[0][0], court.SetScores[0][1] });
+		Assert.Equal(1, court.PrevPrevPlayer);
+		Assert.Equal(0, Telemetry.SaveStore.dxa("WT_Sav", "InMatch", 1));
+	}
 }
 }
