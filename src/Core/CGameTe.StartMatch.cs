@@ -27,9 +27,10 @@ internal partial class CGameTe
 		court.Advantage = Telemetry.SaveStore.dxa("Match", "TieBreak", 7);
 		court.AltTargetIndex = Telemetry.SaveStore.dxa("Match", "SuperTieBreak", 10);
 		court.ServingSide = court.HomeSide * 2 - 2;
-		court.GiveUpTeam = -1;
+		court.GiveUpTeam = court.RecordedAction = -1;
 		// The game clock is the match's (PublishStats takes dao / 1000 as the match's time): a demo's frames replay it from 0.
 		CGameTe.dao = (Fixed)0;
+		court.NextPointTime = 0;
 		// Player 0 serves first (PrevPrevPlayer: the server, PrevPlayer: the receiver; RotateServer turns both).
 		court.CurrentSet2 = court.RallyPhase = court.PrevPrevPlayer = 0;
 		court.PrevPlayer = 1;
@@ -41,6 +42,8 @@ internal partial class CGameTe
 		court.FaultCounts[0] = court.FaultCounts[1] = court.DoubleFaults[0] = court.DoubleFaults[1] = 0;
 		court.PlayerActive[0] = court.PlayerActive[1] = false;
 		court.Ball.feh.Set(1);
+		court.CrowdSound.Set(1);
+		court.sd = GaitKind.dbh;
 		court.Commentator = "Umpire01";
 		court.LineJudgeName = "LineJudge";
 		court.Ball.LoadMesh("Ball", n.CObject3D.MaterialMode.dcd, false, false, false);

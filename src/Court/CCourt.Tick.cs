@@ -17,7 +17,6 @@ namespace n
                     EndDemo();
                     return false;
                 }
-                ReadFrame(false);
             }
             else
             {
@@ -62,6 +61,11 @@ namespace n
             if (global::CGameSys.m_DemoMode == global::DemoMode.Record && global::CGameSys.m_pDemoFile != null)
             {
                 WriteFrame(false);
+            }
+            // The rest of the frame, written after the tick's play, is read and checked after it (the point's end, clock, random numbers).
+            else if (global::CGameSys.m_DemoMode == global::DemoMode.Play)
+            {
+                ReadFrame(false);
             }
             return true;
         }
