@@ -100,6 +100,10 @@ internal partial class CGameTe
 			player.Gains[32] = Fixed.cya(player.fso.Talent[32]);
 			court.LoadPlayer(i);
 			player.ResetMatchStats();
+			// As a new player starts his first point (PrepareServe: Reset's SimulateRace, the receiver's anchor, the run):
+			// at the centre, no push or run input left from a previous match.
+			player.CarPosition = new Point3();
+			player.pushForce = player.Boost2 = player.OffsetY = (Fixed)0;
 		}
 		// Online: the keyboard drives its own only (eyc), and both
 		// start from the host's session code (the same random numbers and clock), nobody gone yet (fad).

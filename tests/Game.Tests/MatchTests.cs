@@ -179,39 +179,35 @@ public class MatchTests
 		Assert.True(System.IO.File.Exists(CGameSys.m_DemoName));
 		Assert.Contains(court.PlayerNames[winner], System.IO.File.ReadAllText("MatchLog - TrainingClub.001.html"));
 	}
-	// Its demo ("StartMatch Demo <name>") played back through the ticks gives the recorded match: the same score.
+	// Its demo, played back after it through the ticks ("StartMatch Demo <name>"), gives the same match: score and time.
 	[Fact]
-	public void ComputerMatchsDemoPlaysBackTheSameScore()
+	public void ComputerMatchsDemoPlaysBackTheSameMatch()
 	{
-		string[] scores = new string[2];
-		byte[] demo = null;
-		string name = null;
+		CGameTe game = StadiumTests.BuildCourt();
+		CGame.Saves = TourTests.StartCareer();
+		CGameTe.exz = new CCourt();
+		Telemetry.SaveStore.dxh("Match", "Games", 0.0);
+		Telemetry.SaveStore.dxh("Match", "Sets", 1.0);
+		CGameSys.m_Random.dpl(2u, 613566701u, 858993401u);
+		CGameSys.m_Active = true;
+		CCourt court = CGameTe.exy;
+		string[] results = new string[2];
+		// The playback's checks of each point's end (ReadFrame: frame, clock, random numbers) report on the error output.
+		System.IO.TextWriter output = System.Console.Error;
+		System.IO.StringWriter errors = new System.IO.StringWriter();
 		for (int run = 0; run < 2; run++)
 		{
-			// Each run from a fresh start (a new game and court), the demo file copied over.
-			CGameTe game = StadiumTests.BuildCourt();
-			CGame.Saves = TourTests.StartCareer();
-			CGameTe.exz = new CCourt();
-			Telemetry.SaveStore.dxh("Match", "Games", 0.0);
-			Telemetry.SaveStore.dxh("Match", "Sets", 1.0);
-			CGameSys.m_Random.dpl(2u, 613566701u, 858993401u);
-			if (run == 1)
-			{
-				System.IO.Directory.CreateDirectory("Demos");
-				System.IO.File.WriteAllBytes("Demos/" + name, demo);
-			}
-			game.StartMatch(run == 0 ? new ResourceHandle.CommandArgs("StartMatch", "Exhibition", "Computer") : new ResourceHandle.CommandArgs("StartMatch", "Demo", name));
-			CGameSys.m_Active = true;
-			CCourt court = CGameTe.exy;
+			game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", run == 0 ? "Exhibition" : "Demo", run == 0 ? "Computer" : System.IO.Path.GetFileName(CGameSys.m_DemoName)));
+			System.Console.SetError(run == 0 ? output : errors);
 			for (int steps = 0; CGameTe.eyk && steps < 50000; steps++)
 				FixedStep(game);
+			System.Console.SetError(output);
 			Assert.False(CGameTe.eyk);
-			CGameSys.m_PendingScene = null;
-			name = System.IO.Path.GetFileName(CGameSys.m_DemoName);
-			demo = run == 0 ? System.IO.File.ReadAllBytes(CGameSys.m_DemoName) : null;
-			scores[run] = string.Join(" ", court.SetScores[0]) + " " + string.Join(" ", court.PenaltyTable[0]) + " " + string.Join(" ", court.DoubleFaults) + " " + CGameTe.dao.vu;
+			results[run] = string.Join(" ", court.SetScores[0]) + " " + string.Join(" ", court.PenaltyTable[0]) + " " + string.Join(" ", court.DoubleFaults) + " " + CGameTe.dao.vu + " " + court.Players[0].fatigue.vu;
 		}
-		Assert.Equal(scores[0], scores[1]);
+		CGameSys.m_PendingScene = null;
+		Assert.Equal(results[0], results[1]);
+		Assert.DoesNotContain("Assert failed", errors.ToString());
 	}
 	// A human player (side 0, the keyboard): D moves him to his right while he waits to serve; Space held serves and,
 	// when the computer's return comes, swings at it (a stroke of the planned hit).
