@@ -179,6 +179,36 @@ public class MatchTests
 		Assert.True(System.IO.File.Exists(CGameSys.m_DemoName));
 		Assert.Contains(court.PlayerNames[winner], System.IO.File.ReadAllText("MatchLog - TrainingClub.001.html"));
 	}
+	// Its demo, played back after it through the ticks ("StartMatch Demo <name>"), gives the same match: score and time.
+	[Fact]
+	public void ComputerMatchsDemoPlaysBackTheSameMatch()
+	{
+		CGameTe game = StadiumTests.BuildCourt();
+		CGame.Saves = TourTests.StartCareer();
+		CGameTe.exz = new CCourt();
+		Telemetry.SaveStore.dxh("Match", "Games", 0.0);
+		Telemetry.SaveStore.dxh("Match", "Sets", 1.0);
+		CGameSys.m_Random.dpl(2u, 613566701u, 858993401u);
+		CGameSys.m_Active = true;
+		CCourt court = CGameTe.exy;
+		string[] results = new string[2];
+		// The playback's checks of each point's end (ReadFrame: frame, clock, random numbers) report on the error output.
+		System.IO.TextWriter output = System.Console.Error;
+		System.IO.StringWriter errors = new System.IO.StringWriter();
+		for (int run = 0; run < 2; run++)
+		{
+			game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", run == 0 ? "Exhibition" : "Demo", run == 0 ? "Computer" : System.IO.Path.GetFileName(CGameSys.m_DemoName)));
+			System.Console.SetError(run == 0 ? output : errors);
+			for (int steps = 0; CGameTe.eyk && steps < 50000; steps++)
+				FixedStep(game);
+			System.Console.SetError(output);
+			Assert.False(CGameTe.eyk);
+			results[run] = string.Join(" ", court.SetScores[0]) + " " + string.Join(" ", court.PenaltyTable[0]) + " " + string.Join(" ", court.DoubleFaults) + " " + CGameTe.dao.vu + " " + court.Players[0].fatigue.vu;
+		}
+		CGameSys.m_PendingScene = null;
+		Assert.Equal(results[0], results[1]);
+		Assert.DoesNotContain("Assert failed", errors.ToString());
+	}
 	// A human player (side 0, the keyboard): D moves him to his right while he waits to serve; Space held serves and,
 	// when the computer's return comes, swings at it (a stroke of the planned hit).
 	[Fact]
