@@ -127,7 +127,7 @@ internal partial class CGameTe
 		if (args.hsj.fpn(0) == "Demo")
 		{
 			int start, side;
-			CGameSys.m_DemoName = args.hsj.joe > 1 ? string.Join(" ", args.hsj.Values[1..]) : CGameSys.m_DemoName ?? "LastGame";
+			CGameSys.m_DemoName = args.hsj.joe > 1 ? string.Join(" ", args.hsj.Values[1..]) : CGameSys.m_DemoName ?? CGameTe.LastDemoName();
 			if (!CGameTe.CanOpenDemo(true) || !CGameTe.OpenDemoFile(out start, out side))
 			{
 				CGameSys.m_pDemoFile?.Close();
@@ -156,5 +156,15 @@ internal partial class CGameTe
 			Telemetry.SaveStore.dxh("WT_Sav", "InMatch", 0.0);
 			this.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Career", "Resume"));
 		}
+	}
+
+	// The last game's demo at a new start: the newest in the demo folder (CloseDemoFile names it with its players
+	// and score), else "LastGame".
+	private static string LastDemoName()
+	{
+		string folder = CGameSys.m_DataFolder + CGameTe.exu;
+		string[] demos = System.IO.Directory.Exists(folder) ? System.IO.Directory.GetFiles(folder, "*.dmo") : new string[0];
+		System.Array.Sort(demos, (a, b) => System.IO.File.GetLastWriteTimeUtc(a).CompareTo(System.IO.File.GetLastWriteTimeUtc(b)));
+		return demos.Length > 0 ? demos[demos.Length - 1] : "LastGame";
 	}
 }
