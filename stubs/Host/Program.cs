@@ -13,6 +13,7 @@ internal static class Host
 {
 	internal static int Errors;
 	internal static bool Capture;
+	internal static int FramesRun;
 	static readonly System.Collections.Concurrent.ConcurrentQueue<string> typed = new System.Collections.Concurrent.ConcurrentQueue<string>();
 
 	static void ReadInput()
@@ -34,7 +35,7 @@ internal static class Host
 		System.Threading.Thread reader = new System.Threading.Thread(ReadInput) { IsBackground = true };
 		reader.Start();
 		Run(typeof(CGameSys).Assembly.GetType("CGameTe"), frames);
-		Console.WriteLine("Host: {0} frames, {1} exception(s)", frames, Errors);
+		Console.WriteLine("Host: {0} frames, {1} exception(s)", FramesRun, Errors);
 		return Errors == 0 ? 0 : 1;
 	}
 
@@ -62,6 +63,12 @@ internal static class Host
 				field.SetValue(game, new GameObject(name).AddComponent<Camera>());
 			}
 		}
+		// The scene's career hub object (CCoachCenter, which registers itself in its Awake).
+		Type coachCenter = type.Assembly.GetType("CCoachCenter");
+		if (coachCenter != null)
+		{
+			Call((MonoBehaviour)typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(coachCenter).Invoke(new GameObject("CoachCenter"), null), "Awake");
+		}
 		Call(game, "Awake");
 		Call(game, "Start");
 		int fixedSteps = 0;
@@ -72,6 +79,7 @@ internal static class Host
 		Application.quitRequested = false;
 		for (int frame = 0; frame < frames; frame++)
 		{
+			FramesRun = frame + 1;
 			Time.time = (frame + 1) * Time.deltaTime;
 			// Frames in real time, as the player runs them.
 			if (!Capture)
