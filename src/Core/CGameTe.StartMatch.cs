@@ -51,19 +51,6 @@ internal partial class CGameTe
 		court.Commentator = "Umpire01";
 		court.LineJudgeName = "LineJudge";
 		court.Ball.LoadMesh("Ball", n.CObject3D.MaterialMode.dcd, false, false, false);
-		// The aim's and the players' markers, which the court shows and nothing else makes.
-		if (court.Aim.Marker == null)
-		{
-			court.Aim.Marker = new n.CObject3D("AimMarker", n.CObject3D.MaterialMode.dcd, false);
-			court.Aim.Center = new n.CObject3D("AimCenter", n.CObject3D.MaterialMode.dcd, false);
-			court.Aim.Arrow = new n.CObject3D("AimArrow", n.CObject3D.MaterialMode.dcd, false);
-			foreach (PlayerController marked in court.Players)
-			{
-				marked.fxd = new n.CObject3D("PlayerMarker", n.CObject3D.MaterialMode.dcd, false);
-				marked.fxg = new n.CObject3D("ServeMarker", n.CObject3D.MaterialMode.dcd, false);
-				marked.fxh = new n.CObject3D("PlayerShadow", n.CObject3D.MaterialMode.dcd, false);
-			}
-		}
 		court.hy(true);
 		// The models' bone settings (FindBones reads [<model>] HeadAxisWorldX...; nothing sets the store): the game's ini.
 		CGameTe.Config = CGameTe.Config ?? Telemetry.SaveStore;

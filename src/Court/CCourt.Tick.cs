@@ -209,6 +209,19 @@ namespace n
                 LinesObject.RootObject.AddComponent<MeshRenderer>();
                 rebuild = true;
             }
+            // The aim's and the players' markers, which the court shows and nothing else makes.
+            if (Aim.Marker == null)
+            {
+                Aim.Marker = new CObject3D("AimMarker", CObject3D.MaterialMode.dcd, false);
+                Aim.Center = new CObject3D("AimCenter", CObject3D.MaterialMode.dcd, false);
+                Aim.Arrow = new CObject3D("AimArrow", CObject3D.MaterialMode.dcd, false);
+                foreach (global::PlayerController player in Players)
+                {
+                    player.fxd = new CObject3D("PlayerMarker", CObject3D.MaterialMode.dcd, false);
+                    player.fxg = new CObject3D("ServeMarker", CObject3D.MaterialMode.dcd, false);
+                    player.fxh = new CObject3D("PlayerShadow", CObject3D.MaterialMode.dcd, false);
+                }
+            }
             if (rebuild)
             {
                 Mesh mesh = new Mesh();

@@ -18,20 +18,11 @@ public class StadiumTests
 		// The 2D stadium: no 3D stadium scene (CStadiumDesc) ships with the stand-in.
 		Telemetry.SaveStore.dxh("3dEngine", "Stadium3d", 0.0);
 		n.CCourt court = CGameTe.exy;
-		// What a match's set-up gives the court; nothing in the first commit sets the key,
-		// loads the ball or makes the aim's and the players' markers.
+		// What a match's set-up gives the court (hy makes the aim's and the players' markers); nothing in the first
+		// commit sets the key or loads the ball.
 		court.CourtKey = "Match";
 		court.Commentator = "Umpire01";
 		court.LineJudgeName = "LineJudge";
-		court.Aim.Marker = new n.CObject3D("AimMarker", n.CObject3D.MaterialMode.dcd, false);
-		court.Aim.Center = new n.CObject3D("AimCenter", n.CObject3D.MaterialMode.dcd, false);
-		court.Aim.Arrow = new n.CObject3D("AimArrow", n.CObject3D.MaterialMode.dcd, false);
-		foreach (PlayerController player in court.Players)
-		{
-			player.fxd = new n.CObject3D("PlayerMarker", n.CObject3D.MaterialMode.dcd, false);
-			player.fxg = new n.CObject3D("ServeMarker", n.CObject3D.MaterialMode.dcd, false);
-			player.fxh = new n.CObject3D("PlayerShadow", n.CObject3D.MaterialMode.dcd, false);
-		}
 		court.Ball.LoadMesh("Ball", n.CObject3D.MaterialMode.dcd, false, false, false);
 		court.hy(true);
 		court.Stadium.Load(2, CGameTe.GetStadiumType());
