@@ -143,22 +143,33 @@ public class MatchTests
 		Assert.True(receiver.PosX * anchor.x > 0);
 	}
 
+	// The game with its court built and a new career, for a match that StartMatch starts (a one-set tie-break:
+	// [Match] Games 0, Sets 1, when asked); the game's random numbers from a set seed (as ResyncGame sets them), so
+	// the match is played the same each run.
+	static CGameTe MatchGame(bool tieBreak)
+	{
+		CGameTe game = StadiumTests.BuildCourt();
+		CGame.Saves = TourTests.StartCareer();
+		CGameTe.exz = new CCourt();
+		if (tieBreak)
+		{
+			Telemetry.SaveStore.dxh("Match", "Games", 0.0);
+			Telemetry.SaveStore.dxh("Match", "Sets", 1.0);
+		}
+		CGameSys.m_Random.dpl(2u, 613566701u, 858993401u);
+		CGameSys.m_Active = true;
+		return game;
+	}
+
 	// An exhibition between two computer players (a one-set tie-break: Games 0, Sets 1) started as the menu's command
 	// does, played through the fixed steps to its end: serves, returns and rallies, the points counted by the umpire's
 	// calls; the match's log entry, the demo file renamed with the names and score, and the menus again.
 	[Fact]
 	public void ComputerExhibitionPlaysFromItsStartToItsEnd()
 	{
-		CGameTe game = StadiumTests.BuildCourt();
-		CGame.Saves = TourTests.StartCareer();
-		CGameTe.exz = new CCourt();
-		Telemetry.SaveStore.dxh("Match", "Games", 0.0);
-		Telemetry.SaveStore.dxh("Match", "Sets", 1.0);
-		// The game's random numbers from a set seed (as ResyncGame sets them), so the match is played the same each run.
-		CGameSys.m_Random.dpl(2u, 613566701u, 858993401u);
+		CGameTe game = MatchGame(true);
 		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Exhibition", "Computer"));
 		Assert.Equal(gp.None, CGameSys.m_Menu);
-		CGameSys.m_Active = true;
 		CCourt court = CGameTe.exy;
 		int steps = 0, longest = 0;
 		while (CGameTe.eyk && steps++ < 50000)
@@ -183,13 +194,7 @@ public class MatchTests
 	[Fact]
 	public void ComputerMatchsDemoPlaysBackTheSameMatch()
 	{
-		CGameTe game = StadiumTests.BuildCourt();
-		CGame.Saves = TourTests.StartCareer();
-		CGameTe.exz = new CCourt();
-		Telemetry.SaveStore.dxh("Match", "Games", 0.0);
-		Telemetry.SaveStore.dxh("Match", "Sets", 1.0);
-		CGameSys.m_Random.dpl(2u, 613566701u, 858993401u);
-		CGameSys.m_Active = true;
+		CGameTe game = MatchGame(true);
 		CCourt court = CGameTe.exy;
 		string[] results = new string[2];
 		// The playback's checks of each point's end (ReadFrame: frame, clock, random numbers) report on the error output.
@@ -214,12 +219,8 @@ public class MatchTests
 	[Fact]
 	public void HumanPlayersKeysMoveAndSwingHim()
 	{
-		CGameTe game = StadiumTests.BuildCourt();
-		CGame.Saves = TourTests.StartCareer();
-		CGameTe.exz = new CCourt();
-		CGameSys.m_Random.dpl(2u, 613566701u, 858993401u);
+		CGameTe game = MatchGame(false);
 		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Exhibition", "Human"));
-		CGameSys.m_Active = true;
 		CCourt court = CGameTe.exy;
 		PlayerController human = court.Players[0];
 		Assert.Equal(SoulKind.Human, human.Car.Soul);
@@ -246,23 +247,18 @@ public class MatchTests
 	[Fact]
 	public void CareerMatchIsPlayedAndItsResultGoesIntoTheDraw()
 	{
-		CGameTe game = StadiumTests.BuildCourt();
-		TournamentData tour = TourTests.StartCareer();
-		CGameTe.exz = new CCourt();
-		Telemetry.SaveStore.dxh("Match", "Games", 0.0);
-		Telemetry.SaveStore.dxh("Match", "Sets", 1.0);
+		CGameTe game = MatchGame(true);
+		TournamentData tour = CGame.Saves;
 		tour.Calendar.Week = 3;
 		tour.PlayWeek();
 		Assert.Equal(3, tour.Calendar.Week);
 		Assert.Equal(ModeResult.None, tour.CheckWeekPlayed(false));
 		int[] players = tour.GetPendingMatch();
 		int side = System.Array.IndexOf(players, 19);
-		CGameSys.m_Random.dpl(2u, 613566701u, 858993401u);
 		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Career"));
 		CCourt court = CGameTe.exy;
 		Assert.Equal(SoulKind.Human, court.Players[side].Car.Soul);
 		Assert.Equal(SoulKind.Computer, court.Players[side ^ 1].Car.Soul);
-		CGameSys.m_Active = true;
 		for (int step = 0; CGameTe.eyk && step < 50000; step++)
 			FixedStep(game);
 		Assert.False(CGameTe.eyk);
@@ -283,15 +279,11 @@ public class MatchTests
 	[Fact]
 	public void SavedCareerMatchResumesAtItsScore()
 	{
-		CGameTe game = StadiumTests.BuildCourt();
-		TournamentData tour = TourTests.StartCareer();
-		CGameTe.exz = new CCourt();
-		tour.Calendar.Week = 3;
-		tour.PlayWeek();
-		CGameSys.m_Random.dpl(2u, 613566701u, 858993401u);
+		CGameTe game = MatchGame(false);
+		CGame.Saves.Calendar.Week = 3;
+		CGame.Saves.PlayWeek();
 		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Career"));
 		CCourt court = CGameTe.exy;
-		CGameSys.m_Active = true;
 		for (int step = 0; court.SetScores[0][0] + court.SetScores[0][1] < 3 && step < 50000; step++)
 			FixedStep(game);
 		int[] games = { court.SetScores[0][0], court.SetScores[0][1] };
