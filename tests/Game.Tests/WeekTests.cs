@@ -9,17 +9,24 @@ using Assert = Xunit.Assert;
 // week made and played out, its prize money paid, its draw archived) and moves the calendar.
 public class WeekTests
 {
-	[Fact]
-	public void PlayingAWeekPlaysItsTournamentAndMovesTheCalendar()
+	// A new career at week 3 (a Grand Slam's), its human player injured.
+	static TournamentData InjuredHumansCareer()
 	{
 		TournamentData tour = TourTests.NewCareer();
 		tour.Calendar.Week = 3;
-		// The human player is injured: his first match is a walkover (a match he could play would stop the week, MatchTests).
 		CoachData.PlayerState human = tour.Squads[0].Players[0];
 		human.InjuryGravity = (InjuryGravity2)2;
 		human.MaxEnergy = 10;
 		human.CurrentEnergy = 5;
-		int cash = human.Cash;
+		return tour;
+	}
+
+	[Fact]
+	public void PlayingAWeekPlaysItsTournamentAndMovesTheCalendar()
+	{
+		// The human player is injured: his first match is a walkover (a match he could play would stop the week, MatchTests).
+		TournamentData tour = InjuredHumansCareer();
+		int cash = tour.Squads[0].Players[0].Cash;
 		CGameTe.fbx = CGameTe.fby = false;
 		CGameTe.fbt.Reset();
 		CGameTe.fbu.Reset();
@@ -60,12 +67,7 @@ public class WeekTests
 	[Fact]
 	public void InjuredPlayerGivesAWalkoverWithAMedicalExemption()
 	{
-		TournamentData tour = TourTests.NewCareer();
-		tour.Calendar.Week = 3;
-		CoachData.PlayerState human = tour.Squads[0].Players[0];
-		human.InjuryGravity = (InjuryGravity2)2;
-		human.MaxEnergy = 10;
-		human.CurrentEnergy = 5;
+		TournamentData tour = InjuredHumansCareer();
 		tour.PlayWeek();
 		TournamentData.CompetitorSlot slot = tour.GetPlayer(19).Compet[0];
 		Assert.Equal(5, slot.LostRound);
@@ -73,7 +75,7 @@ public class WeekTests
 		TournamentData.Bracket draw = tour.Brackets2[0][0];
 		TournamentData.MatchResult walkover = System.Array.Find(draw.Match, m => m.Player[0] == 19 || m.Player[1] == 19);
 		Assert.True(walkover.Wo);
-		Assert.True(human.Cash > 0);
+		Assert.True(tour.Squads[0].Players[0].Cash > 0);
 		Assert.Equal(0, tour.Calendar.DayOfWeek);
 	}
 	// The year's end: the older players' ageing skills lose potential (past the peak age) and the year's rank is
