@@ -21,10 +21,16 @@ internal partial class PeerSync
 			}
 		}
 
+		// The other side's inputs may come before this side's match has started (StartSync): they are kept by its
+		// humans' count (DeltaCount, the same on both sides), which the message gives.
 		internal void nq(ByteReader reader, NetBase.MessageHeader header)
 		{
 			this.Header = header;
 			int count = reader.ReadByte();
+			if (CurrentState == PeerSync.SyncState.Idle)
+			{
+				DeltaCount = count / 3;
+			}
 			for (int index = 0; index < count; index++)
 			{
 				this.Items[index].Data = reader.fqj();

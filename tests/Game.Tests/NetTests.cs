@@ -25,8 +25,8 @@ public class NetTests
 		}
 	}
 
-	// One side of a match: settings from its ini, online, then 64 lockstep frames with its inputs, the desync
-	// check (the guest spoils frame 16's), a peer state. Runs as host (port 0) or joins the port, in its own copy.
+	// One side of a match: settings from its ini, online, then 64 lockstep frames with its inputs (the guest's
+	// start later), the desync check (the guest spoils frame 16's), a peer state. Runs as host (port 0) or joins the port, in its own copy.
 	internal static string Side(int port, int elo)
 	{
 		Telemetry.SaveStore = new SaveStore(Path.GetTempFileName());
@@ -49,6 +49,9 @@ public class NetTests
 			return false;
 		};
 		bool online = until(() => NetBase.kio == NetBase.EStatus.kik);
+		// The guest's match starts after the host's first inputs have come.
+		if (!host)
+			until(() => PeerSync.FilledCount > NetBase.pt);
 		PeerSync.StartSync(1);
 		string wrong = string.Empty;
 		PeerSync.PackedInput[] local = new PeerSync.PackedInput[1], remote = new PeerSync.PackedInput[1];
