@@ -182,6 +182,12 @@ namespace n
             }
             UpdateAnimators(Time.deltaTime);
             UpdateHudInfo();
+            // The cameras that the fixed steps moved (SyncServeState -> UpdateCamera) take their place, blended between
+            // two steps: the main one, or the split screen's two.
+            foreach (global::CameraState camera in md <= CameraMode.ib ? new[] { global::CGameTe.fao } : global::CGameTe.fan)
+            {
+                camera.Update(global::CGameTe.eyh);
+            }
         }
 
         internal void hy(bool rebuild)

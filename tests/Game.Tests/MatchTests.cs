@@ -172,11 +172,21 @@ public class MatchTests
 		Assert.Equal(gp.None, CGameSys.m_Menu);
 		CCourt court = CGameTe.exy;
 		int steps = 0, longest = 0;
+		bool turned = false;
 		while (CGameTe.eyk && steps++ < 50000)
 		{
 			FixedStep(game);
 			longest = System.Math.Max(longest, court.Ball.fej);
+			// At the change of ends, a frame's display puts the Unity camera on the other side (cm to m).
+			if (!turned && CGameTe.fao.cyr.z > 0f)
+			{
+				turned = true;
+				CGameTe.eyh = 1f;
+				court.lg();
+				Assert.Equal(CGameTe.fao.cyr * 0.01f, CGameTe.fao.fik.transform.position);
+			}
 		}
+		Assert.True(turned);
 		Assert.False(CGameTe.eyk);
 		Assert.Equal(gp.Main, CGameSys.m_Menu);
 		Assert.Equal("InGame", CGameSys.m_PendingScene);

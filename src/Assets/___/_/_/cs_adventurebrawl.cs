@@ -420,6 +420,7 @@ namespace n
       GameCamera.Dist = 3088f;
       GameCamera.Focal = 1.4356f;
       GameCamera.Orientation.Set( 1 );
+      SideSign = 1f; // the camera's side as the players' (SwapSides turns it; UpdateCamera multiplies by it)
 
       for( int i = 0; i < PlayerCount; ++i ) {
         Players[ i ].ActiveSide = i;
