@@ -435,9 +435,10 @@ internal partial class CGameTe : CGame
 		base.cka(iniFile);
 		CGameTe.ApplyRenderSettings();
 		CGameTe.ApplyAudioVolumes();
-		if (SaveStream.FileExists(CGameSys.clc("CrashLog.txt", null), false))
+		string crashLog = CGameSys.clc("CrashLog.txt", null);
+		if (SaveStream.FileExists(crashLog, false))
 		{
-			eyu = CGameSys.clc("CrashLog.txt", null);
+			eyu = crashLog;
 			CGameTe.StartSendingRequest("http://www.studio.example/tennis/online/", subBuildFile + " " + CGameSys.m_GameSubBuild);
 		}
 		base.StartCoroutine(this.WaitForStartup());

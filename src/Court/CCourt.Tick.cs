@@ -184,9 +184,16 @@ namespace n
             UpdateHudInfo();
             // The cameras that the fixed steps moved (SyncServeState -> UpdateCamera) take their place, blended between
             // two steps: the main one, or the split screen's two.
-            foreach (global::CameraState camera in md <= CameraMode.ib ? new[] { global::CGameTe.fao } : global::CGameTe.fan)
+            if (md <= CameraMode.ib)
             {
-                camera.Update(global::CGameTe.eyh);
+                global::CGameTe.fao.Update(global::CGameTe.eyh);
+            }
+            else
+            {
+                foreach (global::CameraState camera in global::CGameTe.fan)
+                {
+                    camera.Update(global::CGameTe.eyh);
+                }
             }
         }
 
