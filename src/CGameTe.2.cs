@@ -581,6 +581,7 @@ internal partial class CGameTe : CGame
 				CGame.PendingStart = CGame.Saves.CanAdvanceWeek();
 				if (CGame.PendingStart)
 					CGame.Saves.PlayWeek();
+				CGame.PendingStart = false;
 				il.djq(ik.fps);
 			}
 			catch (Exception exception)

@@ -45,24 +45,23 @@ public class MatchTests
 		}
 	}
 
+	// Skipping to the end of the game in an exhibition, the tour's thread as the program's start leaves it (its first
+	// step taken): each frame's FixedStep runs the court's tick up to fcb times, so the game is over within a few
+	// frames, and the skip stops with it counted in the set's score.
 	[Fact]
 	public void FastForwardToTheEndOfTheGameStopsWithTheGameCounted()
 	{
-		CCourt court = NewMatch();
-		CGameTe game = (CGameTe)CGameSys.m_pCurrent;
-		CGameSys.m_Active = true;
-		CGameTe.eyk = true;
+		CGameTe game = MatchGame(false);
+		System.Threading.Thread tour = WeekTests.StartTourThread(game);
+		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Exhibition", "Computer"));
+		CCourt court = CGameTe.exy;
 		CGameTe.BeginPhase(Cue.bgc);
-		for (int point = 0; point < 3; point++)
-		{
-			court.Debugger(0, true);
+		int frames = 0;
+		while (CGameTe.faw == Cue.bgc && frames++ < 100)
 			FixedStep(game);
-			Assert.Equal(Cue.bgc, CGameTe.faw);
-		}
-		court.Debugger(0, true);
-		FixedStep(game);
+		WeekTests.StopTourThread(tour);
 		Assert.Equal(Cue.bfz, CGameTe.faw);
-		Assert.Equal(1, court.SetScores[0][0]);
+		Assert.Equal(1, court.SetScores[0][0] + court.SetScores[0][1]);
 	}
 
 	[Fact]

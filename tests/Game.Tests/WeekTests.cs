@@ -21,19 +21,34 @@ public class WeekTests
 		return tour;
 	}
 
+	// The tour's thread as the game's Update starts it once the career is loaded: its first step taken.
+	internal static Thread StartTourThread(CGameTe game)
+	{
+		CGameTe.fbx = CGameTe.fby = false;
+		CGameTe.fbt.Reset();
+		CGameTe.fbu.Reset();
+		Thread thread = new Thread(game.RunTourLoop) { IsBackground = true };
+		thread.Start();
+		Assert.True(CGameTe.fbu.WaitOne(20000));
+		return thread;
+	}
+
+	internal static void StopTourThread(Thread thread)
+	{
+		CGameTe.fbx = true;
+		CGameTe.fbt.Set();
+		Assert.True(thread.Join(20000));
+	}
+
 	[Fact]
 	public void PlayingAWeekPlaysItsTournamentAndMovesTheCalendar()
 	{
 		// The human player is injured: his first match is a walkover (a match he could play would stop the week, MatchTests).
 		TournamentData tour = InjuredHumansCareer();
 		int cash = tour.Squads[0].Players[0].Cash;
-		CGameTe.fbx = CGameTe.fby = false;
-		CGameTe.fbt.Reset();
-		CGameTe.fbu.Reset();
-		Thread thread = new Thread(new UnityEngine.GameObject("Main").AddComponent<CGameTe>().RunTourLoop) { IsBackground = true };
-		thread.Start();
-		Assert.True(CGameTe.fbu.WaitOne(20000));
-		Assert.True(CGame.PendingStart);
+		Thread thread = StartTourThread(new UnityEngine.GameObject("Main").AddComponent<CGameTe>());
+		// The step it announced is taken: no start is pending (FixedStep's skipping runs at full pace).
+		Assert.False(CGame.PendingStart);
 		Assert.Equal(4, tour.Calendar.Week);
 		TournamentData.Bracket draw = tour.Brackets2[0][0];
 		Assert.Equal(0, draw.BnkNum);
@@ -55,9 +70,7 @@ public class WeekTests
 		CGameTe.fbt.Set();
 		Assert.True(CGameTe.fbu.WaitOne(20000));
 		Assert.Equal(5, tour.Calendar.Week);
-		CGameTe.fbx = true;
-		CGameTe.fbt.Set();
-		Assert.True(thread.Join(20000));
+		StopTourThread(thread);
 		TournamentData.Bracket archived = tour.LoadBracket(0, 0, false, 0);
 		Assert.Equal(champion, archived.GetPlayer(archived.Entrants[archived.NbRound] * 2));
 		Assert.Equal(draw.GetPlayer(0), archived.GetPlayer(0));
