@@ -231,7 +231,14 @@ internal partial class ActorState : ActorBase
             return;
         }
         this.fek = a ? PointPhase.vh : (PointPhase)1;
-        CGameTe.LogLocalized(this.ffd ? "Fault" : a ? "Net" : "Out", new object[0]);
+        if (this.ffd)
+        {
+            court.RecordFault();
+        }
+        else
+        {
+            CGameTe.LogLocalized(a ? "Net" : "Out", new object[0]);
+        }
         if (this.ffd && court.Outcome == 0)
         {
             court.Outcome = 1;

@@ -144,7 +144,6 @@ internal partial class PlayerController
         if (Behavior.Delay >= dah[(int)AnimState.ya].Infos[0])
         {
             Shoot(a, -MathUtil.cxb(PosX) * CGameTe.NextRandomValue() * 150, -Circuit * (400 + CGameTe.NextRandomValue() * 280), true);
-            Game.Ball.bsm(true);
         }
     }
 
@@ -159,8 +158,9 @@ internal partial class PlayerController
         a.Speed = serve ? power : 90 + CGameTe.NextRandomValue() * 10;
         a.Precision = MathUtil.cwp(quality * 100, (Fixed)0, (Fixed)100);
         Game.Ball.bss(Game.Ball.x, Game.Ball.y, Game.Ball.z, false);
+        Game.RecordAction(this, serve ? 5 + Game.Outcome : a.deh == Facing.Smash ? 4 : (int)a.deh, serve ? ActionKind.dax : CurrentAction);
         BuildFrame(a, a.Speed, (Fixed)0, spin, ClampMode.cyn);
-        Game.PlayerStates[0] = ActiveSide;
+        Game.Ball.bsm(serve);
     }
 
     // The player's pressed action: he plans his hit of the coming ball (its step and stroke, PlanIntercept) unless he
@@ -177,22 +177,59 @@ internal partial class PlayerController
         }
     }
 
-    // Launch velocity b (m/s) from a to the target (c, d) at e km/h, with the spins f (side) and g (top, m/s2).
+    // Launch velocity b (m/s) from a to the target (c, d) at e km/h, with the spins f (side) and g (top, m/s2): solved
+    // for the flight that ActorState.bsl samples (its drag, the side spin, gravity plus the top spin), so that its first
+    // bounce is at the target after as many steps as the ball takes at e km/h, or more while that flight would cross
+    // the net's plane lower than the umpire's net call (91 cm) and the ball's radius. The aim's error is cfq's.
     internal ActorState.PlayerState cfv(Point3 a, out Point3 b, ref Fixed c, ref Fixed d, Fixed e, ref Fixed f, ref Fixed g, Facing h, Fixed i, ClampMode j, bool k, bool l, bool m)
     {
         Point3 flat = new Point3(c - a.x, d - a.y, (Fixed)0);
-        Fixed distance = flat.cns();
+        Fixed distance = flat.cnq();
         Fixed speed = MathUtil.Max((Fixed)1, e * FixedConst.cym(278));
-        Fixed time = MathUtil.Max(CGameTe.eyq, distance / (speed * 100));
+        Fixed dt = CGameTe.eyq;
+        Fixed scale = dt * 100;
+        Fixed drag = 1 - FixedConst.cym(2);
         Fixed gravity = FixedConst.cyk(981) + g;
-        Fixed up = gravity * time / 2 - a.z / (time * 100);
-        b = flat * speed;
-        b.z = up;
+        // After n steps: power = drag^n, sumA = the sum of drag^1..n (each step's share of the launch velocity), sumB =
+        // the sum of sumA (the side spin's), sumC = the sum of 1 + drag + ... + drag^(step-1) (gravity's).
+        Fixed power = (Fixed)1, sumA = (Fixed)0, sumB = (Fixed)0, sumC = (Fixed)0;
+        b = new Point3();
+        int steps;
+        for (steps = 1; steps < ActorState.MaxSamples; steps++)
+        {
+            sumC += 1 + sumA;
+            power *= drag;
+            sumA += power;
+            sumB += sumA;
+            if (speed * scale * sumA < distance)
+            {
+                continue;
+            }
+            // 1 cm below the ground at that step, so that the bounce is that step's.
+            b = new Point3((flat.x / scale - f * dt * sumB) / sumA, flat.y / scale / sumA, ((-a.z - 1) / scale + gravity * dt * sumC) / sumA);
+            if (a.y * d >= 0)
+            {
+                break;
+            }
+            Point3 pos = a;
+            Point3 vel = b;
+            while (pos.y * a.y > 0 && pos.z > 0)
+            {
+                vel.x = (vel.x + f * dt) * drag;
+                vel.y = vel.y * drag;
+                vel.z = vel.z * drag - gravity * dt;
+                pos += vel * dt * 100;
+            }
+            if (pos.z >= 91 + FixedConst.cyk(335))
+            {
+                break;
+            }
+        }
         ActorState.PlayerState state = new ActorState.PlayerState();
-        state.Angle = (short)(MathUtil.Atan2(up, speed) * 2048 / FixedConst.Pi).cxs();
+        state.Angle = (short)(MathUtil.Atan2(b.z, speed) * 2048 / FixedConst.Pi).cxs();
         state.fcq = (short)h;
         state.dcr = e;
-        state.fcl = time;
+        state.fcl = steps * dt;
         state.fcp = distance;
         state.fco = a.z;
         state.fcm = state.fcn = FixedConst.cyi(-1);

@@ -46,8 +46,8 @@ public class MatchTests
 	}
 
 	// Skipping to the end of the game in an exhibition, the tour's thread as the program's start leaves it (its first
-	// step taken): each frame's FixedStep runs the court's tick up to fcb times, so the game is over within a few
-	// frames, and the skip stops with it counted in the set's score.
+	// step taken): each frame's FixedStep runs the court's tick up to fcb times, so the game (thousands of steps) is
+	// over within a few hundred frames, and the skip stops with it counted in the set's score.
 	[Fact]
 	public void FastForwardToTheEndOfTheGameStopsWithTheGameCounted()
 	{
@@ -57,7 +57,7 @@ public class MatchTests
 		CCourt court = CGameTe.exy;
 		CGameTe.BeginPhase(Cue.bgc);
 		int frames = 0;
-		while (CGameTe.faw == Cue.bgc && frames++ < 100)
+		while (CGameTe.faw == Cue.bgc && frames++ < 1000)
 			FixedStep(game);
 		WeekTests.StopTourThread(tour);
 		Assert.Equal(Cue.bfz, CGameTe.faw);
@@ -105,6 +105,72 @@ public class MatchTests
 		Assert.Equal(Difficulty2.xu, court.aes);
 		Assert.Equal(new[] { 1, 0 }, new[] { court.FaultCounts[0], court.FaultCounts[1] });
 	}
+	// A rally live on the court, the ball at a (side 0 serves from -y), flown step by step to its first bounce (the
+	// umpire's calls on its way).
+	static CCourt LiveBallAt(Fixed x, Fixed y, Fixed z)
+	{
+		CCourt court = NewMatch();
+		Ready(court);
+		court.aes = Difficulty2.xp;
+		court.Ball.Reset();
+		court.Ball.bss(x, y, z, false);
+		return court;
+	}
+
+	static void FlyToTheBounce(CCourt court)
+	{
+		for (int step = 0; court.Ball.fei == 0 && court.Ball.fek == PointPhase.ve && step < 500; step++)
+			court.Ball.bsj();
+	}
+
+	// A fast serve aimed at the service box near the net, with no aim error (BuildFrame's launch, cfv, through the
+	// flight's drag and spin): it clears the net and lands where it was aimed, in the box across; no call.
+	[Fact]
+	public void ServeAimedAtTheServiceBoxLandsInItOverTheNet()
+	{
+		CCourt court = LiveBallAt((Fixed)80, (Fixed)(-1159), (Fixed)265);
+		AthleteStats stats = PlayerController.PendingEnemy;
+		stats.KickPower = (Fixed)(-120);
+		stats.SwimRate = (Fixed)420;
+		stats.Precision = (Fixed)100;
+		court.Players[0].BuildFrame(stats, (Fixed)210, (Fixed)0, FixedConst.cyk(17), ClampMode.cyn);
+		court.Ball.bsm(true);
+		FlyToTheBounce(court);
+		Assert.Equal(PointPhase.ve, court.Ball.fek);
+		Assert.Equal(1, court.Ball.fei);
+		Assert.True((court.Ball.feb - new Point3((Fixed)(-120), (Fixed)420, (Fixed)0)).cnq() < 5);
+	}
+
+	// The return of a serve (Strike's shot) landing between the service line and the baseline is in: a rally shot is
+	// judged against the whole court, not the service box.
+	[Fact]
+	public void ReturnBeyondTheServiceLineIsNotAFault()
+	{
+		CCourt court = LiveBallAt((Fixed)(-150), (Fixed)1300, (Fixed)90);
+		court.Ball.bsm(true);
+		court.Players[1].Shoot(PlayerController.PendingEnemy, (Fixed)0, (Fixed)(-950), false);
+		FlyToTheBounce(court);
+		Assert.Equal(1, court.Ball.fei);
+		Assert.True(court.Ball.feb.y < -640);
+		Assert.Equal(PointPhase.ve, court.Ball.fek);
+		Assert.Equal(0, court.Outcome);
+	}
+
+	// A second serve out (Serve's shot, recorded as the 2nd service) is a double fault: called once, through
+	// RecordFault, which counts it in the set's statistics (the match log's StatDoubleFaults) and the server's record.
+	[Fact]
+	public void DoubleFaultIsCountedInTheSetsStatistics()
+	{
+		CCourt court = LiveBallAt((Fixed)80, (Fixed)(-1159), (Fixed)265);
+		court.Outcome = 1;
+		PlayerController server = court.Players[0];
+		server.Shoot(PlayerController.PendingEnemy, (Fixed)(-100), (Fixed)950, true);
+		FlyToTheBounce(court);
+		Assert.Equal((PointPhase)1, court.Ball.fek);
+		Assert.Equal(1, court.BallStates[court.CurrentSet2][0].Values[9].cxs());
+		Assert.Equal(new[] { 1, 1 }, new[] { server.Car.Matrix[6][0], server.Car.Matrix[6][2] });
+	}
+
 	// Training: the ball machine on the far side feeds a ball; the computer player plans where he'll hit it and
 	// runs there (the plan's steer, then the run), coming nearer to his planned place step by step.
 	[Fact]
