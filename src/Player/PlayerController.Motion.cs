@@ -158,7 +158,8 @@ internal partial class PlayerController
         a.Speed = serve ? power : 90 + CGameTe.NextRandomValue() * 10;
         a.Precision = MathUtil.cwp(quality * 100, (Fixed)0, (Fixed)100);
         Game.Ball.bss(Game.Ball.x, Game.Ball.y, Game.Ball.z, false);
-        Game.RecordAction(this, serve ? 5 + Game.Outcome : a.deh == Facing.Smash ? 4 : (int)a.deh, serve ? ActionKind.dax : CurrentAction);
+        if (Game.Ball.fek == PointPhase.ve)
+            Game.RecordAction(this, serve ? 5 + Game.Outcome : a.deh == Facing.Smash ? 4 : (int)a.deh, serve ? ActionKind.dax : CurrentAction);
         BuildFrame(a, a.Speed, (Fixed)0, spin, ClampMode.cyn);
         Game.Ball.bsm(serve);
     }

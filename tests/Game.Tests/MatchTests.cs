@@ -156,6 +156,20 @@ public class MatchTests
 		Assert.Equal(0, court.Outcome);
 	}
 
+	// A ball called out is dead: the other player's swing at it is not his shot (RecordAction), so the point is still
+	// lost by the side that hit it out.
+	[Fact]
+	public void BallCalledOutAndHitBackIsLostByItsHitter()
+	{
+		CCourt court = LiveBallAt((Fixed)0, (Fixed)(-1300), (Fixed)90);
+		court.Players[0].Shoot(PlayerController.PendingEnemy, (Fixed)0, (Fixed)1500, false);
+		FlyToTheBounce(court);
+		Assert.Equal((PointPhase)1, court.Ball.fek);
+		court.Players[1].Shoot(PlayerController.PendingEnemy, (Fixed)0, (Fixed)(-900), false);
+		court.Debugger(-1, true);
+		Assert.Equal(new[] { 0, 1 }, new[] { court.FaultCounts[0], court.FaultCounts[1] });
+	}
+
 	// A second serve out (Serve's shot, recorded as the 2nd service) is a double fault: called once, through
 	// RecordFault, which counts it in the set's statistics (the match log's StatDoubleFaults) and the server's record.
 	[Fact]
