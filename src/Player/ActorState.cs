@@ -142,7 +142,6 @@ internal partial class ActorState : ActorBase
         Point3 vel = this.biv;
         Fixed dt = this.fev;
         Fixed g = FixedConst.cyk(981);
-        Fixed drag = 1 - FixedConst.cym(2);
         int bounces = 0;
         this.ffi[0] = this.ffi[1] = this.ffj[0] = this.ffj[1] = -1;
         this.bix = 0;
@@ -155,14 +154,11 @@ internal partial class ActorState : ActorBase
             s.Speed = vel;
             s.Time = i * dt;
             Fixed vz = vel.z;
-            vel.x = (vel.x + this.fez * dt) * drag;
-            vel.y = vel.y * drag;
-            vel.z = vel.z * drag - (g + this.ffa) * dt;
+            FlightStep(ref pos, ref vel, this.fez, g + this.ffa, dt);
             if (vz > 0 && vel.z <= 0 && this.ffi[bounces] == -1)
             {
                 this.ffi[bounces] = i;
             }
-            pos += vel * dt * 100;
             if (pos.z <= 0 && vel.z < 0)
             {
                 pos.z = -pos.z;
@@ -188,6 +184,19 @@ internal partial class ActorState : ActorBase
         }
         this.fff = i;
         this.fef = i * dt;
+    }
+
+    // The air's drag on the ball, each step.
+    internal static readonly Fixed Drag = 1 - FixedConst.cym(2);
+
+    // One step (dt s) of a flight: the velocity (m/s) slowed by the drag, pushed by the side spin and pulled down by the
+    // gravity (with the top spin); the position (cm) moves by it.
+    internal static void FlightStep(ref Point3 pos, ref Point3 vel, Fixed side, Fixed gravity, Fixed dt)
+    {
+        vel.x = (vel.x + side * dt) * Drag;
+        vel.y = vel.y * Drag;
+        vel.z = vel.z * Drag - gravity * dt;
+        pos += vel * dt * 100;
     }
 
     // One step of the flight.

@@ -179,7 +179,7 @@ internal partial class PlayerController
     }
 
     // Launch velocity b (m/s) from a to the target (c, d) at e km/h, with the spins f (side) and g (top, m/s2): solved
-    // for the flight that ActorState.bsl samples (its drag, the side spin, gravity plus the top spin), so that its first
+    // for the flight that ActorState.bsl samples (FlightStep: its drag, the side spin, gravity plus the top spin), so that its first
     // bounce is at the target after as many steps as the ball takes at e km/h, or more while that flight would cross
     // the net's plane lower than the umpire's net call (91 cm) and the ball's radius. The aim's error is cfq's.
     internal ActorState.PlayerState cfv(Point3 a, out Point3 b, ref Fixed c, ref Fixed d, Fixed e, ref Fixed f, ref Fixed g, Facing h, Fixed i, ClampMode j, bool k, bool l, bool m)
@@ -189,7 +189,7 @@ internal partial class PlayerController
         Fixed speed = MathUtil.Max((Fixed)1, e * FixedConst.cym(278));
         Fixed dt = CGameTe.eyq;
         Fixed scale = dt * 100;
-        Fixed drag = 1 - FixedConst.cym(2);
+        Fixed drag = ActorState.Drag;
         Fixed gravity = FixedConst.cyk(981) + g;
         // After n steps: power = drag^n, sumA = the sum of drag^1..n (each step's share of the launch velocity), sumB =
         // the sum of sumA (the side spin's), sumC = the sum of 1 + drag + ... + drag^(step-1) (gravity's).
@@ -216,10 +216,7 @@ internal partial class PlayerController
             Point3 vel = b;
             while (pos.y * a.y > 0 && pos.z > 0)
             {
-                vel.x = (vel.x + f * dt) * drag;
-                vel.y = vel.y * drag;
-                vel.z = vel.z * drag - gravity * dt;
-                pos += vel * dt * 100;
+                ActorState.FlightStep(ref pos, ref vel, f, gravity, dt);
             }
             if (pos.z >= 91 + FixedConst.cyk(335))
             {
