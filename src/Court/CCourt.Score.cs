@@ -4,6 +4,19 @@ namespace n
     {
         internal void jc(int side, bool resetTimer)
         {
+            // The server's statistics (the match log's columns): a point played on the first serve in counts in
+            // Values[0], on the second in Values[3], and the server's win of it in [1] / [4]; a double fault (the
+            // second serve the last shot, the point lost) is counted by RecordFault in [9] instead. The server is
+            // Receiver (UpdateCourtPlay runs his UpdateState, the serve; CurrentPlayer returns it).
+            int serving = Receiver & 1;
+            if (PlayerStates[1] != 6 || side == serving)
+            {
+                BallStates[CurrentSet2][serving].Values[Outcome * 3]++;
+                if (side == serving)
+                {
+                    BallStates[CurrentSet2][serving].Values[Outcome * 3 + 1]++;
+                }
+            }
             SetStage(side);
             LastHitIndex = side;
             CountPoint(side);

@@ -162,6 +162,11 @@ internal partial class PlayerController
             Game.RecordAction(this, serve ? 5 + Game.Outcome : a.deh == Facing.Smash ? 4 : (int)a.deh, serve ? ActionKind.dax : CurrentAction);
         BuildFrame(a, a.Speed, (Fixed)0, spin, ClampMode.cyn);
         Game.Ball.bsm(serve);
+        if (serve)
+        {
+            Fixed[] stats = Game.BallStates[Game.CurrentSet2][ActiveSide & 1].Values;
+            stats[5] = MathUtil.Max(stats[5], a.Speed);
+        }
     }
 
     // The player's pressed action: he plans his hit of the coming ball (its step and stroke, PlanIntercept) unless he

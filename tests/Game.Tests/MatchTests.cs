@@ -185,6 +185,35 @@ public class MatchTests
 		Assert.Equal(new[] { 1, 1 }, new[] { server.Car.Matrix[6][0], server.Car.Matrix[6][2] });
 	}
 
+	// Each point's end counts the server's points for the match log by the serve they were played on: won on the first
+	// serve in (Values[0], [1]), lost after a second serve in and a return (Values[3] only), a double fault (neither:
+	// RecordFault counts it); the fastest serve is the fastest of their speeds (Values[5]).
+	[Fact]
+	public void ServersPointsAreCountedByTheServeTheyWerePlayedOn()
+	{
+		CCourt court = LiveBallAt((Fixed)80, (Fixed)(-1159), (Fixed)265);
+		// The server is Receiver (UpdateCourtPlay runs his serve), CurrentPlayer returns.
+		court.Receiver = 0;
+		court.CurrentPlayer = 1;
+		Fixed[] stats = court.BallStates[court.CurrentSet2][0].Values;
+		Fixed fastest = (Fixed)0;
+		void Serve()
+		{
+			court.Players[0].Shoot(PlayerController.PendingEnemy, (Fixed)(-100), (Fixed)450, true);
+			fastest = MathUtil.Max(fastest, PlayerController.PendingEnemy.Speed);
+		}
+		Serve();
+		court.Debugger(0, true);
+		court.Outcome = 1;
+		Serve();
+		court.Players[1].Shoot(PlayerController.PendingEnemy, (Fixed)0, (Fixed)(-900), false);
+		court.Debugger(1, true);
+		Serve();
+		court.Debugger(1, true);
+		Assert.Equal(new[] { 1, 1, 1, 0 }, new[] { stats[0].cxs(), stats[1].cxs(), stats[3].cxs(), stats[4].cxs() });
+		Assert.True(fastest > 100 && stats[5] == fastest);
+	}
+
 	// Training: the ball machine on the far side feeds a ball; the computer player plans where he'll hit it and
 	// runs there (the plan's steer, then the run), coming nearer to his planned place step by step.
 	[Fact]
