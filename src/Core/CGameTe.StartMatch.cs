@@ -38,8 +38,12 @@ internal partial class CGameTe
 		{
 			court.SetScores[i][0] = court.SetScores[i][1] = 0;
 			court.PenaltyTable[i][0] = court.PenaltyTable[i][1] = -1;
+			court.BallStates[i][0].Reset4();
+			court.BallStates[i][1].Reset4();
 		}
 		court.FaultCounts[0] = court.FaultCounts[1] = court.DoubleFaults[0] = court.DoubleFaults[1] = 0;
+		// The time between points (the match log's bracketed total) and the set's start (the demo's check) are this match's.
+		court.ExtraMinutes = court.ServeTimer = court.ClockOffset = 0;
 		if (career && args.hsj.fpn(1) == "Resume")
 		{
 			CGame.Saves.GiveScore(court);

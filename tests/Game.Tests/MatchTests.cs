@@ -308,11 +308,14 @@ public class MatchTests
 		Assert.True(System.IO.File.Exists(CGameSys.m_DemoName));
 		Assert.Contains(court.PlayerNames[winner], System.IO.File.ReadAllText("MatchLog - TrainingClub.001.html"));
 	}
-	// Its demo, played back after it through the ticks ("StartMatch Demo <name>"), gives the same match: score and time.
+	// Its demo, played back after it through the ticks ("StartMatch Demo <name>"), gives the same match: score, time and
+	// the match log's statistics (the second match on the court counts its own). Best of three tie-breaks: the
+	// playback's check of a set's start (ServeTimer) passes on the second set.
 	[Fact]
 	public void ComputerMatchsDemoPlaysBackTheSameMatch()
 	{
 		CGameTe game = MatchGame(true);
+		Telemetry.SaveStore.dxh("Match", "Sets", 2.0);
 		CCourt court = CGameTe.exy;
 		string[] results = new string[2];
 		// The playback's checks of each point's end (ReadFrame: frame, clock, random numbers) report on the error output.
@@ -326,7 +329,8 @@ public class MatchTests
 				FixedStep(game);
 			System.Console.SetError(output);
 			Assert.False(CGameTe.eyk);
-			results[run] = string.Join(" ", court.SetScores[0]) + " " + string.Join(" ", court.PenaltyTable[0]) + " " + string.Join(" ", court.DoubleFaults) + " " + CGameTe.dao.vu + " " + court.Players[0].fatigue.vu;
+			results[run] = string.Join(" ", court.SetScores[0]) + " " + string.Join(" ", court.PenaltyTable[0]) + " " + string.Join(" ", court.DoubleFaults) + " " + CGameTe.dao.vu + " " + court.Players[0].fatigue.vu
+				+ " " + string.Join(" ", System.Array.ConvertAll(court.BallStates[5][0].Values, v => v.vu)) + " " + court.BonusSeconds[5] + " " + court.CurrentSet2;
 		}
 		CGameSys.m_PendingScene = null;
 		Assert.Equal(results[0], results[1]);
