@@ -292,7 +292,7 @@ internal partial class TournamentData {
 						if (competition == 0) {
 							coach.Tournaments[(int)chosen.Week].Double = true;
 							coach.Tournaments[(int)chosen.Week].Tournament = (short)bank;
-						} else if (chosen.Brackets[0][1] != -1) {
+						} else if (chosen.Brackets[1][1] != -1) {
 							TryDrawNextOpponent(player, global::QualifKind.Manual, 1, 0, chosen.Brackets[1][1]);
 						}
 					}
@@ -333,7 +333,7 @@ internal partial class TournamentData {
 					count++;
 				}
 			}
-			if (bracket.Lane != 0) {
+			if (bracket.Lane == -1) {
 				break;
 			}
 		}
