@@ -708,8 +708,8 @@ internal partial class TournamentData
 					continue;
 				}
 				CoachData.PlayerState state = GetTourDraw(player);
-				CoachData.PlayerState.TournamentEntry nextEntry = state.Tournaments[(tournament.Week + 1) % 52];
-				CoachData.PlayerState.TournamentEntry afterEntry = state.Tournaments[(tournament.Week + 2) % 52];
+				CoachData.PlayerState.TournamentEntry nextEntry = state.Tournaments[tournament.Week % 52 + 1];
+				CoachData.PlayerState.TournamentEntry afterEntry = state.Tournaments[(tournament.Week + 1) % 52 + 1];
 				if (!Telemetry.SaveStore.dwz("WT_Intern", "SkipTillSelectedTournament", false))
 				{
 					PostEvent(EventKind2.ForcedEntry, k + BracketSize, type, tourNum, (RankBetter[0] ? 1 : 0) + (RankBetter[1] ? 2 : 0), 0f, false);
@@ -743,7 +743,7 @@ internal partial class TournamentData
 					}
 					else if (RankBetter[n] && current != -1)
 					{
-						AssignTournamentSlot(slot, n, tournament.Week, -(booked + 1), 0, TourKind.Any, -1, -1);
+						AssignTournamentSlot(slot, n, tournament.Week, -(current + 1), 0, TourKind.Any, -1, -1);
 						PlaceEntry(player.TourNum, BankMode.None, n, -1, true, -1, -1);
 					}
 				}
@@ -760,10 +760,10 @@ internal partial class TournamentData
 				}
 				if (requireUnplayed && !entered)
 				{
-					state.Tournaments[(tournament.Week + 1) % 52] = nextEntry;
+					state.Tournaments[tournament.Week % 52 + 1] = nextEntry;
 					if (tournament.Sets[0] > 1)
 					{
-						state.Tournaments[(tournament.Week + 2) % 52] = afterEntry;
+						state.Tournaments[(tournament.Week + 1) % 52 + 1] = afterEntry;
 					}
 					return !skip;
 				}
