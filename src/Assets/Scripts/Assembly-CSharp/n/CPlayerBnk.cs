@@ -282,14 +282,12 @@ namespace n {
             stream.dus (this.Grunt);
             stream.dup (this.GruntFrequency);
             stream.dup (this.SurnameStart);
+            int count = 0;
             for (int pass = 0; pass < 2; pass++) {
-                int count = 0;
                 for (int index = 0; index < this.Outfit.Length; index++) {
                     SOutfitCfg cfg = this.Outfit[index];
-                    if (!cfg.IsEmpty ()) {
-                        if (pass == 1) { cfg.Write (stream); }
-                        count++;
-                    }
+                    if ((pass == 0) && !cfg.IsEmpty ()) { count = index + 1; }
+                    if ((pass == 1) && (index < count)) { cfg.Write (stream); }
                 }
                 if (pass == 0) { stream.dup ((byte) count); }
             }
