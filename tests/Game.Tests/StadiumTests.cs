@@ -55,6 +55,12 @@ public class StadiumTests
 		court.Ball.cyr = new Point3((Fixed)400, (Fixed)(-600), (Fixed)100);
 		court.SyncServeState();
 		Assert.NotEqual(offset, CGameTe.fao.fjk);
+		// Two screens: each view faces the court from its own end, the far one turned round like the single view.
+		Telemetry.SaveStore.dxh("Display", "NbScreen", 2.0);
+		court.ApplyCameraLayout();
+		Assert.All(CGameTe.fan, view => Assert.Equal(view.cyr.z > 0 ? Mathf.PI : 0f, view.fil.y, 3));
+		Telemetry.SaveStore.dxh("Display", "NbScreen", 1.0);
+		court.ApplyCameraLayout();
 		// The 3D stadium set in the ini: RefreshMeshLod changes the mode, the scene's stadium is bound and the crowd built.
 		CStadiumDesc stadium = new GameObject("Stadium01").AddComponent<CStadiumDesc>();
 		stadium.m_Ground = new GameObject("Ground");

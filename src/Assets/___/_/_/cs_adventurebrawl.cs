@@ -639,7 +639,7 @@ namespace n
           c.cyr.y = Conditions.Height;
           c.fil.x = -Conditions.Angle;
           c.cyr.z = ((i == 0) == bSwap) ? Conditions.Dist : -Conditions.Dist;
-          c.fil.y = ((i == 0) == bSwap) ? Mathf.PI : 0;
+          c.fil.y = 0f;
           if( c.cyr.z > 0 ) {
             c.fil.y = c.fil.y + Mathf.PI;
           }
@@ -802,10 +802,12 @@ namespace n
             } else {
               Debug.LogWarningFormat( "Can't do attrition on {0} with {1} because the dimensions don't match ({2}x{3} vs {4}x{5})", sCourtName, sTextureUsed,
                 CourtTexture.width, CourtTexture.height, tEnvUsed.width, tEnvUsed.height );
+              Telemetry.Free( ref tEnvUsed, bTexUsed );
             }
           }
         } else { // No environment erosion
           AttritionLevel = 0f;
+          Telemetry.Free( ref tEnvUsed, bTexUsed );
         }
         if( CourtTexture == null ) { // No used court tex
           CourtTexture = SaveStream.drc( sCourtName, out IsTextureShared, true, true, true, false );
