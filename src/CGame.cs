@@ -140,7 +140,7 @@ internal partial class TournamentData
 			drawOut.foz((float)foundDraw);
 			positionOut.foz((float)foundPosition);
 			args.hsj.fpl((double)foundIndex, -1);
-			Telemetry.SaveStore.dxh("Board", "LastResult", (double)this.GetNextRoundIndex(this.GetPlayer(playerNum), this.Tournaments[foundBank], drawType));
+			Telemetry.SaveStore.dxh("Board", "LastResult", (double)this.GetNextRoundIndex(this.GetPlayer(playerNum), this.Tournaments[foundBank], foundDraw));
 		}
 		else
 		{
