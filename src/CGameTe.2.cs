@@ -1020,7 +1020,7 @@ internal partial class CGameTe : CGame
 		while (index < count)
 		{
 			Vector3 position = camera.transform.position + camera.transform.forward * distance - camera.transform.right * spacing * (float)(rowSize - 1) * 0.5f + camera.transform.up * spacing * 0.2f * (float)(row - 3);
-			for (int j = 0; j < rowSize && index < count; j++, index++)
+			for (int j = 0; j < rowSize && index < count; j++)
 			{
 				Vector3 viewport = camera.WorldToViewportPoint(position);
 				if (viewport.x >= 0f && viewport.x <= 1f)

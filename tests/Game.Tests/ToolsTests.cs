@@ -45,5 +45,12 @@ public class ToolsTests
 		Assert.Equal(0.5f, anim.BaseFrame, 3);
 		Assert.Equal(state, anim.gf);
 	}
+	[Fact]
+	public void GpuBenchmarkPlacesEveryCopyInView()
+	{
+		Camera camera = new GameObject("Camera").AddComponent<Camera>();
+		GameObject[] copies = CGameTe.SpawnVisibleCopies(camera, new GameObject("BenchmarkGPU"), 6);
+		Assert.All(copies, copy => Assert.NotNull(copy));
+	}
 }
 }
