@@ -147,7 +147,10 @@ namespace n
                 num3 = Mathf.Max(0f, (num3 - 0.5f) * 2f);
                 this.Strength = Mathf.Lerp(1f, 0.25f, num3) * this.Character.geh;
             }
-            this.Character.fty.fh.localRotation = Quaternion.Lerp(localRotation, this.WristBone.fh.localRotation, this.BlendWeight * this.Strength * 0.25f);
+            if (this.WristBone != null)
+            {
+                this.Character.fty.fh.localRotation = Quaternion.Lerp(localRotation, this.WristBone.fh.localRotation, this.BlendWeight * this.Strength * 0.25f);
+            }
             this.Strength = Mathf.Min(1f, this.Strength + 4f * CGameSys.m_SecondByFrame);
             this.Character.SlotPrimary.fh.position = position;
             this.Character.SlotSecondary.fh.position = position2;
@@ -158,6 +161,10 @@ namespace n
                 this.Character.SlotThird.fh.localPosition = this.RacketBone.fh.localPosition;
             }
             ActorBase.BoneLink cBone2 = this.BoneMap[1];
+            if (cBone2 == null)
+            {
+                return;
+            }
             ActorBase.BoneLink cBone3 = this.fkn[1];
             Vector3 localPosition = cBone2.fh.localPosition;
             Vector3 localPosition2 = cBone3.fh.localPosition;
