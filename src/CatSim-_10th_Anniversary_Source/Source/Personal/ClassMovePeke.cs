@@ -487,7 +487,7 @@ internal partial class TournamentData
 					}
 					if (j == 0)
 					{
-						random *= Source.hur / (float)Source.Count;
+						random *= total / (float)(Source.Count - start);
 					}
 				}
 			}
