@@ -44,6 +44,11 @@ public class ToolsTests
 		Assert.Equal(1f, anim.Infos[1].cyh(), 3);
 		Assert.Equal(0.5f, anim.BaseFrame, 3);
 		Assert.Equal(state, anim.gf);
+		// A description that names another animation: without a player, only the description is read.
+		File.WriteAllText(folder + "Renamed", "anim: Other\nauthor: John Doe\n");
+		PlayerController.InitAnimLists();
+		Assert.Null(anim.Load(folder, "Renamed", state, null));
+		Assert.Equal("John Doe", anim.Author);
 	}
 	[Fact]
 	public void GpuBenchmarkPlacesEveryCopyInView()

@@ -152,8 +152,11 @@ namespace n
 			CAnimList.CAnimInfo info = PlayerController.FindAnim(state, name, out acceleration, source, out bundle, prefix, reload);
 			AnimationClip strike = info?.m_Strike;
 			string key = PlayerController.gbs[(int)state] + "01";
-			player.fkt[key] = strike;
-			player.frp.fkt[key] = strike;
+			if (player != null)
+			{
+				player.fkt[key] = strike;
+				player.frp.fkt[key] = strike;
+			}
 			HasLow = (HasHigh = false);
 			if (info != null)
 			{
@@ -179,7 +182,10 @@ namespace n
 						Author = info.m_Author;
 					}
 				}
-				name = info.m_Strike.name;
+				if (strike != null)
+				{
+					name = strike.name;
+				}
 				if (m_Heighted)
 				{
 					for (int j = 0; j < 2; j++)
@@ -196,7 +202,10 @@ namespace n
 							{
 								HasHigh = true;
 							}
-							player.fkt[heightKey] = clip;
+							if (player != null)
+							{
+								player.fkt[heightKey] = clip;
+							}
 						}
 					}
 				}
