@@ -295,8 +295,8 @@ internal class SaveStream
 			copy.name = texture.name;
 			texture = copy;
 		}
-		if (unreadable && !shared)
-			texture.Apply(true, true);
+		if (!shared)
+			texture.Apply(true, unreadable);
 		return texture;
 	}
 
