@@ -70,6 +70,8 @@ internal class OutfitData
 
     public static bool operator !=(OutfitData a, OutfitData b)
     {
+        if ((object)a == null || (object)b == null)
+            return (object)a != (object)b;
         return !object.Equals((object)(string)a.Code, (object)(string)b.Code) || ((int)a.Number != (int)b.Number || (int)a.Rating != (int)b.Rating) || ((int)a.Warmth != (int)b.Warmth || (int)a.Comfort != (int)b.Comfort || (int)a.Durability != (int)b.Durability
             || ((int)a.Price != (int)b.Price || a.IsOwned != b.IsOwned));
     }
