@@ -189,7 +189,7 @@ internal partial class TournamentData
     internal ulong ComputeCrc(int y, int year, bool check = true, int wta = -1)
     {
         AccumulateCrc(y, year, 1, CrcAccumulator, check, wta);
-        return CrcAccumulator[0];
+        return CrcAccumulator[y - year];
     }
 
     internal void AccumulateCrc(int y, int year, int nb, ulong[] crcs, bool check = true, int wta = -1)
