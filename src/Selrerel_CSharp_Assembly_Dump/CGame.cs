@@ -1,7 +1,7 @@
 internal partial class CGame : CGameSys {
     internal const int NoSlot = -1;
     internal const string DurationFormat = "0.0";
-    internal const int FirstSlot = 1;
+    internal const int FirstSlot = 0;
     internal const int SecondSlot = 1;
     internal const int ThirdSlot = 2;
     public bool m_LoadMenuWhenStartGame;
