@@ -108,7 +108,7 @@ partial class TournamentData
 			if (YearRanges == null) return true;
 			for (int j = YearRanges.Length, i = 0; i < j; i += 2)
 			{
-				if (y >= YearRanges[i]) return y <= YearRanges[1];
+				if (y >= YearRanges[i]) return y <= YearRanges[i + 1];
 			}
 			return false;
 		}
