@@ -301,7 +301,8 @@ internal partial class TournamentData
 		TournamentData.EntryStatus partnerStatus = hasPartner ? this.GetEntryStatus((int)player.Partner[0], (int)bracket.BnkNum, iSex) : TournamentData.EntryStatus.Available;
 		if (status != TournamentData.EntryStatus.Available || partnerStatus != TournamentData.EntryStatus.Available)
 		{
-			TournamentData.CategoryInfo currentCategory = this.Categories[(int)this.Tournaments[(int)player.Seed].Category];
+			int currentBnk = (player.Seed != -1) ? (int)player.Seed : ((hasPartner && partner.Seed != -1) ? (int)partner.Seed : (int)bracket.BnkNum);
+			TournamentData.CategoryInfo currentCategory = this.Categories[(int)this.Tournaments[currentBnk].Category];
 			if (status != TournamentData.EntryStatus.Blocked && partnerStatus != TournamentData.EntryStatus.Blocked && category.Tour == currentCategory.Tour && (int)category.TypeRank >= (int)currentCategory.TypeRank - 1)
 			{
 				if (player.Human || (hasPartner && partner.Human))
@@ -813,7 +814,7 @@ internal partial class TournamentData
 						TournamentData.Bracket other = this.BracketsByPlayer[m][iSex ^ 1];
 						if (other.BnkNum != -1 && !other.Qualif)
 						{
-							int index = this.FindMatchIndex(bnm, player.TourNum, true);
+							int index = this.FindMatchIndex(other, player.TourNum, true);
 							if (index == -1 && iSex == 0 && player.Partner[1] != -1)
 							{
 								index = this.FindMatchIndex(other, (int)player.Partner[1], true);
