@@ -186,7 +186,7 @@ internal partial class PeerSync: NetBase
 					angle += 6.2831855f;
 				}
 
-				direction = UnityEngine.Mathf.RoundToInt(angle * 64 / 6.2831855f);
+				direction = UnityEngine.Mathf.RoundToInt(angle * 64 / 6.2831855f) & 63;
 			}
 			else
 			{
@@ -707,7 +707,7 @@ internal partial class PeerSync: NetBase
 							int head = SendHead & 8191;
 							if (first > head + 63)
 							{
-								head += 8191;
+								head += 8192;
 							}
 
 							Assert.dyg(first < head, string.Empty);
