@@ -231,7 +231,7 @@ namespace n
 						}
 						this.LineJudgeSpares[k] = new CObject3D(this.LineJudgeName, CObject3D.MaterialMode.dcd, false);
 					}
-					this.SetHudElement(this.LineJudges[k], CCourt.HudElement.jg, "LineJudgeSkin", null);
+					this.SetHudElement(this.LineJudgeSpares[k], CCourt.HudElement.jg, "LineJudgeSkin", null);
 					int judgeIndex = k % 2 + k / 2 * 5 + 3;
 					Transform objTransform = this.LineJudgeSpares[k].Transform;
 					Transform sourceTransform = this.LineJudges[judgeIndex].Transform;
