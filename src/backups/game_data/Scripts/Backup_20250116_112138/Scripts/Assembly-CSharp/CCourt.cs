@@ -775,7 +775,7 @@ namespace n
 			{
 				for (int k = 0; k < 2; k++)
 				{
-					BallStatesAlt[8 - j - 1][k] = BallStatesAlt[8 - j - 2][k];
+					BallStatesAlt[8 - j - 1][k].CopyFrom(BallStatesAlt[8 - j - 2][k]);
 				}
 			}
 			for (int k = 0; k < 2; k++)
