@@ -74,7 +74,7 @@ internal partial class CameraState
         fik.gameObject.SetActive(active);
     }
 
-    // The pitch fil.x is negative looking down (ApplyRenderSettings: -GameCamera.Angle; ghm.cs:183), Unity's x angle the other way.
+    // The pitch fil.x is negative looking down (ApplyRenderSettings: -GameCamera.Angle; CCourt.Camera.cs:183), Unity's x angle the other way.
     internal void Update(float blend)
     {
         fh.localPosition = Vector3.Lerp(fh.localPosition, cyr * 0.01f, blend);

@@ -7,7 +7,7 @@ using Xunit;
 public class DemoFrameTests
 {
 	// A frame that carries one changed strategy of the first side is read back whole: the writer tests the same
-	// 64-bit mask bits (side * 32 + item) as the reader and the setter (PlayerController.cs:126).
+	// 64-bit mask bits (side * 32 + item) as the reader and the setter (PlayerController.Strategy.cs:126).
 	[Fact]
 	public void LoadoutFrameWritesOnlyTheChangedSidesStrategy()
 	{
