@@ -8,7 +8,7 @@ internal class OutfitData
     internal byte Durability;
     internal byte Price;
     internal bool IsOwned;
-    internal string ArrayUtil = string.Empty;
+    internal string Name = string.Empty;
 
     public OutfitData()
     {
@@ -22,7 +22,7 @@ internal class OutfitData
 
     public void Write(ByteWriter a)
     {
-        a.WriteString(this.ArrayUtil);
+        a.WriteString(this.Name);
         a.WriteString(this.Code);
         a.dfq(this.Number);
         a.dfn(this.Rating);
@@ -35,7 +35,7 @@ internal class OutfitData
 
     public void Read(ByteReader a)
     {
-        this.ArrayUtil = a.ReadString();
+        this.Name = a.ReadString();
         this.Code = a.ReadString();
         this.Number = a.fqj();
         this.Rating = a.fql();
@@ -106,7 +106,7 @@ namespace n
 
         public override string ToString()
         {
-            return this.ArrayUtil ?? "--null--";
+            return this.Name ?? "--null--";
         }
 
         internal int Write(global::SaveStream a)
@@ -114,7 +114,7 @@ namespace n
             a.dul(!this.IsEmpty());
             if (!this.IsEmpty())
             {
-                a.dus(this.ArrayUtil);
+                a.dus(this.Name);
                 a.dus(this.Code);
             }
             a.dui(this.Number);
@@ -135,12 +135,12 @@ namespace n
                 bool hasId = (int)legacyId != 65535;
                 if (hasId)
                 {
-                    this.ArrayUtil = a.dua();
+                    this.Name = a.dua();
                     this.Code = ((int)legacyId).ToString();
                 }
                 else
                 {
-                    this.ArrayUtil = string.Empty;
+                    this.Name = string.Empty;
                     this.Code = null;
                 }
             }
@@ -149,12 +149,12 @@ namespace n
                 bool hasCode = a.dtu();
                 if (hasCode)
                 {
-                    this.ArrayUtil = a.dua();
+                    this.Name = a.dua();
                     this.Code = a.dua();
                 }
                 else
                 {
-                    this.ArrayUtil = string.Empty;
+                    this.Name = string.Empty;
                     this.Code = null;
                 }
             }
@@ -169,7 +169,7 @@ namespace n
 
         internal void Clear()
         {
-            this.ArrayUtil = string.Empty;
+            this.Name = string.Empty;
             this.ResetId();
         }
 
@@ -181,7 +181,7 @@ namespace n
         internal void CopyFrom(n.SOutfitCfg a)
         {
             base.CopyFrom(a);
-            this.ArrayUtil = a.ArrayUtil;
+            this.Name = a.Name;
         }
 
         internal n.SOutfitCfg Clone()

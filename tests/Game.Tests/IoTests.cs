@@ -28,7 +28,7 @@ public class IoTests
 	public void OutfitCfgSavedAndLoadedWithSaveStreamAndItsOldVersion()
 	{
 		DataFolder.Enter();
-		n.SOutfitCfg a = new n.SOutfitCfg { ArrayUtil = "Shirt", Code = "A12", Number = 7, Rating = -1, Warmth = 9, Comfort = 8, Durability = 25, Price = 3, IsOwned = true };
+		n.SOutfitCfg a = new n.SOutfitCfg { Name = "Shirt", Code = "A12", Number = 7, Rating = -1, Warmth = 9, Comfort = 8, Durability = 25, Price = 3, IsOwned = true };
 		SaveStream file = SaveStream.Create("Saves/Outfit.sav");
 		file.WriteChunkHeader(1, 9);
 		a.Write(file);
@@ -43,8 +43,8 @@ public class IoTests
 		old.Load(file, 8);
 		file.Close();
 		Assert.True(a == b);
-		Assert.Equal("Shirt", b.ArrayUtil);
-		Assert.Equal(("Old", "12", (byte)9, false), (old.ArrayUtil, old.Code, old.Warmth, old.IsOwned));
+		Assert.Equal("Shirt", b.Name);
+		Assert.Equal(("Old", "12", (byte)9, false), (old.Name, old.Code, old.Warmth, old.IsOwned));
 		Assert.Null(SaveStream.drl("Saves/Missing.sav", FileAccess.Read, true));
 	}
 
