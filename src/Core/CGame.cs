@@ -55,7 +55,7 @@ internal partial class CGame : CGameSys {
     }
 
     internal void OnApplicationQuit() {
-        if (!Telemetry.SaveStore.dwz("WT_Intern", "CreatingNewGame", false) && !Telemetry.SaveStore.dwz("WT_Intern", "NoSave", false) && CGame.Saves.HasError) {
+        if (!Telemetry.SaveStore.dwz("WT_Intern", "CreatingNewGame", false) && !Telemetry.SaveStore.dwz("WT_Intern", "NoSave", false) && CGame.Saves.NeedsSave) {
             if (!CGameSys.m_pDevMode.cjv() || Localizer.hyh) {
                 if (!CGame.SaveLoaded) {
                     CGame.Saves.SaveToFile("WT_Current.Sav", TournamentData.SaveMode.Quick);

@@ -351,7 +351,7 @@ internal partial class CGameTe : CGame
 		}
 		bool matchRunning = exy.aes != Difficulty2.xt;
 		bool inLoadedMatch = CGame.Saves.cqj == TournamentData.ClipSet.can;
-		bool canAutosave = CGame.Saves.HasError && Telemetry.SaveStore.dxa("Game", "Autosave", 3, true) >= 1 && !Telemetry.SaveStore.dwz("WT_Intern", "CreatingNewGame", false) && !Telemetry.SaveStore.dwz("WT_Intern", "NoSave", false) && (!CGameSys.m_pDevMode.cjv() || Localizer.hyh) && !CGame.SaveLoaded;
+		bool canAutosave = CGame.Saves.NeedsSave && Telemetry.SaveStore.dxa("Game", "Autosave", 3, true) >= 1 && !Telemetry.SaveStore.dwz("WT_Intern", "CreatingNewGame", false) && !Telemetry.SaveStore.dwz("WT_Intern", "NoSave", false) && (!CGameSys.m_pDevMode.cjv() || Localizer.hyh) && !CGame.SaveLoaded;
 		CGameTe.fbx = false;
 		if (inLoadedMatch)
 		{
@@ -389,7 +389,7 @@ internal partial class CGameTe : CGame
 			CGameTe.fbu.Set();
 		}
 		CGameTe.exz = null;
-		CGame.Saves.HasError = false;
+		CGame.Saves.NeedsSave = false;
 		base.OnApplicationQuit();
 	}
 

@@ -147,7 +147,7 @@ internal partial class TournamentData
 		this.Season = new CalendarEntry();
 		this.CurrentSave.Reset();
 		this.IsLocked = false;
-		this.HasError = true;
+		this.NeedsSave = true;
 		this.NotifyMode(mode);
 	}
 
@@ -264,7 +264,7 @@ internal partial class TournamentData
 		}
 		if (loaded)
 		{
-			this.HasError = true;
+			this.NeedsSave = true;
 			this.AddRecentPath(path, this.m_WTA);
 		}
 		else if (startNewIfRefused)

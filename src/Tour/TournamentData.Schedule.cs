@@ -944,7 +944,7 @@ internal partial class TournamentData
 		if (ErrorStatus == ErrorState.Failed)
 		{
 			Debug.LogError("Bug #741");
-			HasError = false;
+			NeedsSave = false;
 			CGameSys.m_pCurrent.ReportError(ErrorCode.Bug741);
 		}
 		if (ModeState.Mode != 0)

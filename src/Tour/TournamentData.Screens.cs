@@ -111,7 +111,7 @@ internal partial class TournamentData
 	// Marks the career changed after a screen edited it, and saves it when asked.
 	internal void bam(string screen, bool save, int player)
 	{
-		this.HasError = true;
+		this.NeedsSave = true;
 		Telemetry.SaveStore.dxe("WT_Intern", "LastScreen", screen);
 		if (save && (GameConfig.IsEnabled || !CGameSys.m_Trial))
 			this.SaveToFile("WT_Current.Sav", SaveMode.Quick);

@@ -619,7 +619,7 @@ internal partial class TournamentData
 
     internal int CurrentBank2;
 
-    internal bool HasError;
+    internal bool NeedsSave;
 
     internal bool HasWarning;
 
