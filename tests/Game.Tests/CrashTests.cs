@@ -10,7 +10,7 @@ namespace Game.Tests
 {
 using Assert = Xunit.Assert;
 
-// Crash logs and upload (job 17): a crash inside an il section, and the form upload to a local listener.
+// Crash logs and upload: a crash inside an il section, and the form upload to a local listener.
 public class CrashTests
 {
 	[Fact]

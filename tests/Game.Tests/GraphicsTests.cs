@@ -1,4 +1,4 @@
-// Graphics and sound settings, pause (job 14): ApplyGraphicsQuality -> the ini, ApplyRenderSettings -> the court's
+// Graphics and sound settings, pause: ApplyGraphicsQuality -> the ini, ApplyRenderSettings -> the court's
 // camera and shadows, RefreshAllCameras, ApplyAudioVolumes, and the pause on focus loss stopping the game's steps.
 using System.Reflection;
 using UnityEngine;

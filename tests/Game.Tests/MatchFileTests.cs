@@ -5,7 +5,7 @@ namespace Game.Tests
 {
 using Assert = Xunit.Assert;
 
-// Saved matches, demo files and the replay of the last point (jobs 9-11).
+// Saved matches, demo files and the replay of the last point.
 public class MatchFileTests
 {
 	// The game object with its court in a match: two players (human and computer) on a new career.

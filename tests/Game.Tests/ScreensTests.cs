@@ -4,7 +4,7 @@ namespace Game.Tests
 {
 using Assert = Xunit.Assert;
 
-// The career screens (issue 4): a menu's script command, run by name, fills its ini section.
+// The career screens: a menu's script command, run by name, fills its ini section.
 public class ScreensTests
 {
 	// The career's hub opened from its menu script finds the human player; its Palmares item opens that screen, whose

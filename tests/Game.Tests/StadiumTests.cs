@@ -1,4 +1,4 @@
-// The stadium and court (job 13): CStadium.ChangeMode's routine -> LoadCourtTextures -> RebuildScene (2D, then 3D
+// The stadium and court: CStadium.ChangeMode's routine -> LoadCourtTextures -> RebuildScene (2D, then 3D
 // through RefreshMeshLod), the camera, the crowd.
 using UnityEngine;
 using Xunit;

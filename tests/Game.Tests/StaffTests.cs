@@ -6,7 +6,7 @@ namespace Game.Tests
 {
 using Assert = Xunit.Assert;
 
-// Players and staff (job 5): the player bank's skills, ageing and photos, and the coach's staff payments.
+// Players and staff: the player bank's skills, ageing and photos, and the coach's staff payments.
 public class StaffTests
 {
 	[Fact]

@@ -1,4 +1,4 @@
-// Tools (job 15): Save2dCourt's picture of the court, the animation description files CAnim3D.Load reads.
+// Tools: Save2dCourt's picture of the court, the animation description files CAnim3D.Load reads.
 using System.Collections;
 using System.IO;
 using System.Reflection;

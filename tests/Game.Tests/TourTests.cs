@@ -5,7 +5,7 @@ namespace Game.Tests
 {
 using Assert = Xunit.Assert;
 
-// The career (issue 3): a new career from the database files, saved and loaded back through LoadSaveFile's checks.
+// The career: a new career from the database files, saved and loaded back through LoadSaveFile's checks.
 public class TourTests
 {
 	// A new career in a fresh data folder.

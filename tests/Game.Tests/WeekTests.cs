@@ -5,7 +5,7 @@ namespace Game.Tests
 {
 using Assert = Xunit.Assert;
 
-// The career's weeks (issue 3): each step of the tour's thread plays a week (the draw of a tournament starting that
+// The career's weeks: each step of the tour's thread plays a week (the draw of a tournament starting that
 // week made and played out, its prize money paid, its draw archived) and moves the calendar.
 public class WeekTests
 {
