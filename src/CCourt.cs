@@ -47,7 +47,7 @@ namespace n
                 {
                     NextPointTime += 1500;
                 }
-                global::Telemetry.SaveStore.dxh("Intern", "NextPointTime", (double)NextPointTime);
+                global::Telemetry.SaveStore.SetDouble("Intern", "NextPointTime", (double)NextPointTime);
             }
             aes = global::Difficulty2.xu;
             if (CallIndex == 0)
@@ -161,7 +161,7 @@ namespace n
 
         internal void SendScores()
         {
-            global::Telemetry.SaveStore.dxh("Intern", "TieBreak", (double)RallyPhase);
+            global::Telemetry.SaveStore.SetDouble("Intern", "TieBreak", (double)RallyPhase);
             for (int team = 0; team < 2; team++)
             {
                 string section = team != 0 ? "StatTeam2Set0" : "StatTeam1Set0";
@@ -169,19 +169,19 @@ namespace n
                 {
                     if (FaultCounts[team] < 10)
                     {
-                        global::Telemetry.SaveStore.dxe(section, "Score", FaultCounts[team].ToString("D2"));
+                        global::Telemetry.SaveStore.SetString(section, "Score", FaultCounts[team].ToString("D2"));
                     }
                     else
                     {
-                        global::Telemetry.SaveStore.dxh(section, "Score", (double)FaultCounts[team]);
+                        global::Telemetry.SaveStore.SetDouble(section, "Score", (double)FaultCounts[team]);
                     }
                 }
                 else
                 {
                     string key = "Score0" + (char)(49 + FaultCounts[team]);
-                    global::Telemetry.SaveStore.dxe(section, "Score", global::Localizer.ddo(key, true, false));
+                    global::Telemetry.SaveStore.SetString(section, "Score", global::Localizer.ddo(key, true, false));
                 }
-                global::Telemetry.SaveStore.dxh(section, "ScoreNum", (double)FaultCounts[team]);
+                global::Telemetry.SaveStore.SetDouble(section, "ScoreNum", (double)FaultCounts[team]);
             }
         }
 
@@ -474,14 +474,14 @@ namespace n
                         jf(0);
                         if (DoubleFaults[0] >= HomeSide)
                         {
-                            global::Telemetry.SaveStore.dxh("Intern", "Retired", 1.0);
+                            global::Telemetry.SaveStore.SetDouble("Intern", "Retired", 1.0);
                         }
                         global::CGameTe.LogLocalized("CheatingSet", new object[0]);
                         PendingCheat = global::CheatFlags.CheatWin;
                     }
                     else if (CheatBuffer == "mtkil")
                     {
-                        global::Telemetry.SaveStore.dxh("Intern", "Retired", 1.0);
+                        global::Telemetry.SaveStore.SetDouble("Intern", "Retired", 1.0);
                         DoubleFaults[0] = HomeSide;
                         jg(0, false);
                         PendingCheat = global::CheatFlags.CheatKill;
@@ -532,9 +532,9 @@ namespace n
                 server.ShowHud();
                 server.fxg.SetActive(true);
                 server.fxh.SetActive(true);
-                global::Telemetry.SaveStore.dxh("Intern", "TimeSweetSpot", global::Telemetry.iiz);
-                global::Telemetry.SaveStore.dxh("Intern", "HudSweetSpot", (double)PlayerStates[2]);
-                global::Telemetry.SaveStore.dxh("Intern", "SweetSpotSide", (double)(server.Circuit * Conditions.Orientation));
+                global::Telemetry.SaveStore.SetDouble("Intern", "TimeSweetSpot", global::Telemetry.iiz);
+                global::Telemetry.SaveStore.SetDouble("Intern", "HudSweetSpot", (double)PlayerStates[2]);
+                global::Telemetry.SaveStore.SetDouble("Intern", "SweetSpotSide", (double)(server.Circuit * Conditions.Orientation));
             }
         }
 
@@ -657,7 +657,7 @@ namespace n
                 sd = global::GaitKind.dbn;
             }
             this.ResetRally(true, false);
-            global::Telemetry.SaveStore.dxh("NW_Intern", "TimeResync", global::Telemetry.iiz);
+            global::Telemetry.SaveStore.SetDouble("NW_Intern", "TimeResync", global::Telemetry.iiz);
             RecordedAction = seed;
             ExtraMinutes -= DefaultPressure;
             global::NetBase.kna++;

@@ -42,7 +42,7 @@ internal partial class CGame : CGameSys {
     }
 
     internal static string GetCurrentSaveFile() {
-        return ((object)Telemetry.SaveStore == null || Telemetry.SaveStore.dwz("WT_Intern", "InWT", false) || CGameSys.m_Initializing == CGameSys.c.dnh) && (CGame.Saves != null && CGame.Saves.recentSavePaths[0] != null && SaveStream.FileExists(CGame.Saves.recentSavePaths[0], true)) ? CGame.Saves.recentSavePaths[0] : null;
+        return ((object)Telemetry.SaveStore == null || Telemetry.SaveStore.GetBool("WT_Intern", "InWT", false) || CGameSys.m_Initializing == CGameSys.c.dnh) && (CGame.Saves != null && CGame.Saves.recentSavePaths[0] != null && SaveStream.FileExists(CGame.Saves.recentSavePaths[0], true)) ? CGame.Saves.recentSavePaths[0] : null;
     }
 
     public override void UpdateSaveFlag() {
@@ -55,7 +55,7 @@ internal partial class CGame : CGameSys {
     }
 
     internal void OnApplicationQuit() {
-        if (!Telemetry.SaveStore.dwz("WT_Intern", "CreatingNewGame", false) && !Telemetry.SaveStore.dwz("WT_Intern", "NoSave", false) && CGame.Saves.NeedsSave) {
+        if (!Telemetry.SaveStore.GetBool("WT_Intern", "CreatingNewGame", false) && !Telemetry.SaveStore.GetBool("WT_Intern", "NoSave", false) && CGame.Saves.NeedsSave) {
             if (!CGameSys.m_pDevMode.cjv() || Localizer.hyh) {
                 if (!CGame.SaveLoaded) {
                     CGame.Saves.SaveToFile("WT_Current.Sav", TournamentData.SaveMode.Quick);
@@ -71,7 +71,7 @@ internal partial class CGame : CGameSys {
         double startTime = Telemetry.iba.dol();
         string result = null;
         CGame.Saves.Prepare();
-        if (!Telemetry.SaveStore.dwz("Game", "SaveCorrupted", false)) {
+        if (!Telemetry.SaveStore.GetBool("Game", "SaveCorrupted", false)) {
             Telemetry.SaveStore.SetBool("Game", "SaveCorrupted", true);
             Telemetry.SaveStore.Flush((string)null);
             CGame.Saves.Load("WT_Current.Sav", true);
@@ -84,7 +84,7 @@ internal partial class CGame : CGameSys {
         } else {
             UnityEngine.Debug.Log((object)"Info: last attempt to load the current saved game crashed ! Starting a new game instead\n");
             if (CGame.m_Trial) {
-                Telemetry.SaveStore.dxh("WT_Static", "WTA", (double)Telemetry.GetStamp(2));
+                Telemetry.SaveStore.SetDouble("WT_Static", "WTA", (double)Telemetry.GetStamp(2));
             }
             CGame.Saves.StartNew(TournamentData.ModeEvent.NewGame);
         }

@@ -8,10 +8,10 @@ internal abstract partial class CGameSys
 		if (NetBase.kio == NetBase.EStatus.kik)
 		{
 			n.CCourt court = CGameTe.exy;
-			int elo = Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 1000, true);
-			float expected = 1f / (1f + UnityEngine.Mathf.Pow(10f, (Telemetry.SaveStore.dxa("NW_Intern", "OtherELO", 1000, true) - elo) / 400f));
+			int elo = Telemetry.SaveStore.GetInt("OnlineRanking", "Elo", 1000, true);
+			float expected = 1f / (1f + UnityEngine.Mathf.Pow(10f, (Telemetry.SaveStore.GetInt("NW_Intern", "OtherELO", 1000, true) - elo) / 400f));
 			int won = Telemetry.Index(court.DoubleFaults[Telemetry.dkk(NetBase.IsHost)] >= court.HomeSide);
-			this.SubmitOnlineResult(elo + UnityEngine.Mathf.RoundToInt(32f * (won - expected)), Telemetry.SaveStore.dxa("OnlineRanking", "NbGame", 0, true) + 1, Telemetry.SaveStore.dxa("OnlineRanking", "NbGiveUp", 0, true));
+			this.SubmitOnlineResult(elo + UnityEngine.Mathf.RoundToInt(32f * (won - expected)), Telemetry.SaveStore.GetInt("OnlineRanking", "NbGame", 0, true) + 1, Telemetry.SaveStore.GetInt("OnlineRanking", "NbGiveUp", 0, true));
 		}
 		this.Stop(null);
 	}

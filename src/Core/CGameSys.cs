@@ -26,7 +26,7 @@ internal abstract partial class CGameSys : MonoBehaviour
 
 		internal double cjs()
 		{
-			return Telemetry.SaveStore != null ? Telemetry.SaveStore.dxd(this.Section, this.Key, (float)this.Default) : this.Default;
+			return Telemetry.SaveStore != null ? Telemetry.SaveStore.GetFloat(this.Section, this.Key, (float)this.Default) : this.Default;
 		}
 
 		internal float cjt()
@@ -36,28 +36,28 @@ internal abstract partial class CGameSys : MonoBehaviour
 
 		internal bool cjv()
 		{
-			return Telemetry.SaveStore != null && Telemetry.SaveStore.dwz(this.Section, this.Key, this.Default != 0.0);
+			return Telemetry.SaveStore != null && Telemetry.SaveStore.GetBool(this.Section, this.Key, this.Default != 0.0);
 		}
 
 		internal int cju()
 		{
-			return Telemetry.SaveStore != null ? Telemetry.SaveStore.dxa(this.Section, this.Key, (int)this.Default) : (int)this.Default;
+			return Telemetry.SaveStore != null ? Telemetry.SaveStore.GetInt(this.Section, this.Key, (int)this.Default) : (int)this.Default;
 		}
 
 		internal void cjx(double value)
 		{
-			Telemetry.SaveStore.dxh(this.Section, this.Key, value);
+			Telemetry.SaveStore.SetDouble(this.Section, this.Key, value);
 		}
 
 		internal void cjz(string value)
 		{
-			Telemetry.SaveStore.dxe(this.Section, this.Key, value);
+			Telemetry.SaveStore.SetString(this.Section, this.Key, value);
 		}
 
 		internal string GetString()
 		{
 			string def = this.Default.ToString(System.Globalization.CultureInfo.InvariantCulture);
-			return Telemetry.SaveStore != null ? Telemetry.SaveStore.dwy(this.Section, this.Key, def) : def;
+			return Telemetry.SaveStore != null ? Telemetry.SaveStore.GetString(this.Section, this.Key, def) : def;
 		}
 	}
 
@@ -213,12 +213,12 @@ internal abstract partial class CGameSys : MonoBehaviour
 			m_pCurrent = this;
 		}
 		this.LoadIni(iniFile);
-		QualitySettings.SetQualityLevel(Telemetry.SaveStore.dxa("Display", "Quality", QualitySettings.GetQualityLevel()));
+		QualitySettings.SetQualityLevel(Telemetry.SaveStore.GetInt("Display", "Quality", QualitySettings.GetQualityLevel()));
 		m_pMenuManager = new StringCache();
-		this.m_LogGameplay = Telemetry.SaveStore.dxa("Game", "LogGameplay", 0);
-		m_DevModeTest = Telemetry.SaveStore.dxa("Game", "DevModeTest", 0);
-		m_DataFolder = Telemetry.SaveStore.dwy("Game", "DataFolder", "");
-		m_UserCode = Telemetry.SaveStore.dwy("Game", "UserCode", "");
+		this.m_LogGameplay = Telemetry.SaveStore.GetInt("Game", "LogGameplay", 0);
+		m_DevModeTest = Telemetry.SaveStore.GetInt("Game", "DevModeTest", 0);
+		m_DataFolder = Telemetry.SaveStore.GetString("Game", "DataFolder", "");
+		m_UserCode = Telemetry.SaveStore.GetString("Game", "UserCode", "");
 		Time.fixedDeltaTime = m_SecondByFrame;
 		m_Random.dpl((uint)Environment.TickCount, (uint)DateTime.Now.Ticks, m_GameSubBuild);
 		m_Initializing = c.dnh;
@@ -288,7 +288,7 @@ internal abstract partial class CGameSys : MonoBehaviour
 	internal void ReportError(ErrorCode code)
 	{
 		Debug.LogErrorFormat("Error: {0}", code);
-		Telemetry.SaveStore.dxh("Intern", "ErrorCode", (double)(int)code);
+		Telemetry.SaveStore.SetDouble("Intern", "ErrorCode", (double)(int)code);
 	}
 
 	internal void ReleaseResources()
@@ -313,7 +313,7 @@ internal abstract partial class CGameSys : MonoBehaviour
 
 	public virtual void UpdateSaveFlag()
 	{
-		Telemetry.SaveStore.dxe("Intern", "SaveName", this.GetSaveName() ?? "");
+		Telemetry.SaveStore.SetString("Intern", "SaveName", this.GetSaveName() ?? "");
 	}
 
 	public virtual bool RefreshMeshLod()
@@ -338,8 +338,8 @@ internal abstract partial class CGameSys : MonoBehaviour
 
 	public virtual void ApplyGraphicsQuality()
 	{
-		QualitySettings.SetQualityLevel(Telemetry.SaveStore.dxa("Display", "Quality", QualitySettings.GetQualityLevel()));
-		Telemetry.SaveStore.dxh("Display", "Quality", (double)QualitySettings.GetQualityLevel());
+		QualitySettings.SetQualityLevel(Telemetry.SaveStore.GetInt("Display", "Quality", QualitySettings.GetQualityLevel()));
+		Telemetry.SaveStore.SetDouble("Display", "Quality", (double)QualitySettings.GetQualityLevel());
 	}
 
 	public virtual void SetPauseState(bool pause, int sync = 1)

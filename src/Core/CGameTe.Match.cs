@@ -26,13 +26,13 @@ internal partial class CGameTe
 	// 2 and more: the demo file is flushed after each frame.
 	internal static int LogLevel
 	{
-		get { return Telemetry.SaveStore != null ? Telemetry.SaveStore.dxa("Intern", "LogLevel", 0) : 0; }
+		get { return Telemetry.SaveStore != null ? Telemetry.SaveStore.GetInt("Intern", "LogLevel", 0) : 0; }
 	}
 
 	// A demo recorded by another build may differ from this one: its frames are then taken as they are.
 	internal static bool SkipDesyncChecks
 	{
-		get { return Telemetry.SaveStore != null && Telemetry.SaveStore.dwz("Intern", "SkipDesyncChecks", false); }
+		get { return Telemetry.SaveStore != null && Telemetry.SaveStore.GetBool("Intern", "SkipDesyncChecks", false); }
 	}
 
 	// The steps of the game clock so far.

@@ -13,7 +13,7 @@ internal partial class CGameTe
 		bool online = args.hsj.fpn(0) == "Online";
 		// The match's ini section (CourtKey): its players' models are "Match_p1".. (LoadPlayer), its format below.
 		court.CourtKey = "Match";
-		int[] players = career ? CGame.Saves.GetPendingMatch() : new int[] { Telemetry.SaveStore.dxa("Match", "Player1", 0), Telemetry.SaveStore.dxa("Match", "Player2", 1) };
+		int[] players = career ? CGame.Saves.GetPendingMatch() : new int[] { Telemetry.SaveStore.GetInt("Match", "Player1", 0), Telemetry.SaveStore.GetInt("Match", "Player2", 1) };
 		if (players == null || online && NetBase.kio != NetBase.EStatus.kik)
 		{
 			return;
@@ -22,10 +22,10 @@ internal partial class CGameTe
 		CGame.Saves.cqj = career ? TournamentData.ClipSet.can : TournamentData.ClipSet.cam;
 		court.AutoAdjustScores = career;
 		court.CallIndex = 1;
-		court.HomeSide = Mathf.Max(1, Telemetry.SaveStore.dxa("Match", "Sets", 2));
-		court.BallSpeed = Telemetry.SaveStore.dxa("Match", "Games", 6);
-		court.Advantage = Telemetry.SaveStore.dxa("Match", "TieBreak", 7);
-		court.AltTargetIndex = Telemetry.SaveStore.dxa("Match", "SuperTieBreak", 10);
+		court.HomeSide = Mathf.Max(1, Telemetry.SaveStore.GetInt("Match", "Sets", 2));
+		court.BallSpeed = Telemetry.SaveStore.GetInt("Match", "Games", 6);
+		court.Advantage = Telemetry.SaveStore.GetInt("Match", "TieBreak", 7);
+		court.AltTargetIndex = Telemetry.SaveStore.GetInt("Match", "SuperTieBreak", 10);
 		court.ServingSide = court.HomeSide * 2 - 2;
 		court.GiveUpTeam = court.RecordedAction = -1;
 		// The game clock is the match's (PublishStats takes dao / 1000 as the match's time): a demo's frames replay it from 0.
@@ -58,7 +58,7 @@ internal partial class CGameTe
 		court.hy(true);
 		// The models' bone settings (FindBones reads [<model>] HeadAxisWorldX...; nothing sets the store): the game's ini.
 		CGameTe.Config = CGameTe.Config ?? Telemetry.SaveStore;
-		court.Stadium.Load(Telemetry.SaveStore.dxa("Match", "Stadium", 0), CGameTe.GetStadiumType());
+		court.Stadium.Load(Telemetry.SaveStore.GetInt("Match", "Stadium", 0), CGameTe.GetStadiumType());
 		court.Stadium.LoadStadiumScene();
 		court.LoadCourtTextures();
 		court.Stadium.ChangeMode(CGameTe.GetStadiumType(), true);
@@ -111,7 +111,7 @@ internal partial class CGameTe
 		}
 		// The demo's keeping (eyb, read by CreateDemoFile and CloseDemoFile; bhs: kept, renamed with the players and
 		// score), set beside the match log's ([Record] LogMatch).
-		CGameTe.eyb = (ci)Telemetry.SaveStore.dxa("Record", "Demo", (int)ci.bhs);
+		CGameTe.eyb = (ci)Telemetry.SaveStore.GetInt("Record", "Demo", (int)ci.bhs);
 		// "StartMatch Demo [name]": the demo file (by name in Demos/, else the last one recorded) gives the match's
 		// set-up, players and random seed (OpenDemoFile), and its frames drive the ticks (ix); one of another build
 		// (CanOpenDemo's check) or a damaged one is refused and starts nothing.
@@ -142,9 +142,9 @@ internal partial class CGameTe
 	// WT_Sav/InMatch) is loaded (LoadMatch) and goes on at its score, from the start of the game being played.
 	internal void ResumeMatch()
 	{
-		if (Telemetry.SaveStore.dxa("WT_Sav", "InMatch", 0) != 0 && CGame.Saves.LoadMatch())
+		if (Telemetry.SaveStore.GetInt("WT_Sav", "InMatch", 0) != 0 && CGame.Saves.LoadMatch())
 		{
-			Telemetry.SaveStore.dxh("WT_Sav", "InMatch", 0.0);
+			Telemetry.SaveStore.SetDouble("WT_Sav", "InMatch", 0.0);
 			this.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Career", "Resume"));
 		}
 	}

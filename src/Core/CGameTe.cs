@@ -98,7 +98,7 @@ internal partial class CGameTe : CGame
 		CGameTe.fao.cyr.y = exy.GameCamera.Height;
 		CGameTe.fao.cyr.z = ((CGameTe.fao.cyr.z > 0f) ? exy.GameCamera.Dist : (-exy.GameCamera.Dist));
 		CGameTe.fao.fil.x = -exy.GameCamera.Angle;
-		CGameTe.fau = (cf)Telemetry.SaveStore.dxa("3dEngine", "Shadow", 2, true);
+		CGameTe.fau = (cf)Telemetry.SaveStore.GetInt("3dEngine", "Shadow", 2, true);
 	}
 
 	public override bool RefreshMeshLod()
@@ -106,7 +106,7 @@ internal partial class CGameTe : CGame
 		if (base.RefreshMeshLod())
 		{
 			exy.Stadium.ChangeMode(CGameTe.GetStadiumType(), false);
-			int meshLod = Telemetry.SaveStore.dxa("3dEngine", "MeshLOD", 1, true);
+			int meshLod = Telemetry.SaveStore.GetInt("3dEngine", "MeshLOD", 1, true);
 			if (meshLod != CGameSys.m_MeshLod)
 			{
 				CGameSys.m_MeshLod = meshLod;
@@ -203,7 +203,7 @@ internal partial class CGameTe : CGame
 		{
 			return GameMode.bfu;
 		}
-		return (GameMode)Telemetry.SaveStore.dxa("3dEngine", "Stadium3d", 1, true);
+		return (GameMode)Telemetry.SaveStore.GetInt("3dEngine", "Stadium3d", 1, true);
 	}
 
 	public override void ApplyGraphicsQuality()
@@ -212,11 +212,11 @@ internal partial class CGameTe : CGame
 		bool high = Graphics.activeTier >= UnityEngine.Rendering.GraphicsTier.Tier3 && QualitySettings.GetQualityLevel() >= 3;
 		bool medium = Graphics.activeTier >= UnityEngine.Rendering.GraphicsTier.Tier2 && QualitySettings.GetQualityLevel() >= 2;
 		bool low = Graphics.activeTier <= UnityEngine.Rendering.GraphicsTier.Tier1 || QualitySettings.GetQualityLevel() == 0;
-		Telemetry.SaveStore.dxh("3dEngine", "MeshLOD", 1.0);
-		Telemetry.SaveStore.dxh("3dEngine", "Shadow", (double)(high ? 3f : 2f));
-		Telemetry.SaveStore.dxh("3dEngine", "Stadium3d", (double)Telemetry.dkk(low));
-		Telemetry.SaveStore.dxh("Game", "LOD", 3.0);
-		Telemetry.SaveStore.dxh("Display", "FSAA", (double)(high ? 2 : (medium ? 1 : 0)));
+		Telemetry.SaveStore.SetDouble("3dEngine", "MeshLOD", 1.0);
+		Telemetry.SaveStore.SetDouble("3dEngine", "Shadow", (double)(high ? 3f : 2f));
+		Telemetry.SaveStore.SetDouble("3dEngine", "Stadium3d", (double)Telemetry.dkk(low));
+		Telemetry.SaveStore.SetDouble("Game", "LOD", 3.0);
+		Telemetry.SaveStore.SetDouble("Display", "FSAA", (double)(high ? 2 : (medium ? 1 : 0)));
 		Telemetry.SaveStore.SetBool("Display", "AmbientOcclusion", medium);
 	}
 
@@ -269,7 +269,7 @@ internal partial class CGameTe : CGame
 		{
 			CGameSys.m_Pause = pause;
 		}
-		Telemetry.SaveStore.dxh("Intern", "IG_Message", (double)(pause ? 0 : -1));
+		Telemetry.SaveStore.SetDouble("Intern", "IG_Message", (double)(pause ? 0 : -1));
 		if (pause != CGameSys.m_Pause)
 		{
 			if (sync != -1)
@@ -351,7 +351,7 @@ internal partial class CGameTe : CGame
 		}
 		bool matchRunning = exy.aes != Difficulty2.xt;
 		bool inLoadedMatch = CGame.Saves.cqj == TournamentData.ClipSet.can;
-		bool canAutosave = CGame.Saves.NeedsSave && Telemetry.SaveStore.dxa("Game", "Autosave", 3, true) >= 1 && !Telemetry.SaveStore.dwz("WT_Intern", "CreatingNewGame", false) && !Telemetry.SaveStore.dwz("WT_Intern", "NoSave", false) && (!CGameSys.m_pDevMode.cjv() || Localizer.hyh) && !CGame.SaveLoaded;
+		bool canAutosave = CGame.Saves.NeedsSave && Telemetry.SaveStore.GetInt("Game", "Autosave", 3, true) >= 1 && !Telemetry.SaveStore.GetBool("WT_Intern", "CreatingNewGame", false) && !Telemetry.SaveStore.GetBool("WT_Intern", "NoSave", false) && (!CGameSys.m_pDevMode.cjv() || Localizer.hyh) && !CGame.SaveLoaded;
 		CGameTe.fbx = false;
 		if (inLoadedMatch)
 		{
@@ -814,11 +814,11 @@ internal partial class CGameTe : CGame
 					}
 					if (text.Length == 0)
 					{
-						Telemetry.SaveStore.dxh("NW_Intern", "QuickChatKeys", -1.0);
+						Telemetry.SaveStore.SetDouble("NW_Intern", "QuickChatKeys", -1.0);
 					}
 					else
 					{
-						Telemetry.SaveStore.dxe("NW_Intern", "QuickChatKeys", text);
+						Telemetry.SaveStore.SetString("NW_Intern", "QuickChatKeys", text);
 					}
 					eyf = CheatInput.hdo;
 				}
@@ -858,7 +858,7 @@ internal partial class CGameTe : CGame
 							}
 							int seconds = (int)fag;
 							string value = (seconds / 60).ToString("D2") + '\'' + (seconds % 60).ToString("D2");
-							Telemetry.SaveStore.dxe("NW_Intern", "TrialTime", value);
+							Telemetry.SaveStore.SetString("NW_Intern", "TrialTime", value);
 						}
 						if (exy.ApplauseLevel > 20 && NetBase.kmi == NetBase.PeerState.Replay)
 						{
@@ -1185,7 +1185,7 @@ internal partial class CGameTe : CGame
 		float aspectRatio = CGameTe.fao.m_AspectRatio;
 		CGameTe.eyn = true;
 		RenderTexture previousActive = RenderTexture.active;
-		RenderTexture renderTexture = new RenderTexture(Telemetry.SaveStore.dxa("3dEngine", "RenderTexW", 8192, true), Telemetry.SaveStore.dxa("3dEngine", "RenderTexH", 4096, true), 24, RenderTextureFormat.ARGB32);
+		RenderTexture renderTexture = new RenderTexture(Telemetry.SaveStore.GetInt("3dEngine", "RenderTexW", 8192, true), Telemetry.SaveStore.GetInt("3dEngine", "RenderTexH", 4096, true), 24, RenderTextureFormat.ARGB32);
 		CGameTe.fao.fik.targetTexture = renderTexture;
 		RenderTexture.active = renderTexture;
 		CGameTe.fao.fik.aspect = aspectRatio;
@@ -1196,7 +1196,7 @@ internal partial class CGameTe : CGame
 		screenshot.ReadPixels(new Rect(0f, 0f, (float)renderTexture.width, (float)renderTexture.height), 0, 0);
 		screenshot.Apply();
 		string path = SaveStream.dro("TEM2_2dCourt.png", 9999);
-		Texture2D scaled = ii.Scale(screenshot, Telemetry.SaveStore.dxd("3dEngine", "RenderTexCoeff", 0.5f), false, 1.75f, 0, null, null);
+		Texture2D scaled = ii.Scale(screenshot, Telemetry.SaveStore.GetFloat("3dEngine", "RenderTexCoeff", 0.5f), false, 1.75f, 0, null, null);
 		File.WriteAllBytes(path, scaled.EncodeToPNG());
 		File.WriteAllBytes(SaveStream.ChangeExtension(path, ".jpg"), scaled.EncodeToJPG(97));
 		UnityEngine.Object.Destroy(screenshot);
@@ -1247,7 +1247,7 @@ internal partial class CGameTe : CGame
 				{
 					CGame.Saves.TakeScore(exy, true);
 					CGame.Saves.SaveMatch("LastLoaded.match", true);
-					Telemetry.SaveStore.dxh("WT_Sav", "InMatch", 1.0);
+					Telemetry.SaveStore.SetDouble("WT_Sav", "InMatch", 1.0);
 					CGame.Saves.cqj = TournamentData.ClipSet.cam;
 				}
 				else
@@ -1310,11 +1310,11 @@ internal partial class CGameTe : CGame
 		if (!giveUp)
 		{
 			int checksum = ((elo + 1) * (gameCount + 1) + giveUpCount & 65535) ^ 4664;
-			Telemetry.SaveStore.dxh("OnlineRanking", "Elo", (double)elo);
-			Telemetry.SaveStore.dxh("OnlineRanking", "NbGame", (double)gameCount);
-			Telemetry.SaveStore.dxh("OnlineRanking", "NbGiveUp", (double)giveUpCount);
-			Telemetry.SaveStore.dxh("OnlineRanking", "Mana", (double)checksum);
-			Telemetry.SaveStore.dxh("OnlineRanking", "Level", (double)PeerSync.GetLevelIndex(elo, gameCount));
+			Telemetry.SaveStore.SetDouble("OnlineRanking", "Elo", (double)elo);
+			Telemetry.SaveStore.SetDouble("OnlineRanking", "NbGame", (double)gameCount);
+			Telemetry.SaveStore.SetDouble("OnlineRanking", "NbGiveUp", (double)giveUpCount);
+			Telemetry.SaveStore.SetDouble("OnlineRanking", "Mana", (double)checksum);
+			Telemetry.SaveStore.SetDouble("OnlineRanking", "Level", (double)PeerSync.GetLevelIndex(elo, gameCount));
 			Localizer.dbw("OnlineRanking", "Profiles/Mana.dat", false, null, false, true, false, true);
 			faf = false;
 		}
@@ -1354,14 +1354,14 @@ internal partial class CGameTe : CGame
 
 	internal static void ApplyQuitPenalty()
 	{
-		int elo = Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 1000, true);
-		int gameCount = Telemetry.SaveStore.dxa("OnlineRanking", "NbGame", 0, true);
-		int giveUpCount = Telemetry.SaveStore.dxa("OnlineRanking", "NbGiveUp", 0, true);
-		int penalty = Telemetry.SaveStore.dxa("NW_Intern", "QuitPenalty", 0, true);
+		int elo = Telemetry.SaveStore.GetInt("OnlineRanking", "Elo", 1000, true);
+		int gameCount = Telemetry.SaveStore.GetInt("OnlineRanking", "NbGame", 0, true);
+		int giveUpCount = Telemetry.SaveStore.GetInt("OnlineRanking", "NbGiveUp", 0, true);
+		int penalty = Telemetry.SaveStore.GetInt("NW_Intern", "QuitPenalty", 0, true);
 		if (penalty != 0)
 		{
 			elo += penalty;
-			Telemetry.SaveStore.dxh("NW_Intern", "QuitPenalty", 0.0);
+			Telemetry.SaveStore.SetDouble("NW_Intern", "QuitPenalty", 0.0);
 			CGameSys.m_pCurrent.SubmitOnlineResult(elo, gameCount, giveUpCount - 1, false, false, false);
 		}
 		CGameTe.fae = false;
@@ -1699,7 +1699,7 @@ internal partial class CGameTe : CGame
 			CGameSys.m_pCurrent.SetPauseState(false, 1);
 			CGameSys.m_TimeScale = 1f;
 			CGameTe.fax = Cue.bfz;
-			Telemetry.SaveStore.dxh("Intern", "IG_Message", -1.0);
+			Telemetry.SaveStore.SetDouble("Intern", "IG_Message", -1.0);
 		}
 		switch (phase)
 		{
@@ -1726,8 +1726,8 @@ internal partial class CGameTe : CGame
 
 	internal static void ApplyAudioVolumes()
 	{
-		exy.BallZ = Mathf.Pow(Mathf.Max(Telemetry.SaveStore.dxd("Sound", "CrowdVolume", 1f), 0f), 0.33f);
-		exy.NetScale = Mathf.Pow(Mathf.Max(Telemetry.SaveStore.dxd("Sound", "GruntVolume", 1f), 0f), 0.33f);
+		exy.BallZ = Mathf.Pow(Mathf.Max(Telemetry.SaveStore.GetFloat("Sound", "CrowdVolume", 1f), 0f), 0.33f);
+		exy.NetScale = Mathf.Pow(Mathf.Max(Telemetry.SaveStore.GetFloat("Sound", "GruntVolume", 1f), 0f), 0.33f);
 	}
 
 	internal partial class TextureDrawer

@@ -68,6 +68,6 @@ internal partial class Localizer
 	private static void StoreResult(ResourceHandle.CommandArgs args)
 	{
 		if (args.Target != null)
-			Telemetry.SaveStore.dxe(args.Target[0], args.Target[1], args.hsj.fpn(args.Target.Length > 2 ? int.Parse(args.Target[2]) : -1));
+			Telemetry.SaveStore.SetString(args.Target[0], args.Target[1], args.hsj.fpn(args.Target.Length > 2 ? int.Parse(args.Target[2]) : -1));
 	}
 }

@@ -183,7 +183,7 @@ internal partial class Localizer
 			int close = value.IndexOf(']');
 			if (value.StartsWith("[") && close > 0)
 			{
-				p.Values[i] = Telemetry.SaveStore.dwy(value.Substring(1, close - 1), value.Substring(close + 1), "");
+				p.Values[i] = Telemetry.SaveStore.GetString(value.Substring(1, close - 1), value.Substring(close + 1), "");
 			}
 		}
 		switch (args.Name)
@@ -207,7 +207,7 @@ internal partial class Localizer
 			Localizer.MenuBack(false, true);
 			return true;
 		case "Set":
-			Telemetry.SaveStore.dxe(p.fpn(0), p.fpn(1), p.fpn(2));
+			Telemetry.SaveStore.SetString(p.fpn(0), p.fpn(1), p.fpn(2));
 			return true;
 		case "Quit":
 			Application.Quit();

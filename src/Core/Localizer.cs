@@ -103,7 +103,7 @@ internal partial class Localizer
 
 	internal static void dbk(f state, bool immediate)
 	{
-		Telemetry.SaveStore.dxh("Intern", "CanStart", state == f.don ? 1.0 : 0.0);
+		Telemetry.SaveStore.SetDouble("Intern", "CanStart", state == f.don ? 1.0 : 0.0);
 	}
 
 	internal static MatchStat dbs(string file, ResourceHandle owner)

@@ -9,7 +9,7 @@ internal static class ia
 	// at each request (the crash log's upload too, through Unity's WWW): by default the stand-in of stubs/SessionServer on this machine.
 	internal static WebProxy Proxy()
 	{
-		string server = Telemetry.SaveStore != null ? Telemetry.SaveStore.dwy("Network", "SessionServer", "127.0.0.1:8642") : "127.0.0.1:8642";
+		string server = Telemetry.SaveStore != null ? Telemetry.SaveStore.GetString("Network", "SessionServer", "127.0.0.1:8642") : "127.0.0.1:8642";
 		return new WebProxy("http://" + server) { BypassProxyOnLocal = true };
 	}
 

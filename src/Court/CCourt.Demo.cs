@@ -668,9 +668,9 @@ namespace n
 				a = "StatTeam2Set" + (char)(49 + i);
 				BallStates[i][1].Export(a, BallStates[i][0]);
 			}
-			global::Telemetry.SaveStore.dxh("Intern", "CurrentSet", CurrentSet2 + 1);
-			global::Telemetry.SaveStore.dxh("StatTeam1Set0", "Serv", (PrevPrevPlayer & 1) != 0 ? (-1.0) : 0.0);
-			global::Telemetry.SaveStore.dxh("StatTeam2Set0", "Serv", (PrevPrevPlayer & 1) != 0 ? 0.0 : (-1.0));
+			global::Telemetry.SaveStore.SetDouble("Intern", "CurrentSet", CurrentSet2 + 1);
+			global::Telemetry.SaveStore.SetDouble("StatTeam1Set0", "Serv", (PrevPrevPlayer & 1) != 0 ? (-1.0) : 0.0);
+			global::Telemetry.SaveStore.SetDouble("StatTeam2Set0", "Serv", (PrevPrevPlayer & 1) != 0 ? 0.0 : (-1.0));
 			if (aes != global::Difficulty2.Abandoned && aes != global::Difficulty2.Disconnected)
 			{
 				ElapsedSeconds[CurrentSet2] = ((global::CGameTe.dao - ServeTimer) / 1000).cxs();
@@ -703,29 +703,29 @@ namespace n
 					text += " ";
 				}
 				text += text3;
-				global::Telemetry.SaveStore.dxe(text2, "PrScore", text3);
+				global::Telemetry.SaveStore.SetString(text2, "PrScore", text3);
 				int num = ElapsedSeconds[j];
 				if (global::CGameTe.ShowExtraTime.cjv())
 				{
 					num += BonusSeconds[j];
 				}
 				text3 = $"{num / 3600:D}:{num / 60 % 60:D2}'{num % 60:D2}";
-				global::Telemetry.SaveStore.dxe(text2, "PrTime", text3);
-				global::Telemetry.SaveStore.dxh(text2, "PrTimeMin", num / 60);
+				global::Telemetry.SaveStore.SetString(text2, "PrTime", text3);
+				global::Telemetry.SaveStore.SetDouble(text2, "PrTimeMin", num / 60);
 				for (int k = 0; k < 2; k++)
 				{
-					global::Telemetry.SaveStore.dxh(text2, "Score", SetScores[j][k]);
+					global::Telemetry.SaveStore.SetDouble(text2, "Score", SetScores[j][k]);
 					if (j == CurrentSet2 && k == GiveUpTeam)
 					{
-						global::Telemetry.SaveStore.dxe(text2, "ScoreSmall", global::Localizer.ddo("EOM_Retired"));
+						global::Telemetry.SaveStore.SetString(text2, "ScoreSmall", global::Localizer.ddo("EOM_Retired"));
 					}
 					else if (PenaltyTable[j][k] != -1)
 					{
-						global::Telemetry.SaveStore.dxh(text2, "ScoreSmall", PenaltyTable[j][k]);
+						global::Telemetry.SaveStore.SetDouble(text2, "ScoreSmall", PenaltyTable[j][k]);
 					}
 					else
 					{
-						global::Telemetry.SaveStore.dxh(text2, "ScoreSmall", -1.0);
+						global::Telemetry.SaveStore.SetDouble(text2, "ScoreSmall", -1.0);
 					}
 					if (k == 0)
 					{
@@ -738,20 +738,20 @@ namespace n
 			{
 				string a = "StatTeam" + (char)(49 + j);
 				string text4 = global::Localizer.Resolve(a);
-				global::Telemetry.SaveStore.dxh(text4, "EloLevel", (((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.dxa("OnlineRanking", "Level", 0, true) : global::Telemetry.SaveStore.dxa("NW_Intern", "OtherLevel", 0, true)));
-				global::Telemetry.SaveStore.dxh(text4, "Elo", (((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 1000, true) : global::Telemetry.SaveStore.dxa("NW_Intern", "OtherELO", 0, true)));
-				global::Telemetry.SaveStore.dxe(text4, "EloNbGame", ((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.dwy("OnlineRanking", "NbGame", string.Empty) : global::Telemetry.SaveStore.dwy("NW_Intern", "OtherNbGameELO", string.Empty));
-				global::Telemetry.SaveStore.dxh(text4, "NbSet", DoubleFaults[j]);
+				global::Telemetry.SaveStore.SetDouble(text4, "EloLevel", (((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.GetInt("OnlineRanking", "Level", 0, true) : global::Telemetry.SaveStore.GetInt("NW_Intern", "OtherLevel", 0, true)));
+				global::Telemetry.SaveStore.SetDouble(text4, "Elo", (((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.GetInt("OnlineRanking", "Elo", 1000, true) : global::Telemetry.SaveStore.GetInt("NW_Intern", "OtherELO", 0, true)));
+				global::Telemetry.SaveStore.SetString(text4, "EloNbGame", ((j != 0) ^ global::NetBase.IsHost) ? global::Telemetry.SaveStore.GetString("OnlineRanking", "NbGame", string.Empty) : global::Telemetry.SaveStore.GetString("NW_Intern", "OtherNbGameELO", string.Empty));
+				global::Telemetry.SaveStore.SetDouble(text4, "NbSet", DoubleFaults[j]);
 			}
-			global::Telemetry.SaveStore.dxe("StatTeam1Set0", "PrScore", text);
+			global::Telemetry.SaveStore.SetString("StatTeam1Set0", "PrScore", text);
 			int num2 = ElapsedSeconds[5];
 			if (global::CGameTe.ShowExtraTime.cjv())
 			{
 				num2 += BonusSeconds[5];
 			}
 			string text5 = $"{num2 / 3600:D}:{num2 / 60 % 60:D2}'{num2 % 60:D2}";
-			global::Telemetry.SaveStore.dxe("StatTeam1Set0", "PrTime", text5);
-			global::Telemetry.SaveStore.dxh("StatTeam1Set0", "GiveUp", GiveUpTeam);
+			global::Telemetry.SaveStore.SetString("StatTeam1Set0", "PrTime", text5);
+			global::Telemetry.SaveStore.SetDouble("StatTeam1Set0", "GiveUp", GiveUpTeam);
 			int slot = 0;
 			int num3 = 0;
 			for (; slot < 4; slot++)
@@ -763,8 +763,8 @@ namespace n
 					num3++;
 				}
 			}
-			global::Telemetry.SaveStore.dxh("Intern", "NbStatPlayer", num3);
-			global::Telemetry.SaveStore.dxe("Intern", "SectionMode", "InGame");
+			global::Telemetry.SaveStore.SetDouble("Intern", "NbStatPlayer", num3);
+			global::Telemetry.SaveStore.SetString("Intern", "SectionMode", "InGame");
 			if (!update)
 			{
 				return;

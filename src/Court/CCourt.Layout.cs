@@ -616,21 +616,21 @@ namespace n
         ViewOffsetX = 0f;
       }
 
-      global::Telemetry.SaveStore.dxh( "Intern", "WideBorder", ViewBorder );
-      global::Telemetry.SaveStore.dxh( "Intern", "WideBorderNeg", Mathf.Min( 0f, ViewBorder ) );
-      global::Telemetry.SaveStore.dxh( "Intern", "WideBorderLeft", -ViewBorder );
-      global::Telemetry.SaveStore.dxh( "Intern", "WideBorderRight", 640f + ViewBorder );
+      global::Telemetry.SaveStore.SetDouble( "Intern", "WideBorder", ViewBorder );
+      global::Telemetry.SaveStore.SetDouble( "Intern", "WideBorderNeg", Mathf.Min( 0f, ViewBorder ) );
+      global::Telemetry.SaveStore.SetDouble( "Intern", "WideBorderLeft", -ViewBorder );
+      global::Telemetry.SaveStore.SetDouble( "Intern", "WideBorderRight", 640f + ViewBorder );
 
       if( bWideScreen ) { // two views
         md = CameraMode.id;
         CGameTe.fan[ 1 ].SetActive( true );
-        if( (Stadium.ga == global::GameMode.bfv) || global::Telemetry.SaveStore.dwz( "Camera", "Custom", false ) ) {
+        if( (Stadium.ga == global::GameMode.bfv) || global::Telemetry.SaveStore.GetBool( "Camera", "Custom", false ) ) {
           Conditions.Angle = 0.1492f;
           Conditions.Height = 459f;
           Conditions.Dist = 3293f;
           Conditions.Focal = 1.4859f;
         }
-        bool bSwap = global::Telemetry.SaveStore.dwz( "Game", "SplitScreenSwap", false );
+        bool bSwap = global::Telemetry.SaveStore.GetBool( "Game", "SplitScreenSwap", false );
 
         for( i = 0; i < 2; ++i ) {
           CameraState c = CGameTe.fan[ i ];
@@ -647,7 +647,7 @@ namespace n
             c.fit = 1.5140024f;
           }
           CGameTe.bpr( c, CGameTe.fao.cyu * 0.2f, CGameTe.fao.fix, false );
-          c.fjf = ( CameraFollowMode )global::Telemetry.SaveStore.dxa( "Camera", "FollowMode", 0, true );
+          c.fjf = ( CameraFollowMode )global::Telemetry.SaveStore.GetInt( "Camera", "FollowMode", 0, true );
           c.buh( Stadium );
         }
         Stadium.PositionCameraMarkers( CGameTe.fan[ 0 ], true );
@@ -687,7 +687,7 @@ namespace n
         Conditions.Height = c.cyr.y;
         Conditions.Dist = Mathf.Abs( c.cyr.z );
         Conditions.Angle = -c.fiv;
-        c.fjf = ( CameraFollowMode )global::Telemetry.SaveStore.dxa( "Camera", "FollowMode", 0, true );
+        c.fjf = ( CameraFollowMode )global::Telemetry.SaveStore.GetInt( "Camera", "FollowMode", 0, true );
         c.buh( Stadium );
         Stadium.PositionCameraMarkers( c, false );
         if( c.fjh ) {
@@ -703,7 +703,7 @@ namespace n
     /// <returns></returns>
     internal static string GetCourtFolder( int nCourt )
     {
-      int nAutoCourtLimit = global::Telemetry.SaveStore.dxa( "Intern", "AutoNbBaseCourt", 8, true );
+      int nAutoCourtLimit = global::Telemetry.SaveStore.GetInt( "Intern", "AutoNbBaseCourt", 8, true );
       if( nCourt > nAutoCourtLimit )
       {
         nCourt -= nAutoCourtLimit;
@@ -724,7 +724,7 @@ namespace n
       bool
         bUseBundle = false;
       float
-        fAttrition = global::Telemetry.SaveStore.dxd( CourtKey, "Attrition", 0f );
+        fAttrition = global::Telemetry.SaveStore.GetFloat( CourtKey, "Attrition", 0f );
       string
         sCourtName = string.Concat(GetCourtFolder(kiCourt),"Court");
 
@@ -820,12 +820,12 @@ namespace n
       ob = new SaveStore( string.Concat( GetCourtFolder( kiCourt ), "Court.Ini" ) );
       oc = ob.OpenRecord( "Camera", false, false );
 
-      global::Telemetry.SaveStore.dxh( "Intern", "InfoX", ob.dxc( "HUD", "InfoX", 320, true ) );
-      global::Telemetry.SaveStore.dxh( "Intern", "InfoY", ob.dxc( "HUD", "InfoY", 0.5f, true ) );
-      global::Telemetry.SaveStore.dxh( "Intern", "ServeX", ob.dxc( "HUD", "ServeX", 90.5f, true ) );
-      global::Telemetry.SaveStore.dxh( "Intern", "ServeY", ob.dxc( "HUD", "ServeY", 15f, true ) );
-      global::Telemetry.SaveStore.dxh( "Intern", "TimeX", ob.dxc( "HUD", "TimeX", 537, true ) );
-      global::Telemetry.SaveStore.dxh( "Intern", "TimeY", ob.dxc( "HUD", "TimeY", 59f, true ) );
+      global::Telemetry.SaveStore.SetDouble( "Intern", "InfoX", ob.dxc( "HUD", "InfoX", 320, true ) );
+      global::Telemetry.SaveStore.SetDouble( "Intern", "InfoY", ob.dxc( "HUD", "InfoY", 0.5f, true ) );
+      global::Telemetry.SaveStore.SetDouble( "Intern", "ServeX", ob.dxc( "HUD", "ServeX", 90.5f, true ) );
+      global::Telemetry.SaveStore.SetDouble( "Intern", "ServeY", ob.dxc( "HUD", "ServeY", 15f, true ) );
+      global::Telemetry.SaveStore.SetDouble( "Intern", "TimeX", ob.dxc( "HUD", "TimeX", 537, true ) );
+      global::Telemetry.SaveStore.SetDouble( "Intern", "TimeY", ob.dxc( "HUD", "TimeY", 59f, true ) );
 
         this.RebuildScene();
 

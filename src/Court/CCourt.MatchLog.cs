@@ -26,7 +26,7 @@ namespace n
 
 			if (a == DemoMode.dvg || a == DemoMode.dvh)
 			{
-				if (Telemetry.SaveStore.dwz("Record", "LogMatch", false) == false)
+				if (Telemetry.SaveStore.GetBool("Record", "LogMatch", false) == false)
 					return;
 			}
 
@@ -57,7 +57,7 @@ namespace n
 			if (tournament)
 			{
 				int							doubles = PlayerActive[0] ? 1 : 0;
-				int							category = Telemetry.SaveStore.dxa("WT_Intern", "TrnCat", 0, true);
+				int							category = Telemetry.SaveStore.GetInt("WT_Intern", "TrnCat", 0, true);
 				TournamentData.CategoryInfo	info = CGame.Saves.Categories[category];
 
 				for (i = 0; i < 2; ++i)
@@ -73,7 +73,7 @@ namespace n
 					}
 					else if (player.Car.Soul == SoulKind.Computer)
 					{
-						if (player.staminaState >= 0 && Telemetry.SaveStore.dwz("WT_FormOfDay", "Active", false))
+						if (player.staminaState >= 0 && Telemetry.SaveStore.GetBool("WT_FormOfDay", "Active", false))
 						{
 							Fixed			level = player.Car.Level + player.Aggression;
 							Fixed			fraction = level - (int)level;
@@ -86,7 +86,7 @@ namespace n
 							WriteFormatted(writer, "{0} ({1} - {2}-{3}) ", player.fso.Name, rank, Localizer.ddo(levelKey, true, false), 10 - (int)(player.Car.PrecisionScale * 10 + 0.5f));
 						}
 					}
-					else if (player.staminaState >= 0 && Telemetry.SaveStore.dwz("WT_FormOfDay", "Active", false))
+					else if (player.staminaState >= 0 && Telemetry.SaveStore.GetBool("WT_FormOfDay", "Active", false))
 						WriteFormatted(writer, "{0} ({1} - {2:0.0}%) ", player.fso.Name, rank, player.staminaState.cyh() * 100f);
 					else
 						WriteFormatted(writer, "{0} ({1}) ", player.fso.Name, rank);
@@ -106,8 +106,8 @@ namespace n
 						WriteFormatted(writer, "{0} & {1} ", player.fso.Name, Players[side + 2].fso.Name);
 					else if (IsDoublesPair && CGameSys.m_DemoMode != DemoMode.dvg && CGameSys.m_DemoMode != DemoMode.dvh)
 					{
-						int					elo = (side != 0) ^ NetBase.IsHost ? Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 0, true) : Telemetry.SaveStore.dxa("NW_Intern", "OtherELO", 0, true);
-						int					eloChange = Telemetry.SaveStore.dxa("NW_Intern", side != 0 ? "EloChangeT2" : "EloChangeT1", 0, true);
+						int					elo = (side != 0) ^ NetBase.IsHost ? Telemetry.SaveStore.GetInt("OnlineRanking", "Elo", 0, true) : Telemetry.SaveStore.GetInt("NW_Intern", "OtherELO", 0, true);
+						int					eloChange = Telemetry.SaveStore.GetInt("NW_Intern", side != 0 ? "EloChangeT2" : "EloChangeT1", 0, true);
 						WriteFormatted(writer, "{0} (ELO: {1} {2:+#;-#;0} ; Crc = {3}) ", player.fso.Name, elo, eloChange, player.ComputeStatsCrc());
 					}
 					else if (player.Car.Soul == SoulKind.Computer)
@@ -140,12 +140,12 @@ namespace n
 
 			if (tournament)
 			{
-				int							round = Telemetry.SaveStore.dxa("WT_Intern", "Round", -1, true);
+				int							round = Telemetry.SaveStore.GetInt("WT_Intern", "Round", -1, true);
 				if (round == 0)
 					round = 1;
 
 				key = string.Format("Round{0:D2}", round + 2);
-				WriteFormatted(writer, " - {0} - {1}", Localizer.ddo(key, true, false), Telemetry.SaveStore.dwy("WT_Intern", "TrnName", "NoName"));
+				WriteFormatted(writer, " - {0} - {1}", Localizer.ddo(key, true, false), Telemetry.SaveStore.GetString("WT_Intern", "TrnName", "NoName"));
 			}
 
 			key = string.Format("Court{0:D2}", CGameSys.m_Trial || (CGameSys.m_pCurrent as CGameTe).m_LoadTour == false ? ActiveGround : data.seedMap[Mathf.Min(519, ActiveGround)]);

@@ -51,7 +51,7 @@ namespace n
 			this.ActiveGround = groundId;
 			if (this.ActiveGround == 0)
 			{
-				this.ActiveGround = Telemetry.SaveStore.dxa("Stadium" + stadiumIndex.ToString("D2"), "DefaultGround", 7, true);
+				this.ActiveGround = Telemetry.SaveStore.GetInt("Stadium" + stadiumIndex.ToString("D2"), "DefaultGround", 7, true);
 			}
 		}
 
@@ -96,7 +96,7 @@ namespace n
 			{
 				return;
 			}
-			int zone = Telemetry.SaveStore.dxa("Game", "DangerZone", 0, true);
+			int zone = Telemetry.SaveStore.GetInt("Game", "DangerZone", 0, true);
 			string text = "DangerZone" + (zone + 1);
 			if (this.DangerTexture == null || this.DangerTexture.name != text)
 			{
@@ -524,7 +524,7 @@ namespace n
 					PlayerController partner = this.Players[this.CurrentPlayer ^ 2];
 					if (this.SetScores[this.CurrentSet2][0] + this.SetScores[this.CurrentSet2][1] <= 1 && this.FaultCounts[0] + this.FaultCounts[1] == 0 && (current.Car.Soul == SoulKind.Human || partner.Car.Soul == SoulKind.Human))
 					{
-						Telemetry.SaveStore.dxe("Intern", "IGM_Param1", ((current.Car.Soul == SoulKind.Human) ? current : partner).fso.Name);
+						Telemetry.SaveStore.SetString("Intern", "IGM_Param1", ((current.Car.Soul == SoulKind.Human) ? current : partner).fso.Name);
 						this.NextPointTime = (CGameTe.dao + 10000).cxs();
 						this.oq = GameState.ym;
 					}

@@ -16,7 +16,7 @@ namespace n
 		internal void RebuildScene()
 		{
 			// Settings
-			this.Stadium.gj(this.CourtTexture, ob.dxd("Data", "Smoothness", 0.5f));
+			this.Stadium.gj(this.CourtTexture, ob.GetFloat("Data", "Smoothness", 0.5f));
 
 			if (this.Stadium.ga != global::GameMode.bfv)
 			{
@@ -312,7 +312,7 @@ namespace n
 			}
 			else
 			{
-				this.Stadium.ResolveStadiumName(Telemetry.SaveStore.dxa(this.CourtKey, "Stadium", -1, true));
+				this.Stadium.ResolveStadiumName(Telemetry.SaveStore.GetInt(this.CourtKey, "Stadium", -1, true));
 			}
 
 			// Stadium animator
@@ -334,7 +334,7 @@ namespace n
 			}
 
 			// Net
-			string netName = Telemetry.SaveStore.dwy(this.Stadium.stadiumName, "Net", Telemetry.SaveStore.dwy("Game", "DefaultNet", "Net"));
+			string netName = Telemetry.SaveStore.GetString(this.Stadium.stadiumName, "Net", Telemetry.SaveStore.GetString("Game", "DefaultNet", "Net"));
 			if (this.NetObject == null || netName != this.NetObject.RootObject.name)
 			{
 				if (this.NetObject != null)
@@ -345,7 +345,7 @@ namespace n
 				this.NetObject = new CObject3D(netName, CObject3D.MaterialMode.dcd, false);
 			}
 			this.SetHudElement(this.NetObject, CCourt.HudElement.jh, "NetSkin", "Nets");
-			float netWidthScale = Telemetry.SaveStore.dxd(this.Stadium.stadiumName, "NetWidthScale", (this.ActiveSlot != 0) ? ((CCourt.IdleAnimationSet.cyh() + 10f) / (CCourt.DoublesWidth.cyh() + 10f)) : 1f);
+			float netWidthScale = Telemetry.SaveStore.GetFloat(this.Stadium.stadiumName, "NetWidthScale", (this.ActiveSlot != 0) ? ((CCourt.IdleAnimationSet.cyh() + 10f) / (CCourt.DoublesWidth.cyh() + 10f)) : 1f);
 			this.NetObject.Transform.localScale = new Vector3(netWidthScale, 1f, 1f);
 
 			if (this.Stadium.HasDefinition())
@@ -834,7 +834,7 @@ namespace n
 			}
 			extra = lineWidth * Mathf.Clamp((600f - extra) / 200f, 0f, 1.5f);
 			lengths[4] -= extra;
-			if (Telemetry.SaveStore.dxa("Display", "MultiSample", 0, true) > 1)
+			if (Telemetry.SaveStore.GetInt("Display", "MultiSample", 0, true) > 1)
 			{
 				extra -= lineWidth * 0.5f;
 			}
@@ -1102,8 +1102,8 @@ namespace n
 			{
 				if (!suppress)
 				{
-					Telemetry.SaveStore.dxh("Intern", "HudInfoNum", (double)value);
-					Telemetry.SaveStore.dxe("Intern", "HudInfoOther", Localizer.ddo(CCourt.SceneNames[ballIndex], true, false));
+					Telemetry.SaveStore.SetDouble("Intern", "HudInfoNum", (double)value);
+					Telemetry.SaveStore.SetString("Intern", "HudInfoOther", Localizer.ddo(CCourt.SceneNames[ballIndex], true, false));
 				}
 				value = 0f;
 			}
@@ -1111,7 +1111,7 @@ namespace n
 			{
 				if (!suppress)
 				{
-					Telemetry.SaveStore.dxh("Intern", "HudInfoOther", (double)value);
+					Telemetry.SaveStore.SetDouble("Intern", "HudInfoOther", (double)value);
 				}
 				value = 0f;
 			}
@@ -1120,13 +1120,13 @@ namespace n
 				bool useMiles = CGameTe.eu.cjv();
 				if (!suppress)
 				{
-					Telemetry.SaveStore.dxe("Intern", "HudInfoNum", Localizer.ddo((!useMiles) ? "MphKmh01" : "MphKmh02", true, false));
+					Telemetry.SaveStore.SetString("Intern", "HudInfoNum", Localizer.ddo((!useMiles) ? "MphKmh01" : "MphKmh02", true, false));
 					if (useMiles)
 					{
 						value *= 0.621f;
 					}
 					value = Mathf.Floor(value + 0.5f);
-					Telemetry.SaveStore.dxh("Intern", "HudInfoOther", (double)value);
+					Telemetry.SaveStore.SetDouble("Intern", "HudInfoOther", (double)value);
 				}
 				value = 0f;
 			}
@@ -1135,9 +1135,9 @@ namespace n
 				return hudEvent;
 			}
 			this.BallX = CGameTe.dao.cyh();
-			Telemetry.SaveStore.dxh("Intern", "HudInfo", (double)hudEvent);
-			Telemetry.SaveStore.dxh("Intern", "HudNbBall", (double)value);
-			Telemetry.SaveStore.dxh("Intern", "HudBallRed", (double)ballIndex);
+			Telemetry.SaveStore.SetDouble("Intern", "HudInfo", (double)hudEvent);
+			Telemetry.SaveStore.SetDouble("Intern", "HudNbBall", (double)value);
+			Telemetry.SaveStore.SetDouble("Intern", "HudBallRed", (double)ballIndex);
 			return hudEvent;
 		}
 
@@ -1159,7 +1159,7 @@ namespace n
 					hudIndex ^= 2;
 				}
 				PlayerController display = player;
-				Telemetry.SaveStore.dxh("Intern", "Hud_p" + (index + 1), (double)(hudIndex + 1));
+				Telemetry.SaveStore.SetDouble("Intern", "Hud_p" + (index + 1), (double)(hudIndex + 1));
 				if (player.Car.Soul == SoulKind.None || !player.Car.IsRetired)
 				{
 					display.fyq.cjx(2.0);

@@ -102,7 +102,7 @@ namespace n
                 {
                     return;
                 }
-                string name = global::Telemetry.SaveStore.dwy(stadiumName, key, string.Empty);
+                string name = global::Telemetry.SaveStore.GetString(stadiumName, key, string.Empty);
                 if (name.Length == 0)
                 {
                     return;
@@ -177,7 +177,7 @@ namespace n
             {
                 for (int i = 0; i < Values.Length; i++)
                 {
-                    global::Telemetry.SaveStore.dxh(section, "Stat" + i.ToString("D2"), (double)Values[i].cyh());
+                    global::Telemetry.SaveStore.SetDouble(section, "Stat" + i.ToString("D2"), (double)Values[i].cyh());
                 }
             }
         }

@@ -123,7 +123,7 @@ namespace n {
                 LinesObject.SetActive (vis);
             }
 
-            CachedObjects [Telemetry.SaveStore.dwz (CourtKey, "NoCorridor", false) ? 1 : 0].SetActive (vis);
+            CachedObjects [Telemetry.SaveStore.GetBool (CourtKey, "NoCorridor", false) ? 1 : 0].SetActive (vis);
         }
         /// <summary>
         /// サイド反転

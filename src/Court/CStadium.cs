@@ -287,9 +287,9 @@ internal partial class CStadium
 	{
         index        = ResolveStadiumName(index);
 
-        sceneName    = Telemetry.SaveStore.dwy(stadiumName, "Scene", null);
+        sceneName    = Telemetry.SaveStore.GetString(stadiumName, "Scene", null);
 		if (sceneName == null)
-			sceneName	= Telemetry.SaveStore.dwy(stadiumName, "Mesh", "Stadium01");
+			sceneName	= Telemetry.SaveStore.GetString(stadiumName, "Mesh", "Stadium01");
 
         gb        = mode;
 
@@ -297,7 +297,7 @@ internal partial class CStadium
             return false;
         loadedIndex        = index;
 
-		lightIntensity	= Telemetry.SaveStore.dxd(stadiumName, "Light", 1.0f);
+		lightIntensity	= Telemetry.SaveStore.GetFloat(stadiumName, "Light", 1.0f);
 		Definition	= null;
 
 		return true;
@@ -361,7 +361,7 @@ internal partial class CStadium
 
 	internal string GetChairUmpireName()
 	{
-		return Telemetry.SaveStore.dwy(
+		return Telemetry.SaveStore.GetString(
 				stadiumName, 
 				"ChairUmpire", 
 				IsIndoor() ? "ChairUmpireIndoor" : "ChairUmpire"
@@ -370,7 +370,7 @@ internal partial class CStadium
 
 	internal string GetLineJudgeChairName()
 	{
-		return Telemetry.SaveStore.dwy(stadiumName, 
+		return Telemetry.SaveStore.GetString(stadiumName, 
 						  "LineJudgeChair", 
 						  "LineJudgeChair");
 	}
@@ -510,7 +510,7 @@ internal partial class CStadium
 
 		if (instant)
 		{
-			aspectRatio	= ParseAspectRatio(game.ob.dwy("Camera", "AspectRatio", "1.7777"), game.ob.gxe);
+			aspectRatio	= ParseAspectRatio(game.ob.GetString("Camera", "AspectRatio", "1.7777"), game.ob.gxe);
 		}
 		else if (!wasCurrentMode)
 		{

@@ -9,8 +9,8 @@ internal partial class SaveStore
     {
         if (this.Get(section, key) == null && addDefault)
         {
-            this.dxh(section, key, def);
+            this.SetDouble(section, key, def);
         }
-        return this.dxd(section, key, def);
+        return this.GetFloat(section, key, def);
     }
 }

@@ -71,31 +71,31 @@ internal partial class SaveStore
 		return value != null && double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number) ? (int)number : def;
 	}
 
-	internal bool dwz(string section, string key, bool def) { return SaveStore.ParseBool(this.Get(section, key), def); }
+	internal bool GetBool(string section, string key, bool def) { return SaveStore.ParseBool(this.Get(section, key), def); }
 
 	// addDefault: a missing key gets the default written into the store.
-	internal int dxa(string section, string key, int def, bool addDefault = false)
+	internal int GetInt(string section, string key, int def, bool addDefault = false)
 	{
 		string value = this.Get(section, key);
 		if (value == null && addDefault)
-			this.dxh(section, key, def);
+			this.SetDouble(section, key, def);
 		return SaveStore.ParseInt(value, def);
 	}
 
-	internal float dxd(string section, string key, float def)
+	internal float GetFloat(string section, string key, float def)
 	{
 		float number;
 		string value = this.Get(section, key);
 		return value != null && float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number) ? number : def;
 	}
 
-	internal string dwy(string section, string key, string def) { return this.Get(section, key) ?? def; }
+	internal string GetString(string section, string key, string def) { return this.Get(section, key) ?? def; }
 
 	// index >= 0 appends it to the key.
-	internal void dxh(string section, string key, double value, int index = -1) { this.Set(section, key, value.ToString("R", CultureInfo.InvariantCulture), index); }
-	internal void dxe(string section, string key, string value) { this.Set(section, key, value ?? string.Empty); }
+	internal void SetDouble(string section, string key, double value, int index = -1) { this.Set(section, key, value.ToString("R", CultureInfo.InvariantCulture), index); }
+	internal void SetString(string section, string key, string value) { this.Set(section, key, value ?? string.Empty); }
 	internal void SetBool(string section, string key, bool value, int index = -1) { this.Set(section, key, value ? "1" : "0", index); }
-	internal void dxg(string section, string key, ulong value, int index = -1) { this.Set(section, key, value.ToString(CultureInfo.InvariantCulture), index); }
+	internal void SetULong(string section, string key, ulong value, int index = -1) { this.Set(section, key, value.ToString(CultureInfo.InvariantCulture), index); }
 
 	// A section as a record (screens' pages); create when missing, clear its keys.
 	internal SaveStore.Section OpenRecord(string name, bool create, bool clear)

@@ -259,7 +259,7 @@ internal abstract class NetBase
 		NetBase.kmq = false;
 		if (Telemetry.SaveStore != null)
 		{
-			NetBase.pt = Telemetry.SaveStore.dxa("Network", "InputDelay", NetBase.pt);
+			NetBase.pt = Telemetry.SaveStore.GetInt("Network", "InputDelay", NetBase.pt);
 		}
 	}
 
@@ -433,8 +433,8 @@ internal abstract class NetBase
 	{
 		if (Telemetry.SaveStore != null)
 		{
-			Telemetry.SaveStore.dxh("NW_Session", "Status", (int)NetBase.kio);
-			Telemetry.SaveStore.dxh("NW_Session", "IsHost", Telemetry.Index(NetBase.IsHost));
+			Telemetry.SaveStore.SetDouble("NW_Session", "Status", (int)NetBase.kio);
+			Telemetry.SaveStore.SetDouble("NW_Session", "IsHost", Telemetry.Index(NetBase.IsHost));
 		}
 	}
 
@@ -445,11 +445,11 @@ internal abstract class NetBase
 		{
 			return;
 		}
-		Telemetry.SaveStore.dxe("NW_Session", "Match", NetBase.klb);
-		Telemetry.SaveStore.dxe("NW_Session", "Score", NetBase.pi);
+		Telemetry.SaveStore.SetString("NW_Session", "Match", NetBase.klb);
+		Telemetry.SaveStore.SetString("NW_Session", "Score", NetBase.pi);
 		foreach (hx entry in entries ?? new hx[0])
 		{
-			Telemetry.SaveStore.dxh("NW_Session", entry.hcq, entry.gki);
+			Telemetry.SaveStore.SetDouble("NW_Session", entry.hcq, entry.gki);
 		}
 		if (flush)
 		{

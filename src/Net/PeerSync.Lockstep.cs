@@ -48,10 +48,10 @@ internal partial class PeerSync
 	{
 		MatchConfig config = DefaultConfig;
 		config.Session = NetBase.knt;
-		config.Elo = (ushort)Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 1000);
-		config.NbGame = (ushort)Telemetry.SaveStore.dxa("OnlineRanking", "NbGame", 0);
-		config.SkillMode = (sbyte)Telemetry.SaveStore.dxa("NW_Intern", "SkillMode", 0);
-		config.PlayerCfg = (sbyte)Telemetry.SaveStore.dxa("NW_Intern", "PlayerCfg", 0);
+		config.Elo = (ushort)Telemetry.SaveStore.GetInt("OnlineRanking", "Elo", 1000);
+		config.NbGame = (ushort)Telemetry.SaveStore.GetInt("OnlineRanking", "NbGame", 0);
+		config.SkillMode = (sbyte)Telemetry.SaveStore.GetInt("NW_Intern", "SkillMode", 0);
+		config.PlayerCfg = (sbyte)Telemetry.SaveStore.GetInt("NW_Intern", "PlayerCfg", 0);
 		if (!NetBase.IsHost)
 		{
 			NetBase.Session.StartedAt = Telemetry.dkf();
@@ -81,9 +81,9 @@ internal partial class PeerSync
 			return;
 		}
 		ResetSync();
-		Telemetry.SaveStore.dxh("NW_Intern", "OtherELO", other.Elo);
-		Telemetry.SaveStore.dxh("NW_Intern", "OtherNbGameELO", other.NbGame);
-		Telemetry.SaveStore.dxh("NW_Intern", "OtherLevel", GetLevelIndex(other.Elo, other.NbGame));
+		Telemetry.SaveStore.SetDouble("NW_Intern", "OtherELO", other.Elo);
+		Telemetry.SaveStore.SetDouble("NW_Intern", "OtherNbGameELO", other.NbGame);
+		Telemetry.SaveStore.SetDouble("NW_Intern", "OtherLevel", GetLevelIndex(other.Elo, other.NbGame));
 		if (NetBase.IsHost)
 		{
 			this.SendSettings();
@@ -91,8 +91,8 @@ internal partial class PeerSync
 		else
 		{
 			NetBase.knt = other.Session;
-			Telemetry.SaveStore.dxh("NW_Intern", "SkillMode", other.SkillMode);
-			Telemetry.SaveStore.dxh("NW_Intern", "PlayerCfg", other.PlayerCfg);
+			Telemetry.SaveStore.SetDouble("NW_Intern", "SkillMode", other.SkillMode);
+			Telemetry.SaveStore.SetDouble("NW_Intern", "PlayerCfg", other.PlayerCfg);
 		}
 		this.OnConnectionCompleted(new NetBase.ConnectionData { klr = NetBase.MessageType.Connection, StartedAt = NetBase.Session.StartedAt, CompletedAt = reader.jpn });
 	}

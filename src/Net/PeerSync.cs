@@ -452,7 +452,7 @@ internal partial class PeerSync: NetBase
 	{
 		if (connection.klr == (NetBase.MessageType)2)
 		{
-			UnityEngine.Debug.LogFormat("\tConnection completed (ping = {0:0} ms ; SkillMode = {1})\n", connection.ggz(), Telemetry.SaveStore.dxa("NW_Intern", "SkillMode", -1, true));
+			UnityEngine.Debug.LogFormat("\tConnection completed (ping = {0:0} ms ; SkillMode = {1})\n", connection.ggz(), Telemetry.SaveStore.GetInt("NW_Intern", "SkillMode", -1, true));
 			NetBase.kio = (NetBase.EStatus)5;
 			return;
 		}
@@ -514,7 +514,7 @@ internal partial class PeerSync: NetBase
 							CGameTe.fab = 2;
 							break;
 						case (NetBase.PeerState)11:
-							Telemetry.SaveStore.dxh("NW_Intern", "OtherRematch", 1);
+							Telemetry.SaveStore.SetDouble("NW_Intern", "OtherRematch", 1);
 							break;
 						case (NetBase.PeerState)12:
 							CGameTe.fae = true;
@@ -533,7 +533,7 @@ internal partial class PeerSync: NetBase
 					}
 					else
 					{
-						Telemetry.SaveStore.dxh("NW_Intern", "InPing", (int)(reader.jpn - NetBase.kod + 0.5));
+						Telemetry.SaveStore.SetDouble("NW_Intern", "InPing", (int)(reader.jpn - NetBase.kod + 0.5));
 						NetBase.kmq = false;
 					}
 				}
@@ -675,7 +675,7 @@ internal partial class PeerSync: NetBase
 									}
 
 									LastTimeDrop = Telemetry.iiz;
-									Telemetry.SaveStore.dxh("NW_Intern", "TimeDrop", LastTimeDrop);
+									Telemetry.SaveStore.SetDouble("NW_Intern", "TimeDrop", LastTimeDrop);
 								}
 
 								SendResync(header.Count, doMatchSynchro: true);
@@ -765,7 +765,7 @@ internal partial class PeerSync: NetBase
 	internal static void ApplyPlayerConfig(bool isHost)
 	{
 		PlayerController[] players = CGameTe.exy.Players;
-		if (Telemetry.SaveStore.dxa("NW_Intern", "PlayerCfg", 0, true) != 4)
+		if (Telemetry.SaveStore.GetInt("NW_Intern", "PlayerCfg", 0, true) != 4)
 		{
 			CGameTe.exy.LoadPlayer(1 - Telemetry.Index(isHost), true, 0);
 			CGameTe.exy.LoadPlayer(3 - Telemetry.Index(isHost), true, 2);
@@ -798,13 +798,13 @@ internal partial class PeerSync: NetBase
 
 	internal static int GetLevelIndex(int elo, int gamesPlayed)
 	{
-		if (gamesPlayed < Telemetry.SaveStore.dxa("Network", "NbNewPlayerGame", 10))
+		if (gamesPlayed < Telemetry.SaveStore.GetInt("Network", "NbNewPlayerGame", 10))
 		{
 			return 5;
 		}
 
 		int level = 0;
-		for (; level < levelKeys.Length && elo < Telemetry.SaveStore.dxa("NW_Intern", levelKeys[level], levelThresholds[level]); level++)
+		for (; level < levelKeys.Length && elo < Telemetry.SaveStore.GetInt("NW_Intern", levelKeys[level], levelThresholds[level]); level++)
 		{
 		}
 
@@ -894,7 +894,7 @@ internal partial class PeerSync: NetBase
 	internal static void SetPeerState(NetBase.PeerState state)
 	{
 		NetBase.kmi = state;
-		Telemetry.SaveStore.dxh("NW_Intern", "OtherPeerState", (int)state);
+		Telemetry.SaveStore.SetDouble("NW_Intern", "OtherPeerState", (int)state);
 	}
 
 	internal static void RefreshSession(bool doUpdateOtherNow = true)

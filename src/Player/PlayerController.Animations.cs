@@ -669,7 +669,7 @@ internal partial class PlayerController : ActorBase
 		}
 		this.FootPlanter = this.dad.GetComponent<PlantHeels>();
 		this.FootPlanter.m_DelayStart = false;
-		if (!Telemetry.SaveStore.dwz("3dEngine", "PlantHeel", !SystemInfo.operatingSystem.Contains("Mac OS X 10.16.")))
+		if (!Telemetry.SaveStore.GetBool("3dEngine", "PlantHeel", !SystemInfo.operatingSystem.Contains("Mac OS X 10.16.")))
 		{
 			this.FootPlanter.enabled = false;
 		}
@@ -727,12 +727,12 @@ internal partial class PlayerController : ActorBase
 		this.BodyState.TargetPos = this.Root.fh.localPosition;
 		this.BodyState.Facing = this.Root.fh.rotation;
 		this.CacheBones();
-		this.PitchAxis = Mathf.Clamp(CGameTe.Config.dxa(this.boneMapSection, "HeadAxisWorldX", -3, true), -3, 3);
-		this.YawAxis = Mathf.Clamp(CGameTe.Config.dxa(this.boneMapSection, "HeadAxisWorldY", 1, true), -3, 3);
-		this.RollAxis = Mathf.Clamp(CGameTe.Config.dxa(this.boneMapSection, "HeadAxisWorldZ", 2, true), -3, 3);
-		this.fui = Mathf.Clamp(CGameTe.Config.dxa(this.boneMapSection, "HandUpAxis", 1, true), 0, 2);
-		this.ForcedPos = Telemetry.ParsePoint(CGameTe.Config.dwy(this.boneMapSection, "HandCenter", "-10 4 0"));
-		this.handBounceScale = new Fixed(CGameTe.Config.dwy(this.boneMapSection, "HandBounceScale", "1"));
+		this.PitchAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.boneMapSection, "HeadAxisWorldX", -3, true), -3, 3);
+		this.YawAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.boneMapSection, "HeadAxisWorldY", 1, true), -3, 3);
+		this.RollAxis = Mathf.Clamp(CGameTe.Config.GetInt(this.boneMapSection, "HeadAxisWorldZ", 2, true), -3, 3);
+		this.fui = Mathf.Clamp(CGameTe.Config.GetInt(this.boneMapSection, "HandUpAxis", 1, true), 0, 2);
+		this.ForcedPos = Telemetry.ParsePoint(CGameTe.Config.GetString(this.boneMapSection, "HandCenter", "-10 4 0"));
+		this.handBounceScale = new Fixed(CGameTe.Config.GetString(this.boneMapSection, "HandBounceScale", "1"));
 	}
 
 	internal void StartCcp(bool flag)
@@ -927,15 +927,15 @@ internal partial class PlayerController : ActorBase
 			if (eno[i] != null)
 			{
 				string skillKey = "Skill_" + eno[i];
-				Telemetry.SaveStore.dxh(key, Localizer.ddo(skillKey), (double)this.skillScores[i]);
+				Telemetry.SaveStore.SetDouble(key, Localizer.ddo(skillKey), (double)this.skillScores[i]);
 				total += this.skillScores[i] * gcl[i];
 			}
 		}
-		Telemetry.SaveStore.dxh(key, "Skill_Total", (double)Mathf.Round(total));
-		Telemetry.SaveStore.dxg(key, "Skill_Crc", (ulong)this.ComputeStatsCrc());
+		Telemetry.SaveStore.SetDouble(key, "Skill_Total", (double)Mathf.Round(total));
+		Telemetry.SaveStore.SetULong(key, "Skill_Crc", (ulong)this.ComputeStatsCrc());
 		string form = (this.staminaState.cyh() * 100f).ToString("0.0");
-		Telemetry.SaveStore.dxe(key, "FormOfDay", form);
-		Telemetry.SaveStore.dxe(key, "FormOfDayTip", (this.staminaState < 0) ? "100" : form);
+		Telemetry.SaveStore.SetString(key, "FormOfDay", form);
+		Telemetry.SaveStore.SetString(key, "FormOfDayTip", (this.staminaState < 0) ? "100" : form);
 	}
 
 	internal uint ComputeStatsCrc()

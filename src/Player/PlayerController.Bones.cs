@@ -589,7 +589,7 @@ internal partial class PlayerController : ActorBase
 
     internal string MapBoneName(string name)
     {
-        return CGameTe.Config.dwy(boneMapSection, name, name);
+        return CGameTe.Config.GetString(boneMapSection, name, name);
     }
 
     internal void SetBoneVisible(string name, bool visible, char variant = '\0')

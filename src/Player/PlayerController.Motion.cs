@@ -299,7 +299,7 @@ internal partial class PlayerController
 
     internal bool Feminize()
     {
-        return Telemetry.SaveStore.dwz("3dEngine", "Feminize", true);
+        return Telemetry.SaveStore.GetBool("3dEngine", "Feminize", true);
     }
 
     internal void RegisterRacket(Transform a)

@@ -1258,7 +1258,7 @@ internal partial class PlayerController : ActorBase
 
 		if (clip_strst)
 		{
-			Telemetry.SaveStore.dxe(this.ModelName, verify_strst, the_strategy_stats_t);
+			Telemetry.SaveStore.SetString(this.ModelName, verify_strst, the_strategy_stats_t);
 			fso.Strategy = the_strategy_stats_t;
 		}
 

@@ -525,21 +525,21 @@ namespace n {
             return result;
         }
         internal void LoadOptions (string section) {
-            this.Talent[0x1f] = global::Telemetry.SaveStore.dwz (section, "DoubleHandBH", false) ? 1f : 0f;
-            this.Talent[0x20] = global::Telemetry.SaveStore.dwz (section, "DoubleHandFH", false) ? 1f : 0f;
+            this.Talent[0x1f] = global::Telemetry.SaveStore.GetBool (section, "DoubleHandBH", false) ? 1f : 0f;
+            this.Talent[0x20] = global::Telemetry.SaveStore.GetBool (section, "DoubleHandFH", false) ? 1f : 0f;
             for (int i = 0; i < AnimationKeys.Length; i++) {
-                this.AnimOverrides[i] = global::Telemetry.SaveStore.dwy (section, AnimationKeys[i], EmptyText);
+                this.AnimOverrides[i] = global::Telemetry.SaveStore.GetString (section, AnimationKeys[i], EmptyText);
             }
-            this.Grunt = global::Telemetry.SaveStore.dwy (section, "Grunt", "0");
+            this.Grunt = global::Telemetry.SaveStore.GetString (section, "Grunt", "0");
             if ((this.Grunt.Length == 1) && ((this.Grunt[0] >= '1') && (this.Grunt[0] <= '5'))) { this.Grunt = "0" + this.Grunt; }
-            this.GruntFrequency = (byte) global::Telemetry.SaveStore.dxa (section, "GruntFreq", 0, true);
-            this.JuniorNbDay = global::Telemetry.SaveStore.dxa (section, "JuniorNbDay", 0, true);
-            this.Junior = global::Telemetry.SaveStore.dwz (section, "Junior", false);
+            this.GruntFrequency = (byte) global::Telemetry.SaveStore.GetInt (section, "GruntFreq", 0, true);
+            this.JuniorNbDay = global::Telemetry.SaveStore.GetInt (section, "JuniorNbDay", 0, true);
+            this.Junior = global::Telemetry.SaveStore.GetBool (section, "Junior", false);
         }
         internal void LoadHeadScales (string section) {
-            this.Talent[0x23] = Mathf.Clamp (MathUtil.cwl (global::Telemetry.SaveStore.dxd (section, "HeadScale0", 100f), 100f, 2f), 70f, 150f);
-            this.Talent[0x24] = Mathf.Clamp (MathUtil.cwl (global::Telemetry.SaveStore.dxd (section, "HeadScale1", 100f), 100f, 2f), 80f, 125f);
-            this.Talent[0x25] = Mathf.Clamp (MathUtil.cwl (global::Telemetry.SaveStore.dxd (section, "HeadScale2", 100f), 100f, 2f), 70f, 150f);
+            this.Talent[0x23] = Mathf.Clamp (MathUtil.cwl (global::Telemetry.SaveStore.GetFloat (section, "HeadScale0", 100f), 100f, 2f), 70f, 150f);
+            this.Talent[0x24] = Mathf.Clamp (MathUtil.cwl (global::Telemetry.SaveStore.GetFloat (section, "HeadScale1", 100f), 100f, 2f), 80f, 125f);
+            this.Talent[0x25] = Mathf.Clamp (MathUtil.cwl (global::Telemetry.SaveStore.GetFloat (section, "HeadScale2", 100f), 100f, 2f), 70f, 150f);
         }
         internal void ApplyTrainingGain (float[] result) {
             float gain = 20f * Mathf.Lerp (-0.5f, 1f, this.Skill[0x24] * 0.01f);
@@ -700,7 +700,7 @@ namespace n {
             age += yearPart;
             if (fresh) {
                 if (global::CGame.Saves.GetTourDraw (player).dsm == default (global::TourKind)) {
-                    float trainingPotential = global::Telemetry.SaveStore.dxd ("WT_Training", global::TournamentData.cll[global::CGame.Saves.Calendar.Difficulty], 100f);
+                    float trainingPotential = global::Telemetry.SaveStore.GetFloat ("WT_Training", global::TournamentData.cll[global::CGame.Saves.Calendar.Difficulty], 100f);
                     for (int j = 0; j < 0x2a; j++) { this.Potential[j] = global::TournamentData.IsSkillEnabled ((global::BalanceConfig) j) ? 100f : trainingPotential; }
                 } else {
                     for (int k = 0; k < 0x2a; k++) { this.Potential[k] = 100f; }

@@ -18,10 +18,10 @@ internal partial class CoachData
 					for (int i = 0; i < this.Matrix.Length; i++)
 					{
 						int[] row = this.Matrix[i];
-						Telemetry.SaveStore.dxe(a, n.CPlayerBnk.ShotNames[i] + suffix, string.Format("{0} {1} {2}", row[total], row[2 + total], row[4 + total]));
+						Telemetry.SaveStore.SetString(a, n.CPlayerBnk.ShotNames[i] + suffix, string.Format("{0} {1} {2}", row[total], row[2 + total], row[4 + total]));
 					}
-					Telemetry.SaveStore.dxh(a, "Dist" + suffix, (double)this.Dist[total]);
-					Telemetry.SaveStore.dxh(a, "Ace" + suffix, (double)this.Ace[total]);
+					Telemetry.SaveStore.SetDouble(a, "Dist" + suffix, (double)this.Dist[total]);
+					Telemetry.SaveStore.SetDouble(a, "Ace" + suffix, (double)this.Ace[total]);
 				}
 			}
 		}

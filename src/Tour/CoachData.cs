@@ -156,11 +156,11 @@ internal partial class CoachData
 		this.NbPlayers = 0;
 		this.NbActivePlayers = 0;
 		this.CoachNum = coachNum;
-		this.StartCash = (((object)Telemetry.SaveStore != null) ? Telemetry.SaveStore.dxa("Coach", "StartCash", 0, true) : 0);
+		this.StartCash = (((object)Telemetry.SaveStore != null) ? Telemetry.SaveStore.GetInt("Coach", "StartCash", 0, true) : 0);
 		this.Assignments[30].Team = (this.SelectedIndex = -1);
 		this.LastSlot = -2;
 		this.RecruitCount = 0;
-		this.Reputation2 = (((object)Telemetry.SaveStore != null) ? Telemetry.SaveStore.dxd("Coach", "StartReputation", 0f) : 0f);
+		this.Reputation2 = (((object)Telemetry.SaveStore != null) ? Telemetry.SaveStore.GetFloat("Coach", "StartReputation", 0f) : 0f);
 		this.Fatigue = 0f;
 		if (!keepSettings)
 		{
@@ -175,7 +175,7 @@ internal partial class CoachData
 		}
 		if ((object)Telemetry.SaveStore != null)
 		{
-			this.CourtFlags = 1 << UnityEngine.Mathf.Clamp(Telemetry.SaveStore.dxa("WT_Intern", "NG_Court", 3, true), 0, 13);
+			this.CourtFlags = 1 << UnityEngine.Mathf.Clamp(Telemetry.SaveStore.GetInt("WT_Intern", "NG_Court", 3, true), 0, 13);
 		}
 		else
 		{
@@ -190,7 +190,7 @@ internal partial class CoachData
 		{
 			return;
 		}
-		this.RecruitWeekLimit = (short)(Telemetry.SaveStore.dxa("Coach", "MinNbWeekRecruit", 5, true) + 1);
+		this.RecruitWeekLimit = (short)(Telemetry.SaveStore.GetInt("Coach", "MinNbWeekRecruit", 5, true) + 1);
 		PlayerRecord coach = CGame.Saves.Offers[80];
 		coach.dqu = PriceBand.dkb;
 		coach.Attributes[1] = 0f;

@@ -113,10 +113,10 @@ internal partial class TournamentData
 	// The callers choose which events the human players see (the player may be the human's partner, or no player).
 	internal void PostEvent(EventKind2 kind, int tour, int sex, int player, float value, float value2, bool urgent)
 	{
-		int count = Telemetry.SaveStore.dxa("WT_Event", "Count", 0, true);
+		int count = Telemetry.SaveStore.GetInt("WT_Event", "Count", 0, true);
 		string key = "e" + Mathf.Min(count, MaxEvents - 1).ToString("D3");
-		Telemetry.SaveStore.dxe("WT_Event", key, string.Format("{0};{1};{2};{3};{4};{5};{6};{7}", (int)kind, tour, sex, player, value, value2, urgent ? 1 : 0, this.Calendar.Week));
-		Telemetry.SaveStore.dxh("WT_Event", "Count", Mathf.Min(count + 1, MaxEvents));
+		Telemetry.SaveStore.SetString("WT_Event", key, string.Format("{0};{1};{2};{3};{4};{5};{6};{7}", (int)kind, tour, sex, player, value, value2, urgent ? 1 : 0, this.Calendar.Week));
+		Telemetry.SaveStore.SetDouble("WT_Event", "Count", Mathf.Min(count + 1, MaxEvents));
 	}
 
 	// Moves a player's week history one week back (index 0 becomes the new week) and marks it done for the competition;
@@ -149,7 +149,7 @@ internal partial class TournamentData
 	// A balance setting of the ini store ("Balance" section, the config's name), 1 when unset.
 	private static float GetBalance(BalanceConfig config)
 	{
-		return Telemetry.SaveStore == null ? 1f : Telemetry.SaveStore.dxd("Balance", config.ToString(), 1f);
+		return Telemetry.SaveStore == null ? 1f : Telemetry.SaveStore.GetFloat("Balance", config.ToString(), 1f);
 	}
 
 	// A penalty on a player's morale: value out of max of it, times the balance setting.
@@ -264,7 +264,7 @@ internal partial class TournamentData
 	// Tells the screens that the draw mode changed ("WT_Intern" ModeEvent).
 	internal void NotifyMode(ModeEvent mode)
 	{
-		Telemetry.SaveStore.dxh("WT_Intern", "ModeEvent", (int)mode);
+		Telemetry.SaveStore.SetDouble("WT_Intern", "ModeEvent", (int)mode);
 	}
 
 	// Whether the human players played their matches of the week: None while a human's match waits to be played
@@ -277,7 +277,7 @@ internal partial class TournamentData
 	// Shows a message to the player ("WT_Intern" Message, for the menu).
 	internal void ShowMessage(string key, bool modal)
 	{
-		Telemetry.SaveStore.dxe("WT_Intern", "Message", key);
+		Telemetry.SaveStore.SetString("WT_Intern", "Message", key);
 		Telemetry.SaveStore.SetBool("WT_Intern", "MessageModal", modal);
 		Debug.Log("WT message: " + key);
 	}

@@ -481,7 +481,7 @@ internal partial class TournamentData
 				save.RankingPoints,
 				check.TournamentCount
 			});
-			if (Telemetry.SaveStore.dwz("WT_Static", "SavCheckNbTrnt", true))
+			if (Telemetry.SaveStore.GetBool("WT_Static", "SavCheckNbTrnt", true))
 			{
 				SaveStream.Close(ref stream);
 			}
@@ -886,7 +886,7 @@ internal partial class TournamentData
 		if (this.IsHuman((int)player.TourNum))
 		{
 			this.PostEvent(TournamentData.EventKind2.CoachCenterRequest, -1, -1, (int)player.TourNum, 0f, 0f, false);
-			if (!Telemetry.SaveStore.dwz("WT_Intern", "Yes", false))
+			if (!Telemetry.SaveStore.GetBool("WT_Intern", "Yes", false))
 			{
 				return false;
 			}

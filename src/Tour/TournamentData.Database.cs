@@ -24,7 +24,7 @@ internal partial class TournamentData
 	private static T ParseEnum<T>(SaveStore ini, string section, string key, T def) where T : struct
 	{
 		T value;
-		string text = ini.dwy(section, key, null);
+		string text = ini.GetString(section, key, null);
 		return text != null && Enum.TryParse<T>(text, true, out value) ? value : def;
 	}
 
@@ -70,37 +70,37 @@ internal partial class TournamentData
 	{
 		List<CategoryInfo> list = new List<CategoryInfo>();
 		SaveStore ini = this.OpenIni(path, DataSlot.Categories);
-		for (int i = 0; ini != null && ini.dwy("Category" + i, "Type", null) != null; i++)
+		for (int i = 0; ini != null && ini.GetString("Category" + i, "Type", null) != null; i++)
 		{
 			string s = "Category" + i;
 			CategoryInfo c = new CategoryInfo();
-			c.Type = ini.dwy(s, "Type", null);
-			c.Cup = ini.dwy(s, "Cup", null);
-			c.Category2 = new CareerState(ini.dwy(s, "Title", c.Type));
+			c.Type = ini.GetString(s, "Type", null);
+			c.Cup = ini.GetString(s, "Cup", null);
+			c.Category2 = new CareerState(ini.GetString(s, "Title", c.Type));
 			c.bvw = ParseEnum(ini, s, "Format", BankMode.None);
-			c.Tour = ini.dxa(s, "Junior", 0) != 0 ? TourKind.Junior : TourKind.Senior;
-			c.TypeRank = (Gender)ini.dxa(s, "Rank", 1);
-			c.Group = (sbyte)ini.dxa(s, "Group", 0);
-			c.NbSetRound = (sbyte)ini.dxa(s, "NbSetRound", 2);
-			c.NbSetFinal = (sbyte)ini.dxa(s, "NbSetFinal", c.NbSetRound);
-			c.NbDoubleSet = (sbyte)ini.dxa(s, "NbDoubleSet", 2);
-			c.NbDoubleSetFinal = (sbyte)ini.dxa(s, "NbDoubleSetFinal", c.NbDoubleSet);
-			c.NbWildcard = (sbyte)ini.dxa(s, "NbWildcard", 2);
-			c.BestPlayer = (ushort)ini.dxa(s, "BestPlayer", 0);
-			c.Quota = (ushort)ini.dxa(s, "Quota", 0);
-			c.ZonePlayer = (sbyte)ini.dxa(s, "ZonePlayer", -1);
-			c.Presence = ini.dxd(s, "Presence", 1f);
-			c.TotalPrize = ini.dxa(s, "TotalPrize", 0);
-			c.Stadium = (short)ini.dxa(s, "Stadium", 0);
-			c.StadiumIndoor = (short)ini.dxa(s, "StadiumIndoor", c.Stadium);
+			c.Tour = ini.GetInt(s, "Junior", 0) != 0 ? TourKind.Junior : TourKind.Senior;
+			c.TypeRank = (Gender)ini.GetInt(s, "Rank", 1);
+			c.Group = (sbyte)ini.GetInt(s, "Group", 0);
+			c.NbSetRound = (sbyte)ini.GetInt(s, "NbSetRound", 2);
+			c.NbSetFinal = (sbyte)ini.GetInt(s, "NbSetFinal", c.NbSetRound);
+			c.NbDoubleSet = (sbyte)ini.GetInt(s, "NbDoubleSet", 2);
+			c.NbDoubleSetFinal = (sbyte)ini.GetInt(s, "NbDoubleSetFinal", c.NbDoubleSet);
+			c.NbWildcard = (sbyte)ini.GetInt(s, "NbWildcard", 2);
+			c.BestPlayer = (ushort)ini.GetInt(s, "BestPlayer", 0);
+			c.Quota = (ushort)ini.GetInt(s, "Quota", 0);
+			c.ZonePlayer = (sbyte)ini.GetInt(s, "ZonePlayer", -1);
+			c.Presence = ini.GetFloat(s, "Presence", 1f);
+			c.TotalPrize = ini.GetInt(s, "TotalPrize", 0);
+			c.Stadium = (short)ini.GetInt(s, "Stadium", 0);
+			c.StadiumIndoor = (short)ini.GetInt(s, "StadiumIndoor", c.Stadium);
 			for (int k = 0; k < 2; k++)
 			{
-				c.Qualif[k].Draw = (short)ini.dxa(s, k == 0 ? "QualifDraw" : "QualifDrawDouble", 0);
-				c.Qualif[k].NbRound = (sbyte)ini.dxa(s, k == 0 ? "QualifRound" : "QualifRoundDouble", 0);
+				c.Qualif[k].Draw = (short)ini.GetInt(s, k == 0 ? "QualifDraw" : "QualifDrawDouble", 0);
+				c.Qualif[k].NbRound = (sbyte)ini.GetInt(s, k == 0 ? "QualifRound" : "QualifRoundDouble", 0);
 				// Ranking points by round lost (0 = the winner, 7 = the first round), Rankings[tour][entry, race]
 				// [main, qualifying] as LoadDrawState reads them (imported/.../TournamentData.cs:553-560): one list per
 				// draw, the same for the entry ranking and the race.
-				string[] points = (ini.dwy(s, k == 0 ? "Points" : "QualifPoints", null) ?? string.Empty).Split(',');
+				string[] points = (ini.GetString(s, k == 0 ? "Points" : "QualifPoints", null) ?? string.Empty).Split(',');
 				for (int r = 0; r < points.Length && r < 9 && points[r].Trim().Length != 0; r++)
 					c.Rankings[(int)c.Tour][0][k][r] = c.Rankings[(int)c.Tour][1][k][r] = short.Parse(points[r].Trim());
 			}
@@ -118,52 +118,52 @@ internal partial class TournamentData
 		if (ini == null)
 			return;
 		this.LoadCountries(ini);
-		this.firstYears[this.CurrentBank2] = ini.dxa("Season", "FirstYear", 2000);
-		this.lastYears[this.CurrentBank2] = ini.dxa("Season", "StartYear", this.firstYears[this.CurrentBank2]);
+		this.firstYears[this.CurrentBank2] = ini.GetInt("Season", "FirstYear", 2000);
+		this.lastYears[this.CurrentBank2] = ini.GetInt("Season", "StartYear", this.firstYears[this.CurrentBank2]);
 		List<Tournament> list = new List<Tournament>();
-		for (int i = Math.Max(first, 1); ini.dwy("Tournament" + i, "Name", null) != null; i++)
+		for (int i = Math.Max(first, 1); ini.GetString("Tournament" + i, "Name", null) != null; i++)
 		{
 			string s = "Tournament" + i;
 			Tournament t = new Tournament();
-			t.Name = ini.dwy(s, "Name", null);
-			t.Cup = ini.dwy(s, "Cup", null);
-			t.Sponsor = ini.dwy(s, "Sponsor", null);
-			string category = ini.dwy(s, "Category", string.Empty);
+			t.Name = ini.GetString(s, "Name", null);
+			t.Cup = ini.GetString(s, "Cup", null);
+			t.Sponsor = ini.GetString(s, "Sponsor", null);
+			string category = ini.GetString(s, "Category", string.Empty);
 			t.Category = (byte)Math.Max(0, Array.FindIndex(this.Categories, c => string.Equals(c.Type, category, StringComparison.OrdinalIgnoreCase)));
-			t.Country = (short)this.FindCountryId(ini.dwy(s, "Country", "FRA"), CodeScope.Auto, t.Name);
-			t.Week = (sbyte)ini.dxa(s, "Week", 1);
-			t.Sets[0] = (byte)ini.dxa(s, "NbWeek", 1);
+			t.Country = (short)this.FindCountryId(ini.GetString(s, "Country", "FRA"), CodeScope.Auto, t.Name);
+			t.Week = (sbyte)ini.GetInt(s, "Week", 1);
+			t.Sets[0] = (byte)ini.GetInt(s, "NbWeek", 1);
 			t.Sets[1] = t.Sets[0];
-			t.Draw[0] = (short)ini.dxa(s, "Draw", 32);
-			t.Draw[1] = (short)ini.dxa(s, "DrawDouble", 0);
+			t.Draw[0] = (short)ini.GetInt(s, "Draw", 32);
+			t.Draw[1] = (short)ini.GetInt(s, "DrawDouble", 0);
 			for (int k = 0; k < 2; k++)
 			{
 				int draw = t.Draw[k];
 				sbyte rounds = 0;
 				while (draw > 1) { draw >>= 1; rounds++; }
 				t.NbRound[k] = rounds;
-				t.QualifDraw[k] = (short)ini.dxa(s, k == 0 ? "QualifDraw" : "QualifDrawDouble", -1);
-				t.QualifSeeds[k] = (short)ini.dxa(s, k == 0 ? "QualifSeeds" : "QualifSeedsDouble", 0);
+				t.QualifDraw[k] = (short)ini.GetInt(s, k == 0 ? "QualifDraw" : "QualifDrawDouble", -1);
+				t.QualifSeeds[k] = (short)ini.GetInt(s, k == 0 ? "QualifSeeds" : "QualifSeedsDouble", 0);
 			}
-			t.Ground = (short)ini.dxa(s, "Ground", 0);
-			t.Stadium = (short)ini.dxa(s, "Stadium", 0);
-			t.Indoor = ini.dwz(s, "Indoor", false);
-			t.SurfaceSpeed = ini.dxd(s, "SurfaceSpeed", 0.5f);
-			string currency = ini.dwy(s, "Currency", "$");
+			t.Ground = (short)ini.GetInt(s, "Ground", 0);
+			t.Stadium = (short)ini.GetInt(s, "Stadium", 0);
+			t.Indoor = ini.GetBool(s, "Indoor", false);
+			t.SurfaceSpeed = ini.GetFloat(s, "SurfaceSpeed", 0.5f);
+			string currency = ini.GetString(s, "Currency", "$");
 			t.Currency = currency.Length > 0 ? currency[0] : '$';
-			t.Gain[8] = ini.dxa(s, "Prize", 0);
+			t.Gain[8] = ini.GetInt(s, "Prize", 0);
 			for (int g = 0; g < 8; g++)
 			{
-				t.Gain[g] = ini.dxa(s, "Gain" + g, 0);
-				t.Prizes[g] = ini.dxa(s, "Prize" + g, 0);
+				t.Gain[g] = ini.GetInt(s, "Gain" + g, 0);
+				t.Prizes[g] = ini.GetInt(s, "Prize" + g, 0);
 			}
-			t.CountryPlayer = (short)ini.dxa(s, "CountryPlayer", -1);
-			t.BestPlayer = (short)ini.dxa(s, "BestPlayer", -1);
-			t.ZonePlayer = (sbyte)ini.dxa(s, "ZonePlayer", -1);
-			t.Frequency = (sbyte)ini.dxa(s, "Frequency", 1);
-			t.YearModulo = (sbyte)ini.dxa(s, "YearModulo", 0);
-			t.YearOffset = (short)ini.dxa(s, "YearOffset", 0);
-			t.Family = ini.dwy(s, "Family", null);
+			t.CountryPlayer = (short)ini.GetInt(s, "CountryPlayer", -1);
+			t.BestPlayer = (short)ini.GetInt(s, "BestPlayer", -1);
+			t.ZonePlayer = (sbyte)ini.GetInt(s, "ZonePlayer", -1);
+			t.Frequency = (sbyte)ini.GetInt(s, "Frequency", 1);
+			t.YearModulo = (sbyte)ini.GetInt(s, "YearModulo", 0);
+			t.YearOffset = (short)ini.GetInt(s, "YearOffset", 0);
+			t.Family = ini.GetString(s, "Family", null);
 			t.LastSetTieBreak = ArrayUtil.chr<Handedness>(2, 2, true);
 			list.Add(t);
 		}
@@ -189,9 +189,9 @@ internal partial class TournamentData
 	{
 		List<CountryInfo> list = new List<CountryInfo>();
 		this.CountryLookup = new Dictionary<string, int>[] { new Dictionary<string, int>(), new Dictionary<string, int>(), new Dictionary<string, int>() };
-		for (int i = 0; ini.dwy("Countries", "Country" + i, null) != null; i++)
+		for (int i = 0; ini.GetString("Countries", "Country" + i, null) != null; i++)
 		{
-			string[] parts = ini.dwy("Countries", "Country" + i, null).Split(';');
+			string[] parts = ini.GetString("Countries", "Country" + i, null).Split(';');
 			CountryInfo info = new CountryInfo();
 			info.OpponentName = parts[0].Trim();
 			info.Zone = (sbyte)(parts.Length > 3 ? SaveStore.ParseInt(parts[3], 0) : 0);
@@ -214,22 +214,22 @@ internal partial class TournamentData
 		SaveStore ini = this.OpenIni(path, DataSlot.Players);
 		List<n.CPlayerBnk> list = new List<n.CPlayerBnk>();
 		this.databaseHuman = 0;
-		for (int i = 1; ini != null && ini.dwy("Player" + i, "Name", null) != null; i++)
+		for (int i = 1; ini != null && ini.GetString("Player" + i, "Name", null) != null; i++)
 		{
 			string s = "Player" + i;
 			n.CPlayerBnk p = new n.CPlayerBnk();
-			p.Name = ini.dwy(s, "Name", null);
+			p.Name = ini.GetString(s, "Name", null);
 			p.TourNum = (short)list.Count;
-			p.Country = (short)this.FindCountryId(ini.dwy(s, "Country", "FRA"), CodeScope.Auto, p.Name);
-			p.StartRank = p.BestRank = p.Rank = (short)ini.dxa(s, "Rank", list.Count + 1);
-			p.Junior = ini.dwz(s, "Junior", false);
-			p.Calendar[2] = (short)ini.dxa(s, "BirthYear", 1990);
-			p.Calendar[3] = (short)ini.dxa(s, "BirthDay", 0);
-			p.Calendar[4] = (short)ini.dxa(s, "FirstYear", this.lastYears[this.CurrentBank2]);
+			p.Country = (short)this.FindCountryId(ini.GetString(s, "Country", "FRA"), CodeScope.Auto, p.Name);
+			p.StartRank = p.BestRank = p.Rank = (short)ini.GetInt(s, "Rank", list.Count + 1);
+			p.Junior = ini.GetBool(s, "Junior", false);
+			p.Calendar[2] = (short)ini.GetInt(s, "BirthYear", 1990);
+			p.Calendar[3] = (short)ini.GetInt(s, "BirthDay", 0);
+			p.Calendar[4] = (short)ini.GetInt(s, "FirstYear", this.lastYears[this.CurrentBank2]);
 			for (int k = 0; k < p.Skill.Length; k++)
-				p.Skill[k] = p.BaseSkills[k] = p.Potential[k] = ini.dxd(s, n.CPlayerBnk.SkillNames[k], 50f);
-			p.Strategy = ini.dwy(s, "Strategy", p.Strategy);
-			if (ini.dwz(s, "Human", false))
+				p.Skill[k] = p.BaseSkills[k] = p.Potential[k] = ini.GetFloat(s, n.CPlayerBnk.SkillNames[k], 50f);
+			p.Strategy = ini.GetString(s, "Strategy", p.Strategy);
+			if (ini.GetBool(s, "Human", false))
 				this.databaseHuman = list.Count;
 			p.UpdateNames(true);
 			list.Add(p);

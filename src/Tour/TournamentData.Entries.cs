@@ -55,7 +55,7 @@ internal partial class TournamentData
 		}
 		else
 		{
-			int nbAutoCourt = Telemetry.SaveStore.dxa("Intern", "AutoNbBaseCourt", 4, true);
+			int nbAutoCourt = Telemetry.SaveStore.GetInt("Intern", "AutoNbBaseCourt", 4, true);
 			if (iNbBaseCourt > nbAutoCourt)
 			{
 				text = "CustomCourt";
@@ -510,7 +510,7 @@ internal partial class TournamentData
 							if (enter)
 							{
 								this.PostEvent(TournamentData.EventKind2.InternOffer, i + TournamentData.BracketSize, iSex, player.TourNum, 0f, 0f, false);
-								if (Telemetry.SaveStore.dwz("WT_Intern", "Enter", false))
+								if (Telemetry.SaveStore.GetBool("WT_Intern", "Enter", false))
 								{
 									this.AssignTournamentSlot(player.Fitness, iSex, otherTournament.Week, -(other.BnkNum + 1), 0, TourKind.Intern, -1, -1);
 									this.FindReplacement(iPlayer, (int)other.BnkNum, false, true, iSex, true, false);

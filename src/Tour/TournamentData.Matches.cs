@@ -157,7 +157,7 @@ internal partial class TournamentData
 		bool qualif;
 		int viewRound = -1;
 		int round = (this.CurrentDraw.Schedule.Stage != -1) ? this.CurrentDraw.Schedule.Stage : this.CurrentDraw.Schedule.Round;
-		if (Telemetry.SaveStore.dwz("CpuMatch", "View", false) && this.CurrentDraw.Mode != TournamentData.DrawMode.bpd)
+		if (Telemetry.SaveStore.GetBool("CpuMatch", "View", false) && this.CurrentDraw.Mode != TournamentData.DrawMode.bpd)
 		{
 			viewRound = round;
 			round = 0;
@@ -372,7 +372,7 @@ internal partial class TournamentData
 					this.CurrentDraw.bzq.dwg("SubDraw", (double)this.CurrentDraw.SubDraw, Telemetry.SaveStore);
 					this.CurrentDraw.bzq.dwg("TrnWeek", (double)(MathUtil.cwh((int)(tournament.Week - 1), 52) + 1), Telemetry.SaveStore);
 					this.CurrentDraw.bzq.dwg("TrnYear", (double)(this.CurrentDraw.Schedule.Year + this.Calendar.StartYear), Telemetry.SaveStore);
-					Telemetry.SaveStore.dxh("WT_Intern", "CustomCourtBg", -1.0);
+					Telemetry.SaveStore.SetDouble("WT_Intern", "CustomCourtBg", -1.0);
 				}
 				else
 				{
@@ -496,7 +496,7 @@ internal partial class TournamentData
 				{
 					playerCount = this.GetRoundCapacity(this.CurrentDraw.Schedule, round, false);
 				}
-				Telemetry.SaveStore.dxh(sectionName, "NbPlayer", (double)playerCount);
+				Telemetry.SaveStore.SetDouble(sectionName, "NbPlayer", (double)playerCount);
 				if (round == this.CurrentDraw.MaxRound)
 				{
 					this.CurrentDraw.bzq.dwg("NbPlayer", (double)playerCount, Telemetry.SaveStore);
@@ -504,7 +504,7 @@ internal partial class TournamentData
 					this.CurrentDraw.Draws = 0;
 					if (playerCount * 2 <= this.CurrentDraw.MinRound && playerCount != 0)
 					{
-						Telemetry.SaveStore.dxh(sectionName, "Odd", 1.0);
+						Telemetry.SaveStore.SetDouble(sectionName, "Odd", 1.0);
 						int pageCount = playerCount;
 						while (pageCount * 2 <= this.CurrentDraw.MinRound)
 						{
@@ -514,12 +514,12 @@ internal partial class TournamentData
 					}
 					else
 					{
-						Telemetry.SaveStore.dxh(sectionName, "Odd", 0.0);
+						Telemetry.SaveStore.SetDouble(sectionName, "Odd", 0.0);
 					}
 				}
 				else
 				{
-					Telemetry.SaveStore.dxh(sectionName, "Odd", 1.0);
+					Telemetry.SaveStore.SetDouble(sectionName, "Odd", 1.0);
 				}
 				int roundValue;
 				if (this.CurrentDraw.CatType == TournamentData.BankMode.bpd)
@@ -558,29 +558,29 @@ internal partial class TournamentData
 						}
 						entryPoint = category.Rankings[(int)category.Tour][0][qualif ? 1 : 0][pointIndex];
 						racePoint = category.Rankings[(int)category.Tour][1][qualif ? 1 : 0][pointIndex];
-						Telemetry.SaveStore.dxh(sectionName, "EntryPoint", (double)entryPoint);
-						Telemetry.SaveStore.dxh(sectionName, "RacePoint", (double)racePoint);
+						Telemetry.SaveStore.SetDouble(sectionName, "EntryPoint", (double)entryPoint);
+						Telemetry.SaveStore.SetDouble(sectionName, "RacePoint", (double)racePoint);
 					}
 					round++;
 				}
-				Telemetry.SaveStore.dxh(sectionName, "Round", (double)roundValue);
+				Telemetry.SaveStore.SetDouble(sectionName, "Round", (double)roundValue);
 			}
 			else
 			{
-				Telemetry.SaveStore.dxh(sectionName, "NbPlayer", (double)(playerCount >> 1));
-				Telemetry.SaveStore.dxh(sectionName, "Odd", 1.0);
-				Telemetry.SaveStore.dxh(sectionName, "Round", (double)((i + this.CurrentDraw.MaxRound <= this.CurrentDraw.Lives) ? 0f : -1f));
+				Telemetry.SaveStore.SetDouble(sectionName, "NbPlayer", (double)(playerCount >> 1));
+				Telemetry.SaveStore.SetDouble(sectionName, "Odd", 1.0);
+				Telemetry.SaveStore.SetDouble(sectionName, "Round", (double)((i + this.CurrentDraw.MaxRound <= this.CurrentDraw.Lives) ? 0f : -1f));
 				halfRound = false;
-				Telemetry.SaveStore.dxh(sectionName, "EntryPoint", -1.0);
+				Telemetry.SaveStore.SetDouble(sectionName, "EntryPoint", -1.0);
 			}
 		}
 		for (; i < 5; i++)
 		{
 			string sectionName = "Round" + i.ToString("D2");
-			Telemetry.SaveStore.dxh(sectionName, "Round", -1.0);
+			Telemetry.SaveStore.SetDouble(sectionName, "Round", -1.0);
 		}
-		Telemetry.SaveStore.dxh("RoundPoint", "Entry", (double)entryPoint);
-		Telemetry.SaveStore.dxh("RoundPoint", "Race", (double)racePoint);
+		Telemetry.SaveStore.SetDouble("RoundPoint", "Entry", (double)entryPoint);
+		Telemetry.SaveStore.SetDouble("RoundPoint", "Race", (double)racePoint);
 	}
 
 	internal int FindMatchIndex(TournamentData.Bracket bracket, int player, bool allMatches = false)

@@ -140,7 +140,7 @@ internal partial class TournamentData
 			drawOut.foz((float)foundDraw);
 			positionOut.foz((float)foundPosition);
 			args.hsj.fpl((double)foundIndex, -1);
-			Telemetry.SaveStore.dxh("Board", "LastResult", (double)this.GetNextRoundIndex(this.GetPlayer(playerNum), this.Tournaments[foundBank], foundDraw));
+			Telemetry.SaveStore.SetDouble("Board", "LastResult", (double)this.GetNextRoundIndex(this.GetPlayer(playerNum), this.Tournaments[foundBank], foundDraw));
 		}
 		else
 		{
@@ -152,7 +152,7 @@ internal partial class TournamentData
 			{
 				args.hsj.fpl((double)offset, -1);
 			}
-			Telemetry.SaveStore.dxh("Board", "LastResult", -1.0);
+			Telemetry.SaveStore.SetDouble("Board", "LastResult", -1.0);
 		}
 		if (allTours && (foundIndex != -1 || tourIndex != 0))
 		{
@@ -360,7 +360,7 @@ internal partial class TournamentData
 		string text = args.hsj.fpn(2);
 		if (index < 0 || index >= 45)
 		{
-			Telemetry.SaveStore.dxh(text, "BnkNum", -1.0);
+			Telemetry.SaveStore.SetDouble(text, "BnkNum", -1.0);
 			return;
 		}
 		this.bcm(this.MatchIds[index], player, text, false);
@@ -649,49 +649,49 @@ internal partial class TournamentData
 		string text = args.hsj.fpn(1);
 		PlayerState player = this.GetPlayerAt(playerNum, -1);
 		CoachData.PlayerState state = this.GetTourDraw(player);
-		Telemetry.SaveStore.dxh(text, "Sponsor", (double)state.Sponsor);
-		Telemetry.SaveStore.dxh(text, "SponsorWage", (double)state.SponsorWage);
-		Telemetry.SaveStore.dxh(text, "SponsorNbWeek", (double)state.SponsorNbWeek);
-		Telemetry.SaveStore.dxg(text, "SponsorTaxes", (ulong)state.SponsorTaxes);
+		Telemetry.SaveStore.SetDouble(text, "Sponsor", (double)state.Sponsor);
+		Telemetry.SaveStore.SetDouble(text, "SponsorWage", (double)state.SponsorWage);
+		Telemetry.SaveStore.SetDouble(text, "SponsorNbWeek", (double)state.SponsorNbWeek);
+		Telemetry.SaveStore.SetULong(text, "SponsorTaxes", (ulong)state.SponsorTaxes);
 		if (state.SponsorNbWeek != 0)
 		{
-			Telemetry.SaveStore.dxh(text, "SponsorTotalWeek", (double)state.SponsorTotalWeek);
+			Telemetry.SaveStore.SetDouble(text, "SponsorTotalWeek", (double)state.SponsorTotalWeek);
 		}
 		else if (state.SponsorTotalWeek >= 52)
 		{
-			Telemetry.SaveStore.dxh(text, "LgtYear", 1.0);
-			Telemetry.SaveStore.dxh(text, "SponsorTotalWeek", (double)((float)state.SponsorTotalWeek / 52f));
+			Telemetry.SaveStore.SetDouble(text, "LgtYear", 1.0);
+			Telemetry.SaveStore.SetDouble(text, "SponsorTotalWeek", (double)((float)state.SponsorTotalWeek / 52f));
 		}
 		else
 		{
-			Telemetry.SaveStore.dxh(text, "LgtYear", 0.0);
-			Telemetry.SaveStore.dxh(text, "SponsorTotalWeek", (double)(12 * state.SponsorTotalWeek / 52));
+			Telemetry.SaveStore.SetDouble(text, "LgtYear", 0.0);
+			Telemetry.SaveStore.SetDouble(text, "SponsorTotalWeek", (double)(12 * state.SponsorTotalWeek / 52));
 		}
-		Telemetry.SaveStore.dxh(text, "Objective", (double)state.Objective);
-		Telemetry.SaveStore.dxg(text, "NbObjective", (ulong)state.NbObjective);
-		Telemetry.SaveStore.dxg(text, "NbObjectiveDone", (ulong)state.NbObjectiveDone);
-		Telemetry.SaveStore.dxh(text, "ObjectiveWage", (double)state.ObjectiveWage);
-		Telemetry.SaveStore.dxe(text, "SponsorWage", Telemetry.dkl(state.SponsorWage, null));
-		Telemetry.SaveStore.dxe(text, "ObjectiveWage", Telemetry.dkl(state.ObjectiveWage, null));
+		Telemetry.SaveStore.SetDouble(text, "Objective", (double)state.Objective);
+		Telemetry.SaveStore.SetULong(text, "NbObjective", (ulong)state.NbObjective);
+		Telemetry.SaveStore.SetULong(text, "NbObjectiveDone", (ulong)state.NbObjectiveDone);
+		Telemetry.SaveStore.SetDouble(text, "ObjectiveWage", (double)state.ObjectiveWage);
+		Telemetry.SaveStore.SetString(text, "SponsorWage", Telemetry.dkl(state.SponsorWage, null));
+		Telemetry.SaveStore.SetString(text, "ObjectiveWage", Telemetry.dkl(state.ObjectiveWage, null));
 		float reputation = this.GetCombinedReputation(player);
 		float scale = this.ReputationParams[1] / (this.ReputationParams[2] * (1f - this.ReputationParams[0]));
 		reputation = Mathf.Sqrt(Mathf.Clamp(reputation / scale, 0f, 1f)) * 100f;
-		Telemetry.SaveStore.dxh(text, "Reputation", (double)reputation);
+		Telemetry.SaveStore.SetDouble(text, "Reputation", (double)reputation);
 		if (state.Sponsor == -1)
 		{
 			return;
 		}
 		Sponsor sponsor = this.Sponsors[(int)state.Sponsor];
-		Telemetry.SaveStore.dxe(text, "SponsorName", sponsor.Title);
-		Telemetry.SaveStore.dxh(text, "SponsorAdvantage", (double)sponsor.Advantage);
+		Telemetry.SaveStore.SetString(text, "SponsorName", sponsor.Title);
+		Telemetry.SaveStore.SetDouble(text, "SponsorAdvantage", (double)sponsor.Advantage);
 		if (state.Objective == -1)
 		{
 			return;
 		}
 		Objective objective = this.Objectives[(int)state.Objective];
-		Telemetry.SaveStore.dxh(text, "ObjectiveTrnType", (double)(sbyte)objective.TournamentType);
-		Telemetry.SaveStore.dxg(text, "ObjectiveRound", (ulong)objective.Round);
-		Telemetry.SaveStore.dxg(text, "ObjectiveNum", (ulong)objective.Num);
+		Telemetry.SaveStore.SetDouble(text, "ObjectiveTrnType", (double)(sbyte)objective.TournamentType);
+		Telemetry.SaveStore.SetULong(text, "ObjectiveRound", (ulong)objective.Round);
+		Telemetry.SaveStore.SetULong(text, "ObjectiveNum", (ulong)objective.Num);
 	}
 
 	internal void WriteHistoryTable(ResourceHandle.CommandArgs args)
@@ -705,9 +705,9 @@ internal partial class TournamentData
 		CoachData.PlayerState state = this.GetTourDraw(player);
 		for (int i = 0; i < 13; i++)
 		{
-			Telemetry.SaveStore.dxe(text, TournamentData.DrawNames[i], Telemetry.dkl(state.MatchScores[1, i], null));
-			Telemetry.SaveStore.dxe(text2, TournamentData.DrawNames[i], Telemetry.dkl(state.MatchScores[2, i], null));
-			Telemetry.SaveStore.dxe(text3, TournamentData.DrawNames[i], Telemetry.dkl(state.MatchScores[3 + yearIndex, i], null));
+			Telemetry.SaveStore.SetString(text, TournamentData.DrawNames[i], Telemetry.dkl(state.MatchScores[1, i], null));
+			Telemetry.SaveStore.SetString(text2, TournamentData.DrawNames[i], Telemetry.dkl(state.MatchScores[2, i], null));
+			Telemetry.SaveStore.SetString(text3, TournamentData.DrawNames[i], Telemetry.dkl(state.MatchScores[3 + yearIndex, i], null));
 		}
 	}
 
@@ -1024,7 +1024,7 @@ internal partial class TournamentData
 		intern.Potential = state.Confidence;
 		intern.Average = state.Progress;
 		this.PlayerCount--;
-		Telemetry.SaveStore.dxh("WT_Intern", "NbPlayer", (double)this.PlayerCount);
+		Telemetry.SaveStore.SetDouble("WT_Intern", "NbPlayer", (double)this.PlayerCount);
 		this.bam("WorldTour", true, -1);
 	}
 

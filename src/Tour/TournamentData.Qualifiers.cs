@@ -244,9 +244,9 @@ internal partial class TournamentData {
 				result = (TournamentData.QualifResult)((int)result & ~(1 << bit));
 			}
 		}
-		Telemetry.SaveStore.dxh("WT_Intern", "NbOtherQualif", pendingCount);
+		Telemetry.SaveStore.SetDouble("WT_Intern", "NbOtherQualif", pendingCount);
 		Telemetry.SaveStore.SetBool("WT_Intern", "NoPartner", state.Partner[0] == -1);
-		Telemetry.SaveStore.dxg("WT_Intern", "EnterOtherQualif", 0UL);
+		Telemetry.SaveStore.SetULong("WT_Intern", "EnterOtherQualif", 0UL);
 		if (late) {
 			if (pendingCount != 0) {
 				PostEvent(TournamentData.EventKind2.LateQualif, bracketIndex, competition, player, (int)result, 0f, false);
@@ -254,9 +254,9 @@ internal partial class TournamentData {
 		} else {
 			PostEvent(TournamentData.EventKind2.QualifOffer, bracketIndex, competition, player, (int)result, 0f, false);
 		}
-		result = (TournamentData.QualifResult)Telemetry.SaveStore.dxa("WT_Intern", "EnterOtherQualif", -1, true);
+		result = (TournamentData.QualifResult)Telemetry.SaveStore.GetInt("WT_Intern", "EnterOtherQualif", -1, true);
 		if ((int)result != 0) {
-			int bank = Telemetry.SaveStore.dxa("WT_Intern", "BnkNum", 0, true);
+			int bank = Telemetry.SaveStore.GetInt("WT_Intern", "BnkNum", 0, true);
 			if (bank >= 0 && bank < CountryOffset) {
 				TournamentData.Tournament chosen = SelectBank(bank);
 				if (late) {
@@ -340,7 +340,7 @@ internal partial class TournamentData {
 		return count;
 	}
 	internal bool IsStadiumIndoor(int stadium) {
-		return Telemetry.SaveStore.dwz("Stadium" + stadium.ToString("D2"), "Indoor", false);
+		return Telemetry.SaveStore.GetBool("Stadium" + stadium.ToString("D2"), "Indoor", false);
 	}
 	internal void SaveBracket(TournamentData.Bracket bracket, int competition) {
 		int index;
@@ -763,7 +763,7 @@ internal partial class TournamentData {
 		return path.Substring(0, position) + (m_WTA ? ".WTA." : ".ATP.") + path.Substring(position + 5);
 	}
 	internal void LoadSchoolWeeks() {
-		SchoolWeekMask = ParseWeekMask(Telemetry.SaveStore.dwy("WT_Static", "SchoolWeek", string.Empty));
+		SchoolWeekMask = ParseWeekMask(Telemetry.SaveStore.GetString("WT_Static", "SchoolWeek", string.Empty));
 	}
 	internal bool IsSchoolWeek(int dayOffset = 0) {
 		int week = Calendar.Week == 0 ? 52 : Calendar.Week;

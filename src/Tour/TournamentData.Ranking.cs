@@ -74,7 +74,7 @@ internal partial class TournamentData
 	// and the week's entry keeps the place (Pos[tour][period], as Tournament.cs:746 reads it).
 	internal void RankSingles(TourKind kind)
 	{
-		int maxBest = Telemetry.SaveStore.dxa(this.TourNames[this.CurrentBank2], kind != TourKind.Senior ? "NbBestTrnJunior" : "NbBestTrn", 11, true);
+		int maxBest = Telemetry.SaveStore.GetInt(this.TourNames[this.CurrentBank2], kind != TourKind.Senior ? "NbBestTrnJunior" : "NbBestTrn", 11, true);
 		int count = this.GetPlayerCount(kind);
 		int[] points = new int[52];
 		for (int period = 0; period < 2; period++)

@@ -544,28 +544,28 @@ internal partial class TournamentData
 
 		internal void WriteRatio(string section, string key, int[] values)
 		{
-			Telemetry.SaveStore.dxe(section, key, string.Format("{0:D} / {1:D} = {2:D}%", values[0], values[1], Percent(values)));
+			Telemetry.SaveStore.SetString(section, key, string.Format("{0:D} / {1:D} = {2:D}%", values[0], values[1], Percent(values)));
 		}
 
 		internal void Export(string section)
 		{
 			section = Localizer.Resolve(section);
 			WriteRatio(section, "1stServe", FirstServe);
-			Telemetry.SaveStore.dxh(section, "FastestServe", (int)(FastestServe + 0.5f));
-			Telemetry.SaveStore.dxh(section, "FastestServeUs", (int)(FastestServe * 0.621f + 0.5f));
-			Telemetry.SaveStore.dxh(section, "Avr1stServeSpeed", (int)(AvrFirstServeSpeed + 0.5f));
-			Telemetry.SaveStore.dxh(section, "Avr1stServeSpeedUs", (int)(AvrFirstServeSpeed * 0.621f + 0.5f));
-			Telemetry.SaveStore.dxh(section, "Avr2ndServeSpeed", (int)(AvrSecondServeSpeed + 0.5f));
-			Telemetry.SaveStore.dxh(section, "Avr2ndServeSpeedUs", (int)(AvrSecondServeSpeed * 0.621f + 0.5f));
-			Telemetry.SaveStore.dxh(section, "Ace", Ace);
-			Telemetry.SaveStore.dxh(section, "DoubleFault", DoubleFault);
+			Telemetry.SaveStore.SetDouble(section, "FastestServe", (int)(FastestServe + 0.5f));
+			Telemetry.SaveStore.SetDouble(section, "FastestServeUs", (int)(FastestServe * 0.621f + 0.5f));
+			Telemetry.SaveStore.SetDouble(section, "Avr1stServeSpeed", (int)(AvrFirstServeSpeed + 0.5f));
+			Telemetry.SaveStore.SetDouble(section, "Avr1stServeSpeedUs", (int)(AvrFirstServeSpeed * 0.621f + 0.5f));
+			Telemetry.SaveStore.SetDouble(section, "Avr2ndServeSpeed", (int)(AvrSecondServeSpeed + 0.5f));
+			Telemetry.SaveStore.SetDouble(section, "Avr2ndServeSpeedUs", (int)(AvrSecondServeSpeed * 0.621f + 0.5f));
+			Telemetry.SaveStore.SetDouble(section, "Ace", Ace);
+			Telemetry.SaveStore.SetDouble(section, "DoubleFault", DoubleFault);
 			WriteRatio(section, "Win1stServe", FirstServeWins);
 			WriteRatio(section, "Win2ndServe", SecondServeWins);
-			Telemetry.SaveStore.dxh(section, "Winner", Winner2);
-			Telemetry.SaveStore.dxh(section, "UnforcedError", UnforcedError);
+			Telemetry.SaveStore.SetDouble(section, "Winner", Winner2);
+			Telemetry.SaveStore.SetDouble(section, "UnforcedError", UnforcedError);
 			WriteRatio(section, "BreakPoint", BreakPoints);
 			WriteRatio(section, "NetApproach", NetApproaches);
-			Telemetry.SaveStore.dxh(section, "TotalPoint", TotalPoint2);
+			Telemetry.SaveStore.SetDouble(section, "TotalPoint", TotalPoint2);
 		}
 	}
 

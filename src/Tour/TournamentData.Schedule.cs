@@ -26,15 +26,15 @@ internal partial class TournamentData
 			int found = 0;
 			for (index = 0; index < 6; index++)
 			{
-				PointWeights[index] = Telemetry.SaveStore.dxd(sections[5], SlotPrefixes[index], 1f);
+				PointWeights[index] = Telemetry.SaveStore.GetFloat(sections[5], SlotPrefixes[index], 1f);
 			}
-			int playerCount = Telemetry.SaveStore.dxa(sections[5], "EOG_NbPlayer", 25, true);
+			int playerCount = Telemetry.SaveStore.GetInt(sections[5], "EOG_NbPlayer", 25, true);
 			for (int source = 1; source <= 4 && found < 100; source++)
 			{
 				for (index = 0; index < playerCount; index++)
 				{
 					string key = "n" + (index + 1).ToString("D2");
-					names[found] = Telemetry.SaveStore.dwy(sections[source], key, string.Empty);
+					names[found] = Telemetry.SaveStore.GetString(sections[source], key, string.Empty);
 					if (names[found].Length == 0)
 					{
 						continue;
@@ -52,7 +52,7 @@ internal partial class TournamentData
 						continue;
 					}
 					key = "s" + (index + 1).ToString("D2");
-					float total = Telemetry.SaveStore.dxa(sections[source], key, 0, true) * PointWeights[source];
+					float total = Telemetry.SaveStore.GetInt(sections[source], key, 0, true) * PointWeights[source];
 					for (other = 1; other <= 4; other++)
 					{
 						if (other == source)
@@ -62,10 +62,10 @@ internal partial class TournamentData
 						for (int entry = 0; entry < playerCount; entry++)
 						{
 							key = "n" + (entry + 1).ToString("D2");
-							if (names[found].Equals(Telemetry.SaveStore.dwy(sections[other], key, string.Empty), StringComparison.OrdinalIgnoreCase))
+							if (names[found].Equals(Telemetry.SaveStore.GetString(sections[other], key, string.Empty), StringComparison.OrdinalIgnoreCase))
 							{
 								key = "s" + (entry + 1).ToString("D2");
-								total += Telemetry.SaveStore.dxa(sections[other], key, 0, true) * PointWeights[other];
+								total += Telemetry.SaveStore.GetInt(sections[other], key, 0, true) * PointWeights[other];
 								break;
 							}
 						}
@@ -93,22 +93,22 @@ internal partial class TournamentData
 			for (index = 0; index < found; index++)
 			{
 				string key = "n" + (index + 1).ToString("D2");
-				Telemetry.SaveStore.dxe(sections[5], Localizer.MakeKey(key), names[index]);
+				Telemetry.SaveStore.SetString(sections[5], Localizer.MakeKey(key), names[index]);
 				key = "s" + (index + 1).ToString("D2");
-				Telemetry.SaveStore.dxh(sections[5], Localizer.MakeKey(key), scores[index]);
+				Telemetry.SaveStore.SetDouble(sections[5], Localizer.MakeKey(key), scores[index]);
 			}
 		}
 		int score = ComputeStat(kind, stat);
 		for (index = count - 1; index > 0; index--)
 		{
 			string key = "s" + index.ToString("D2");
-			int rankScore = Telemetry.SaveStore.dxa(sections[(int)kind], key, 0, true);
+			int rankScore = Telemetry.SaveStore.GetInt(sections[(int)kind], key, 0, true);
 			if (rankScore > score)
 			{
 				break;
 			}
 		}
-		Telemetry.SaveStore.dxh(section, "HumanRank", index);
+		Telemetry.SaveStore.SetDouble(section, "HumanRank", index);
 	}
 	internal void ReportStreaks(ResourceHandle.CommandArgs args)
 	{
@@ -118,9 +118,9 @@ internal partial class TournamentData
 		TourKind tour = (TourKind)Mathf.Clamp(args.hsj.fpg(3), 0, 1);
 		string section = args.hsj.fpn(4);
 		CoachData.PlayerState streak = GetTourDraw(GetPlayer(playerIndex));
-		Telemetry.SaveStore.dxh(section, "CurrentStreak", streak.RankHistory[(int)tour, period, 0, slot]);
-		Telemetry.SaveStore.dxh(section, "BestStreak", streak.RankHistory[(int)tour, period, 1, slot]);
-		Telemetry.SaveStore.dxh(section, "Cumulative", streak.RankHistory[(int)tour, period, 2, slot]);
+		Telemetry.SaveStore.SetDouble(section, "CurrentStreak", streak.RankHistory[(int)tour, period, 0, slot]);
+		Telemetry.SaveStore.SetDouble(section, "BestStreak", streak.RankHistory[(int)tour, period, 1, slot]);
+		Telemetry.SaveStore.SetDouble(section, "Cumulative", streak.RankHistory[(int)tour, period, 2, slot]);
 	}
 	internal void WritePalmares(ResourceHandle.CommandArgs args)
 	{
@@ -200,19 +200,19 @@ internal partial class TournamentData
 				string key = $"{((tour == 1) ? "PalmaresJ" : "Palmares")}{(int)rank:D2}";
 				if (titleCount != 0)
 				{
-					Telemetry.SaveStore.dxe(section, Localizer.MakeKey(key), list);
-					Telemetry.SaveStore.dxh(section, $"Nb{key}", winCount);
+					Telemetry.SaveStore.SetString(section, Localizer.MakeKey(key), list);
+					Telemetry.SaveStore.SetDouble(section, $"Nb{key}", winCount);
 					titleTotal += titleCount;
 				}
 				else
 				{
-					Telemetry.SaveStore.dxh(section, Localizer.MakeKey(key), -1.0);
+					Telemetry.SaveStore.SetDouble(section, Localizer.MakeKey(key), -1.0);
 				}
 				key += "_n";
-				Telemetry.SaveStore.dxe(section, Localizer.MakeKey(key), title);
+				Telemetry.SaveStore.SetString(section, Localizer.MakeKey(key), title);
 			}
 		}
-		Telemetry.SaveStore.dxh(section, "NbTotalTitle", titleTotal);
+		Telemetry.SaveStore.SetDouble(section, "NbTotalTitle", titleTotal);
 	}
 	internal void InitConfig()
 	{
@@ -710,11 +710,11 @@ internal partial class TournamentData
 				CoachData.PlayerState state = GetTourDraw(player);
 				CoachData.PlayerState.TournamentEntry nextEntry = state.Tournaments[tournament.Week % 52 + 1];
 				CoachData.PlayerState.TournamentEntry afterEntry = state.Tournaments[(tournament.Week + 1) % 52 + 1];
-				if (!Telemetry.SaveStore.dwz("WT_Intern", "SkipTillSelectedTournament", false))
+				if (!Telemetry.SaveStore.GetBool("WT_Intern", "SkipTillSelectedTournament", false))
 				{
 					PostEvent(EventKind2.ForcedEntry, k + BracketSize, type, tourNum, (RankBetter[0] ? 1 : 0) + (RankBetter[1] ? 2 : 0), 0f, false);
 				}
-				int enter = Telemetry.SaveStore.dxa("WT_Intern", "Enter", 0, true);
+				int enter = Telemetry.SaveStore.GetInt("WT_Intern", "Enter", 0, true);
 				bool entered = false;
 				for (int n = 0; n < 2; n++)
 				{
@@ -747,7 +747,7 @@ internal partial class TournamentData
 						PlaceEntry(player.TourNum, BankMode.None, n, -1, true, -1, -1);
 					}
 				}
-				bool skip = Telemetry.SaveStore.dwz("WT_Intern", "SkipTillSelectedTournament", false);
+				bool skip = Telemetry.SaveStore.GetBool("WT_Intern", "SkipTillSelectedTournament", false);
 				if (requireUnplayed && !skip)
 				{
 					for (int w = 0; w < state.Tournaments.Length; w++)
@@ -808,7 +808,7 @@ internal partial class TournamentData
 			if (kind == QualifKind.Qualifying)
 			{
 				PostEvent(EventKind2.QualifEntry, battle, sex, player, 0f, 0f, false);
-				if (!Telemetry.SaveStore.dwz("WT_Intern", "EnterQualif", true))
+				if (!Telemetry.SaveStore.GetBool("WT_Intern", "EnterQualif", true))
 				{
 					result = QualifResult.Declined;
 				}
@@ -846,7 +846,7 @@ internal partial class TournamentData
 			if (player.Human)
 			{
 				PostEvent(EventKind2.InjuryTraining, day, battle, player.TourNum, 3f, 1f, false);
-				return !Telemetry.SaveStore.dwz("WT_Intern", "TrainWhenInjured", false);
+				return !Telemetry.SaveStore.GetBool("WT_Intern", "TrainWhenInjured", false);
 			}
 		}
 		return false;

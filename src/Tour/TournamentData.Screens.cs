@@ -112,7 +112,7 @@ internal partial class TournamentData
 	internal void bam(string screen, bool save, int player)
 	{
 		this.NeedsSave = true;
-		Telemetry.SaveStore.dxe("WT_Intern", "LastScreen", screen);
+		Telemetry.SaveStore.SetString("WT_Intern", "LastScreen", screen);
 		if (save && (GameConfig.IsEnabled || !CGameSys.m_Trial))
 			this.SaveToFile("WT_Current.Sav", SaveMode.Quick);
 	}
@@ -120,14 +120,14 @@ internal partial class TournamentData
 	// Writes a tournament of the week (-1: none), as a player of the squad (-1: none) sees it, into a section.
 	internal void bcm(int tournament, int player, string section, bool full)
 	{
-		Telemetry.SaveStore.dxh(section, "BnkNum", tournament);
+		Telemetry.SaveStore.SetDouble(section, "BnkNum", tournament);
 		if (tournament < 0)
 			return;
 		Tournament tour = this.SelectBank(tournament);
-		Telemetry.SaveStore.dxe(section, "TrnName", tour.Name);
-		Telemetry.SaveStore.dxh(section, "Week", tour.Week);
-		Telemetry.SaveStore.dxh(section, "Prize", tour.GetPrizeMoney());
-		Telemetry.SaveStore.dxh(section, "Entered", player >= 0 && this.GetPlayerAt(player, -1).Seed == tournament ? 1 : 0);
+		Telemetry.SaveStore.SetString(section, "TrnName", tour.Name);
+		Telemetry.SaveStore.SetDouble(section, "Week", tour.Week);
+		Telemetry.SaveStore.SetDouble(section, "Prize", tour.GetPrizeMoney());
+		Telemetry.SaveStore.SetDouble(section, "Entered", player >= 0 && this.GetPlayerAt(player, -1).Seed == tournament ? 1 : 0);
 	}
 
 	// Whether a player entered a tournament through its qualifying.

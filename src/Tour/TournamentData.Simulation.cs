@@ -390,8 +390,8 @@ internal partial class TournamentData
         {
             Telemetry.dkh<string>(ref text, ref text2);
         }
-        Telemetry.SaveStore.dxh((a != 0) ? text2 : text, "Event", (double)((int)b), -1);
-        Telemetry.SaveStore.dxh((a != 0) ? text2 : text, "EventTime", Telemetry.iiz, -1);
+        Telemetry.SaveStore.SetDouble((a != 0) ? text2 : text, "Event", (double)((int)b), -1);
+        Telemetry.SaveStore.SetDouble((a != 0) ? text2 : text, "EventTime", Telemetry.iiz, -1);
     }
 
     internal bool RunWithSkillSwap()
@@ -432,16 +432,16 @@ internal partial class TournamentData
 
     internal void ReportStatistics()
     {
-        Telemetry.SaveStore.dxh("WT_Intern", "NbPlayer", (double)this.PlayerCount, -1);
-        Telemetry.SaveStore.dxh("WT_Intern", "NbPlayersActive", (double)this.EntryLimit, -1);
-        Telemetry.SaveStore.dxh("WT_Intern", "NbActiveJunior", (double)this.NbActiveJunior, -1);
-        Telemetry.SaveStore.dxh("WT_Intern", "NbPlayersTotal", (double)this.ActiveCount, -1);
-        Telemetry.SaveStore.dxh("WT_Intern", "GameMode", (double)((int)this.cmd), -1);
-        Telemetry.SaveStore.dxh("WT_Intern", "YearStart", (double)this.Calendar.StartYear, -1);
-        Telemetry.SaveStore.dxg("WT_Intern", "Week", (ulong)this.Calendar.WeekSlot, -1);
-        Telemetry.SaveStore.dxh("WT_Intern", "Year", (double)this.Calendar.YearIndex, -1);
-        Telemetry.SaveStore.dxg("WT_Intern", "YearDate", (ulong)this.Calendar.Slot, -1);
-        Telemetry.SaveStore.dxh("WT_Intern", "FirstWeek", (double)((this.Calendar.YearIndex != 0) ? 0 : (52 - this.Calendar.Week)), -1);
+        Telemetry.SaveStore.SetDouble("WT_Intern", "NbPlayer", (double)this.PlayerCount, -1);
+        Telemetry.SaveStore.SetDouble("WT_Intern", "NbPlayersActive", (double)this.EntryLimit, -1);
+        Telemetry.SaveStore.SetDouble("WT_Intern", "NbActiveJunior", (double)this.NbActiveJunior, -1);
+        Telemetry.SaveStore.SetDouble("WT_Intern", "NbPlayersTotal", (double)this.ActiveCount, -1);
+        Telemetry.SaveStore.SetDouble("WT_Intern", "GameMode", (double)((int)this.cmd), -1);
+        Telemetry.SaveStore.SetDouble("WT_Intern", "YearStart", (double)this.Calendar.StartYear, -1);
+        Telemetry.SaveStore.SetULong("WT_Intern", "Week", (ulong)this.Calendar.WeekSlot, -1);
+        Telemetry.SaveStore.SetDouble("WT_Intern", "Year", (double)this.Calendar.YearIndex, -1);
+        Telemetry.SaveStore.SetULong("WT_Intern", "YearDate", (ulong)this.Calendar.Slot, -1);
+        Telemetry.SaveStore.SetDouble("WT_Intern", "FirstWeek", (double)((this.Calendar.YearIndex != 0) ? 0 : (52 - this.Calendar.Week)), -1);
     }
 
     internal void ReportPartnerChanges(PlayerState a, string b, bool c = false)
@@ -456,19 +456,19 @@ internal partial class TournamentData
             num = (int)bl.BnkNum;
             if (a.Compet[1].LostRound == -1 && (bl.Qualif || bh.Sets[0] > 1))
             {
-                Telemetry.SaveStore.dxg(b, "PartnerChanged", 2uL, -1);
+                Telemetry.SaveStore.SetULong(b, "PartnerChanged", 2uL, -1);
             }
         }
         if (this.GetTournamentForWeek(a, this.Calendar.Week, 1) != -1 && (a.Compet[1].Placing == -1 || a.Compet[1].LostRound == -1))
         {
-            Telemetry.SaveStore.dxg(b, "PartnerChanged", 2uL, -1);
+            Telemetry.SaveStore.SetULong(b, "PartnerChanged", 2uL, -1);
         }
         else
         {
             int num2 = this.GetTournamentForWeek(a, this.Calendar.Week + 1, 1);
             if (num2 != -1 && (num2 != num || a.Compet[1].LostRound == -1))
             {
-                Telemetry.SaveStore.dxg(b, "PartnerChanged", 2uL, -1);
+                Telemetry.SaveStore.SetULong(b, "PartnerChanged", 2uL, -1);
             }
         }
     }

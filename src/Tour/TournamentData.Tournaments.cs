@@ -120,12 +120,12 @@ partial class TournamentData
 		{
 			if (CustomCourtBgName != null)
             {
-                Telemetry.SaveStore.dxe("WT_Intern", "CustomCourtBg", "Menu/CustomCourtBackground/" + CustomCourtBgName);
-				Telemetry.SaveStore.dxh("WT_Intern", "CustomCourtBgAspectRatio", (double)CourtAspectRatio);
+                Telemetry.SaveStore.SetString("WT_Intern", "CustomCourtBg", "Menu/CustomCourtBackground/" + CustomCourtBgName);
+				Telemetry.SaveStore.SetDouble("WT_Intern", "CustomCourtBgAspectRatio", (double)CourtAspectRatio);
             }
 			else
             {
-				Telemetry.SaveStore.dxh("WT_Intern", "CustomCourtBg", -1d);
+				Telemetry.SaveStore.SetDouble("WT_Intern", "CustomCourtBg", -1d);
             }
 		}
     }

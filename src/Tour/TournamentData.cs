@@ -1099,7 +1099,7 @@ internal partial class TournamentData
         }
 
         Assert.dyg(MaxSlots <= NbRoundsLimit, string.Empty);
-        int maxBest = Telemetry.SaveStore.dxa(TourNames[CurrentBank2], kind != TourKind.Senior ? "NbBestTrnJuniorD" : "NbBestTrnD", 11, true);
+        int maxBest = Telemetry.SaveStore.GetInt(TourNames[CurrentBank2], kind != TourKind.Senior ? "NbBestTrnJuniorD" : "NbBestTrnD", 11, true);
         ContractFlag countedFlag = kind == TourKind.Junior ? ContractFlag.JuniorCounted : ContractFlag.Counted;
         ContractFlag mandatoryFlag = kind == TourKind.Junior ? ContractFlag.JuniorMandatory : ContractFlag.Mandatory;
         for (i = 0; i < EntryLimit; i++)

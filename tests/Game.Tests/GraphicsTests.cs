@@ -27,9 +27,9 @@ public class GraphicsTests
 			QualitySettings.SetQualityLevel(0);
 			Graphics.activeTier = UnityEngine.Rendering.GraphicsTier.Tier1;
 		}
-		Assert.Equal(3, Telemetry.SaveStore.dxa("Display", "Quality", 0));
-		Assert.Equal(2, Telemetry.SaveStore.dxa("Display", "FSAA", 0));
-		Assert.True(Telemetry.SaveStore.dwz("Display", "AmbientOcclusion", false));
+		Assert.Equal(3, Telemetry.SaveStore.GetInt("Display", "Quality", 0));
+		Assert.Equal(2, Telemetry.SaveStore.GetInt("Display", "FSAA", 0));
+		Assert.True(Telemetry.SaveStore.GetBool("Display", "AmbientOcclusion", false));
 		Assert.Equal(GameMode.bfv, CGameTe.GetStadiumType());
 		CGameTe.exy.GameCamera.Focal = 2f;
 		CGameTe.exy.GameCamera.Height = 900f;
@@ -40,7 +40,7 @@ public class GraphicsTests
 		CGameTe.fan[0].fis = 2f;
 		Assert.True(game.RefreshAllCameras(false, -1));
 		Assert.Equal(114.59156f * Mathf.Atan(0.25f / CGameTe.fan[0].fji), CGameTe.fan[0].fik.fieldOfView, 3);
-		Telemetry.SaveStore.dxh("Sound", "CrowdVolume", 0.125);
+		Telemetry.SaveStore.SetDouble("Sound", "CrowdVolume", 0.125);
 		CGameTe.ApplyAudioVolumes();
 		Assert.Equal(Mathf.Pow(0.125f, 0.33f), CGameTe.exy.BallZ, 4);
 		// The match runs (eyk); losing the focus pauses it and the fixed steps no longer advance the game's time; focus back resumes it.
@@ -48,14 +48,14 @@ public class GraphicsTests
 		CGameTe.eyk = true;
 		game.OnApplicationFocus(false);
 		Assert.True(CGameSys.m_Pause);
-		Assert.Equal(0, Telemetry.SaveStore.dxa("Intern", "IG_Message", -1));
+		Assert.Equal(0, Telemetry.SaveStore.GetInt("Intern", "IG_Message", -1));
 		CGameSys.m_Active = true;
 		double time = CGameSys.m_ProcessTime;
 		typeof(CGameTe).GetMethod("FixedUpdate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(game, null);
 		Assert.Equal(time, CGameSys.m_ProcessTime);
 		game.OnApplicationFocus(true);
 		Assert.False(CGameSys.m_Pause);
-		Assert.Equal(-1, Telemetry.SaveStore.dxa("Intern", "IG_Message", 0));
+		Assert.Equal(-1, Telemetry.SaveStore.GetInt("Intern", "IG_Message", 0));
 		CGameTe.eyk = false;
 		// The lowest quality takes the 2D stadium (high-end graphics kept the 3D one above).
 		game.ApplyGraphicsQuality();

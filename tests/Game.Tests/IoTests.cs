@@ -70,21 +70,21 @@ public class IoTests
 		DataFolder.Enter();
 		File.WriteAllText("Test.Ini", "; comment\n[Game]\nAutosave = 2\nName=Pro Tour\n[3dEngine]\nRenderTexCoeff=0.25\n");
 		SaveStore ini = new SaveStore("Test.Ini");
-		Assert.Equal(2, ini.dxa("game", "autosave", 3, true));
-		Assert.Equal(3, ini.dxa("Game", "Missing", 3));
-		Assert.Equal(0.25f, ini.dxd("3dEngine", "RenderTexCoeff", 0.5f));
-		Assert.Equal("Pro Tour", ini.dwy("Game", "Name", null));
-		Assert.True(ini.dwz("Game", "Flag", true));
+		Assert.Equal(2, ini.GetInt("game", "autosave", 3, true));
+		Assert.Equal(3, ini.GetInt("Game", "Missing", 3));
+		Assert.Equal(0.25f, ini.GetFloat("3dEngine", "RenderTexCoeff", 0.5f));
+		Assert.Equal("Pro Tour", ini.GetString("Game", "Name", null));
+		Assert.True(ini.GetBool("Game", "Flag", true));
 		ini.SetBool("Game", "SaveCorrupted", true);
-		ini.dxh("WT_Intern", "Week", 12.5);
-		ini.dxg("WT_Intern", "Crc", ulong.MaxValue);
+		ini.SetDouble("WT_Intern", "Week", 12.5);
+		ini.SetULong("WT_Intern", "Crc", ulong.MaxValue);
 		ini.OpenRecord("InGame_p1", true, true).dwg("InjuryNum", -1, ini);
 		ini.Flush();
 		SaveStore again = new SaveStore("Test.Ini");
-		Assert.True(again.dwz("Game", "SaveCorrupted", false));
-		Assert.Equal("12.5", again.dwy("WT_Intern", "Week", null));
-		Assert.Equal(ulong.MaxValue.ToString(), again.dwy("WT_Intern", "Crc", null));
-		Assert.Null(again.dwy("InGame_p1", "InjuryNum", null));
+		Assert.True(again.GetBool("Game", "SaveCorrupted", false));
+		Assert.Equal("12.5", again.GetString("WT_Intern", "Week", null));
+		Assert.Equal(ulong.MaxValue.ToString(), again.GetString("WT_Intern", "Crc", null));
+		Assert.Null(again.GetString("InGame_p1", "InjuryNum", null));
 		Assert.Equal(-1, ini.OpenRecord("InGame_p1", false, false).GetInt("InjuryNum", 0, false));
 	}
 }

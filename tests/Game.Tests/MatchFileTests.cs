@@ -82,7 +82,7 @@ public class MatchFileTests
 		Assert.Equal("InGame", CGameSys.m_PendingScene);
 		CGameSys.m_PendingScene = null;
 		Assert.Equal(TournamentData.ClipSet.cam, tour.cqj);
-		Assert.Equal(1, Telemetry.SaveStore.dxa("WT_Sav", "InMatch", 0));
+		Assert.Equal(1, Telemetry.SaveStore.GetInt("WT_Sav", "InMatch", 0));
 		Assert.True(File.Exists(CGameSys.clc("LastLoaded.match", null)));
 
 		TournamentData loaded = new TournamentData();

@@ -261,8 +261,8 @@ public class MatchTests
 		CGameTe.exz = new CCourt();
 		if (tieBreak)
 		{
-			Telemetry.SaveStore.dxh("Match", "Games", 0.0);
-			Telemetry.SaveStore.dxh("Match", "Sets", 1.0);
+			Telemetry.SaveStore.SetDouble("Match", "Games", 0.0);
+			Telemetry.SaveStore.SetDouble("Match", "Sets", 1.0);
 		}
 		CGameSys.m_Random.dpl(2u, 613566701u, 858993401u);
 		CGameSys.m_Active = true;
@@ -315,7 +315,7 @@ public class MatchTests
 	public void ComputerMatchsDemoPlaysBackTheSameMatch()
 	{
 		CGameTe game = MatchGame(true);
-		Telemetry.SaveStore.dxh("Match", "Sets", 2.0);
+		Telemetry.SaveStore.SetDouble("Match", "Sets", 2.0);
 		CCourt court = CGameTe.exy;
 		string[] results = new string[2];
 		// The playback's checks of each point's end (ReadFrame: frame, clock, random numbers) report on the error output.
@@ -416,7 +416,7 @@ public class MatchTests
 		Assert.True(CGameTe.eyk);
 		Assert.Equal(games, new[] { court.SetScores[0][0], court.SetScores[0][1] });
 		Assert.Equal(1, court.PrevPrevPlayer);
-		Assert.Equal(0, Telemetry.SaveStore.dxa("WT_Sav", "InMatch", 1));
+		Assert.Equal(0, Telemetry.SaveStore.GetInt("WT_Sav", "InMatch", 1));
 	}
 }
 }

@@ -30,8 +30,8 @@ public class NetTests
 	internal static string Side(int port, int elo)
 	{
 		Telemetry.SaveStore = new SaveStore(Path.GetTempFileName());
-		Telemetry.SaveStore.dxh("OnlineRanking", "Elo", elo);
-		Telemetry.SaveStore.dxh("NW_Intern", "SkillMode", elo / 500);
+		Telemetry.SaveStore.SetDouble("OnlineRanking", "Elo", elo);
+		Telemetry.SaveStore.SetDouble("NW_Intern", "SkillMode", elo / 500);
 		PeerSync side = new PeerSync();
 		bool host = port == 0;
 		if (host)
@@ -82,10 +82,10 @@ public class NetTests
 		side.Poll();
 		until(() => NetBase.kmi != NetBase.PeerState.Playing);
 		NetBase.PeerState state = NetBase.kmi;
-		until(() => Telemetry.SaveStore.dwy("NW_Intern", "InPing", null) != null);
+		until(() => Telemetry.SaveStore.GetString("NW_Intern", "InPing", null) != null);
 		Thread.Sleep(200);
 		side.Poll();
-		string result = string.Format("online={0} session={1} other={2} skill={3} wrong=[{4}] state={5} ping={6} resent={7}", online, NetBase.knt != 0, Telemetry.SaveStore.dxa("NW_Intern", "OtherELO", 0), Telemetry.SaveStore.dxa("NW_Intern", "SkillMode", 0), wrong.Trim(), state, Telemetry.SaveStore.dwy("NW_Intern", "InPing", null) != null, PeerSync.ResendCount > 0);
+		string result = string.Format("online={0} session={1} other={2} skill={3} wrong=[{4}] state={5} ping={6} resent={7}", online, NetBase.knt != 0, Telemetry.SaveStore.GetInt("NW_Intern", "OtherELO", 0), Telemetry.SaveStore.GetInt("NW_Intern", "SkillMode", 0), wrong.Trim(), state, Telemetry.SaveStore.GetString("NW_Intern", "InPing", null) != null, PeerSync.ResendCount > 0);
 		NetBase.ghc(true);
 		return result;
 	}
@@ -124,11 +124,11 @@ public class NetTests
 		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
 		server.Start();
 		Telemetry.SaveStore = new SaveStore("Tennis.Ini");
-		Telemetry.SaveStore.dxe("Network", "SessionServer", "127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);
-		Telemetry.SaveStore.dxh("OnlineRanking", "Elo", 1200);
-		Telemetry.SaveStore.dxh("OnlineRanking", "NbGame", 10);
-		Telemetry.SaveStore.dxh("OnlineRanking", "NbGiveUp", 2);
-		Telemetry.SaveStore.dxh("NW_Intern", "QuitPenalty", -30);
+		Telemetry.SaveStore.SetString("Network", "SessionServer", "127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);
+		Telemetry.SaveStore.SetDouble("OnlineRanking", "Elo", 1200);
+		Telemetry.SaveStore.SetDouble("OnlineRanking", "NbGame", 10);
+		Telemetry.SaveStore.SetDouble("OnlineRanking", "NbGiveUp", 2);
+		Telemetry.SaveStore.SetDouble("NW_Intern", "QuitPenalty", -30);
 		CGameSys.m_pCurrent = new CGameTe();
 		foreach (PlayerController player in CGameTe.exy.Players)
 		{
@@ -136,10 +136,10 @@ public class NetTests
 			player.fso = new n.CPlayerBnk();
 		}
 		CGameTe.ApplyQuitPenalty();
-		Assert.Equal(1170, Telemetry.SaveStore.dxa("OnlineRanking", "Elo", 0));
-		Assert.Equal(1, Telemetry.SaveStore.dxa("OnlineRanking", "NbGiveUp", 0));
-		Assert.Equal((1171 * 11 + 1 & 65535) ^ 4664, Telemetry.SaveStore.dxa("OnlineRanking", "Mana", 0));
-		Assert.Equal(0, Telemetry.SaveStore.dxa("NW_Intern", "QuitPenalty", -1));
+		Assert.Equal(1170, Telemetry.SaveStore.GetInt("OnlineRanking", "Elo", 0));
+		Assert.Equal(1, Telemetry.SaveStore.GetInt("OnlineRanking", "NbGiveUp", 0));
+		Assert.Equal((1171 * 11 + 1 & 65535) ^ 4664, Telemetry.SaveStore.GetInt("OnlineRanking", "Mana", 0));
+		Assert.Equal(0, Telemetry.SaveStore.GetInt("NW_Intern", "QuitPenalty", -1));
 		Task<TcpClient> accepted = server.AcceptTcpClientAsync();
 		Assert.True(accepted.Wait(10000));
 		string request = new StreamReader(accepted.Result.GetStream()).ReadLine();

@@ -14,19 +14,19 @@ public class ScreensTests
 	{
 		TournamentData tour = TourTests.NewCareer();
 		Assert.True(Localizer.daw("WT_Main", Localizer.c.dhi));
-		Assert.Equal(19, Telemetry.SaveStore.dxa("WT_Intern", "Human", -1, true));
-		Telemetry.SaveStore.dxh("Palmares", "NbTotalTitle", -1.0);
+		Assert.Equal(19, Telemetry.SaveStore.GetInt("WT_Intern", "Human", -1, true));
+		Telemetry.SaveStore.SetDouble("Palmares", "NbTotalTitle", -1.0);
 		Localizer.Choose("3");
 		Assert.Equal("WT_Palmares", Localizer.hxj.Name);
-		Assert.Equal(0, Telemetry.SaveStore.dxa("Palmares", "NbTotalTitle", -1, true));
-		Assert.Equal("GrandSlam", Telemetry.SaveStore.dwy("Palmares", "Palmares01_n", null));
+		Assert.Equal(0, Telemetry.SaveStore.GetInt("Palmares", "NbTotalTitle", -1, true));
+		Assert.Equal("GrandSlam", Telemetry.SaveStore.GetString("Palmares", "Palmares01_n", null));
 		Localizer.Choose("9");
 		Assert.Equal("WT_Palmares", Localizer.hxj.Name);
 		Localizer.Choose("1");
 		Assert.Equal("WT_Main", Localizer.hxj.Name);
 		// Another player's record is read from his weekly history, year by year.
 		tour.WritePalmares(new ResourceHandle.CommandArgs("WritePalmares", "0", "0", "Rival"));
-		Assert.Equal(0, Telemetry.SaveStore.dxa("Rival", "NbTotalTitle", -1, true));
+		Assert.Equal(0, Telemetry.SaveStore.GetInt("Rival", "NbTotalTitle", -1, true));
 	}
 	static ResourceHandle.ParamList Run(string name, params string[] values)
 	{
@@ -42,9 +42,9 @@ public class ScreensTests
 	{
 		TournamentData tour = TourTests.NewCareer();
 		Run("AssignMatchAt", "0", "0", "Slot");
-		Assert.Equal(-1, Telemetry.SaveStore.dxa("Slot", "BnkNum", 0));
+		Assert.Equal(-1, Telemetry.SaveStore.GetInt("Slot", "BnkNum", 0));
 		Run("WriteSponsorInfo", "0", "Sponsor");
-		Assert.Equal(-1, Telemetry.SaveStore.dxa("Sponsor", "Sponsor", 0));
+		Assert.Equal(-1, Telemetry.SaveStore.GetInt("Sponsor", "Sponsor", 0));
 		Run("ApplyWinnerOverride", "0", "0");
 		Assert.Equal(10.0, Run("UpdateRankingSeed", "0", "0", "10", "0", "0").Result);
 		ResourceHandle.ParamList name = Run("LoadPlayerName", "5", "0", "");
@@ -63,8 +63,8 @@ public class ScreensTests
 		tour.PlayWeek();
 		Assert.Equal(1.0, Run("GetMatchCount", "0", "0", "-1", "0").Result);
 		Run("LoadDrawState", "0", "0", "0", "0", "6", "0", "Draw", "1", "32", "0", "0");
-		Assert.Equal("Melbourne Open", Telemetry.SaveStore.dwy("Draw", "TrnName", null));
-		Assert.Equal(32, Telemetry.SaveStore.dxa("Draw", "NbPlayer", 0));
+		Assert.Equal("Melbourne Open", Telemetry.SaveStore.GetString("Draw", "TrnName", null));
+		Assert.Equal(32, Telemetry.SaveStore.GetInt("Draw", "NbPlayer", 0));
 	}
 }
 }

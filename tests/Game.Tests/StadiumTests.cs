@@ -16,7 +16,7 @@ public class StadiumTests
 		CGameTe game = (CGameTe)Host.Run(typeof(CGameTe), 3);
 		CGameSys.m_pCurrent = game;
 		// The 2D stadium: no 3D stadium scene (CStadiumDesc) ships with the stand-in.
-		Telemetry.SaveStore.dxh("3dEngine", "Stadium3d", 0.0);
+		Telemetry.SaveStore.SetDouble("3dEngine", "Stadium3d", 0.0);
 		n.CCourt court = CGameTe.exy;
 		// What a match's set-up gives the court (hy makes the aim's and the players' markers); nothing in the first
 		// commit sets the key or loads the ball.
@@ -56,10 +56,10 @@ public class StadiumTests
 		court.SyncServeState();
 		Assert.NotEqual(offset, CGameTe.fao.fjk);
 		// Two screens: each view faces the court from its own end, the far one turned round like the single view.
-		Telemetry.SaveStore.dxh("Display", "NbScreen", 2.0);
+		Telemetry.SaveStore.SetDouble("Display", "NbScreen", 2.0);
 		court.ApplyCameraLayout();
 		Assert.All(CGameTe.fan, view => Assert.Equal(view.cyr.z > 0 ? Mathf.PI : 0f, view.fil.y, 3));
-		Telemetry.SaveStore.dxh("Display", "NbScreen", 1.0);
+		Telemetry.SaveStore.SetDouble("Display", "NbScreen", 1.0);
 		court.ApplyCameraLayout();
 		// The 3D stadium set in the ini: RefreshMeshLod changes the mode, the scene's stadium is bound and the crowd built.
 		CStadiumDesc stadium = new GameObject("Stadium01").AddComponent<CStadiumDesc>();
@@ -67,7 +67,7 @@ public class StadiumTests
 		stadium.m_Extra = new GameObject("Extra");
 		stadium.m_ShadowingLight = new Light[] { new GameObject("Sun").AddComponent<Light>() };
 		stadium.m_Prop = stadium.m_ServeSpeed = stadium.m_SpeedUnit = stadium.m_MatchTime = new GameObject[0];
-		Telemetry.SaveStore.dxh("3dEngine", "Stadium3d", 1.0);
+		Telemetry.SaveStore.SetDouble("3dEngine", "Stadium3d", 1.0);
 		int errors = MonoBehaviour.CoroutineErrors;
 		Assert.True(CGameTe.GetInstance().RefreshMeshLod());
 		for (int i = 0; i < 3; i++)

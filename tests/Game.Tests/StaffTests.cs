@@ -53,7 +53,7 @@ public class StaffTests
 		squad.SettlePayment(0, false);
 		Assert.Equal(-900, squad.Players[0].Cash);
 		Assert.Equal(-1, squad.Assignments[0].Num);
-		Assert.StartsWith((int)TournamentData.EventKind2.bse + ";-1;-1;" + squad.Players[0].TourNum + ";5;", Telemetry.SaveStore.dwy("WT_Event", "e000", ""));
+		Assert.StartsWith((int)TournamentData.EventKind2.bse + ";-1;-1;" + squad.Players[0].TourNum + ";5;", Telemetry.SaveStore.GetString("WT_Event", "e000", ""));
 	}
 }
 }

@@ -15,8 +15,8 @@ public class ToolsTests
 	public void Save2dCourtWritesThePictureOfTheCourt()
 	{
 		CGameTe game = StadiumTests.BuildCourt();
-		Telemetry.SaveStore.dxh("3dEngine", "RenderTexW", 64.0);
-		Telemetry.SaveStore.dxh("3dEngine", "RenderTexH", 32.0);
+		Telemetry.SaveStore.SetDouble("3dEngine", "RenderTexW", 64.0);
+		Telemetry.SaveStore.SetDouble("3dEngine", "RenderTexH", 32.0);
 		int errors = MonoBehaviour.CoroutineErrors;
 		game.StartCoroutine((IEnumerator)typeof(CGameTe).GetMethod("Save2dCourt", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(game, null));
 		for (int i = 0; i < 4; i++)
