@@ -117,7 +117,7 @@ namespace n
                     if ((player.BoostPoints -= 1) == 0)
                     {
                         player.Boost = (global::Fixed)0;
-                        player.matchRecord.dwg("XpBoostChoice", 0.0, global::Telemetry.SaveStore);
+                        player.matchRecord.SetDouble("XpBoostChoice", 0.0, global::Telemetry.SaveStore);
                     }
                 }
                 if (player.Penalty > 0)

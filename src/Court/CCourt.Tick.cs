@@ -135,8 +135,8 @@ namespace n
                                 player.Strategy[l][k] = demoFile.dtz();
                                 if (k == 17)
                                 {
-                                    player.matchRecord.dwg("XpBoostCost", demoFile.dtz(), global::Telemetry.SaveStore);
-                                    player.matchRecord.dwg("XpBoostNbPoint", demoFile.dtz(), global::Telemetry.SaveStore);
+                                    player.matchRecord.SetDouble("XpBoostCost", demoFile.dtz(), global::Telemetry.SaveStore);
+                                    player.matchRecord.SetDouble("XpBoostNbPoint", demoFile.dtz(), global::Telemetry.SaveStore);
                                 }
                             }
                         }

@@ -24,7 +24,7 @@ internal partial class SaveStore
 			return def;
 		}
 
-		internal void dwg(string key, double value, SaveStore store) { store.SetDouble(this.Name, key, value); }
-		internal void dwf(string key, string value, SaveStore store) { store.SetString(this.Name, key, value); }
+		internal void SetDouble(string key, double value, SaveStore store) { store.SetDouble(this.Name, key, value); }
+		internal void SetString(string key, string value, SaveStore store) { store.SetString(this.Name, key, value); }
 	}
 }

@@ -838,9 +838,9 @@ internal partial class PlayerController : ActorBase
 		this.fys = new CGameSys.CIniEntry(requestKey, "ShortTermForm");
 		this.eyv = new CGameSys.CIniEntry(requestKey, "Distance");
 		this.fyt = new CGameSys.CIniEntry(requestKey, "Effort");
-		this.matchRecord.dwg("InjuryNum", -1.0, Telemetry.SaveStore);
-		this.matchRecord.dwf("NameS", this.fso.CompactName, Telemetry.SaveStore);
-		this.matchRecord.dwf("NameVS", this.fso.DisplayName, Telemetry.SaveStore);
+		this.matchRecord.SetDouble("InjuryNum", -1.0, Telemetry.SaveStore);
+		this.matchRecord.SetString("NameS", this.fso.CompactName, Telemetry.SaveStore);
+		this.matchRecord.SetString("NameVS", this.fso.DisplayName, Telemetry.SaveStore);
 		this.Boost = (Fixed)(this.BoostPoints = 0);
 		this.fatigue = (Fixed)1;
 		this.ReferenceHeight = (Fixed)1;
@@ -855,8 +855,8 @@ internal partial class PlayerController : ActorBase
 		this.HasPending = false;
 		this.Penalty = (Fixed)0;
 		this.TotalCost = this.PreviousCost;
-		this.matchRecord.dwg("XpBoostBonus", (double)this.Scale2.cyh(), Telemetry.SaveStore);
-		this.matchRecord.dwg("CoachingMalusStart", (double)this.PreviousCost.cyh(), Telemetry.SaveStore);
+		this.matchRecord.SetDouble("XpBoostBonus", (double)this.Scale2.cyh(), Telemetry.SaveStore);
+		this.matchRecord.SetDouble("CoachingMalusStart", (double)this.PreviousCost.cyh(), Telemetry.SaveStore);
 		if (this.injuryMarker != null)
 		{
 			this.injuryMarker.SetActive(false);

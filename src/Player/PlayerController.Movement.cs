@@ -1217,7 +1217,7 @@ internal partial class PlayerController : ActorBase
 	internal void UpdateEnergySaving()
 	{
 		float bsw = Mathf.Sqrt(ReferenceHeight.cyh()) * Mathf.Lerp(TournamentData.LevelMultipliers[0, 1], 1f, 2f * (GetStrategy(ModifierKind.EnergySaving) - HalfScale) * 0.01f);
-		matchRecord.dwg("EnergySaving", (double)bsw, Telemetry.SaveStore);
+		matchRecord.SetDouble("EnergySaving", (double)bsw, Telemetry.SaveStore);
 		if (this.GetStrategy(ModifierKind.EnergySaving) == 100)
 		{
 			return;

@@ -112,7 +112,7 @@ internal partial class PlayerController : ActorBase {
                             Tuning[35] = MathUtil.Max(FixedConst.hlc, Tuning[35] - matchRecord.GetInt(
                                 "XpBoostCost", 0, true));
                             BoostPoints = matchRecord.GetInt("XpBoostNbPoint", 0, true);
-                            matchRecord.dwg("XpBoostChoice", Strategy[side][index], Telemetry.SaveStore);
+                            matchRecord.SetDouble("XpBoostChoice", Strategy[side][index], Telemetry.SaveStore);
                             if (CGameSys.m_DemoMode == DemoMode.av) {
                                 Strategy[side][index] = 0;
                             }

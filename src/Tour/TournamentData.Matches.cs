@@ -149,10 +149,10 @@ internal partial class TournamentData
 		{
 			this.CurrentDraw.Matches = null;
 		}
-		this.CurrentDraw.bzq.dwg("TrnBnkNum", (double)this.CurrentDraw.Schedule.BnkNum, Telemetry.SaveStore);
-		this.CurrentDraw.bzq.dwg("DavisRound", -1.0, Telemetry.SaveStore);
-		this.CurrentDraw.bzq.dwg("TrnLastYear", 0.0, Telemetry.SaveStore);
-		this.CurrentDraw.bzq.dwg("JuniorTour", (double)category.Tour, Telemetry.SaveStore);
+		this.CurrentDraw.bzq.SetDouble("TrnBnkNum", (double)this.CurrentDraw.Schedule.BnkNum, Telemetry.SaveStore);
+		this.CurrentDraw.bzq.SetDouble("DavisRound", -1.0, Telemetry.SaveStore);
+		this.CurrentDraw.bzq.SetDouble("TrnLastYear", 0.0, Telemetry.SaveStore);
+		this.CurrentDraw.bzq.SetDouble("JuniorTour", (double)category.Tour, Telemetry.SaveStore);
 		bool isEmpty = false;
 		bool qualif;
 		int viewRound = -1;
@@ -166,25 +166,25 @@ internal partial class TournamentData
 		int scrollRound = UnityEngine.Mathf.Max(0, roundCount - (int)this.CurrentDraw.NbRound);
 		if (this.CurrentDraw.Mode == TournamentData.DrawMode.bpd)
 		{
-			this.CurrentDraw.bzq.dwg("TrnName", -1.0, Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetDouble("TrnName", -1.0, Telemetry.SaveStore);
 			if (this.Brackets[0].Round == -1 && this.Calendar.YearIndex != 0U)
 			{
-				this.CurrentDraw.bzq.dwg("TrnWeek", 52.0, Telemetry.SaveStore);
-				this.CurrentDraw.bzq.dwg("TrnYear", (double)(this.Calendar.Slot - 1), Telemetry.SaveStore);
+				this.CurrentDraw.bzq.SetDouble("TrnWeek", 52.0, Telemetry.SaveStore);
+				this.CurrentDraw.bzq.SetDouble("TrnYear", (double)(this.Calendar.Slot - 1), Telemetry.SaveStore);
 			}
 			else
 			{
-				this.CurrentDraw.bzq.dwg("TrnWeek", (double)this.Calendar.WeekSlot, Telemetry.SaveStore);
-				this.CurrentDraw.bzq.dwg("TrnYear", (double)this.Calendar.Slot, Telemetry.SaveStore);
+				this.CurrentDraw.bzq.SetDouble("TrnWeek", (double)this.Calendar.WeekSlot, Telemetry.SaveStore);
+				this.CurrentDraw.bzq.SetDouble("TrnYear", (double)this.Calendar.Slot, Telemetry.SaveStore);
 			}
-			this.CurrentDraw.bzq.dwg("Group", 0.0, Telemetry.SaveStore);
-			this.CurrentDraw.bzq.dwg("Ground", -1.0, Telemetry.SaveStore);
-			this.CurrentDraw.bzq.dwg("SurfaceType", -1.0, Telemetry.SaveStore);
-			this.CurrentDraw.bzq.dwg("CatType", 3.0, Telemetry.SaveStore);
-			this.CurrentDraw.bzq.dwf("CatName", category.Category2.fqa(false), Telemetry.SaveStore);
-			this.CurrentDraw.bzq.dwg("Draw", (double)drawBracket.Phase, Telemetry.SaveStore);
-			this.CurrentDraw.bzq.dwg("Team0", -1.0, Telemetry.SaveStore);
-			this.CurrentDraw.bzq.dwg("Win", -2.0, Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetDouble("Group", 0.0, Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetDouble("Ground", -1.0, Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetDouble("SurfaceType", -1.0, Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetDouble("CatType", 3.0, Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetString("CatName", category.Category2.fqa(false), Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetDouble("Draw", (double)drawBracket.Phase, Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetDouble("Team0", -1.0, Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetDouble("Win", -2.0, Telemetry.SaveStore);
 			round = (int)drawBracket.Round;
 			if (drawBracket.bc[0] == TournamentData.Bracket2.b.id)
 			{
@@ -206,18 +206,18 @@ internal partial class TournamentData
 			if (this.CurrentDraw.Schedule.BnkNum == -1)
 			{
 				resetScroll = false;
-				this.CurrentDraw.bzq.dwg("TrnName", -1.0, Telemetry.SaveStore);
+				this.CurrentDraw.bzq.SetDouble("TrnName", -1.0, Telemetry.SaveStore);
 			}
 			else
 			{
 				if (this.CurrentDraw.Mode == TournamentData.DrawMode.bpc && tournament.Week >= this.Calendar.Week + ((!this.CurrentDraw.Schedule.Qualif) ? 0 : 1))
 				{
-					this.CurrentDraw.bzq.dwg("TrnLastYear", 1.0, Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("TrnLastYear", 1.0, Telemetry.SaveStore);
 				}
-				this.CurrentDraw.bzq.dwf("TrnName", tournament.Name, Telemetry.SaveStore);
-				this.CurrentDraw.bzq.dwg("Group", 0.0, Telemetry.SaveStore);
-				this.CurrentDraw.bzq.dwg("CatType", (double)category.TypeRank, Telemetry.SaveStore);
-				this.CurrentDraw.bzq.dwf("CatName", category.Category2.fqa(false), Telemetry.SaveStore);
+				this.CurrentDraw.bzq.SetString("TrnName", tournament.Name, Telemetry.SaveStore);
+				this.CurrentDraw.bzq.SetDouble("Group", 0.0, Telemetry.SaveStore);
+				this.CurrentDraw.bzq.SetDouble("CatType", (double)category.TypeRank, Telemetry.SaveStore);
+				this.CurrentDraw.bzq.SetString("CatName", category.Category2.fqa(false), Telemetry.SaveStore);
 				int roundIndex = 0;
 				while (roundIndex < this.CurrentDraw.NbRound)
 				{
@@ -266,11 +266,11 @@ internal partial class TournamentData
 						{
 							subDrawCount >>= 1;
 						}
-						this.CurrentDraw.bzq.dwg("NbSubDraw", (double)subDrawCount, Telemetry.SaveStore);
+						this.CurrentDraw.bzq.SetDouble("NbSubDraw", (double)subDrawCount, Telemetry.SaveStore);
 						if (tournament.DavisRound != 0)
 						{
 							int davisRound = this.GetRoundPosition((int)(drawBracket.NbRound - tournament.DavisRound + 1), this.CurrentDraw.Schedule.Qualif, this.CurrentDraw.Level2, tournament, false, 0, false);
-							this.CurrentDraw.bzq.dwg("DavisRound", (double)davisRound, Telemetry.SaveStore);
+							this.CurrentDraw.bzq.SetDouble("DavisRound", (double)davisRound, Telemetry.SaveStore);
 						}
 					}
 					else
@@ -302,19 +302,19 @@ internal partial class TournamentData
 							}
 						}
 						int davisRound = this.GetRoundPosition((int)(drawBracket.NbRound - tournament.DavisRound), this.CurrentDraw.Schedule.Qualif, this.CurrentDraw.Level2, tournament, false, 0, false);
-						this.CurrentDraw.bzq.dwg("DavisRound", (double)davisRound, Telemetry.SaveStore);
-						this.CurrentDraw.bzq.dwg("NbSubDraw", (double)firstQualif, Telemetry.SaveStore);
+						this.CurrentDraw.bzq.SetDouble("DavisRound", (double)davisRound, Telemetry.SaveStore);
+						this.CurrentDraw.bzq.SetDouble("NbSubDraw", (double)firstQualif, Telemetry.SaveStore);
 					}
 					if (this.CurrentDraw.Level2 == 0)
 					{
 						roundCount = 4;
-						this.CurrentDraw.bzq.dwg("Draw", 4.0, Telemetry.SaveStore);
+						this.CurrentDraw.bzq.SetDouble("Draw", 4.0, Telemetry.SaveStore);
 						viewRound = -1;
 					}
 					else
 					{
 						roundCount = 1;
-						this.CurrentDraw.bzq.dwg("Draw", 2.0, Telemetry.SaveStore);
+						this.CurrentDraw.bzq.SetDouble("Draw", 2.0, Telemetry.SaveStore);
 						viewRound = -1;
 					}
 					TournamentData.pointTally[0] = TournamentData.pointTally[1] = 0;
@@ -352,45 +352,45 @@ internal partial class TournamentData
 						}
 					}
 					playerCount = (this.CurrentDraw.Level2 == 0) ? 4 : 2;
-					this.CurrentDraw.bzq.dwg("Point0", (double)TournamentData.pointTally[0], Telemetry.SaveStore);
-					this.CurrentDraw.bzq.dwg("Point1", (double)TournamentData.pointTally[1], Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("Point0", (double)TournamentData.pointTally[0], Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("Point1", (double)TournamentData.pointTally[1], Telemetry.SaveStore);
 					for (int teamIndex = 0; teamIndex < 2; teamIndex++)
 					{
 						int player = (int)this.CurrentDraw.Schedule.GetPlayer(this.CurrentDraw.SubDraw * playerCount + teamIndex);
 						if (player <= -1)
 						{
-							this.CurrentDraw.bzq.dwg("Team0", -1.0, Telemetry.SaveStore);
+							this.CurrentDraw.bzq.SetDouble("Team0", -1.0, Telemetry.SaveStore);
 							break;
 						}
 						int country = this.sb(player).Country;
-						this.CurrentDraw.bzq.dwf((teamIndex != 0) ? "Team1" : "Team0", this.countries[country].Comment, Telemetry.SaveStore);
+						this.CurrentDraw.bzq.SetString((teamIndex != 0) ? "Team1" : "Team0", this.countries[country].Comment, Telemetry.SaveStore);
 					}
 					this.CurrentDraw.Lives = playerCount - 1;
-					this.CurrentDraw.bzq.dwg("Ground", (double)this.MapGround((int)this.CurrentDraw.Schedule.Ground[this.CurrentDraw.SubDraw]), Telemetry.SaveStore);
-					this.CurrentDraw.bzq.dwg("Stadium", (double)this.CurrentDraw.Schedule.Stadium[this.CurrentDraw.SubDraw], Telemetry.SaveStore);
-					this.CurrentDraw.bzq.dwg("SurfaceType", (double)((int)this.CurrentDraw.Schedule.GetCourt(this.CurrentDraw.SubDraw)), Telemetry.SaveStore);
-					this.CurrentDraw.bzq.dwg("SubDraw", (double)this.CurrentDraw.SubDraw, Telemetry.SaveStore);
-					this.CurrentDraw.bzq.dwg("TrnWeek", (double)(MathUtil.cwh((int)(tournament.Week - 1), 52) + 1), Telemetry.SaveStore);
-					this.CurrentDraw.bzq.dwg("TrnYear", (double)(this.CurrentDraw.Schedule.Year + this.Calendar.StartYear), Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("Ground", (double)this.MapGround((int)this.CurrentDraw.Schedule.Ground[this.CurrentDraw.SubDraw]), Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("Stadium", (double)this.CurrentDraw.Schedule.Stadium[this.CurrentDraw.SubDraw], Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("SurfaceType", (double)((int)this.CurrentDraw.Schedule.GetCourt(this.CurrentDraw.SubDraw)), Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("SubDraw", (double)this.CurrentDraw.SubDraw, Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("TrnWeek", (double)(MathUtil.cwh((int)(tournament.Week - 1), 52) + 1), Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("TrnYear", (double)(this.CurrentDraw.Schedule.Year + this.Calendar.StartYear), Telemetry.SaveStore);
 					Telemetry.SaveStore.SetDouble("WT_Intern", "CustomCourtBg", -1.0);
 				}
 				else
 				{
 					this.CurrentDraw.Lives = (int)this.CurrentDraw.Schedule.NbRound;
-					this.CurrentDraw.bzq.dwg("Draw", (double)this.CurrentDraw.Schedule.Draw, Telemetry.SaveStore);
-					this.CurrentDraw.bzq.dwg("Ground", (double)this.MapGround((int)tournament.Ground), Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("Draw", (double)this.CurrentDraw.Schedule.Draw, Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("Ground", (double)this.MapGround((int)tournament.Ground), Telemetry.SaveStore);
 					tournament.ApplyCourtBackground();
-					this.CurrentDraw.bzq.dwg("Stadium", (double)tournament.GetStadium(0), Telemetry.SaveStore);
-					this.CurrentDraw.bzq.dwg("SurfaceType", (double)((int)tournament.GetGround()), Telemetry.SaveStore);
-					this.CurrentDraw.bzq.dwg("Team0", -1.0, Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("Stadium", (double)tournament.GetStadium(0), Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("SurfaceType", (double)((int)tournament.GetGround()), Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("Team0", -1.0, Telemetry.SaveStore);
 					int week = MathUtil.cwh((int)(tournament.Week - ((!this.CurrentDraw.Qualif) ? 0 : 1) - 1), 52) + 1;
-					this.CurrentDraw.bzq.dwg("TrnWeek", (double)week, Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("TrnWeek", (double)week, Telemetry.SaveStore);
 					int year = this.CurrentDraw.Schedule.Year + this.Calendar.StartYear;
 					if (this.CurrentDraw.Qualif && week == 52)
 					{
 						year -= 1;
 					}
-					this.CurrentDraw.bzq.dwg("TrnYear", (double)year, Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("TrnYear", (double)year, Telemetry.SaveStore);
 					if (category.bvw == TournamentData.BankMode.bqh)
 					{
 						this.CurrentDraw.Capacity = this.CurrentDraw.Schedule.Draw / 2 - 1;
@@ -418,18 +418,18 @@ internal partial class TournamentData
 			this.CurrentDraw.Rank3 = (int)this.CurrentDraw.Schedule.NbRound;
 			this.CurrentDraw.CatType = category.bvw;
 			qualif = this.CurrentDraw.Schedule.Qualif;
-			this.CurrentDraw.bzq.dwg("Win", -1.0, Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetDouble("Win", -1.0, Telemetry.SaveStore);
 		}
 		this.wasQualifDraw = this.CurrentDraw.Schedule.Qualif;
 		this.lastTrnNum = this.CurrentDraw.TrnNum;
 		if (isEmpty)
 		{
 			this.CurrentDraw.Rank3 = 0;
-			this.CurrentDraw.bzq.dwg("NbTotalRound", 0.0, Telemetry.SaveStore);
-			this.CurrentDraw.bzq.dwg("NbScrollRound", 0.0, Telemetry.SaveStore);
-			this.CurrentDraw.bzq.dwg("NbRound", 0.0, Telemetry.SaveStore);
-			this.CurrentDraw.bzq.dwg("NbPlayer", 0.0, Telemetry.SaveStore);
-			this.CurrentDraw.bzq.dwg("NbDrawPage", -1.0, Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetDouble("NbTotalRound", 0.0, Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetDouble("NbScrollRound", 0.0, Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetDouble("NbRound", 0.0, Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetDouble("NbPlayer", 0.0, Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetDouble("NbDrawPage", -1.0, Telemetry.SaveStore);
 			return;
 		}
 		if (resetScroll)
@@ -459,11 +459,11 @@ internal partial class TournamentData
 				scrollScript.ick.fpl((double)this.CurrentDraw.MaxRound, -1);
 			}
 		}
-		this.CurrentDraw.bzq.dwg("NbTotalRound", (double)this.CurrentDraw.Rank3, Telemetry.SaveStore);
-		this.CurrentDraw.bzq.dwg("NbScrollRound", (double)scrollRound, Telemetry.SaveStore);
-		this.CurrentDraw.bzq.dwg("NbRound", (double)(roundCount - this.CurrentDraw.MaxRound), Telemetry.SaveStore);
-		this.CurrentDraw.bzq.dwg("Loss", -1.0, Telemetry.SaveStore);
-		this.CurrentDraw.bzq.dwg("PartnerNum", -1.0, Telemetry.SaveStore);
+		this.CurrentDraw.bzq.SetDouble("NbTotalRound", (double)this.CurrentDraw.Rank3, Telemetry.SaveStore);
+		this.CurrentDraw.bzq.SetDouble("NbScrollRound", (double)scrollRound, Telemetry.SaveStore);
+		this.CurrentDraw.bzq.SetDouble("NbRound", (double)(roundCount - this.CurrentDraw.MaxRound), Telemetry.SaveStore);
+		this.CurrentDraw.bzq.SetDouble("Loss", -1.0, Telemetry.SaveStore);
+		this.CurrentDraw.bzq.SetDouble("PartnerNum", -1.0, Telemetry.SaveStore);
 		args.hsj.fpc(5).fpa(qualif);
 		bool halfRound = false;
 		round = (int)this.CurrentDraw.MaxRound;
@@ -474,7 +474,7 @@ internal partial class TournamentData
 		else if (this.CurrentDraw.CatType == TournamentData.BankMode.bqh && round < this.CurrentDraw.Capacity)
 		{
 			playerCount = this.GetRoundCapacity(this.CurrentDraw.Schedule, 0, false);
-			this.CurrentDraw.bzq.dwg("Group", 1.0, Telemetry.SaveStore);
+			this.CurrentDraw.bzq.SetDouble("Group", 1.0, Telemetry.SaveStore);
 		}
 		int entryPoint = -1;
 		int racePoint = -1;
@@ -499,8 +499,8 @@ internal partial class TournamentData
 				Telemetry.SaveStore.SetDouble(sectionName, "NbPlayer", (double)playerCount);
 				if (round == this.CurrentDraw.MaxRound)
 				{
-					this.CurrentDraw.bzq.dwg("NbPlayer", (double)playerCount, Telemetry.SaveStore);
-					this.CurrentDraw.bzq.dwg("NbDrawPage", (double)((playerCount + this.CurrentDraw.MinRound - 1) / this.CurrentDraw.MinRound), Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("NbPlayer", (double)playerCount, Telemetry.SaveStore);
+					this.CurrentDraw.bzq.SetDouble("NbDrawPage", (double)((playerCount + this.CurrentDraw.MinRound - 1) / this.CurrentDraw.MinRound), Telemetry.SaveStore);
 					this.CurrentDraw.Draws = 0;
 					if (playerCount * 2 <= this.CurrentDraw.MinRound && playerCount != 0)
 					{

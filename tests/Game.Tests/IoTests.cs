@@ -78,7 +78,7 @@ public class IoTests
 		ini.SetBool("Game", "SaveCorrupted", true);
 		ini.SetDouble("WT_Intern", "Week", 12.5);
 		ini.SetULong("WT_Intern", "Crc", ulong.MaxValue);
-		ini.OpenRecord("InGame_p1", true, true).dwg("InjuryNum", -1, ini);
+		ini.OpenRecord("InGame_p1", true, true).SetDouble("InjuryNum", -1, ini);
 		ini.Flush();
 		SaveStore again = new SaveStore("Test.Ini");
 		Assert.True(again.GetBool("Game", "SaveCorrupted", false));
