@@ -7,7 +7,7 @@ internal abstract partial class CGameSys
 	{
 		if (NetBase.kio == NetBase.EStatus.kik)
 		{
-			n.CCourt court = CGameTe.exy;
+			n.CCourt court = CGameTe.Court;
 			int elo = Telemetry.SaveStore.GetInt("OnlineRanking", "Elo", 1000, true);
 			float expected = 1f / (1f + UnityEngine.Mathf.Pow(10f, (Telemetry.SaveStore.GetInt("NW_Intern", "OtherELO", 1000, true) - elo) / 400f));
 			int won = Telemetry.Index(court.DoubleFaults[Telemetry.dkk(NetBase.IsHost)] >= court.HomeSide);

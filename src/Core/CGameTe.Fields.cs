@@ -12,9 +12,9 @@ internal partial class CGameTe
 	internal static string fbm, eyu;
 	internal static object fce;
 	internal static string exu = "Demos/", exv = "TEMDemo";
-	internal static n.CCourt exy, exz;
-	internal static CameraState fao;
-	internal static CameraState[] fan;
+	internal static n.CCourt Court, exz;
+	internal static CameraState MainCamera;
+	internal static CameraState[] SplitCameras;
 	internal static AudioListener faq;
 	internal static AutoResetEvent fbt, fbu;
 	internal static Fixed dao, eyp, eyq, StepsPerSecond;
@@ -50,8 +50,8 @@ internal partial class CGameTe
 	{
 		fbt = new AutoResetEvent(false);
 		fbu = new AutoResetEvent(false);
-		fao = new CameraState();
-		fan = new CameraState[] { new CameraState(), new CameraState() };
+		MainCamera = new CameraState();
+		SplitCameras = new CameraState[] { new CameraState(), new CameraState() };
 		eyp = (Fixed)20;
 		eyq = eyp / 1000;
 		StepsPerSecond = 1000 / eyp;

@@ -52,27 +52,27 @@ internal partial class CGameTe
 
 	internal void bqo()
 	{
-		exy.UpdateDistanceDisplay(null);
+		Court.UpdateDistanceDisplay(null);
 	}
 
 	private static void bqp(bool force)
 	{
 		fbz = false;
-		exy.SendScores();
+		Court.SendScores();
 	}
 
 	private bool bqz(bool discard, bool quitting)
 	{
 		this.CloseDemoFile();
 		// Leaving an online match before its end tells the other side (as quitting the game does).
-		if (!quitting && exy.aes != Difficulty2.xs && exy.aes != Difficulty2.xt)
+		if (!quitting && Court.aes != Difficulty2.xs && Court.aes != Difficulty2.xt)
 		{
 			PeerSync.SendPeerState(NetBase.PeerState.Quit, true);
 			md.fqu();
 		}
 		CGameTe.eyk = false;
 		CGameTe.SetGamePhase(Cue.bfz);
-		exy.aes = Difficulty2.xt;
+		Court.aes = Difficulty2.xt;
 		base.clm();
 		return quitting || CGameTe.EnterMenuScene("InGame", 0f);
 	}

@@ -51,7 +51,7 @@ internal partial class CGameTe
 	// Sets camera a's zoom b and follow c (a: the main camera; b, c < 0: the ini's Camera/Zoom, Camera/Follow), placed at once when d.
 	internal static void bpr(CameraState a = null, float b = -1f, float c = -1f, bool d = false)
 	{
-		a = a ?? fao;
+		a = a ?? MainCamera;
 		a.cyu = b >= 0f ? b : ezh.cjt();
 		a.fix = c >= 0f ? c : ezp.cjt();
 		if (d)

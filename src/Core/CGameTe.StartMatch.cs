@@ -7,7 +7,7 @@ internal partial class CGameTe
 {
 	internal void StartMatch(ResourceHandle.CommandArgs args)
 	{
-		n.CCourt court = exy;
+		n.CCourt court = Court;
 		PlayerController.Game = court;
 		bool career = args.hsj.fpn(0) == "Career";
 		bool online = args.hsj.fpn(0) == "Online";

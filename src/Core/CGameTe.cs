@@ -25,7 +25,7 @@ internal partial class CGameTe : CGame
 		this.m_Interpolation = true;
 		this.m_ForceMenuAnimation = AnimState.None;
 		fcb = 100f;
-		CGameTe.exy = new n.CCourt();
+		CGameTe.Court = new n.CCourt();
 		CGameTe.exz = new n.CCourt();
 	}
 
@@ -44,9 +44,9 @@ internal partial class CGameTe : CGame
 	{
 		if (profile != null)
 		{
-			for (int i = -1; i < CGameTe.fan.Length; i++)
+			for (int i = -1; i < CGameTe.SplitCameras.Length; i++)
 			{
-				CameraState camera = (i < 0) ? CGameTe.fao : CGameTe.fan[i];
+				CameraState camera = (i < 0) ? CGameTe.MainCamera : CGameTe.SplitCameras[i];
 				if (camera.fjg != null)
 				{
 					camera.fjg.profile = profile;
@@ -94,10 +94,10 @@ internal partial class CGameTe : CGame
 
 	internal static void ApplyRenderSettings()
 	{
-		CGameTe.fao.fis = exy.GameCamera.Focal;
-		CGameTe.fao.cyr.y = exy.GameCamera.Height;
-		CGameTe.fao.cyr.z = ((CGameTe.fao.cyr.z > 0f) ? exy.GameCamera.Dist : (-exy.GameCamera.Dist));
-		CGameTe.fao.fil.x = -exy.GameCamera.Angle;
+		CGameTe.MainCamera.fis = Court.GameCamera.Focal;
+		CGameTe.MainCamera.cyr.y = Court.GameCamera.Height;
+		CGameTe.MainCamera.cyr.z = ((CGameTe.MainCamera.cyr.z > 0f) ? Court.GameCamera.Dist : (-Court.GameCamera.Dist));
+		CGameTe.MainCamera.fil.x = -Court.GameCamera.Angle;
 		CGameTe.fau = (cf)Telemetry.SaveStore.GetInt("3dEngine", "Shadow", 2, true);
 	}
 
@@ -105,14 +105,14 @@ internal partial class CGameTe : CGame
 	{
 		if (base.RefreshMeshLod())
 		{
-			exy.Stadium.ChangeMode(CGameTe.GetStadiumType(), false);
+			Court.Stadium.ChangeMode(CGameTe.GetStadiumType(), false);
 			int meshLod = Telemetry.SaveStore.GetInt("3dEngine", "MeshLOD", 1, true);
 			if (meshLod != CGameSys.m_MeshLod)
 			{
 				CGameSys.m_MeshLod = meshLod;
 				for (int i = 0; i < 4; i++)
 				{
-					PlayerController player = exy.Players[i];
+					PlayerController player = Court.Players[i];
 					if (player.dad != null)
 					{
 						float animTime = player.el.GetCurrentProgress(false);
@@ -139,9 +139,9 @@ internal partial class CGameTe : CGame
 	public override bool RefreshAllCameras(bool forced = false, int level = -1)
 	{
 		base.RefreshAllCameras(forced, -1);
-		for (int i = 0; i < CGameTe.fan.Length; i++)
+		for (int i = 0; i < CGameTe.SplitCameras.Length; i++)
 		{
-			CGameTe.fan[i].btx();
+			CGameTe.SplitCameras[i].btx();
 		}
 		return true;
 	}
@@ -149,9 +149,9 @@ internal partial class CGameTe : CGame
 	public override void ResetInput()
 	{
 		base.ResetInput();
-		if (exy.Stadium.ga != GameMode.bfv && exy.ob != null)
+		if (Court.Stadium.ga != GameMode.bfv && Court.ob != null)
 		{
-			exy.ApplyCameraLayout(false);
+			Court.ApplyCameraLayout(false);
 		}
 		if (CGame.CoachCenter != null)
 		{
@@ -246,7 +246,7 @@ internal partial class CGameTe : CGame
 		}
 		for (int i = 0; i < CGameSys.m_NbPlayer; i++)
 		{
-			PlayerController player = exy.Players[i];
+			PlayerController player = Court.Players[i];
 			if (player.Car.Soul == SoulKind.Human && ((eyc != null) ? (eyc[i] != -1 && eyc[i] < CGameSys.m_pInput.Length && CGameSys.m_pInput[eyc[i]] == CGameSys.m_pAttachedInput[0]) : (CGameSys.m_pInput[i] == CGameSys.m_pAttachedInput[0])))
 			{
 				return true;
@@ -349,7 +349,7 @@ internal partial class CGameTe : CGame
 				CGameTe.fbu.WaitOne();
 			}
 		}
-		bool matchRunning = exy.aes != Difficulty2.xt;
+		bool matchRunning = Court.aes != Difficulty2.xt;
 		bool inLoadedMatch = CGame.Saves.cqj == TournamentData.ClipSet.can;
 		bool canAutosave = CGame.Saves.NeedsSave && Telemetry.SaveStore.GetInt("Game", "Autosave", 3, true) >= 1 && !Telemetry.SaveStore.GetBool("WT_Intern", "CreatingNewGame", false) && !Telemetry.SaveStore.GetBool("WT_Intern", "NoSave", false) && (!CGameSys.m_pDevMode.cjv() || Localizer.hyh) && !CGame.SaveLoaded;
 		CGameTe.fbx = false;
@@ -359,7 +359,7 @@ internal partial class CGameTe : CGame
 			{
 				CGame.Saves.SaveToFile("WT_Current.Sav", TournamentData.SaveMode.Match);
 			}
-			exy.aes = Difficulty2.xt;
+			Court.aes = Difficulty2.xt;
 		}
 		if (matchRunning)
 		{
@@ -377,9 +377,9 @@ internal partial class CGameTe : CGame
 		CGameTe.fbx = true;
 		NetBase.ghc(true);
 		Localizer.dba();
-		exy.Stadium.ClearGroundAndTexture();
-		exy.Reset3(true);
-		exy.Aim.DisposeParts();
+		Court.Stadium.ClearGroundAndTexture();
+		Court.Reset3(true);
+		Court.Aim.DisposeParts();
 		CGameSys.m_pMenuManager.ddb();
 		CGameSys.m_pMenuManager = null;
 		Config = null;
@@ -419,10 +419,10 @@ internal partial class CGameTe : CGame
 			CGameSys.m_pCurrent = this;
 		}
 		this.m_UseBundle = true;
-		CGameTe.fao.btw(base.GetComponent<Camera>());
-		CGameTe.fan[0].btw(CGameTe.fao.fik);
-		CGameTe.fan[1].btw(this.m_SplitCam);
-		fav = CGameTe.fao.fik.cullingMask;
+		CGameTe.MainCamera.btw(base.GetComponent<Camera>());
+		CGameTe.SplitCameras[0].btw(CGameTe.MainCamera.fik);
+		CGameTe.SplitCameras[1].btw(this.m_SplitCam);
+		fav = CGameTe.MainCamera.fik.cullingMask;
 		this.m_SplitCam.cullingMask = fav;
 		faq = base.GetComponent<AudioListener>();
 		string subBuildFile = "SubBuild.txt";
@@ -468,11 +468,11 @@ internal partial class CGameTe : CGame
 
 	internal static void ApplyAimingState()
 	{
-		bool canStart = CGameSys.m_pCurrent.CanStart(exy.ActiveSlot);
+		bool canStart = CGameSys.m_pCurrent.CanStart(Court.ActiveSlot);
 		Localizer.dbk(canStart ? Localizer.f.don : Localizer.f.doq, false);
-		exy.Aim.Aiming = cz.dbu;
-		exy.Aim.Marker.SetActive(false);
-		exy.Aim.Center.SetActive(false);
+		Court.Aim.Aiming = cz.dbu;
+		Court.Aim.Marker.SetActive(false);
+		Court.Aim.Center.SetActive(false);
 	}
 
 	public override hd.c GetCollisionFlags(gi kind)
@@ -600,9 +600,9 @@ internal partial class CGameTe : CGame
 
 	internal void ExitMatchIfNeeded()
 	{
-		if (exy.aes != Difficulty2.xt)
+		if (Court.aes != Difficulty2.xt)
 		{
-			this.Stop((exy.CallIndex != 0) ? "SaveMatch" : null);
+			this.Stop((Court.CallIndex != 0) ? "SaveMatch" : null);
 			Localizer.dci();
 			CGameSys.m_Menu = gp.Main;
 			PeerSync.ApplyPlayerConfig(true);
@@ -611,7 +611,7 @@ internal partial class CGameTe : CGame
 
 	internal bool IsInteractionBlocked()
 	{
-		return (!exy.IsReady && CGameTe.eyk) || NetBase.kio >= NetBase.EStatus.Connecting || CGameTe.faw != Cue.bfz;
+		return (!Court.IsReady && CGameTe.eyk) || NetBase.kio >= NetBase.EStatus.Connecting || CGameTe.faw != Cue.bfz;
 	}
 
 	public override void OnApplicationFocus(bool focus)
@@ -660,7 +660,7 @@ internal partial class CGameTe : CGame
 	{
 		if (CGameTe.eyk)
 		{
-			exy.SyncCrowdPoses();
+			Court.SyncCrowdPoses();
 		}
 		else if (CGameSys.m_Menu == gp.Main)
 		{
@@ -670,7 +670,7 @@ internal partial class CGameTe : CGame
 
 	internal static bool IsGameInProgressPaused()
 	{
-		return NetBase.kio == NetBase.EStatus.kik && CGameSys.m_Menu != gp.Main && (CGameSys.m_Pause || NetBase.kmi == NetBase.PeerState.Paused || exy.aes == Difficulty2.xt);
+		return NetBase.kio == NetBase.EStatus.kik && CGameSys.m_Menu != gp.Main && (CGameSys.m_Pause || NetBase.kmi == NetBase.PeerState.Paused || Court.aes == Difficulty2.xt);
 	}
 
 	private IEnumerator ProcessAfterFixedUpdate()
@@ -749,9 +749,9 @@ internal partial class CGameTe : CGame
 			{
 				if (CGameTe.faw != Cue.bfz && (CGameSys.m_Menu <= gp.None || Localizer.hxj == null || ((int)Localizer.hxj.grf & 512) != 0))
 				{
-					loopCount = ((exy.FaultCooldown > 0) ? ((int)fcb) : 1);
+					loopCount = ((Court.FaultCooldown > 0) ? ((int)fcb) : 1);
 				}
-				else if (CGameTe.fat && !eya.bjq && ((exy.aes >= Difficulty2.xr && (exy.Ball.fei >= ((exy.Ball.fek != 0) ? 2 : 3) || exy.Ball.m_Hidden)) || exy.oq < GameState.aaj))
+				else if (CGameTe.fat && !eya.bjq && ((Court.aes >= Difficulty2.xr && (Court.Ball.fei >= ((Court.Ball.fek != 0) ? 2 : 3) || Court.Ball.m_Hidden)) || Court.oq < GameState.aaj))
 				{
 					loopCount = 1000;
 				}
@@ -774,7 +774,7 @@ internal partial class CGameTe : CGame
 					{
 						for (int k = 0; k < 4; k++)
 						{
-							PlayerController player = exy.Players[k];
+							PlayerController player = Court.Players[k];
 							if (player.Car.Soul != SoulKind.None)
 							{
 								player.el.Update(Time.fixedDeltaTime);
@@ -824,7 +824,7 @@ internal partial class CGameTe : CGame
 				}
 				for (int l = 0; l < 4; l++)
 				{
-					PlayerController human = exy.Players[l];
+					PlayerController human = Court.Players[l];
 					if (human.Car.Soul == SoulKind.Human)
 					{
 						if (eyc != null)
@@ -840,7 +840,7 @@ internal partial class CGameTe : CGame
 						}
 					}
 				}
-				if (CGameSys.m_Menu == gp.None && NetBase.kio == NetBase.EStatus.kik && exy.aes != Difficulty2.xs && exy.aes != Difficulty2.xt)
+				if (CGameSys.m_Menu == gp.None && NetBase.kio == NetBase.EStatus.kik && Court.aes != Difficulty2.xs && Court.aes != Difficulty2.xt)
 				{
 					CGameTe.eyk = exx.UpdateInterface(loop > 0);
 					if (CGameTe.eyk)
@@ -860,7 +860,7 @@ internal partial class CGameTe : CGame
 							string value = (seconds / 60).ToString("D2") + '\'' + (seconds % 60).ToString("D2");
 							Telemetry.SaveStore.SetString("NW_Intern", "TrialTime", value);
 						}
-						if (exy.ApplauseLevel > 20 && NetBase.kmi == NetBase.PeerState.Replay)
+						if (Court.ApplauseLevel > 20 && NetBase.kmi == NetBase.PeerState.Replay)
 						{
 							PeerSync.SetPeerState(NetBase.PeerState.Playing);
 						}
@@ -879,10 +879,10 @@ internal partial class CGameTe : CGame
 					{
 						eya.ne();
 					}
-					else if (exy.ix())
+					else if (Court.ix())
 					{
 						dao += eyp;
-						if (exy.aes == Difficulty2.xp || exy.aes == Difficulty2.xu || exy.aes == Difficulty2.xs || (exy.aes == Difficulty2.Rally && exy.oq >= GameState.aaj))
+						if (Court.aes == Difficulty2.xp || Court.aes == Difficulty2.xu || Court.aes == Difficulty2.xs || (Court.aes == Difficulty2.Rally && Court.oq >= GameState.aaj))
 						{
 							fca = true;
 						}
@@ -898,7 +898,7 @@ internal partial class CGameTe : CGame
 					remainingTime -= CGameSys.m_TimeByFrame;
 					if (CGameTe.eyk)
 					{
-						exy.UpdateActors(CGameSys.m_TimeByFrame);
+						Court.UpdateActors(CGameSys.m_TimeByFrame);
 					}
 				}
 				if (CGameSys.m_ProcessTime - CGameSys.m_FixedTime < 0.0 && CGameTe.faw != Cue.bfz)
@@ -908,23 +908,23 @@ internal partial class CGameTe : CGame
 				CGameSys.m_FixedTime += CGameSys.m_TimeByFrame;
 				if (CGameTe.faw != Cue.bfz)
 				{
-					if (exy.CallIndex != 0)
+					if (Court.CallIndex != 0)
 					{
-						if (exy.aes != Difficulty2.xs && exy.aes != Difficulty2.xt)
+						if (Court.aes != Difficulty2.xs && Court.aes != Difficulty2.xt)
 						{
 							switch (CGameTe.faw)
 							{
 							case Cue.bga:
 							default:
-								if (exy.FaultCounts[0] + exy.FaultCounts[1] != CGameTe.fay)
+								if (Court.FaultCounts[0] + Court.FaultCounts[1] != CGameTe.fay)
 								{
 									CGameTe.SetGamePhase(Cue.bfz);
 								}
 								break;
 							case Cue.bgb:
-								if (CGameTe.far && CGameTe.faz >= 0 && exy.FaultCooldown == 0)
+								if (CGameTe.far && CGameTe.faz >= 0 && Court.FaultCooldown == 0)
 								{
-									if (CGameTe.faz != exy.SetScores[exy.CurrentSet2][0] + exy.SetScores[exy.CurrentSet2][1])
+									if (CGameTe.faz != Court.SetScores[Court.CurrentSet2][0] + Court.SetScores[Court.CurrentSet2][1])
 									{
 										if (CGameTe.fas)
 										{
@@ -935,11 +935,11 @@ internal partial class CGameTe : CGame
 									}
 									CGameTe.faz = -1;
 								}
-								if (exy.ShouldUseTactic())
+								if (Court.ShouldUseTactic())
 								{
-									if (CGameTe.far && !exy.IsRallyActive())
+									if (CGameTe.far && !Court.IsRallyActive())
 									{
-										CGameTe.faz = exy.SetScores[exy.CurrentSet2][0] + exy.SetScores[exy.CurrentSet2][1];
+										CGameTe.faz = Court.SetScores[Court.CurrentSet2][0] + Court.SetScores[Court.CurrentSet2][1];
 									}
 									else
 									{
@@ -952,13 +952,13 @@ internal partial class CGameTe : CGame
 								}
 								break;
 							case Cue.bgc:
-								if (exy.SetScores[exy.CurrentSet2][0] + exy.SetScores[exy.CurrentSet2][1] != CGameTe.fay)
+								if (Court.SetScores[Court.CurrentSet2][0] + Court.SetScores[Court.CurrentSet2][1] != CGameTe.fay)
 								{
 									CGameTe.SetGamePhase(Cue.bfz);
 								}
 								break;
 							case Cue.bgd:
-								if (exy.CurrentSet2 != CGameTe.fay)
+								if (Court.CurrentSet2 != CGameTe.fay)
 								{
 									CGameTe.SetGamePhase(Cue.bfz);
 								}
@@ -981,7 +981,7 @@ internal partial class CGameTe : CGame
 			while (CGameTe.eyk);
 			if (CGameTe.eyk)
 			{
-				exy.UpdateActors(remainingTime);
+				Court.UpdateActors(remainingTime);
 				fbz = true;
 				this.bqo();
 			}
@@ -997,17 +997,17 @@ internal partial class CGameTe : CGame
 			{
 				if (!CGameTe.eyk)
 				{
-					CGameTe.exz.GameCamera.CopyFrom(exy.GameCamera);
-					CGameTe.exz.Conditions.CopyFrom(exy.Conditions);
+					CGameTe.exz.GameCamera.CopyFrom(Court.GameCamera);
+					CGameTe.exz.Conditions.CopyFrom(Court.Conditions);
 				}
 				PlayerController.Game = CGameTe.exz;
 				CGameTe.exz.SyncServeState();
-				PlayerController.Game = CGameTe.exy;
-				exy.GameCamera.CopyFrom(CGameTe.exz.GameCamera);
-				exy.Conditions.CopyFrom(CGameTe.exz.Conditions);
+				PlayerController.Game = CGameTe.Court;
+				Court.GameCamera.CopyFrom(CGameTe.exz.GameCamera);
+				Court.Conditions.CopyFrom(CGameTe.exz.Conditions);
 				return;
 			}
-			exy.SyncServeState();
+			Court.SyncServeState();
 		}
 	}
 
@@ -1170,25 +1170,25 @@ internal partial class CGameTe : CGame
 
 	private IEnumerator Save2dCourt()
 	{
-		if (CGameTe.exy.LineMarkers == null)
+		if (CGameTe.Court.LineMarkers == null)
 		{
 			yield break;
 		}
 		this.RefreshAllCameras(false, 4);
-		CGameTe.exy.ApplyVisibility(100, false);
-		CGameTe.exy.ApplyQuality(100);
-		CGameTe.exy.SetVisible(false);
-		CGameTe.fao.bty(CameraState.a.im);
-		CGameTe.fao.btz(CameraState.b.il);
+		CGameTe.Court.ApplyVisibility(100, false);
+		CGameTe.Court.ApplyQuality(100);
+		CGameTe.Court.SetVisible(false);
+		CGameTe.MainCamera.bty(CameraState.a.im);
+		CGameTe.MainCamera.btz(CameraState.b.il);
 		bool wasPaused = CGameSys.m_Pause;
 		CGameSys.m_Pause = true;
-		float aspectRatio = CGameTe.fao.m_AspectRatio;
+		float aspectRatio = CGameTe.MainCamera.m_AspectRatio;
 		CGameTe.eyn = true;
 		RenderTexture previousActive = RenderTexture.active;
 		RenderTexture renderTexture = new RenderTexture(Telemetry.SaveStore.GetInt("3dEngine", "RenderTexW", 8192, true), Telemetry.SaveStore.GetInt("3dEngine", "RenderTexH", 4096, true), 24, RenderTextureFormat.ARGB32);
-		CGameTe.fao.fik.targetTexture = renderTexture;
+		CGameTe.MainCamera.fik.targetTexture = renderTexture;
 		RenderTexture.active = renderTexture;
-		CGameTe.fao.fik.aspect = aspectRatio;
+		CGameTe.MainCamera.fik.aspect = aspectRatio;
 		yield return null;
 		yield return new WaitForEndOfFrame();
 		Texture2D screenshot = new Texture2D(renderTexture.width, renderTexture.height, TextureFormat.RGBA32, false);
@@ -1202,30 +1202,30 @@ internal partial class CGameTe : CGame
 		UnityEngine.Object.Destroy(screenshot);
 		UnityEngine.Object.Destroy(scaled);
 		this.RefreshAllCameras(false, -1);
-		CGameTe.fao.btx();
+		CGameTe.MainCamera.btx();
 		RenderTexture.active = previousActive;
-		CGameTe.fao.fik.targetTexture = null;
-		CGameTe.fao.fik.ResetAspect();
+		CGameTe.MainCamera.fik.targetTexture = null;
+		CGameTe.MainCamera.fik.ResetAspect();
 		UnityEngine.Object.Destroy(renderTexture);
-		CGameTe.exy.ApplyVisibility(-111, false);
-		CGameTe.exy.ApplyQuality(-1);
-		CGameTe.exy.SetVisible(true);
+		CGameTe.Court.ApplyVisibility(-111, false);
+		CGameTe.Court.ApplyQuality(-1);
+		CGameTe.Court.SetVisible(true);
 		CGameSys.m_Pause = wasPaused;
 		CGameTe.eyn = false;
-		string settings = string.Format("[Data]\n{0}", Telemetry.dnm("Boards", CGameTe.exy.Stadium.gc, 0));
-		var light = CGameTe.exy.Stadium.GetSunLight();
+		string settings = string.Format("[Data]\n{0}", Telemetry.dnm("Boards", CGameTe.Court.Stadium.gc, 0));
+		var light = CGameTe.Court.Stadium.GetSunLight();
 		if (light != null)
 		{
 			settings += string.Format("{0}{1}", Telemetry.dnn("LightRotX", light.transform.localEulerAngles.x, 0), Telemetry.dnn("LightRotY", light.transform.localEulerAngles.y, 0));
 		}
-		settings += string.Format("{0}{1}", Telemetry.dnn("LineJudgeX", CGameTe.exy.Stadium.GetMinHeight(), 0), Telemetry.dnn("LineJudgeY", CGameTe.exy.Stadium.GetMaxHeight(false), 0));
+		settings += string.Format("{0}{1}", Telemetry.dnn("LineJudgeX", CGameTe.Court.Stadium.GetMinHeight(), 0), Telemetry.dnn("LineJudgeY", CGameTe.Court.Stadium.GetMaxHeight(false), 0));
 		settings += string.Format("\n\n[Camera]\n{0}{1}{2}{3}{4}", new object[]
 		{
-			Telemetry.dnn("AspectRatio", CGameTe.fao.m_AspectRatio, 0),
-			Telemetry.dnn("Focal", 1f / (2f * Mathf.Tan(CGameTe.fao.fik.fieldOfView * 0.5f * 0.017453292f)), 0),
-			Telemetry.dnn("Angle", CGameTe.fao.fil.x * 57.29578f, 0),
-			Telemetry.dnn("Dist", Mathf.Abs(CGameTe.fao.cyr.z), 0),
-			Telemetry.dnn("Height", CGameTe.fao.cyr.y, 0)
+			Telemetry.dnn("AspectRatio", CGameTe.MainCamera.m_AspectRatio, 0),
+			Telemetry.dnn("Focal", 1f / (2f * Mathf.Tan(CGameTe.MainCamera.fik.fieldOfView * 0.5f * 0.017453292f)), 0),
+			Telemetry.dnn("Angle", CGameTe.MainCamera.fil.x * 57.29578f, 0),
+			Telemetry.dnn("Dist", Mathf.Abs(CGameTe.MainCamera.cyr.z), 0),
+			Telemetry.dnn("Height", CGameTe.MainCamera.cyr.y, 0)
 		});
 		Debug.Log("Put this in your Court.ini:\n" + settings);
 	}
@@ -1238,14 +1238,14 @@ internal partial class CGameTe : CGame
 
 	public override bool Stop(string mode = null)
 	{
-		if (exy.aes != Difficulty2.xt)
+		if (Court.aes != Difficulty2.xt)
 		{
 			bool discard = true;
 			if (mode != null && mode.Equals("SaveMatch", StringComparison.OrdinalIgnoreCase))
 			{
 				if (CGame.Saves.cqj == TournamentData.ClipSet.can)
 				{
-					CGame.Saves.TakeScore(exy, true);
+					CGame.Saves.TakeScore(Court, true);
 					CGame.Saves.SaveMatch("LastLoaded.match", true);
 					Telemetry.SaveStore.SetDouble("WT_Sav", "InMatch", 1.0);
 					CGame.Saves.cqj = TournamentData.ClipSet.cam;
@@ -1254,7 +1254,7 @@ internal partial class CGameTe : CGame
 				{
 					CGame.Saves.SaveMatch("TrainingClub", false);
 				}
-				exy.aes = Difficulty2.xt;
+				Court.aes = Difficulty2.xt;
 				discard = false;
 			}
 			return bqz(discard, false);
@@ -1273,10 +1273,10 @@ internal partial class CGameTe : CGame
 			{
 				PlayerController.Game = CGameTe.exz;
 				CGameTe.exz.lg();
-				PlayerController.Game = CGameTe.exy;
+				PlayerController.Game = CGameTe.Court;
 				return;
 			}
-			exy.lg();
+			Court.lg();
 		}
 	}
 
@@ -1291,8 +1291,8 @@ internal partial class CGameTe : CGame
 		{
 			return false;
 		}
-		eya.bjr = exy.Ball.m_Hidden;
-		exy.Ball.m_Hidden = false;
+		eya.bjr = Court.Ball.m_Hidden;
+		Court.Ball.m_Hidden = false;
 		if (CGameTe.EnterMenuScene("Replay", 0f))
 		{
 			PeerSync.SendPeerState(NetBase.PeerState.Replay, true);
@@ -1325,7 +1325,7 @@ internal partial class CGameTe : CGame
 			{
 				for (int i = 0; i < 4; i++)
 				{
-					PlayerController player = exy.Players[i];
+					PlayerController player = Court.Players[i];
 					if (player.Car.Soul != SoulKind.None && player.LevelHash != 0)
 					{
 						int level = player.LevelHash ^ (119 + player.ActiveSide);
@@ -1345,7 +1345,7 @@ internal partial class CGameTe : CGame
 				gameCount ^ mask,
 				giveUpCount ^ mask,
 				giveUp ? 2 : 0,
-				exy.Players[exy.SetTotals[0]].fso.Style,
+				Court.Players[Court.SetTotals[0]].fso.Style,
 				levelMismatch
 			});
 			ia.dgd(url, null, null, false);
@@ -1536,12 +1536,12 @@ internal partial class CGameTe : CGame
 				CGameSys.m_pDemoFile = null;
 				return true;
 			}
-			demoStart = exy.Deserialize(CGameSys.m_pDemoFile);
-			demoSide = exy.gf;
+			demoStart = Court.Deserialize(CGameSys.m_pDemoFile);
+			demoSide = Court.gf;
 			CGameSys.m_Random.ika = CGameSys.m_pDemoFile.dtt();
 			CGameSys.m_Random.ikb = CGameSys.m_pDemoFile.dtt();
 			CGameSys.m_Random.ikc = CGameSys.m_pDemoFile.dtt();
-			if (exy.HasNet && !CGame.Saves.LoadMatch(CGameSys.m_pDemoFile, CGameSys.m_DemoName, false))
+			if (Court.HasNet && !CGame.Saves.LoadMatch(CGameSys.m_pDemoFile, CGameSys.m_DemoName, false))
 			{
 				throw new InvalidDataException("match");
 			}
@@ -1560,7 +1560,7 @@ internal partial class CGameTe : CGame
 				CGameSys.m_DemoName,
 				ex
 			});
-			demoStart = (demoSide = (exy.gf = 1));
+			demoStart = (demoSide = (Court.gf = 1));
 			return false;
 		}
 		return true;
@@ -1597,7 +1597,7 @@ internal partial class CGameTe : CGame
 		CGameSys.m_pDemoFile.dus(CGameTe.exv);
 		CGameSys.m_pDemoFile.dup(84);
 		CGameSys.m_pDemoFile.duk(GameConfig.Seed);
-		exy.Serialize(CGameSys.m_pDemoFile);
+		Court.Serialize(CGameSys.m_pDemoFile);
 		CGameSys.m_pDemoFile.duk(CGameSys.m_Random.ika);
 		CGameSys.m_pDemoFile.duk(CGameSys.m_Random.ikb);
 		CGameSys.m_pDemoFile.duk(CGameSys.m_Random.ikc);
@@ -1607,7 +1607,7 @@ internal partial class CGameTe : CGame
 			CGameSys.m_Random.ikb,
 			CGameSys.m_Random.ikc
 		});
-		if (exy.HasNet)
+		if (Court.HasNet)
 		{
 			CGame.Saves.SaveMatch(CGameSys.m_pDemoFile);
 		}
@@ -1620,7 +1620,7 @@ internal partial class CGameTe : CGame
 		{
 			if (CGameSys.m_DemoMode == DemoMode.Record)
 			{
-				exy.js(true);
+				Court.js(true);
 				CGameSys.m_pDemoFile.Close();
 				CGameSys.m_pDemoFile = null;
 				if (CGameTe.eyb != ci.bhr)
@@ -1634,14 +1634,14 @@ internal partial class CGameTe : CGame
 						now.Day,
 						now.Hour,
 						now.Minute,
-						exy.PlayerNames[0],
-						exy.PlayerNames[1]
+						Court.PlayerNames[0],
+						Court.PlayerNames[1]
 					}).Replace('/', '&');
-					if (exy.CallIndex != 0)
+					if (Court.CallIndex != 0)
 					{
-						for (int i = 0; i < exy.CurrentSet2 + 1; i++)
+						for (int i = 0; i < Court.CurrentSet2 + 1; i++)
 						{
-							text += string.Format(" {0:D}-{1:D}", exy.SetScores[i][0], exy.SetScores[i][1]);
+							text += string.Format(" {0:D}-{1:D}", Court.SetScores[i][0], Court.SetScores[i][1]);
 						}
 					}
 					text += ".dmo";
@@ -1666,7 +1666,7 @@ internal partial class CGameTe : CGame
 			bool normal = CGameTe.faw == Cue.bfz;
 			for (int i = 0; i < 4; i++)
 			{
-				PlayerController player = exy.Players[i];
+				PlayerController player = Court.Players[i];
 				if (player.Car.Soul != SoulKind.None)
 				{
 					if (normal)
@@ -1686,7 +1686,7 @@ internal partial class CGameTe : CGame
 			}
 			if (!normal)
 			{
-				exy.Stadium.SetNightLevel(0f, true);
+				Court.Stadium.SetNightLevel(0f, true);
 			}
 		}
 	}
@@ -1704,20 +1704,20 @@ internal partial class CGameTe : CGame
 		switch (phase)
 		{
 		case Cue.bga:
-			CGameTe.fay = exy.FaultCounts[0] + exy.FaultCounts[1];
+			CGameTe.fay = Court.FaultCounts[0] + Court.FaultCounts[1];
 			return;
 		case Cue.bfy:
 		case Cue.bgb:
-			exy.nk = flag;
+			Court.nk = flag;
 			CGameTe.far = watchScore;
 			CGameTe.fas = rememberPhase;
 			CGameTe.fat = skipFast;
 			return;
 		case Cue.bgc:
-			CGameTe.fay = exy.SetScores[exy.CurrentSet2][0] + exy.SetScores[exy.CurrentSet2][1];
+			CGameTe.fay = Court.SetScores[Court.CurrentSet2][0] + Court.SetScores[Court.CurrentSet2][1];
 			return;
 		case Cue.bgd:
-			CGameTe.fay = exy.CurrentSet2;
+			CGameTe.fay = Court.CurrentSet2;
 			return;
 		default:
 			return;
@@ -1726,8 +1726,8 @@ internal partial class CGameTe : CGame
 
 	internal static void ApplyAudioVolumes()
 	{
-		exy.BallZ = Mathf.Pow(Mathf.Max(Telemetry.SaveStore.GetFloat("Sound", "CrowdVolume", 1f), 0f), 0.33f);
-		exy.NetScale = Mathf.Pow(Mathf.Max(Telemetry.SaveStore.GetFloat("Sound", "GruntVolume", 1f), 0f), 0.33f);
+		Court.BallZ = Mathf.Pow(Mathf.Max(Telemetry.SaveStore.GetFloat("Sound", "CrowdVolume", 1f), 0f), 0.33f);
+		Court.NetScale = Mathf.Pow(Mathf.Max(Telemetry.SaveStore.GetFloat("Sound", "GruntVolume", 1f), 0f), 0.33f);
 	}
 
 	internal partial class TextureDrawer

@@ -138,7 +138,7 @@ namespace n
 			{
 				for (int o = 0; o < 4; o++)
 				{
-					global::PlayerController player3 = global::CGameTe.exy.Players[o];
+					global::PlayerController player3 = global::CGameTe.Court.Players[o];
 					if ((byte)player3.Car.Soul != 0)
 					{
 						demoFile.duo(player3.Rate);
@@ -478,7 +478,7 @@ namespace n
 		{
 			if (Cheered)
 			{
-				global::CGameTe.exy.QueueEvent(a, b, c);
+				global::CGameTe.Court.QueueEvent(a, b, c);
 			}
 			else
 			{
@@ -514,7 +514,7 @@ namespace n
 						}
 					}
 				}
-				return global::CGameTe.exy.RequestAction(a, b, c, d, e, f, g, h);
+				return global::CGameTe.Court.RequestAction(a, b, c, d, e, f, g, h);
 			}
 			global::ShotState slot = null;
 			if (global::CGameTe.exz.Cheered)

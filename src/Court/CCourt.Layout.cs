@@ -623,7 +623,7 @@ namespace n
 
       if( bWideScreen ) { // two views
         md = CameraMode.id;
-        CGameTe.fan[ 1 ].SetActive( true );
+        CGameTe.SplitCameras[ 1 ].SetActive( true );
         if( (Stadium.ga == global::GameMode.bfv) || global::Telemetry.SaveStore.GetBool( "Camera", "Custom", false ) ) {
           Conditions.Angle = 0.1492f;
           Conditions.Height = 459f;
@@ -633,7 +633,7 @@ namespace n
         bool bSwap = global::Telemetry.SaveStore.GetBool( "Game", "SplitScreenSwap", false );
 
         for( i = 0; i < 2; ++i ) {
-          CameraState c = CGameTe.fan[ i ];
+          CameraState c = CGameTe.SplitCameras[ i ];
 
           c.fik.rect = ( i != 0 ) ? new Rect( 0, 0.5f, 1, 0.5f ) : new Rect( 0, 0, 1, 0.5f );
           c.cyr.y = Conditions.Height;
@@ -646,17 +646,17 @@ namespace n
           if( c.fjh ) {
             c.fit = 1.5140024f;
           }
-          CGameTe.bpr( c, CGameTe.fao.cyu * 0.2f, CGameTe.fao.fix, false );
+          CGameTe.bpr( c, CGameTe.MainCamera.cyu * 0.2f, CGameTe.MainCamera.fix, false );
           c.fjf = ( CameraFollowMode )global::Telemetry.SaveStore.GetInt( "Camera", "FollowMode", 0, true );
           c.buh( Stadium );
         }
-        Stadium.PositionCameraMarkers( CGameTe.fan[ 0 ], true );
+        Stadium.PositionCameraMarkers( CGameTe.SplitCameras[ 0 ], true );
       }
       else { // single view
-        CameraState c = CGameTe.fao;
+        CameraState c = CGameTe.MainCamera;
 
         Conditions.CopyFrom( GameCamera );
-        CGameTe.fan[ 1 ].SetActive( false );
+        CGameTe.SplitCameras[ 1 ].SetActive( false );
         if( !bPartial ) {
           CGameTe.bpr( null );
         }

@@ -22,7 +22,7 @@ namespace n
 			{
 				for (int k = 0; k <= 1; k++)
 				{
-					CameraState camera = CGameTe.fan[k];
+					CameraState camera = CGameTe.SplitCameras[k];
 					camera.cyr.x = 0f;
 					camera.fil.y = 0f;
 					camera.fjj = camera.fjk = 0f;

@@ -147,7 +147,7 @@ namespace n
             {
                 for (int o = 0; o < 4; o++)
                 {
-                    global::PlayerController player = global::CGameTe.exy.Players[o];
+                    global::PlayerController player = global::CGameTe.Court.Players[o];
                     if ((byte)player.Car.Soul != 0)
                     {
                         player.Rate = demoFile.dtx();
@@ -186,11 +186,11 @@ namespace n
             // two steps: the main one, or the split screen's two.
             if (md <= CameraMode.ib)
             {
-                global::CGameTe.fao.Update(global::CGameTe.eyh);
+                global::CGameTe.MainCamera.Update(global::CGameTe.eyh);
             }
             else
             {
-                foreach (global::CameraState camera in global::CGameTe.fan)
+                foreach (global::CameraState camera in global::CGameTe.SplitCameras)
                 {
                     camera.Update(global::CGameTe.eyh);
                 }

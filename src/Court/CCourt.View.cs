@@ -144,13 +144,13 @@ namespace n {
         /// </summary>
         internal void SyncServeState() {
             if (md <= CameraMode.ib) {
-                UpdateCamera (CGameTe.fao, md == CameraMode.ie);
-                Conditions.Orientation.Set ((int)CGameTe.fao.bis);
+                UpdateCamera (CGameTe.MainCamera, md == CameraMode.ie);
+                Conditions.Orientation.Set ((int)CGameTe.MainCamera.bis);
             } else {
-                UpdateCamera (CGameTe.fan [0], true);
-                Conditions.Orientation.Set (-CGameTe.fan [0].bis);
-                UpdateCamera (CGameTe.fan [1], false);
-                Conditions.Orientation.Set ((int)CGameTe.fan [0].bis);
+                UpdateCamera (CGameTe.SplitCameras [0], true);
+                Conditions.Orientation.Set (-CGameTe.SplitCameras [0].bis);
+                UpdateCamera (CGameTe.SplitCameras [1], false);
+                Conditions.Orientation.Set ((int)CGameTe.SplitCameras [0].bis);
             }
         }
     };

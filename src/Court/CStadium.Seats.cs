@@ -11,7 +11,7 @@ namespace n
             List<Spectator> all = new List<Spectator>();
             CStadiumDesc.CSeatZone[] zones = Definition != null && Definition.m_SeatZone != null ? Definition.m_SeatZone : new CStadiumDesc.CSeatZone[0];
             System.Random random = new System.Random((int)randomSeed);
-            CObject3D[][][][] models = CGameTe.exy.CrowdModels;
+            CObject3D[][][][] models = CGameTe.Court.CrowdModels;
             seatZones = new SeatZone[zones.Length];
             for (int z = 0; z < zones.Length; z++)
             {

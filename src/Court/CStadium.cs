@@ -151,7 +151,7 @@ internal partial class CStadium
 
 	internal bool SetNightLevel(float amount, bool instant = false)
 	{
-		bool	night	= (amount != 0.0) && CGameTe.exy.HasExtraSeats();
+		bool	night	= (amount != 0.0) && CGameTe.Court.HasExtraSeats();
 
 		inputAmount	= amount;
 		if (night ^ isNightState)
@@ -225,9 +225,9 @@ internal partial class CStadium
 		if (!show)
 			yield return endOfFrame;
 
-		for (int j = 0; j < CGameTe.exy.CrowdAnimators2.Length; ++j)
+		for (int j = 0; j < CGameTe.Court.CrowdAnimators2.Length; ++j)
 		{
-			CGameTe.exy.CrowdAnimators2[j].Controller.enabled = enable;
+			CGameTe.Court.CrowdAnimators2[j].Controller.enabled = enable;
 		}
 
 		if (enable)
@@ -242,7 +242,7 @@ internal partial class CStadium
 		}
 		else if (index <= 0)
 		{
-			index = CGameTe.exy.ActiveGround;
+			index = CGameTe.Court.ActiveGround;
 		}
 
 		stadiumName		= string.Concat("Stadium", index.ToString("D2"));
@@ -348,7 +348,7 @@ internal partial class CStadium
 
 	internal float GetScaledAspectRatio()
 	{
-		return CGameTe.exy.md == CCourt.CameraMode.id ? aspectRatio * CenterScale : aspectRatio;
+		return CGameTe.Court.md == CCourt.CameraMode.id ? aspectRatio * CenterScale : aspectRatio;
 	}
 
 	internal bool IsIndoor()
@@ -498,7 +498,7 @@ internal partial class CStadium
 	internal IEnumerator CreateModeRoutine(global::GameMode mode, bool instant)
 	{
 		bool	wasCurrentMode	= mode == this.ga;
-		CCourt	game	= CGameTe.exy;
+		CCourt	game	= CGameTe.Court;
 
 		if (!instant && IsSunAboveHorizon())
 		{
@@ -563,9 +563,9 @@ internal partial class CStadium
 
 		bool	indoorFlag	= !(mode == global::GameMode.bfv);
 
-		for (int i = 0; i < CGameTe.fan.Length; ++i)
+		for (int i = 0; i < CGameTe.SplitCameras.Length; ++i)
 		{
-			CameraState	cameraState = CGameTe.fan[i];
+			CameraState	cameraState = CGameTe.SplitCameras[i];
 			cameraState.fik.renderingPath	= (indoorFlag ? RenderingPath.Forward : RenderingPath.UsePlayerSettings);
 		}
 
@@ -622,7 +622,7 @@ internal partial class CStadium
 			return;
 		}
 
-		if (CGameTe.fao.bis == sunState && !force)
+		if (CGameTe.MainCamera.bis == sunState && !force)
 			return;
 
 	    Light    light  = GetSunLight();
@@ -635,13 +635,13 @@ internal partial class CStadium
 	        }
 			       	        
 			Quaternion  rotation	= sunRotation;
-	        if ((sunForward.z * (int)CGameTe.fao.bis) < 0.0f)
+	        if ((sunForward.z * (int)CGameTe.MainCamera.bis) < 0.0f)
 		        rotation	= Quaternion.Euler(0.0f, 180.0f, 0.0f) * rotation;
 
 			light.transform.rotation	= rotation;
 		}
 
-	    sunState.Set((int)CGameTe.fao.bis);
+	    sunState.Set((int)CGameTe.MainCamera.bis);
 	}
 
 	public bool HasDefinition()

@@ -13,6 +13,6 @@ internal partial class CStadiumProp
             basePosition = transform.localPosition;
             hasBase = true;
         }
-        transform.localPosition = CGameTe.exy.ActiveSlot != 0 ? basePosition + m_DoublesOffset : basePosition;
+        transform.localPosition = CGameTe.Court.ActiveSlot != 0 ? basePosition + m_DoublesOffset : basePosition;
     }
 }

@@ -14,7 +14,7 @@ internal partial class CGameTe
 	// then this side's + 1), this side takes the quit penalty's ranking and the match stops.
 	private void UpdateOnlineMatch()
 	{
-		if (CGameSys.m_Menu != gp.None || exy.aes == Difficulty2.xs || exy.aes == Difficulty2.xt)
+		if (CGameSys.m_Menu != gp.None || Court.aes == Difficulty2.xs || Court.aes == Difficulty2.xt)
 		{
 			return;
 		}

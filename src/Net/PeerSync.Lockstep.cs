@@ -189,7 +189,7 @@ internal partial class PeerSync
 		{
 			return true;
 		}
-		PlayerController[] players = CGameTe.exy.Players;
+		PlayerController[] players = CGameTe.Court.Players;
 		int locals = 0;
 		int remotes = 0;
 		foreach (PlayerController player in players)

@@ -493,7 +493,7 @@ internal partial class PeerSync: NetBase
 								break;
 							}
 						case (NetBase.PeerState)9:
-							if ((int)CGameTe.exy.aes < 4 || (int)CGameTe.exy.aes >= 6)
+							if ((int)CGameTe.Court.aes < 4 || (int)CGameTe.Court.aes >= 6)
 							{
 								CGameTe.fad = Telemetry.dkk(NetBase.IsHost) + 1;
 								CGameTe.UpdateMenuFlags();
@@ -503,7 +503,7 @@ internal partial class PeerSync: NetBase
 							break;
 						case (NetBase.PeerState)5:
 							SetPeerState(state);
-							if (!CGameSys.m_Trial && ((int)CGameTe.exy.aes < 4 || (int)CGameTe.exy.aes >= 6))
+							if (!CGameSys.m_Trial && ((int)CGameTe.Court.aes < 4 || (int)CGameTe.Court.aes >= 6))
 							{
 								CGameTe.fad = Telemetry.dkk(NetBase.IsHost) + 1;
 								CGameTe.fag = -2f;
@@ -615,7 +615,7 @@ internal partial class PeerSync: NetBase
 						int playerIndex = 0;
 						for (int side = 0; side < 2; side++)
 						{
-							PlayerController player = CGameTe.exy.Players[CGameTe.exy.GameTotals[side]];
+							PlayerController player = CGameTe.Court.Players[CGameTe.Court.GameTotals[side]];
 							if ((byte)player.Car.Soul == 0)
 							{
 								continue;
@@ -764,19 +764,19 @@ internal partial class PeerSync: NetBase
 
 	internal static void ApplyPlayerConfig(bool isHost)
 	{
-		PlayerController[] players = CGameTe.exy.Players;
+		PlayerController[] players = CGameTe.Court.Players;
 		if (Telemetry.SaveStore.GetInt("NW_Intern", "PlayerCfg", 0, true) != 4)
 		{
-			CGameTe.exy.LoadPlayer(1 - Telemetry.Index(isHost), true, 0);
-			CGameTe.exy.LoadPlayer(3 - Telemetry.Index(isHost), true, 2);
+			CGameTe.Court.LoadPlayer(1 - Telemetry.Index(isHost), true, 0);
+			CGameTe.Court.LoadPlayer(3 - Telemetry.Index(isHost), true, 2);
 			players[1 - Telemetry.Index(isHost)].LoadModelForGender();
 			players[3 - Telemetry.Index(isHost)].LoadModelForGender();
 		}
 		else if (isHost)
 		{
-			CGameTe.exy.LoadPlayer(0, true, -1);
-			CGameTe.exy.LoadPlayer(1, true, -1);
-			CGameTe.exy.LoadPlayer(3, true, -1);
+			CGameTe.Court.LoadPlayer(0, true, -1);
+			CGameTe.Court.LoadPlayer(1, true, -1);
+			CGameTe.Court.LoadPlayer(3, true, -1);
 			players[0].LoadModelForGender();
 			players[1].LoadModelForGender();
 			players[3].LoadModelForGender();
@@ -784,9 +784,9 @@ internal partial class PeerSync: NetBase
 		}
 		else
 		{
-			CGameTe.exy.LoadPlayer(2, true, 0);
+			CGameTe.Court.LoadPlayer(2, true, 0);
 			players[2].LoadModelForGender();
-			CGameTe.exy.LoadPlayer(3, true, 1);
+			CGameTe.Court.LoadPlayer(3, true, 1);
 			players[3].LoadModelForGender();
 		}
 
@@ -902,7 +902,7 @@ internal partial class PeerSync: NetBase
 		if (NetBase.kio == (NetBase.EStatus)6)
 		{
 			SetPeerState((NetBase.PeerState)4);
-			if (CGameTe.exy.aes != Difficulty2.xs && CGameTe.exy.aes != Difficulty2.xt && CGameTe.fad == 0 && CGameSys.m_pMenuManager != null)
+			if (CGameTe.Court.aes != Difficulty2.xs && CGameTe.Court.aes != Difficulty2.xt && CGameTe.fad == 0 && CGameSys.m_pMenuManager != null)
 			{
 				CGameTe.fag = -3f;
 				CGameTe.fad = Telemetry.Index(!NetBase.IsHost) + 1;

@@ -665,7 +665,7 @@ internal partial class PlayerController : ActorBase
         GetBoneScales(out bodyScale, out racketScale);
         float bodyFactor = bodyScale.cyh();
         float racketFactor = racketScale.cyh();
-        if ((CGameTe.exy.mc & CheatFlags.CheatBozo) == 0)
+        if ((CGameTe.Court.mc & CheatFlags.CheatBozo) == 0)
         {
             bodyFactor = 1f / bodyFactor;
             racketFactor = 10f / fdw;

@@ -24,7 +24,7 @@ internal partial class ReplayState
     private int FrameSize()
     {
         int size = Point3.cnj();
-        foreach (PlayerController p in CGameTe.exy.Players)
+        foreach (PlayerController p in CGameTe.Court.Players)
         {
             if (p.Car.Soul != SoulKind.None)
                 size += ReplayState.TransformCodec.GetSize() + ReplayState.PoseCodec.GetSize(p);
@@ -49,14 +49,14 @@ internal partial class ReplayState
             return;
         }
         this.Stream.SeekTo(this.bjk * size);
-        foreach (PlayerController p in CGameTe.exy.Players)
+        foreach (PlayerController p in CGameTe.Court.Players)
         {
             if (p.Car.Soul == SoulKind.None)
                 continue;
             ReplayState.TransformCodec.WriteTransform(this.Stream, p);
             ReplayState.PoseCodec.WritePoses(this.Stream, p);
         }
-        ReplayState.WritePosition(this.Stream, CGameTe.exy.Ball.cyr);
+        ReplayState.WritePosition(this.Stream, CGameTe.Court.Ball.cyr);
         this.bjk++;
     }
 
@@ -76,11 +76,11 @@ internal partial class ReplayState
         {
             this.bjq = false;
             this.bjp = 0;
-            CGameTe.exy.Ball.m_Hidden = this.bjr;
+            CGameTe.Court.Ball.m_Hidden = this.bjr;
             return;
         }
         this.Stream.SeekTo(this.CurrentIndex * this.FrameSize());
-        foreach (PlayerController p in CGameTe.exy.Players)
+        foreach (PlayerController p in CGameTe.Court.Players)
         {
             if (p.Car.Soul == SoulKind.None)
                 continue;
@@ -88,7 +88,7 @@ internal partial class ReplayState
             ReplayState.PoseCodec.Load(this.Stream, p, -1f);
             p.ApplyTransform(-1, true);
         }
-        CGameTe.exy.Ball.cyr = ReplayState.ReadPosition(this.Stream);
+        CGameTe.Court.Ball.cyr = ReplayState.ReadPosition(this.Stream);
         this.CurrentIndex++;
     }
 

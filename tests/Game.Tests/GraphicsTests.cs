@@ -31,18 +31,18 @@ public class GraphicsTests
 		Assert.Equal(2, Telemetry.SaveStore.GetInt("Display", "FSAA", 0));
 		Assert.True(Telemetry.SaveStore.GetBool("Display", "AmbientOcclusion", false));
 		Assert.Equal(GameMode.bfv, CGameTe.GetStadiumType());
-		CGameTe.exy.GameCamera.Focal = 2f;
-		CGameTe.exy.GameCamera.Height = 900f;
+		CGameTe.Court.GameCamera.Focal = 2f;
+		CGameTe.Court.GameCamera.Height = 900f;
 		CGameTe.ApplyRenderSettings();
 		Assert.Equal((cf)3, CGameTe.fau);
-		Assert.Equal(2f, CGameTe.fao.fis);
-		Assert.Equal(900f, CGameTe.fao.cyr.y);
-		CGameTe.fan[0].fis = 2f;
+		Assert.Equal(2f, CGameTe.MainCamera.fis);
+		Assert.Equal(900f, CGameTe.MainCamera.cyr.y);
+		CGameTe.SplitCameras[0].fis = 2f;
 		Assert.True(game.RefreshAllCameras(false, -1));
-		Assert.Equal(114.59156f * Mathf.Atan(0.25f / CGameTe.fan[0].fji), CGameTe.fan[0].fik.fieldOfView, 3);
+		Assert.Equal(114.59156f * Mathf.Atan(0.25f / CGameTe.SplitCameras[0].fji), CGameTe.SplitCameras[0].fik.fieldOfView, 3);
 		Telemetry.SaveStore.SetDouble("Sound", "CrowdVolume", 0.125);
 		CGameTe.ApplyAudioVolumes();
-		Assert.Equal(Mathf.Pow(0.125f, 0.33f), CGameTe.exy.BallZ, 4);
+		Assert.Equal(Mathf.Pow(0.125f, 0.33f), CGameTe.Court.BallZ, 4);
 		// The match runs (eyk); losing the focus pauses it and the fixed steps no longer advance the game's time; focus back resumes it.
 		CGameSys.m_Pause = false;
 		CGameTe.eyk = true;

@@ -16,7 +16,7 @@ public class MatchFileTests
 		game.cka("Tennis.Ini");
 		CGame.Saves = new TournamentData();
 		CGame.Saves.StartNew(TournamentData.ModeEvent.NewGame);
-		n.CCourt court = CGameTe.exy;
+		n.CCourt court = CGameTe.Court;
 		PlayerController.Game = court;
 		court.CallIndex = 1;
 		court.HomeSide = 2;
@@ -75,10 +75,10 @@ public class MatchFileTests
 		tour.CurrentResult.Player[0] = 19;
 		tour.CurrentResult.Player[1] = 4;
 		tour.CurrentResult.Round = 2;
-		CGameTe.exy.SetScores[0][0] = 6;
-		CGameTe.exy.SetScores[0][1] = 3;
+		CGameTe.Court.SetScores[0][0] = 6;
+		CGameTe.Court.SetScores[0][1] = 3;
 		Assert.True(game.Stop("SaveMatch"));
-		Assert.Equal(Difficulty2.xt, CGameTe.exy.aes);
+		Assert.Equal(Difficulty2.xt, CGameTe.Court.aes);
 		Assert.Equal("InGame", CGameSys.m_PendingScene);
 		CGameSys.m_PendingScene = null;
 		Assert.Equal(TournamentData.ClipSet.cam, tour.cqj);
@@ -101,7 +101,7 @@ public class MatchFileTests
 	public void DemoRecordedDuringTicksIsNamedAndPlaysBackTheSamePositions()
 	{
 		CGameTe game = NewGame();
-		n.CCourt court = CGameTe.exy;
+		n.CCourt court = CGameTe.Court;
 		CGameTe.eyb = ci.bhs;
 		court.Config = true;
 		court.HasNet = true;
@@ -156,7 +156,7 @@ public class MatchFileTests
 	public void ReplayOfTheLastPointPlaysBackItsFrames()
 	{
 		NewGame();
-		n.CCourt court = CGameTe.exy;
+		n.CCourt court = CGameTe.Court;
 		ReplayState replay = CGameTe.eya;
 		replay.Reset();
 		Skeleton(court.Players[0]);

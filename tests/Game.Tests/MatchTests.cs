@@ -8,11 +8,11 @@ using Assert = Xunit.Assert;
 
 public class MatchTests
 {
-	// A match as the court tests set one up (best of three), held by a game as the program holds it (CGameTe.exy).
+	// A match as the court tests set one up (best of three), held by a game as the program holds it (CGameTe.Court).
 	static CCourt NewMatch()
 	{
 		CGameSys.m_pCurrent = new CGameTe();
-		CCourt court = GameTests.CourtTests.NewMatch(CGameTe.exy);
+		CCourt court = GameTests.CourtTests.NewMatch(CGameTe.Court);
 		PlayerController.Game = court;
 		// No stadium scene outside Unity: no umpire, line judges or ball boys animate.
 		foreach (AnimationTrack track in court.Animators)
@@ -54,7 +54,7 @@ public class MatchTests
 		CGameTe game = MatchGame(false);
 		System.Threading.Thread tour = WeekTests.StartTourThread(game);
 		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Exhibition", "Computer"));
-		CCourt court = CGameTe.exy;
+		CCourt court = CGameTe.Court;
 		CGameTe.BeginPhase(Cue.bgc);
 		int frames = 0;
 		while (CGameTe.faw == Cue.bgc && frames++ < 1000)
@@ -278,7 +278,7 @@ public class MatchTests
 		CGameTe game = MatchGame(true);
 		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Exhibition", "Computer"));
 		Assert.Equal(gp.None, CGameSys.m_Menu);
-		CCourt court = CGameTe.exy;
+		CCourt court = CGameTe.Court;
 		int steps = 0, longest = 0;
 		bool turned = false;
 		while (CGameTe.eyk && steps++ < 50000)
@@ -286,12 +286,12 @@ public class MatchTests
 			FixedStep(game);
 			longest = System.Math.Max(longest, court.Ball.fej);
 			// At the change of ends, a frame's display puts the Unity camera on the other side (cm to m).
-			if (!turned && CGameTe.fao.cyr.z > 0f)
+			if (!turned && CGameTe.MainCamera.cyr.z > 0f)
 			{
 				turned = true;
 				CGameTe.eyh = 1f;
 				court.lg();
-				Assert.Equal(CGameTe.fao.cyr * 0.01f, CGameTe.fao.fik.transform.position);
+				Assert.Equal(CGameTe.MainCamera.cyr * 0.01f, CGameTe.MainCamera.fik.transform.position);
 			}
 		}
 		Assert.True(turned);
@@ -316,7 +316,7 @@ public class MatchTests
 	{
 		CGameTe game = MatchGame(true);
 		Telemetry.SaveStore.SetDouble("Match", "Sets", 2.0);
-		CCourt court = CGameTe.exy;
+		CCourt court = CGameTe.Court;
 		string[] results = new string[2];
 		// The playback's checks of each point's end (ReadFrame: frame, clock, random numbers) report on the error output.
 		System.IO.TextWriter output = System.Console.Error;
@@ -343,7 +343,7 @@ public class MatchTests
 	{
 		CGameTe game = MatchGame(false);
 		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Exhibition", "Human"));
-		CCourt court = CGameTe.exy;
+		CCourt court = CGameTe.Court;
 		PlayerController human = court.Players[0];
 		Assert.Equal(SoulKind.Human, human.Car.Soul);
 		Fixed start = human.PosX;
@@ -378,7 +378,7 @@ public class MatchTests
 		int[] players = tour.GetPendingMatch();
 		int side = System.Array.IndexOf(players, 19);
 		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Career"));
-		CCourt court = CGameTe.exy;
+		CCourt court = CGameTe.Court;
 		Assert.Equal(SoulKind.Human, court.Players[side].Car.Soul);
 		Assert.Equal(SoulKind.Computer, court.Players[side ^ 1].Car.Soul);
 		for (int step = 0; CGameTe.eyk && step < 50000; step++)
@@ -405,7 +405,7 @@ public class MatchTests
 		CGame.Saves.Calendar.Week = 3;
 		CGame.Saves.PlayWeek();
 		game.StartMatch(new ResourceHandle.CommandArgs("StartMatch", "Career"));
-		CCourt court = CGameTe.exy;
+		CCourt court = CGameTe.Court;
 		for (int step = 0; court.SetScores[0][0] + court.SetScores[0][1] < 3 && step < 50000; step++)
 			FixedStep(game);
 		int[] games = { court.SetScores[0][0], court.SetScores[0][1] };

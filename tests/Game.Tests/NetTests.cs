@@ -130,7 +130,7 @@ public class NetTests
 		Telemetry.SaveStore.SetDouble("OnlineRanking", "NbGiveUp", 2);
 		Telemetry.SaveStore.SetDouble("NW_Intern", "QuitPenalty", -30);
 		CGameSys.m_pCurrent = new CGameTe();
-		foreach (PlayerController player in CGameTe.exy.Players)
+		foreach (PlayerController player in CGameTe.Court.Players)
 		{
 			player.Car = new CoachData.PlayerState.PlayerRecord();
 			player.fso = new n.CPlayerBnk();

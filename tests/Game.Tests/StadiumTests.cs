@@ -17,7 +17,7 @@ public class StadiumTests
 		CGameSys.m_pCurrent = game;
 		// The 2D stadium: no 3D stadium scene (CStadiumDesc) ships with the stand-in.
 		Telemetry.SaveStore.SetDouble("3dEngine", "Stadium3d", 0.0);
-		n.CCourt court = CGameTe.exy;
+		n.CCourt court = CGameTe.Court;
 		// What a match's set-up gives the court (hy makes the aim's and the players' markers); nothing in the first
 		// commit sets the key or loads the ball.
 		court.CourtKey = "Match";
@@ -39,7 +39,7 @@ public class StadiumTests
 	public void StadiumRebuiltForACourtHasItsOfficialsNetAndCamera()
 	{
 		BuildCourt();
-		n.CCourt court = CGameTe.exy;
+		n.CCourt court = CGameTe.Court;
 		Assert.Equal(GameMode.bfu, court.Stadium.ga);
 		Assert.Equal("Umpire01", court.ChairUmpire.RootObject.name);
 		Assert.All(court.LineJudges, judge => Assert.Equal("LineJudge", judge.RootObject.name));
@@ -49,16 +49,16 @@ public class StadiumTests
 		Assert.Equal("Net", court.NetObject.RootObject.name);
 		Assert.NotNull(court.LinesObject.RootObject.GetComponent<MeshFilter>().mesh);
 		court.SyncServeState();
-		Assert.Equal(Mathf.PI, CGameTe.fao.fil.y, 3);
+		Assert.Equal(Mathf.PI, CGameTe.MainCamera.fil.y, 3);
 		// In normal play (no fast-forward: CGameTe.faw == 0) the camera follows the ball each frame.
-		float offset = CGameTe.fao.fjk;
+		float offset = CGameTe.MainCamera.fjk;
 		court.Ball.cyr = new Point3((Fixed)400, (Fixed)(-600), (Fixed)100);
 		court.SyncServeState();
-		Assert.NotEqual(offset, CGameTe.fao.fjk);
+		Assert.NotEqual(offset, CGameTe.MainCamera.fjk);
 		// Two screens: each view faces the court from its own end, the far one turned round like the single view.
 		Telemetry.SaveStore.SetDouble("Display", "NbScreen", 2.0);
 		court.ApplyCameraLayout();
-		Assert.All(CGameTe.fan, view => Assert.Equal(view.cyr.z > 0 ? Mathf.PI : 0f, view.fil.y, 3));
+		Assert.All(CGameTe.SplitCameras, view => Assert.Equal(view.cyr.z > 0 ? Mathf.PI : 0f, view.fil.y, 3));
 		Telemetry.SaveStore.SetDouble("Display", "NbScreen", 1.0);
 		court.ApplyCameraLayout();
 		// The 3D stadium set in the ini: RefreshMeshLod changes the mode, the scene's stadium is bound and the crowd built.

@@ -26,7 +26,7 @@ public class ToolsTests
 		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png[0..4]);
 		Assert.True(File.Exists("TEM2_2dCourt.0000.jpg"));
 		Assert.False(CGameSys.m_Pause);
-		Assert.Null(CGameTe.fao.fik.targetTexture);
+		Assert.Null(CGameTe.MainCamera.fik.targetTexture);
 	}
 	[Fact]
 	public void AnimationDescriptionIsReadFromTheDataFolder()
