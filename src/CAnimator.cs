@@ -20,7 +20,7 @@ namespace n
         {
             this.RootObject = a;
             this.Controller = a.GetComponent<Animator>();
-            Assert.dyg(this.Controller != null && this.Controller.GetLayerName(0) == "Base", string.Empty);
+            Assert.IsTrue(this.Controller != null && this.Controller.GetLayerName(0) == "Base", string.Empty);
         }
 
         internal void PlayFixedTime(AnimState a, float b = 0f, int c = 0)

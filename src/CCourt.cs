@@ -66,7 +66,7 @@ namespace n
                 sd = global::GaitKind.dbj;
                 if (global::CGameSys.m_DemoMode == (global::DemoMode)2)
                 {
-                    global::Assert.dyg(CourtSide == slot + 1, string.Empty);
+                    global::Assert.IsTrue(CourtSide == slot + 1, string.Empty);
                     if (CourtSide != slot + 1)
                     {
                         return;

@@ -182,7 +182,7 @@ internal partial class CGameTe : CGame
 		}
 		else
 		{
-			Assert.dyg(CGame.CoachCenter != null, "Coach Center isn't loaded ?!?");
+			Assert.IsTrue(CGame.CoachCenter != null, "Coach Center isn't loaded ?!?");
 		}
 		return false;
 	}
@@ -194,7 +194,7 @@ internal partial class CGameTe : CGame
 			CGame.CoachCenter.boo();
 			return;
 		}
-		Assert.dyg(CGame.CoachCenter != null, "Coach Center isn't loaded ?!?");
+		Assert.IsTrue(CGame.CoachCenter != null, "Coach Center isn't loaded ?!?");
 	}
 
 	internal static GameMode GetStadiumType()
@@ -1568,7 +1568,7 @@ internal partial class CGameTe : CGame
 
 	internal static bool CreateDemoFile()
 	{
-		Assert.dyg(CGameSys.m_pDemoFile == null, "Demo File wasn't close ?!");
+		Assert.IsTrue(CGameSys.m_pDemoFile == null, "Demo File wasn't close ?!");
 		if (CGameSys.m_pDemoFile != null)
 		{
 			CGameSys.m_pDemoFile.Close();

@@ -344,7 +344,7 @@ namespace n
 					}
 					if ((FrameFlags & ReplayFlags.Levels) != 0 && demoFile.dtz() != player3.Car.Level && CurrentGame == -1)
 					{
-						global::Assert.dyg(false, string.Empty);
+						global::Assert.IsTrue(false, string.Empty);
 					}
 				}
 			}
@@ -385,7 +385,7 @@ namespace n
 						text = "mtkil";
 						break;
 					default:
-						global::Assert.dyg(false, string.Empty);
+						global::Assert.IsTrue(false, string.Empty);
 						break;
 				}
 				if (text != null)
@@ -407,19 +407,19 @@ namespace n
 					if ((byte)player4.Car.Soul != 0)
 					{
 						global::AnimState anim = (global::AnimState)demoFile.dtz();
-						global::Assert.dyg(global::CGameTe.SkipDesyncChecks || player4.PendingAnim == anim, string.Empty);
+						global::Assert.IsTrue(global::CGameTe.SkipDesyncChecks || player4.PendingAnim == anim, string.Empty);
 						player4.PendingAnim = (global::AnimState)Mathf.Clamp((int)anim, 0, 49);
 					}
 				}
 				bool flag = false;
-				global::Assert.dyg(global::CGameTe.SkipDesyncChecks || CourtSide == ActionStage || ActionStage == -1, string.Empty);
+				global::Assert.IsTrue(global::CGameTe.SkipDesyncChecks || CourtSide == ActionStage || ActionStage == -1, string.Empty);
 				if (CourtSide != ActionStage)
 				{
 					flag = true;
 				}
 				global::Fixed clock = new global::Fixed(demoFile.ReadLong());
 				int num3 = demoFile.dts();
-				global::Assert.dyg(flag || global::CGameTe.SkipDesyncChecks || (global::CGameTe.dao == clock && ServeTimer == num3), string.Empty);
+				global::Assert.IsTrue(flag || global::CGameTe.SkipDesyncChecks || (global::CGameTe.dao == clock && ServeTimer == num3), string.Empty);
 				global::CGameTe.dao = clock;
 				ServeTimer = num3;
 				if (CourtSide != ActionStage)
@@ -431,13 +431,13 @@ namespace n
 					global::PeerSync.TickCounter = 0;
 					GamesLeft = 0;
 					int num4 = demoFile.dts();
-					global::Assert.dyg(global::CGameTe.SkipDesyncChecks || num4 == NextPointTime, string.Empty);
+					global::Assert.IsTrue(global::CGameTe.SkipDesyncChecks || num4 == NextPointTime, string.Empty);
 					NextPointTime = num4;
 				}
 				uint stateA = (uint)demoFile.dts();
 				uint stateB = (uint)demoFile.dts();
 				uint stateC = (uint)demoFile.dts();
-				global::Assert.dyg(flag || global::CGameTe.SkipDesyncChecks || (global::CGameSys.m_Random.ika == stateA && global::CGameSys.m_Random.ikb == stateB && global::CGameSys.m_Random.ikc == stateC), string.Empty);
+				global::Assert.IsTrue(flag || global::CGameTe.SkipDesyncChecks || (global::CGameSys.m_Random.ika == stateA && global::CGameSys.m_Random.ikb == stateB && global::CGameSys.m_Random.ikc == stateC), string.Empty);
 				global::CGameSys.m_Random.ika = stateA;
 				global::CGameSys.m_Random.ikb = stateB;
 				global::CGameSys.m_Random.ikc = stateC;
@@ -461,7 +461,7 @@ namespace n
 		{
 			if ((LastHitter & 2) != 0)
 			{
-				global::Assert.dyg(a == b.vu, string.Empty);
+				global::Assert.IsTrue(a == b.vu, string.Empty);
 			}
 			if ((LastHitter & 1) != 0 || changeAngle)
 			{
@@ -541,7 +541,7 @@ namespace n
 					}
 					num2++;
 				}
-				global::Assert.dyg(num2 != 2, string.Empty);
+				global::Assert.IsTrue(num2 != 2, string.Empty);
 			}
 			c = global::CGameTe.PlayAction(c, d, e, f, g, h, null);
 			if (slot != null)

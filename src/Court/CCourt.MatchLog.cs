@@ -378,7 +378,7 @@ namespace n
 		public void SetAnimation(ActorSlot a, AnimState b, bool c = true)
 		{
 			AnimationTrack					track = Animators[(int)a];
-			Assert.dyg((int)b >= 69, string.Empty);
+			Assert.IsTrue((int)b >= 69, string.Empty);
 
 			if (c)
 			{

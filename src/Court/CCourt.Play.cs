@@ -689,7 +689,7 @@ namespace n
 				}
 				PlayerController front = this.Players[frontIndex];
 				PlayerController back = this.Players[backIndex];
-				Assert.dyg(MathUtil.OppositeSigns(front.PosX, back.PosX) || (front.ActiveSide & 1 ^ 1) != 0 || MathUtil.cwo(front.PosY) < 1189 || MathUtil.cwo(back.PosY) < 1189, string.Empty);
+				Assert.IsTrue(MathUtil.OppositeSigns(front.PosX, back.PosX) || (front.ActiveSide & 1 ^ 1) != 0 || MathUtil.cwo(front.PosY) < 1189 || MathUtil.cwo(back.PosY) < 1189, string.Empty);
 				this.IsServing = false;
 				if (back.Car.Soul != SoulKind.Human)
 				{

@@ -719,7 +719,7 @@ namespace n
 								}
 							}
 						}
-						Assert.dyg(k < end, animationClips[j].name);
+						Assert.IsTrue(k < end, animationClips[j].name);
 					}
 				}
 			}
@@ -1035,8 +1035,8 @@ namespace n
 					triangleCount += 2;
 				}
 			}
-			Assert.dyg(vertexCount == vertices.Length, string.Empty);
-			Assert.dyg(triangleCount * 3 == indices.Length, string.Empty);
+			Assert.IsTrue(vertexCount == vertices.Length, string.Empty);
+			Assert.IsTrue(triangleCount * 3 == indices.Length, string.Empty);
 			mesh.vertices = vertices;
 			mesh.normals = normals;
 			mesh.uv = uvs;

@@ -2,7 +2,7 @@ using System;
 
 internal static class Assert
 {
-	internal static void dyg(bool condition, string message = null)
+	internal static void IsTrue(bool condition, string message = null)
 	{
 		if (!condition)
 		{

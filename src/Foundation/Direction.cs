@@ -10,7 +10,7 @@ internal class Direction
 	internal Direction Set(int value)
 	{
 		Value = (sbyte)value;
-		Assert.dyg(UnityEngine.Mathf.Abs(value) == 1 || value == 0, string.Empty);
+		Assert.IsTrue(UnityEngine.Mathf.Abs(value) == 1 || value == 0, string.Empty);
 		return this;
 	}
 

@@ -473,7 +473,7 @@ internal partial class PeerSync: NetBase
 				}
 				else
 				{
-					Assert.dyg(NetBase.kio == (NetBase.EStatus)3, string.Empty);
+					Assert.IsTrue(NetBase.kio == (NetBase.EStatus)3, string.Empty);
 				}
 
 				break;
@@ -629,7 +629,7 @@ internal partial class PeerSync: NetBase
 							playerIndex++;
 						}
 
-						Assert.dyg(wordIndex == receivedSlot.DataCount, string.Empty);
+						Assert.IsTrue(wordIndex == receivedSlot.DataCount, string.Empty);
 						slot.DataCount = receivedSlot.DataCount;
 					}
 
@@ -664,7 +664,7 @@ internal partial class PeerSync: NetBase
 								gap += 8192;
 							}
 
-							Assert.dyg(gap >= 3 || gap == 0, string.Empty);
+							Assert.IsTrue(gap >= 3 || gap == 0, string.Empty);
 							if (gap > 0 && gap <= (NetBase.pt + 1) * 2)
 							{
 								lock (Telemetry.SaveStore)
@@ -710,7 +710,7 @@ internal partial class PeerSync: NetBase
 								head += 8192;
 							}
 
-							Assert.dyg(first < head, string.Empty);
+							Assert.IsTrue(first < head, string.Empty);
 							if (first < head - 2)
 							{
 								first = first + 3 - 1 & 8191;
@@ -719,7 +719,7 @@ internal partial class PeerSync: NetBase
 						}
 
 						PeerSync.SyncSlot slot = ReceiveSlots[first & 63];
-						Assert.dyg(slot.Header.Id != 0, string.Empty);
+						Assert.IsTrue(slot.Header.Id != 0, string.Empty);
 						if (slot.Header.Id != 0)
 						{
 							lock (NetBase.kox)
@@ -952,7 +952,7 @@ internal partial class PeerSync: NetBase
 	internal static bool CheckSlotFree()
 	{
 		PeerSync.SyncSlot slot = Slots[SendHead - NetBase.pt - 1 & 63];
-		Assert.dyg(CurrentState != PeerSync.SyncState.Idle, string.Empty);
+		Assert.IsTrue(CurrentState != PeerSync.SyncState.Idle, string.Empty);
 		if (!IsSlotBusy(slot))
 		{
 			WaitForSlot(doMatchSynchro: true);

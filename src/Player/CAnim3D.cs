@@ -134,8 +134,8 @@ namespace n
 		{
 			int frameRate = Mathf.RoundToInt(clip.frameRate);
 			int frames = Mathf.RoundToInt(clip.length * clip.frameRate);
-			Assert.dyg(Mathf.Abs(clip.frameRate - (float)frameRate) < 0.01f, string.Empty);
-			Assert.dyg(Mathf.Abs(clip.length * clip.frameRate - (float)frames) < 0.01f, string.Empty);
+			Assert.IsTrue(Mathf.Abs(clip.frameRate - (float)frameRate) < 0.01f, string.Empty);
+			Assert.IsTrue(Mathf.Abs(clip.length * clip.frameRate - (float)frames) < 0.01f, string.Empty);
 			FrameDuration = FixedConst.cyi(frames) / frameRate;
 			Length = clip.length;
 		}
@@ -527,11 +527,11 @@ namespace n
 			}
 			if (state == AnimState.ya)
 			{
-				Assert.dyg(hasHandThrow && hasSweetSpot, "Service anim needs HandThrow & SweetSpot");
+				Assert.IsTrue(hasHandThrow && hasSweetSpot, "Service anim needs HandThrow & SweetSpot");
 			}
 			else if (state == AnimState.bat)
 			{
-				Assert.dyg(hasHandBounce, "ServiceWaiting anim needs HandBounce");
+				Assert.IsTrue(hasHandBounce, "ServiceWaiting anim needs HandBounce");
 			}
 			if ((int)state < 25 && Infos[0] == 0)
 			{

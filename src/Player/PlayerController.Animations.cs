@@ -201,7 +201,7 @@ internal partial class PlayerController : ActorBase
 			upAxis[this.fui] = (Fixed)1;
 			handCenter[this.fui] = (Fixed)0;
 			ActorBase.BoneLink hand = this.GetSlotPrimary();
-			Assert.dyg(!this.IsLeftHanded() || (Game.mc & CheatFlags.SweetSpots) != 0, "Should pre-compute with a right-handed player!");
+			Assert.IsTrue(!this.IsLeftHanded() || (Game.mc & CheatFlags.SweetSpots) != 0, "Should pre-compute with a right-handed player!");
 			for (int m = 0; m < 2; m++)
 			{
 				AnimState anim = (AnimState)((m != 0) ? 51 : 8);
@@ -472,7 +472,7 @@ internal partial class PlayerController : ActorBase
 		{
 			gby = new int[gbs.Length];
 			gca = ArrayUtil.chr<int>(2, gbs.Length, true);
-			Assert.dyg(gbs.Length == 82, string.Empty);
+			Assert.IsTrue(gbs.Length == 82, string.Empty);
 			for (int i = 0; i < gbs.Length; i++)
 			{
 				gby[i] = Animator.StringToHash(gbs[i]);
@@ -550,7 +550,7 @@ internal partial class PlayerController : ActorBase
 										for (int l = 0; l < component.m_List.Length; l++)
 										{
 											CAnimList.CAnimInfo info = component.m_List[l];
-											Assert.dyg(info.m_Strike != null, "Missing Animation in CAnimList");
+											Assert.IsTrue(info.m_Strike != null, "Missing Animation in CAnimList");
 											if (mod == null && info.m_Strike != null && !Telemetry.Contains(info.m_Strike.name, gbs[animIndex], 0))
 											{
 												Debug.LogWarningFormat("Wrong Animation '{0}' in CAnimList '{1}'\n", new object[]
@@ -597,7 +597,7 @@ internal partial class PlayerController : ActorBase
 					}
 					else
 					{
-						Assert.dyg(count == gcd[animIndex].Length, string.Empty);
+						Assert.IsTrue(count == gcd[animIndex].Length, string.Empty);
 					}
 				}
 			}

@@ -610,7 +610,7 @@ internal partial class PlayerController : ActorBase
                     return;
                 }
             }
-            Assert.dyg(variant >= 'a', string.Empty);
+            Assert.IsTrue(variant >= 'a', string.Empty);
         }
         bvf(name, visible, true);
     }

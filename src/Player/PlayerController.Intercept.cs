@@ -639,7 +639,7 @@ internal partial class PlayerController : ActorBase {
 		return false;
 	}
 	internal void SetMode(AthleteStats stats, ActionKind action, int phase = -1) {
-		Assert.dyg((int)action < BaseMultiplier, string.Empty);
+		Assert.IsTrue((int)action < BaseMultiplier, string.Empty);
 		if ((uint)action >= 10u) {
 			action = ActionKind.Idle;
 		}

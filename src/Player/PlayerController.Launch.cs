@@ -170,9 +170,9 @@ internal partial class PlayerController : ActorBase
             LinearTerm = 100 * Drift / 2;
             LinearCoeff = 100 * Drift2;
             Fixed endDistance = Force(Time);
-            Assert.dyg((MathUtil.cwo(Dist - endDistance) < FixedConst.cyk(1)), string.Empty);
+            Assert.IsTrue((MathUtil.cwo(Dist - endDistance) < FixedConst.cyk(1)), string.Empty);
             Fixed endSpeed = Position(Time);
-            Assert.dyg((MathUtil.cwo(Drift2 + RestDistance - endSpeed) < FixedConst.cyk(1)), string.Empty);
+            Assert.IsTrue((MathUtil.cwo(Drift2 + RestDistance - endSpeed) < FixedConst.cyk(1)), string.Empty);
             if (Acceleration == 0)
             {
                 Offset = (Fixed)0;

@@ -94,7 +94,7 @@ internal partial class PlayerController : ActorBase
 				}
 				else if (Car.Soul == SoulKind.Human || this.PendingAnim == AnimState.None)
 				{
-					Assert.dyg(!(Car.Soul == SoulKind.Computer), string.Empty);
+					Assert.IsTrue(!(Car.Soul == SoulKind.Computer), string.Empty);
 					if (this.PendingAnim == AnimState.None)
 					{
 						this.ComputePitTime(out Point3 playerPosition, false, (this.AimMode - 1) * CGameTe.eyq);
@@ -746,7 +746,7 @@ internal partial class PlayerController : ActorBase
 			}
 		}
 
-		Assert.dyg((int)transform_into_animation < DivisorB, "SetRallyAnim got wrong anim");
+		Assert.IsTrue((int)transform_into_animation < DivisorB, "SetRallyAnim got wrong anim");
 		if (this.IsInRecovery() && (int)transform_into_animation < DivisorB && this.dah[(int)transform_into_animation + DivisorB].HasInfo())
 		{
 			return (AnimState)((int)transform_into_animation + DivisorB);

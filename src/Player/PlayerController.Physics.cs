@@ -1032,7 +1032,7 @@ partial class PlayerController : ActorBase
 
             if (to.fcm != -1 && d >= hh)
             {
-                Assert.dyg(hh >= 0 || mode == ClampMode.cym, string.Empty);
+                Assert.IsTrue(hh >= 0 || mode == ClampMode.cym, string.Empty);
 
                 Fixed tr = to.fcm + to.fcn >> 1;
                 tr = from.fco * (1 - d) + tr * d;
@@ -1053,7 +1053,7 @@ partial class PlayerController : ActorBase
 
             if (from.fcm != -1 && d <= hh)
             {
-                Assert.dyg((hh >= 0), string.Empty);
+                Assert.IsTrue((hh >= 0), string.Empty);
 
                 Fixed tr = from.fcm + from.fcn >> 1;
                 tr = tr * (1 - d) + to.fco * d;
@@ -1074,11 +1074,11 @@ partial class PlayerController : ActorBase
             target.fcn = from.fcn * rt + to.fcn * d;
         }
 
-        Assert.dyg((target.dcr >= 800 * FixedConst.cyk(HalfScale)), string.Empty);
+        Assert.IsTrue((target.dcr >= 800 * FixedConst.cyk(HalfScale)), string.Empty);
 
         if (target.fcp >= FixedConst.cyk(10700) + FixedConst.cyk(335))
         {
-            Assert.dyg(target.fcm != -1 && target.fcn != -1 || mode == ClampMode.cym, string.Empty);
+            Assert.IsTrue(target.fcm != -1 && target.fcn != -1 || mode == ClampMode.cym, string.Empty);
         }
     }
 

@@ -106,7 +106,7 @@ internal partial class PlayerController : ActorBase {
                         break;
                     case ModifierKind.Reserved:
                         if (Strategy[side][index] != 0) {
-                            Assert.dyg(Boost == 0, string.Empty);
+                            Assert.IsTrue(Boost == 0, string.Empty);
                             Boost = Strategy[side][index] / Scale2;
                             StrategyEntries[side][index].cjx(0d);
                             Tuning[35] = MathUtil.Max(FixedConst.hlc, Tuning[35] - matchRecord.GetInt(
@@ -403,10 +403,10 @@ internal partial class PlayerController : ActorBase {
             if (segment < 7) {
                 SpeedSegment partial = Segments[segment];
                 Fixed discriminant = MathUtil.cwt(partial.Drift) + 2 * partial.Acceleration * covered;
-                Assert.dyg(discriminant > 0 || segment == 6, string.Empty);
+                Assert.IsTrue(discriminant > 0 || segment == 6, string.Empty);
                 Fixed partialTime = (-partial.Drift + MathUtil.cwy(MathUtil.Max(FixedConst.hlc, discriminant))) / partial
                     .Acceleration;
-                Assert.dyg(partialTime >= 0 && partialTime <= partial.Time || segment == 6, string.Empty);
+                Assert.IsTrue(partialTime >= 0 && partialTime <= partial.Time || segment == 6, string.Empty);
                 spent += partialTime;
                 distance += partial.Force(partialTime);
             }
@@ -471,7 +471,7 @@ internal partial class PlayerController : ActorBase {
                                 break;
                             }
                         }
-                        Assert.dyg((iteration < 6), string.Empty);
+                        Assert.IsTrue((iteration < 6), string.Empty);
                     }
                     done = true;
                     Fixed brakeTime = (exitSpeed - 1) / 7;
@@ -518,7 +518,7 @@ internal partial class PlayerController : ActorBase {
                                 if (leftover > 0 && overshoot > BaseMultiplier && exitSpeed > 0) {
                                     stepTime += overshoot / exitSpeed;
                                 } else {
-                                    Assert.dyg(iteration < 6 || overshoot < BaseMultiplier || leftover > 0, string.Empty);
+                                    Assert.IsTrue(iteration < 6 || overshoot < BaseMultiplier || leftover > 0, string.Empty);
                                 }
                             }
                         }
@@ -542,7 +542,7 @@ internal partial class PlayerController : ActorBase {
                                     break;
                                 }
                             }
-                            Assert.dyg((iteration < 4), string.Empty);
+                            Assert.IsTrue((iteration < 4), string.Empty);
                             Fixed adjusted = elapsed - turnPenalty + stepTime * timeScale;
                             Fixed decelTime = (exitSpeed - 1) / brakeRate;
                             if (adjusted < 0) {

@@ -510,7 +510,7 @@ public partial class CStadiumDesc : MonoBehaviour
                 }
                 else
                 {
-                    Assert.dyg(iSeat == sz.m_Seat.Length, string.Empty);
+                    Assert.IsTrue(iSeat == sz.m_Seat.Length, string.Empty);
                 }
             }
         }

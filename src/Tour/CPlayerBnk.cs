@@ -508,7 +508,7 @@ namespace n {
                     if ((SkillNames[i] != null) && name.Equals (SkillNames[i], StringComparison.OrdinalIgnoreCase)) { return i; }
                 }
             }
-            global::Assert.dyg (false, string.Empty);
+            global::Assert.IsTrue (false, string.Empty);
             return 0;
         }
         internal static float GetCurveValue (int rank, int year) {
@@ -670,7 +670,7 @@ namespace n {
             if ((this.Potential[0] == 0f) || force) {
                 global::PlayerState player = global::CGame.Saves.GetPlayer (this.TourNum);
                 if (player.Human) {
-                    global::Assert.dyg (SkillBackup.Length == this.Skill.Length, string.Empty);
+                    global::Assert.IsTrue (SkillBackup.Length == this.Skill.Length, string.Empty);
                     Buffer.BlockCopy (this.Skill, 0, SkillBackup, 0, SkillBackup.Length * 4);
                 }
                 this.RecalculateSkills (-1, -1f);
@@ -776,7 +776,7 @@ namespace n {
             if (year >= 0x76c) {
                 year -= this.Calendar[4];
             }
-            global::Assert.dyg(year < this.Calendar[5] && ((this.Calendar[5] != 0 ||
+            global::Assert.IsTrue(year < this.Calendar[5] && ((this.Calendar[5] != 0 ||
                 global::CGame.Saves.GetPlayer(this.TourNum).HasFlag(global::PlayerState.Flag.Active)) &&
                 !(year < -5)),string.Empty);
             if (precise && (year >= 0)) {
@@ -806,7 +806,7 @@ namespace n {
         internal void ResetLockedYear () { this.LockedYear = -999; }
         internal bool RecalculateSkills (int year = -1, float rank = -1f) {
             int requested = year;
-            global::Assert.dyg(this.TourNum != 0x1c3f, string.Empty);
+            global::Assert.IsTrue(this.TourNum != 0x1c3f, string.Empty);
             if ((year == -2) || (year == -3)) {
                 year = global::CGame.Saves.Calendar.GetYear();
                 if (requested == -2) {
@@ -991,7 +991,7 @@ namespace n {
                 for (int k = 0; k < 3; k++) { overall += ScoreBuffer[k] * ScoreWeights[k]; }
                 overall /= TotalWeight;
                 if (Mathf.Abs (target - overall) < 0.001f) { break; }
-                global::Assert.dyg (!float.IsNaN (overall), this.Name);
+                global::Assert.IsTrue (!float.IsNaN (overall), this.Name);
                 if (overall == 0f) { overall = 0.001f; }
                 if (scale == 1f) { scale = target / overall; } else {
                     if ((lower >= 0f) && (upper >= 0f)) {
@@ -1031,9 +1031,9 @@ namespace n {
                         }
                     }
                 }
-                global::Assert.dyg (!float.IsNaN (scale), this.Name);
+                global::Assert.IsTrue (!float.IsNaN (scale), this.Name);
                 if (++iteration >= SolverIterations) {
-                    global::Assert.dyg (iteration < SolverIterations, this.Name);
+                    global::Assert.IsTrue (iteration < SolverIterations, this.Name);
                     break;
                 }
             }
@@ -1161,7 +1161,7 @@ namespace n {
                 if (((this.SingleDoublePerYear != null) && (year < this.SingleDoublePerYear.Length)) && (this.SingleDoublePerYear[year] != -10f)) { return this.SingleDoublePerYear[year]; }
                 return this.SingleDouble;
             }
-            global::Assert.dyg (((year < 0) && this.Junior) || (year == -1), string.Empty);
+            global::Assert.IsTrue (((year < 0) && this.Junior) || (year == -1), string.Empty);
             return (this.Junior ? (this.SingleDouble * 0.25f) : this.SingleDouble);
         }
         internal void SetSingleDouble (float value) {

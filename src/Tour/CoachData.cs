@@ -325,7 +325,7 @@ internal partial class CoachData
 		}
 		else if (brokeTraveller != -1)
 		{
-			Assert.dyg(assignment.TravelWith == 0, string.Empty);
+			Assert.IsTrue(assignment.TravelWith == 0, string.Empty);
 			assignment.PayFor |= (short)(1 << brokeTraveller);
 			assignment.TravelWith |= (short)(1 << brokeTraveller);
 			payers++;

@@ -36,7 +36,7 @@ internal partial class PlayerState {
             return 0;
         }
         set {
-            Assert.dyg(value == 0, string.Empty);
+            Assert.IsTrue(value == 0, string.Empty);
         }
     }
 

@@ -542,7 +542,7 @@ internal partial class TournamentData
 		{
 			this.RestoreState(wta, false, true, previousVersion);
 		}
-		Assert.dyg(playerTotal == this.ActiveCount || quick, "CheckSav destroyed m_NbPlayerTotal !");
+		Assert.IsTrue(playerTotal == this.ActiveCount || quick, "CheckSav destroyed m_NbPlayerTotal !");
 		return stream;
 	}
 
@@ -625,7 +625,7 @@ internal partial class TournamentData
 									break;
 								}
 							}
-							Assert.dyg(slot < (int)bracket.NbMatch * 2, string.Empty);
+							Assert.IsTrue(slot < (int)bracket.NbMatch * 2, string.Empty);
 							if (slot != (int)bracket.NbMatch * 2)
 							{
 								int opponent = slot ^ 1;
@@ -707,7 +707,7 @@ internal partial class TournamentData
 		{
 			return PriceBand.Band6;
 		}
-		Assert.dyg(false, string.Empty);
+		Assert.IsTrue(false, string.Empty);
 		return PriceBand.None;
 	}
 
@@ -952,7 +952,7 @@ internal partial class TournamentData
 	{
 		PlayerState player = this.GetPlayer(playerIndex);
 		CoachData.PlayerState state = this.GetTourDraw(player);
-		Assert.dyg(state.Sponsor != -1, string.Empty);
+		Assert.IsTrue(state.Sponsor != -1, string.Empty);
 		if (state.Sponsor == -1)
 		{
 			return;

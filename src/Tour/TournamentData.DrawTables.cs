@@ -200,7 +200,7 @@ internal partial class TournamentData
         }
         else
         {
-            Assert.dyg(!check, string.Empty);
+            Assert.IsTrue(!check, string.Empty);
         }
         nb = Mathf.Min(nb, MaxSaveYear - (y - year));
         for (int i = 0; i < nb; ++i)
@@ -626,7 +626,7 @@ internal partial class TournamentData
             }
             if (text[i] == '~')
             {
-                Assert.dyg(!flag2, string.Empty);
+                Assert.IsTrue(!flag2, string.Empty);
                 flag = true;
             }
             else if (flag2)
@@ -694,7 +694,7 @@ internal partial class TournamentData
             sum += count;
             count--;
         }
-        Assert.dyg(count >= 0, string.Empty);
+        Assert.IsTrue(count >= 0, string.Empty);
         return sum + second;
     }
 

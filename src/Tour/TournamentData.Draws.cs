@@ -34,7 +34,7 @@ internal partial class TournamentData
                     }
                 }
             }
-            Assert.dyg(bracket.Qualif || player > -1, string.Empty);
+            Assert.IsTrue(bracket.Qualif || player > -1, string.Empty);
         }
         for (slot = 0; slot < draw.Phase; slot++)
         {
@@ -57,9 +57,9 @@ internal partial class TournamentData
                     }
                 }
             }
-            Assert.dyg(index < draw.Phase, string.Empty);
+            Assert.IsTrue(index < draw.Phase, string.Empty);
         }
-        Assert.dyg(remaining == 0, string.Empty);
+        Assert.IsTrue(remaining == 0, string.Empty);
         if (bracket.Qualif)
         {
             int minimum = draw.Phase >> draw.NbRound;
@@ -76,7 +76,7 @@ internal partial class TournamentData
                         bestValue = value;
                     }
                 }
-                Assert.dyg(best != -1, string.Empty);
+                Assert.IsTrue(best != -1, string.Empty);
                 minimum = bestValue + 1;
                 draw.Match[best >> 1].Player[best & 1] = (short)((draw.Phase >> draw.NbRound) + slot);
             }
@@ -363,7 +363,7 @@ internal partial class TournamentData
                                     else
                                     {
                                         int pairSlot = FindSlot(other.Tour, candidatePlayer, partner);
-                                        Assert.dyg(pairSlot != -1, string.Empty);
+                                        Assert.IsTrue(pairSlot != -1, string.Empty);
                                         if (pairSlot != -1)
                                         {
                                             int rank = DrawSlots[(int)other.Tour][pairSlot].Pos;
@@ -394,7 +394,7 @@ internal partial class TournamentData
                 }
                 if (kind == 1)
                 {
-                    Assert.dyg(player != -1, string.Empty);
+                    Assert.IsTrue(player != -1, string.Empty);
                     if (player == -1)
                     {
                         continue;
@@ -450,7 +450,7 @@ internal partial class TournamentData
                         PostEvent(EventKind2.brj, tourNum, kind, player, 0f, 0f, false);
                     }
                 }
-                Assert.dyg(entrant.Seed == -1 || entrant.Seed == bracket.BnkNum || IsHuman(player), string.Empty);
+                Assert.IsTrue(entrant.Seed == -1 || entrant.Seed == bracket.BnkNum || IsHuman(player), string.Empty);
                 entrant.Seed = bracket.BnkNum;
                 entrant.Compet[kind].bxa = default(CompetitorSlot.SlotAction);
                 entrant.Compet[kind].LostRound = -1;
@@ -584,7 +584,7 @@ internal partial class TournamentData
                             bracket.Match[index].Player[side] = -1;
                             if (position < drawSize && entries[position] >= 0)
                             {
-                                Assert.dyg(GetPlayer(entries[position]).Compet[kind].Seed == -2, string.Empty);
+                                Assert.IsTrue(GetPlayer(entries[position]).Compet[kind].Seed == -2, string.Empty);
                                 GetPlayer(entries[position]).Compet[kind].Seed = -1;
                             }
                         }
@@ -593,7 +593,7 @@ internal partial class TournamentData
                             bracket.Match[index].Player[side] = (short)entries[position];
                             if (entries[position] >= 0)
                             {
-                                Assert.dyg(GetPlayer(entries[position]).Compet[kind].Seed == -2, string.Empty);
+                                Assert.IsTrue(GetPlayer(entries[position]).Compet[kind].Seed == -2, string.Empty);
                                 GetPlayer(entries[position]).Compet[kind].Seed = (sbyte)position;
                             }
                         }
@@ -617,7 +617,7 @@ internal partial class TournamentData
                         count--;
                     }
                 }
-                Assert.dyg(count == 0, string.Empty);
+                Assert.IsTrue(count == 0, string.Empty);
                 bracket.SetPlayer(slot - 1, entries[index]);
             }
         }
@@ -657,16 +657,16 @@ internal partial class TournamentData
             bool human = state.Human || kind == 1 && state.Partner[0] != -1 && GetPlayer(state.Partner[0]).Human;
             if (competitor.LostRound != -1)
             {
-                Assert.dyg(category.bvw != BankMode.bpd, string.Empty);
+                Assert.IsTrue(category.bvw != BankMode.bpd, string.Empty);
                 ArchiveCareer(player, true, kind);
             }
-            Assert.dyg(state.Seed == -1 || state.Seed == bracket.BnkNum || human, string.Empty);
-            Assert.dyg(competitor.Placing == -1 || competitor.Placing == tourNum || human, string.Empty);
-            Assert.dyg(competitor.LostRound == -1, string.Empty);
+            Assert.IsTrue(state.Seed == -1 || state.Seed == bracket.BnkNum || human, string.Empty);
+            Assert.IsTrue(competitor.Placing == -1 || competitor.Placing == tourNum || human, string.Empty);
+            Assert.IsTrue(competitor.LostRound == -1, string.Empty);
             if (state.Seed != -1 && state.Seed != bracket.BnkNum)
             {
                 int otherKind = state.Compet[kind].Placing != -1 ? kind : kind ^ 1;
-                Assert.dyg(state.Compet[otherKind].Placing != -1, string.Empty);
+                Assert.IsTrue(state.Compet[otherKind].Placing != -1, string.Empty);
                 if (state.Compet[otherKind].Placing != -1)
                 {
                     Bracket previous = Brackets2[(int)state.Compet[otherKind].Placing][otherKind];
@@ -759,7 +759,7 @@ internal partial class TournamentData
             }
             if (kind == 1)
             {
-                Assert.dyg(state.Partner[fromQualif ? 1 : 0] != -1, string.Empty);
+                Assert.IsTrue(state.Partner[fromQualif ? 1 : 0] != -1, string.Empty);
                 PlayerState partner = GetPlayer(state.Partner[fromQualif ? 1 : 0]);
                 if (fromQualif)
                 {
@@ -826,7 +826,7 @@ internal partial class TournamentData
                         break;
                     }
                     tourNum = qualifying.Lane;
-                    Assert.dyg(tourNum != -1, string.Empty);
+                    Assert.IsTrue(tourNum != -1, string.Empty);
                 }
                 else
                 {
@@ -837,7 +837,7 @@ internal partial class TournamentData
                 {
                     continue;
                 }
-                Assert.dyg(target.NbRound == target.Round, string.Empty);
+                Assert.IsTrue(target.NbRound == target.Round, string.Empty);
                 int replacedRank = 0;
                 int replaced = -1;
                 int lastEmpty = -1;
@@ -885,7 +885,7 @@ internal partial class TournamentData
                 target.Seed[result] = (sbyte)(wildcard ? -4 : seed);
                 if (useArchive)
                 {
-                    Assert.dyg(!fromQualif, string.Empty);
+                    Assert.IsTrue(!fromQualif, string.Empty);
                     target.Rank[result][0] = (short)rank;
                     if (kind == 1)
                     {

@@ -11,7 +11,7 @@ internal partial class TournamentData
 		int result;
 		if (forceLost)
 		{
-			Assert.dyg(lostRound >= 0 && lostRound < bnk.Prizes.Length, "Wrong lost round (Q)");
+			Assert.IsTrue(lostRound >= 0 && lostRound < bnk.Prizes.Length, "Wrong lost round (Q)");
 			result = ((lostRound < 0) ? 0 : bnk.Prizes[lostRound]);
 		}
 		else if (category.bvw == TournamentData.BankMode.Fixed)
@@ -27,7 +27,7 @@ internal partial class TournamentData
 		}
 		else
 		{
-			Assert.dyg(lostRound >= 0, "No lost round");
+			Assert.IsTrue(lostRound >= 0, "No lost round");
 			result = ((lostRound < 0) ? 0 : bnk.Gain[lostRound]);
 		}
 		if (bnk.Currency == 8364)
@@ -81,14 +81,14 @@ internal partial class TournamentData
 		int weekShift = bracket.Qualif ? 1 : 0;
 		if (category.bvw == TournamentData.BankMode.Playoff)
 		{
-			Assert.dyg(bracket.NbRound == 1, string.Empty);
+			Assert.IsTrue(bracket.NbRound == 1, string.Empty);
 			pattern = TournamentData.PlayoffPatterns[iSex * 2];
 			pattern2 = TournamentData.PlayoffPatterns[1 + iSex * 2];
 			weekShift = 0;
 		}
 		else if (category.bvw == TournamentData.BankMode.Fixed)
 		{
-			Assert.dyg((int)tournament.NbRound[iSex] <= 6, string.Empty);
+			Assert.IsTrue((int)tournament.NbRound[iSex] <= 6, string.Empty);
 			pattern = TournamentData.FixedPatterns[0];
 			pattern2 = TournamentData.FixedPatterns[1];
 		}
@@ -96,7 +96,7 @@ internal partial class TournamentData
 		{
 			int maxRound = bracket.Qualif ? Mathf.Max((int)category.Qualif[0].NbRound, (int)category.Qualif[1].NbRound) : Mathf.Max((int)tournament.NbRound[0], (int)tournament.NbRound[1]);
 			int row = (int)(bracket.NbRound - 1);
-			Assert.dyg(row < 7, string.Empty);
+			Assert.IsTrue(row < 7, string.Empty);
 			if (maxRound <= 6 || row == maxRound - 1)
 			{
 				if (Mathf.Max((int)tournament.Draw[0], (int)tournament.Draw[1]) == 96)
@@ -213,7 +213,7 @@ internal partial class TournamentData
 
 	internal TournamentData.EntryStatus GetEntryStatus(int iPlayer, int iBnk2, int iPartner)
 	{
-		Assert.dyg(iPlayer >= 0, string.Empty);
+		Assert.IsTrue(iPlayer >= 0, string.Empty);
 		if (iPlayer < 0)
 		{
 			return TournamentData.EntryStatus.Available;
@@ -260,7 +260,7 @@ internal partial class TournamentData
 		}
 		TournamentData.Bracket bracket = this.Brackets2[iCategory][iSex];
 		PlayerState player = this.GetPlayer(iPlayer);
-		Assert.dyg(bracket.BnkNum != -1, string.Empty);
+		Assert.IsTrue(bracket.BnkNum != -1, string.Empty);
 		bool hasPartner = iSex == 1 && (int)player.Partner[0] != -1;
 		PlayerState partner = hasPartner ? this.GetPlayer((int)player.Partner[0]) : null;
 		if (player.Seed == -1 || (int)player.Seed == (int)bracket.BnkNum)
@@ -292,8 +292,8 @@ internal partial class TournamentData
 				}
 			}
 		}
-		Assert.dyg(bracket.Qualif, string.Empty);
-		Assert.dyg((int)bracket.NbRound == (int)bracket.Round, string.Empty);
+		Assert.IsTrue(bracket.Qualif, string.Empty);
+		Assert.IsTrue((int)bracket.NbRound == (int)bracket.Round, string.Empty);
 		TournamentData.Tournament tournament = this.SelectBank((int)bracket.BnkNum);
 		TournamentData.CategoryInfo category = this.Categories[(int)tournament.Category];
 		TournamentData.CompetitorSlot slot = player.Compet[iSex];
@@ -378,7 +378,7 @@ internal partial class TournamentData
 		}
 		else
 		{
-			Assert.dyg(category.bvw != TournamentData.BankMode.Playoff, string.Empty);
+			Assert.IsTrue(category.bvw != TournamentData.BankMode.Playoff, string.Empty);
 			if ((player.Seed != -1 && (int)player.Seed != (int)bracket.BnkNum) || !slot.Playing)
 			{
 				bool archive = true;
@@ -538,13 +538,13 @@ internal partial class TournamentData
 		PlayerState player = this.GetPlayer(iPlayer);
 		if (player.Compet[iSex].Placing == -1)
 		{
-			Assert.dyg(player.Compet[iSex].Placing != -1, string.Empty);
+			Assert.IsTrue(player.Compet[iSex].Placing != -1, string.Empty);
 			return false;
 		}
 		TournamentData.Bracket bracket = this.Brackets2[(int)player.Compet[iSex].Placing][iSex];
 		TournamentData.Tournament tournament = this.SelectBank((int)bracket.BnkNum);
 		TournamentData.CategoryInfo category = this.Categories[(int)tournament.Category];
-		Assert.dyg(player.Compet[iSex].LostRound == -1 || category.bvw == TournamentData.BankMode.Playoff, string.Empty);
+		Assert.IsTrue(player.Compet[iSex].LostRound == -1 || category.bvw == TournamentData.BankMode.Playoff, string.Empty);
 		player.Compet[iSex].LostRound = (sbyte)iLostRound;
 		if (bMedicalExempt)
 		{
@@ -601,10 +601,10 @@ internal partial class TournamentData
 		if (iSex == 1 && !bNoCoachBoost && category.bvw != TournamentData.BankMode.Playoff)
 		{
 			int partnerIndex = (int)player.Partner[0];
-			Assert.dyg(partnerIndex != -1, string.Empty);
+			Assert.IsTrue(partnerIndex != -1, string.Empty);
 			if (partnerIndex != -1)
 			{
-				Assert.dyg((int)this.GetPlayer(partnerIndex).Partner[0] == iPlayer, string.Empty);
+				Assert.IsTrue((int)this.GetPlayer(partnerIndex).Partner[0] == iPlayer, string.Empty);
 				handled |= this.HandleRoundLoss(partnerIndex, iSex, iLostRound, bInterTour, bMedicalExempt, true);
 			}
 		}
@@ -692,7 +692,7 @@ internal partial class TournamentData
 						TournamentData.Bracket entry = this.Brackets2[entryCategoryIndex][sex];
 						if (entry.BnkNum == -1)
 						{
-							Assert.dyg(entry.BnkNum != -1, string.Empty);
+							Assert.IsTrue(entry.BnkNum != -1, string.Empty);
 						}
 						else
 						{
@@ -700,23 +700,23 @@ internal partial class TournamentData
 							bool hasPartner = sex == 1 && (int)player.Partner[0] != -1;
 							if (hasPartner)
 							{
-								Assert.dyg((int)partner.Partner[0] == iPlayer, string.Empty);
+								Assert.IsTrue((int)partner.Partner[0] == iPlayer, string.Empty);
 								if ((int)entry.BnkNum != -1)
 								{
 									int matchIndex = this.FindMatchIndex(entry, entrant, true);
 									if (matchIndex == -1)
 									{
 										matchIndex = this.FindMatchIndex(entry, (int)player.Partner[0], true);
-										Assert.dyg(matchIndex != -1, string.Empty);
+										Assert.IsTrue(matchIndex != -1, string.Empty);
 										if (matchIndex != -1)
 										{
-											Assert.dyg((int)entry.Partner[matchIndex] == iPlayer, string.Empty);
+											Assert.IsTrue((int)entry.Partner[matchIndex] == iPlayer, string.Empty);
 											entrant = (int)player.Partner[0];
 										}
 									}
 									else
 									{
-										Assert.dyg((int)entry.Partner[matchIndex] == (int)player.Partner[0], string.Empty);
+										Assert.IsTrue((int)entry.Partner[matchIndex] == (int)player.Partner[0], string.Empty);
 									}
 								}
 							}

@@ -5,12 +5,12 @@ internal partial class TournamentData
 		if (this.CurrentDraw.Mode == TournamentData.DrawMode.bpd || slotIndex < 0)
 		{
 			this.CurrentDraw.SubDraw = 0;
-			Assert.dyg(this.CurrentDraw.Mode == TournamentData.DrawMode.bpd);
+			Assert.IsTrue(this.CurrentDraw.Mode == TournamentData.DrawMode.bpd);
 			return this.Brackets2[0][0];
 		}
 		if (this.CurrentDraw.Mode != TournamentData.DrawMode.bpb)
 		{
-			Assert.dyg(this.CurrentDraw.Mode == TournamentData.DrawMode.bpc);
+			Assert.IsTrue(this.CurrentDraw.Mode == TournamentData.DrawMode.bpc);
 			int remaining = slotIndex;
 			int qualifDraws = 1 << this.Brackets[0].NbRound - 1;
 			this.CurrentDraw.SubDraw = 0;
@@ -19,7 +19,7 @@ internal partial class TournamentData
 			{
 				if (j >= this.TournamentCount)
 				{
-					Assert.dyg(j < this.TournamentCount);
+					Assert.IsTrue(j < this.TournamentCount);
 					return this.LoadBracket(j - 1, side, qualif, option, mode, true);
 				}
 				TournamentData.Tournament tournament = this.SelectBank(j);
@@ -101,7 +101,7 @@ internal partial class TournamentData
 					}
 				}
 			}
-			Assert.dyg(j != 45 || !byBank);
+			Assert.IsTrue(j != 45 || !byBank);
 			if (j == 45)
 			{
 				j = 44;
@@ -247,9 +247,9 @@ internal partial class TournamentData
 							{
 								if (this.wasQualifDraw && this.CurrentDraw.TrnNum >= this.lastTrnNum)
 								{
-									Assert.dyg(this.CurrentDraw.TrnNum > this.lastTrnNum);
+									Assert.IsTrue(this.CurrentDraw.TrnNum > this.lastTrnNum);
 									int qualifDraws = 1 << this.Brackets[0].NbRound - 1;
-									Assert.dyg(qualifDraws > this.CurrentDraw.SubDraw);
+									Assert.IsTrue(qualifDraws > this.CurrentDraw.SubDraw);
 									this.CurrentDraw.TrnNum += qualifDraws - this.CurrentDraw.SubDraw;
 								}
 								else
@@ -287,13 +287,13 @@ internal partial class TournamentData
 								}
 								else
 								{
-									Assert.dyg(this.CurrentDraw.TrnNum > this.lastTrnNum);
+									Assert.IsTrue(this.CurrentDraw.TrnNum > this.lastTrnNum);
 									int subDraws = this.Brackets[1].Phase >> (int)tournament.DavisRound;
 									if (tournament.DavisRound < this.Brackets[1].NbRound)
 									{
 										subDraws >>= 1;
 									}
-									Assert.dyg(subDraws > this.CurrentDraw.SubDraw);
+									Assert.IsTrue(subDraws > this.CurrentDraw.SubDraw);
 									this.CurrentDraw.TrnNum += subDraws - this.CurrentDraw.SubDraw;
 								}
 								mainScript.ick.fpl((double)this.CurrentDraw.TrnNum, -1);
@@ -859,7 +859,7 @@ internal partial class TournamentData
 
 	internal TournamentData.RankingEntry FindRanking(int version, TourKind tour, int year)
 	{
-		Assert.dyg((long)((ulong)((uint)year)) <= (long)this.Calendar.YearIndex);
+		Assert.IsTrue((long)((ulong)((uint)year)) <= (long)this.Calendar.YearIndex);
 		if (this.Matches[(int)tour][year].Tables == null)
 		{
 			return null;
@@ -930,7 +930,7 @@ internal partial class TournamentData
 					int roundIndex;
 					for (roundIndex = 0; bracket.Entrants[roundIndex + 1] <= matchIndex; roundIndex++)
 					{
-						Assert.dyg(roundIndex < bracket.NbRound);
+						Assert.IsTrue(roundIndex < bracket.NbRound);
 						if (roundIndex >= (int)bracket.NbRound)
 						{
 							break;
@@ -955,7 +955,7 @@ internal partial class TournamentData
 		for (int i = 0; i < 2; i++)
 		{
 			TournamentData.RankingEntry ranking = this.FindRanking(log.Player[i], category.Tour, year);
-			Assert.dyg(ranking != null);
+			Assert.IsTrue(ranking != null);
 			if (ranking != null)
 			{
 				fixture.Rank[i] = (short)(ranking.Entries[week][0][0].Pos + 1);

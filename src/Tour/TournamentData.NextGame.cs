@@ -279,7 +279,7 @@ internal partial class TournamentData
 		int count = CollectWeekTournaments(this.MatchIds, year, 2, targetWeek, -1, kind, filterA, filterB, playerNum);
 		if (nextWeek && playerNum >= 0)
 		{
-			Assert.dyg(playerNum != -1, string.Empty);
+			Assert.IsTrue(playerNum != -1, string.Empty);
 			PlayerState player = this.GetPlayerAt(playerNum, -1);
 			PlayerState partner = this.GetPlayer(player.Partner[0]);
 			for (int i = 0; i < count; i++)
@@ -525,7 +525,7 @@ internal partial class TournamentData
 			}
 		}
 		while (steps-- != 0);
-		Assert.dyg(index < 45, string.Empty);
+		Assert.IsTrue(index < 45, string.Empty);
 		if (returnIndex)
 		{
 			return index;
@@ -541,7 +541,7 @@ internal partial class TournamentData
 			tourId = this.GetMatchIdAt(playerNum, ref week, tourRef, false, kind, filterA, filterB);
 			if (tourId == -1)
 			{
-				Assert.dyg(false, string.Empty);
+				Assert.IsTrue(false, string.Empty);
 				return;
 			}
 		}
@@ -550,13 +550,13 @@ internal partial class TournamentData
 			tourId = -tourRef - 1;
 		}
 		Tournament tour = this.SelectBank(tourId);
-		Assert.dyg(week == -1 || week == (int)tour.Week, string.Empty);
+		Assert.IsTrue(week == -1 || week == (int)tour.Week, string.Empty);
 		PlayerState player = this.GetPlayerAt(playerNum, -1);
 		CoachData.PlayerState state = this.GetTourDraw(player);
 		CoachData.PlayerState.TournamentEntry entry = state.Tournaments[(int)tour.Week];
 		if (cost != 0 && ((drawType == 0 && entry.Single) || (drawType == 1 && entry.Double)))
 		{
-			Assert.dyg(player.Seed != tourId, string.Empty);
+			Assert.IsTrue(player.Seed != tourId, string.Empty);
 			int i;
 			for (i = 0; i < 45; i++)
 			{
@@ -577,7 +577,7 @@ internal partial class TournamentData
 			CoachData.PlayerState.TournamentEntry partnerEntry = this.GetTourDraw(partner).Tournaments[(int)tour.Week];
 			if (entry.Double)
 			{
-				Assert.dyg(partnerEntry.Tournament == entry.Tournament, string.Empty);
+				Assert.IsTrue(partnerEntry.Tournament == entry.Tournament, string.Empty);
 				if (partnerEntry.Tournament == entry.Tournament)
 				{
 					partnerEntry.Double = false;
@@ -609,7 +609,7 @@ internal partial class TournamentData
 				{
 					partnerEntry.Single = (partnerEntry.Double = false);
 				}
-				Assert.dyg(partnerEntry.Double == !entry.Double, string.Empty);
+				Assert.IsTrue(partnerEntry.Double == !entry.Double, string.Empty);
 				partnerEntry.Double = entry.Double;
 				if (!partnerEntry.Single && !partnerEntry.Double)
 				{
@@ -713,7 +713,7 @@ internal partial class TournamentData
 
 	internal void ClearWorldTourEntries(PlayerState player)
 	{
-		Assert.dyg(player.Human, string.Empty);
+		Assert.IsTrue(player.Human, string.Empty);
 		CoachData.PlayerState state = this.GetTourDraw(player);
 		for (int i = 0; i <= 52; i++)
 		{
@@ -831,7 +831,7 @@ internal partial class TournamentData
 		CoachData squad = this.Squads[this.ActiveSquadIndex];
 		index = this.FindNthAvailableIndex(index, -1);
 		int assignmentIndex = squad.FindSlotByNum(index);
-		Assert.dyg(assignmentIndex != -1, string.Empty);
+		Assert.IsTrue(assignmentIndex != -1, string.Empty);
 		CoachData.PlayerAssignment assignment = squad.Assignments[assignmentIndex];
 		if (mode == TravelMode.cfg)
 		{
@@ -908,7 +908,7 @@ internal partial class TournamentData
 		CoachData squad = this.Squads[this.ActiveSquadIndex];
 		int playerNum = args.hsj.fpg(0);
 		PlayerState player = this.GetPlayer(playerNum);
-		Assert.dyg(player.Human, string.Empty);
+		Assert.IsTrue(player.Human, string.Empty);
 		if (!player.Human)
 		{
 			return;
@@ -992,7 +992,7 @@ internal partial class TournamentData
 		{
 			Telemetry.dkh<CoachData.PlayerState>(ref squad.Players[k - 1], ref squad.Players[k]);
 			PlayerState other = this.GetPlayer((int)squad.Players[k - 1].TourNum);
-			Assert.dyg(other.Human && (int)other.Fitness == k, string.Empty);
+			Assert.IsTrue(other.Human && (int)other.Fitness == k, string.Empty);
 			other.Fitness -= 1;
 			k++;
 		}

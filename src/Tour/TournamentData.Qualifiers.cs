@@ -12,7 +12,7 @@ internal partial class TournamentData {
 		} else if (!byPlayer && GetPlayer(player).Compet[competition].Placing == -1 && bracketIndex == -1) {
 			return;
 		}
-		Assert.dyg(bracketIndex == -1 || !(competition == 2), string.Empty);
+		Assert.IsTrue(bracketIndex == -1 || !(competition == 2), string.Empty);
 		while (true) {
 			TournamentData.CompetitorSlot compet = state.Compet[competition];
 			int placing = bracketIndex != -1 ? bracketIndex : compet.Placing;
@@ -25,7 +25,7 @@ internal partial class TournamentData {
 					if (slot == -1) {
 						slot = FindMatchIndex(bracket, player, true);
 					}
-					Assert.dyg(slot != -1 || byPlayer || competition == 1, string.Empty);
+					Assert.IsTrue(slot != -1 || byPlayer || competition == 1, string.Empty);
 					if (slot == -1 && !byPlayer && competition != 1) {
 						UnityEngine.Debug.LogWarningFormat("k {0} ({1}) Not In !", player, sb(state.TourNum).Country);
 					}
@@ -33,7 +33,7 @@ internal partial class TournamentData {
 						if (competition == 1) {
 							if (state.Partner[byPlayer ? 1 : 0] != -1) {
 								slot = FindMatchIndex(bracket, state.Partner[byPlayer ? 1 : 0], true);
-								Assert.dyg(slot != -1 || byPlayer, string.Empty);
+								Assert.IsTrue(slot != -1 || byPlayer, string.Empty);
 							}
 						}
 						if (slot == -1) {
@@ -51,8 +51,8 @@ internal partial class TournamentData {
 						if (keepBank != bracket.BnkNum || competition != 0) {
 							int previousPlacing = compet.Placing;
 							if (bracketIndex == -1 || previousPlacing == -1) {
-								Assert.dyg(state.Seed == bracket.BnkNum || previousPlacing == -1, string.Empty);
-								Assert.dyg(compet.LostRound == -1, string.Empty);
+								Assert.IsTrue(state.Seed == bracket.BnkNum || previousPlacing == -1, string.Empty);
+								Assert.IsTrue(compet.LostRound == -1, string.Empty);
 								compet.Placing = -1;
 								compet.Playing = false;
 							}
@@ -67,14 +67,14 @@ internal partial class TournamentData {
 									} else {
 										partnerMatches = true;
 									}
-									Assert.dyg(partnerMatches, string.Empty);
+									Assert.IsTrue(partnerMatches, string.Empty);
 									bracket.Rank[slot][1] = -1;
 									bracket.Partner[slot] = -1;
 									PlayerState partner = GetPlayer(state.Partner[byPlayer ? 1 : 0]);
 									TournamentData.CompetitorSlot partnerCompet = partner.Compet[competition];
 									if (bracketIndex == -1 || previousPlacing == -1) {
-										Assert.dyg(partner.Seed == bracket.BnkNum || previousPlacing == -1, string.Empty);
-										Assert.dyg(partnerCompet.LostRound == -1, string.Empty);
+										Assert.IsTrue(partner.Seed == bracket.BnkNum || previousPlacing == -1, string.Empty);
+										Assert.IsTrue(partnerCompet.LostRound == -1, string.Empty);
 										partnerCompet.Placing = -1;
 										partnerCompet.Playing = false;
 									}
@@ -85,7 +85,7 @@ internal partial class TournamentData {
 							}
 						}
 					} else {
-						Assert.dyg(requestedSlot == -1 || requestedSlot == slot, string.Empty);
+						Assert.IsTrue(requestedSlot == -1 || requestedSlot == slot, string.Empty);
 						if (bracket.BnkNum != keepBank || competition != 0) {
 							bracket.SetPlayer(slot, -1);
 						}
@@ -110,7 +110,7 @@ internal partial class TournamentData {
 	internal TournamentData.QualifResult ResolveQualifiers(int player, int competition, int bracketIndex, bool forPartner, bool late = false) {
 		TournamentData.QualifResult result = TournamentData.QualifResult.None;
 		PlayerState state = GetPlayer(player);
-		Assert.dyg(state.Partner[0] != -1 || !forPartner, string.Empty);
+		Assert.IsTrue(state.Partner[0] != -1 || !forPartner, string.Empty);
 		if (forPartner && state.Partner[0] == -1) {
 			return TournamentData.QualifResult.None;
 		}
@@ -149,7 +149,7 @@ internal partial class TournamentData {
 				continue;
 			}
 			if (side == 1 && state.Partner[0] != -1 && late) {
-				Assert.dyg(entrant.Partner[0] != -1, string.Empty);
+				Assert.IsTrue(entrant.Partner[0] != -1, string.Empty);
 				if (HasActiveMatch(GetPlayer(entrant.Partner[0]), false)) {
 					continue;
 				}
@@ -177,8 +177,8 @@ internal partial class TournamentData {
 				bool blocked = false;
 				int mainIndex = tournament.Brackets[side][0];
 				TournamentData.Bracket mainDraw = BracketsByPlayer[mainIndex][side];
-				Assert.dyg(mainDraw.BnkNum == bracket.BnkNum, string.Empty);
-				Assert.dyg(!mainDraw.Qualif, string.Empty);
+				Assert.IsTrue(mainDraw.BnkNum == bracket.BnkNum, string.Empty);
+				Assert.IsTrue(!mainDraw.Qualif, string.Empty);
 				if (late) {
 					if (mainDraw.Offset == -1) {
 						blocked = false;
@@ -225,7 +225,7 @@ internal partial class TournamentData {
 				if (sidePending[side]) {
 					if (side == 1 && (result & TournamentData.QualifResult.Singles) != 0 && tournament.Brackets[0][1] != -1) {
 						TournamentData.Bracket singlesQualif = Brackets2[(int)tournament.Brackets[0][1]][0];
-						Assert.dyg(singlesQualif.Qualif, string.Empty);
+						Assert.IsTrue(singlesQualif.Qualif, string.Empty);
 						sidePending[0] = tournament.Reserved[0];
 					}
 					for (int k = 0; k < 2; k = k + 1) {
@@ -307,7 +307,7 @@ internal partial class TournamentData {
 			coach.ChemistryC = (short)bracketIndex;
 			coach.Focus = (byte)competition;
 		} else {
-			Assert.dyg(competition == 1, string.Empty);
+			Assert.IsTrue(competition == 1, string.Empty);
 			coach.RebookWeek = (short)bracketIndex;
 		}
 		if (competition == 1 && player.Partner[0] != -1) {
@@ -353,8 +353,8 @@ internal partial class TournamentData {
 			year++;
 		}
 		TournamentData.DrawSection section = tournament.Results[competition][bracket.Qualif ? 1 : 0];
-		Assert.dyg(section.YearOffsets[year] != -1, string.Empty);
-		Assert.dyg(CrcCache[year] != null, string.Empty);
+		Assert.IsTrue(section.YearOffsets[year] != -1, string.Empty);
+		Assert.IsTrue(CrcCache[year] != null, string.Empty);
 		int currentYear = Calendar.GetYear();
 		if (CrcCache[year] == null && year == currentYear - Calendar.StartYear) {
 			AccumulateCrc(currentYear, Calendar.StartYear, 1, archiveMasks[CurrentBank2], true, -1);
@@ -363,12 +363,12 @@ internal partial class TournamentData {
 		stream.SeekTo(section.YearOffsets[year]);
 		if (section.OffsetField != -1) {
 			stream.dpt((int)bracket.Offset, (int)section.OffsetField, false);
-			Assert.dyg(!bracket.Qualif || bracket.Offset == -1, string.Empty);
+			Assert.IsTrue(!bracket.Qualif || bracket.Offset == -1, string.Empty);
 		} else {
 			bracket.Offset = -1;
 		}
-		Assert.dyg(section.NbRound == bracket.NbRound, string.Empty);
-		Assert.dyg(section.NbPlayer == bracket.Entrants[1] * 2, string.Empty);
+		Assert.IsTrue(section.NbRound == bracket.NbRound, string.Empty);
+		Assert.IsTrue(section.NbPlayer == bracket.Entrants[1] * 2, string.Empty);
 		index = 0;
 		for (; index < section.NbPlayer; index++) {
 			stream.WriteElement((int)bracket.Match[index >> 1].Player[index & 1], (int)section.PlayerField, index);
@@ -378,7 +378,7 @@ internal partial class TournamentData {
 			}
 		}
 		if (category.bvw == TournamentData.BankMode.bpd) {
-			Assert.dyg(bracket.Offset == -1, string.Empty);
+			Assert.IsTrue(bracket.Offset == -1, string.Empty);
 			int count = 64;
 			if (TourVersion[CurrentBank2] <= 1) {
 				index = 0;
@@ -410,7 +410,7 @@ internal partial class TournamentData {
 					extra++;
 				}
 			}
-			Assert.dyg(extra == section.NbMatch * 2 - section.NbPlayer, string.Empty);
+			Assert.IsTrue(extra == section.NbMatch * 2 - section.NbPlayer, string.Empty);
 			stream.SkipTo((int)section.SummaryPos);
 			index = 0;
 			for (; index < section.NbPlayer; index++) {
@@ -421,7 +421,7 @@ internal partial class TournamentData {
 		for (; index < section.NbFinals; index++) {
 			short winner = bracket.Match[bracket.Entrants[(int)bracket.NbRound] + (index >> 1)].Player[index & 1];
 			stream.WriteElement((int)winner, (int)section.WinnerField, index);
-			Assert.dyg((winner >= 0), string.Empty);
+			Assert.IsTrue((winner >= 0), string.Empty);
 		}
 		stream.SkipTo((int)section.MatchPos);
 		index = 0;
@@ -430,7 +430,7 @@ internal partial class TournamentData {
 		}
 		index = 0;
 		for (; index < section.NbRound + 1; index++) {
-			Assert.dyg(section.RoundStarts[index] == bracket.Entrants[index], string.Empty);
+			Assert.IsTrue(section.RoundStarts[index] == bracket.Entrants[index], string.Empty);
 		}
 	}
 	internal TournamentData.Bracket LoadBracket(int bank, int competition, bool qualif, int year, int scratch = 0, bool withRanks = true) {
@@ -517,7 +517,7 @@ internal partial class TournamentData {
 			if (withRanks) {
 				if (occupant >= 0) {
 					ranking = FindRanking(occupant, category.Tour, rankYear);
-					Assert.dyg(ranking != null, string.Empty);
+					Assert.IsTrue(ranking != null, string.Empty);
 					if (ranking != null) {
 						bracket.Rank[index][0] = ranking.Entries[rankWeek][competition][0].Pos;
 					}
@@ -530,7 +530,7 @@ internal partial class TournamentData {
 				if (withRanks) {
 					if (occupant >= 0) {
 						TournamentData.RankingEntry partnerRanking = FindRanking(occupant, category.Tour, rankYear);
-						Assert.dyg(partnerRanking != null, string.Empty);
+						Assert.IsTrue(partnerRanking != null, string.Empty);
 						if (partnerRanking != null) {
 							bracket.Rank[index][1] = partnerRanking.Entries[rankWeek][competition][0].Pos;
 						}
@@ -590,7 +590,7 @@ internal partial class TournamentData {
 					extra++;
 				}
 			}
-			Assert.dyg(extra == section.NbMatch * 2 - section.NbPlayer, string.Empty);
+			Assert.IsTrue(extra == section.NbMatch * 2 - section.NbPlayer, string.Empty);
 			stream.SkipTo((int)section.SummaryPos);
 			if (bracket.Summaries == null || bracket.Summaries.Length < section.NbPlayer) {
 				bracket.Summaries = global::ArrayUtil.chq<TournamentData.DrawSchedule>((int)section.NbPlayer, true);
@@ -604,7 +604,7 @@ internal partial class TournamentData {
 			for (; cursor <= bracket.NbRound; cursor++) {
 				int matches = bracket.Entrants[cursor] - bracket.Entrants[cursor - 1];
 				if (cursor == bracket.NbRound - 1 && category.bvw == TournamentData.BankMode.LittleFinal) {
-					Assert.dyg(matches == 2, string.Empty);
+					Assert.IsTrue(matches == 2, string.Empty);
 					index = 0;
 					for (; index < matches; index++) {
 						TournamentData.MatchResult semi = bracket.Match[bracket.Entrants[cursor - 1] + index];
@@ -647,12 +647,12 @@ internal partial class TournamentData {
 		}
 		int endWeek = startWeek + setWeeks;
 		if (category.bvw == TournamentData.BankMode.bpd || year >= Calendar.YearIndex && endWeek > Calendar.Week) {
-			Assert.dyg(year == 0 && Calendar.Week < 4, string.Empty);
+			Assert.IsTrue(year == 0 && Calendar.Week < 4, string.Empty);
 			return -1;
 		}
 		TournamentData.DrawSection section = tournament.Results[competition][qualif ? 1 : 0];
 		ArchiveStream stream = CrcCache[year];
-		Assert.dyg(section.YearOffsets[year] != -1, string.Empty);
+		Assert.IsTrue(section.YearOffsets[year] != -1, string.Empty);
 		stream.SeekTo(section.YearOffsets[year]);
 		short winner = stream.dpr((int)section.WinnerField, true);
 		if (competition == 1) {
@@ -662,7 +662,7 @@ internal partial class TournamentData {
 					break;
 				}
 			}
-			Assert.dyg(index < section.NbPlayer, string.Empty);
+			Assert.IsTrue(index < section.NbPlayer, string.Empty);
 		}
 		return winner;
 	}
@@ -845,7 +845,7 @@ internal partial class TournamentData {
 		if (draw >= 0) {
 			return draw + (1 << rounds) - 1 & ~mask;
 		}
-		Assert.dyg(tournament != null, string.Empty);
+		Assert.IsTrue(tournament != null, string.Empty);
 		int mainDraw = tournament.Draw[competition];
 		return (mainDraw >> -draw - 1) + mask & ~mask;
 	}

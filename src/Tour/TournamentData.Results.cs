@@ -491,7 +491,7 @@ internal partial class TournamentData
 					}
 				}
 			}
-			Assert.dyg(false, "GetAnimName is bugged with List : " + Source.gc);
+			Assert.IsTrue(false, "GetAnimName is bugged with List : " + Source.gc);
 			return Source.huo[0].gc;
 		}
 	}

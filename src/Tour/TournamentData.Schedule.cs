@@ -225,9 +225,9 @@ internal partial class TournamentData
 				0f, 0f, 20f, 100f, 20f, 0f, 15f, 0f, BonusPointsHigh, BonusPointsLow,
 				5f, 0f, DefaultBonus, 100f, 25f, 0f
 			};
-			Assert.dyg(Config2.Length == 36);
-			Assert.dyg(Counts.Length == 18);
-			Assert.dyg(CategoryLabels.Length == 18);
+			Assert.IsTrue(Config2.Length == 36);
+			Assert.IsTrue(Counts.Length == 18);
+			Assert.IsTrue(CategoryLabels.Length == 18);
 			IsSingleCategory = new bool[18];
 			for (int i = 0; i < SingleCategories.Length; i++)
 			{
@@ -379,8 +379,8 @@ internal partial class TournamentData
 			return false;
 		}
 		Bracket bracket = Brackets2[player.Compet[type].Placing][type];
-		Assert.dyg(player.Seed != -1);
-		Assert.dyg(player.Seed == bracket.BnkNum);
+		Assert.IsTrue(player.Seed != -1);
+		Assert.IsTrue(player.Seed == bracket.BnkNum);
 		Tournament tournament = SelectBank(player.Seed);
 		int endWeek = tournament.Week + tournament.Sets[0];
 		return endWeek > week;
@@ -455,8 +455,8 @@ internal partial class TournamentData
 			int match = draw.Points3[1][i];
 			Bracket2.Placement team1 = draw.Team[draw.Match[match].Player[0]];
 			Bracket2.Placement team2 = draw.Team[draw.Match[match].Player[1]];
-			Assert.dyg(bracket.Match[i].Player[0] == team1.Player[2]);
-			Assert.dyg(bracket.Match[i].Player[1] == team2.Player[2]);
+			Assert.IsTrue(bracket.Match[i].Player[0] == team1.Player[2]);
+			Assert.IsTrue(bracket.Match[i].Player[1] == team2.Player[2]);
 			if (team1.Player[2] != -1)
 			{
 				SetPartner(team1.Player[2], team1.Player[3], 0, true);
@@ -518,7 +518,7 @@ internal partial class TournamentData
 			}
 			if (found)
 			{
-				Assert.dyg(count < BracketSize);
+				Assert.IsTrue(count < BracketSize);
 				if (count == BracketSize)
 				{
 					Debug.LogWarningFormat("Warning: too much tournaments for week {0:D}\n", week);
@@ -535,7 +535,7 @@ internal partial class TournamentData
 					}
 					if (tournament.DavisRound != 0 && tournament.DavisRound <= Categories[(int)tournament.Category].Qualif[0].NbRound)
 					{
-						Assert.dyg(count < BracketSize);
+						Assert.IsTrue(count < BracketSize);
 						if (count == BracketSize)
 						{
 							Debug.LogWarningFormat("Warning: too much tournaments for week {0:D}\n", week);
@@ -1043,7 +1043,7 @@ internal partial class TournamentData
 			}
 			else
 			{
-				Assert.dyg(bracket.Round <= 2);
+				Assert.IsTrue(bracket.Round <= 2);
 			}
 		}
 		return false;

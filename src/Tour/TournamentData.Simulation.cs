@@ -324,7 +324,7 @@ internal partial class TournamentData
                     obj3.SecondServeWins[0] = obj3.SecondServeWins[1];
                 }
                 int num59 = obj3.DoubleFault;
-                Assert.dyg(num59 < obj3.SecondServeWins[1], string.Empty);
+                Assert.IsTrue(num59 < obj3.SecondServeWins[1], string.Empty);
                 if (num59 == obj3.SecondServeWins[1])
                 {
                     num59--;
@@ -334,7 +334,7 @@ internal partial class TournamentData
                     obj3.FirstServeWins[0]++;
                     obj3.SecondServeWins[0]--;
                 }
-                Assert.dyg(obj3.FirstServeWins[0] <= obj3.FirstServeWins[1], string.Empty);
+                Assert.IsTrue(obj3.FirstServeWins[0] <= obj3.FirstServeWins[1], string.Empty);
             }
         }
         for (int num60 = 0; num60 < 2; num60++)
@@ -632,12 +632,12 @@ internal partial class TournamentData
                 @f.hsj.fpl((double)num, -1);
                 Localizer.dbr(a, ref b, c, ref d, ref e);
                 num = @f.hsj.fpg(-1);
-                Assert.dyg(num >= 0 && num < num8, string.Empty);
+                Assert.IsTrue(num >= 0 && num < num8, string.Empty);
                 num = conflit[num];
             }
             else if (num2 == 1 && num3 == 1)
             {
-                Assert.dyg(!flag, string.Empty);
+                Assert.IsTrue(!flag, string.Empty);
                 int pos = this.GetPlayer(num).Compet[num2].Rank[(int)((sbyte)en)][num3].Pos;
                 int pos2 = this.GetPlayer(num).Compet[num2].Rank[(int)((sbyte)en)][0].Pos;
                 int j;
@@ -646,7 +646,7 @@ internal partial class TournamentData
                 for (j = 0; j < this.EntryLimit; j++)
                 {
                     int num11 = (int)this.ActiveIndices[j];
-                    Assert.dyg(num11 != -1, string.Empty);
+                    Assert.IsTrue(num11 != -1, string.Empty);
                     PlayerState fn = this.GetPlayer(num11);
                     TournamentData.PlayerRank bm = fn.Compet[num2].Rank[(int)((sbyte)en)][num3];
                     TournamentData.PlayerRank bm2 = fn.Compet[num2].Rank[(int)((sbyte)en)][0];
@@ -767,7 +767,7 @@ internal partial class TournamentData
                         }
                     }
                 }
-                Assert.dyg(num9 != -1, string.Empty);
+                Assert.IsTrue(num9 != -1, string.Empty);
                 num = num9;
             }
             else
@@ -775,13 +775,13 @@ internal partial class TournamentData
                 num = this.GetPlayer(num).Compet[num2].Rank[(int)((sbyte)en)][num3].Index;
                 if (num == -1)
                 {
-                    Assert.dyg(false, string.Empty);
+                    Assert.IsTrue(false, string.Empty);
                     num = (int)this.DrawResultsTable[0][0].Grid[(int)((sbyte)en)][num2][num3];
                 }
                 @f.hsj.fpl((double)num, -1);
                 Localizer.dbr(a, ref b, c, ref d, ref e);
                 num = @f.hsj.fpg(-1);
-                Assert.dyg(num >= 0 && num < this.NbRoundsLimit, string.Empty);
+                Assert.IsTrue(num >= 0 && num < this.NbRoundsLimit, string.Empty);
                 num = Mathf.Clamp(num, 0, this.NbRoundsLimit);
                 num = (int)this.DrawResultsTable[0][num].Grid[(int)((sbyte)en)][num2][num3];
                 if (flag2)

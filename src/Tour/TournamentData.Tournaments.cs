@@ -289,7 +289,7 @@ partial class TournamentData
 		}
 		internal void SaveBits(ArchiveStream archive, int setCount)
 		{
-			Assert.dyg(Winner != -1, string.Empty);
+			Assert.IsTrue(Winner != -1, string.Empty);
 			int k = ((byte)Flags & 7) + ((Winner & 3) << 3) + (Extra << 5);
 			archive.dqb((int)((byte)k), 0, true);
 			for (int i = 0; i < setCount; i++)

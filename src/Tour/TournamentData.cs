@@ -989,14 +989,14 @@ internal partial class TournamentData
         }
         else
         {
-            Assert.dyg(index < Squads[squad].NbPlayers, string.Empty);
+            Assert.IsTrue(index < Squads[squad].NbPlayers, string.Empty);
         }
 
         while (index >= Squads[squad].NbPlayers)
         {
             index -= Squads[squad].NbPlayers;
             squad++;
-            Assert.dyg(squad < 1, string.Empty);
+            Assert.IsTrue(squad < 1, string.Empty);
             if (squad >= 1)
             {
                 return -1;
@@ -1014,7 +1014,7 @@ internal partial class TournamentData
 
     internal CoachData.PlayerState GetTourDraw(PlayerState player)
     {
-        Assert.dyg(player.Human, string.Empty);
+        Assert.IsTrue(player.Human, string.Empty);
         return Squads[player.CoachNum].Players[(int)player.Fitness];
     }
 
@@ -1087,7 +1087,7 @@ internal partial class TournamentData
                     continue;
                 }
 
-                Assert.dyg(DrawSlots[(int)kind][i].Losses != -1, string.Empty);
+                Assert.IsTrue(DrawSlots[(int)kind][i].Losses != -1, string.Empty);
                 if (!GetPlayer(DrawSlots[(int)kind][i].Wins).Active || !GetPlayer(DrawSlots[(int)kind][i].Losses).Active)
                 {
                     DrawSlots[(int)kind][i].Losses = -1;
@@ -1098,14 +1098,14 @@ internal partial class TournamentData
             ArrayUtil.Fill<sbyte>(SlotMarks, -1, -1);
         }
 
-        Assert.dyg(MaxSlots <= NbRoundsLimit, string.Empty);
+        Assert.IsTrue(MaxSlots <= NbRoundsLimit, string.Empty);
         int maxBest = Telemetry.SaveStore.GetInt(TourNames[CurrentBank2], kind != TourKind.Senior ? "NbBestTrnJuniorD" : "NbBestTrnD", 11, true);
         ContractFlag countedFlag = kind == TourKind.Junior ? ContractFlag.JuniorCounted : ContractFlag.Counted;
         ContractFlag mandatoryFlag = kind == TourKind.Junior ? ContractFlag.JuniorMandatory : ContractFlag.Mandatory;
         for (i = 0; i < EntryLimit; i++)
         {
             int playerNum = ActiveIndices[i];
-            Assert.dyg(playerNum != -1, string.Empty);
+            Assert.IsTrue(playerNum != -1, string.Empty);
             PlayerState player = GetPlayer(playerNum);
             CompetitorSlot compet = player.Compet[1];
             global::MatchState[] results = sb(playerNum).CourtTiles[1];
@@ -1129,7 +1129,7 @@ internal partial class TournamentData
                     }
                 }
 
-                Assert.dyg(j < MaxSlots, string.Empty);
+                Assert.IsTrue(j < MaxSlots, string.Empty);
                 if (j == MaxSlots)
                 {
                     continue;
@@ -1137,7 +1137,7 @@ internal partial class TournamentData
 
                 DrawSlot found = DrawSlots[(int)kind][slotIndex];
                 partner = (found.Wins == playerNum) ? found.Losses : found.Wins;
-                Assert.dyg(found.Wins == playerNum || found.Losses == playerNum, string.Empty);
+                Assert.IsTrue(found.Wins == playerNum || found.Losses == playerNum, string.Empty);
             }
             else
             {
@@ -1188,7 +1188,7 @@ internal partial class TournamentData
                 }
                 else
                 {
-                    Assert.dyg(!secondPass, string.Empty);
+                    Assert.IsTrue(!secondPass, string.Empty);
                     drawSlot.Reset();
                     drawSlot.Wins = (short)playerNum;
                     drawSlot.Losses = results[entryWeek].Partner;
@@ -1236,7 +1236,7 @@ internal partial class TournamentData
 
                         if (category.ForcedRank && !results[k].Has(ContractFlag.Played))
                         {
-                            Assert.dyg(results[k].Points[(int)kind][1] >= 0, string.Empty);
+                            Assert.IsTrue(results[k].Points[(int)kind][1] >= 0, string.Empty);
                             if (results[k].Partner == partner)
                             {
                                 drawSlot.TotalPoint += (ushort)(results[k].Points[(int)kind][1] + results[k].Faults[(int)kind][1]);
@@ -1284,7 +1284,7 @@ internal partial class TournamentData
                 }
 
                 bestLeft -= dropCount;
-                Assert.dyg(kind != TourKind.Senior || bestLeft >= (m_WTA ? 2 : 5), string.Empty);
+                Assert.IsTrue(kind != TourKind.Senior || bestLeft >= (m_WTA ? 2 : 5), string.Empty);
                 for (j = 0; j < bestLeft; j++)
                 {
                     int bestPoints = 0;
@@ -1298,7 +1298,7 @@ internal partial class TournamentData
                                 if (k != weekCount - 1 || results[k].Has(ContractFlag.Played))
                                 {
                                     int points = results[k].Points[(int)kind][1] + results[k].Faults[(int)kind][1];
-                                    Assert.dyg(points >= 0, string.Empty);
+                                    Assert.IsTrue(points >= 0, string.Empty);
                                     if (!results[k].HasFor(countedFlag, SetMode.Current) && points > bestPoints)
                                     {
                                         bestPoints = points;
@@ -1333,13 +1333,13 @@ internal partial class TournamentData
                         {
                             if (DrawSlots[(int)kind][j].TotalPoint < minPoints)
                             {
-                                Assert.dyg(DrawSlots[(int)kind][j].Wins != -1, string.Empty);
+                                Assert.IsTrue(DrawSlots[(int)kind][j].Wins != -1, string.Empty);
                                 minPoints = (int)DrawSlots[(int)kind][j].TotalPoint;
                                 minIndex = j;
                             }
                         }
 
-                        Assert.dyg(minIndex != -1, string.Empty);
+                        Assert.IsTrue(minIndex != -1, string.Empty);
                         if (DrawSlots[(int)kind][minIndex].TotalPoint < drawSlot.TotalPoint)
                         {
                             DrawSlots[(int)kind][minIndex].CopyFrom(drawSlot);
@@ -1370,7 +1370,7 @@ internal partial class TournamentData
                     if (DrawResultsTable[0][last].Grid[(int)kind][1][1] != -1)
                     {
                         DrawSlot moved = DrawSlots[(int)kind][DrawResultsTable[0][last].Grid[(int)kind][1][1]];
-                        Assert.dyg(moved.Wins != -1, string.Empty);
+                        Assert.IsTrue(moved.Wins != -1, string.Empty);
                         Telemetry.dkh(ref DrawResultsTable[0][i].Grid[(int)kind][1][1], ref DrawResultsTable[0][last].Grid[(int)kind][1][1]);
                         last--;
                         break;
@@ -1395,7 +1395,7 @@ internal partial class TournamentData
                 break;
             }
 
-            Assert.dyg((uint)slotIndex < 200u, string.Empty);
+            Assert.IsTrue((uint)slotIndex < 200u, string.Empty);
             DrawSlot current = DrawSlots[(int)kind][slotIndex];
             current.Pos = (short)i;
             if (i != 0)
@@ -1418,7 +1418,7 @@ internal partial class TournamentData
 
             PlayerState first = GetPlayer(current.Wins);
             PlayerState second = GetPlayer(current.Losses);
-            Assert.dyg(first != null && first.Compet != null && second != null && second.Compet != null, string.Empty);
+            Assert.IsTrue(first != null && first.Compet != null && second != null && second.Compet != null, string.Empty);
             CompetitorSlot firstCompet = first.Compet[1];
             CompetitorSlot secondCompet = second.Compet[1];
             int firstPos = current.Pos;
@@ -1430,7 +1430,7 @@ internal partial class TournamentData
 
             if (firstPos < firstCompet.Rank[(int)kind][1].Pos || firstCompet.Rank[(int)kind][1].Pos == -1)
             {
-                Assert.dyg(firstCompet.Rank[(int)kind][1].Pos == -1, string.Empty);
+                Assert.IsTrue(firstCompet.Rank[(int)kind][1].Pos == -1, string.Empty);
                 firstCompet.Rank[(int)kind][1].Pos = (short)firstPos;
                 firstCompet.Rank[(int)kind][1].TotalPoint = current.TotalPoint;
                 if (firstCompet.CareerArchived)
@@ -1453,7 +1453,7 @@ internal partial class TournamentData
 
             if (secondPos < secondCompet.Rank[(int)kind][1].Pos || secondCompet.Rank[(int)kind][1].Pos == -1)
             {
-                Assert.dyg(secondCompet.Rank[(int)kind][1].Pos == -1, string.Empty);
+                Assert.IsTrue(secondCompet.Rank[(int)kind][1].Pos == -1, string.Empty);
                 secondCompet.Rank[(int)kind][1].Pos = (short)secondPos;
                 secondCompet.Rank[(int)kind][1].TotalPoint = current.TotalPoint;
                 if (secondCompet.CareerArchived)
@@ -1514,7 +1514,7 @@ internal partial class TournamentData
                     break;
                 }
 
-                Assert.dyg(DrawSlots[(int)kind][slot].Wins != -1, string.Empty);
+                Assert.IsTrue(DrawSlots[(int)kind][slot].Wins != -1, string.Empty);
             }
 
             count = j;
@@ -1597,7 +1597,7 @@ internal partial class TournamentData
         if (partnerNum != -1)
         {
             PlayerState partner = GetPlayer(partnerNum);
-            Assert.dyg(IsHuman(partnerNum), string.Empty);
+            Assert.IsTrue(IsHuman(partnerNum), string.Empty);
             partnerEntries = Squads[partner.CoachNum].Players[(int)partner.Fitness].Tournaments;
         }
 
