@@ -51,7 +51,7 @@ partial class AnimationTrack
         this.Anim = a;
         this.Delay = -c;
         this.Playback.State = this.Anim;
-        this.Playback.Offset = -c.cyh();
+        this.Playback.Offset = -c.ToFloat();
         this.Playback.Looping = b;
         this.Playback.StartTime = CGameTe.dao;
         if (this.Anim == this.PreviousState)

@@ -34,7 +34,7 @@ namespace n
             bool wasWaiting = aes == global::Difficulty2.xu;
             if (resetTimer || aes != global::Difficulty2.xu || NextPointTime < global::CGameTe.dao)
             {
-                NextPointTime = (global::CGameTe.dao + 2000).cxs();
+                NextPointTime = (global::CGameTe.dao + 2000).ToInt();
                 if (lo == global::ActionCode.wf)
                 {
                     NextPointTime += 500;
@@ -206,7 +206,7 @@ namespace n
             aes = global::Difficulty2.xv;
             CCourt court = this;
             delay = global::CGameTe.dao + 1000;
-            court.NextPointTime = delay.cxs();
+            court.NextPointTime = delay.ToInt();
             global::CGameTe.LogLocalized("ChangeOfEnds", new object[0]);
             CrowdSound.Negate();
         }
@@ -282,11 +282,11 @@ namespace n
                 CallDeadline = -1;
                 if (global::Voice.igk != (UnityEngine.Object)null)
                 {
-                    CallDeadline = global::CGameTe.dao.cxs() + (int)(global::Voice.igk.length * 1000f);
+                    CallDeadline = global::CGameTe.dao.ToInt() + (int)(global::Voice.igk.length * 1000f);
                 }
                 if (CallDeadline < 0)
                 {
-                    CallDeadline = (global::CGameTe.dao + (2 + LeftScore * global::FixedConst.cym(5)) * 1000).cxs();
+                    CallDeadline = (global::CGameTe.dao + (2 + LeftScore * global::FixedConst.cym(5)) * 1000).ToInt();
                 }
                 ClockScale = LeftScore;
             }
@@ -464,7 +464,7 @@ namespace n
                     }
                     else if (CheatBuffer == "mtwin" && CurrentSet2 < HomeSide * 2 - 1)
                     {
-                        NextPointTime = (global::CGameTe.dao + 2000).cxs();
+                        NextPointTime = (global::CGameTe.dao + 2000).ToInt();
                         aes = global::Difficulty2.xu;
                         PrevPrevPlayer = PrevPrevPlayer - 1 & 3;
                         PrevPlayer = PrevPlayer - 1 & 3;

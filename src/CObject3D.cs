@@ -88,7 +88,7 @@ namespace n
 
         internal static Vector3 ToWorldScaled(Point3 a)
         {
-            return new Vector3(a.x.cyh(), a.z.cyh(), a.y.cyh()) * 0.01f;
+            return new Vector3(a.x.ToFloat(), a.z.ToFloat(), a.y.ToFloat()) * 0.01f;
         }
 
         internal void SetLocalPosition(Vector3 a)

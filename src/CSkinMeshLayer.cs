@@ -137,7 +137,7 @@ namespace n
             }
             if (this.Character.Midpoint)
             {
-                int num = this.Character.Midpoint.cxs() & 4095;
+                int num = this.Character.Midpoint.ToInt() & 4095;
                 if (num >= 2048)
                 {
                     num -= 4096;

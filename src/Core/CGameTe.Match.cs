@@ -38,7 +38,7 @@ internal partial class CGameTe
 	// The steps of the game clock so far.
 	internal static int FrameCount
 	{
-		get { return (dao / eyp).cxs(); }
+		get { return (dao / eyp).ToInt(); }
 	}
 
 	// Starts the sound of action a at pan b (x/16, -10000: none), positional when c, after d steps, variant e (-1: any),

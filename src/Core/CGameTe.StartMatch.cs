@@ -88,11 +88,11 @@ internal partial class CGameTe
 			court.PlayerNames[i] = player.fso.Name;
 			for (int k = 0; k < 42; k++)
 			{
-				player.Tuning[k] = Fixed.cya(player.fso.Skill[k]);
+				player.Tuning[k] = Fixed.FromDouble(player.fso.Skill[k]);
 			}
 			// As LoadProfile takes them from the bank (without its options file).
-			player.Gains[31] = Fixed.cya(player.fso.Talent[31]);
-			player.Gains[32] = Fixed.cya(player.fso.Talent[32]);
+			player.Gains[31] = Fixed.FromDouble(player.fso.Talent[31]);
+			player.Gains[32] = Fixed.FromDouble(player.fso.Talent[32]);
 			court.LoadPlayer(i);
 			player.ResetMatchStats();
 			// As a new player starts his first point (PrepareServe: Reset's SimulateRace, the receiver's anchor, the run):

@@ -118,7 +118,7 @@ namespace n {
                 global::PlayerController player = this.Players[i];
                 player.TransformBonePoint(player.LeftArm, new global::Point3(global::FixedConst.hlc, 10 * player.Aggressiveness, global::FixedConst.hlc), out camPos);
                 if (player.Behavior.Anim == global::AnimState.bar) {
-                    camPos.x = player.PosX.cyh();
+                    camPos.x = player.PosX.ToFloat();
                 }
                 if ((int)player.Circuit > 0f) {
                     mirror = -1f;
@@ -129,7 +129,7 @@ namespace n {
                     camPos.y += offset * (int)player.Circuit;
                     if (this.Ball.fei < 2 && !this.Ball.m_Hidden) {
                         if (this.Ball.y * player.Circuit > player.PosY * player.Circuit + 50) {
-                            offset = Mathf.Clamp(this.Ball.y.cyh() + (offset * 1.5f + 200f) * (int)player.Circuit, -2000f, 2000f);
+                            offset = Mathf.Clamp(this.Ball.y.ToFloat() + (offset * 1.5f + 200f) * (int)player.Circuit, -2000f, 2000f);
                             camPos.y = offset;
                         } else if (this.Ball.z > 300 && this.aes != default(global::Difficulty2)) {
                             camPos.y += offset * 0.5f * (int)player.Circuit;
@@ -274,11 +274,11 @@ namespace n {
                         offsetLimit *= 1.5f;
                     }
                     if (!doubles || front.bhz != default(global::CarClass)) {
-                        followX = front.PosX.cyh();
+                        followX = front.PosX.ToFloat();
                     } else if (back.bhz != default(global::CarClass)) {
-                        followX = back.PosX.cyh();
+                        followX = back.PosX.ToFloat();
                     } else {
-                        followX = (front.PosX + back.PosX).cyh() * 0.5f;
+                        followX = (front.PosX + back.PosX).ToFloat() * 0.5f;
                         offsetLimit *= 0.1f;
                     }
                     followX = Mathf.MoveTowards(followX, 0f, offsetLimit);
@@ -301,13 +301,13 @@ namespace n {
                             point = global::FixedConst.cyr(ref predicted);
                         }
                         point.z = 0f;
-                        if ((int)p.Circuit * side > 0f || (Mathf.Abs(camera.cyr.z) * 0.8f < global::MathUtil.cwo(p.PosY).cxs() && camera.cyr.y > (p.Gains[33] << 1).cxs())) {
-                            point.z = p.Gains[33].cyh();
+                        if ((int)p.Circuit * side > 0f || (Mathf.Abs(camera.cyr.z) * 0.8f < global::MathUtil.cwo(p.PosY).ToInt() && camera.cyr.y > (p.Gains[33] << 1).ToInt())) {
+                            point.z = p.Gains[33].ToFloat();
                         }
                         if ((int)p.Circuit < 0f) {
-                            point.y = Mathf.Min(point.y, p.PosY.cyh());
+                            point.y = Mathf.Min(point.y, p.PosY.ToFloat());
                         } else {
-                            point.y = Mathf.Max(point.y, p.PosY.cyh());
+                            point.y = Mathf.Max(point.y, p.PosY.ToFloat());
                         }
                         global::Telemetry.dkh<float>(ref point.y, ref point.z);
                         viewPoint = view.MultiplyPoint3x4(point);
@@ -324,7 +324,7 @@ namespace n {
                         minDir.y = Mathf.Min(minDir.y, projected.y);
                         maxDir.y = Mathf.Max(maxDir.y, projected.y);
                         if ((int)p.Circuit * side < 0f) {
-                            nearestY = Mathf.Min(p.PosY.cyh() * side, nearestY);
+                            nearestY = Mathf.Min(p.PosY.ToFloat() * side, nearestY);
                             viewPoint.Normalize();
                             focusDir += viewPoint;
                         }
@@ -359,10 +359,10 @@ namespace n {
                             projected.y = viewPoint.y;
                             projected.z = viewPoint.z;
                             projected.Normalize();
-                            if (pointKind == 2 || this.Ball.y.cyh() * side < nearestY - 50f) {
+                            if (pointKind == 2 || this.Ball.y.ToFloat() * side < nearestY - 50f) {
                                 if (projected.y > -camera.fip[1] || this.Ball.fei <= 2) {
-                                    if ((int)this.Ball.feg == 0 || (int)this.Ball.feg * this.Ball.biv.y.cyh() > 0f) {
-                                        if (this.Ball.y.cyh() * side < nearestY - 50f) {
+                                    if ((int)this.Ball.feg == 0 || (int)this.Ball.feg * this.Ball.biv.y.ToFloat() > 0f) {
+                                        if (this.Ball.y.ToFloat() * side < nearestY - 50f) {
                                             smoothY = 0.92f;
                                         }
                                         minDir.y = Mathf.Min(minDir.y, projected.y);
@@ -499,7 +499,7 @@ namespace n {
                     global::PlayerController current = this.Players[this.CurrentPlayer];
                     global::Point3 currentPos;
                     current.cbi(out currentPos, global::FixedConst.cyk(50), true);
-                    this.ToScreenPoint(camera, currentPos.x.cyh(), currentPos.y.cyh(), 0f, out screenX, out screenY);
+                    this.ToScreenPoint(camera, currentPos.x.ToFloat(), currentPos.y.ToFloat(), 0f, out screenX, out screenY);
                     RightCourtTexture.doo(LeftCourtTexture);
                     smoothX = (smoothY = 0.98f);
                 } else {
@@ -513,15 +513,15 @@ namespace n {
                         if (q.Car.Soul != default(global::SoulKind)) {
                             global::Point3 qPos;
                             float height = 0f;
-                            if ((int)q.Circuit * side > 0f || Mathf.Abs(camera.cyr.z) < global::MathUtil.cwo(q.PosY).cyh()) {
-                                height = q.Gains[33].cyh();
+                            if ((int)q.Circuit * side > 0f || Mathf.Abs(camera.cyr.z) < global::MathUtil.cwo(q.PosY).ToFloat()) {
+                                height = q.Gains[33].ToFloat();
                             }
                             if (global::CGameTe.eya.bjq) {
                                 qPos = q.CarPosition;
                             } else {
                                 q.cbi(out qPos, global::FixedConst.cyk(50), true);
                             }
-                            this.ToScreenPoint(camera, qPos.x.cyh(), qPos.y.cyh(), height, out screenX, out screenY);
+                            this.ToScreenPoint(camera, qPos.x.ToFloat(), qPos.y.ToFloat(), height, out screenX, out screenY);
                             RightCourtTexture.ijk = Mathf.Min(screenX, RightCourtTexture.ijk);
                             RightCourtTexture.ijm = Mathf.Max(screenX, RightCourtTexture.ijm);
                             RightCourtTexture.ijl = Mathf.Min(screenY, RightCourtTexture.ijl);
@@ -529,7 +529,7 @@ namespace n {
                             if ((int)q.Circuit * side < 0f) {
                                 minX = Mathf.Min(screenX, minX);
                                 maxX = Mathf.Max(screenX, maxX);
-                                nearY = Mathf.Min(q.PosY.cyh() * side, nearY);
+                                nearY = Mathf.Min(q.PosY.ToFloat() * side, nearY);
                                 sumX += screenX;
                                 count += 1f;
                             }
@@ -557,10 +557,10 @@ namespace n {
                             }
                             if (pointKind != 0) {
                                 this.ToScreenPoint(camera, ballScreen.x, ballScreen.y, Mathf.Max(0f, ballScreen.z), out screenX, out screenY);
-                                if (pointKind == 2 || this.Ball.y.cyh() * side < nearY - 50f) {
+                                if (pointKind == 2 || this.Ball.y.ToFloat() * side < nearY - 50f) {
                                     if (screenY < 480f || this.Ball.fei <= 2) {
                                         if (this.Ball.feg * this.Ball.biv.y > 0) {
-                                            if (this.Ball.y.cyh() * side < nearY - 50f) {
+                                            if (this.Ball.y.ToFloat() * side < nearY - 50f) {
                                                 smoothY = 0.9f;
                                             }
                                             RightCourtTexture.ijk = Mathf.Min(screenX, RightCourtTexture.ijk);

@@ -673,8 +673,8 @@ namespace n
 			global::Telemetry.SaveStore.SetDouble("StatTeam2Set0", "Serv", (PrevPrevPlayer & 1) != 0 ? 0.0 : (-1.0));
 			if (aes != global::Difficulty2.Abandoned && aes != global::Difficulty2.Disconnected)
 			{
-				ElapsedSeconds[CurrentSet2] = ((global::CGameTe.dao - ServeTimer) / 1000).cxs();
-				ElapsedSeconds[5] = (global::CGameTe.dao / 1000).cxs();
+				ElapsedSeconds[CurrentSet2] = ((global::CGameTe.dao - ServeTimer) / 1000).ToInt();
+				ElapsedSeconds[5] = (global::CGameTe.dao / 1000).ToInt();
 				BonusSeconds[CurrentSet2] = ExtraMinutes - ClockOffset;
 				BonusSeconds[5] = ExtraMinutes;
 			}

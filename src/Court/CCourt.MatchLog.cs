@@ -78,7 +78,7 @@ namespace n
 							Fixed			level = player.Car.Level + player.Aggression;
 							Fixed			fraction = level - (int)level;
 							levelKey = "Level0" + (char)(54 - (int)level);
-							WriteFormatted(writer, "{0} (#{1} - {2}-{3} {4:0.0}%) ", player.fso.Name, rank, Localizer.ddo(levelKey, true, false), 10 - (int)(fraction * 10 + FixedConst.cyk(50)), player.staminaState.cyh() * 100f);
+							WriteFormatted(writer, "{0} (#{1} - {2}-{3} {4:0.0}%) ", player.fso.Name, rank, Localizer.ddo(levelKey, true, false), 10 - (int)(fraction * 10 + FixedConst.cyk(50)), player.staminaState.ToFloat() * 100f);
 						}
 						else
 						{
@@ -87,7 +87,7 @@ namespace n
 						}
 					}
 					else if (player.staminaState >= 0 && Telemetry.SaveStore.GetBool("WT_FormOfDay", "Active", false))
-						WriteFormatted(writer, "{0} ({1} - {2:0.0}%) ", player.fso.Name, rank, player.staminaState.cyh() * 100f);
+						WriteFormatted(writer, "{0} ({1} - {2:0.0}%) ", player.fso.Name, rank, player.staminaState.ToFloat() * 100f);
 					else
 						WriteFormatted(writer, "{0} ({1}) ", player.fso.Name, rank);
 
@@ -315,23 +315,23 @@ namespace n
 
 				if ((int)c.Num < 0)
 				{
-					value = d.Values[-(int)c.Num].cyh();
-					total = d.Values[-(int)c.Num].cyh() + e.Values[-(int)c.Num].cyh();
+					value = d.Values[-(int)c.Num].ToFloat();
+					total = d.Values[-(int)c.Num].ToFloat() + e.Values[-(int)c.Num].ToFloat();
 				}
 				else if ((int)c.Other < 0)
 				{
-					int							all = (e.Values[0] + e.Values[3] + e.Values[9]).cxs();
-					int							lost = (e.Values[1] + e.Values[4]).cxs();
+					int							all = (e.Values[0] + e.Values[3] + e.Values[9]).ToInt();
+					int							lost = (e.Values[1] + e.Values[4]).ToInt();
 					value = all - lost;
 					total = all;
 				}
 				else
 				{
-					value = d.Values[(int)c.Num].cyh();
-					total = d.Values[(int)c.Other].cyh();
+					value = d.Values[(int)c.Num].ToFloat();
+					total = d.Values[(int)c.Other].ToFloat();
 
 					if (c.Num == ColumnKind.bem && c.Other == ColumnKind.bel)
-						total += d.Values[9].cyh();
+						total += d.Values[9].ToFloat();
 				}
 
 				WriteCell(a, b, d.FormatRatio(value, total));
@@ -345,9 +345,9 @@ namespace n
 			{
 				float value;
 				if (c.Mode == CourtColumn.a.hs)
-					value = d.Values[(int)c.Other] ? (d.Values[(int)c.Num] / d.Values[(int)c.Other]).cyh() : 0;
+					value = d.Values[(int)c.Other] ? (d.Values[(int)c.Num] / d.Values[(int)c.Other]).ToFloat() : 0;
 				else
-					value = d.Values[(int)c.Num].cyh();
+					value = d.Values[(int)c.Num].ToFloat();
 
 				if (c.Speed)
 				{
@@ -415,7 +415,7 @@ namespace n
 				if (track.Anim != b)
 				{
 					track.Queued = b;
-					track.EndTime = Fixed.cya(Telemetry.dkc() * 0.3f);
+					track.EndTime = Fixed.FromDouble(Telemetry.dkc() * 0.3f);
 				}
 			}
 			else if (restart)
@@ -424,7 +424,7 @@ namespace n
 				track.Begin(b, false, -start, AnimState.Default);
 			}
 			else if (track.Anim != b)
-				track.Begin(b, false, Fixed.cya(Telemetry.dkc() * 0.3f), AnimState.Default);
+				track.Begin(b, false, Fixed.FromDouble(Telemetry.dkc() * 0.3f), AnimState.Default);
 		}
 
 		public void UpdateBallLine(PlayerController a)
@@ -439,7 +439,7 @@ namespace n
 				return;
 
 			Vector3							start = FixedConst.cyr(ref Ball.bsx(Ball.ffj[0], false, false).Pos);
-			if (start.y * a.PosY.cyh() < 0)
+			if (start.y * a.PosY.ToFloat() < 0)
 				return;
 
 			int								next = a.FindNextWaypoint(false, -1);
@@ -460,7 +460,7 @@ namespace n
 
 			// Add thick
 
-			float							leftWidth = a.gam.cyh(), rightWidth = a.gan.cyh();
+			float							leftWidth = a.gam.ToFloat(), rightWidth = a.gan.ToFloat();
 
 			if (a.Circuit < 0)
 			{
@@ -502,7 +502,7 @@ namespace n
 			else
 				UpdateCrowdSpeed(0);
 
-			Fixed							step = Fixed.cya(frames);
+			Fixed							step = Fixed.FromDouble(frames);
 			for (i = 0; i < 10; ++i)
 			{
 				ActorSlot					slot = (ActorSlot)i;
@@ -587,15 +587,15 @@ namespace n
 					AnimationTrack				track = Animators[10 + j];
 					AnimState					state;
 					float						distance = CallDeadline - j * 100f;
-					state = distance - CGameTe.dao.cxs() < 200 ? AnimState.bbi : AnimState.bbf;
+					state = distance - CGameTe.dao.ToInt() < 200 ? AnimState.bbi : AnimState.bbf;
 					if (track.Anim != state)
 						track.Begin(state, true, FixedConst.cyk(j * 10), AnimState.Default);
 
 					float						scale = GetLerpScale(j);
-					if (distance - CGameTe.dao.cyh() < 1000)
+					if (distance - CGameTe.dao.ToFloat() < 1000)
 						scale *= Mathf.Lerp(0.5f, 1, (distance - (int)CGameTe.dao) / 1000);
 
-					if ((int)track.Step(AnimClips, Fixed.cya(Stadium.inputAmount * scale), AnimState.yu) != 0)
+					if ((int)track.Step(AnimClips, Fixed.FromDouble(Stadium.inputAmount * scale), AnimState.yu) != 0)
 					{
 						Fixed					duration = AnimClips[AnimationTrack.ClampStateIndex(track.Anim)].FrameDuration;
 						if (track.Delay >= duration)

@@ -63,7 +63,7 @@ namespace n
 				Localizer.MatchStat sounds = Localizer.dbs("Sounds/" + language, (ResourceHandle)null);
 				if (sounds.Count > 0)
 				{
-					int index = (random * sounds.Count).cxs();
+					int index = (random * sounds.Count).ToInt();
 					this.Label = language + sounds.huo[index].gc;
 					return;
 				}
@@ -79,7 +79,7 @@ namespace n
 				Localizer.MatchStat usSounds = Localizer.dbs("Sounds/UmpireUS_", (ResourceHandle)null);
 				Localizer.MatchStat ukSounds = Localizer.dbs("Sounds/UmpireUK_", (ResourceHandle)null);
 				int total = usSounds.Count + ukSounds.Count;
-				int index = (random * total).cxs();
+				int index = (random * total).ToInt();
 				if (index < usSounds.Count)
 				{
 					this.Label = "UmpireUS_" + usSounds.huo[index].gc;
@@ -289,7 +289,7 @@ namespace n
 					this.Players[num].Reset(true);
 					num++;
 				}
-				this.NextPointTime = (CGameTe.dao + 500).cxs();
+				this.NextPointTime = (CGameTe.dao + 500).ToInt();
 				this.aes = Difficulty2.xu;
 				this.Ball.bsr();
 				this.Ball.biv.x = (this.Ball.biv.y = (this.Ball.biv.z = (Fixed)0));
@@ -387,7 +387,7 @@ namespace n
 						{
 							player.cornerForce = ratio * scaledGap / player.recoveryRate;
 						}
-						player.effortRatio += player.cornerForce.cyh() * 50f;
+						player.effortRatio += player.cornerForce.ToFloat() * 50f;
 					}
 					else
 					{
@@ -465,7 +465,7 @@ namespace n
 					{
 						Fixed gain = MathUtil.Max(FixedConst.hlc, (amount - player.sprintLimit) * player.baseDrag);
 						player.pushForce = MathUtil.Min(FixedConst.cyk(75), player.pushForce + gain);
-						player.effortRatio += 100f * gain.cyh();
+						player.effortRatio += 100f * gain.ToFloat();
 					}
 				}
 			}
@@ -482,7 +482,7 @@ namespace n
 			Fixed depth = MathUtil.cwp(MathUtil.cwo(player.PosY), minimum, FixedConst.cyi(1689));
 			if (!partner)
 			{
-				player.LevelTable[this.Outcome] = depth.cxs();
+				player.LevelTable[this.Outcome] = depth.ToInt();
 				if (this.PlayerActive[player.ActiveSide & 1])
 				{
 					this.AdjustBallTarget(true);
@@ -491,7 +491,7 @@ namespace n
 			}
 			else
 			{
-				player.fvk[this.Outcome] = depth.cxs();
+				player.fvk[this.Outcome] = depth.ToInt();
 			}
 		}
 
@@ -525,7 +525,7 @@ namespace n
 					if (this.SetScores[this.CurrentSet2][0] + this.SetScores[this.CurrentSet2][1] <= 1 && this.FaultCounts[0] + this.FaultCounts[1] == 0 && (current.Car.Soul == SoulKind.Human || partner.Car.Soul == SoulKind.Human))
 					{
 						Telemetry.SaveStore.SetString("Intern", "IGM_Param1", ((current.Car.Soul == SoulKind.Human) ? current : partner).fso.Name);
-						this.NextPointTime = (CGameTe.dao + 10000).cxs();
+						this.NextPointTime = (CGameTe.dao + 10000).ToInt();
 						this.oq = GameState.ym;
 					}
 				}
@@ -632,11 +632,11 @@ namespace n
 		internal void UpdateDistanceDisplay(PlayerController player = null)
 		{
 			this.BallDistance = this.Ball.fdy.cnq() * FixedConst.cym(36);
-			CGameTe.eyx.cjx((double)((int)(this.BallDistance.cyh() * 0.621f + 0.5f)));
-			CGameTe.eyw.cjx((double)((int)(this.BallDistance.cyh() + 0.5f)));
+			CGameTe.eyx.cjx((double)((int)(this.BallDistance.ToFloat() * 0.621f + 0.5f)));
+			CGameTe.eyw.cjx((double)((int)(this.BallDistance.ToFloat() + 0.5f)));
 			if (player != null)
 			{
-				player.eyv.cjx((double)Mathf.Round(this.BallDistance.cyh() * (CGameTe.eu.cjv() ? 0.621f : 1f)));
+				player.eyv.cjx((double)Mathf.Round(this.BallDistance.ToFloat() * (CGameTe.eu.cjv() ? 0.621f : 1f)));
 			}
 		}
 
@@ -866,7 +866,7 @@ namespace n
 					}
 				}
 			}
-			int reach = global::n.CCourt.DiveAnimationSet.cxs();
+			int reach = global::n.CCourt.DiveAnimationSet.ToInt();
 			if ((int)this.Ball.feg != 0)
 			{
 				if (this.PlayerActive[side])

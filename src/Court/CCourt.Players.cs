@@ -13,14 +13,14 @@ namespace n
         // qq: how far it lies toward the next one (as TournamentData.SetTrainingRating).
         internal int py
         {
-            get { return 37 + Mathf.Clamp(Mathf.RoundToInt((qk.cyh() + 1f) * 2f), 0, 4); }
+            get { return 37 + Mathf.Clamp(Mathf.RoundToInt((qk.ToFloat() + 1f) * 2f), 0, 4); }
         }
 
         internal global::Fixed qq
         {
             get
             {
-                float level = (qk.cyh() + 1f) * 2f - (py - 37);
+                float level = (qk.ToFloat() + 1f) * 2f - (py - 37);
                 return Mathf.Abs(level) < 0.2f ? (global::Fixed)0 : (global::Fixed)level;
             }
         }

@@ -199,7 +199,7 @@ namespace n
 					Vector3 localPosition = Vector3.zero;
 					if ((int)role < 3)
 					{
-						localPosition.x = ((!active) ? CCourt.BaseReachDistance : CCourt.LineMarkerRight).cyh() * ((float)((int)role - 1));
+						localPosition.x = ((!active) ? CCourt.BaseReachDistance : CCourt.LineMarkerRight).ToFloat() * ((float)((int)role - 1));
 						localPosition.y = this.Stadium.GetMaxHeight(k >= 5);
 					}
 					else
@@ -345,7 +345,7 @@ namespace n
 				this.NetObject = new CObject3D(netName, CObject3D.MaterialMode.dcd, false);
 			}
 			this.SetHudElement(this.NetObject, CCourt.HudElement.jh, "NetSkin", "Nets");
-			float netWidthScale = Telemetry.SaveStore.GetFloat(this.Stadium.stadiumName, "NetWidthScale", (this.ActiveSlot != 0) ? ((CCourt.IdleAnimationSet.cyh() + 10f) / (CCourt.DoublesWidth.cyh() + 10f)) : 1f);
+			float netWidthScale = Telemetry.SaveStore.GetFloat(this.Stadium.stadiumName, "NetWidthScale", (this.ActiveSlot != 0) ? ((CCourt.IdleAnimationSet.ToFloat() + 10f) / (CCourt.DoublesWidth.ToFloat() + 10f)) : 1f);
 			this.NetObject.Transform.localScale = new Vector3(netWidthScale, 1f, 1f);
 
 			if (this.Stadium.HasDefinition())
@@ -742,14 +742,14 @@ namespace n
 			{
 				1189f,
 				640f,
-				CCourt.BaseReachDistance.cyh(),
-				CCourt.LineMarkerRight.cyh(),
+				CCourt.BaseReachDistance.ToFloat(),
+				CCourt.LineMarkerRight.ToFloat(),
 				1167f,
 				-1f
 			};
 			if (singles)
 			{
-				lengths[3] = CCourt.BaseReachDistance.cyh();
+				lengths[3] = CCourt.BaseReachDistance.ToFloat();
 			}
 
 			int[][] crossLines = new int[][]
@@ -1065,7 +1065,7 @@ namespace n
 		//
 		internal HudEvent ProcessHudEvent(HudEvent hudEvent, float value = 0f, int ballIndex = 0, bool suppress = true)
 		{
-			suppress &= (this.BallX + 3000f) > CGameTe.dao.cyh();
+			suppress &= (this.BallX + 3000f) > CGameTe.dao.ToFloat();
 			if (hudEvent == HudEvent.bdk)
 			{
 				ballIndex = 1;
@@ -1134,7 +1134,7 @@ namespace n
 			{
 				return hudEvent;
 			}
-			this.BallX = CGameTe.dao.cyh();
+			this.BallX = CGameTe.dao.ToFloat();
 			Telemetry.SaveStore.SetDouble("Intern", "HudInfo", (double)hudEvent);
 			Telemetry.SaveStore.SetDouble("Intern", "HudNbBall", (double)value);
 			Telemetry.SaveStore.SetDouble("Intern", "HudBallRed", (double)ballIndex);
@@ -1166,9 +1166,9 @@ namespace n
 				}
 				else
 				{
-					display.fyq.cjx((double)MathUtil.cwp(player.fatigue, FixedConst.hlc, FixedConst.hld).cyh());
-					display.fyr.cjx((double)(Mathf.Sqrt(player.ReferenceHeight.cyh()) * Mathf.Lerp(TournamentData.LevelMultipliers[0, 1], 1f, 2f * (float)(player.GetStrategy(ModifierKind.EnergySaving) - 50) * 0.01f)));
-					display.fys.cjx((double)player.Tuning[24].cyh());
+					display.fyq.cjx((double)MathUtil.cwp(player.fatigue, FixedConst.hlc, FixedConst.hld).ToFloat());
+					display.fyr.cjx((double)(Mathf.Sqrt(player.ReferenceHeight.ToFloat()) * Mathf.Lerp(TournamentData.LevelMultipliers[0, 1], 1f, 2f * (float)(player.GetStrategy(ModifierKind.EnergySaving) - 50) * 0.01f)));
+					display.fys.cjx((double)player.Tuning[24].ToFloat());
 					float effort = player.effortRatio * 2f * Mathf.Lerp(1.5f, 1f, Mathf.Clamp01((player.effortRatio - 10f) / 30f));
 					display.fyt.cjx((double)effort);
 				}
@@ -1227,7 +1227,7 @@ namespace n
 				new global::hx
 				{
 					hcq = "pt",
-					gki = (int)(CGameTe.dao.cyh() / 1000f),
+					gki = (int)(CGameTe.dao.ToFloat() / 1000f),
 					Mode = global::hw.bki
 				}
 			};

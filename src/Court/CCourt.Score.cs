@@ -127,9 +127,9 @@ namespace n
                 jg(side, false);
                 return;
             }
-            ElapsedSeconds[CurrentSet2] = ((global::CGameTe.dao - ServeTimer) / 1000).cxs();
+            ElapsedSeconds[CurrentSet2] = ((global::CGameTe.dao - ServeTimer) / 1000).ToInt();
             CurrentSet2++;
-            ServeTimer = global::CGameTe.dao.cxs();
+            ServeTimer = global::CGameTe.dao.ToInt();
             ClockOffset = ExtraMinutes;
             global::CGameTe.LogLocalized("SetWon", new object[0]);
         }
@@ -141,7 +141,7 @@ namespace n
                 return;
             }
             aes = global::Difficulty2.xs;
-            NextPointTime = (global::CGameTe.dao + 3000).cxs();
+            NextPointTime = (global::CGameTe.dao + 3000).ToInt();
             PublishStats(false);
             WritePlayerStats();
             global::CGameTe.LogLocalized(forfeit ? "EOM_Retired" : "GameSetMatch", new object[0]);

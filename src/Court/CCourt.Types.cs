@@ -177,7 +177,7 @@ namespace n
             {
                 for (int i = 0; i < Values.Length; i++)
                 {
-                    global::Telemetry.SaveStore.SetDouble(section, "Stat" + i.ToString("D2"), (double)Values[i].cyh());
+                    global::Telemetry.SaveStore.SetDouble(section, "Stat" + i.ToString("D2"), (double)Values[i].ToFloat());
                 }
             }
         }

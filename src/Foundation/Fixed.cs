@@ -25,17 +25,17 @@ internal struct Fixed
 		this.vu = decimal.TryParse(text == null ? "" : text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? (long)Math.Round(d * OneRaw, MidpointRounding.AwayFromZero) : 0;
 	}
 
-	internal int cxs()
+	internal int ToInt()
 	{
 		return (int)(this.vu / OneRaw);
 	}
 
-	internal static Fixed cya(double value)
+	internal static Fixed FromDouble(double value)
 	{
 		return new Fixed((long)Math.Round((double)value * OneRaw, MidpointRounding.AwayFromZero));
 	}
 
-	internal float cyh()
+	internal float ToFloat()
 	{
 		return (float)((double)this.vu / OneRaw);
 	}
@@ -46,8 +46,8 @@ internal struct Fixed
 	}
 
 	public static implicit operator Fixed(int value) { return new Fixed(value); }
-	public static explicit operator Fixed(float value) { return Fixed.cya(value); }
-	public static explicit operator int(Fixed a) { return a.cxs(); }
+	public static explicit operator Fixed(float value) { return Fixed.FromDouble(value); }
+	public static explicit operator int(Fixed a) { return a.ToInt(); }
 	public static explicit operator bool(Fixed a) { return a.vu != 0; }
 	public static bool operator true(Fixed a) { return a.vu != 0; }
 	public static bool operator false(Fixed a) { return a.vu == 0; }

@@ -55,12 +55,12 @@ internal static class FixedConst
 
 	internal static Vector3 cyr(ref Point3 a)
 	{
-		return new Vector3(a.x.cyh(), a.y.cyh(), a.z.cyh());
+		return new Vector3(a.x.ToFloat(), a.y.ToFloat(), a.z.ToFloat());
 	}
 
 	internal static Point3 cyt(ref Vector3 a)
 	{
-		return new Point3(Fixed.cya(a.x), Fixed.cya(a.y), Fixed.cya(a.z));
+		return new Point3(Fixed.FromDouble(a.x), Fixed.FromDouble(a.y), Fixed.FromDouble(a.z));
 	}
 
 	private static long Ratio(long n, long d)

@@ -93,12 +93,12 @@ internal static class MathUtil
 
 	internal static Fixed cwv(Fixed a)
 	{
-		return Fixed.cya(Math.Log(MathUtil.F(a)));
+		return Fixed.FromDouble(Math.Log(MathUtil.F(a)));
 	}
 
 	internal static Fixed cwx(Fixed a, Fixed b)
 	{
-		return a.vu <= 0 ? new Fixed(0L) : Fixed.cya(Math.Pow(MathUtil.F(a), MathUtil.F(b)));
+		return a.vu <= 0 ? new Fixed(0L) : Fixed.FromDouble(Math.Pow(MathUtil.F(a), MathUtil.F(b)));
 	}
 
 	// Square root by integer steps on the raw value (floor).
@@ -144,22 +144,22 @@ internal static class MathUtil
 
 	internal static Fixed cxf(Fixed cosine)
 	{
-		return Fixed.cya(Math.Acos(Math.Clamp(MathUtil.F(cosine), -1.0, 1.0)) * 2048 / Math.PI);
+		return Fixed.FromDouble(Math.Acos(Math.Clamp(MathUtil.F(cosine), -1.0, 1.0)) * 2048 / Math.PI);
 	}
 
 	internal static Fixed cxh(Fixed angle)
 	{
-		return Fixed.cya(Math.Cos(MathUtil.F(angle) * Math.PI / 2048));
+		return Fixed.FromDouble(Math.Cos(MathUtil.F(angle) * Math.PI / 2048));
 	}
 
 	internal static Fixed Sin(Fixed angle)
 	{
-		return Fixed.cya(Math.Sin(MathUtil.F(angle) * Math.PI / 2048));
+		return Fixed.FromDouble(Math.Sin(MathUtil.F(angle) * Math.PI / 2048));
 	}
 
 	internal static Fixed Atan2(Fixed y, Fixed x)
 	{
-		return Fixed.cya(Math.Atan2(MathUtil.F(y), MathUtil.F(x)));
+		return Fixed.FromDouble(Math.Atan2(MathUtil.F(y), MathUtil.F(x)));
 	}
 
 	internal static Fixed Max(Fixed a, Fixed b)

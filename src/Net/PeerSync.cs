@@ -163,8 +163,8 @@ internal partial class PeerSync: NetBase
 
 		internal static void EncodeVector(ref Fixed x, ref Fixed y, float deadZone, out int direction, out int amplitude, ref float lastMagnitude, ref Fixed lastFullTime)
 		{
-			float fx = x.cyh();
-			float fy = y.cyh();
+			float fx = x.ToFloat();
+			float fy = y.ToFloat();
 			float magnitude = UnityEngine.Mathf.Min(1, UnityEngine.Mathf.Sqrt(MathUtil.cvd(fx) + MathUtil.cvd(fy)));
 			if (magnitude > deadZone)
 			{

@@ -273,7 +273,7 @@ internal partial class ActorState : ActorBase
     // The position at time a of the flight (b: the time has wrapped past its end); false when past the flight.
     internal bool bsu(Fixed a, out Point3 b, bool c, bool d)
     {
-        int step = this.fev > 0 ? (a / this.fev).cxs() : 0;
+        int step = this.fev > 0 ? (a / this.fev).ToInt() : 0;
         if (c || step >= this.fff || this.fff == 0)
         {
             b = this.cyr;

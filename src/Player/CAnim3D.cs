@@ -457,7 +457,7 @@ namespace n
 					}
 					case "baseframe:":
 						token = Telemetry.dlu(description, ref position);
-						BaseFrame = new Fixed(token).cyh() / 30f;
+						BaseFrame = new Fixed(token).ToFloat() / 30f;
 						break;
 					case "iksmoothtime:":
 					{

@@ -4,7 +4,7 @@ internal partial class CGameTe
     // A computer player's reaction: 0.2 s of steps.
     internal static int ReactionFrames
     {
-        get { return (FixedConst.cyk(20) * StepsPerSecond).cxs(); }
+        get { return (FixedConst.cyk(20) * StepsPerSecond).ToInt(); }
     }
 
     // The fade of a player's marker and mirror (s), as the animator's cross-fade.

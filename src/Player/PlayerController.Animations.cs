@@ -106,7 +106,7 @@ internal partial class PlayerController : ActorBase
 				{
 					k = 8;
 				}
-				this.el.PlayFixedTime((AnimState)k, this.dah[k].Infos[0].cyh(), 0);
+				this.el.PlayFixedTime((AnimState)k, this.dah[k].Infos[0].ToFloat(), 0);
 				this.el.Update(0f);
 				this.UpdateCamera(false);
 				Fixed cheatScale = ((Game.mc & CheatFlags.SweetSpots) != 0) ? scaleB : (Fixed)1;
@@ -123,13 +123,13 @@ internal partial class PlayerController : ActorBase
 						{
 							k,
 							(AnimState)k,
-							this.fun[k].y.cyh()
+							this.fun[k].y.ToFloat()
 						});
 					}
 				}
 				if (this.dah[k].Infos[1] != this.dah[k].Infos[0])
 				{
-					this.el.PlayFixedTime((AnimState)k, this.dah[k].Infos[1].cyh(), 0);
+					this.el.PlayFixedTime((AnimState)k, this.dah[k].Infos[1].ToFloat(), 0);
 					this.el.Update(0f);
 					this.UpdateCamera(false);
 				}
@@ -148,7 +148,7 @@ internal partial class PlayerController : ActorBase
 					UnityEngine.Vector3 spotDir;
 					this.TransformBonePoint(racket, up, out spotDir);
 					spotDir -= spotBase;
-					spotBase /= scale.cyh();
+					spotBase /= scale.ToFloat();
 					spotDir.Normalize();
 					Debug.LogFormat("===> Service Sweet Spot : copy the line(s) below to 'Service/{0}.txt' <==\n", new object[]
 					{
@@ -156,10 +156,10 @@ internal partial class PlayerController : ActorBase
 					});
 					Debug.LogFormat("SweetSpot: {0:f1} {1:f1} {2:f1} {3:f3} {4:f3} {5:f3}\n", new object[]
 					{
-						spotBase.x * this.Gains[DecayRate].cyh(),
+						spotBase.x * this.Gains[DecayRate].ToFloat(),
 						spotBase.y,
 						spotBase.z,
-						spotDir.x * this.Gains[DecayRate].cyh(),
+						spotDir.x * this.Gains[DecayRate].ToFloat(),
 						spotDir.y,
 						spotDir.z
 					});
@@ -206,7 +206,7 @@ internal partial class PlayerController : ActorBase
 			{
 				AnimState anim = (AnimState)((m != 0) ? 51 : 8);
 				Fixed time = this.dah[(int)anim].Infos[(m != 0) ? 3 : 2] + CGameTe.eyq * FixedConst.cyi(75);
-				this.el.PlayFixedTime(anim, time.cyh(), 0);
+				this.el.PlayFixedTime(anim, time.ToFloat(), 0);
 				this.el.Update(0f);
 				if (m == 0)
 				{
@@ -230,12 +230,12 @@ internal partial class PlayerController : ActorBase
 						}
 						Debug.LogFormat("HandThrow: {0:f1} {1:f1} {2:f1} {3:f3} {4:f3} {5:f3}\n", new object[]
 						{
-							this.fur.x.cyh(),
-							this.fur.y.cyh(),
-							this.fur.z.cyh(),
-							this.fus.x.cyh(),
-							this.fus.y.cyh(),
-							this.fus.z.cyh()
+							this.fur.x.ToFloat(),
+							this.fur.y.ToFloat(),
+							this.fur.z.ToFloat(),
+							this.fus.x.ToFloat(),
+							this.fus.y.ToFloat(),
+							this.fus.z.ToFloat()
 						});
 					}
 				}
@@ -256,12 +256,12 @@ internal partial class PlayerController : ActorBase
 					});
 					Debug.LogFormat("HandBounce: {0:f1} {1:f1} {2:f1} {3:f3} {4:f3} {5:f3}\n", new object[]
 					{
-						this.fuu.x.cyh(),
-						this.fuu.y.cyh(),
-						this.fuu.z.cyh(),
-						this.fuv.x.cyh(),
-						this.fuv.y.cyh(),
-						this.fuv.z.cyh()
+						this.fuu.x.ToFloat(),
+						this.fuu.y.ToFloat(),
+						this.fuu.z.ToFloat(),
+						this.fuv.x.ToFloat(),
+						this.fuv.y.ToFloat(),
+						this.fuv.z.ToFloat()
 					});
 				}
 			}
@@ -462,8 +462,8 @@ internal partial class PlayerController : ActorBase
 	internal void LoadProfile(string fileName)
 	{
 		this.fso.LoadOptions(fileName);
-		this.Gains[31] = Fixed.cya(this.fso.Talent[31]);
-		this.Gains[32] = Fixed.cya(this.fso.Talent[32]);
+		this.Gains[31] = Fixed.FromDouble(this.fso.Talent[31]);
+		this.Gains[32] = Fixed.FromDouble(this.fso.Talent[32]);
 	}
 
 	internal static void InitAnimLists()
@@ -825,7 +825,7 @@ internal partial class PlayerController : ActorBase
 		this.fatigueLimit = MathUtil.Max(FixedConst.cyi(1), this.fatigueLimit + ((this.Tuning[19] + this.Tuning[21]) / 2 - this.Tuning[34]) * FixedConst.cyi(BaseMultiplier) / 20);
 		this.ParseStrategy(this.fso.Strategy, true);
 		this.SetStrategy(ModifierKind.Effort, 100);
-		this.talentLevel = this.Tuning[31].cxs();
+		this.talentLevel = this.Tuning[31].ToInt();
 	}
 
 	internal void StartMatch()
@@ -855,8 +855,8 @@ internal partial class PlayerController : ActorBase
 		this.HasPending = false;
 		this.Penalty = (Fixed)0;
 		this.TotalCost = this.PreviousCost;
-		this.matchRecord.SetDouble("XpBoostBonus", (double)this.Scale2.cyh(), Telemetry.SaveStore);
-		this.matchRecord.SetDouble("CoachingMalusStart", (double)this.PreviousCost.cyh(), Telemetry.SaveStore);
+		this.matchRecord.SetDouble("XpBoostBonus", (double)this.Scale2.ToFloat(), Telemetry.SaveStore);
+		this.matchRecord.SetDouble("CoachingMalusStart", (double)this.PreviousCost.ToFloat(), Telemetry.SaveStore);
 		if (this.injuryMarker != null)
 		{
 			this.injuryMarker.SetActive(false);
@@ -921,7 +921,7 @@ internal partial class PlayerController : ActorBase
 			float sum = 0f;
 			for (int j = 0; j < gck[i].Length; j++)
 			{
-				sum += this.Tuning[(int)gck[i][j]].cyh();
+				sum += this.Tuning[(int)gck[i][j]].ToFloat();
 			}
 			this.skillScores[i] = Mathf.RoundToInt(sum / Mathf.Max(1, gck[i].Length));
 			if (eno[i] != null)
@@ -933,7 +933,7 @@ internal partial class PlayerController : ActorBase
 		}
 		Telemetry.SaveStore.SetDouble(key, "Skill_Total", (double)Mathf.Round(total));
 		Telemetry.SaveStore.SetULong(key, "Skill_Crc", (ulong)this.ComputeStatsCrc());
-		string form = (this.staminaState.cyh() * 100f).ToString("0.0");
+		string form = (this.staminaState.ToFloat() * 100f).ToString("0.0");
 		Telemetry.SaveStore.SetString(key, "FormOfDay", form);
 		Telemetry.SaveStore.SetString(key, "FormOfDayTip", (this.staminaState < 0) ? "100" : form);
 	}
@@ -953,14 +953,14 @@ internal partial class PlayerController : ActorBase
 				uint value;
 				if (i < 42)
 				{
-					value = (uint)(this.Tuning[i] * 2).cxs();
+					value = (uint)(this.Tuning[i] * 2).ToInt();
 				}
 				else
 				{
 					switch (i - 42)
 					{
 					case 0:
-						value = (uint)Mathf.RoundToInt(this.Gains[33].cyh());
+						value = (uint)Mathf.RoundToInt(this.Gains[33].ToFloat());
 						break;
 					case 1:
 						value = (byte)this.fso.Style;
@@ -969,7 +969,7 @@ internal partial class PlayerController : ActorBase
 						value = (uint)this.Car.AutoPos;
 						break;
 					default:
-						value = (uint)((this.Car.Level + this.Aggression) * 20).cxs();
+						value = (uint)((this.Car.Level + this.Aggression) * 20).ToInt();
 						break;
 					}
 				}

@@ -532,14 +532,14 @@ internal partial class PlayerController : ActorBase
             {
                 skidDirection = 1000;
                 skidCount = 2;
-                skidTime = CGameTe.dao.cxs();
+                skidTime = CGameTe.dao.ToInt();
             }
         }
         else
         {
             if (skidDirection == 1000)
             {
-                skidDirection = MathUtil.cxb(Velocity.x).cxs();
+                skidDirection = MathUtil.cxb(Velocity.x).ToInt();
             }
             if (direction != skidDirection)
             {
@@ -547,7 +547,7 @@ internal partial class PlayerController : ActorBase
                 {
                     if (direction == -skidDirection || direction == 0)
                     {
-                        skidCount = (MathUtil.cwo(Velocity.x) / FixedConst.cyk(220)).cxs();
+                        skidCount = (MathUtil.cwo(Velocity.x) / FixedConst.cyk(220)).ToInt();
                     }
                 }
                 skidDirection = direction;
@@ -559,8 +559,8 @@ internal partial class PlayerController : ActorBase
             {
                 float volume = Circuit * Game.Conditions.Orientation > 0 ? 0.65f : 0.9f;
                 skidCount--;
-                skidTime = CGameTe.dao.cxs();
-                Game.RequestAction(ActiveSide, false, global::ActionCode.wi, (int)(this.PosX.cyh() / 16f), true, 0, -1, volume);
+                skidTime = CGameTe.dao.ToInt();
+                Game.RequestAction(ActiveSide, false, global::ActionCode.wi, (int)(this.PosX.ToFloat() / 16f), true, 0, -1, volume);
             }
             else
             {
@@ -663,8 +663,8 @@ internal partial class PlayerController : ActorBase
     {
         Fixed bodyScale, racketScale;
         GetBoneScales(out bodyScale, out racketScale);
-        float bodyFactor = bodyScale.cyh();
-        float racketFactor = racketScale.cyh();
+        float bodyFactor = bodyScale.ToFloat();
+        float racketFactor = racketScale.ToFloat();
         if ((CGameTe.Court.mc & CheatFlags.CheatBozo) == 0)
         {
             bodyFactor = 1f / bodyFactor;

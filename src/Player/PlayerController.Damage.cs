@@ -139,7 +139,7 @@ internal partial class PlayerController : ActorBase
 		}
 		Fixed height = MathUtil.cwo(Game.Ball.cyr.y);
 		StrikeLevel level = ((height > 889) ? StrikeLevel.High : ((height > 839) ? StrikeLevel.Mid : StrikeLevel.Low));
-		float time = Game.GetTotalTime().cyh();
+		float time = Game.GetTotalTime().ToFloat();
 		for (int i = 0; i < 3; i++)
 		{
 			StrikeBucket[] buckets = StrikeBuckets[(int)strikeType][(int)level];

@@ -34,7 +34,7 @@ internal partial class PlayerController : ActorBase
 		effortRatio = 0f;
 		if (!Game.IsDoublesPair && staminaState.vu >= 0)
 		{
-			float deficit = (1f - staminaState.cyh()) * 50f;
+			float deficit = (1f - staminaState.ToFloat()) * 50f;
 			effortRatio = deficit / (fso.Skill[29] + 50f);
 			effortRatio *= 5f;
 		}
@@ -42,7 +42,7 @@ internal partial class PlayerController : ActorBase
 		{
 			pushForce = MathUtil.Min(pushLimit, (Game.Gravity - previousStats[29]) * FixedConst.hle);
 			pushForce += pushBonus;
-			effortRatio += pushForce.cyh() * 100f;
+			effortRatio += pushForce.ToFloat() * 100f;
 			if (Game.DoubleFaults[ActiveSide & 1] < Game.DoubleFaults[(ActiveSide & 1) ^ 1])
 			{
 				pushForce >>= 1;
@@ -147,7 +147,7 @@ internal partial class PlayerController : ActorBase
 		CaptureAimIkTarget();
 		if (CGameSys.m_pCurrent.m_LogGameplay >= 10)
 		{
-			UnityEngine.Debug.LogFormat("\tLastReset.{0} - GetAccl: MaxSpeed = {1:g}; Tiredness = {2:g}; AccCoeff = {3:g}; Court->HiDecl = {4:g}\n", ActiveSide, Grip.cyh(), ExtraLift.cyh(), BaseHeight.cyh(), Game.ForehandAnim.cyh());
+			UnityEngine.Debug.LogFormat("\tLastReset.{0} - GetAccl: MaxSpeed = {1:g}; Tiredness = {2:g}; AccCoeff = {3:g}; Court->HiDecl = {4:g}\n", ActiveSide, Grip.ToFloat(), ExtraLift.ToFloat(), BaseHeight.ToFloat(), Game.ForehandAnim.ToFloat());
 		}
 		CheatFlags savedFlags = Game.mc;
 		Game.mc &= ~CheatFlags.hqt;

@@ -25,7 +25,7 @@ internal partial class PlayerController : ActorBase {
 		Fixed minTime = ComputeMinTime(out reachPoint, false);
 		AnimState anim = PendingAnim;
 		AnimState bestAnim = AnimState.None;
-		int firstStep = (ball.cb * CGameTe.StepsPerSecond).cxs();
+		int firstStep = (ball.cb * CGameTe.StepsPerSecond).ToInt();
 		int bestStep = -1;
 		int bounceIndex = ball.fei != 0 ? 0 : 1;
 		int step;
@@ -102,7 +102,7 @@ internal partial class PlayerController : ActorBase {
 				}
 				int firstCandidate = step;
 				if (ball.fei == 0 && ball.ffj[0] != -1 && MathUtil.cwo(ball.bsx(ball.ffj[0], false, false).Pos.y) >= 1239) {
-					step = (ball.ffj[0] + FixedConst.cyk(BonusRate) * CGameTe.StepsPerSecond + FixedConst.cyk(HalfScale)).cxs();
+					step = (ball.ffj[0] + FixedConst.cyk(BonusRate) * CGameTe.StepsPerSecond + FixedConst.cyk(HalfScale)).ToInt();
 					if (step >= ball.fff) {
 						return false;
 					}
@@ -133,7 +133,7 @@ internal partial class PlayerController : ActorBase {
 					blend = MathUtil.Min(blend, FixedConst.cyk(80));
 				}
 				if (blend != 1) {
-					step = (ball.ffi[bounceIndex] * blend).cxs();
+					step = (ball.ffi[bounceIndex] * blend).ToInt();
 					if (ball.fei == 0) {
 						step += (int)(ball.ffj[0] * (1 - blend));
 					}
@@ -165,13 +165,13 @@ internal partial class PlayerController : ActorBase {
 							ballDepth = edgeDepth;
 						}
 						if (edgeStep > step) {
-							step = (edgeStep - (edgeStep - step) * (spread * CGameTe.NextRandomValue() + bias)).cxs();
+							step = (edgeStep - (edgeStep - step) * (spread * CGameTe.NextRandomValue() + bias)).ToInt();
 							direction = SearchStep.Rewind;
 						}
 					}
 				} else if (ownDepth < ballDepth) {
 					int minStep = ball.fei != 0 ? 0 : ball.ffj[0];
-					for (int stopStep = (step - (step - minStep) * FixedConst.cyk(35)).cxs(); edgeStep >= stopStep; edgeStep--) {
+					for (int stopStep = (step - (step - minStep) * FixedConst.cyk(35)).ToInt(); edgeStep >= stopStep; edgeStep--) {
 						Point3 backPos = ball.bsx(edgeStep, false, false).Pos;
 						Fixed backDepth = MathUtil.cwo(backPos.y);
 						if (backPos.z >= Ceiling * FixedConst.cyk(90) || backDepth < baseline) {
@@ -184,7 +184,7 @@ internal partial class PlayerController : ActorBase {
 						ballDepth = backDepth;
 					}
 					if (edgeStep < step) {
-						step = (edgeStep + (step - edgeStep) * (spread * CGameTe.NextRandomValue() + bias)).cxs();
+						step = (edgeStep + (step - edgeStep) * (spread * CGameTe.NextRandomValue() + bias)).ToInt();
 						direction = SearchStep.Rewind;
 					}
 				}
@@ -301,7 +301,7 @@ internal partial class PlayerController : ActorBase {
 					}
 					timeLeft = step * ball.fev - ball.cb;
 					Reward = timeLeft + extraTime;
-					AimMode = (step - ball.bix + 1 + extraTime / ball.fev + FixedConst.cyk(HalfScale)).cxs();
+					AimMode = (step - ball.bix + 1 + extraTime / ball.fev + FixedConst.cyk(HalfScale)).ToInt();
 					Reward = Reward * 1000 + CGameTe.dao;
 					if (AimMode < 0) {
 						Reward = (Fixed)0;
@@ -313,7 +313,7 @@ internal partial class PlayerController : ActorBase {
 					PlanPoint = planPoint;
 					Node = ball.bsx(step, false, false);
 					if (CGameSys.m_pCurrent.m_LogGameplay >= 20) {
-						UnityEngine.Debug.LogFormat("AI.{0} => Good({1}, {2}); NBFS = {3} ; Step {4} = ({5}, {6}) -> {7}", ActiveSide, AnchorPosition.x.cxs(), AnchorPosition.y.cxs(), AimMode, step, Node.Pos.x.cxs(), Node.Pos.y.cxs(), ball.bix + ball.StepOffset + step);
+						UnityEngine.Debug.LogFormat("AI.{0} => Good({1}, {2}); NBFS = {3} ; Step {4} = ({5}, {6}) -> {7}", ActiveSide, AnchorPosition.x.ToInt(), AnchorPosition.y.ToInt(), AimMode, step, Node.Pos.x.ToInt(), Node.Pos.y.ToInt(), ball.bix + ball.StepOffset + step);
 					}
 					if (AimMode >= 40) {
 						switchSide = !TryChangeLane(true);
@@ -323,7 +323,7 @@ internal partial class PlayerController : ActorBase {
 						if (facing == Facing.Forehand && sidePref < 0 || facing == Facing.Backhand && sidePref > 0) {
 							Fixed margin = cost - FixedConst.cyk(5) - FixedConst.cyk(DecayRate) * (1 - ScaledBand(BalanceConfig.Agility, true));
 							if (margin > FixedConst.cyk(DecayRate) * (1 - UnityEngine.Mathf.Abs(sidePref) * FixedConst.hle)) {
-								AnimState altAnim = (AnimState)(facing == Facing.Forehand ? 3 + Gains[31].cxs() : Gains[32].cxs());
+								AnimState altAnim = (AnimState)(facing == Facing.Forehand ? 3 + Gains[31].ToInt() : Gains[32].ToInt());
 								candidate = AnchorPosition;
 								candidate.x += GetBodyOffset(PendingAnim).x * Circuit;
 								candidate.x -= GetBodyOffset(altAnim).x * Circuit;
@@ -616,7 +616,7 @@ internal partial class PlayerController : ActorBase {
 					cbi(out predicted, steps * CGameTe.eyq, true);
 					if (predicted.x - leftMargin > targetX || predicted.x + rightMargin < targetX) {
 						Velocity = savedVelocity;
-						ActorState.BoneSample sample = ball.bsx((steps * FixedConst.cyk(66)).cxs(), true, false);
+						ActorState.BoneSample sample = ball.bsx((steps * FixedConst.cyk(66)).ToInt(), true, false);
 						Point3 direction = sample.Pos;
 						if (this.PosX > direction.x) {
 							direction.x += leftMargin;
@@ -666,7 +666,7 @@ internal partial class PlayerController : ActorBase {
 		}
 	}
 	internal bool IsTooHigh(AthleteStats stats) {
-		return MathUtil.cwo(stats.Pos.y) > 1389 - stats.ServeAngle * 200 + Fixed.cya(Game.CourtScale * BaseOffset);
+		return MathUtil.cwo(stats.Pos.y) > 1389 - stats.ServeAngle * 200 + Fixed.FromDouble(Game.CourtScale * BaseOffset);
 	}
 	internal bool ShouldYield(AthleteStats stats) {
 		if (MathUtil.cwo(this.PosY) >= 1389) {

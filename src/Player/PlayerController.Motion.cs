@@ -229,7 +229,7 @@ internal partial class PlayerController
             }
         }
         ActorState.PlayerState state = new ActorState.PlayerState();
-        state.Angle = (short)(MathUtil.Atan2(b.z, speed) * 2048 / FixedConst.Pi).cxs();
+        state.Angle = (short)(MathUtil.Atan2(b.z, speed) * 2048 / FixedConst.Pi).ToInt();
         state.fcq = (short)h;
         state.dcr = e;
         state.fcl = steps * dt;
@@ -324,7 +324,7 @@ internal partial class PlayerController
     {
         if (el != null && Behavior.Anim != AnimState.None)
         {
-            el.PlayFixedTime(Behavior.Anim, Behavior.Delay.cyh(), 0);
+            el.PlayFixedTime(Behavior.Anim, Behavior.Delay.ToFloat(), 0);
         }
     }
 

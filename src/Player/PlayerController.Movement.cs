@@ -661,7 +661,7 @@ internal partial class PlayerController : ActorBase
 				break;
 			case AnimState.JumpPeak:
 				if (!RightFlagAnd0IsRight_2P)
-					transform_into_animation = (AnimState)(11 + Gains[32].cxs());
+					transform_into_animation = (AnimState)(11 + Gains[32].ToInt());
 				break;
 			case AnimState.SlideBackhand:
 				if (RightFlagAnd0IsRight_2P)
@@ -692,7 +692,7 @@ internal partial class PlayerController : ActorBase
 					}
 					else
 					{
-						transform_into_animation = (AnimState)(3 + Gains[31].cxs());
+						transform_into_animation = (AnimState)(3 + Gains[31].ToInt());
 					}
 				}
 				else
@@ -704,7 +704,7 @@ internal partial class PlayerController : ActorBase
 					}
 					else
 					{
-						transform_into_animation = (AnimState)Gains[32].cxs();
+						transform_into_animation = (AnimState)Gains[32].ToInt();
 					}
 				}
 
@@ -888,11 +888,11 @@ internal partial class PlayerController : ActorBase
 			}
 			else if (player_animation_or_jump == AnimState.GuardLow)
 			{
-				dge_temp = (AnimState)Gains[32].cxs();
+				dge_temp = (AnimState)Gains[32].ToInt();
 			}
 			else if (player_animation_or_jump == AnimState.GuardHigh)
 			{
-				dge_temp = (AnimState)(3 + Gains[31].cxs());
+				dge_temp = (AnimState)(3 + Gains[31].ToInt());
 			}
 
 			if (dge_temp == AnimState.None && twoPlayerStance ^ RightFlagAnd0IsRight_2P && RightFlagAnd0IsRight_2P &&
@@ -966,7 +966,7 @@ internal partial class PlayerController : ActorBase
 			this.UpdatePose();
 			if (this.Latched)
 			{
-				float bsw = ((CGameTe.dao - this.StartTime) / BaseOffset).cyh();
+				float bsw = ((CGameTe.dao - this.StartTime) / BaseOffset).ToFloat();
 				if (bsw < 1.0f)
 				{
 					this.BeginFade();
@@ -1054,21 +1054,21 @@ internal partial class PlayerController : ActorBase
 			return;
 		}
 
-		float height = this.PosZ.cyh();
+		float height = this.PosZ.ToFloat();
 		if ((Game.mc & CheatFlags.Hover) != 0)
 		{
 			height += 15f;
 		}
 
-		this.fh.localPosition = new Vector3(this.PosX.cyh(), height, this.PosY.cyh()) * 0.01f;
+		this.fh.localPosition = new Vector3(this.PosX.ToFloat(), height, this.PosY.ToFloat()) * 0.01f;
 		if (Game.IsRemote && Game.InterpolationEnabled && Car.Soul == SoulKind.Human && this.IsNetworkDriven)
 		{
 			float smoothing = Mathf.Lerp(1f, this.ActionCode != 0 ? 0.2f : 0.15f, Mathf.Min(1f, this.FramesSinceUpdate / 10f));
 			this.fh.localPosition = Vector3.Lerp(this.LastRenderedPosition, this.fh.localPosition, smoothing);
 		}
 
-		this.geo = Mathf.Min(1f, this.gep.cyh() / 0.15f);
-		float yawUnits = a == -1 ? 1024 * (1 + Circuit.Value) - this.Midpoint.cyh() : a;
+		this.geo = Mathf.Min(1f, this.gep.ToFloat() / 0.15f);
+		float yawUnits = a == -1 ? 1024 * (1 + Circuit.Value) - this.Midpoint.ToFloat() : a;
 		this.fh.localEulerAngles = new Vector3(0f, yawUnits * 0.087890625f, 0f);
 	}
 
@@ -1216,7 +1216,7 @@ internal partial class PlayerController : ActorBase
 
 	internal void UpdateEnergySaving()
 	{
-		float bsw = Mathf.Sqrt(ReferenceHeight.cyh()) * Mathf.Lerp(TournamentData.LevelMultipliers[0, 1], 1f, 2f * (GetStrategy(ModifierKind.EnergySaving) - HalfScale) * 0.01f);
+		float bsw = Mathf.Sqrt(ReferenceHeight.ToFloat()) * Mathf.Lerp(TournamentData.LevelMultipliers[0, 1], 1f, 2f * (GetStrategy(ModifierKind.EnergySaving) - HalfScale) * 0.01f);
 		matchRecord.SetDouble("EnergySaving", (double)bsw, Telemetry.SaveStore);
 		if (this.GetStrategy(ModifierKind.EnergySaving) == 100)
 		{

@@ -66,21 +66,21 @@ partial class PlayerController : ActorBase
         Fixed deltaX = playerPos.x - tempPos.x;
         bool ready = IsReadyToAct();
 
-        if ((playerPos.x - PosX) * Circuit * Gains[DecayRate].cxs() < 0)
+        if ((playerPos.x - PosX) * Circuit * Gains[DecayRate].ToInt() < 0)
         {
-            AnimState leftAnim = (AnimState)(11 + Gains[32].cxs());
+            AnimState leftAnim = (AnimState)(11 + Gains[32].ToInt());
             obstructionSide = (AnimState)(ready ? HalfWidth : (int)leftAnim);
-            protectionCoord = Midpoint + 1024 * Gains[DecayRate].cxs();
+            protectionCoord = Midpoint + 1024 * Gains[DecayRate].ToInt();
         }
         else
         {
-            AnimState rightAnim = (AnimState)(14 + Gains[31].cxs());
+            AnimState rightAnim = (AnimState)(14 + Gains[31].ToInt());
 
             obstructionSide = ready ||
                 Car.Soul == SoulKind.Human && rightAnim == AnimState.zh && (MathUtil.cwo(GetHitOffset(rightAnim).x) > MathUtil.cwo(deltaX)
                 && playerDelta > AimMode * CGameTe.eyq) ? (AnimState)16 : rightAnim;
 
-            protectionCoord = Midpoint - 1024 * Gains[DecayRate].cxs();
+            protectionCoord = Midpoint - 1024 * Gains[DecayRate].ToInt();
         }
 
         Fixed bodyX = playerPos.x - GetBodyOffset(obstructionSide).x * Circuit;
@@ -367,8 +367,8 @@ partial class PlayerController : ActorBase
         start.z = h;
         end -= start;
         h = phase * 1024;
-        xb = h.cxs();
-        spxp = (phase * 2048).cxs();
+        xb = h.ToInt();
+        spxp = (phase * 2048).ToInt();
 
         if (start.x * Circuit < 0)
         {
@@ -518,10 +518,10 @@ partial class PlayerController : ActorBase
             return HitResult.dfj;
         }
 
-        int frontBl = (PosY * Circuit + HalfWidth * Aggressiveness).cxs();
-        int backBl = (PosY * Circuit - 40 * Aggressiveness * (MathUtil.cwo(Midpoint) > 1536 ? FixedConst.cyk(BaseOffset) : FixedConst.hld)).cxs();
-        int frontPlayerHeight = (player.feq[0].Pos.y * Circuit).cxs();
-        int playerHeight = (player.y * Circuit).cxs();
+        int frontBl = (PosY * Circuit + HalfWidth * Aggressiveness).ToInt();
+        int backBl = (PosY * Circuit - 40 * Aggressiveness * (MathUtil.cwo(Midpoint) > 1536 ? FixedConst.cyk(BaseOffset) : FixedConst.hld)).ToInt();
+        int frontPlayerHeight = (player.feq[0].Pos.y * Circuit).ToInt();
+        int playerHeight = (player.y * Circuit).ToInt();
 
         HitResult hmm = HitResult.dfj;
         Fixed hd, lvl;
@@ -1095,13 +1095,13 @@ partial class PlayerController : ActorBase
             stats.ddx = mode;
         }
 
-        ScratchA = stats.KickPower.cyh();
-        ScratchB = stats.SwimRate.cyh();
+        ScratchA = stats.KickPower.ToFloat();
+        ScratchB = stats.SwimRate.ToFloat();
 
-        ScratchC = angle.cyh();
-        ScratchD = speedX.cyh();
-        ScratchE = speedY.cyh();
-        ScratchF = stats.Precision.cyh();
+        ScratchC = angle.ToFloat();
+        ScratchD = speedX.ToFloat();
+        ScratchE = speedY.ToFloat();
+        ScratchF = stats.Precision.ToFloat();
 
         frl = stats.deh;
         frm = mode;

@@ -199,10 +199,10 @@ internal partial class PlayerController : ActorBase
                     TransformBoneVector(LeftArm, axis, out Vector3 leftTip, false);
                     TransformBoneVector(RightArm, Vector3.zero, out Vector3 rightBase, false);
                     TransformBoneVector(RightArm, axis, out Vector3 rightTip, false);
-                    float gain = Gains[DecayRate].cyh();
+                    float gain = Gains[DecayRate].ToFloat();
                     blocked = Game.ComputeHeadAngles(ref leftBase, ref leftTip, ref rightBase, ref rightTip, out pitchTarget, out yawTarget, gain);
                     Fixed delta = target - Midpoint;
-                    AimYaw += delta.cyh() * gain * 3.1415927f / 2048f;
+                    AimYaw += delta.ToFloat() * gain * 3.1415927f / 2048f;
                 }
             }
         }
@@ -455,7 +455,7 @@ internal partial class PlayerController : ActorBase
             float distance = Vector3.Dot(toFoot, side);
             if (distance * sign < 0.2f)
             {
-                float height = Aggressiveness.cyh();
+                float height = Aggressiveness.ToFloat();
                 float weight = 1f - Mathf.Clamp01((footPosition.y - 0.15f * height) / (0.29999998f * height));
                 effector.positionOffset -= side * (distance - 0.2f * sign) * weight;
             }
@@ -516,10 +516,10 @@ internal partial class PlayerController : ActorBase
         float hipAngle = 0f;
         float spineAngle = 0f;
         float spineWeight = ccv(0.5f, 1.25f, false, -1f) * BodyState.Morale;
-        float baseX = useCached ? BodyState.Acceleration.x : this.PosX.cyh() * 0.01f;
+        float baseX = useCached ? BodyState.Acceleration.x : this.PosX.ToFloat() * 0.01f;
         if (target.x > baseX)
         {
-            float overshoot = target.x - (baseX + BodyState.Stride.cyh() * 0.01f) - drop * dropFactor;
+            float overshoot = target.x - (baseX + BodyState.Stride.ToFloat() * 0.01f) - drop * dropFactor;
             if (overshoot < deadZone)
             {
                 return;
@@ -529,7 +529,7 @@ internal partial class PlayerController : ActorBase
         }
         else
         {
-            float undershoot = target.x - (baseX - BodyState.Gait.cyh() * 0.01f) + drop * dropFactor;
+            float undershoot = target.x - (baseX - BodyState.Gait.ToFloat() * 0.01f) + drop * dropFactor;
             if (undershoot > -deadZone)
             {
                 return;

@@ -144,7 +144,7 @@ internal partial class PlayerController : ActorBase {
         }
         TotalCost += Penalty;
         if (TotalCost != previousTotal) {
-            ScoreEntry.cjx(UnityEngine.Mathf.Min(TotalCost.cyh(), 15f));
+            ScoreEntry.cjx(UnityEngine.Mathf.Min(TotalCost.ToFloat(), 15f));
             changed = true;
         }
         if (changed) {
@@ -199,7 +199,7 @@ internal partial class PlayerController : ActorBase {
         }
         target = CarPosition;
         deceleration *= CGameTe.eyq;
-        int stepLimit = (limit / CGameTe.eyq).cxs();
+        int stepLimit = (limit / CGameTe.eyq).ToInt();
         Point3 velocity = Velocity;
         Fixed speed = velocity.cns();
         int steps = MathUtil.cxa(MathUtil.Max(FixedConst.hlc, speed - threshold) / deceleration);

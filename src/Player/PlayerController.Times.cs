@@ -103,9 +103,9 @@ partial class PlayerController : ActorBase
 			Debug.LogFormat("SRun '{0}' : Time = {1:f} ; Dist = {2:f} ; Acc = {3:f}\n", new object[]
 			{
 				label,
-				this.Time.cyh(),
-				this.Dist.cyh(),
-				this.Acceleration2.cyh()
+				this.Time.ToFloat(),
+				this.Dist.ToFloat(),
+				this.Acceleration2.ToFloat()
 			});
 		}
 	}
@@ -197,8 +197,8 @@ partial class PlayerController : ActorBase
 			stream.dqh(this.IsSprinting, 0, true);
 			stream.dqh(this.IsRunning, 0, true);
 			stream.dqh(this.IsGrounded, 0, true);
-			stream.dpt((Int16)(this.Gait.cyh() * PositionScale), 0, true);
-			stream.dpt((Int16)(this.Stride.cyh() * PositionScale), 0, true);
+			stream.dpt((Int16)(this.Gait.ToFloat() * PositionScale), 0, true);
+			stream.dpt((Int16)(this.Stride.ToFloat() * PositionScale), 0, true);
 			stream.dpx(this.Facing, 0, true);
 			stream.dpt(this.Frame, 0, true);
 		}
@@ -223,8 +223,8 @@ partial class PlayerController : ActorBase
 			this.IsSprinting = stream.dqj(0, true);
 			this.IsRunning = stream.dqj(0, true);
 			this.IsGrounded = stream.dqj(0, true);
-			this.Gait = Fixed.cya(stream.dpr(0, true) * UnitScale);
-			this.Stride = Fixed.cya(stream.dpr(0, true) * UnitScale);
+			this.Gait = Fixed.FromDouble(stream.dpr(0, true) * UnitScale);
+			this.Stride = Fixed.FromDouble(stream.dpr(0, true) * UnitScale);
 			this.Facing = stream.dpy(0, true);
 			this.Frame = stream.dpr(0, true);
 		}

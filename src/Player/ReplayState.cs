@@ -112,7 +112,7 @@ internal partial class ReplayState {
 
 		internal static void WriteTransform(ArchiveStream stream, PlayerController player) {
 			ReplayState.WritePosition(stream, player.CarPosition);
-			stream.dpt((player.Midpoint * 4).cxs(), 0, true);
+			stream.dpt((player.Midpoint * 4).ToInt(), 0, true);
 		}
 
 		internal static void Load(ArchiveStream stream, PlayerController player) {

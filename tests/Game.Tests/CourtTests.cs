@@ -125,9 +125,9 @@ public class CourtTests
 		Assert.Equal(0, court.SetScores[0][0] + court.SetScores[0][1]);
 		Assert.Equal(1, court.LastHitIndex);
 		Assert.Equal(Difficulty2.xu, court.aes);
-		Assert.Equal(1300, court.Players[0].AnchorPosition.y.cxs());
-		Assert.Equal(-1300, court.Players[1].AnchorPosition.y.cxs());
-		Assert.Equal(0, court.Players[1].AnchorPosition.x.cxs());
+		Assert.Equal(1300, court.Players[0].AnchorPosition.y.ToInt());
+		Assert.Equal(-1300, court.Players[1].AnchorPosition.y.ToInt());
+		Assert.Equal(0, court.Players[1].AnchorPosition.x.ToInt());
 	}
 
 	[Fact]

@@ -11,8 +11,8 @@ public class FixedTests
 		Assert.Equal(98304L, ((Fixed)3 * FixedConst.cyk(50)).vu);
 		Assert.Equal(-1L, (new Fixed(-1L) * FixedConst.hlg).vu);
 		Assert.Equal(-1L, (new Fixed(-3L) / 2).vu);
-		Assert.Equal(3.5f, ((Fixed)7 / 2).cyh());
-		Assert.Equal(200000, ((Fixed)400000 * 100000 / 200000).cxs());
+		Assert.Equal(3.5f, ((Fixed)7 / 2).ToFloat());
+		Assert.Equal(200000, ((Fixed)400000 * 100000 / 200000).ToInt());
 	}
 
 	[Fact]

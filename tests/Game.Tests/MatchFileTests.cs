@@ -108,7 +108,7 @@ public class MatchFileTests
 		court.RecordedAction = -1;
 		court.CheatBuffer = string.Empty;
 		court.aes = Difficulty2.xs;
-		court.NextPointTime = CGameTe.dao.cxs() + 1000;
+		court.NextPointTime = CGameTe.dao.ToInt() + 1000;
 		Assert.True(CGameTe.CreateDemoFile());
 		Assert.Equal(DemoMode.Record, CGameSys.m_DemoMode);
 		string[] recorded = new string[4];

@@ -181,7 +181,7 @@ public class MatchTests
 		server.Shoot(PlayerController.PendingEnemy, (Fixed)(-100), (Fixed)950, true);
 		FlyToTheBounce(court);
 		Assert.Equal((PointPhase)1, court.Ball.fek);
-		Assert.Equal(1, court.BallStates[court.CurrentSet2][0].Values[9].cxs());
+		Assert.Equal(1, court.BallStates[court.CurrentSet2][0].Values[9].ToInt());
 		Assert.Equal(new[] { 1, 1 }, new[] { server.Car.Matrix[6][0], server.Car.Matrix[6][2] });
 	}
 
@@ -210,7 +210,7 @@ public class MatchTests
 		court.Debugger(1, true);
 		Serve();
 		court.Debugger(1, true);
-		Assert.Equal(new[] { 1, 1, 1, 0 }, new[] { stats[0].cxs(), stats[1].cxs(), stats[3].cxs(), stats[4].cxs() });
+		Assert.Equal(new[] { 1, 1, 1, 0 }, new[] { stats[0].ToInt(), stats[1].ToInt(), stats[3].ToInt(), stats[4].ToInt() });
 		Assert.True(fastest > 100 && stats[5] == fastest);
 	}
 

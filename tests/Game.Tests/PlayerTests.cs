@@ -47,7 +47,7 @@ public class PlayerTests
 			for (int k = 1; k <= 4; k++)
 			{
 				Fixed t = s.Time * k / 4;
-				XAssert.True(MathUtil.cwo(s.SolveTime(-s.Force(t)) - t) < FixedConst.cyk(1), "t = " + t.cyh() + " got " + s.SolveTime(-s.Force(t)).cyh());
+				XAssert.True(MathUtil.cwo(s.SolveTime(-s.Force(t)) - t) < FixedConst.cyk(1), "t = " + t.ToFloat() + " got " + s.SolveTime(-s.Force(t)).ToFloat());
 			}
 			solved++;
 		}

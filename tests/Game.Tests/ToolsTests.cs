@@ -38,10 +38,10 @@ public class ToolsTests
 		File.WriteAllText(folder + "Tester", "// calibration\nspeed: 2\nauthor: Jane Doe\ninfo: 30 60\nbaseframe: 15\nikhandmethod: nothing\n");
 		n.CAnim3D anim = new n.CAnim3D();
 		Assert.Null(anim.Load(folder, "Tester", state, null));
-		Assert.Equal(2f, anim.Speed.cyh());
+		Assert.Equal(2f, anim.Speed.ToFloat());
 		Assert.Equal("Jane Doe", anim.Author);
-		Assert.Equal(0.5f, anim.Infos[0].cyh(), 3);
-		Assert.Equal(1f, anim.Infos[1].cyh(), 3);
+		Assert.Equal(0.5f, anim.Infos[0].ToFloat(), 3);
+		Assert.Equal(1f, anim.Infos[1].ToFloat(), 3);
 		Assert.Equal(0.5f, anim.BaseFrame, 3);
 		Assert.Equal(state, anim.gf);
 		// A description that names another animation: without a player, only the description is read.
