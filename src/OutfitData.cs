@@ -72,8 +72,8 @@ internal class OutfitData
     {
         if ((object)a == null || (object)b == null)
             return (object)a != (object)b;
-        return !object.Equals((object)(string)a.Code, (object)(string)b.Code) || ((int)a.Number != (int)b.Number || (int)a.Rating != (int)b.Rating) || ((int)a.Warmth != (int)b.Warmth || (int)a.Comfort != (int)b.Comfort || (int)a.Durability != (int)b.Durability
-            || ((int)a.Price != (int)b.Price || a.IsOwned != b.IsOwned));
+        return a.Code != b.Code || a.Number != b.Number || a.Rating != b.Rating || a.Warmth != b.Warmth || a.Comfort != b.Comfort || a.Durability != b.Durability
+            || a.Price != b.Price || a.IsOwned != b.IsOwned;
     }
 
     public static bool operator ==(OutfitData a, OutfitData b)
