@@ -589,7 +589,7 @@ namespace n
       ViewScale = 1.3333334f / UiText.m_Ratio;
 
       float 
-        fEnvAspectRatio = 640 * Stadium.GetScaledAspectRatio() / 1.3333334f,
+        fEnvAspectRatio = VirtualWidth * Stadium.GetScaledAspectRatio() / 1.3333334f,
         fCameraScreenSize;
       
       if( bWideScreen ) {
@@ -601,15 +601,15 @@ namespace n
         ViewScale = 1;
       }
 
-      fCameraScreenSize = 640f / ViewScale;
+      fCameraScreenSize = VirtualWidth / ViewScale;
 
-      ViewBorder = ( fCameraScreenSize - 640f ) / 2f;
+      ViewBorder = ( fCameraScreenSize - VirtualWidth ) / 2f;
       if( ViewScale <= 1.0f ) {
         ViewOffsetX = Mathf.Max( 0f, ( fEnvAspectRatio - fCameraScreenSize ) / 2f );
         ViewOffsetXRight = ( fEnvAspectRatio - fCameraScreenSize ) / 2f;
       } else {
-        ViewOffsetX = Mathf.Floor( ( fEnvAspectRatio * ViewScale - 640f ) / 2f );
-        ViewOffsetXRight = ( fEnvAspectRatio * ViewScale - 640f ) / 2f;
+        ViewOffsetX = Mathf.Floor( ( fEnvAspectRatio * ViewScale - VirtualWidth ) / 2f );
+        ViewOffsetXRight = ( fEnvAspectRatio * ViewScale - VirtualWidth ) / 2f;
       }
 
       if( Mathf.Abs( ViewOffsetX ) < 0.5f ) { // assume a rounding error
@@ -619,7 +619,7 @@ namespace n
       global::Telemetry.SaveStore.SetDouble( "Intern", "WideBorder", ViewBorder );
       global::Telemetry.SaveStore.SetDouble( "Intern", "WideBorderNeg", Mathf.Min( 0f, ViewBorder ) );
       global::Telemetry.SaveStore.SetDouble( "Intern", "WideBorderLeft", -ViewBorder );
-      global::Telemetry.SaveStore.SetDouble( "Intern", "WideBorderRight", 640f + ViewBorder );
+      global::Telemetry.SaveStore.SetDouble( "Intern", "WideBorderRight", VirtualWidth + ViewBorder );
 
       if( bWideScreen ) { // two views
         md = CameraMode.id;
