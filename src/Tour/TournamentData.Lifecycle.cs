@@ -242,6 +242,8 @@ internal partial class TournamentData
 	internal bool Load(string path, bool startNewIfRefused)
 	{
 		this.Prepare();
+		// The career in play, kept aside to be read back when this save turns out damaged.
+		string kept = !startNewIfRefused && this.Players2 != null && this.SaveToFile(SaveStream.ChangeExtension(path, "Bak"), SaveMode.Quick) ? SaveStream.ChangeExtension(path, "Bak") : null;
 		this.IsLocked = false;
 		SaveStream stream = this.LoadSaveFile(path, this.CurrentSave, -1, false);
 		bool loaded = false;
@@ -257,11 +259,19 @@ internal partial class TournamentData
 				Debug.LogWarningFormat("Warning: Savefile '{0}' is damaged ({1})\n", new object[] { path, e.Message });
 			}
 			stream.Close();
+			if (!loaded && kept != null)
+			{
+				stream = this.LoadSaveFile(kept, this.CurrentSave, -1, false);
+				this.ReadBody(stream);
+				stream.Close();
+			}
 		}
 		else
 		{
 			this.IsLocked = this.CurrentSave.Label == saveLabel && this.Locked(this.CurrentSave);
 		}
+		if (kept != null)
+			System.IO.File.Delete(kept);
 		if (loaded)
 		{
 			this.NeedsSave = true;

@@ -89,6 +89,22 @@ public class TourTests
 	}
 
 	[Fact]
+	public void DamagedSaveLeavesTheCareerAsItWas()
+	{
+		TournamentData tour = NewCareer();
+		tour.Calendar.Week = 12;
+		Assert.True(tour.SaveToFile("WT_Current.Sav", TournamentData.SaveMode.Quick));
+		byte[] save = File.ReadAllBytes("WT_Current.Sav");
+		File.WriteAllBytes("Damaged.Sav", save[..(save.Length - 100)]);
+		tour.Calendar.Week = 20;
+		tour.GetPlayer(3).Morale = 77;
+		Assert.False(tour.Load("Damaged.Sav", false));
+		Assert.Equal(20, tour.Calendar.Week);
+		Assert.Equal(77, tour.GetPlayer(3).Morale);
+		Assert.False(File.Exists("Damaged.Bak"));
+	}
+
+	[Fact]
 	public void AnotherYearCountIsRefused()
 	{
 		TournamentData tour = NewCareer();
