@@ -243,7 +243,9 @@ internal partial class TournamentData
 	{
 		this.Prepare();
 		// The career in play, kept aside to be read back when this save turns out damaged.
-		string kept = !startNewIfRefused && this.Players2 != null && this.SaveToFile(SaveStream.ChangeExtension(path, "Bak"), SaveMode.Quick) ? SaveStream.ChangeExtension(path, "Bak") : null;
+		string kept = SaveStream.ChangeExtension(path, "Bak");
+		if (startNewIfRefused || this.Players2 == null || !this.SaveToFile(kept, SaveMode.Quick))
+			kept = null;
 		this.IsLocked = false;
 		SaveStream stream = this.LoadSaveFile(path, this.CurrentSave, -1, false);
 		bool loaded = false;
